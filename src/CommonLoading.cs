@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A component with no members.
+/// </summary>
+public class CommonLoading : MonoBehaviour
+{
+}

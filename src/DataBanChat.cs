@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class DataBanChat
+{
+    /// <summary>
+    /// Resource name of the banned chat word table.
+    /// </summary>
+    public const string DATA_PATH = "BanChat";
+	
+    /// <summary>
+    /// A banned word. It is compared after upper-casing and is also used as a regular expression
+    /// pattern.
+    /// </summary>
+    public readonly string Word;
+}

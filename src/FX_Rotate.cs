@@ -1,0 +1,30 @@
+using UnityEngine;
+
+class FX_Rotate : MonoBehaviour {
+	
+	public float rotationSpeedX = 90f;
+	public float rotationSpeedY;
+	public float rotationSpeedZ;
+	
+	public Vector3 rotationVector;
+	
+	private Quaternion m_OldRot;
+	
+	void Start () {
+		m_OldRot = transform.localRotation;
+	}
+	
+	void OnEnable() {
+		// Later enables reset to the rotation captured in Start.
+		transform.localRotation = m_OldRot;
+	}
+	
+	void Update () {
+		// Copied every frame, so edits to rotationVector itself never last.
+		rotationVector.x = rotationSpeedX;
+		rotationVector.y = rotationSpeedY;
+		rotationVector.z = rotationSpeedZ;
+		
+		transform.Rotate(rotationVector * Time.deltaTime);
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Common base for icon action components.
+/// </summary>
+public class IconAction : MonoBehaviour 
+{
+
+}

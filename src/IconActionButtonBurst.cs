@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Subclass of IconAction.
+/// </summary>
+public class IconActionButtonBurst : IconAction 
+{
+
+}

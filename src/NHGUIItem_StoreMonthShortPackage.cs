@@ -1,0 +1,14 @@
+using ZenriMex;
+using UnityEngine;
+using Random = UnityEngine.Random;
+
+/// <summary>
+/// Uses the base package layout unchanged.
+/// </summary>
+public class NHGUIItem_StoreMonthShortPackage : NHGUIItem_StorePackage
+{
+    public override void SetData(PackageShopGood good)
+    {
+        base.SetData(good);
+    }
+}

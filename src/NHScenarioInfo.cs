@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no state or behaviour yet.
+/// </summary>
+public class NHScenarioInfo
+{
+}

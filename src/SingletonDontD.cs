@@ -1,0 +1,52 @@
+using UnityEngine;
+
+/// <summary>
+/// Persistent singleton. Objects it creates survive scene loads through DontDestroyOnLoad.
+/// </summary>
+public class SingletonDontD<T> : MonoBehaviour where T : MonoBehaviour
+{
+
+    private static T _instance;
+    private static object _lock = new object();
+    private static bool applicationIsQuitting = false;
+    public static T Instance
+    {
+        get
+        {
+            // After any instance is destroyed this always returns null, so callers must handle
+            // null.
+            if (applicationIsQuitting)
+            {
+                return null;
+            }
+            lock (_lock)
+            {
+                if (_instance == null)
+                {
+                    _instance = (T)FindObjectOfType(typeof(T));
+                    // With duplicates present, one of them is returned without creating a new
+                    // object.
+                    if (FindObjectsOfType(typeof(T)).Length > 1)
+                    {
+                        return _instance;
+                    }
+                    if (_instance == null)
+                    {
+                        GameObject singleton = new GameObject();
+                        _instance = singleton.AddComponent<T>();
+                        singleton.name = "(singleton) " + typeof(T).ToString();
+                        DontDestroyOnLoad(singleton);
+                    }
+                }
+                return _instance;
+            }
+        }
+    }
+    /// <summary>
+    /// Every destroy sets the quitting flag, including ones before the application quits.
+    /// </summary>
+    public void OnDestroy()
+    {
+        applicationIsQuitting = true;
+    }
+}

@@ -1,0 +1,4 @@
+public enum eIntro
+{
+    MAX = 0,
+}

@@ -1,0 +1,4 @@
+public enum eMainQuest
+{
+    MAX = 0,
+}

@@ -1,0 +1,4 @@
+public enum eMission
+{
+    MAX = 0,
+}

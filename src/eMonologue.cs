@@ -1,0 +1,4 @@
+public enum eMonologue
+{
+    MAX = 0,
+}

@@ -1,0 +1,4 @@
+public enum eMultiDG_ST
+{
+    MAX = 0,
+}

@@ -1,0 +1,4 @@
+public enum eNPCCommon
+{
+    MAX = 0,
+}

@@ -1,0 +1,4 @@
+public enum ePrologue
+{
+    MAX = 0,
+}

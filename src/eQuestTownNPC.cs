@@ -1,0 +1,4 @@
+public enum eQuestTownNPC
+{
+    MAX = 0,
+}

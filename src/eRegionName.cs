@@ -1,0 +1,4 @@
+public enum eRegionName
+{
+    MAX = 0,
+}

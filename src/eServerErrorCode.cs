@@ -1,0 +1,4 @@
+public enum eServerErrorCode
+{
+    MAX = 0,
+}

@@ -1,0 +1,60 @@
+/// <summary>
+/// String keys are explicit, so reordering the members does not change them.
+/// </summary>
+public enum eStrLogin
+{
+	// common				1 - 100
+	BUTTON_CLOSE		= 1,
+	BUTTON_CANCEL		= 2,
+	BUTTON_OK			= 3,
+	BUTTON_YES			= 4,
+	BUTTON_NO			= 5,
+	BUTTOM_SWAP			= 6,
+	BUTTON_EQUIP		= 7,
+	BUTTON_SELL			= 8,
+	BUTTON_STANCE		= 9,
+	BUTTON_ACCEPT		= 10,
+	BUTTON_REVIVAL		= 11,
+	NH_SUB_TITLE_1		= 12,
+	NH_SUB_TITLE_2		= 13,
+
+	LOGIN_INPUT_TEXT	= 14,
+	LOGIN_SCREEN_TOUCH  = 15,
+	LOGIN_FREE_CROWN    = 16,
+
+	LOGIN_GUEST			= 17,
+	LOGIN_HIVE			= 18,
+
+	DOWNLOAD_FAILED_INFO    = 19,
+	DOWNLOAD_FAILED_TITLE   = 20,
+	BUNDLE_DOWNLOAD 		= 21,
+	LANGUAGE_DOWNLOAD 		= 22,
+	COMPLETE_DONE 			= 23,
+	COMPLETE_NOT_ING 		= 24,
+	PATCH_FILE_CHECK 		= 25,
+	HIVE_SERVER_CONNECT		= 26,
+
+	ERROR_MSG_TITLE			= 27,
+	CONNECT_FAILED			= 28,
+	SERVER_DISCONNECT		= 29,
+	GAME_QUIT_TITLE			= 30,
+	GAME_QUIT_INFO			= 31,
+
+	CDS_WARNING				= 32,
+	LOGIN_MAIN_TEXT			= 33,
+	LOGIN_CONNETERROR_DESC	= 34,
+	LOGIN_CONNETERROR_TITLE	= 35,
+	LOGIN_EXISTENTID_DESC	= 36,
+	LOGIN_REMAKEID_DESC		= 37,
+	LOGIN_RELOGIN_DESC		= 38,
+	LOGIN_HIVECONNET_DESC	= 39,
+	LOGIN_HIVECONNET_ASKDESC = 40,
+	LOGIN_HIVECONNET_TITLE	= 41,
+	LOGIN_ERROR_DESC		= 42,
+	LOGIN_DISKSPACE			= 43,
+
+	/// <summary>
+	/// Must stay one past the highest key, which is 43.
+	/// </summary>
+	MAX = 44,
+}

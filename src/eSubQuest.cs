@@ -1,0 +1,4 @@
+public enum eSubQuest
+{
+    MAX = 0,
+}

@@ -1,0 +1,4 @@
+public enum eSubQuestDlg
+{
+    MAX = 0,
+}

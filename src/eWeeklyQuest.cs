@@ -1,0 +1,4 @@
+public enum eWeeklyQuest
+{
+    MAX = 0,
+}
