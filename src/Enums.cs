@@ -399,14 +399,6 @@ public enum BuildPlatform
     WP8,
 }
 
-public enum UIState
-{
-    US_Main = 0,
-    US_Homun,
-    US_Gacha,
-    US_Dungeon,
-}
-
 public enum eTownUIState
 {
     TUS_None = 0,
@@ -418,13 +410,6 @@ public enum eTownUIState
 /// PlusVlu adds a flat amount, PlusPerBuff adds a percentage, and PlusLengh extends the buff's
 /// length.
 /// </summary>
-public interface IBuffFun
-{
-    void PlusBuff(int PlusVlu);
-    void PlusPerBuff(int PlusVlu);
-    void PlusLengh(int AddLength);
-}
-
 public interface IMapObject
 {
     void SetMapObjectID(int ID);

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 
 using ZenriMex;
-using CommonPopUp;
+using static CommonPopUp;
 using ProtoData;
 
 /// <summary>

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Text;
 using ProtoData;
 using ZenriMex;
-using CommonPopUp;
+using static CommonPopUp;
 
 
 /// <summary>

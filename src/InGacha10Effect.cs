@@ -6,7 +6,7 @@ using UserData;
 using ardormmosdk;
 using ZenriMex;
 using ProtoData;
-using CommonPopUp;
+using static CommonPopUp;
 
 /// <summary>
 /// Popup that reveals an eleven-slot bulk summon one icon at a time, or all at once, then offers a

@@ -3,7 +3,7 @@ using System;
 using System.Text;
 using ZenriMex;
 using ProtoData;
-using CommonPopUp;
+using static CommonPopUp;
 
 /// <summary>
 /// Big store offer card; m_Code picks the in-app table row, and a negative code leaves the card

@@ -1,7 +1,7 @@
 using UnityEngine;
 using ZenriMex;
 using ProtoData;
-using CommonPopUp;
+using static CommonPopUp;
 
 /// <summary>
 /// 스토어 빅아이템 - 1차이벤트

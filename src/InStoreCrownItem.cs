@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Text;
 using ZenriMex;
-using CommonPopUp;
+using static CommonPopUp;
 using MiniJSON;
 
 /// <summary>

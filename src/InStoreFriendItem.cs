@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using ProtoData;
 using ZenriMex;
-using CommonPopUp;
+using static CommonPopUp;
 
 /// <summary>
 /// 스토어 친구 픽트 아이템

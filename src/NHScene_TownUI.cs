@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using ZenriMex;
-using NHNet;
+using static NHNet;
 
 /// <summary>
 /// Town screen controller. Most work waits in InitMainLobby until the 3D town registers itself

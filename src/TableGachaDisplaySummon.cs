@@ -1,14 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-public enum eGachaDisplaySummonType
-{
-	Crown = 1,
-	Roar = 2,
-	Scepter = 3,
-	Imperial = 4,
-}
-
 public class DataGachaDisplaySummon
 {
 	public const string DATA_PATH = "Assets/BundleResources/GameData/GachaDisplaySummon.txt";

@@ -6,20 +6,6 @@ using System.Reflection;
 namespace ZenriMex
 {
     /// <summary>
-    /// Tags each Mission subclass with the mission type that MissionFactory builds it for.
-    /// </summary>
-    class MissionAttr : Attribute
-    {
-        public readonly eMissionType m_MType ;
-
-        public MissionAttr(eMissionType type)
-        {
-            m_MType = type;
-        }
-
-    }
-
-    /// <summary>
     /// Base class for quest missions. A mission is complete once the done count reaches
     /// m_CompleteDoneCnt, which defaults to 1.
     /// </summary>
