@@ -1414,7 +1414,7 @@ public abstract class Actor : ADBehaviour
     }
 
 
-    [ZenriMex.SRFC((ushort)SRFCEnum.eSkillHit)]
+    [ZenriMex.SRFC((ushort)ZenriMex.eActorSRFC.SkillAttack)]
     public virtual void SkillAttack(int SkillID, uint[] TargetIDs, int[] Damages, int SlotNo, bool bLastAttack, int[] ChangedDmgs, bool isCri)
     {
         if (TargetIDs == null || Damages == null || ChangedDmgs == null)
@@ -1496,7 +1496,7 @@ public abstract class Actor : ADBehaviour
         }
     }
 
-    [ZenriMex.SRFC((ushort)SRFCEnum.eSkillBuff)]
+    [ZenriMex.SRFC((ushort)ZenriMex.eActorSRFC.SkillBuff)]
     public virtual void SkillBuff(int SkillID, uint[] TargetIDs, int SlotNo)
     {
         if (TargetIDs == null)
@@ -1557,7 +1557,7 @@ public abstract class Actor : ADBehaviour
         }
     }
 
-    [ZenriMex.SRFC((ushort)SRFCEnum.eBuffStart)]
+    [ZenriMex.SRFC((ushort)ZenriMex.eActorSRFC.AddBuff)]
     public virtual void SyncAddBuff(int BuffID, int BuffUID, bool isPassive, bool bCri, uint GiverUID)
     {
         Actor GiverActor = FIndActor(GiverUID);
@@ -1565,7 +1565,7 @@ public abstract class Actor : ADBehaviour
         AddBuff(BuffID, BuffUID, isPassive, bCri, GiverActor);
     }
 
-    [ZenriMex.SRFC((ushort)SRFCEnum.eBuffEnd)]
+    [ZenriMex.SRFC((ushort)ZenriMex.eActorSRFC.RemoveBuff)]
     public void SYncRemoveBuff(int BuffUID)
     {
         Buff buff = null;
@@ -1575,31 +1575,31 @@ public abstract class Actor : ADBehaviour
         }
     }
 
-    [ZenriMex.SRFC((ushort)SRFCEnum.eTargetSpeed)]
+    [ZenriMex.SRFC((ushort)ZenriMex.eActorSRFC.ChangeSpeed)]
     public void ChangeSpeedRFC(float Speed, float KeepTime)
     {
         rvoController.SetSpeed(Speed, KeepTime);
     }
 
-    [ZenriMex.SRFC((ushort)SRFCEnum.eBuffDamaged)]
+    [ZenriMex.SRFC((ushort)ZenriMex.eActorSRFC.BuffDamaged)]
     public void BufflDamaged(int SkillID, int Damage, byte BuffEle, int ChangeDmg, byte dmgType)
     {
         Damaged(ref Damage, uid, (int)ZenriMex.eHitType.BuffAttack, (ZenriMex.eElement)BuffEle, ref ChangeDmg, (ZenriMex.eDamageType)dmgType);
     }
 
-    [ZenriMex.SRFC((ushort)SRFCEnum.eAttackAuraDamaged)]
+    [ZenriMex.SRFC((ushort)ZenriMex.eActorSRFC.AttackAuraDamage)]
     public void AttackAuraDamaged(uint AttakerUID, int BuffUID, int SkillID, int Damage, byte BuffEle, int ChangeDmg)
     {
         Damaged(ref Damage, uid, (int)ZenriMex.eHitType.BuffAttack, (ZenriMex.eElement)BuffEle, ref ChangeDmg, ZenriMex.eDamageType.BuffDamage);
 
     }
-    [ZenriMex.SRFC((ushort)SRFCEnum.eDeath)]
+    [ZenriMex.SRFC((ushort)ZenriMex.eActorSRFC.Death)]
     protected virtual void Death()
     {
         ChangeState(eActorStateID.Die);
     }
 
-    [ZenriMex.SRFC((ushort)SRFCEnum.eChangeMez)]
+    [ZenriMex.SRFC((ushort)ZenriMex.eActorSRFC.EnableMez)]
     protected virtual void EnableMez(bool bEnable)
     {
         m_bEnbalMez = bEnable;
@@ -1656,7 +1656,7 @@ public abstract class Actor : ADBehaviour
                 targets.Add(target.uid);
             }
             if (ZenriMex.ZenriMexMgr.ModeID != ZenriMex.ClientMode.InTown)
-                Send((ushort)SRFCEnum.eSkillBuff, ZenriMex.Target.All, SkillID, targets.ToArray(), SlotNo);
+                Send((ushort)ZenriMex.eActorSRFC.SkillBuff, ZenriMex.Target.All, SkillID, targets.ToArray(), SlotNo);
             else
                 this.SkillBuff(SkillID, targets.ToArray(), SlotNo);
         }
@@ -1690,7 +1690,7 @@ public abstract class Actor : ADBehaviour
             }
 
             if (ZenriMex.ZenriMexMgr.ModeID != ZenriMex.ClientMode.InTown)
-                Send((ushort)SRFCEnum.eSkillHit, ZenriMex.Target.All, SkillID, targets.ToArray(), damages.ToArray(), SlotNo, bLastAttack, cDmgs.ToArray(), CriMultyfly > 1 ? true : false);
+                Send((ushort)ZenriMex.eActorSRFC.SkillAttack, ZenriMex.Target.All, SkillID, targets.ToArray(), damages.ToArray(), SlotNo, bLastAttack, cDmgs.ToArray(), CriMultyfly > 1 ? true : false);
             else
                 this.SkillAttack(SkillID, targets.ToArray(), damages.ToArray(), SlotNo, true, cDmgs.ToArray(), CriMultyfly > 1 ? true : false);
         }

@@ -117,7 +117,7 @@ public class ArcherAttackState : CharWizardAttackState
 			if(m_Control.rvoController.SetTargetForDirectMove(targetpos))
 			{
 				m_Control.m_bDirectMove = true;
-				m_Control.ADO.Send((ushort)ZenriMex.eCSInfo.CSInfo_Command_Move, 0, 
+				m_Control.ADO.Send((ushort)ZenriMex.eActorSRFC.MoveToDirect, 0, 
 					m_Control.myTransform.position, targetpos);
 			}
 		}		

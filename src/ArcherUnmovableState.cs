@@ -152,6 +152,6 @@ public class ArcherUnmovableState : FSMArcherAttackState
             m_Control.m_ActionTarget = null;
 
         // Broadcast every free frame, even when the target has not changed.
-        m_Control.Send(JCPacket.Code.AutoModeChangeActorActionTarget, Target.Others, new object[] { (m_Control.m_ActionTarget != null) ? m_Control.m_ActionTarget.uid : 0 });
+        m_Control.Send((ushort)eActorSRFC.SetTarget, Target.Others, new object[] { (m_Control.m_ActionTarget != null) ? m_Control.m_ActionTarget.uid : 0 });
     }
 }

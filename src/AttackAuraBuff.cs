@@ -3,7 +3,6 @@ using ProtoData;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Smooth.Slinq;
 
 /// <summary>
 /// Every interval, the host deals fixed damage to living enemies within m_Range of the owner.
@@ -54,7 +53,7 @@ public class AttackAuraBuff : LengthBuf {
                             float CurDis = Vector3.Distance(m_MomActor.myTransform.position, CurActor.myTransform.position);
                             // The range is inclusive: a target exactly at m_Range is hit.
                             if (m_Range >= CurDis) {
-                                CurActor.Send(RCV_MSG.UPDATE_DAMAGE, Target.Me, m_MomActor.ADO.uid, UID, ID, m_Damage, (byte)m_Element, 0);
+                                CurActor.Send((ushort)eActorSRFC.AttackAuraDamage, Target.Me, m_MomActor.ADO.uid, UID, ID, m_Damage, (byte)m_Element, 0);
                             }
                         }
                     }

@@ -173,7 +173,7 @@ public class AttackCollider : MonoBehaviour
 				}
 				
 				if(m_Attacker.isMine)
-					m_Attacker.Send( MsgType.TS_ID_REQ_ATTACK, Target.Zone, LinkIDAry, LinkDmgAry, LinkCriAry, m_MotionID, LinkElement, LinkMonster_Killed );
+					m_Attacker.Send( (ushort)ZenriMex.eActorSRFC.PlayerAttack, Target.Zone, LinkIDAry, LinkDmgAry, LinkCriAry, m_MotionID, LinkElement, LinkMonster_Killed );
 			}
 		}
 		finally

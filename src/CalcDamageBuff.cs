@@ -4,7 +4,6 @@ using ZenriMex;
 using ProtoData;
 using UnityEngine;
 using System.Text;
-using Smooth.Slinq;
 
 /// <summary>
 /// Buff-on-buff: while active, lengthens each non-passive mesmerize buff added afterwards whose

@@ -22,7 +22,8 @@ public abstract class CameraActor {
 		m_camControl = m_camMgr.ControlCam;
 	}
 	
-	public abstract void Enter();
+	public virtual void Enter() {}
+	public virtual void Enter(object arg1, object arg2) { Enter(); }
 	public abstract void Update();
 	public abstract void Exit();
 }

@@ -26,7 +26,7 @@ public class CharAbnormality : CharacterState
 		param[0] = m_Control.myTransform.position;
 		param[2] = m_Control.NowHP;
 		
-		m_Control.ADO.Send((ushort)ArdorProtocol.CHAR_STATE_SYNC, Target.Server, (int)GetStateID(), param);
+		m_Control.ADO.Send((ushort)eActorSRFC.SyncState, Target.Server, (int)GetStateID(), param);
     }
 	
 	public override void ChaUserControlUpdate ()

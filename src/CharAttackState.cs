@@ -132,7 +132,7 @@ public class CharAttackState : CharacterState
         objs[0] = m_Control.myTransform.position;
         objs[1] = (m_Control.m_ActionTarget != null) ? m_Control.m_ActionTarget.uid : 0;
         objs[2] = m_Control.NowHP;
-        m_Control.ADO.Send(JCPacket.Code.ActorSync, Target.Others, new object[] { (int)GetStateID(), objs});
+        m_Control.ADO.Send((ushort)eActorSRFC.SyncState, Target.Others, new object[] { (int)GetStateID(), objs});
     }
 
     /// <summary>
@@ -315,7 +315,7 @@ public class CharAttackState : CharacterState
                 if (m_Control.rvoController.SetTargetForDirectMove(moveTarget) == true)
                 {
                     // The move is only sent to others when the direct move was accepted locally.
-                    m_Control.ADO.Send(JCPacket.Code.ActorMoveStart, Target.Others, new object[] {
+                    m_Control.ADO.Send((ushort)eActorSRFC.MoveToDirect, Target.Others, new object[] {
                                             m_Control.myTransform.position, 
                                             moveTarget });    
                 }
@@ -388,7 +388,7 @@ public class CharAttackState : CharacterState
 
             m_Control.PlayAnimationByName(m_Control.MakeAttackAnimName(m_MotionID, randNo), false);
 
-            m_Control.Send(JCPacket.Code.ActorPlayAnim, Target.Others,
+            m_Control.Send((ushort)eActorSRFC.PlayerAttackAnim, Target.Others,
                 new object[] { m_MotionID, randNo });
 
             m_bPlayedAnim = true;

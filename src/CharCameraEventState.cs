@@ -37,7 +37,7 @@ public class CharCameraEventState : CharacterState
     //-------------------------------------------------
     override public void SendStateSync()
     {
-        m_Control.ADO.Send((int)eRPCType.RPC_CHANGE_STATE, HTarget.Others, (int)GetStateID(), new object[] { m_Control.myTransform.position });
+        m_Control.ADO.Send((int)ZenriMex.eActorSRFC.SyncState, ZenriMex.Target.Others, (int)GetStateID(), new object[] { m_Control.myTransform.position });
     }
     //-------------------------------------------------
     override public void OnTargetReached()

@@ -33,14 +33,14 @@ public class CharConfusionState : CharMoveState
             SendStateSync();
             // The move is broadcast only when SetTargetPos reports that it accepted the target.
             if (m_Control.rvoController.SetTargetPos(m_MoveTargetPos))
-                m_Control.ADO.Send((int)eRPCType.RPC_MOVE_INIT, HTarget.Others, m_Control.myTransform.position, m_MoveTargetPos);
+                m_Control.ADO.Send((int)eActorSRFC.MoveTo, Target.Others, m_Control.myTransform.position, m_MoveTargetPos);
         }
     }
 
     //-------------------------------------------------
     override public void SendStateSync()
     {
-        m_Control.ADO.Send((int)eRPCType.RPC_CHANGE_STATE, HTarget.Others, (int)GetStateID(), new object[] { m_Control.myTransform.position });
+        m_Control.ADO.Send((int)eActorSRFC.SyncState, Target.Others, (int)GetStateID(), new object[] { m_Control.myTransform.position });
     }
     //-------------------------------------------------
     override public void OnDestroy(eActorStateID changingState)
@@ -60,7 +60,7 @@ public class CharConfusionState : CharMoveState
 
         SetRandomMoveTarget();
         if (m_Control.rvoController.SetTargetPos(m_MoveTargetPos))
-            m_Control.ADO.Send((int)eRPCType.RPC_MOVE_INIT, HTarget.Others, m_Control.myTransform.position, m_MoveTargetPos);
+            m_Control.ADO.Send((int)eActorSRFC.MoveTo, Target.Others, m_Control.myTransform.position, m_MoveTargetPos);
     }
 
     //-------------------------------------------------

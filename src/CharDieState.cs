@@ -53,7 +53,7 @@ public class CharDieState : CharacterState
             // remove it.
             if (m_Control.m_LiveSummon != null)
             {
-                m_Control.m_LiveSummon.Send((int)eRPCType.RPC_REQ_ACTOR_DESTORY_MY);
+                m_Control.m_LiveSummon.Send((int)eActorSRFC.Death);
             }
         }
 
@@ -68,7 +68,7 @@ public class CharDieState : CharacterState
     override public void SendStateSync()
     {
         // Unlike the other states, this also sends the gate teleport position and current HP.
-        m_Control.ADO.Send((int)eRPCType.RPC_CHANGE_STATE, HTarget.Others, (int)GetStateID(), new object[] { m_Control.myTransform.position, m_Control.TeleportPosOnGateState, m_Control.NowHP });
+        m_Control.ADO.Send((int)eActorSRFC.SyncState, Target.Others, (int)GetStateID(), new object[] { m_Control.myTransform.position, m_Control.TeleportPosOnGateState, m_Control.NowHP });
     }
     //-------------------------------------------------
     override public void ChaUserControlUpdate()

@@ -75,7 +75,7 @@ public class CharGateOnState : CharIdleState
 		param[1] = m_Control.TeleportPosOnGateState;
 		param[2] = m_Control.NowHP;
 		
-		m_Control.ADO.Send((ushort)ArdorProtocol.CHAR_STATE_SYNC, Target.Server, (int)GetStateID(), param);
+		m_Control.ADO.Send((ushort)eActorSRFC.SyncState, Target.Server, (int)GetStateID(), param);
 	}
 	
 	protected virtual IEnumerator DoGenDungeon()
@@ -104,7 +104,7 @@ public class CharGateOnState : CharIdleState
 		{
 			// Only the host tells the server about the summon, so the message is sent once.
 			if(ZenriMexMgr.IsHost == true)
-				m_Control.m_LiveSummon.Send((ushort)ArdorProtocol.SUMMONS_ONWER_ON_GATE, Target.Server);
+				m_Control.m_LiveSummon.Send((ushort)eActorSRFC.Death, Target.Server);
 		}
 	}
 	

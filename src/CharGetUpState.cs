@@ -31,7 +31,7 @@ public class CharGetUpState : CharacterState
 		param[0] = m_Control.myTransform.position;
 		param[1] = m_Control.NowHP;
 		
-		m_Control.Send((ushort)ArdorProtocol.CHAR_STATE_SYNC, Target.Server, (int)GetStateID(), param);
+		m_Control.Send((ushort)eActorSRFC.SyncState, Target.Server, (int)GetStateID(), param);
 	}
 
     public override void Update()

@@ -46,7 +46,7 @@ public class CharIdleState : CharacterState
         datas[0] = m_Control.myTransform.position;
         datas[1] = m_Control.NowHP;
 
-        m_Control.ADO.Send((ushort)ZenriMex.ProtocolStateChange.P2P_Actor_ChangeState,
+        m_Control.ADO.Send((ushort)ZenriMex.eActorSRFC.SyncState,
             (ZenriMex.Target)0, (int)GetStateID(), datas);
     }
 

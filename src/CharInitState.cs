@@ -7,12 +7,12 @@ using ZenriMex;
 /// </summary>
 public class CharInitState : CharIdleState {
 	
-	public override ActorState.eActorStateID GetStateID ()
+	public override eActorStateID GetStateID ()
 	{
 		return eActorStateID.CharInit;
 	}
 	
-	public override void InitState(ActorState.eActorStateID oldState)
+	public override void InitState(eActorStateID oldState)
 	{
 		if(m_Control.isMine)
 		{
@@ -72,7 +72,7 @@ public class CharInitState : CharIdleState {
 		}
 	}
 	
-	public override void OnDestroy (ActorState.eActorStateID changingState)
+	public override void OnDestroy (eActorStateID changingState)
 	{
 		if(m_Control.isMine)
 		{

@@ -142,7 +142,7 @@ public class CharKnockBackState : CharacterState
 		param[0] = m_Control.myTransform.position;
 		param[1] = m_Control.NowHP;
 		
-		m_Control.ADO.Send((ushort)ArdorProtocol.CHAR_STATE_SYNC, Target.Server, (int)GetStateID(), param);
+		m_Control.ADO.Send((ushort)eActorSRFC.SyncState, Target.Server, (int)GetStateID(), param);
 	}
 	
 	public void DoKnockBack(Actor Attacker, int hitType)
@@ -170,7 +170,7 @@ public class CharKnockBackState : CharacterState
 			{
 				m_Control.m_bDirectMove = true;
 				
-				m_Control.ADO.Send((ushort)ArdorProtocol.CHAR_DIRECT_MOVE_TO, Target.Server, 
+				m_Control.ADO.Send((ushort)eActorSRFC.MoveToDirect, Target.Server, 
 					m_Control.myTransform.position, 
 					m_MoveTargetPos);
 			}

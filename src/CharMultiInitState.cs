@@ -6,12 +6,12 @@ using ZenriMex;
 /// for all players.
 /// </summary>
 public class CharMultiInitState : CharIdleState {
-	public override ActorState.eActorStateID GetStateID ()
+	public override eActorStateID GetStateID ()
 	{
 		return eActorStateID.CharMultiInit;
 	}
 
-    public override void InitState(ActorState.eActorStateID oldState)
+    public override void InitState(eActorStateID oldState)
 	{
 		// Only the local human player generates the dungeon and reports; AI-controlled or remote
 		// characters skip it.
@@ -35,7 +35,7 @@ public class CharMultiInitState : CharIdleState {
 	{
 	}
 	
-	public override void OnDestroy (ActorState.eActorStateID changingState)
+	public override void OnDestroy (eActorStateID changingState)
 	{
 		if(UIStateMachine.StaticUIMachine.GameUI != null)
 			UIStateMachine.StaticUIMachine.GameUI.MultiWaitPopup(false);

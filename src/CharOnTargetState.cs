@@ -27,7 +27,7 @@ public class CharOnTargetState : CharMoveState
             // other players only when SetTargetPos accepts the new position.
             if (m_Control.rvoController.SetTargetPos(m_Control.m_ActionTarget.myTransform.position))
             {
-                m_Control.ADO.Send((ushort)ZenriMex.ProtocolActor.P2P_Change_Move,
+                m_Control.ADO.Send((ushort)ZenriMex.eActorSRFC.MoveTo,
                     (ZenriMex.Target)0, m_Control.myTransform.position, m_Control.m_ActionTarget.myTransform.position);
             }
         }
@@ -42,7 +42,7 @@ public class CharOnTargetState : CharMoveState
         datas[1] = (m_Control.m_ActionTarget != null) ? m_Control.m_ActionTarget.uid : 0;
         datas[2] = m_Control.NowHP;
 
-        m_Control.ADO.Send((ushort)ZenriMex.ProtocolStateChange.P2P_Actor_ChangeState,
+        m_Control.ADO.Send((ushort)ZenriMex.eActorSRFC.SyncState,
             (ZenriMex.Target)0, (int)GetStateID(), datas);
     }
 
@@ -103,7 +103,7 @@ public class CharOnTargetState : CharMoveState
 
                 if (m_Control.rvoController.SetTargetPos(m_Control.m_ActionTarget.myTransform.position))
                 {
-                    m_Control.ADO.Send((ushort)ZenriMex.ProtocolActor.P2P_Change_Move,
+                    m_Control.ADO.Send((ushort)ZenriMex.eActorSRFC.MoveTo,
                         (ZenriMex.Target)0, m_Control.myTransform.position, m_Control.m_ActionTarget.myTransform.position);
                 }
             }
@@ -261,7 +261,7 @@ public class CharOnTargetState : CharMoveState
 
                             if (m_Control.rvoController.SetTargetPos(m_MoveTargetPos))
                             {
-                                m_Control.Send((ushort)ZenriMex.ProtocolActor.P2P_Change_Move,
+                                m_Control.Send((ushort)ZenriMex.eActorSRFC.MoveTo,
                                     (ZenriMex.Target)0, m_Control.myTransform.position, m_MoveTargetPos);
                             }
                         }
@@ -279,7 +279,7 @@ public class CharOnTargetState : CharMoveState
 
                                 if (m_Control.rvoController.SetTargetPos(m_MoveTargetPos))
                                 {
-                                    m_Control.Send((ushort)ZenriMex.ProtocolActor.P2P_Change_Move,
+                                    m_Control.Send((ushort)ZenriMex.eActorSRFC.MoveTo,
                                         (ZenriMex.Target)0, m_Control.myTransform.position, m_MoveTargetPos);
                                 }
                             }
@@ -305,7 +305,7 @@ public class CharOnTargetState : CharMoveState
 
                             if (m_Control.rvoController.SetTargetPos(m_MoveTargetPos))
                             {
-                                m_Control.Send((ushort)ZenriMex.ProtocolActor.P2P_Change_Move,
+                                m_Control.Send((ushort)ZenriMex.eActorSRFC.MoveTo,
                                     (ZenriMex.Target)0, m_Control.myTransform.position, m_MoveTargetPos);
                             }
                         }
@@ -329,7 +329,7 @@ public class CharOnTargetState : CharMoveState
 
                             if (m_Control.rvoController.SetTargetPos(m_MoveTargetPos))
                             {
-                                m_Control.Send((ushort)ZenriMex.ProtocolActor.P2P_Change_Move,
+                                m_Control.Send((ushort)ZenriMex.eActorSRFC.MoveTo,
                                     (ZenriMex.Target)0, m_Control.myTransform.position, m_MoveTargetPos);
                             }
                         }

@@ -104,7 +104,7 @@ public class CharOwnSkillState : CharSkillReadyState
 		param[2] = m_Control.skillDir;
 		param[3] = m_bNeedTarget;
 		
-		m_Control.ADO.Send((ushort)ArdorProtocol.CHAR_STATE_SYNC, Target.Server, (int)GetStateID(), param);
+		m_Control.ADO.Send((ushort)eActorSRFC.SyncState, Target.Server, (int)GetStateID(), param);
 	}
 	
 	public override void ChaUserControlUpdate()

@@ -58,6 +58,6 @@ public class CharReconnectGateOnState : CharGateOnState
 		param[2] = m_Control.NowHP;
 		param[3] = m_Control.m_FloorPos;
 		
-		m_Control.ADO.Send((ushort)ArdorProtocol.CHAR_STATE_SYNC, Target.Server, (int)GetStateID(), param);
+		m_Control.ADO.Send((ushort)eActorSRFC.SyncState, Target.Server, (int)GetStateID(), param);
     }
 }

@@ -60,7 +60,7 @@ public class CharRedZoneState : CharMoveState
 
             if (m_Control.rvoController.SetTargetPos(targetPos))
             {
-                m_Control.ADO.Send((int)eRPCType.RPC_MOVE_INIT, HTarget.Others, m_Control.myTransform.position, targetPos);
+                m_Control.ADO.Send((int)eActorSRFC.MoveTo, Target.Others, m_Control.myTransform.position, targetPos);
             }
 
 
@@ -76,7 +76,7 @@ public class CharRedZoneState : CharMoveState
     //-------------------------------------------------
     override public void SendStateSync()
     {
-        m_Control.ADO.Send((int)eRPCType.RPC_CHANGE_STATE, HTarget.Others, (int)GetStateID(), new object[] { m_Control.myTransform.position });
+        m_Control.ADO.Send((int)eActorSRFC.SyncState, Target.Others, (int)GetStateID(), new object[] { m_Control.myTransform.position });
     }
     //-------------------------------------------------
     override public void OnTargetReached()

@@ -9,12 +9,12 @@ public class CharSkillIdleState : CharIdleState
 {
 	private float m_StartTime;
 	
-	public override ActorState.eActorStateID GetStateID ()
+	public override eActorStateID GetStateID ()
 	{
 		return eActorStateID.SkillIdle;
 	}
 	
-	public override void InitState(ActorState.eActorStateID oldState)
+	public override void InitState(eActorStateID oldState)
 	{
 		base.InitState(oldState);
 		m_StartTime = Time.time;

@@ -35,7 +35,7 @@ public class CharStunState : CharacterState
 		object[] param = new object[1];
 		param[0] = m_Control.myTransform.position;
 		
-		m_Control.ADO.Send((ushort)ArdorProtocol.CHAR_STATE_SYNC, Target.Server, (int)GetStateID(), param);
+		m_Control.ADO.Send((ushort)eActorSRFC.SyncState, Target.Server, (int)GetStateID(), param);
 	}
 	
     public override void Update()

@@ -57,7 +57,7 @@ public class CharSuckState : CharacterState
 		param[0] = m_Control.myTransform.position;
 		param[1] = m_addSpeed;
 		
-		m_Control.ADO.Send((ushort)ArdorProtocol.CHAR_STATE_SYNC, Target.Server, (int)GetStateID(), param);
+		m_Control.ADO.Send((ushort)eActorSRFC.SyncState, Target.Server, (int)GetStateID(), param);
 	}
 
     public override void Update()
@@ -140,7 +140,7 @@ public class CharSuckState : CharacterState
 			{
 				m_Control.m_bDirectMove = true;
 				
-				m_Control.ADO.Send((ushort)ArdorProtocol.CHAR_DIRECT_MOVE_TO, Target.Server, 
+				m_Control.ADO.Send((ushort)eActorSRFC.MoveToDirect, Target.Server, 
 					m_StartPos, 
 					m_TargetPos);
 			} else {

@@ -43,7 +43,7 @@ public class CharSummonSkillGenState : CharSkillReadyState
 		
 		if(m_Control.isMine && m_Control.m_LiveSummon != null)
 		{
-			m_Control.m_LiveSummon.Send((ushort)eCSInfo.CSInfo_Command_Back, (byte)0);
+			m_Control.m_LiveSummon.Send((ushort)eActorSRFC.Death, (byte)0);
 		}	
 		m_Control.m_LiveSummon = null;
 		
@@ -75,7 +75,7 @@ public class CharSummonSkillGenState : CharSkillReadyState
 		scripts[1] = m_SummonID;
 		scripts[2] = m_SummonSkillLevel;
 		scripts[3] = m_SummonIdx;
-		m_Control.ADO.Send((ushort)eCSInfo.CSInfo_Command_State, 0, (int)GetStateID(), scripts);
+		m_Control.ADO.Send((ushort)eActorSRFC.SyncState, 0, (int)GetStateID(), scripts);
 	}
 
 	// 스킬 초기화
@@ -137,7 +137,7 @@ public class CharSummonSkillGenState : CharSkillReadyState
 				{
 					m_Control.MySkillMgr.SetCoolTime(m_SummonIdx);
 										
-					m_Control.m_LiveSummon.Send((ushort)eCSInfo.CSInfo_Command_Sync, (byte)0);
+					m_Control.m_LiveSummon.Send((ushort)eActorSRFC.SummonGenEnd, (byte)0);
 					m_Control.ChangeState(eActorStateID.SkillIdle);
 				}
 			}
@@ -158,7 +158,7 @@ public class CharSummonSkillGenState : CharSkillReadyState
 		//환생하다가 실패하면
 		if (m_Control.isMine && m_Control.m_LiveSummon != null && !m_Control.m_LiveSummon.m_bEndGen)
 		{
-			m_Control.m_LiveSummon.Send((ushort)eCSInfo.CSInfo_Command_Back, (byte)0);
+			m_Control.m_LiveSummon.Send((ushort)eActorSRFC.Death, (byte)0);
 		}			
 
 		//환생

@@ -101,7 +101,7 @@ public class CharWizardAttackState : CharAttackState
                 if (m_Control.rvoController.SetTargetForDirectMove(newDirectMoveTarg) == true)
                 {
                     m_Control.m_bDirectMove = true;
-                    m_Control.ADO.Send(JCPacket.Code.ActorMoveStart, Target.Others, new object[] {
+                    m_Control.ADO.Send((ushort)eActorSRFC.MoveToDirect, Target.Others, new object[] {
                                         m_Control.myTransform.position, 
                                         newDirectMoveTarg });
                 }

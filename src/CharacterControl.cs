@@ -1381,10 +1381,10 @@ public class CharacterControl : Actor
         {
             CharacterControl.m_Warptime = Time.time;
 
-            if (ControlActor.CurStateID != Actor.eActorStateID.Die)
-                ControlActor.ChangeState(Actor.eActorStateID.GateOn);
+            if (ControlActor.CurStateID != eActorStateID.Die)
+                ControlActor.ChangeState(eActorStateID.GateOn);
             else
-                ControlActor.ChangeState(Actor.eActorStateID.DieGateOn);
+                ControlActor.ChangeState(eActorStateID.DieGateOn);
         }
 	}
 	#endregion
@@ -1646,7 +1646,7 @@ public class CharacterControl : Actor
         {
             List<ProtoData.PCPSKillProtoInfo> asd = ProtoData.PCPSkillProto.GetInfoList((byte)PcType);
 
-            ItemSlot[] itemSlots = null;
+            Item[] itemSlots = null;
             ZenriMex.SummonsDeck deck = null;
             List<ZenriMex.Gemstone> gemList = new List<ZenriMex.Gemstone>();
             Int16 Level;

@@ -30,7 +30,7 @@ public class CharacterState : ActorState {
 		get{ return m_Control.Dpad; }
 	}
 	
-	public override void InitState (ActorState.eActorStateID oldState)
+	public override void InitState (eActorStateID oldState)
 	{
 	}
 	
@@ -42,11 +42,11 @@ public class CharacterState : ActorState {
 	{
 	}
 	
-	public override void OnDestroy (ActorState.eActorStateID changingState)
+	public override void OnDestroy (eActorStateID changingState)
 	{
 	}
 	
-	public override ActorState.eActorStateID GetStateID ()
+	public override eActorStateID GetStateID ()
 	{
 		return eActorStateID.None;
 	}

@@ -53,7 +53,7 @@ public class FSMIdleState : NpcState
             npc.myTransform.position,
             npc.NowHP
         };
-        npc.ADO.Send((ushort)eArdorRpcFunctions.kStateSync, Target.AllClients, (int)GetStateID(), objs);
+        npc.ADO.Send((ushort)eActorSRFC.SyncState, Target.AllClients, (int)GetStateID(), objs);
     }
 
     /// <summary>
@@ -161,7 +161,7 @@ public class FSMNormalAttackState : NpcAttackState
             {
                 if (ZenriMexMgr.IsHost && npc.rvoController.SetTargetPos(npc.m_ActionTarget.myTransform.position))
                 {
-                    npc.ADO.Send((ushort)ZenriMex.eArdorRpcFunctions.kTargetPos, Target.AllClients, (object)npc.myTransform.position, (object)npc.m_ActionTarget.myTransform.position);
+                    npc.ADO.Send((ushort)ZenriMex.eActorSRFC.MoveTo, Target.AllClients, (object)npc.myTransform.position, (object)npc.m_ActionTarget.myTransform.position);
                 }
                 npc.PlayAnimation(eActorStateID.OnTarget);
             }
@@ -190,7 +190,7 @@ public class FSMNormalAttackState : NpcAttackState
             npc.NowHP,
             (npc.m_ActionTarget == null) ? 0U : npc.m_ActionTarget.uid
         };
-        npc.ADO.Send((ushort)ZenriMex.eArdorRpcFunctions.kStateSync, Target.AllClients, (int)GetStateID(), objs);
+        npc.ADO.Send((ushort)ZenriMex.eActorSRFC.SyncState, Target.AllClients, (int)GetStateID(), objs);
     }
 
     public override float Action()
@@ -210,7 +210,7 @@ public class FSMNormalAttackState : NpcAttackState
                         {
                             if (npc.rvoController.SetTargetPos(npc.m_ActionTarget.myTransform.position))
                             {
-                                npc.ADO.Send((ushort)ZenriMex.eArdorRpcFunctions.kTargetPos, Target.AllClients, (object)npc.myTransform.position, (object)npc.m_ActionTarget.myTransform.position);
+                                npc.ADO.Send((ushort)ZenriMex.eActorSRFC.MoveTo, Target.AllClients, (object)npc.myTransform.position, (object)npc.m_ActionTarget.myTransform.position);
                             }
 
                             // Restarting OnTarget only when the speed changes keeps the run clip
@@ -234,7 +234,7 @@ public class FSMNormalAttackState : NpcAttackState
 							int reflectDamage;
 
                             int Demage = npc.CalcDamage(npc.m_ActionTarget.DEF, out block, false, npc.Element, out reflectDamage, out isCritical);
-                            npc.ADO.Send((ushort)ZenriMex.eArdorRpcFunctions.kActorAttack, Target.AllClients, (uint)npc.m_ActionTarget.uid, (int)Demage, (int)reflectDamage);
+                            npc.ADO.Send((ushort)ZenriMex.eActorSRFC.NormalAttack, Target.AllClients, (uint)npc.m_ActionTarget.uid, (int)Demage, (int)reflectDamage);
                         }
                     }
                 }
@@ -355,7 +355,7 @@ public class NpcSkillReadyState : NpcState
             (npc.m_ActionTarget == null) ? 0U : npc.m_ActionTarget.uid,
             npc.bSkillNeedTarget
         };
-        npc.ADO.Send((ushort)ZenriMex.eArdorRpcFunctions.kStateSync, Target.AllClients, (int)GetStateID(), objs);
+        npc.ADO.Send((ushort)ZenriMex.eActorSRFC.SyncState, Target.AllClients, (int)GetStateID(), objs);
     }
 
     public override void InitState(eActorStateID oldState)
@@ -576,7 +576,7 @@ public class NpcSkillState : NpcState
             npc.skillDir,
             null
         };
-        npc.ADO.Send((ushort)ZenriMex.eArdorRpcFunctions.kStateSync, Target.AllClients, (int)GetStateID(), objs);
+        npc.ADO.Send((ushort)ZenriMex.eActorSRFC.SyncState, Target.AllClients, (int)GetStateID(), objs);
     }
 
     public override void InitState(eActorStateID oldState)
@@ -676,7 +676,7 @@ public class NpcSkillState : NpcState
             return;
         }
 
-        npc.Send((ushort)ZenriMex.eArdorRpcFunctions.kSkillUsed, Target.AllClients, npc.m_SkillSlotNo);
+        npc.Send((ushort)ZenriMex.eActorSRFC.MonsterUseSkill, Target.AllClients, npc.m_SkillSlotNo);
 
         if (ZenriMexMgr.gameOpenType != eGameOpenType.PVP)
         {
@@ -856,7 +856,7 @@ public class FSMSkillState : FSMNormalAttackState
             {
                 if (ZenriMexMgr.IsHost && npc.rvoController.SetTargetPos(npc.m_ActionTarget.myTransform.position))
                 {
-                    npc.ADO.Send((ushort)ZenriMex.eArdorRpcFunctions.kTargetPos, Target.AllClients, (object)npc.myTransform.position, (object)npc.m_ActionTarget.myTransform.position);
+                    npc.ADO.Send((ushort)ZenriMex.eActorSRFC.MoveTo, Target.AllClients, (object)npc.myTransform.position, (object)npc.m_ActionTarget.myTransform.position);
                 }
                 npc.PlayAnimation(eActorStateID.OnTarget);
             }
@@ -878,7 +878,7 @@ public class FSMSkillState : FSMNormalAttackState
             npc.m_SkillSlotNo,
             npc.m_SkillAniName
         };
-        npc.ADO.Send((ushort)ZenriMex.eArdorRpcFunctions.kStateSync, Target.AllClients, (int)GetStateID(), objs);
+        npc.ADO.Send((ushort)ZenriMex.eActorSRFC.SyncState, Target.AllClients, (int)GetStateID(), objs);
     }
 
     public override float Action()
@@ -900,7 +900,7 @@ public class FSMSkillState : FSMNormalAttackState
                     {
                         if (ZenriMexMgr.IsHost && npc.rvoController.SetTargetPos(npc.m_ActionTarget.myTransform.position))
                         {
-                            npc.ADO.Send((ushort)ZenriMex.eArdorRpcFunctions.kTargetPos, Target.AllClients, (object)npc.myTransform.position, (object)npc.m_ActionTarget.myTransform.position);
+                            npc.ADO.Send((ushort)ZenriMex.eActorSRFC.MoveTo, Target.AllClients, (object)npc.myTransform.position, (object)npc.m_ActionTarget.myTransform.position);
                         }
 
                         if (m_OldSpeed != npc.rvoController.Speed)
@@ -1033,7 +1033,7 @@ public class FSMRunAwayState : NpcState
         {
             npc.myTransform.position, m_MovePos
         };
-        npc.ADO.Send((ushort)ZenriMex.eArdorRpcFunctions.kStateSync, Target.AllClients, (int)GetStateID(), objs);
+        npc.ADO.Send((ushort)ZenriMex.eActorSRFC.SyncState, Target.AllClients, (int)GetStateID(), objs);
     }
 
     public override void OnDestroy(eActorStateID changingState)
@@ -1075,7 +1075,7 @@ public class FSMRunAwayState : NpcState
 
             if (ZenriMexMgr.IsHost && npc.rvoController.SetTargetPos(m_MovePos))
             {
-                npc.ADO.Send((ushort)ZenriMex.eArdorRpcFunctions.kTargetPos, Target.AllClients, (object)npc.myTransform.position, (object)m_MovePos);
+                npc.ADO.Send((ushort)ZenriMex.eActorSRFC.MoveTo, Target.AllClients, (object)npc.myTransform.position, (object)m_MovePos);
             }
         }
         SendStateSync();

@@ -45,7 +45,7 @@ public class FSMKeepDistanceState : NpcState
 		Params[2] = m_Distance;
 		Params[3] = m_MovingTime;
 		
-		npc.ADO.Send(ZenriMexwork.State,
+		npc.ADO.Send((ushort)eActorSRFC.SyncState,
 					 Target.Reliable,
 					 (int)GetStateID(),
 					 Params);	
@@ -78,7 +78,7 @@ public class FSMKeepDistanceState : NpcState
 			{
 				if(npc.rvoController.SetTargetPos(pos))
 				{	
-					npc.ADO.Send(ZenriMexwork.Position,
+					npc.ADO.Send((ushort)eActorSRFC.MoveTo,
 							 Target.Reliable,
 							 npc.myTransform.position,
 							 pos);
@@ -112,7 +112,7 @@ public class FSMKeepDistanceState : NpcState
 				{
 					if(npc.rvoController.SetTargetPos(pos))
 					{	
-						npc.ADO.Send(ZenriMexwork.Position,
+						npc.ADO.Send((ushort)eActorSRFC.MoveTo,
 								 Target.Reliable,
 								 npc.myTransform.position,
 								 pos);

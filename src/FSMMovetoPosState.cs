@@ -61,7 +61,7 @@ public class FSMMovetoPosState : NpcState
 		object[]	Params	= new object[1];
 		Params[0] = npc.myTransform.position;
 		
-		npc.ADO.Send(ZenriMexwork.State,
+		npc.ADO.Send((ushort)eActorSRFC.SyncState,
 					 Target.Reliable,
 					 (int)GetStateID(),
 					 Params);	
@@ -76,7 +76,7 @@ public class FSMMovetoPosState : NpcState
 		{
 			if(npc.rvoController.SetTargetPos(Pos))
 			{
-				npc.ADO.Send(ZenriMexwork.Position,
+				npc.ADO.Send((ushort)eActorSRFC.MoveTo,
 						 Target.Reliable,
 						 npc.myTransform.position,
 						 Pos);

@@ -73,7 +73,7 @@ public class FSMOnTargetState : CharOnTargetState
             {
                 if (m_Control.rvoController.SetTargetPos(m_Control.m_ActionTarget.myTransform.position))
                 {
-                    m_Control.ADO.Send((ushort)ZenriMex.ProtocolActor.P2P_Change_Move,
+                    m_Control.ADO.Send((ushort)ZenriMex.eActorSRFC.MoveTo,
                         (ZenriMex.Target)0, m_Control.myTransform.position, m_Control.m_ActionTarget.myTransform.position);
                 }
             }

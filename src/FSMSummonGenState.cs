@@ -45,7 +45,7 @@ public class FSMSummonGenState : CharSummonSkillGenState
 		// Any existing summon is recalled first, so only one live summon exists per character.
 		if(m_Control.isMine && m_Control.m_LiveSummon != null)
 		{
-			m_Control.m_LiveSummon.Send((ushort)eCSInfo.CSInfo_Command_Back, (byte)0);
+			m_Control.m_LiveSummon.Send((ushort)eActorSRFC.Death, (byte)0);
 		}	
 		m_Control.m_LiveSummon = null;
 		
@@ -87,7 +87,7 @@ public class FSMSummonGenState : CharSummonSkillGenState
 					EndSkill();
 					if(m_Control.isMine)
 					{																				
-						m_Control.m_LiveSummon.Send((ushort)eCSInfo.CSInfo_Command_Sync, (byte)0);
+						m_Control.m_LiveSummon.Send((ushort)eActorSRFC.SummonGenEnd, (byte)0);
 						
 						if(ZenriMexMgr.gameOpenType == eGameOpenType.PVP)
 							UIStateMachine.StaticUIMachine.GameUI_PVP.SetSummonSkill(m_Control.teamID, (byte)m_Control.PcType, m_SummonID);
@@ -132,7 +132,7 @@ public class FSMSummonGenState : CharSummonSkillGenState
 		// Leaving before the summon finished its appearance recalls it so it does not linger.
 		if (m_Control.isMine && m_Control.m_LiveSummon != null && !m_Control.m_LiveSummon.m_bEndGen)
 		{
-			m_Control.m_LiveSummon.Send((ushort)eCSInfo.CSInfo_Command_Back, (byte)0);
+			m_Control.m_LiveSummon.Send((ushort)eActorSRFC.Death, (byte)0);
 		}		
 
 		//환생

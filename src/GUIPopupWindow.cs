@@ -17,11 +17,11 @@ public class GUIPopupWindow : MonoBehaviour
     /// <summary>
     /// Slot table of 81 delegates for subclasses.
     /// </summary>
-    protected System.Delegate[] deleCall = new System.Delegate[81];
+    protected deleCallFunc[] deleCall = new deleCallFunc[81];
 
     protected delegate void deleCallFunc(object param1 = null, object param2 = null, object param3 = null);
 
-    protected void Awake()
+    protected virtual void Awake()
     {
         UIPlayTween tween = GetComponent<UIPlayTween>();
 
@@ -31,7 +31,7 @@ public class GUIPopupWindow : MonoBehaviour
         }
     }
 
-    protected void Start()
+    protected virtual void Start()
     {
         if (gameObject.name.Contains("(Clone)"))
         {

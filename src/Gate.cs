@@ -42,7 +42,7 @@ public class Gate : MonoBehaviour
             {
                 // Multiplayer: asks the party to move to the next floor, m_FloorPos + 1, cast to
                 // byte.
-                chaCon.Send((ushort)ARDOR_CS.SS_FloorGateOn, Target.PLAYER_PARTY, (byte)(chaCon.m_FloorPos + 1));
+                chaCon.Send((ushort)eActorSRFC.Warp, Target.PLAYER_PARTY, (byte)(chaCon.m_FloorPos + 1));
             }            
         }
         else

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using ZenriMex;
 using ProtoData;
-using HiveModule;
 /// <summary>
 /// Invite screen that lists players invited through the game network and shows the reward tiers
 /// earned by inviting.

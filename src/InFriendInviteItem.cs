@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Text;
 using ZenriMex;
-using HiveModule;
 /// <summary>
 /// One row of the invite list, showing a nickname, a downloaded icon and the invite button for its
 /// platform.
@@ -75,8 +74,8 @@ public class InFriendInviteItem : MonoBehaviour {
 		if(cPersistData.Instance.ExistFacebookInviteList( m_FaceBookInfo.facebookID ) )
 			return;
 		
-		HiveModule.C2SModule.Error error = null;
-		HiveModule.C2SModule.Parameter param = new HiveModule.C2SModule.Parameter();
+		C2SModule.Error error = null;
+		C2SModule.Parameter param = new C2SModule.Parameter();
 		param["facebookId"] = m_FaceBookInfo.facebookID;
 		param["invite"] = true;
 		param["message"] = "30분에 2천명! 힘있는 나인하츠를 설치하세요.";

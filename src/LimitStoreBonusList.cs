@@ -2,7 +2,6 @@ using System;
 using System.Text.RegularExpressions;
 using ZenriMex;
 using UnityEngine;
-using UnityEngine.UI;
 using ProtoData;
 
 /// <summary>

@@ -58,7 +58,7 @@ public class LiveSummonDieState : NpcState
 		object[]	Params	= new object[1];
 		Params[0] = npc.myTransform.position;
 		
-		npc.ADO.Send(ZenriMexwork.State,
+		npc.ADO.Send((ushort)eActorSRFC.SyncState,
 					 Target.Reliable,
 					 (int)GetStateID(),
 					 Params);	

@@ -49,7 +49,7 @@ public class LiveSummonFollowState : NpcState
 		object[]	Params	= new object[1];
 		Params[0] = npc.myTransform.position;
 		
-		npc.ADO.Send(ZenriMexwork.State,
+		npc.ADO.Send((ushort)eActorSRFC.SyncState,
 					 Target.Reliable,
 					 (int)GetStateID(),
 					 Params);	
@@ -83,7 +83,7 @@ public class LiveSummonFollowState : NpcState
 			
 			if(npc.rvoController.SetTargetPos(summon.m_Owner.myTransform.position))
 			{	
-				npc.Send(ZenriMexwork.Position,
+				npc.Send((ushort)eActorSRFC.MoveTo,
 						 Target.Reliable,
 						 npc.myTransform.position,
 						 summon.m_Owner.myTransform.position);

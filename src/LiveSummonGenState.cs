@@ -182,7 +182,7 @@ public class LiveSummonGenState : NpcState
 		object[]	Params	= new object[1];
 		Params[0] = npc.myTransform.position;
 		
-		npc.ADO.Send(ZenriMexwork.State,
+		npc.ADO.Send((ushort)eActorSRFC.SyncState,
 					 Target.Reliable,
 					 (int)GetStateID(),
 					 Params);	

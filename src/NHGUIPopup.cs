@@ -563,7 +563,7 @@ public class NHGUIPopup<Inheritor> : NHGUIWindow, IGUIPopup where Inheritor : NH
     /// This hides the base Awake, so the base one must still be called before the buttons are
     /// wired.
     /// </summary>
-    new protected void Awake()
+    new protected virtual void Awake()
     {
         base.Awake();
 

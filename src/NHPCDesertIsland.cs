@@ -156,7 +156,7 @@ public class NHPCDesertIsland : NHSingleton<NHPCDesertIsland>
 
 		switch ( actorSRFCID )
 		{
-		case eActorSRFC.SetMoveDIr:
+		case eActorSRFC.ChangeMoveDir:
 			{
 				Vector3	_lastPos	= _info.lastPos;
 

@@ -546,7 +546,7 @@ public class NHPopup_Option : NHGUIPopup<NHPopup_Option>
 	/// </summary>
 	IEnumerator HiveLogInFunc()
 	{
-		System.Action<string, ZenriMex.C2SModule.Parameter, ZenriMex.C2SModule.Error> output = (c2sMethodName, resArgs, error) =>
+		System.Action<string, C2SModule.Parameter, C2SModule.Error> output = (c2sMethodName, resArgs, error) =>
 		{
 			NHDebug.ShowCallstack = false;
 			foreach (var kv in resArgs)

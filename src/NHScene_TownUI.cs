@@ -213,7 +213,7 @@ public class NHScene_TownUI : NHMessageObject
             {
                 // Re-enters the normal town. The request stops waiting on either the matching
                 // reply or an error code and ignores all other packets.
-                NHAsyncServerCaller.Request(eMethodPacketID._C2S_EnterTown, ZenriMex.eTownType.Normal)
+                NHAsyncServerCaller.Request(C2SMethodPacketID._C2S_EnterTown, ZenriMex.eTownType.Normal)
                     .OnReceived((S2CMethodPacketID SRFCID, object parameters) => {
                         return SRFCID == S2CMethodPacketID._S2C_EnterTown ? eWait.Stop
                                  : SRFCID == S2CMethodPacketID._S2C_ErrCode ? eWait.Stop : eWait.Continue;
@@ -522,7 +522,7 @@ public class NHScene_TownUI : NHMessageObject
 			createPos = pos;
 		}
 
-        yield return NHAsyncServerCaller.Request( eMethodPacketID._C2S_CreateTownPlayerActor, createPos)
+        yield return NHAsyncServerCaller.Request( C2SMethodPacketID._C2S_CreateTownPlayerActor, createPos)
             .OnReceived( (S2CMethodPacketID SRFCID, object parameters) => {
                 switch (SRFCID) {
                     case S2CMethodPacketID._S2C_CreateTownPlayerActor:

@@ -101,7 +101,7 @@ public class NHWindow_Friend_Add : MonoBehaviour {
 
 		// Sends the typed ID as is. Waiting ends on an add-friend reply or on an error code tagged
 		// for this request; other packets keep the wait going.
-		NHNet.Request(S2CMethodPacketID.C2S_InviteFriend.ToString(), uiInput.value)
+		NHNet.Request("C2S_InviteFriend", uiInput.value)
 			.OnReceived((SRFCID, parameters) => {
 				if(SRFCID == S2CMethodPacketID._S2C_AddFriend) {
 					ReflashState(true);
@@ -109,7 +109,7 @@ public class NHWindow_Friend_Add : MonoBehaviour {
 					return NHNet.eWait.Stop;
 				} else if(SRFCID == S2CMethodPacketID._S2C_ErrCode) {
 					var _p = parameters as NHAsyncServerCaller.Params_S2C_ErrCode;
-					if(_p.C2SPacketID == (int)S2CMethodPacketID.C2S_InviteFriend) {
+					if(_p.C2SPacketID == (int)C2SMethodPacketID._C2S_InviteFriend) {
 						return NHNet.eWait.Stop;
 					}
 				}
@@ -126,7 +126,7 @@ public class NHWindow_Friend_Add : MonoBehaviour {
 
 		// Goes to the server only when the locally loaded recommendations are flagged for reload.
 		if(_friendlist.isReLoadRecommendFriend) {
-			NHNet.Request(S2CMethodPacketID.C2S_RecommendFriendList.ToString())
+			NHNet.Request("C2S_RecommendFriendList")
 				.OnReceived((SRFCID, parameters) => {
 					if(SRFCID == S2CMethodPacketID._S2C_RecommendFriend) {
 						ReflashState(true);

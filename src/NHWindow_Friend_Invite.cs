@@ -2,7 +2,6 @@ using ZenriMex;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Pathfinding.Ionic.Zlib;
 using UnityEngine;
 
 /// <summary>

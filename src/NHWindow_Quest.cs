@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using ZenriMex;
 
 public class NHWindow_Quest : NHGUIWindow {
 

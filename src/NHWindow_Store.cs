@@ -660,7 +660,7 @@ public class NHWindow_Store : NHGUIWindow
 		C2SModule.Parameter reqArg = new C2SModule.Parameter();
 
 		C2SModule.Error reqError = null;
-		C2SModule.Inapp.Restore(reqArg, ref reqError);
+		C2SModule.Inapp.Restore(reqArg, out reqError);
 	}
 
 	public override void Refresh ()

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using Json;
 using ZenriMex;
 
 public class NHWindow_Summon_Evoluation : MonoBehaviour {

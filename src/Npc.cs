@@ -190,7 +190,7 @@ public abstract class Npc : Actor
 		// Non-host clients ask the host for the current state as soon as they start.
 		if(!ZenriMexMgr.IsHost)
 		{
-			ADO.Send((ushort) eRmi.RequestSync, (Target) 0, new object[] { ZenriMexMgr.MyPlaerID });
+			ADO.Send((ushort) eActorSRFC.RequestSync, (Target) 0, new object[] { ZenriMexMgr.MyPlaerID });
 		}
 		
 		// Live summons do not start in Idle; their state is set elsewhere.
@@ -949,7 +949,7 @@ public abstract class Npc : Actor
 	/// -------------------------------------------------
 	/// 클라->서버의 리모트콜
 	//=================================================||
-	[SRFC((ushort)eRmi.RequestSync)]
+	[SRFC((ushort)eActorSRFC.RequestSync)]
 	protected void RequestSync(int givePlayerID)
 	{
 		if (ZenriMexMgr.IsHost)
@@ -960,7 +960,7 @@ public abstract class Npc : Actor
 
 	/// 서버->클라의 리모트콜
 	//=================================================||
-	[SRFC((ushort)eRmi.SyncState)]
+	[SRFC((ushort)eActorSRFC.SyncState)]
 	protected void SyncState(int StateID, object[] StateParam)
 	{
 		if (ZenriMexMgr.IsHost)
@@ -1093,7 +1093,7 @@ public abstract class Npc : Actor
 		}
 	}
 	
-	[SRFC((ushort)eRmi.MoveTarget)]
+	[SRFC((ushort)eActorSRFC.MoveTo)]
 	protected void MoveTarget(Vector3 CurPos, Vector3 Targetpos)
 	{
 		if (ZenriMexMgr.IsHost == false)
@@ -1103,7 +1103,7 @@ public abstract class Npc : Actor
 		}
 	}
 	
-	[SRFC((ushort)eRmi.MoveDirectTarget)]
+	[SRFC((ushort)eActorSRFC.MoveToDirect)]
 	protected void MoveDirectTarget(Vector3 CurPos, Vector3 Targetpos)
 	{
 		if(ZenriMexMgr.IsHost == false)
@@ -1113,7 +1113,7 @@ public abstract class Npc : Actor
 		}
 	}
 
-	[SRFC((ushort)eRmi.SkillAttack)]
+	[SRFC((ushort)eActorSRFC.SkillAttack)]
 	public override void SkillAttack(int SkillID, uint[] TargetIDs, int[] Damages, int SlotNo, bool bLastAttack, int[] ChangedDmgs, bool isCri)
 	{
 		base.SkillAttack(SkillID, TargetIDs, Damages, SlotNo, bLastAttack, ChangedDmgs, isCri);
@@ -1177,7 +1177,7 @@ public abstract class Npc : Actor
 		}
 	}
 
-	[SRFC((ushort)eRmi.UseMonsterSkill)]
+	[SRFC((ushort)eActorSRFC.MonsterUseSkill)]
 	public void MonsterUseSkill(int SlotNo)
 	{
 		MonsterSkill monSkill;
@@ -1191,7 +1191,7 @@ public abstract class Npc : Actor
 	
 	//=================================================||
 	/// + ProjectTileNormalAttack
-	[SRFC((ushort)eRmi.ProjecttileNormalAttack)]
+	[SRFC((ushort)eActorSRFC.ProjectileNormalAttack)]
 	protected void ProjecttileNormalAttack(uint Targetuid, int Damage, int ChangedDmg)
 	{
 		Actor pTarget = Actor.FIndActor(Targetuid);
@@ -1218,7 +1218,7 @@ public abstract class Npc : Actor
 		pObject.GetComponent<AbsorbEffect>().CreateAbsorb(this.gameObject, Foward, UIStateMachine.StaticUIMachine.GameUI.PvePortalHP.transform.position, Point);
 	}
 
-	[SRFC((ushort)eRmi.ActorDeath)]
+	[SRFC((ushort)eActorSRFC.Death)]
 	protected override void Death()
 	{
 		// Kill records are kept only for monsters, bosses, keeps and treasure boxes that were not
@@ -1266,7 +1266,7 @@ public abstract class Npc : Actor
 	}
 
 
-	[SRFC((ushort)eRmi.ChangeTarget)]
+	[SRFC((ushort)eActorSRFC.ChangeTarget)]
 	public void ChangeTarget(uint uid)
 	{
 		Actor ProvocationTgt = Actor.FIndActor(uid);
@@ -1285,7 +1285,7 @@ public abstract class Npc : Actor
 		}
 	}
 	
-	[SRFC((ushort)eRmi.SetTarget)]
+	[SRFC((ushort)eActorSRFC.SetTarget)]
 	public void SetTarget(uint uid)
 	{
 		if (!ZenriMexMgr.IsHost)

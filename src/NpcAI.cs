@@ -99,7 +99,7 @@ public class NpcAI : ADBehaviour
                         ++iIndex;
                     }
     
-                    Send((ushort)CommonPacketTypeEnum.SyncFSMValue, Target.All, objs);
+                    Send((ushort)eActorSRFC.SyncFSMValue, Target.All, objs);
                 }
             }
         }
@@ -270,7 +270,7 @@ public class NpcAI : ADBehaviour
         m_bStopAI = bStop;
     }
     
-    [SRFC((ushort)CommonPacketTypeEnum.SyncFSMValue)]
+    [SRFC((ushort)eActorSRFC.SyncFSMValue)]
     protected void SyncFSMValue(object[] objs)
     {
         if(!ZenriMexMgr.IsHost)

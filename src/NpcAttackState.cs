@@ -26,7 +26,7 @@ public class NpcAttackState : NpcState
     public override void SendStateSync()
     {
         // The payload is position, HP and target uid, with 0 when there is no target.
-        npc.ADO.Send((ushort)eSpecificMTD_Ardor.Actor_Sync_State, Target.All, new object[] { (int)eActorStateID.Attack, new object[] { npc.myTransform.position, npc.NowHP, (npc.m_ActionTarget != null) ? npc.m_ActionTarget.uid : 0 }});
+        npc.ADO.Send((ushort)eActorSRFC.SyncState, Target.All, new object[] { (int)eActorStateID.Attack, new object[] { npc.myTransform.position, npc.NowHP, (npc.m_ActionTarget != null) ? npc.m_ActionTarget.uid : 0 }});
     }
 
     public override void InitState(eActorStateID oldState)

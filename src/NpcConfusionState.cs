@@ -24,7 +24,7 @@ public class NpcConfusionState : NpcState
     {
         object[] objs = new object[1] { npc.myTransform.position };
 
-        npc.ADO.Send((ushort)ZenriMex.eArdorRpcFunctions.kStateSync, Target.AllClients, (int)eActorStateID.Confusion, objs);
+        npc.ADO.Send((ushort)ZenriMex.eActorSRFC.SyncState, Target.AllClients, (int)eActorStateID.Confusion, objs);
     }
 	
     /// <summary>
@@ -41,7 +41,7 @@ public class NpcConfusionState : NpcState
             SendStateSync();
             if (npc.rvoController.SetTargetPos(m_MovePos) == true)
             {
-                npc.ADO.Send((ushort)ZenriMex.eArdorRpcFunctions.kTargetPos, Target.AllClients, (object)npc.myTransform.position, (object)m_MovePos);
+                npc.ADO.Send((ushort)ZenriMex.eActorSRFC.MoveTo, Target.AllClients, (object)npc.myTransform.position, (object)m_MovePos);
             }
 
             if (npc.ai != null)
@@ -81,7 +81,7 @@ public class NpcConfusionState : NpcState
 
             if (npc.rvoController.SetTargetPos(m_MovePos) == true)
             {
-                npc.ADO.Send((ushort)ZenriMex.eArdorRpcFunctions.kTargetPos, Target.AllClients, (object)npc.myTransform.position, (object)m_MovePos);
+                npc.ADO.Send((ushort)ZenriMex.eActorSRFC.MoveTo, Target.AllClients, (object)npc.myTransform.position, (object)m_MovePos);
             }
         }
     }

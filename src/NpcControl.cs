@@ -274,7 +274,7 @@ public class NpcControl : Npc
                     bool bMissed = false;
                     int AttackElemnt = 0;
                     int Damage = CalcDamage(m_ActionTarget.DEF, out bCritical, false, m_ActionTarget.Element, out AttackElemnt, out bMissed);
-                    Send((ushort)ProtoIndexes.S_BATTLE_EVENT, Target.Select, m_ActionTarget.uid, Damage, AttackElemnt);
+                    Send((ushort)eActorSRFC.NormalAttack, Target.Select, m_ActionTarget.uid, Damage, AttackElemnt);
                 }
             }
         }
@@ -308,7 +308,7 @@ public class NpcControl : Npc
     /// This is the remote call for BATTLE_ATTACK. It applies damage only for close-range attackers
     /// in an attack state.
     /// </summary>
-    [ZenriMex.SRFC((ushort)ProtoIndexes.BATTLE_ATTACK)]
+    [ZenriMex.SRFC((ushort)eActorSRFC.NormalAttack)]
     private void NormalAttack(uint Targetuid, int Damage, int ChangedDmg)
     {
         NpcAttackState xAttackState = CurState as NpcAttackState;

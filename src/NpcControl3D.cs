@@ -252,7 +252,7 @@ public class NpcControl3D : Npc
                 int iElement = 0;
                 int iDamage = CalcDamage(m_ActionTarget.DEF, out bCritical, m_ActionTarget.actorType == eActorType.Boss, m_ActionTarget.Element, out iElement, out bLucky);
                 
-                Send((ushort)PacketTypeEnum.ActionAttack
+                Send((ushort)eActorSRFC.NormalAttack
                     , Target.All, new object[] { m_ActionTarget.uid , iDamage , iElement});
             }
         }

@@ -22,7 +22,7 @@ public class NpcDieState : NpcState
 
     public override void SendStateSync()
     {
-        npc.ADO.Send((ushort)eSpecificMTD_Ardor.Actor_Sync_State, Target.All, new object[] { (int)eActorStateID.Die, new object[] { npc.myTransform.position, npc.NowHP } });
+        npc.ADO.Send((ushort)eActorSRFC.SyncState, Target.All, new object[] { (int)eActorStateID.Die, new object[] { npc.myTransform.position, npc.NowHP } });
     }
 
     public override void InitState(eActorStateID oldState)
@@ -52,7 +52,7 @@ public class NpcDieState : NpcState
                     Npc npcActor = actorIter.Current as Npc;
                     if (npcActor != null)
                     {
-                        npcActor.Send((ushort)eSpecificMTD_Ardor.Mob_BossMobHold, Target.All, new object[] {});
+                        npcActor.Send((ushort)eActorSRFC.Death, Target.All, new object[] {});
                     }                        
                 }
             }
@@ -142,7 +142,7 @@ public class Npc2DDieState : NpcDieState
         Vector3 TargetPos = (Vector3)npc.myTransform.position + npc.m_DeadAttackDir*5;
         if (npc.rvoController.SetTargetForDirectMove((Vector3)TargetPos) == true)
         {
-            npc.ADO.Send((ushort)eSpecificMTD_Ardor.Actor_StartMoveToTarget, Target.All, new object[] { npc.myTransform.position, TargetPos });
+            npc.ADO.Send((ushort)eActorSRFC.MoveTo, Target.All, new object[] { npc.myTransform.position, TargetPos });
         }
     }
 

@@ -18,7 +18,7 @@ public class NpcHitState : NpcState
 
     public override void SendStateSync()
     {
-        npc.ADO.Send((ushort)eSpecificMTD_Ardor.Actor_Sync_State, Target.All, new object[] { (int)eActorStateID.Hit, new object[] { npc.myTransform.position } });
+        npc.ADO.Send((ushort)eActorSRFC.SyncState, Target.All, new object[] { (int)eActorStateID.Hit, new object[] { npc.myTransform.position } });
     }
 
     public override void InitState(eActorStateID oldState)

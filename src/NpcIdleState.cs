@@ -15,7 +15,7 @@ public class NpcIdleState : NpcState
 		values[0] = npc.myTransform.position;
 		values[1] = npc.NowHP;
 
-		npc.ADO.Send((ushort)PacketTypeEnum.ActorState, Target.All, new object[] { (int)eActorStateID.Idle, values });
+		npc.ADO.Send((ushort)eActorSRFC.SyncState, Target.All, new object[] { (int)eActorStateID.Idle, values });
 	}
 
 	public override void InitState(eActorStateID oldState)

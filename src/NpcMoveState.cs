@@ -12,7 +12,7 @@ public class NpcMoveState : NpcState
 		object[] values = new object[2];
 		values[0] = npc.myTransform.position; 
         
-		npc.ADO.Send((ushort)PacketTypeEnum.ActorState, Target.All, new object[] { (int)eActorStateID.Move, values });
+		npc.ADO.Send((ushort)eActorSRFC.SyncState, Target.All, new object[] { (int)eActorStateID.Move, values });
 	}
 
 	public override void InitState(eActorStateID oldState)
@@ -41,7 +41,7 @@ public class NpcMoveState : NpcState
 	    {
 	        // A move is sent to the other players only when the path target was accepted.
 	        if( npc.rvoController.SetTargetPos( npc.m_MoveTargetPos ) ==  true)
-				npc.Send((ushort)PacketTypeEnum.ActorMove, Target.All, new object[]{npc.myTransform.position, npc.m_MoveTargetPos});
+				npc.Send((ushort)eActorSRFC.MoveTo, Target.All, new object[]{npc.myTransform.position, npc.m_MoveTargetPos});
 	    }
 	    else
 	    {

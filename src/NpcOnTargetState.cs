@@ -14,7 +14,7 @@ public class NpcOnTargetState : NpcState
 		values[0] = npc.myTransform.position;
 		values[1] = npc.m_ActionTarget != null ? npc.m_ActionTarget.uid : 0U; ;
 
-		npc.ADO.Send((ushort)PacketTypeEnum.ActorState, Target.All, new object[] { (int)eActorStateID.OnTarget, values });
+		npc.ADO.Send((ushort)eActorSRFC.SyncState, Target.All, new object[] { (int)eActorStateID.OnTarget, values });
 	}
 
 	public override void InitState(eActorStateID oldState)
@@ -74,7 +74,7 @@ public class NpcOnTargetState : NpcState
                 }
                 
 		        if( npc.rvoController.SetTargetPos( npc.m_ActionTarget.myTransform.position ) ==  true)
-					npc.Send((ushort)PacketTypeEnum.ActorMove, Target.All, new object[]{npc.myTransform.position, npc.m_ActionTarget.myTransform.position});
+					npc.Send((ushort)eActorSRFC.MoveTo, Target.All, new object[]{npc.myTransform.position, npc.m_ActionTarget.myTransform.position});
 		    }
 		    else
 		    {

@@ -15,7 +15,7 @@ public class NpcReturnState : NpcState
 
     public override void SendStateSync()
     {
-        npc.ADO.Send((ushort)eSpecificMTD_Ardor.Actor_Sync_State, Target.All, new object[] { (int)eActorStateID.Return, new object[] { npc.myTransform.position } });
+        npc.ADO.Send((ushort)eActorSRFC.SyncState, Target.All, new object[] { (int)eActorStateID.Return, new object[] { npc.myTransform.position } });
     }
 
     /// <summary>
@@ -38,7 +38,7 @@ public class NpcReturnState : NpcState
                 // a move the host did not.
                 if (npc.rvoController.SetTargetPos((Vector3)npc.StartPos) == true)
                 {
-                    npc.ADO.Send((ushort)eSpecificMTD_Ardor.Actor_StartMoveToTarget, Target.All, new object[] { npc.myTransform.position, npc.StartPos });
+                    npc.ADO.Send((ushort)eActorSRFC.MoveTo, Target.All, new object[] { npc.myTransform.position, npc.StartPos });
                 }
             }
         }

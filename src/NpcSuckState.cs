@@ -33,7 +33,7 @@ public class NpcSuckState : NpcState
 
     public override void SendStateSync()
     {
-        npc.ADO.Send((ushort)eSpecificMTD_Ardor.Actor_Sync_State, Target.All, new object[] { (int)GetStateID(), new object[] { npc.myTransform.position, m_addSpeed } });
+        npc.ADO.Send((ushort)eActorSRFC.SyncState, Target.All, new object[] { (int)GetStateID(), new object[] { npc.myTransform.position, m_addSpeed } });
     }
 
     public override void InitState(eActorStateID oldState)
@@ -144,7 +144,7 @@ public class NpcSuckState : NpcState
             // stuck.
             if (npc.rvoController.SetTargetForDirectMove((Vector3)m_TargetPos) == true)
             {
-                npc.ADO.Send((ushort)eSpecificMTD_Ardor.Actor_StartMoveToDirectTarget, Target.All, new object[] { m_StartPos, m_TargetPos });
+                npc.ADO.Send((ushort)eActorSRFC.MoveToDirect, Target.All, new object[] { m_StartPos, m_TargetPos });
             }
             else
             {
@@ -278,7 +278,7 @@ public class NpcKnockBackState : NpcState
 
     public override void SendStateSync()
     {
-        npc.ADO.Send((ushort)eSpecificMTD_Ardor.Actor_Sync_State, Target.All, new object[] { (int)GetStateID(), new object[] { npc.myTransform.position, npc.m_KnockBackSpeed, m_Distance, m_AnimID, m_AttackerUid } });
+        npc.ADO.Send((ushort)eActorSRFC.SyncState, Target.All, new object[] { (int)GetStateID(), new object[] { npc.myTransform.position, npc.m_KnockBackSpeed, m_Distance, m_AnimID, m_AttackerUid } });
     }
 
     public override void InitState(eActorStateID oldState)
@@ -374,7 +374,7 @@ public class NpcKnockBackState : NpcState
 
             if (npc.rvoController.SetTargetForDirectMove((Vector3)TargetPos) == true)
             {
-                npc.ADO.Send((ushort)eSpecificMTD_Ardor.Actor_StartMoveToDirectTarget, Target.All, new object[] { npc.myTransform.position, TargetPos });
+                npc.ADO.Send((ushort)eActorSRFC.MoveToDirect, Target.All, new object[] { npc.myTransform.position, TargetPos });
             }
             else
             {
@@ -551,7 +551,7 @@ public class NpcKnockBackByNAState : NpcKnockBackState
 
     public override void SendStateSync()
     {
-        npc.ADO.Send((ushort)eSpecificMTD_Ardor.Actor_Sync_State, Target.All, new object[] { (int)GetStateID(), new object[] { npc.myTransform.position, npc.m_KnockBackSpeed, m_Distance, m_AttackMotionID, m_AttackerUid, m_TargetPos} });
+        npc.ADO.Send((ushort)eActorSRFC.SyncState, Target.All, new object[] { (int)GetStateID(), new object[] { npc.myTransform.position, npc.m_KnockBackSpeed, m_Distance, m_AttackMotionID, m_AttackerUid, m_TargetPos} });
     }
 
     public override void OnTargetReached()
@@ -601,7 +601,7 @@ public class NpcGetUpState : NpcState
 
     public override void SendStateSync()
     {
-        npc.ADO.Send((ushort)eSpecificMTD_Ardor.Actor_Sync_State, Target.All, new object[] { (int)GetStateID(), new object[] { npc.myTransform.position } });
+        npc.ADO.Send((ushort)eActorSRFC.SyncState, Target.All, new object[] { (int)GetStateID(), new object[] { npc.myTransform.position } });
     }
 
 	public override float Action()
@@ -665,7 +665,7 @@ public class NpcStunState : NpcState
 
     public override void SendStateSync()
     {
-        npc.ADO.Send((ushort)eSpecificMTD_Ardor.Actor_Sync_State, Target.All, new object[] { (int)GetStateID(), new object[] { npc.myTransform.position } });
+        npc.ADO.Send((ushort)eActorSRFC.SyncState, Target.All, new object[] { (int)GetStateID(), new object[] { npc.myTransform.position } });
     }
 
     public override void InitState(eActorStateID oldState)

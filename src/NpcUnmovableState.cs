@@ -46,7 +46,7 @@ public class NpcUnmovableState : NpcAttackState
 
     public override void SendStateSync()
     {
-        npc.ADO.Send((ushort)eSpecificMTD_Ardor.Actor_Sync_State, Target.All, new object[] { (int)GetStateID(), new object[] { npc.myTransform.position } });
+        npc.ADO.Send((ushort)eActorSRFC.SyncState, Target.All, new object[] { (int)GetStateID(), new object[] { npc.myTransform.position } });
     }
 
     public override float Action()
@@ -86,7 +86,7 @@ public class NpcUnmovableState : NpcAttackState
                     // applies the same number.
                     int HitDamage = npc.CalcDamage(npc.m_ActionTarget.DEF, out bCritical, false, npc.Element, out ChangedDmg, out bDodge);
 
-                    npc.ADO.Send((ushort)eSpecificMTD_Ardor.Mob_Move_Attack, Target.All, new object[] { npc.m_ActionTarget.uid, HitDamage, ChangedDmg});
+                    npc.ADO.Send((ushort)eActorSRFC.NormalAttack, Target.All, new object[] { npc.m_ActionTarget.uid, HitDamage, ChangedDmg});
                 }
             }
 		}
@@ -132,7 +132,7 @@ public class NpcUnmovableState : NpcAttackState
             npc.m_ActionTarget = null;
         }
 
-        npc.Send((ushort)eSpecificMTD_Ardor.Mob_TargetSync, Target.All, new object[] { (npc.m_ActionTarget != null) ? npc.m_ActionTarget.uid : 0 });
+        npc.Send((ushort)eActorSRFC.SetTarget, Target.All, new object[] { (npc.m_ActionTarget != null) ? npc.m_ActionTarget.uid : 0 });
     }
 
     public override void OnDestroy(eActorStateID changingState)

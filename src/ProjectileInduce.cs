@@ -96,7 +96,7 @@ public class ProjectileInduce : MonoBehaviour
                         // boss flag and element, then send it to the server.
                         int damage = m_Attacker.CalcDamage(m_Target.DEF, out bGuardCri, m_Target.actorType == eActorType.Boss, m_Target.Element, out attacktype, out bCri);
 
-                        m_Attacker.Send(PacketType.CS_ATTACK_TO_MONSTER, Target.Server, new object[] { m_Target.uid, damage, attacktype });
+                        m_Attacker.Send((ushort)eActorSRFC.ProjectileNormalAttack, Target.Server, new object[] { m_Target.uid, damage, attacktype });
                     }
                     else
                     {

@@ -179,7 +179,7 @@ public class ProjectileSingle : MonoBehaviour
             {
                 damages[0] = m_Attacker.CalcDamage(m_HitedActor.DEF, out Crysma[0], m_HitedActor.actorType == eActorType.Boss, m_HitedActor.Element, out attackType[0], out Cri[0]);
 
-                m_Attacker.Send(PacketType.CS_NORMAL_ATTACK, Target.Server, new object[] { targetUids, damages, Crysma, m_MotionID, attackType, Cri });
+                m_Attacker.Send((ushort)eActorSRFC.PlayerAttack, Target.Server, new object[] { targetUids, damages, Crysma, m_MotionID, attackType, Cri });
             }
         }
     }

@@ -299,7 +299,7 @@ public class PveMgr : MonoBehaviour
 			if (npc != null)
 			{
 				npc.ForceDestoryed = true;
-				npc.Send((ushort)ZenriMex.NetGlobal.RLT.Ack_DestroyObj, (byte)0);
+				npc.Send((ushort)ZenriMex.eActorSRFC.Death, (byte)0);
 			}
 		}
 

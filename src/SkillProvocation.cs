@@ -48,7 +48,7 @@ public class SkillProvocation : Skill
                     {
                         m_NowCount++;
                         actorList.Add(actor);
-                        actor.Send(((ushort)ProtocolID.Skill_Provocation), Target.DYNAMICCELL, attacker.uid);
+                        actor.Send(((ushort)eActorSRFC.ChangeTarget), Target.DYNAMICCELL, attacker.uid);
                     }
 
                 // m_NowCount is reset only in Init, so a second UpdateFrame on the same instance

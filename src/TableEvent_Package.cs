@@ -25,7 +25,7 @@ public class DataEvent_Package
 	/// </summary>
 	public string GetShopItemPrefabPath()
 	{
-		return JaltaNor.Fmt("{0}/{1}.prefab", TableData<TableResourcePath, DataResourcePath>.Instance.FindPathByID(eResourcePath.PACKAGESHOPITEM_PATH), PrefabName);
+		return NHCommonUtils.Fmt("{0}/{1}.prefab", TableData<TableResourcePath, DataResourcePath>.Instance.FindPathByID(eResourcePath.PACKAGESHOPITEM_PATH), PrefabName);
 	}
 }
 

@@ -163,6 +163,6 @@ public class WizardUnmovableState : FSMWizardAttackState
         else
             m_Control.m_ActionTarget = null;
 
-        m_Control.Send(JCPacket.Code.AutoModeChangeActorActionTarget, Target.Others, new object[] { (m_Control.m_ActionTarget != null) ? m_Control.m_ActionTarget.uid : 0 });
+        m_Control.Send((ushort)eActorSRFC.SetTarget, Target.Others, new object[] { (m_Control.m_ActionTarget != null) ? m_Control.m_ActionTarget.uid : 0 });
     }
 }

@@ -3,10 +3,31 @@ using System.Runtime.InteropServices;
 
 namespace ZenriMex
 {
+	/// <summary>
+	/// Who an object's call goes to. The callers name the same targets several ways; those are the
+	/// same values.
+	/// </summary>
 	public enum Target : byte
 	{
 		All = 0,
-		Host
+		Host,
+		// 보낸 쪽을 뺀 모두
+		Others,
+		// 보낸 쪽만
+		Me,
+
+		AllClients = All,
+		Broadcast = All,
+		Reliable = All,
+		Group = All,
+		PLAYER_PARTY = All,
+		Zone = All,
+		DYNAMICCELL = All,
+		Select = All,
+		Server = Host,
+		OTHERS = Others,
+		Other = Others,
+		SELF = Me,
 	}
 
 	/// <summary>
@@ -37,5 +58,16 @@ namespace ZenriMex
 		public Int64 m_TutorialSave;
 		public ulong m_MainSummonsOID;
 		public Int16 m_GemstoneInvenCnt;
+		public Int64 m_FreeGachaTimeTick;
+		public int m_FailSaveRate;
+		public Int64 m_CommonEventSave;
+		public Int64 m_CommonEventSaveTimeTick;
+		/// <summary>
+		/// One flag byte per tutorial. ByValArray needs exactly 15 elements to marshal.
+		/// </summary>
+		[MarshalAs(UnmanagedType.ByValArray, SizeConst=15)]
+		public byte[] TutorialAccept;
+		[MarshalAs(UnmanagedType.ByValArray, SizeConst=15)]
+		public byte[] TutorialComplete;
 	}
 }

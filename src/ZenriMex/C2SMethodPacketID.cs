@@ -230,6 +230,24 @@ namespace ZenriMex
         /// Last member; new requests appended after it leave existing codes unchanged.
         /// </summary>
         _C2S_RefreshDoc,
+
+        // Requests the callers make that had no code yet; appended so that no code above moves.
+        _C2S_GusetLogin,
+        _C2S_CreateCharacter,
+        _C2S_DeleteCharater,
+        _C2S_TownInfoListReq,
+        _C2S_ChangeTown,
+        _C2S_CreateGame,
+        _C2S_BuySummonsInven,
+        _C2S_OpenSoloTown,
+        _C2S_LeaveSoloTown,
+        _C2S_SendMail,
+        _C2S_DeleteMail,
+        _C2S_CreateANObjcet,
+        _C2S_CreateMonster,
+        _C2S_CreateMapObject,
+        _C2S_ActiveTriggerMonster,
+        _C2S_MonsterGenComplete,
     }
 
     /// <summary>

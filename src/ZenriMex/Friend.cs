@@ -110,7 +110,7 @@ namespace ZenriMex
             }
         }
 
-		public bool isPlayWith
+		public virtual bool isPlayWith
         {
 			get { 
                 // Play-with becomes available again 24 hours after the last one.
@@ -127,7 +127,7 @@ namespace ZenriMex
             get { return TimeSpan.TicksPerDay - (ServerTime.Now - m_SendFPointTime).Ticks; }
         }
         //하트 보내기 가능 시간
-        public System.Boolean isSendFPoint
+        public virtual System.Boolean isSendFPoint
         {
             get
             {
@@ -145,7 +145,7 @@ namespace ZenriMex
             m_bOnLine = bOnline;
         }
 
-        public void SetPlayWithTime(long UpdateTimeTikc)
+        public virtual void SetPlayWithTime(long UpdateTimeTikc)
         {
             m_PlayWithTime = new DateTime(UpdateTimeTikc);
         }

@@ -71,6 +71,18 @@ namespace ZenriMex
                     return br.ReadUInt64();
                 }
 
+                [PacketAttr(typeof(float))]
+                private static object ReadFloat(BinaryReader br)
+                {
+                    return br.ReadSingle();
+                }
+
+                [PacketAttr(typeof(double))]
+                private static object ReadDouble(BinaryReader br)
+                {
+                    return br.ReadDouble();
+                }
+
 
                 [PacketAttr(typeof(byte[]))]
                 private static object Readbytearray(BinaryReader br)

@@ -8,7 +8,7 @@ namespace ZenriMex
 	/// member shifts every later code, so the list has to stay in the sender's order, and new codes
 	/// go at the end.
 	/// </summary>
-	internal enum S2CMethodPacketID : ushort
+	public enum S2CMethodPacketID : ushort
     {
 		_S2C_ConnectInfo,
 		_S2C_LoginAck,
@@ -228,9 +228,31 @@ namespace ZenriMex
 		_S2C_GemstoneUnEquip,
 		_S2C_GemstoneSwap,
 		_S2C_OpenGemstoneSlot,
-		/// <summary>
-		/// Last member; a code added after it takes the next value without moving any existing one.
-		/// </summary>
 		_S2C_PVPGemstonInfos,
+
+		// Answers of the newer requests (town and in-game actors, bulk item and summon calls, the
+		// ten-item gacha), appended so that no code above moves.
+		_S2C_EnterTown,
+		_S2C_CreateTownPlayerActor,
+		_S2C_CreatePlayerActor,
+		_S2C_CreateAiPlayerActor,
+		_S2C_MonsterGenListAck,
+		_S2C_ActorUIDs,
+		_S2C_EndActorInfo,
+		_S2C_ActorDeathForce,
+		_S2C_InGameReconnect,
+		_S2C_ReserveCoopDG,
+		_S2C_CancelCoopDG,
+		_S2C_WeekSingleJoinComplete,
+		_S2C_ScenarioJoinComplete,
+		_S2C_PvPJoinComplete,
+		_S2C_SellSummonAll,
+		_S2C_SellItemAll,
+		_S2C_ReinforceItem,
+		_S2C_FusionItem,
+		_S2C_LevelUp,
+		_S2C_AutoEquip,
+		_S2C_CopyItemEquipPVEtoPVP,
+		_S2C_GachaItemTenResult,
     }
 }

@@ -41,7 +41,7 @@ namespace ZenriMex
             // User info is set before any character, summon or item is added.
             SetUserInfo(userinfo);
 
-            NHCharacterInfo cha;
+            CharacterInfo cha;
             cha.m_KindID = 1;
             cha.m_OID = 1;
             AddCharacter(cha);
@@ -101,7 +101,7 @@ namespace ZenriMex
             smInfo.m_Reinforce = 0;
             // The skill level is passed as SkillLv - 1, so a skill level of 1 converts from 0.
             smInfo.m_SkillUpPoint = TableData<TableSummonsSkillup, DataSummonsSkillup>.Instance.ConverToSkillPoint(SkillLv - 1);
-            AddSummons(smInfo, false);
+            AddSummons(smInfo);
         }
 
         /// <summary>

@@ -15,6 +15,11 @@ namespace ZenriMex
 
         bool m_bReadySend = false;
 
+        // The game the server has opened (0: none, the game runs locally) and the town the player is in.
+        int m_StageID = 0;
+        int m_PveModID = 0;
+        eTownType m_TownType = eTownType.None;
+
         private float m_LastRecvTime = Time.time;
 
         public ZenriMexMgr() { }
@@ -43,6 +48,11 @@ namespace ZenriMex
             {
                 return m_Instance == null ? (byte)0 : (m_Instance.m_AdorServer == null ? (byte)0 : m_Instance.m_AdorServer.MyPlayerID);
             }
+        }
+
+        public static byte MyPlayerID
+        {
+            get { return MyPlaerID; }
         }
 
         public static byte HostPlayerID
@@ -132,6 +142,28 @@ namespace ZenriMex
             {
                 return m_Instance == null ? new System.Random() : (m_Instance.m_AdorServer == null ? new System.Random() : m_Instance.m_AdorServer.MobGenRandom);
             }
+        }
+        public static int StageID
+        {
+            get { return m_Instance.m_StageID; }
+            set { m_Instance.m_StageID = value; }
+        }
+
+        public static int PveModID
+        {
+            get { return m_Instance.m_PveModID; }
+            set { m_Instance.m_PveModID = value; }
+        }
+
+        public static eTownType TownType
+        {
+            get { return m_Instance.m_TownType; }
+            set { m_Instance.m_TownType = value; }
+        }
+
+        public static ConState clientConState
+        {
+            get { return m_Instance.m_ClientCore.conState; }
         }
         #endregion ZenriMexMgr_Property
 

@@ -3,7 +3,6 @@ using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ZenriMex.PacketDispatcher.Client;
 
 namespace ZenriMex
 {
@@ -318,11 +317,11 @@ namespace ZenriMex
 
 					if(!m_bGuest)
 					{
-						aldelix.hive.unity.C2SModule.Parameter parameter = new aldelix.hive.unity.C2SModule.Parameter();
+						C2SModule.Parameter parameter = new C2SModule.Parameter();
 						parameter["vid"] = m_vid.ToString();
 						
-						aldelix.hive.unity.C2SModule.Error error;
-						if (!aldelix.hive.unity.C2SModule.Sns.User(parameter, out error))
+						C2SModule.Error error;
+						if (!C2SModule.Sns.User(parameter, out error))
 						{							
 							HiveModuleDelegate.Log(error);
 						}

@@ -58,6 +58,41 @@ namespace ZenriMex
         public long m_LoginTimeTick;
         public short m_PVEStageNo;
         public short m_PVEClearTime;
+
+        /// <summary>
+        /// A recommended player, not yet a friend: nothing played or sent yet.
+        /// </summary>
+        public BaseFriendInfo(RecommendFriendInfo info)
+        {
+            m_FriendOID = info.m_FriendOID;
+            m_State = 0;
+            m_Name = info.m_Name;
+            m_SummonsID = info.m_SummonsID;
+            m_SummonsExp = info.m_SummonsExp;
+            m_SummonsReinforce = info.m_SummonsReinforce;
+            m_SummonsSkillUp = info.m_SummonsSkillUp;
+            m_PlayWithTimeTick = 0;
+            m_SendFPointTimeTick = 0;
+            m_LoginTimeTick = info.m_LoginTimeTick;
+            m_PVEStageNo = 0;
+            m_PVEClearTime = 0;
+        }
+
+        public BaseFriendInfo(RecommendFriendSaveInfo info)
+        {
+            m_FriendOID = (ulong)info.m_FriendOID;
+            m_State = 0;
+            m_Name = info.m_Name;
+            m_SummonsID = info.m_SummonsID;
+            m_SummonsExp = info.m_SummonsExp;
+            m_SummonsReinforce = info.m_SummonsReinforce;
+            m_SummonsSkillUp = info.m_SummonsSkillUp;
+            m_PlayWithTimeTick = 0;
+            m_SendFPointTimeTick = 0;
+            m_LoginTimeTick = info.m_LoginTimeTick;
+            m_PVEStageNo = 0;
+            m_PVEClearTime = 0;
+        }
     }
 
     /// <summary>
@@ -301,13 +336,13 @@ namespace ZenriMex
 				/// <summary>
 				/// Optional arguments default to no team, costume 0 and creator 0.
 				/// </summary>
-				void C2S_CreateANObjcet(ZenriMexObjectType Type,bool persistent, Vector3 Pos, ushort GroupID,byte GenFloor, eTeamID teamID = eTeamID.ETI_NONE,int CoustumeID =0, uint CreatorUID = 0);
+				void C2S_CreateANObjcet(ZenriMexObjectType Type,bool persistent, Vector3 Pos, ushort GroupID,byte GenFloor, eTeamID teamID = eTeamID.None,int CoustumeID =0, uint CreatorUID = 0);
 
 				void C2S_CreateMonster(int MonsterID, Vector3 Pos , ushort GroupID, byte GenFloor, uint CreatorADObjID= 0);
 
-				void C2S_CreateMapObject(int MapOBJID, Vector3 Pos, byte GenFloor ,eTeamID teamID = eTeamID.ETI_NONE);
+				void C2S_CreateMapObject(int MapOBJID, Vector3 Pos, byte GenFloor ,eTeamID teamID = eTeamID.None);
 
-				void C2S_RegMapObjcet(uint uid, int MapOBJID, Vector3 Pos, byte GenFloor ,eTeamID teamID = eTeamID.ETI_NONE);
+				void C2S_RegMapObjcet(uint uid, int MapOBJID, Vector3 Pos, byte GenFloor ,eTeamID teamID = eTeamID.None);
 
 				void C2S_CreateTurret( Vector3 GenPos, uint CreatorUID, int skillID,int SlotNo , byte GenFloor);
 

@@ -1,6 +1,5 @@
 using Pathfinding;
 using Pathfinding.Util;
-using Pathfinding.Serialization;
 using UnityEngine;
 
 namespace Pathfinding.Util {

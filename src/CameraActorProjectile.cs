@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// Projectile camera: the camera keeps following the player while a projectile flies; the
+/// actor only turns control updates on.
+/// </summary>
+public class CameraActorProjectile : CameraActor
+{
+	public override void Enter()
+	{
+		m_bControlUpdate = true;
+	}
+
+	public override void Update()
+	{
+	}
+
+	public override void Exit()
+	{
+	}
+}

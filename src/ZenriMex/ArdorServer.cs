@@ -1,0 +1,996 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace ZenriMex
+{
+	/// <summary>
+	/// The client side of the game server: made by ZenriMexMgr.OnConnect when the socket is up, it
+	/// takes every message the server sends. Each S2C_ handler stores what arrives where the game
+	/// reads it (MyUser and its parts, the mode and ids ZenriMexMgr hands out, chat, the login
+	/// screen); then NHNet.Receive sees the same message, so the requests waiting on it find MyUser
+	/// already updated.
+	/// </summary>
+	public class ArdorServer : S2CMethodExecer
+	{
+		/// <summary>
+		/// The logged-in user. One per client, kept across reconnects; a new login replaces it.
+		/// </summary>
+		public static User MyUser = null;
+
+		/// <summary>
+		/// When the server greets a connection that had logged in before, the login is taken up
+		/// again with C2S_ReConnect. Turned off by whoever drops the connection on purpose.
+		/// </summary>
+		public static bool m_CanReconnectTry = false;
+
+		/// <summary>
+		/// Whether an S2C_ErrCode shows the common error popup; a screen that shows its own turns it
+		/// off while it waits.
+		/// </summary>
+		public static bool showServerErrorPopup = true;
+
+		/// <summary>
+		/// Called with the summons kind of each gacha result (the old gacha screen).
+		/// </summary>
+		public static Action<int> gachaCallback = null;
+
+		public ClientMode m_ModeID = ClientMode.Login;
+		public eGameOpenType gameOpenType = eGameOpenType.None;
+		public eGameDifficultyType gameDifType = eGameDifficultyType.Easy;
+
+		public byte MyPlayerID = 0;
+		public byte HostPlayerID = 0;
+		public bool isNewUser = false;
+		public short ActNo = 1;
+		public short LastScenarioActNo = 0;
+		public Team MyTeam = null;
+		public System.Random MobGenRandom = new System.Random();
+
+		/// <summary>
+		/// The address the server told to use (S2C_ConnectInfo); a reconnect goes there.
+		/// </summary>
+		public string realConnctIP = string.Empty;
+		public ushort realPort = 0;
+
+		ulong m_PcOID = 0;
+
+		public bool IsHost
+		{
+			get { return MyPlayerID == HostPlayerID; }
+		}
+
+		public static void ExitApplication()
+		{
+			Application.Quit();
+		}
+
+		/// <summary>
+		/// Runs the handler of the message, then hands the same message to NHNet from its start.
+		/// </summary>
+		public new void DoExecer(BinaryReader br)
+		{
+			long begin = br.BaseStream.Position;
+			UInt16 rfcID = (UInt16)Packet.Read(br, typeof(ushort));
+			br.BaseStream.Position = begin;
+
+			if (!DoExecerNewMessage((S2CMethodPacketID)rfcID, br))
+				base.DoExecer(br);
+
+			br.BaseStream.Position = begin;
+			NHNet.Receive(br);
+		}
+
+		/// <summary>
+		/// The messages S2CMethodExecer does not decode, and RankingUserInfo whose name it does not
+		/// read, are read through their NHAsyncServerCaller.Params_S2C_ class.
+		/// </summary>
+		bool DoExecerNewMessage(S2CMethodPacketID id, BinaryReader br)
+		{
+			switch (id)
+			{
+				case S2CMethodPacketID._S2C_EnterTown:
+				case S2CMethodPacketID._S2C_ScenarioJoinComplete:
+				case S2CMethodPacketID._S2C_WeekSingleJoinComplete:
+				case S2CMethodPacketID._S2C_PvPJoinComplete:
+				case S2CMethodPacketID._S2C_SellSummonAll:
+				case S2CMethodPacketID._S2C_SellItemAll:
+				case S2CMethodPacketID._S2C_ReinforceItem:
+				case S2CMethodPacketID._S2C_FusionItem:
+				case S2CMethodPacketID._S2C_LevelUp:
+				case S2CMethodPacketID._S2C_AutoEquip:
+				case S2CMethodPacketID._S2C_CopyItemEquipPVEtoPVP:
+				case S2CMethodPacketID._S2C_GachaItemTenResult:
+				case S2CMethodPacketID._S2C_RankingUserInfo:
+					break;
+				default:
+					return false;
+			}
+
+			Packet.Read(br, typeof(ushort));
+			object parameters = NHAsyncServerCaller.ParsingParameters(id, br);
+
+			switch (id)
+			{
+				case S2CMethodPacketID._S2C_EnterTown:
+					S2C_EnterTown((NHAsyncServerCaller.Params_S2C_EnterTown)parameters);
+					break;
+				case S2CMethodPacketID._S2C_ScenarioJoinComplete:
+					S2C_JoinComplete(eGameOpenType.ScenarioGame, ((NHAsyncServerCaller.Params_S2C_ScenarioJoinComplete)parameters).stageID);
+					break;
+				case S2CMethodPacketID._S2C_WeekSingleJoinComplete:
+					S2C_JoinComplete(eGameOpenType.Week, ((NHAsyncServerCaller.Params_S2C_WeekSingleJoinComplete)parameters).stateID);
+					break;
+				case S2CMethodPacketID._S2C_PvPJoinComplete:
+					S2C_JoinComplete(eGameOpenType.PVP, 0);
+					break;
+				case S2CMethodPacketID._S2C_SellSummonAll:
+					{
+						NHAsyncServerCaller.Params_S2C_SellSummonAll p = (NHAsyncServerCaller.Params_S2C_SellSummonAll)parameters;
+						for (int i = 0; i < p.SummonsOIDs.Length; i++)
+							MyUser.DelSummons(p.SummonsOIDs[i]);
+						MyUser.Gold = p.UpdateGold;
+					}
+					break;
+				case S2CMethodPacketID._S2C_SellItemAll:
+					{
+						NHAsyncServerCaller.Params_S2C_SellItemAll p = (NHAsyncServerCaller.Params_S2C_SellItemAll)parameters;
+						for (int i = 0; i < p.ItemOIDs.Length; i++)
+							MyUser.DelItem(p.ItemOIDs[i]);
+						MyUser.Gold = p.UpdateGold;
+					}
+					break;
+				case S2CMethodPacketID._S2C_ReinforceItem:
+					{
+						NHAsyncServerCaller.Params_S2C_ReinforceItem p = (NHAsyncServerCaller.Params_S2C_ReinforceItem)parameters;
+						MyUser.DelItem(p.SrcItemOID);
+						ReplaceItem(p.TargetItemOID, p.Info);
+						MyUser.Gold = p.UpdateGold;
+					}
+					break;
+				case S2CMethodPacketID._S2C_FusionItem:
+					{
+						NHAsyncServerCaller.Params_S2C_FusionItem p = (NHAsyncServerCaller.Params_S2C_FusionItem)parameters;
+						MyUser.DelItem(p.SrcItemOID);
+						MyUser.DelItem(p.TargetItemOID);
+						MyUser.ItemInven.AddItem(new Item(p.Info));
+						MyUser.Gold = p.UpdateGold;
+					}
+					break;
+				case S2CMethodPacketID._S2C_LevelUp:
+					{
+						NHAsyncServerCaller.Params_S2C_LevelUp p = (NHAsyncServerCaller.Params_S2C_LevelUp)parameters;
+						for (int i = 0; i < p.SrcSummonsOIDs.Length; i++)
+							MyUser.DelSummons(p.SrcSummonsOIDs[i]);
+						MyUser.SetSummonsLevel(p.TargetSummonsOID, p.Exp, p.Intimacy);
+						MyUser.Gold = p.UpdateGold;
+					}
+					break;
+				case S2CMethodPacketID._S2C_AutoEquip:
+					MyUser.InitItemEquip(((NHAsyncServerCaller.Params_S2C_AutoEquip)parameters).EquipInfos);
+					break;
+				case S2CMethodPacketID._S2C_CopyItemEquipPVEtoPVP:
+					MyUser.InitItemEquip(((NHAsyncServerCaller.Params_S2C_CopyItemEquipPVEtoPVP)parameters).EquipInfos);
+					break;
+				case S2CMethodPacketID._S2C_GachaItemTenResult:
+					MyUser.AddItem(((NHAsyncServerCaller.Params_S2C_GachaItemTenResult)parameters).Infos);
+					break;
+				case S2CMethodPacketID._S2C_RankingUserInfo:
+					{
+						NHAsyncServerCaller.Params_S2C_RankingUserInfo p = (NHAsyncServerCaller.Params_S2C_RankingUserInfo)parameters;
+						MyUser.pvpInfo.RankViewUserInfo(p.name, p.UserEXP, p.SInfos, p.IInfos);
+					}
+					break;
+			}
+			return true;
+		}
+
+		void ReplaceItem(ulong OID, ItemInfo Info)
+		{
+			Item old = MyUser.ItemInven.FindItem(OID);
+			if (old == null)
+				return;
+
+			MyUser.ItemInven.DelItem(OID);
+			MyUser.ItemInven.AddItem(new Item(Info));
+		}
+
+		/// <summary>
+		/// The player moves to the town p.TownType, through the "Loading" scene.
+		/// </summary>
+		void S2C_EnterTown(NHAsyncServerCaller.Params_S2C_EnterTown p)
+		{
+			ZenriMexMgr.TownType = p.TownType;
+			m_ModeID = ClientMode.InTown;
+			gameOpenType = eGameOpenType.None;
+			ZenriMexMgr.StageID = 0;
+
+			Application.LoadLevel("Loading");
+		}
+
+		void S2C_JoinComplete(eGameOpenType openType, int stageID)
+		{
+			m_ModeID = ClientMode.InGame;
+			gameOpenType = openType;
+			ZenriMexMgr.StageID = stageID;
+		}
+
+		#region ENGINE
+		/// <summary>
+		/// The server speaks first: from here on requests may be sent.
+		/// </summary>
+		public override void S2C_ConnectInfo(Byte[] key, Byte[] pIP, UInt16 port)
+		{
+			if (pIP != null && pIP.Length > 0)
+			{
+				realConnctIP = System.Text.Encoding.UTF8.GetString(pIP);
+				realPort = port;
+			}
+
+			ZenriMexMgr.SetReadySend();
+			NHNet.OnConnected();
+
+			ZenriMexMgrComponent.instance.StopCoroutine("SendPing");
+			ZenriMexMgrComponent.instance.StartCoroutine("SendPing");
+
+			if (m_CanReconnectTry && m_PcOID != 0 && MyUser != null)
+				ArdorServerCaller.Instance.C2S_ReConnect(m_PcOID, MyUser.UserOID);
+		}
+
+		public override void S2C_LoginAck(LoginResult Ret, UInt64 PcOID, UInt64 GuestUserOID)
+		{
+			if (Ret == LoginResult.Login_Success)
+			{
+				m_PcOID = PcOID;
+				m_CanReconnectTry = true;
+				isNewUser = false;
+
+				if (MyUser != null)
+					MyUser.Dispose();
+				MyUser = new User();
+			}
+
+			GameObject loginInput = GameObject.Find("LoginInput");
+			if (loginInput != null)
+			{
+				LgoinInput lgoinInput = loginInput.GetComponent<LgoinInput>();
+				if (lgoinInput != null)
+					lgoinInput.SetLoginResult(Ret);
+			}
+		}
+
+		public override void S2C_ReConnect(bool Success)
+		{
+			if (!Success)
+			{
+				m_PcOID = 0;
+				m_CanReconnectTry = false;
+			}
+		}
+
+		public override void S2C_NickNameReq()
+		{
+			isNewUser = true;
+			m_ModeID = ClientMode.CreateUser;
+		}
+
+		/// <summary>
+		/// The daily and weekly quest resets count from the server's clock, so they start over
+		/// with it.
+		/// </summary>
+		public override void S2C_ServerTime(Int64 TimeTick)
+		{
+			ServerTime.Init(TimeTick);
+
+			ZenriMexMgrComponent.instance.StopCoroutine("DoCheckDailyQuestRest");
+			ZenriMexMgrComponent.instance.StartCoroutine("DoCheckDailyQuestRest");
+			ZenriMexMgrComponent.instance.StopCoroutine("DoCheckWeekQuestReset");
+			ZenriMexMgrComponent.instance.StartCoroutine("DoCheckWeekQuestReset");
+		}
+
+		public override void S2C_HiveLogout()
+		{
+			m_PcOID = 0;
+			m_CanReconnectTry = false;
+		}
+
+		public override void S2C_SetuserInfo(UserInfo Info, String FBScopeID)
+		{
+			if (MyUser == null)
+				MyUser = new User();
+			MyUser.SetUserInfo(Info);
+		}
+		#endregion
+
+		#region DB_SAVE_DATA
+		public override void S2C_CreateCharacter(bool bSuccess, CharacterInfo Info)
+		{
+			if (bSuccess)
+				MyUser.AddCharacter(Info);
+		}
+
+		public override void S2C_DeleteCharacter(bool bSuccess, UInt64 OID)
+		{
+			if (bSuccess)
+				MyUser.DeleteCharater(OID);
+		}
+
+		public override void S2C_CharacterList(byte TotalCnt, CharacterInfo[] ChaList)
+		{
+			MyUser.AddCharacter(ChaList);
+		}
+
+		public override void S2C_SelectCharacter(UInt64 OID)
+		{
+			MyUser.SelectMainCharater(OID);
+		}
+
+		public override void S2C_ItemList(UInt16 TotalItemCnt, ItemInfo[] ItemList)
+		{
+			MyUser.AddItem(ItemList);
+		}
+
+		public override void S2C_SummonsList(UInt16 TotlaSummonsCnt, SummonsInfo[] SummonsArray)
+		{
+			MyUser.AddSummons(SummonsArray);
+		}
+
+		public override void S2C_DeckInfo(DeckInfo[] DecInfoArray)
+		{
+			MyUser.InitDeck(DecInfoArray);
+		}
+
+		public override void S2C_EquipSummons(UInt64 OID, UInt64 CharOID, Byte SlotNm, eDeckType DeckType)
+		{
+			MyUser.EquipSummons(OID, CharOID, SlotNm, DeckType);
+		}
+
+		public override void S2C_UnEquipSummons(UInt64 OID, UInt64 CharOID, Byte SlotNm, eDeckType DeckType)
+		{
+			MyUser.UnEquipSummons(OID, CharOID, SlotNm, DeckType);
+		}
+
+		public override void S2C_SwapSummons(UInt64 SrcOID, UInt64 DstOID, UInt64 CharOID, Byte SlotNm, eDeckType DeckType)
+		{
+			MyUser.SwapSummmons(SrcOID, DstOID, CharOID, SlotNm, DeckType);
+		}
+
+		public override void S2C_DelSummons(UInt64 OID, Int32 SellGold)
+		{
+			MyUser.SellSummons(OID, SellGold);
+		}
+
+		public override void S2C_UpdateSummonsInven(Int16 InvenCnt)
+		{
+			MyUser.BuySummonsInven(InvenCnt);
+		}
+
+		public override void S2C_AddSummmons(SummonsInfo Info)
+		{
+			MyUser.AddSummons(Info);
+		}
+
+		public override void S2C_SetSummonsLevel(UInt64[] OID, int[] Exp, int[] Intimacys)
+		{
+			for (int i = 0; i < OID.Length; i++)
+				MyUser.SetSummonsLevel(OID[i], Exp[i], Intimacys[i]);
+		}
+
+		public override void S2C_GachaResult(SummonsInfo Info, byte SummonMileage)
+		{
+			MyUser.AddSummons(Info);
+			MyUser.SetSummonMileage(SummonMileage);
+
+			if (gachaCallback != null)
+				gachaCallback(Info.m_KindID);
+		}
+
+		public override void S2C_GachaTenResult(SummonsInfo[] Infos)
+		{
+			MyUser.AddSummons(Infos);
+		}
+
+		public override void S2C_ReinforceSummons(UInt64 TargetSummonsOID, UInt64[] SrcSummonsOID, Int16 ReinforcePoint)
+		{
+			MyUser.ReinforceResultSummons(TargetSummonsOID, SrcSummonsOID, ReinforcePoint);
+		}
+
+		/// <summary>
+		/// Both summons are used up and Info is the summons they made.
+		/// </summary>
+		public override void S2C_FusionResult(SummonsInfo Info, UInt64 TargetSummonsOID, UInt64 SrcSummonsOID)
+		{
+			MyUser.DelSummons(TargetSummonsOID);
+			MyUser.DelSummons(SrcSummonsOID);
+			MyUser.AddSummons(Info);
+		}
+
+		public override void S2C_MaxReinforceSummons(UInt64 TargetSummonsOID, UInt64 SrcSummonsOID, byte MaxReinforce)
+		{
+			MyUser.MaxReinforceResultSummons(TargetSummonsOID, SrcSummonsOID, MaxReinforce);
+		}
+
+		public override void S2C_SkillUp(UInt64 TargetSummonsOID, UInt64[] SrcItemOID, Int16 SkillupPoint)
+		{
+			MyUser.SkillUp(TargetSummonsOID, SrcItemOID, SkillupPoint);
+		}
+
+		public override void S2C_GameReward(Int32 updatedGold, Int32 updatedExp, Int32 updateFPoint, Int32[] AddExps, Int32[] AddGolds,
+				UInt64[] SummonsOIDs, Int32[] Exps, Byte[] RewardTypes, Int32[] RewardVlus, Int16[] RewardCousnts, byte bCleard)
+		{
+			MyUser.SetCoins(updatedGold, MyUser.Cash, updateFPoint);
+			MyUser.SetExp(updatedExp);
+		}
+
+		/// <summary>
+		/// InTown right after the login screen loads the town: the "Loading" scene loads the town
+		/// level and its UI by this mode.
+		/// </summary>
+		public override void S2C_SetClientMode(ClientMode Mode)
+		{
+			ClientMode prevMode = m_ModeID;
+			m_ModeID = Mode;
+
+			if (Mode == ClientMode.InTown && (prevMode == ClientMode.Login || prevMode == ClientMode.CreateUser))
+				Application.LoadLevel("Loading");
+		}
+
+		public override void S2C_UpdateCoins(Int32 Gold, Int32 Cash, Int32 FPoint)
+		{
+			MyUser.SetCoins(Gold, Cash, FPoint);
+		}
+
+		public override void S2C_SellItem(UInt64 ItemOID, Int32 UpdateGold)
+		{
+			MyUser.DelItem(ItemOID);
+			MyUser.Gold = UpdateGold;
+		}
+
+		public override void S2C_AddItem(ItemInfo info)
+		{
+			MyUser.ItemInven.AddItem(new Item(info));
+		}
+
+		public override void S2C_ItemGachaResult(ItemInfo Info)
+		{
+			MyUser.ItemInven.AddItem(new Item(Info));
+		}
+
+		public override void S2C_ItemEquip(UInt64 ItemOID, UInt64 ChaOID, Byte SlotNo, eDeckType DeckType)
+		{
+			MyUser.EuqipItem(ItemOID, ChaOID, SlotNo, DeckType);
+		}
+
+		public override void S2C_ItemUnEquip(UInt64 ItemOID, UInt64 ChaOID, Byte SlotNo, eDeckType DeckType)
+		{
+			MyUser.UnEuqipItem(ItemOID, ChaOID, SlotNo, DeckType);
+		}
+
+		public override void S2C_RewardItem(ItemInfo Info)
+		{
+			MyUser.ItemInven.AddItem(new Item(Info));
+		}
+
+		public override void S2C_BuyStackItem(eCDGroup CDGroup, Int32 Count, Int32 UpdateGold, Int32 UpdateCash)
+		{
+			MyUser.Gold = UpdateGold;
+			MyUser.Cash = UpdateCash;
+		}
+
+		public override void S2C_UseStackItem(eStackItemType type, Int16 UpdatedCnt)
+		{
+			MyUser.stackItem.update(type, UpdatedCnt);
+		}
+
+		public override void S2C_SendStackInfo(StackInfo[] StackInfos)
+		{
+			MyUser.stackItem.init(StackInfos);
+		}
+
+		public override void S2C_SetInvenCount(Int16 Count)
+		{
+			MyUser.ItemInven.SetInvenCount(Count);
+		}
+
+		public override void S2C_UpdateMana(Int16 mana, Int16 ticket, Int64 RemianAddTicks)
+		{
+			MyUser.mana.CurMana = mana;
+			MyUser.mana.CurTicket = ticket;
+			MyUser.mana.SetRemainGenTick(RemianAddTicks);
+		}
+		#endregion
+
+		#region FRIEND
+		public override void S2C_FriendList(Byte TotalCnt, BaseFriendInfo[] Infos)
+		{
+			MyUser.friendlist.AddFrindList(Infos);
+		}
+
+		public override void S2C_SetOnLine(UInt64 FriendOID, Byte bOnLine)
+		{
+			MyUser.friendlist.SetOnline(FriendOID, bOnLine != 0);
+		}
+
+		public override void S2C_AddFriend(BaseFriendInfo Info)
+		{
+			MyUser.friendlist.AddFrined(Info);
+		}
+
+		public override void S2C_RemoveFriend(UInt64 FriendOID)
+		{
+			MyUser.friendlist.RemoveFriend(FriendOID);
+		}
+
+		public override void S2C_InvitedOK(UInt64 FriendOID)
+		{
+			MyUser.friendlist.InviteOK(FriendOID);
+		}
+
+		public override void S2C_SetSendFPointTime(UInt64 FriendOID, Int64 UpdateTimeTick)
+		{
+			Friend friend = MyUser.friendlist.GetFriend(FriendOID);
+			if (friend != null)
+				friend.SetSendFpointTime(UpdateTimeTick);
+		}
+
+		public override void S2C_SetLoginTime(UInt64 FriendOID, Int64 UpdateTimeTick)
+		{
+			Friend friend = MyUser.friendlist.GetFriend(FriendOID);
+			if (friend != null)
+				friend.SetLoginTime(UpdateTimeTick);
+		}
+
+		public override void S2C_RecommendFriend(RecommendFriendInfo[] Infos)
+		{
+			MyUser.friendlist.AddRecommendFriend(Infos);
+		}
+		#endregion
+
+		#region QUEST
+		public override void S2C_QuestList(Byte TotalCnt, QuestInfo[] Infos)
+		{
+			for (int i = 0; i < Infos.Length; i++)
+				MyUser.questMgr.AddQuest(Infos[i], true);
+		}
+
+		public override void S2C_MissionList(Byte TotalCnt, MissionInfo[] Infos)
+		{
+			for (int i = 0; i < Infos.Length; i++)
+				LinkMission(Infos[i]);
+		}
+
+		void LinkMission(MissionInfo Info)
+		{
+			Mission m = MissionFactory.Create(Info.m_OID, Info.m_MissionID, Info.m_DoneCount);
+			if (m != null)
+				MyUser.questMgr.LinkMission(Info.m_QuestOID, m);
+		}
+
+		public override void S2C_SubQuestDoneBit(byte[] Donebytes)
+		{
+			MyUser.questMgr.InitDoneSubQuest(Donebytes);
+		}
+
+		public override void S2C_AchievementsDoneBit(byte[] DoneBytes)
+		{
+			MyUser.questMgr.InitDoneAchievements(DoneBytes);
+		}
+
+		public override void S2C_DayQuestDoneBit(byte[] DoneBytes)
+		{
+			MyUser.questMgr.InitDoneDayQuest(DoneBytes);
+		}
+
+		public override void S2C_WeekQuestDonBit(byte[] DoneBytes)
+		{
+			MyUser.questMgr.InitDoneWeekQuest(DoneBytes);
+		}
+
+		public override void S2C_MissionDoneCount(UInt64 MissionOID, Int32 DoneCount)
+		{
+			MyUser.questMgr.SetMissionDoneCount(MissionOID, DoneCount);
+		}
+
+		public override void S2C_RecvQueset(QuestInfo Info, MissionInfo[] MissionInfos)
+		{
+			MyUser.questMgr.AddQuest(Info, true);
+			for (int i = 0; i < MissionInfos.Length; i++)
+				LinkMission(MissionInfos[i]);
+		}
+
+		public override void S2C_RecvQuestReward(UInt64 QuestOID, eRewardType rewardType, Int32 rewardVL, Int32 Count)
+		{
+			MyUser.questMgr.RecvReward(QuestOID);
+		}
+
+		public override void S2C_RestQuest(UInt64 QuestOID)
+		{
+			MyUser.questMgr.ResetQuest(QuestOID);
+		}
+
+		public override void S2C_AchievementsDBLoaded(QuestInfo Info, MissionInfo[] MissionInfos)
+		{
+			MyUser.questMgr.SetAchievementsDBLoaded(Info, MissionInfos);
+		}
+		#endregion
+
+		#region TEAM
+		public override void S2C_TeamInfo(Int16 ActNm, eGameOpenType type, string OwnerName)
+		{
+			MyTeam = new Team(ActNm, type, OwnerName);
+		}
+
+		public override void S2C_JoinTeam(Byte SlotNo, string Username, Int16 Lv, eCharacterKind CharKindID, Int32 CostumeID)
+		{
+			if (MyTeam != null)
+				MyTeam.JoinTeam(SlotNo, Username, Lv, CharKindID, CostumeID);
+		}
+
+		public override void S2C_LeaveTeam(string UserName)
+		{
+			if (MyTeam == null)
+				return;
+
+			if (MyUser != null && MyUser.Name == UserName)
+				MyTeam = null;
+			else
+				MyTeam.LeaveTeam(UserName);
+		}
+
+		public override void S2C_invitedUser(string Targetname, Byte SlotNo)
+		{
+			if (MyTeam != null)
+				MyTeam.InvitedUser(Targetname, SlotNo);
+		}
+
+		public override void S2C_InviteTeamCancle(string Targetnamee)
+		{
+			if (MyTeam != null)
+				MyTeam.InviteCancle(Targetnamee);
+		}
+
+		public override void S2C_SetTeamOwner(string OwnerName)
+		{
+			if (MyTeam != null)
+				MyTeam.SetOwner(OwnerName);
+		}
+		#endregion
+
+		/// <summary>
+		/// The error also reaches the waiting requests through NHNet; here it only shows the common
+		/// popup, unless a screen turned it off to show its own.
+		/// </summary>
+		public override void S2C_ErrCode(Int16 ErrCode)
+		{
+			if (showServerErrorPopup)
+				ErrPopUp.PopupOn(((ErrorCode)ErrCode).ToString());
+		}
+
+		public override void S2C_ClearedInfos(ClearedActInfo[] clearedInfos)
+		{
+			MyUser.clearedAct.InitCleardAct(clearedInfos);
+		}
+
+		public override void S2C_UpdateClearedAct(eGameOpenType gameType, Int16 ActNo, eGameDifficultyType diffType)
+		{
+			MyUser.clearedAct.UpdateClreadAct(gameType, ActNo, diffType);
+		}
+
+		#region MAIL & EVALUATE
+		public override void S2C_MailList(Int32 CategoryTotalCnt, eCategory category, Int32 pageNo, byte TotalCnt, MailInfo[] mails)
+		{
+			MyUser.PostMgr.AddPost(CategoryTotalCnt, category, pageNo, TotalCnt, mails);
+		}
+
+		public override void S2C_NewMail(eCategory category)
+		{
+			MyUser.PostMgr.NewMail(category);
+		}
+
+		public override void S2C_RecvMailOK(eCategory category, UInt64 mailID)
+		{
+			MyUser.PostMgr.RemovePost(category, mailID);
+		}
+
+		public override void S2C_EvaluateList(int dbTotalCount, byte pageNo, int kindID, byte TotalCnt, EvaluateInfo[] infos)
+		{
+			MyUser.Evaluation.SetEvaluate(kindID, pageNo, dbTotalCount, infos);
+		}
+		#endregion
+
+		public override void S2C_TutorialSave(Int64 saveData)
+		{
+			MyUser.tutorialSave.SetSavedata(saveData);
+		}
+
+		public override void S2C_UpdateExp(Int32 Exp)
+		{
+			MyUser.SetExp(Exp);
+		}
+
+		#region CHAT
+		public override void S2C_JoinedChatChannel(UInt16 ChannelID)
+		{
+			SingletonUtil<ChatMgr>.Instance.m_ChatChannel = ChannelID;
+		}
+
+		public override void S2C_ChannelChat(string ID, string Msg)
+		{
+			SingletonUtil<ChatMgr>.Instance.SetChatInChannel(ID, Msg);
+		}
+
+		public override void S2C_Whisper(string ID, string Msg)
+		{
+			SingletonUtil<ChatMgr>.Instance.SetChatInWhisper(ID, Msg);
+		}
+
+		public override void S2C_TakeMsg(string nickName, byte TakeType, eRewardType rType, Int32 ID)
+		{
+			SingletonUtil<ChatMgr>.Instance.SetChatInTakeMsg(nickName, TakeType, rType, ID);
+		}
+
+		public override void S2C_Chat(Byte PlayerID, String Name, String Chat)
+		{
+			SingletonUtil<ChatMgr>.Instance.SetChatInTown(Name, Chat);
+		}
+		#endregion
+
+		#region EVENT & NOTICE
+		public override void S2C_GuerillaDGOpen(Int32 ID, Int64 EndTime)
+		{
+			cPersistData.Instance.m_GurelliaEventInfo.ID = ID;
+			cPersistData.Instance.m_GurelliaEventInfo.EndTime = EndTime;
+		}
+
+		public override void S2C_GuerillaDGInfo(GuerillaDGInfo info)
+		{
+			cPersistData.Instance.m_GurelliaEventInfo.Info = info;
+		}
+
+		public override void S2C_EventList(EventInfo[] infos)
+		{
+			MyUser.evnetList.AddEventList(infos);
+		}
+
+		public override void S2C_TSEventBegin(Int32 EventId, Byte CompleteNo, Int16 EventTime)
+		{
+			MyUser.evnetList.SetNowTSEevnt(EventId, CompleteNo, EventTime);
+		}
+
+		public override void S2C_Notice(Byte count, NoticeInfo[] infos)
+		{
+			for (int i = 0; i < infos.Length; i++)
+				cMassageManager.Instance.SetNotice(infos[i]);
+		}
+
+		public override void S2C_DeleteNotice(Int64 GroupNo, Int32 id)
+		{
+			cMassageManager.Instance.DeleteNotice(GroupNo, id);
+		}
+		#endregion
+
+		#region ROOM
+		/// <summary>
+		/// The server has opened the game: its level is loaded through the "Loading" scene, with
+		/// the in-game UI of this mode.
+		/// </summary>
+		public override void S2C_RoomInfo(UInt16 RoomID, String LevelName, Byte HostPlayerID, Byte[] DungeonIDs, Byte[] GenIDs, Int16 ActNo, eGameOpenType OpenType, eGameDifficultyType diffType)
+		{
+			this.HostPlayerID = HostPlayerID;
+			this.ActNo = ActNo;
+			gameOpenType = OpenType;
+			gameDifType = diffType;
+			ZenriMexMgr.StageID = ActNo;
+			if (OpenType == eGameOpenType.ScenarioGame)
+				LastScenarioActNo = ActNo;
+			m_ModeID = ClientMode.InGame;
+
+			LoadLevel.loadingLveelNmae = LevelName;
+			Application.LoadLevel("Loading");
+		}
+
+		public override void S2C_SetHost(Byte HostPlayerID)
+		{
+			this.HostPlayerID = HostPlayerID;
+		}
+
+		public override void S2C_RoomMyPcInfo(Byte PlayerID, String PlayerName, Byte TogleItem)
+		{
+			MyPlayerID = PlayerID;
+			ADObject.SetOwnerID(PlayerID);
+			MyUser.SetTogleItem(TogleItem);
+		}
+
+		public override void S2C_ForwardPacket(UInt32 ObjID, UInt16 rfcID, object[] objs)
+		{
+			ADObject obj = ADObject.FindADObjcet(ObjID);
+			if (obj != null)
+				obj.Execute(rfcID, objs);
+		}
+
+		public override void S2C_DestroyANObject(UInt32 ANObjectID)
+		{
+			ADObject obj = ADObject.FindADObjcet(ANObjectID);
+			if (obj != null)
+				UnityEngine.Object.Destroy(obj.gameObject);
+		}
+		#endregion
+
+		#region PVE & PVP
+		public override void S2C_PVERanking(Int64 ranktick, Int32 pageNo, bool IsCurrWeek, PVERankingInfo[] rankingList)
+		{
+			if (IsCurrWeek)
+				MyUser.PVEInfo.SetCurRanking(ranktick, pageNo, rankingList);
+			else
+				MyUser.PVEInfo.SetRanking(ranktick, pageNo, rankingList);
+		}
+
+		public override void S2C_PVEMyRanking(Int32 WeekNo, bool CanRecvReward, int myPageNo, PVERankingInfo prevInfo,
+				PVERankingInfo info, Int32 totalUser, Int32 PrevTotalUser, Int64 CurrWeekEndTick)
+		{
+			MyUser.PVEInfo.SetMyInfo(WeekNo, CanRecvReward, myPageNo, prevInfo, info, totalUser, PrevTotalUser, CurrWeekEndTick);
+		}
+
+		public override void S2C_PVPRanking(Int64 ranktick, ePVPLeagueType LeagueType, Int32 pageNo, bool IsCurrWeek, PVPRankingInfo[] rankingList)
+		{
+			if (IsCurrWeek)
+				MyUser.pvpInfo.PVPCurRankInfo(ranktick, LeagueType, pageNo, rankingList);
+			else
+				MyUser.pvpInfo.PVPRankInfo(ranktick, LeagueType, pageNo, rankingList);
+		}
+
+		public override void S2C_PVPMyRanking(ePVPLeagueType LeagueType, ePVPLeagueType PrevLeagueType, Int32 WeekNo, bool CanRecvReward, int myPageNo, PVPRankingInfo prevInfo,
+				PVPRankingInfo info, Int32 totalUser, Int32 PrevTotalUser)
+		{
+			MyUser.pvpInfo.PVPMyRankInfo(LeagueType, PrevLeagueType, WeekNo, CanRecvReward, myPageNo, prevInfo, info, totalUser, PrevTotalUser);
+		}
+
+		public override void S2C_UpdateMyPVPInfo(PVPMyInfo myInfo)
+		{
+			MyUser.pvpInfo.UpdateMyPVPInfo(myInfo);
+		}
+
+		public override void S2C_RefreshPVPUser(DateTime time, PVPBaseUserInfo[] infos)
+		{
+			MyUser.pvpInfo.RefreshTargetUser(time, infos);
+		}
+
+		public override void S2C_PVPUpdateRanking(int TotalCnt, int Rank)
+		{
+			MyUser.pvpInfo.UpdateRanking(TotalCnt, Rank);
+		}
+
+		public override void S2C_PVPTargetUserInfo(UInt64 userOID, PVPSummonsInfo[] SInfos, PVPItemInfo[] IInfos)
+		{
+			MyUser.pvpInfo.AddPVPTargetUserInofo(userOID, SInfos, IInfos);
+		}
+
+		public override void S2C_PVPResult(bool bWin, Int32 udpatedFpoint, UInt64 targetUserOID, Int16 scoreVar)
+		{
+			MyUser.FPoint = udpatedFpoint;
+			MyUser.pvpInfo.UpdateBaseUserinfo(targetUserOID, bWin, scoreVar);
+		}
+
+		public override void S2C_PVPDefenseHistroy(PVPBaseUserInfo[] Infos)
+		{
+			MyUser.pvpInfo.AddDefenseHistory(Infos);
+		}
+
+		public override void S2C_CopyDeckPVEtoPVP(DeckInfo[] deckInfos, ItemEquipInfo[] itemEquipInfos)
+		{
+			MyUser.CopyedPVPDeck(deckInfos, itemEquipInfos);
+		}
+
+		public override void S2C_ItemEquipInfo(ItemEquipInfo[] EquipInfos)
+		{
+			MyUser.InitItemEquip(EquipInfos);
+		}
+
+		public override void S2C_PVEGameReward(Int32 updatedExp, Int32[] AddExps,
+				UInt64[] SummonsOIDs, Int32[] Exps, Byte[] RewardTypes, Int32[] RewardVlus,
+				Int16[] RewardCounts, byte bCleard, Int32 PrevRanking, Int32 CurrRanking, int ClearTime)
+		{
+			MyUser.SetExp(updatedExp);
+		}
+
+		public override void S2C_SetMainSummons(UInt64 summonsOID)
+		{
+			MyUser.SetMainSummonsOID(summonsOID);
+		}
+
+		public override void S2C_PVPLeagueInfo(ePVPLeagueType leagueType, Int64 EndTick)
+		{
+			MyUser.pvpInfo.UpdateLeagueTick(EndTick);
+		}
+
+		public override void S2C_PVPGemstonInfos(UInt64 TargetUserOID, PVPGemstoneInfo[] Infos)
+		{
+			MyUser.pvpInfo.AddPVPGemstoneInfo(TargetUserOID, Infos);
+		}
+		#endregion
+
+		#region SAVE DATA
+		public override void S2C_InitMultiDGRewardSave(MultiDGRewardSaveInfo[] Infos)
+		{
+			MyUser.multiDGRewardSave.InitSave(Infos);
+		}
+
+		public override void S2C_updateMultiDGRewardSave(MultiDGRewardSaveInfo Info)
+		{
+			MyUser.multiDGRewardSave.UpdateRewarSave(Info.m_WeekNo, Info.m_MultiSW, Info.m_ActNo, Info.m_RewadedTick);
+		}
+
+		public override void S2C_ExpireItem(UInt64 ItemOID)
+		{
+			MyUser.DelItem(ItemOID);
+		}
+
+		public override void S2C_IntimacyReward(UInt64[] SummonsOID, Int32 AddedCash, Int32 UpdateCash)
+		{
+			MyUser.SummonInven.IntimacyRewarded(SummonsOID);
+			MyUser.Cash = UpdateCash;
+		}
+
+		public override void S2C_InitSummonsCapture(byte[] captureBytes, byte[] intimacyBYtes)
+		{
+			MyUser.SummonInven.InitCaptureBit(captureBytes, intimacyBYtes);
+		}
+		#endregion
+
+		#region GEMSTONE
+		public override void S2C_GemstoneList(Int16 TotalCnt, GemstoneInfo[] Infos)
+		{
+			MyUser.gemstoneInven.AddGemstones(Infos);
+		}
+
+		public override void S2C_GemstoneEquipList(GemstoneEquipInfo[] Infos)
+		{
+			MyUser.InitGemstoneEquip(Infos);
+		}
+
+		public override void S2C_GemstoneMakeResult(GemstoneInfo[] Infos, UInt64[] UsedItemOID, Int32 UpdatedGold)
+		{
+			for (int i = 0; i < UsedItemOID.Length; i++)
+				MyUser.DelItem(UsedItemOID[i]);
+			MyUser.gemstoneInven.AddGemstones(Infos);
+			MyUser.Gold = UpdatedGold;
+		}
+
+		public override void S2C_AddGemstone(GemstoneInfo info)
+		{
+			MyUser.gemstoneInven.AddGemstones(new GemstoneInfo[] { info });
+		}
+
+		public override void S2C_GemstoneFusionResult(UInt64 TargetOID, UInt64 SrcOID, Byte UpdateGrade, Int32 UpdateGold)
+		{
+			MyUser.GemstoneFusionRet(TargetOID, SrcOID, UpdateGrade);
+			MyUser.Gold = UpdateGold;
+		}
+
+		public override void S2C_GemstoneEquip(UInt64 SummonsOID, Byte SlotNo, UInt64 GemstoneOID)
+		{
+			MyUser.EquipGemstone(SummonsOID, SlotNo, GemstoneOID);
+		}
+
+		public override void S2C_GemstoneUnEquip(UInt64 GemstoneOID, Int32 UpdateGold)
+		{
+			MyUser.UnEquipGemstone(GemstoneOID);
+			MyUser.Gold = UpdateGold;
+		}
+
+		public override void S2C_GemstoneSwap(UInt64 EquipGemOID, UInt64 UnEquipGemOID, UInt64 SummonsOID, Byte SlotNo)
+		{
+			MyUser.UnEquipGemstone(UnEquipGemOID);
+			MyUser.EquipGemstone(SummonsOID, SlotNo, EquipGemOID);
+		}
+
+		public override void S2C_OpenGemstoneSlot(UInt64 SummonsOID, Byte GemSlotBit, Int32 UpdateCash)
+		{
+			Summons s = MyUser.SummonInven.FindSummons(SummonsOID);
+			if (s != null)
+				s.SetGemSlotBit(GemSlotBit);
+			MyUser.Cash = UpdateCash;
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,5 @@
+public enum eBossBTLType
+{
+	Easy = 0,
+	Hard,
+}

@@ -1,0 +1,5 @@
+public enum eKnockBackMotion
+{
+	NormalMotion = 0,
+	DownMotion,
+}

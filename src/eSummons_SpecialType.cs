@@ -1,0 +1,5 @@
+public enum eSummons_SpecialType
+{
+	None = 0,
+	Special,
+}

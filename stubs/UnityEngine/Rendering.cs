@@ -1,0 +1,167 @@
+// Stand-in for the Unity engine: rendering (cameras, renderers, materials, textures, render settings).
+// Nothing is drawn: these keep the values they are given.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Shader : Object
+	{
+		static readonly Dictionary<string, int> s_PropertyIDs = new Dictionary<string, int>();
+
+		public static Shader Find(string name) { return new Shader { name = name }; }
+
+		public static int PropertyToID(string name)
+		{
+			int id;
+			if (!s_PropertyIDs.TryGetValue(name, out id)) { id = s_PropertyIDs.Count + 1; s_PropertyIDs[name] = id; }
+			return id;
+		}
+	}
+
+	public class Texture : Object
+	{
+	}
+
+	public class Texture2D : Texture
+	{
+	}
+
+	public class RenderTexture : Texture
+	{
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { }
+
+		public bool Create() { return true; }
+	}
+
+	public class Font : Object
+	{
+	}
+
+	public class Material : Object
+	{
+		readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
+		readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+		readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
+
+		public Shader shader;
+		public Vector2 mainTextureScale = new Vector2(1f, 1f);
+		public Vector2 mainTextureOffset;
+
+		public Material(Shader shader) { this.shader = shader; }
+
+		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public Texture mainTexture { get { Texture t; m_Textures.TryGetValue("_MainTex", out t); return t; } set { SetTexture("_MainTex", value); } }
+
+		public Color GetColor(string propertyName) { Color c; return m_Colors.TryGetValue(propertyName, out c) ? c : Color.white; }
+		public void SetColor(string propertyName, Color color) { m_Colors[propertyName] = color; }
+		public void SetFloat(string propertyName, float value) { m_Floats[propertyName] = value; }
+		public void SetTexture(string propertyName, Texture texture) { m_Textures[propertyName] = texture; }
+		public bool HasProperty(string propertyName) { return m_Colors.ContainsKey(propertyName) || m_Floats.ContainsKey(propertyName) || m_Textures.ContainsKey(propertyName); }
+	}
+
+	public class Renderer : Component
+	{
+		Material[] m_Materials = new Material[0];
+
+		public bool enabled = true;
+		public bool isVisible { get { return false; } }
+
+		public Material sharedMaterial
+		{
+			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
+			set { if (m_Materials.Length > 0) m_Materials[0] = value; else m_Materials = new Material[] { value }; }
+		}
+		public Material[] sharedMaterials { get { return m_Materials; } set { m_Materials = value ?? new Material[0]; } }
+		public Material material
+		{
+			get { if (sharedMaterial == null) sharedMaterial = new Material((Shader)null); return sharedMaterial; }
+			set { sharedMaterial = value; }
+		}
+		public Material[] materials { get { return m_Materials; } set { m_Materials = value ?? new Material[0]; } }
+	}
+
+	public class SkinnedMeshRenderer : Renderer
+	{
+	}
+
+	public class LineRenderer : Renderer
+	{
+		public void SetPosition(int index, Vector3 position) { }
+		public void SetColors(Color start, Color end) { }
+		public void SetWidth(float start, float end) { }
+	}
+
+	public class ParticleSystem : Component
+	{
+		public Color startColor = Color.white;
+		public float duration = 5f;
+	}
+
+	public class LightProbes : Object
+	{
+	}
+
+	public static class LightmapSettings
+	{
+		public static LightProbes lightProbes;
+	}
+
+	public static class RenderSettings
+	{
+		public static bool fog;
+		public static FogMode fogMode;
+		public static Color fogColor = Color.gray;
+		public static float fogStartDistance;
+		public static float fogEndDistance = 300f;
+		public static Color ambientLight = Color.gray;
+		public static float flareStrength = 1f;
+		public static float flareFadeSpeed = 3f;
+		public static Material skybox;
+	}
+
+	public class Camera : Behaviour
+	{
+		public float fieldOfView = 60f;
+		public float depth;
+		public bool isOrthoGraphic;
+		public RenderTexture targetTexture;
+
+		// 켜져 있는 카메라 중 MainCamera 태그가 붙은 첫 번째
+		public static Camera main
+		{
+			get
+			{
+				foreach (Camera c in allCameras)
+					if (c.tag == "MainCamera") return c;
+				return null;
+			}
+		}
+
+		public static Camera[] allCameras
+		{
+			get
+			{
+				List<Camera> list = new List<Camera>();
+				foreach (Camera c in FindObjectsOfType<Camera>())
+					if (c.enabled) list.Add(c);
+				return list.ToArray();
+			}
+		}
+
+		public int pixelWidth { get { return Screen.width; } }
+		public int pixelHeight { get { return Screen.height; } }
+
+		// 투영 없이: 화면 좌표 = 월드 좌표, 뷰포트는 화면 크기로 나눈 값
+		public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
+		public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
+		public Vector3 WorldToViewportPoint(Vector3 position) { return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z); }
+		public Vector3 ViewportToWorldPoint(Vector3 position) { return new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z); }
+		public Ray ScreenPointToRay(Vector3 position) { return new Ray(position, Vector3.forward); }
+	}
+
+	public class GUIText : Behaviour
+	{
+		public string text;
+		public Material material;
+	}
+}
