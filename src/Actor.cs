@@ -169,7 +169,7 @@ public abstract class Actor : ADBehaviour
 
     public eActorStateID CurStateID
     {
-        get { return (eActorStateID)(m_State != null ? m_State.GetStateID() : -1); }
+        get { return m_State != null ? m_State.GetStateID() : eActorStateID.None; }
     }
     public ActorState CurState
     {
@@ -199,6 +199,7 @@ public abstract class Actor : ADBehaviour
     public ushort GroupID
     {
         get { return m_GroupID; }
+        set { m_GroupID = value; }
     }
     public virtual eActorPcType PcType
     {
@@ -666,7 +667,7 @@ public abstract class Actor : ADBehaviour
             Target.CurStateID == eActorStateID.Die)
             return false;                                   // 대상이 Null이거나 대상의 상태가 죽음.
 
-        if (m_TeamID == ZenriMex.eTeamID.Zero || Target.teamID == ZenriMex.eTeamID.Zero)
+        if (m_TeamID == ZenriMex.eTeamID.None || Target.teamID == ZenriMex.eTeamID.None)
             return false;
 
         if (m_TeamID == ZenriMex.eTeamID.AttackNpc)
@@ -713,6 +714,10 @@ public abstract class Actor : ADBehaviour
         m_StateMap.Remove(id);
         m_StateMap.Add(id, state);
         state.SetMomActor(this);
+    }
+    public void RemoveState(eActorStateID id)
+    {
+        m_StateMap.Remove(id);
     }
     protected ActorState GetState(eActorStateID id)
     {
@@ -1318,7 +1323,7 @@ public abstract class Actor : ADBehaviour
         if ((int)ZenriMex.eDebuffType.End <= (int)DebuffTYpe)
             return false;
 
-        if (UnityEngine.Random.Range(0, 10000) < m_Resistance[(int)DebuffTYpe] + m_Resistance[(int)ZenriMex.eDebuffType.None])
+        if (UnityEngine.Random.Range(0, 10000) < m_Resistance[(int)DebuffTYpe] + m_Resistance[(int)ZenriMex.eDebuffType.All])
             return true;
 
         return false;
@@ -1634,6 +1639,25 @@ public abstract class Actor : ADBehaviour
     }
 
     #region ━━━ Refresh shader ━━━
+
+    /// <summary>
+    /// 배경이 정한 캐릭터 셰이더 값(밝기, 림 색/범위/세기)을 go 아래 모든 렌더러의 재질에 넣는다.
+    /// </summary>
+    public static void UpdateShaderProperty(GameObject go, int brightnessID, float brightness, int rimColorID, Color rimColor, int rimRangeID, float rimRange, int rimPowerID, float rimPower)
+    {
+        Renderer[] renderers = go.GetComponentsInChildren<Renderer>(true);
+        for (int i = 0; i < renderers.Length; ++i)
+        {
+            Material[] materials = renderers[i].materials;
+            for (int j = 0; j < materials.Length; ++j)
+            {
+                materials[j].SetFloat(brightnessID, brightness);
+                materials[j].SetColor(rimColorID, rimColor);
+                materials[j].SetFloat(rimRangeID, rimRange);
+                materials[j].SetFloat(rimPowerID, rimPower);
+            }
+        }
+    }
 
     protected void _refresh_shader(GameObject go)
     {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ZenriMex;
 using ProtoData;
-using ADOSocket;
 
 /// <summary>
 /// Archer attacks fire projectiles on animation trigger events; the hit effects and host-side

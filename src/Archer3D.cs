@@ -69,7 +69,7 @@ public class Archer3D : CharacterControl3D
 		{
 			if(this.PlayAnimationName.Contains("Arrow"))
 			{
-				CameraMgr.Instance.EventZoom(0.1f, 10.1f, true);
+				CameraMgr.Instance.EventZoom(new object[] { 0.1f, 10.1f, true });
 			}
 		}
 	}

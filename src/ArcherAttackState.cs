@@ -51,7 +51,7 @@ public class ArcherAttackState : CharWizardAttackState
 					// remote archers.
 					if(m_Control.isMine && m_Control.ai == null)
 					{
-						SingletonUtil<CameraMgr>.Instance.EventZoom(1f, 7.5f, false);
+						SingletonUtil<CameraMgr>.Instance.EventZoom(new object[] { 1f, 7.5f, false });
 					}					
 				}
 				else
@@ -117,7 +117,7 @@ public class ArcherAttackState : CharWizardAttackState
 			if(m_Control.rvoController.SetTargetForDirectMove(targetpos))
 			{
 				m_Control.m_bDirectMove = true;
-				m_Control.ADO.Send((ushort)ZenriMex.eActorSRFC.MoveToDirect, 0, 
+				m_Control.ADO.Send((ushort)ZenriMex.eActorSRFC.MoveToDirect, (ZenriMex.Target)0, 
 					m_Control.myTransform.position, targetpos);
 			}
 		}		

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 //====================================================================================================
 using ZenriMexMgr = ZenriMex.ZenriMexMgr;
 using Target = ZenriMex.Target;
-using MsgType = ZenriMex.MsgType;
 
 public class AttackCollider : MonoBehaviour 
 {

@@ -28,7 +28,7 @@ public abstract class Buff
 	protected int m_BuffID = 0;
 	protected eElement m_Element = eElement.None;
 	protected eBuffOptionID m_BufOptID = eBuffOptionID.None;
-	protected eBuffType		m_BufType	= eBuffType.None;
+	protected eBuffType		m_BufType	= 0;
 	protected GameObject	m_BuffEffect = null;
 	private GameObject		m_EffectPrefab = null;
 		
@@ -51,6 +51,16 @@ public abstract class Buff
 	public int ID { get { return m_BuffID; } }
 	public bool IsPassiveBuf { get { return m_bPassive; } }
 	public int UID { get { return m_BuffUID; } }
+
+	/// <summary>
+	/// Share of the buff's length still left, from 1 down to 0; a buff with no length gives 1.
+	/// </summary>
+	public float GetNormalizedRemainedTime()
+	{
+		if (m_BuffLenth <= 0)
+			return 1f;
+		return Mathf.Clamp01(1f - (float)(Environment.TickCount - m_StartTick) / m_BuffLenth);
+	}
 	
 	public Buff( SummonsBFSKillInfo BuffInfo, Actor MomActor )
 	{
@@ -413,7 +423,7 @@ public class DotBuf : Buff , IBuffFun
 				{
 					// With a giver, each tick is recalculated from the giver's stats against the
 					// target's element; with no giver, the raw damage is used.
-					damage = m_GiverActor.CalcSkillDamage(m_Damage, m_Element, eSkillType.ST_None, m_MomActor.Element, out ChangedDmg);
+					damage = m_GiverActor.CalcSkillDamage(m_Damage, m_Element, eSkillType.ST_None, m_MomActor.Element, out ChangedDmg, m_MomActor.DEF);
 				}
 				m_MomActor.Damaged(ref damage, m_MomActor.uid, 2, m_Element, ref ChangedDmg, eDamageType.BuffDamage, false);				
 			}

@@ -735,6 +735,88 @@ public class BundleDownLoader : MonoBehaviour
 		return null;
 	}
 
+	/// <summary>
+	/// Cleanup 씬에서 씬이 바뀔 때마다 부른다: 쓰지 않는 에셋을 내린다.
+	/// </summary>
+	public static void UnloadAllUnusedAssets()
+	{
+		Resources.UnloadUnusedAssets();
+	}
+
+	/// <summary>
+	/// 받아 둔 번들을 찾아 onLoaded 에 넘긴다 (없으면 null).
+	/// </summary>
+	public static Coroutine GetBundleAsync( MonoBehaviour runner, string bundleName, System.Action<AssetBundle> onLoaded )
+	{
+		return runner.StartCoroutine( CrGetBundle( bundleName, onLoaded ) );
+	}
+
+	static IEnumerator CrGetBundle( string bundleName, System.Action<AssetBundle> onLoaded )
+	{
+		yield return null;
+		onLoaded( GetBundleFromFile( bundleName ) );
+	}
+
+	public static Coroutine GetPrefabAsync( MonoBehaviour runner, string fileName, System.Action<GameObject> onLoaded )
+	{
+		return GetPrefabAsync( runner, fileName, BundleType.Prefab, onLoaded );
+	}
+
+	public static Coroutine GetPrefabAsync( MonoBehaviour runner, string fileName, BundleType bundleType, System.Action<GameObject> onLoaded )
+	{
+		return runner.StartCoroutine( CrLoadAsset( GetBundleName( fileName, bundleType ), fileName, typeof(GameObject), delegate( Object asset ) { onLoaded( asset as GameObject ); } ) );
+	}
+
+	public static Coroutine GetAudioClipAsync( MonoBehaviour runner, string fileName, System.Action<AudioClip> onLoaded )
+	{
+		return runner.StartCoroutine( CrLoadAsset( GetSoundBundleName( fileName ), fileName, typeof(AudioClip), delegate( Object asset ) { onLoaded( asset as AudioClip ); } ) );
+	}
+
+	static IEnumerator CrLoadAsset( string bundleName, string fileName, System.Type type, System.Action<Object> onLoaded )
+	{
+		AssetBundle bundle = GetBundleFromFile( bundleName );
+		if ( bundle == null )
+		{
+			onLoaded( null );
+			yield break;
+		}
+		AssetBundleRequest req = bundle.LoadAsync( fileName, type );
+		while ( !req.isDone )
+			yield return null;
+		onLoaded( req.asset );
+	}
+
+	/// <summary>
+	/// 이름이 든 번들 (MakeSumAnimMap 의 맵) 에서 읽는다. 번들이 없거나 맵에 없으면 null.
+	/// </summary>
+	public static GameObject GetPrefab( string fileName )
+	{
+		return GetPrefab( fileName, BundleType.Prefab );
+	}
+
+	public static GameObject GetPrefab( string fileName, BundleType bundleType )
+	{
+		AssetBundle bundle = GetBundleFromFile( GetBundleName( fileName, bundleType ) );
+		return ( bundle != null ) ? bundle.Load( fileName, typeof(GameObject) ) as GameObject : null;
+	}
+
+	public static AudioClip GetAudioClip( string fileName )
+	{
+		AssetBundle bundle = GetBundleFromFile( GetSoundBundleName( fileName ) );
+		return ( bundle != null ) ? bundle.Load( fileName, typeof(AudioClip) ) as AudioClip : null;
+	}
+
+	static string GetBundleName( string fileName, BundleType bundleType )
+	{
+		switch ( bundleType )
+		{
+		case BundleType.FX:			return GetFXBundleName( fileName );
+		case BundleType.SumAnim:	return GetSumAnimBundleName( fileName );
+		case BundleType.Sound:		return GetSoundBundleName( fileName );
+		default:					return GetPrefabBundleName( fileName );
+		}
+	}
+
 	public static bool IsSetSuccessdReq( string fileName )
 	{
 		return DownloadManager.Instance.IsSetSuccessdReq( fileName );

@@ -23,6 +23,9 @@ public class CDS : MonoBehaviour
     private string m_CdnUrl;
     private bool m_bRetry = false;
 
+    // CDS 주소 (씬에서 설정)
+    public string m_CDSUrl = "http://cds.ralratia.com/mcc/mcc_check_v2.php";
+
     public bool IsCDSCheckComplete { get { return m_bCDSCheckComplete; } }
 
     public void Connect()
@@ -44,7 +47,7 @@ public class CDS : MonoBehaviour
     private void ConnectCDS()
     {
         // CDS POST
-        string url = "http://cds.ralratia.com/mcc/mcc_check_v2.php";
+        string url = m_CDSUrl;
 
         Dictionary<string, string> formData = new Dictionary<string, string>();
         formData.Add("searchgid", "YOUR_GAME_ID");

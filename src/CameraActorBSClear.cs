@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Boss stage clear: zooms on the defeated boss for a few seconds (Play), reports Complete, then
-/// hands the camera back.
+/// Boss stage clear: the camera turns to the defeated boss and zooms for a few seconds (Play),
+/// reports Complete, then goes back to the player with no actor. It is entered with the boss and
+/// player transforms.
 /// </summary>
 public class CameraActorBSClear : CameraActor
 {
@@ -17,15 +18,29 @@ public class CameraActorBSClear : CameraActor
 
 	eClearStep m_Step = eClearStep.None;
 	float passT = 0.0f;
+	Actor m_Player = null;
 
 	public eClearStep ClearStepType { get { return m_Step; } }
 
 	public override void Enter()
 	{
-		m_bControlUpdate = false;
+		m_bControlUpdate = true;
 		m_Step = eClearStep.Play;
 		passT = 0.0f;
 		m_camMgr.EventZoomStandard(CLEAR_TIME, 1.0f, false);
+	}
+
+	public override void Enter(object boss, object player)
+	{
+		Enter();
+
+		Transform bossTransform = boss as Transform;
+		Transform playerTransform = player as Transform;
+		m_Player = (playerTransform != null) ? playerTransform.GetComponent<Actor>() : null;
+
+		Actor bossActor = (bossTransform != null) ? bossTransform.GetComponent<Actor>() : null;
+		if (m_camControl != null && bossActor != null)
+			m_camControl.target = bossActor;
 	}
 
 	public override void Update()
@@ -43,6 +58,9 @@ public class CameraActorBSClear : CameraActor
 
 	public override void Exit()
 	{
-		m_bControlUpdate = true;
+		if (m_camControl != null && m_Player != null)
+			m_camControl.target = m_Player;
+
+		m_Player = null;
 	}
 }

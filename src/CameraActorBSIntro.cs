@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Boss stage intro: the camera stops following, holds on the boss (Enter, then Loop while the
-/// boss name banner shows), then ends and hands the camera back (End, then no actor).
+/// Boss stage intro: the camera turns to the boss (Enter, then Loop while the boss name banner
+/// shows), then ends and goes back to the player (End, then no actor). It is entered with the boss
+/// and player transforms.
 /// </summary>
 public class CameraActorBSIntro : CameraActor
 {
@@ -19,14 +20,28 @@ public class CameraActorBSIntro : CameraActor
 
 	eBSIntro m_State = eBSIntro.Init;
 	float passT = 0.0f;
+	Actor m_Player = null;
 
 	public eBSIntro StateType { get { return m_State; } }
 
 	public override void Enter()
 	{
-		m_bControlUpdate = false;
+		m_bControlUpdate = true;
 		m_State = eBSIntro.Enter;
 		passT = 0.0f;
+	}
+
+	public override void Enter(object boss, object player)
+	{
+		Enter();
+
+		Transform bossTransform = boss as Transform;
+		Transform playerTransform = player as Transform;
+		m_Player = (playerTransform != null) ? playerTransform.GetComponent<Actor>() : null;
+
+		Actor bossActor = (bossTransform != null) ? bossTransform.GetComponent<Actor>() : null;
+		if (m_camControl != null && bossActor != null)
+			m_camControl.target = bossActor;
 	}
 
 	public override void Update()
@@ -57,7 +72,10 @@ public class CameraActorBSIntro : CameraActor
 
 	public override void Exit()
 	{
-		m_bControlUpdate = true;
+		if (m_camControl != null && m_Player != null)
+			m_camControl.target = m_Player;
+
+		m_Player = null;
 		m_State = eBSIntro.Init;
 	}
 }

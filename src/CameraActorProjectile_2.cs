@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Projectile camera_2: the camera keeps following the player while a projectile flies; the
+/// Projectile camera (variant 2): the camera keeps following the player while a projectile flies; the
 /// actor only turns control updates on.
 /// </summary>
 public class CameraActorProjectile_2 : CameraActor

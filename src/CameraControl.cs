@@ -37,6 +37,8 @@ public class CameraControl : MonoBehaviour
     public float DefalutFOV;
     public GameObject IntroPath;
     public AnimationCurve IntroCurve;
+    public GameObject m_HPWarning;//HP 가 낮을 때 켜지는 화면 효과.
+    private bool m_bHPWarning;
 
     void Awake()
     {
@@ -179,6 +181,31 @@ public class CameraControl : MonoBehaviour
         v = point + v; // Translate the position back
 
         return v;
+    }
+
+    public bool IsHPWarningEnabled()
+    {
+        return m_bHPWarning;
+    }
+
+    public void ShowHPWarning()
+    {
+        m_bHPWarning = true;
+        if (m_HPWarning != null)
+            m_HPWarning.SetActive(true);
+    }
+
+    public void HideHPWarning()
+    {
+        m_bHPWarning = false;
+        if (m_HPWarning != null)
+            m_HPWarning.SetActive(false);
+    }
+
+    //EventMove 로 옮긴 오프셋을 원래대로 돌린다.
+    public void RestoreTargetOffset()
+    {
+        targetOffsetVec = m_OriginalTargetOffset;
     }
 
     //보스 소환 연출

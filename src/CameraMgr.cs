@@ -23,7 +23,23 @@ public  class CameraMgr : SingletonUtil<CameraMgr>
 		Projectile_1,		  //원격1 
 		Projectile_2,		  //원격2
 		Knockback,			  //넉백.
+		TownChatShow,		  //마을 채팅 열림
+		TownChatHide,		  //마을 채팅 닫힘
+		TownZoomIn,			  //마을 줌인
+		TownZoomOut,		  //마을 줌아웃
 	}	
+
+	/// <summary>
+	/// EventMove 의 방향 (CameraEventMove.SetValue 의 stateID). Pulse 는 원래 자리로 돌아온다.
+	/// </summary>
+	public enum eEventMoveType : byte
+	{
+		Pulse = 0,
+		Up,
+		Down,
+		Left,
+		Right,
+	}
 		
 	public enum eCameraEvent
 	{
@@ -41,6 +57,7 @@ public  class CameraMgr : SingletonUtil<CameraMgr>
 	Dictionary<eCameraActor, CameraActor> m_CamActors = new Dictionary<eCameraActor, CameraActor>();
 	
 	public CameraControl ControlCam;
+	public Camera MainCamera;
 	public InGameSumVisual m_sumVisual;
 	
 	//현재 찍히는 SummonID
@@ -48,6 +65,10 @@ public  class CameraMgr : SingletonUtil<CameraMgr>
 	public int m_nVisibleSkillLv = -1;
 	
 	#region PROPERTY
+	public CameraActor CameraActor {
+		get { return m_CamActorNow; }
+	}
+
 	public bool ControlUpdate {
 		get {
 			// With no actor entered, default camera control keeps updating.
@@ -81,7 +102,8 @@ public  class CameraMgr : SingletonUtil<CameraMgr>
 		base.Init();
 		// This must come before AddEvent/AddActor, because SetMgr copies ControlCam into each
 		// actor at registration. Needs Camera.main to exist.
-		ControlCam = Camera.main.GetComponent<CameraControl>();
+		MainCamera = Camera.main;
+		ControlCam = MainCamera.GetComponent<CameraControl>();
 		// Started by name, so renaming the coroutine method breaks it without a compile error.
 		StartCoroutine( "SumVisual_Init" );
 		AddEvent(eCameraEvent.None  , new CameraEventNone());
@@ -104,6 +126,10 @@ public  class CameraMgr : SingletonUtil<CameraMgr>
 		AddActor(eCameraActor.Projectile_2	  , new CameraActorProjectile_2());
 		
 		AddActor(eCameraActor.Knockback	  	  , new CameraActorKnockBack());
+		AddActor(eCameraActor.TownChatShow	  , new CameraActorTownChatShow());
+		AddActor(eCameraActor.TownChatHide	  , new CameraActorTownChatHide());
+		AddActor(eCameraActor.TownZoomIn	  , new CameraActorTownZoomIn());
+		AddActor(eCameraActor.TownZoomOut	  , new CameraActorTownZoomOut());
 		
 		// m_eCamActor starts as None, so this returns early and no actor is entered yet.
 		CameraActorChange(eCameraActor.None);
@@ -177,7 +203,7 @@ public  class CameraMgr : SingletonUtil<CameraMgr>
 		CameraActorChange(eKey);
 	}
 	
-	public void CameraActorChange(eCameraActor eKey) {
+	public void CameraActorChange(eCameraActor eKey, object arg1 = null, object arg2 = null) {
 		// Re-selecting the current actor does not rerun Enter. An unregistered key leaves the
 		// current actor running.
 		if(m_eCamActor == eKey)
@@ -188,7 +214,7 @@ public  class CameraMgr : SingletonUtil<CameraMgr>
 				m_CamActorNow.Exit();
 			m_eCamActor = eKey;
 			m_CamActorNow = actor;
-			m_CamActorNow.Enter();
+			m_CamActorNow.Enter(arg1, arg2);
 		}
 	}
 	

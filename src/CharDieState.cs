@@ -53,7 +53,7 @@ public class CharDieState : CharacterState
             // remove it.
             if (m_Control.m_LiveSummon != null)
             {
-                m_Control.m_LiveSummon.Send((int)eActorSRFC.Death);
+                m_Control.m_LiveSummon.Send((ushort)eActorSRFC.Death, Target.All);
             }
         }
 

@@ -233,9 +233,8 @@ public class CharIdleState : CharacterState
 
                             if (skillInfo != null)
                             {
-                                if (skillInfo.m_Type == (int)ProtoData.eSkillType.CASTING_MOVING_RUSH
-                                    || skillInfo.m_Type == (int)ProtoData.eSkillType.CASTING_MOVING_JUMP_ATTACK
-                                    || skillInfo.m_Type == (int)ProtoData.eSkillType.CASTING_MOVING_DASH)
+                                // Of the skills a monster moves while casting, this skill table has only the dash.
+                                if (skillInfo.m_Type == (int)ZenriMex.eSkillType.ST_Dash)
                                 {
                                     if (attackDistance < skillInfo.m_optionValue[0])
                                     {
@@ -264,6 +263,14 @@ public class CharIdleState : CharacterState
         else
         {
             m_Control.m_ActionTarget = null;
+
+            // The game controller's final target (the portal) comes before the dungeon gate.
+            if (m_Control.FinalTargetExisted)
+            {
+                m_Control.m_MoveTargetPos = m_Control.FinalTargetPos;
+                m_Control.ChangeState(eActorStateID.Move);
+                return;
+            }
 
             // With no enemy, outside PvP and Wave, walk to the dungeon gate, but only if the gate
             // and the character are in the same connected graph area.

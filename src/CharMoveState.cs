@@ -29,7 +29,7 @@ public class CharMoveState : CharacterState
 			// packet is sent only when the path target was accepted.
 			if ( m_Control.m_CurControlMode != ControlMode.DPad )
 			if ( m_Control.rvoController.SetTargetPos(m_MoveTargetPos) )
-			m_Control.ADO.Send ((ushort)ZenriMex.eActorSRFC.MoveTo, 0, m_Control.myTransform.position, m_MoveTargetPos);
+			m_Control.ADO.Send ((ushort)ZenriMex.eActorSRFC.MoveTo, (ZenriMex.Target)0, m_Control.myTransform.position, m_MoveTargetPos);
 		}
 		else
 		{
@@ -49,7 +49,7 @@ public class CharMoveState : CharacterState
 	{
 		// Sync payload order is position, move target, HP; the receiver depends on this order.
 		object[] syncData = new object[] { m_Control.myTransform.position, m_MoveTargetPos, m_Control.NowHP };
-		m_Control.ADO.Send((ushort)102, 0, (int)GetStateID(), syncData);	
+		m_Control.ADO.Send((ushort)102, (ZenriMex.Target)0, (int)GetStateID(), syncData);	
 	}
 	
 	public override void OnDestroy(eActorStateID changingState)
@@ -165,7 +165,7 @@ public class CharMoveState : CharacterState
 						// Only accepted targets are sent to the server, so rejected taps cause no
 						// network traffic.
 						if( m_Control.rvoController.SetTargetPos(m_MoveTargetPos) )
-						m_Control.ADO.Send ((ushort)ZenriMex.eActorSRFC.MoveTo, 0, m_Control.myTransform.position, m_MoveTargetPos);
+						m_Control.ADO.Send ((ushort)ZenriMex.eActorSRFC.MoveTo, (ZenriMex.Target)0, m_Control.myTransform.position, m_MoveTargetPos);
 						
 					}
 					// NPC
@@ -188,7 +188,7 @@ public class CharMoveState : CharacterState
 							m_CarrotPicker.VisibleCarrot();
 
 							if( m_Control.rvoController.SetTargetPos(m_MoveTargetPos) )
-							m_Control.ADO.Send ((ushort)ZenriMex.eActorSRFC.MoveTo, 0, m_Control.myTransform.position, m_MoveTargetPos);
+							m_Control.ADO.Send ((ushort)ZenriMex.eActorSRFC.MoveTo, (ZenriMex.Target)0, m_Control.myTransform.position, m_MoveTargetPos);
 						}
 					}
 				}
@@ -207,7 +207,7 @@ public class CharMoveState : CharacterState
 						m_CarrotPicker.VisibleCarrot();
 
 						if( m_Control.rvoController.SetTargetPos(m_MoveTargetPos) )
-						m_Control.Send ((ushort)ZenriMex.eActorSRFC.MoveTo, 0, m_Control.myTransform.position, m_MoveTargetPos);
+						m_Control.Send ((ushort)ZenriMex.eActorSRFC.MoveTo, (ZenriMex.Target)0, m_Control.myTransform.position, m_MoveTargetPos);
 					}
 					else
 					{
@@ -221,7 +221,7 @@ public class CharMoveState : CharacterState
 							m_CarrotPicker.VisibleCarrot();
 
 							if( m_Control.rvoController.SetTargetPos(m_MoveTargetPos) )
-							m_Control.ADO.Send ((ushort)ZenriMex.eActorSRFC.MoveTo, 0, m_Control.myTransform.position, m_MoveTargetPos);
+							m_Control.ADO.Send ((ushort)ZenriMex.eActorSRFC.MoveTo, (ZenriMex.Target)0, m_Control.myTransform.position, m_MoveTargetPos);
 						}
 					}
 				}
@@ -243,7 +243,7 @@ public class CharMoveState : CharacterState
 							m_CarrotPicker.VisibleCarrot();
 							
 							if( m_Control.rvoController.SetTargetPos(m_MoveTargetPos) )
-							m_Control.Send ((ushort)ZenriMex.eActorSRFC.MoveTo, 0, m_Control.myTransform.position, m_MoveTargetPos);
+							m_Control.Send ((ushort)ZenriMex.eActorSRFC.MoveTo, (ZenriMex.Target)0, m_Control.myTransform.position, m_MoveTargetPos);
 						}
 						else
 						{
@@ -262,7 +262,7 @@ public class CharMoveState : CharacterState
 							m_CarrotPicker.VisibleCarrot();
 							
 							if( m_Control.rvoController.SetTargetPos(m_MoveTargetPos) )
-							m_Control.ADO.Send ((ushort)ZenriMex.eActorSRFC.MoveTo, 0, m_Control.myTransform.position, m_MoveTargetPos);
+							m_Control.ADO.Send ((ushort)ZenriMex.eActorSRFC.MoveTo, (ZenriMex.Target)0, m_Control.myTransform.position, m_MoveTargetPos);
 						}
 						else
 						{
@@ -302,7 +302,7 @@ public class CharMoveState : CharacterState
 		// rather than per frame.
 		if (m_MoveDir != m_OldMoveDirection )
 		{
-			m_Control.Send ((ushort)ZenriMex.eActorSRFC.ChangeMoveDir, 0, m_Control.myTransform.position, m_MoveDir);
+			m_Control.Send ((ushort)ZenriMex.eActorSRFC.ChangeMoveDir, (ZenriMex.Target)0, m_Control.myTransform.position, m_MoveDir);
 			m_OldMoveDirection = m_MoveDir;
 		}
 	}	
@@ -350,6 +350,10 @@ public class CharMoveState : CharacterState
 			m_Control.ChangeState(eActorStateID.OnTarget);
 			return;
 		}
+
+		// Walking to the game controller's final target (the portal) needs no gate.
+		if (m_Control.FinalTargetExisted)
+			return;
 
 		// In PVE the character waits idle until the dungeon gate opens.
 		if (ZenriMex.ZenriMexMgr.gameOpenType == ZenriMex.eGameOpenType.PVE && !DungeonMgr.IsGateOpened())

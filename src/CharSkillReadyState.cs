@@ -186,7 +186,7 @@ public class CharSkillReadyState : CharacterState
     protected int IsMoreTargetAtFanShapeSkill( Vector3 skillDir, float angle, float aDistance ) {
 		int moreCount = 0;
 		float dist = 0;
-		foreach (Actor actor in Actor.ActorListIter) {
+		for (var iter = Actor.ActorListIter; iter.MoveNext(); ) { Actor actor = iter.Current;
 			if (actor != null && actor.CurStateID != eActorStateID.Die) {
 				if (m_Control.IsEnemy(actor)) {
 					dist = Vector3.Distance(actor.myTransform.position, m_Control.myTransform.position );
@@ -214,7 +214,7 @@ public class CharSkillReadyState : CharacterState
     protected int IsMoreTargetAtProjectilePass( Vector3 skillDir, float radius, float aDistance ) {
         int moreCount = 0;
         float dist = 0;
-        foreach (Actor actor in Actor.ActorListIter) {
+        for (var iter = Actor.ActorListIter; iter.MoveNext(); ) { Actor actor = iter.Current;
             if (actor != null && actor.CurStateID != eActorStateID.Die) {
                 if (m_Control.IsEnemy(actor)) {
                     dist = Vector3.Distance(actor.myTransform.position, m_Control.myTransform.position);
@@ -266,7 +266,7 @@ public class CharSkillReadyState : CharacterState
     protected int IsMoreTargetAtTargetBaseSkill(Vector3 targetPos, float radius ) {
 		int moreCount = 0;
 		float dist = 0;
-		foreach (Actor actor in Actor.ActorListIter) {
+		for (var iter = Actor.ActorListIter; iter.MoveNext(); ) { Actor actor = iter.Current;
 			if (actor != null && actor.CurStateID != eActorStateID.Die) {
 				if (m_Control.IsEnemy(actor)) {
 					dist = Vector3.Distance(actor.myTransform.position, targetPos );
@@ -338,7 +338,7 @@ public class CharSkillReadyState : CharacterState
 				angle = (float)info.m_optionValue[1];
 			}
 
-			foreach( Actor target in Actor.ActorListIter ) {
+			for (var iter = Actor.ActorListIter; iter.MoveNext(); ) { Actor target = iter.Current;
 				if( target != null && target.CurStateID != eActorStateID.Die ) {
 					// Live summons are skipped as aim points for fan skills, but they can still be
 					// counted as hits.
@@ -376,7 +376,7 @@ public class CharSkillReadyState : CharacterState
                     radius = (float)info.m_optionValue[1];
                 }
 
-                foreach( Actor target in Actor.ActorListIter ) {
+                for (var iter = Actor.ActorListIter; iter.MoveNext(); ) { Actor target = iter.Current;
                     if( target != null && target.CurStateID != eActorStateID.Die ) {
                         if( m_Control.IsEnemy(target) ) {
                             float dist = Vector3.Distance(target.myTransform.position, m_Control.myTransform.position );
@@ -406,7 +406,7 @@ public class CharSkillReadyState : CharacterState
                     radius = (float)info.m_optionValue[0];
                 }
 
-                foreach( Actor target in Actor.ActorListIter ) {
+                for (var iter = Actor.ActorListIter; iter.MoveNext(); ) { Actor target = iter.Current;
                     if( target != null && target.CurStateID != eActorStateID.Die ) {
                         if( m_Control.IsEnemy(target) ) {
                             float dist = Vector3.Distance(target.myTransform.position, m_Control.myTransform.position );

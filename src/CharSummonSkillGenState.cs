@@ -75,7 +75,7 @@ public class CharSummonSkillGenState : CharSkillReadyState
 		scripts[1] = m_SummonID;
 		scripts[2] = m_SummonSkillLevel;
 		scripts[3] = m_SummonIdx;
-		m_Control.ADO.Send((ushort)eActorSRFC.SyncState, 0, (int)GetStateID(), scripts);
+		m_Control.ADO.Send((ushort)eActorSRFC.SyncState, (ZenriMex.Target)0, (int)GetStateID(), scripts);
 	}
 
 	// 스킬 초기화

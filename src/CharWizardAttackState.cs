@@ -56,12 +56,12 @@ public class CharWizardAttackState : CharAttackState
             {
                 if (m_Control.PlayAnimationName.Contains("Attack_D_01"))
                 {
-                    SingletonUtil<CameraMgr>.Instance.EventZoom(0.9f, 7.5f, false);
+                    SingletonUtil<CameraMgr>.Instance.EventZoom(new object[] { 0.9f, 7.5f, false });
                     SingletonUtil<CameraMgr>.Instance.EventShakeStandard(1, 1f, 0.9f);
                 }
                 else if (m_Control.PlayAnimationName.Contains("Attack_D_02"))
                 {
-                    SingletonUtil<CameraMgr>.Instance.EventZoom(1.3f, 7.5f, false);
+                    SingletonUtil<CameraMgr>.Instance.EventZoom(new object[] { 1.3f, 7.5f, false });
                     SingletonUtil<CameraMgr>.Instance.EventShakeStandard(1, 1.4f, 0.9f);
                 }
             }

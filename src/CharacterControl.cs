@@ -15,7 +15,7 @@ public class CharacterControl : Actor
 {
     public GameObject DustEffectPrefab;
 
-    public ControlMode m_CurControlMode = Actor.ControlMode.DPad;
+    public ControlMode m_CurControlMode = ControlMode.DPad;
     [HideInInspector]
     public eFadeState m_ePcFadeState = eFadeState.FS_None;
     [HideInInspector]
@@ -67,6 +67,12 @@ public class CharacterControl : Actor
     [HideInInspector]
     public Vector3 TeleportPosOnGateState = Vector3.zero;
     private StringBuilder strBuilder = new StringBuilder();
+    //false 이면 사용자 조작(자동 포함)을 받지 않는다.
+    [HideInInspector]
+    public bool InputEnabled = true;
+    //자동 모드에서 적이 없을 때 찾아가는 곳(포탈).
+    protected bool m_bFinalTargetExisted = false;
+    protected Vector3 m_FinalTargetPos;
 
     #region Skill
     public SkillMgr MySkillMgr { get { return m_SkillMgr; } }
@@ -358,7 +364,7 @@ public class CharacterControl : Actor
         ActiveShadow(!bFade);
     }
 
-    private void AddAI(bool bPvp)
+    public void AddAI(bool bPvp)
     {
         string bundleName;
 
@@ -431,7 +437,7 @@ public class CharacterControl : Actor
 
     protected virtual void Update()
     {
-        if (CurChaState != null)
+        if (CurChaState != null && InputEnabled)
         {
             CurChaState.ChaUserControlUpdate();
         }
@@ -519,6 +525,11 @@ public class CharacterControl : Actor
 
     public override void ChangeState(eActorStateID stateID)
     {
+        ChangeState(stateID, null, null);
+    }
+
+    public void ChangeState(eActorStateID stateID, object arg1, object arg2 = null)
+    {
         if (m_AI == null)
         {
             if (CurStateID == stateID)
@@ -552,7 +563,7 @@ public class CharacterControl : Actor
                 ResetOnStateChange();
             }
             m_State = newState;
-            m_State.InitState(oldStateID);
+            m_State.InitState(oldStateID, arg1, arg2);
         }
     }
 
@@ -2229,6 +2240,47 @@ public class CharacterControl : Actor
         }
     }
     #endregion
+
+    public bool FinalTargetExisted { get { return m_bFinalTargetExisted; } }
+    public Vector3 FinalTargetPos { get { return m_FinalTargetPos; } }
+
+    public void SetFinalTargetExisted(bool bExisted)
+    {
+        m_bFinalTargetExisted = bExisted;
+    }
+
+    public void SetFinalTargetPosition(Vector3 pos)
+    {
+        m_FinalTargetPos = pos;
+    }
+
+    public void SetPosition(Vector3 pos)
+    {
+        rvoController.Teleport(pos);
+    }
+
+    public void SetRotation(Quaternion rot)
+    {
+        myTransform.rotation = rot;
+    }
+
+    //목표 지점에서 stopDistance 만큼 떨어진 곳까지 걸어간다. 이미 그 안이면 움직이지 않는다.
+    public void MoveTo(Vector3 pos, float stopDistance)
+    {
+        Vector3 dir = pos - myTransform.position;
+        if (dir.magnitude <= stopDistance)
+            return;
+
+        m_MoveTargetPos = pos - dir.normalized * stopDistance;
+        ChangeState(eActorStateID.Move);
+        // Move 상태는 DPad 모드에서 길을 잡지 않으므로 여기서 잡는다 (이미 잡았으면 무시된다).
+        rvoController.SetTargetPos(m_MoveTargetPos);
+    }
+
+    public bool IsTargetReached()
+    {
+        return CurStateID != eActorStateID.Move;
+    }
 
     public void OnMapGenComplete(bool bComplete)
     {

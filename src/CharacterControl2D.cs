@@ -1,7 +1,6 @@
 using UnityEngine;
 using ZenriMex;
 using ProtoData;
-using ADOSocket;
 
 /// <summary>
 /// Base for 2D player classes. It spawns the SmoothMoves skeleton as a child and drives fades and

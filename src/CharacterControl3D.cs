@@ -96,6 +96,7 @@ public class CharacterControl3D : CharacterControl {
 		AddState(eActorStateID.FSMOwnSkill, new FSMOwnSkillState());
 		AddState(eActorStateID.FSMIdle, new FSMCharIdleState());
 		AddState(eActorStateID.PveBossRoomIdle, new CharPveBossRoomIdleState());
+		AddState(eActorStateID.AnimAction, new CharAnimActionState());
         
         AddSkill(eSkillType.ST_Turret, new SkillTurret());
         AddSkill(eSkillType.ST_AreaAttack, new SkillAreaAttack());

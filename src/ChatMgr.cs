@@ -143,7 +143,7 @@ public class ChatMgr : SingletonUtil<ChatMgr>
 		
 		if (UIStateMachine.StaticUIMachine.rootPopupCommon != null)
 		{
-			if (ZenriMexMgr.gameOpenType == eGameLoadType.Town)
+			if (ZenriMexMgr.gameOpenType == eGameOpenType.None)
 			{
 				// 44, 45 and 46 go with the channel, town and whisper lists, and each popup gets
 				// the newest entry plus the list count.
@@ -167,7 +167,7 @@ public class ChatMgr : SingletonUtil<ChatMgr>
 		
 		if (UIStateMachine.StaticUIMachine.rootPopupCommon != null)
 		{
-			if (ZenriMexMgr.gameOpenType == eGameLoadType.Town)
+			if (ZenriMexMgr.gameOpenType == eGameOpenType.None)
 			{
 				UIStateMachine.ShowPopup("CommonChat", UIStateMachine.StaticUIMachine.rootPopupCommon.transform,
 					44, m_ChannelTxt[m_ChannelTxt.Count - 1], m_ChannelTxt.Count);
@@ -203,7 +203,7 @@ public class ChatMgr : SingletonUtil<ChatMgr>
 		
 		if (UIStateMachine.StaticUIMachine.rootPopupCommon != null)
 		{
-			if (ZenriMexMgr.gameOpenType == eGameLoadType.Town)
+			if (ZenriMexMgr.gameOpenType == eGameOpenType.None)
 			{
 				UIStateMachine.ShowPopup("CommonChat", UIStateMachine.StaticUIMachine.rootPopupCommon.transform,
 					46, m_WhisperTxt[m_WhisperTxt.Count - 1], m_WhisperTxt.Count);
@@ -235,7 +235,7 @@ public class ChatMgr : SingletonUtil<ChatMgr>
 		
 		if (UIStateMachine.StaticUIMachine.rootPopupCommon != null)
 		{
-			if (ZenriMexMgr.gameOpenType == eGameLoadType.Town)
+			if (ZenriMexMgr.gameOpenType == eGameOpenType.None)
 			{
 				UIStateMachine.ShowPopup("CommonChat", UIStateMachine.StaticUIMachine.rootPopupCommon.transform,
 					45, m_TownTxt[m_TownTxt.Count - 1], m_TownTxt.Count);

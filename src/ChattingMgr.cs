@@ -176,9 +176,9 @@ public class ChattingMgr : SingletonUtil<ChattingMgr>
 
 	/// <summary>
 	/// 라벨에 글을 넣고, 링크([l]...[/l])가 있으면 눌러서 고를 수 있도록 충돌체를 켭니다.
-	/// hasCollider 는 충돌체를 이미 붙였는지를 기억합니다.
+	/// collider 는 라벨의 충돌체이며, 없으면 링크가 있을 때 붙여서 돌려줍니다.
 	/// </summary>
-	public void Label_LinkCollder_Set(ref UILabel label, ref bool hasCollider, string text)
+	public void Label_LinkCollder_Set(ref UILabel label, ref BoxCollider collider, string text)
 	{
 		if (label == null)
 			return;
@@ -186,14 +186,11 @@ public class ChattingMgr : SingletonUtil<ChattingMgr>
 		label.text = text;
 
 		bool hasLink = text != null && text.Contains("[l]");
-		BoxCollider collider = label.gameObject.GetComponent<BoxCollider>();
 		if (hasLink && collider == null)
 			collider = label.gameObject.AddComponent<BoxCollider>();
 
 		if (collider != null)
 			collider.enabled = hasLink;
-
-		hasCollider = hasLink;
 	}
 
 	#region Emoticon

@@ -97,11 +97,11 @@ public class CommonChat : GUIPopupWindow
         if(UIStateMachine.StaticUIMachine == null)
             return;
 
-        deleCall[(int)UIStateMachine.POPUP_INDEX.CHAT_TOWN] = SetChatTown;
-        deleCall[(int)UIStateMachine.POPUP_INDEX.CHAT_GAME] = SetChatGame;
-        deleCall[(int)UIStateMachine.POPUP_INDEX.INPUT_CHANNEL] = InputChannelTxt;
-        deleCall[(int)UIStateMachine.POPUP_INDEX.INPUT_TOWN] = InputTownTxt;
-        deleCall[(int)UIStateMachine.POPUP_INDEX.INPUT_WHISPER] = InputWhisperTxt;
+        deleCall[(int)UIStateMachine.eCallPopupFuncType.CommonChat_SetChatTown] = SetChatTown;
+        deleCall[(int)UIStateMachine.eCallPopupFuncType.CommonChat_SetChatGame] = SetChatGame;
+        deleCall[(int)UIStateMachine.eCallPopupFuncType.CommonChat_InputChannelText] = InputChannelTxt;
+        deleCall[(int)UIStateMachine.eCallPopupFuncType.CommonChat_InputTownText] = InputTownTxt;
+        deleCall[(int)UIStateMachine.eCallPopupFuncType.CommonChat_InputWhisperText] = InputWhisperTxt;
 
         UIStateMachine.StaticUIMachine.MoveToContentsRoot(UIStateMachine.StaticUIMachine.rootPopupCommon_Child.transform, transform);               
 

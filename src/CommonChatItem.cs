@@ -125,13 +125,13 @@ public class CommonChatItem : MonoBehaviour
                 case ZenriMex.eRewardType.Summons:
                     ProtoData.SummonsProtoInfo summons = ProtoData.SummonsProto.GetSummonsInfo(m_chat.rewardID);
                     m_currentSummon = new ZenriMex.Summons(new ZenriMex.SummonsInfo() { m_KindID = summons.ID });
-                    UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform, UIStateMachine.POPUP_INDEX.INDETAIL_SUMMON, m_currentSummon);
+                    UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailSummon_Normal, m_currentSummon);
                     break;
 
                 case ZenriMex.eRewardType.Item:
                     ProtoData.ItemProtoInfo item = ProtoData.ItemProto.GetItemInfo(m_chat.rewardID);
                     m_currentItem = new ZenriMex.Item(new ZenriMex.ItemInfo() { m_KindID = item.m_ID });
-                    UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, UIStateMachine.POPUP_INDEX.INDETAIL_ITEM, m_currentItem);
+                    UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailItem_SetItem, m_currentItem);
                     break;
             }
         }

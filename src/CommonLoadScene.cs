@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Table;
 using ProtoData;
 using System.Text;
 

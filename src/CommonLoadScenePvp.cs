@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using ZenriMex;
-using Table;
 
 /// <summary>
 /// PVP loading screen with both players' names, scores and lead summons.

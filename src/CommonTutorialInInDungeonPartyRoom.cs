@@ -67,7 +67,7 @@ public class CommonTutorialInInDungeonPartyRoom : CommonTutorialContentRoot
 		// The message window is used only when there is no second target; otherwise the guide
 		// character is opened.
 		if ( TutorialMessageCtrl.Instance.TargetObj2 == null ) {
-			m_PaaLibrary.UiControl.MessageWindow( word );
+			m_Tutorial.SetDialougeNot(word, Pos);
 		} else {
 			TutorialMessageCtrl.Instance.GuideCharacterOpen();
 		}

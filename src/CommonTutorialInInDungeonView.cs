@@ -61,7 +61,7 @@ public class CommonTutorialInInDungeonView : CommonTutorialContentRoot
 
 		if(TutorialMessageCtrl.Instance.TargetObj2 == null)
 		{
-			m_PaaLibrary.UiControl.MessageWindow(word);
+			m_Tutorial.SetDialougeNot(word, Pos);
 		}
 		else
 		{

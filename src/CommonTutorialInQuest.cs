@@ -64,7 +64,7 @@ public class CommonTutorialInQuest : CommonTutorialContentRoot
 
 		if(TutorialMessageCtrl.Instance.TargetObj2 == null)
 		{
-			m_PaaLibrary.UiControl.MessageWindow(word);
+			m_Tutorial.SetDialougeNot(word, Pos);
 		}
 		else
 		{

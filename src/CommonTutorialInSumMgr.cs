@@ -58,7 +58,7 @@ public class CommonTutorialInSumMgr : CommonTutorialContentRoot
 		
 		if(TutorialMessageCtrl.Instance.TargetObj2 == null)
 		{
-			m_PaaLibrary.UiControl.MessageWindow(word);
+			m_Tutorial.SetDialougeNot(word, Pos);
 		}
 		else
 		{

@@ -589,7 +589,7 @@ public class Container_CharMgr :  UIStateActor
 
 		// The model is hidden while the detail popup is open; ActiceSetCharCam is passed along to
 		// show it again.
-		UIStateMachine.ShowPopup( "InCharMgrCharacterDetail", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, 41, ZenriMex.ZenriMexMgr.MyUser.MainCharacter.OID, ActiceSetCharCam );
+		UIStateMachine.ShowPopup( "InCharMgrCharacterDetail", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, 41, ZenriMex.ZenriMexMgr.MyUser.MainCharacter.OID, new System.Action(ActiceSetCharCam) );
 	}
 
 	public void StatsPopup()

@@ -381,8 +381,6 @@ public class Container_Clear : UIStateActor
                     case eRewardType.Gold:
                     case eRewardType.SummonsTkt:
                     case eRewardType.ItemTkt:
-                    case eRewardType.State:
-                    case eRewardType.Amorp:
                     default:
                         {
                             NGUITools.SetActive(RewardItem[i].ETCIcon.Parent, true);
@@ -422,12 +420,12 @@ public class Container_Clear : UIStateActor
         m_txt.Remove(0, m_txt.Length);
         m_txt.Append(Golds[3]);
 
-        // The label stays the plain amount unless an active GameMoney event is found. RewardValue
+        // The label stays the plain amount unless an active GameReward event is found. RewardValue
         // is a percentage, so 150 shows as "x1.5".
         if (Golds[3] > 0)
         {
-            EventInfo eInfo = new EventInfo();
-            if (ZenriMexMgr.MyUser.evnetList.GetEventInfo(eEventType.GameMoney, ref eInfo))
+            ZenriMex.EventInfo eInfo = new ZenriMex.EventInfo();
+            if (ZenriMexMgr.MyUser.evnetList.GetEventInfo(eEventType.GameReward, ref eInfo))
             {
                 m_txt.Remove(0, m_txt.Length);
                 m_txt.AppendFormat("{0} - x{1}", Golds[3], eInfo.RewardValue * 0.01f);

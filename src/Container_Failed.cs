@@ -135,8 +135,8 @@ public class Container_Failed : UIStateActor
         m_txt.Append(Golds[3]);
         if (Golds[3] > 0)
         {
-            EventInfo gEvent = new EventInfo();
-            if (ZenriMexMgr.MyUser.evnetList.GetEventInfo(eEventType.MatGold, ref gEvent))
+            ZenriMex.EventInfo gEvent = new ZenriMex.EventInfo();
+            if (ZenriMexMgr.MyUser.evnetList.GetEventInfo(eEventType.GameReward, ref gEvent))
             {
                 m_txt.Remove(0, m_txt.Length);
                 // RewardValue is in hundredths, so 150 is shown as x1.5.
@@ -187,8 +187,8 @@ public class Container_Failed : UIStateActor
         m_txt.Append(Exps[3]);
         if (Exps[3] > 0)
         {
-            EventInfo expEvent = new EventInfo();
-            if (ZenriMexMgr.MyUser.evnetList.GetEventInfo(eEventType.MatGold, ref expEvent))
+            ZenriMex.EventInfo expEvent = new ZenriMex.EventInfo();
+            if (ZenriMexMgr.MyUser.evnetList.GetEventInfo(eEventType.GameReward, ref expEvent))
             {
                 m_txt.Remove(0, m_txt.Length);
                 m_txt.AppendFormat("{0} - x{1}", Exps[3], expEvent.RewardValue * 0.01f);

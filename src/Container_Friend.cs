@@ -69,7 +69,7 @@ public class Container_Friend : UIStateActor
 
 		// Only the menu side that matches the current town state is restored, either town main or
 		// world.
-		if (UIStateMachine.StaticUIMachine.TownUI.CurUIState == eUIState.TW_TownMain)
+		if (UIStateMachine.StaticUIMachine.TownUI.CurUIState == eUIState.TW_Main)
 		{
 			UIStateMachine.StaticUIMachine.TownUI.TownBtnMgr.TownMenuSide(true);
 		}
@@ -224,7 +224,7 @@ public class Container_Friend : UIStateActor
 			UIStateMachine.StaticUIMachine.ContainerIngBack(true, 0.1f);
 
 
-			if (UIStateMachine.StaticUIMachine.TownUI.CurUIState == eUIState.TW_TownMain)
+			if (UIStateMachine.StaticUIMachine.TownUI.CurUIState == eUIState.TW_Main)
 			{
 				UIStateMachine.StaticUIMachine.TownUI.TownBtnMgr.TownMenuSide(true);
 			}

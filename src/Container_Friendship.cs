@@ -24,7 +24,7 @@ public class Container_Friendship : GUIPopupWindow
         // Attaches under the event root before base.Awake and registers SetIntimacy as the handler
         // for this window type.
         UIStateMachine.StaticUIMachine.MoveToContentsRoot(UIStateMachine.StaticUIMachine.rootEvent.transform, this.transform);
-        deleCall[(int)eUIType.Friendship] = SetIntimacy;
+        deleCall[(int)UIStateMachine.eCallPopupFuncType.InGameResult_Friendship] = SetIntimacy;
         base.Awake();
     }
 

@@ -1,9 +1,7 @@
 using System;
 using System.Text;
 using UnityEngine;
-using Question;
 using HutongGames.PlayMaker;
-using FSMHelper;
 using SmoothMoves;
 using ProtoData;
 using ZenriMex;
@@ -489,19 +487,19 @@ public class Container_InWorld : UIStateActor
 		switch (m_showVIew)
 		{
 		case GlobalData.eStartShowTownView.DaySingle:
-			UIStateMachine.ShowPopup("InDungeonView", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, (int)eUIState.AD_InDungeonView, true);
+			UIStateMachine.ShowPopup("InDungeonView", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, (int)UIStateMachine.eCallPopupFuncType.InDungeonView_MultiDGInfo, true);
 			break;
 		case GlobalData.eStartShowTownView.DayMulti:
-			UIStateMachine.ShowPopup("InDungeonView", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, (int)eUIState.AD_InDungeonView, false);
+			UIStateMachine.ShowPopup("InDungeonView", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, (int)UIStateMachine.eCallPopupFuncType.InDungeonView_MultiDGInfo, false);
 			break;
 		case GlobalData.eStartShowTownView.BossSingle:
-			UIStateMachine.ShowPopup("InDungeonView", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, (int)eUIState.AD_InDungeonBossView, true);
+			UIStateMachine.ShowPopup("InDungeonView", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, (int)UIStateMachine.eCallPopupFuncType.InDungeonView_BossDGInfo, true);
 			break;
 		case GlobalData.eStartShowTownView.BossMulti:
-			UIStateMachine.ShowPopup("InDungeonView", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, (int)eUIState.AD_InDungeonBossView, false);
+			UIStateMachine.ShowPopup("InDungeonView", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, (int)UIStateMachine.eCallPopupFuncType.InDungeonView_BossDGInfo, false);
 			break;
 		case GlobalData.eStartShowTownView.PVP:
-            UIStateMachine.ShowPopup("InAdventurePvpUI", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, (int)eUIState.AD_Pvp);
+            UIStateMachine.ShowPopup("InAdventurePvpUI", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, (int)UIStateMachine.eCallPopupFuncType.InAdventurePvpUI_SetView);
 			break;
 		case GlobalData.eStartShowTownView.PVE:
 			{
@@ -510,7 +508,7 @@ public class Container_InWorld : UIStateActor
 				{
 					townUI.m_bOpenPveMainUI = true;
 					ArdorServerCaller.Instance.C2S_PVERanking(0, 0, reqOnlyIfChanged: false, openUIOnce: true);
-                    UIStateMachine.ShowPopup("InAdventurePveUI", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, (int)eUIState.AD_Pve);
+                    UIStateMachine.ShowPopup("InAdventurePveUI", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, (int)UIStateMachine.eCallPopupFuncType.InAdventurePveUI);
 				}
 			}
 			break;
@@ -520,7 +518,7 @@ public class Container_InWorld : UIStateActor
 		case GlobalData.eStartShowTownView.WAVE:
 			{
 				ZenriMex.ArdorServerCaller.Instance.C2S_ReqWaveInfo();
-                UIStateMachine.ShowPopup("InAdventureWave", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, (int)eUIState.AD_Wave);
+                UIStateMachine.ShowPopup("InAdventureWave", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, (int)UIStateMachine.eCallPopupFuncType.InAdventureWave);
 			}
 			break;
 		}
@@ -764,6 +762,6 @@ public class Container_InWorld : UIStateActor
 	
 	public void GotoChat()
 	{
-        UIStateMachine.ShowPopup("CommonChat", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, (int)eUIState.CM_Chat);
+        UIStateMachine.ShowPopup("CommonChat", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, (int)UIStateMachine.eCallPopupFuncType.CommonChat_SetChatTown);
 	}
 }

@@ -134,7 +134,7 @@ public class Container_JewelEquip : UIStateActor {
 			return;
 		
 		// 인벤 선택시 컨테이너 셋팅
-		m_equipMgr.SetEquipSolts(m_target, pListIcon[findIdx], OnSlotSelect);
+		m_equipMgr.SetEquipSolts(m_target, pListIcon[findIdx], OnSlotSelect, null, null);
 	}
 	
 	// Equip Notice

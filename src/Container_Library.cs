@@ -6,8 +6,6 @@ using UnityEngine;
 
 using ProtoData;
 using ZenriMex;
-using DataTable;
-using LateEQInfo;
 
 /// <summary>
 /// Browser with two tabs: a rank-sorted creature grid (Library) and a list of evolution chains

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using System.Collections.Generic;
 using ZenriMex;
-using ZenriMex.Library.Protocols;
 using ProtoData;
 
 /// <summary>

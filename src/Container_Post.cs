@@ -53,7 +53,7 @@ public class Container_Post : UIStateActor
 
 		NewMarkUpdate();
 
-		this.Actor.ControlActor.ChangeState( eActorStateID.UIMode );
+		Actor.ControlActor.ChangeState( eActorStateID.UIMode );
 
 		if( UIStateMachine.StaticUIMachine != null )
 		{
@@ -61,7 +61,7 @@ public class Container_Post : UIStateActor
 
 			UIStateMachine.StaticUIMachine.ContainerIngBack(true, 0.1f);
 
-			if (UIStateMachine.StaticUIMachine.TownUI.CurUIState == eUIState.Town_Main)
+			if (UIStateMachine.StaticUIMachine.TownUI.CurUIState == eUIState.TW_Main)
 			{
 				UIStateMachine.StaticUIMachine.TownUI.TownBtnMgr.TownMenuSide(true);
 			}
@@ -82,7 +82,7 @@ public class Container_Post : UIStateActor
 		UIStateMachine.StaticUIMachine.RemovePath(this.gameObject);
 		UIStateMachine.StaticUIMachine.ContainerIngBack(false, 0.1f);
 
-		if (UIStateMachine.StaticUIMachine.TownUI.CurUIState == eUIState.Town_Main)
+		if (UIStateMachine.StaticUIMachine.TownUI.CurUIState == eUIState.TW_Main)
 		{
 			UIStateMachine.StaticUIMachine.TownUI.TownBtnMgr.TownMenuSide(true);
 		}

@@ -84,7 +84,7 @@ public class Container_PvpSet : UIStateActor
 		{
 			if (m_Machine.TownUI.m_bPVPSet)
 			{
-				UIStateMachine.ShowPopup("InAdventurePvpUI", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, eUIState.InAdventurePvpUI, 0, false);
+				UIStateMachine.ShowPopup("InAdventurePvpUI", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, (int)UIStateMachine.eCallPopupFuncType.InAdventurePvpUI_SetView, 0, false);
 				UIStateMachine.StaticUIMachine.TownUI.m_bPVPSet = false;
 			}
 		}
@@ -95,12 +95,12 @@ public class Container_PvpSet : UIStateActor
 			{
 				case cPersistData.eRankBack.PVE:
 					{
-						UIStateMachine.ShowPopup("InAdventureRank", UIStateMachine.StaticUIMachine.rootPopupCommon_Child.transform, eUIState.InAdventureRank_Common);		
+						UIStateMachine.ShowPopup("InAdventureRank", UIStateMachine.StaticUIMachine.rootPopupCommon_Child.transform, (int)UIStateMachine.eCallPopupFuncType.InAdventureRankView_SetFunc);		
 
 					}break;
 				default:
 					{
-						UIStateMachine.ShowPopup("InAdventureRank", UIStateMachine.StaticUIMachine.rootPopupCommon_Child.transform, eUIState.InAdventureRank_Common, null, true);					
+						UIStateMachine.ShowPopup("InAdventureRank", UIStateMachine.StaticUIMachine.rootPopupCommon_Child.transform, (int)UIStateMachine.eCallPopupFuncType.InAdventureRankView_SetFunc, null, true);					
 
 					}break;
 			}
@@ -170,7 +170,7 @@ public class Container_PvpSet : UIStateActor
 			this.m_Inven.TapInit ( 0 );
 			this.m_Inven.m_TapFunc.Invoke();
 
-			this.m_Inven.InventoryTapEnable ( true, true, true, true );
+			this.m_Inven.InventoryTapEnable ( new bool[4] { true, true, true, true } );
 		}
 
 		this.m_Inven.ActiveAnim ( true );
@@ -374,7 +374,7 @@ public class Container_PvpSet : UIStateActor
 
 	public void StatePopup()
 	{
-		UIStateMachine.ShowPopup("InDetailStatInfo", UIStateMachine.StaticUIMachine.rootEvent.transform, eUIState.InDetailStatInfo, false);
+		UIStateMachine.ShowPopup("InDetailStatInfo", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailStat_Mine, false);
 
 	}
 }

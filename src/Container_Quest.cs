@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using eWEXP_EVENT = WindowEventPath.WEXP_EVENT;
-
 public class Container_Quest : UIStateActor
 {
 	public UIWidget[] NotMoveWidgets = null;

@@ -1,5 +1,4 @@
 using ZenriMex;
-using ZenriMex.Library.Protocols;
 using UnityEngine;
 
 /// <summary>

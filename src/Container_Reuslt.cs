@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using ZenriMex;
 using ProtoData;
-using UITween;
 using SmoothMoves;
 
 public class Container_Reuslt : UIStateActor
@@ -501,8 +500,8 @@ public class Container_Reuslt : UIStateActor
 		// The multiplier is stored in hundredths; a RewardValue of 150 is shown as x1.5.
 		if( gold[3] > 0 ) // 이벤트 나오면 해당 이벤트의 %만큼 표시
 		{
-			EventInfo eventInfo = new EventInfo();
-			bool rtn = ZenriMexMgr.MyUser.evnetList.GetEventInfo( eEventType.EventTypeGold, ref eventInfo );
+			ZenriMex.EventInfo eventInfo = new ZenriMex.EventInfo();
+			bool rtn = ZenriMexMgr.MyUser.evnetList.GetEventInfo( eEventType.GameReward, ref eventInfo );
 			
 			if( rtn )
 			{
@@ -803,11 +802,11 @@ public class Container_Reuslt : UIStateActor
 		// 성공, 실패에 따라 BGM 설정
 		if( m_bClear )
 		{
-			BGMPlayer.instance.PlayBGM( "BGM_success" );
+			BGMPlayer.instance.PlayBGM( "BGM_success", false, 1 );
 		}
 		else
 		{
-			BGMPlayer.instance.PlayBGM( "BGM_defeat" );
+			BGMPlayer.instance.PlayBGM( "BGM_defeat", false, 1 );
 		}
 	}
 	
@@ -1029,7 +1028,7 @@ public class Container_Reuslt : UIStateActor
 			}break;
 		}
 		
-		StaticUIMachine.Loading.gameObject.SetActive( true );
+		UIStateMachine.StaticUIMachine.Loading.gameObject.SetActive( true );
 		
 		// False asks the server to leave the reward mode without a retry; GoToRestart sends true.
 		ArdorServerCaller.Instance.C2S_ExitRewardMode( false );
@@ -1050,14 +1049,14 @@ public class Container_Reuslt : UIStateActor
 		// 인벤 여부 체크
 		if( !NeedInvenFunc() )	return;
 		
-		StaticUIMachine.Loading.gameObject.SetActive( true );
+		UIStateMachine.StaticUIMachine.Loading.gameObject.SetActive( true );
 		
 		ArdorServerCaller.Instance.C2S_ExitRewardMode( true );
 	}
 	
 	public void GoToRestartNoCheck()
 	{
-		StaticUIMachine.Loading.gameObject.SetActive( true );
+		UIStateMachine.StaticUIMachine.Loading.gameObject.SetActive( true );
 		
 		ArdorServerCaller.Instance.C2S_ExitRewardMode( true );
 	}

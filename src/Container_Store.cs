@@ -193,7 +193,7 @@ public class Container_Store : UIStateActor
             // The title and content are joined first, so a {0} placeholder in either one gets
             // CrownTicketCash.
             content = string.Format(title + " " + content, cStoreManager.Instance.CrownTicketCash);
-            UIStateMachine.StaticUIMachine.Popup.ACommuterTicketPopup(title, content, cPersistData.Instance.bdailyPayStart);
+            UIStateMachine.StaticUIMachine.Popup.ACommuterTicketPopup(title, content, cPersistData.Instance.bdailyPayStart, null);
         }
     }
 
@@ -238,7 +238,7 @@ public class Container_Store : UIStateActor
 
     /// <summary>
     /// Clears every sale marker, then turns on each tab's marker when an offer in that tab's groups
-    /// has a nonzero sale price. Sale markers are checked only while the LStore_Sell event exists.
+    /// has a nonzero sale price. Sale markers are checked only while the ShopSale event exists.
     /// The Limit marker also follows the new-mark flag, which is checked before the event gate.
     /// </summary>
     void EventMarkCheck()
@@ -254,7 +254,7 @@ public class Container_Store : UIStateActor
 
         User user = ZenriMexMgr.MyUser;
         EventList li = user.evnetList;
-        EventInfo info = new EventInfo();
+        ZenriMex.EventInfo info = new ZenriMex.EventInfo();
 
         if (NewmarkMgr.IsOnNewMark(eNewmarkType.LStore))
         {
@@ -262,7 +262,7 @@ public class Container_Store : UIStateActor
             NGUITools.SetActive(m_EventMark[2].gameObject, true);
         }
 
-        if (false == li.GetEventInfo(eEventType.LStore_Sell, ref info))
+        if (false == li.GetEventInfo(eEventType.ShopSale, ref info))
             return;
 
         int res = -1;

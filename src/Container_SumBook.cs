@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 
 using ZenriMex;
-using DefineEnums;
 using ProtoData;
 
 /// <summary>

@@ -368,7 +368,7 @@ public class Container_WaveResult : UIStateActor
             }
             else
             {
-                ProtoData.WaveDayRWDInfo wdAInfo = ProtoData.WaveDayRWDProto.GetWaveDayRWDInfo(ID);
+                ProtoData.WayDayRWDInfo wdAInfo = ProtoData.WaveDayRWDProto.GetWaveDayRWDInfo(ID);
                 ProtoData.RWDListProtoInfo rwdInfo = ProtoData.RWDListProto.GetInfo(wdAInfo.m_RwdID);
                 SetClearItem(m_DailyClearItem, rwdInfo);
             }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Pathfinding;
-using ardor3d;
 using ProtoData;
 using System;
 using ZenriMex;

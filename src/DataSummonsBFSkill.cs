@@ -75,7 +75,7 @@ public class DataSummonsBFSkill
 			case eBuffOptionID.ATK:			stat.m_ATKPer		+= OptionVlu1 / 10000f; break;
 			case eBuffOptionID.HP:			stat.m_HPPer		+= OptionVlu1 / 10000f; break;
 			case eBuffOptionID.DEF:			stat.m_DEFPer		+= OptionVlu1 / 10000f; break;
-			case eBuffOptionID.CRI:			stat.m_CRIPer		+= OptionVlu1 / 10000f; break;
+			case eBuffOptionID.Cri:			stat.m_CRIPer		+= OptionVlu1 / 10000f; break;
 			// Scaled from the current move speed and rounded up, so the result depends on buffs
 			// already applied. Speed 300 with 1500 adds 45.
 			case eBuffOptionID.MoveSpeed:	stat.m_MoveSpeed.r	+=	(short) Math.Ceiling((int)stat.m_MoveSpeed * OptionVlu1 / 10000f);			break;
@@ -88,7 +88,7 @@ public class DataSummonsBFSkill
 			case eBuffOptionID.ATK:			stat.m_ATK.r		+= OptionVlu1;	break;
 			case eBuffOptionID.HP:			stat.m_HP.r			+= OptionVlu1;	break;
 			case eBuffOptionID.DEF:			stat.m_DEF.r		+= OptionVlu1;	break;
-			case eBuffOptionID.CRI:			stat.m_CRI.r		+= OptionVlu1;	break;
+			case eBuffOptionID.Cri:			stat.m_CRI.r		+= OptionVlu1;	break;
 			case eBuffOptionID.AttackSpeed:	stat.m_AtkSpeed.r	+= (short)OptionVlu1;	break;
 			case eBuffOptionID.MoveSpeed:	stat.m_MoveSpeed.r	+= (short)OptionVlu1;	break;
 			}

@@ -101,6 +101,8 @@ public enum eActorStateID : int
     FSMOwnSkill,
     PveBossRoomIdle,
 
+    AnimAction,
+
     /// <summary>
     /// End counts the states that come before it and is not a state itself.
     /// </summary>
@@ -127,6 +129,7 @@ public enum eOffsetType
     OT_West,
     OT_South,
     OT_North,
+    Forward,
 }
 public enum eTargetType
 {

@@ -379,12 +379,12 @@ public class NpcSkillReadyState : NpcState
             PutBattleText(desc);
         }
 
-        // The order of these two checks matters. Types at or above ST_Buff leave for Idle before
+        // The order of these two checks matters. Types at or above ST_BuffActive leave for Idle before
         // the ST_Heal check is reached.
         if (ZenriMex.ZenriMexMgr.IsHost)
         {
             // 카메라 이벤트 사용 스킬은 건너 뛰다.
-            if (pInfo.m_Type >= (int)eSkillType.ST_Buff)
+            if (pInfo.m_Type >= (int)eSkillType.ST_BuffActive)
             {
                 npc.ChangeState(eActorStateID.Idle);
                 if (npc.ai != null)

@@ -76,9 +76,8 @@ public class FSMCharIdleState : CharIdleState
 
                         if (skillInfo != null)
                         {
-                            if (skillInfo.m_Type == (int)ProtoData.eSkillType.CASTING_MOVING_RUSH
-                                || skillInfo.m_Type == (int)ProtoData.eSkillType.CASTING_MOVING_JUMP_ATTACK
-                                || skillInfo.m_Type == (int)ProtoData.eSkillType.CASTING_MOVING_DASH)
+                            // Of the skills a monster moves while casting, this skill table has only the dash.
+                            if (skillInfo.m_Type == (int)ZenriMex.eSkillType.ST_Dash)
                             {
                                 if (attackDistance < skillInfo.m_optionValue[0])
                                 {

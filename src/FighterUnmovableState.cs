@@ -123,6 +123,6 @@ public class FighterUnmovableState : FSMFighterAttackState
 		}
 
 		// The target is sent every check, with 0 meaning no target.
-		m_Control.Send ((ushort)ZenriMex.eActorSRFC.SetTarget, 0, (m_Control.m_ActionTarget != null) ? m_Control.m_ActionTarget.uid : 0);
+		m_Control.Send ((ushort)ZenriMex.eActorSRFC.SetTarget, (ZenriMex.Target)0, (m_Control.m_ActionTarget != null) ? m_Control.m_ActionTarget.uid : 0);
 	}	
 }

@@ -648,7 +648,7 @@ public class GameMgr : MonoBehaviour
             eSkillType type = skillInfos[i].skillType;
             if (type == eSkillType.ST_Heal ||
                 type == eSkillType.ST_Summon ||
-                (type == eSkillType.ST_BuffActive && skillInfos[i].subSkillType == eSubSkillType.ActiveSkill1))
+                (type == eSkillType.ST_BuffActive && skillInfos[i].subSkillType == eSkillType.ST_None))
             {
                 continue;
             }
@@ -771,7 +771,7 @@ public class GameMgr : MonoBehaviour
                             if (skillUp == null) 
                                 return;
 
-                            if (skillInfos[i].subSkillType == eSubSkillType.ActiveSkill1) 
+                            if (skillInfos[i].subSkillType == eSkillType.ST_None) 
                                 skillInfo = ProtoData.SummonsSkillProto.GetInfo(skillUp.m_ActiveSkillID1);
                             else 
                                 skillInfo = ProtoData.SummonsSkillProto.GetInfo(skillUp.m_ActiveSkillID2);
@@ -1605,7 +1605,7 @@ public class GameMgr : MonoBehaviour
             aStat.m_Cri = StatInfo.m_Cri;
             aStat.m_DEF = StatInfo.m_DEF;
             aStat.m_HP = StatInfo.m_HP;
-            aStat.m_Luc = StatInfo.m_LUC;
+            aStat.m_Luc = (short)StatInfo.m_LUC;
         }
 
         eActorPcType beforeType = player.PcType;
@@ -2004,7 +2004,7 @@ public class GameMgr : MonoBehaviour
             }
 
             if (skillInfos[i].skillType == eSkillType.ST_BuffActive &&
-                        skillInfos[i].subSkillType == eSubSkillType.ActiveSkill1)
+                        skillInfos[i].subSkillType == eSkillType.ST_None)
             {
                 continue;
             }

@@ -72,6 +72,15 @@ public class GlobalData
 
     public bool m_bTutorialGameClear = false;
 
+    // 옵션의 계정 전환: 재접속 씬에서 이 VID로 다시 로그인한다.
+    public bool m_SelectVIDOnConnectScene;
+    public string m_SelectedVID;
+    public string m_SelectedSessionToken;
+    public string m_SelectedUID;
+
+    // 우편함 선물 목록을 다음에 열 때 바로 다시 받는다.
+    public bool m_bRefreshMail;
+
     private static GlobalData instance;
 
     /// <summary>

@@ -38,7 +38,7 @@ public class InAdventurePveRewardList : GUIPopupWindow
     {
         UIStateMachine.StaticUIMachine.MoveToContentsRoot(UIStateMachine.StaticUIMachine.rootPopupCommon_Child.transform, transform);
         // The handler must be in deleCall before ShowWindow dispatches on the popup type.
-        deleCall[(int)GUI_POPUP_TYPE.PVE_CLEAR_REWARD] = SetPveRewardItem;
+        deleCall[(int)UIStateMachine.eCallPopupFuncType.InAdventurePveRewardList] = SetPveRewardItem;
         base.Awake();
     }
 
@@ -166,7 +166,7 @@ public class InAdventurePveRewardList : GUIPopupWindow
         m_eRewardType = (InAdventurePveUI.PVE_REWARD)arg2;
         m_nCurrentAct = (int)arg3;
 
-        if (m_eRewardType == InAdventurePveUI.PVE_REWARD.CHALLENGE)
+        if (m_eRewardType == InAdventurePveUI.PVE_REWARD.CHALLENGE_REWARD)
         {
             m_LabelTitle.text = LocalizeArdor.GetUIString("UI_PVE_CLEAR_REWARD_TITLE", "UI_ST");
         }
@@ -300,7 +300,7 @@ public class InAdventurePveRewardList : GUIPopupWindow
         // Slots count from 0 and acts from 1, so slot 0 on a tab starting at 20 shows act 21.
         int actID = m_startID + listID + 1;
 
-        if (m_eRewardType == InAdventurePveUI.PVE_REWARD.CHALLENGE)
+        if (m_eRewardType == InAdventurePveUI.PVE_REWARD.CHALLENGE_REWARD)
         {
             m_Item[itemID].SetChallengeItem(actID);
         }

@@ -225,10 +225,10 @@ public class InAdventurePveRewardListItem : MonoBehaviour
 		case eElement.Earth_ElementReinforce :
 		case eElement.Dark_ElementReinforce :
 		case eElement.Light_ElementReinforce :
-			UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.TownUI.rootEvent.transform, (int)eModeState.SUMMON, summon);
+			UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.TownUI.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailSummon_Normal_Whale, summon);
 			break;
 		default :
-			UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)eModeState.BOSS_SUMMON, summon);
+			UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailSummon_Normal, summon);
 		    break;
 		}
 	}
@@ -236,6 +236,6 @@ public class InAdventurePveRewardListItem : MonoBehaviour
 	void RewardItemView(int idx)
 	{
 		ZenriMex.Item item 		 = new ZenriMex.Item( new ZenriMex.ItemInfo(){m_KindID=idx} );
-		UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)eModeState.ITEM_INFO, item);
+		UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailItem_SetItem, item);
 	}	
 }

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using ProtoData;
 using ZenriMex;
 using SmoothMoves;
-using DefaultUnits;
 using UnityEngine;
 
 public class InAdventurePveUI : GUIPopupWindow
@@ -102,7 +101,7 @@ public class InAdventurePveUI : GUIPopupWindow
 		if(UIStateMachine.StaticUIMachine == null) return;
 
 		UIStateMachine.StaticUIMachine.MoveToContentsRoot(UIStateMachine.StaticUIMachine.rootPopupCommon.transform, transform);
-		deleCall[(int)UIStateMachine.PVE_WINDOW.PVE_MY_INFO] = new deleCallFunc(SetPveMyInfo);
+		deleCall[(int)UIStateMachine.eCallPopupFuncType.InAdventurePveUI] = new deleCallFunc(SetPveMyInfo);
 
 		base.Awake();
 	}
@@ -337,7 +336,7 @@ public class InAdventurePveUI : GUIPopupWindow
 
 	public void RewardView()
 	{
-		UIStateMachine.ShowPopup("InAdventureRankRewardView", UIStateMachine.StaticUIMachine.root.transform, (int)UIStateMachine.PVE_WINDOW.PVE_RANK_REWARD_VIEW, m_RankParent, null);
+		UIStateMachine.ShowPopup("InAdventureRankRewardView", UIStateMachine.StaticUIMachine.root.transform, (int)UIStateMachine.eCallPopupFuncType.InAdventureRankRewardView_PVE, m_RankParent, null);
 	}
 
 	public List<Friend> GetExistFriends(short PveID)
@@ -624,7 +623,7 @@ public class InAdventurePveUI : GUIPopupWindow
 		UIStateMachine.StaticUIMachine.RemovePath(this.gameObject);
 		HideWindow(null);
 
-		UIStateMachine.ShowPopup("InAdventureRank", UIStateMachine.StaticUIMachine.rootPopupCommon_Child.transform,(int) UIStateMachine.ADVENTURE_WINDOW.ADVENTURE_RANK);
+		UIStateMachine.ShowPopup("InAdventureRank", UIStateMachine.StaticUIMachine.rootPopupCommon_Child.transform,(int) UIStateMachine.eCallPopupFuncType.InAdventureRankView_SetFunc);
 		cPersistData.Instance.m_RankBack = cPersistData.eRankBack.PVE;
 	}
 
@@ -686,7 +685,7 @@ public class InAdventurePveUI : GUIPopupWindow
 		if(m_nBID < 0) return;
 		UIStateMachine.ShowPopup("InAdventurePveRewardList", 
 		                         UIStateMachine.StaticUIMachine.root.transform, 
-		                         (int) UIStateMachine.PVE_WINDOW.PVE_REWARD_LIST,
+		                         (int) UIStateMachine.eCallPopupFuncType.InAdventurePveRewardList,
 		                         m_RankParent, PVE_REWARD.CHALLENGE_REWARD, m_nBID);		
 	}
 	public void ShowDetailResetRewardInfo()
@@ -694,7 +693,7 @@ public class InAdventurePveUI : GUIPopupWindow
 		if(m_nBID < 0) return;
 		UIStateMachine.ShowPopup("InAdventurePveRewardList", 
 		                         UIStateMachine.StaticUIMachine.root.transform, 
-		                         (int) UIStateMachine.PVE_WINDOW.PVE_REWARD_LIST,
+		                         (int) UIStateMachine.eCallPopupFuncType.InAdventurePveRewardList,
 		                         m_RankParent, PVE_REWARD.RESET_REWARD, m_nBID);		
 
 	}

@@ -3,7 +3,6 @@ using System.Text;
 
 using UnityEngine;
 using ZenriMex;
-using ArdorProtocol;
 
 /// <summary>
 /// One PVP row: opponent name, level, ladder score, summon icons, and either the fight result or a

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using ZenriMex;
-using ArdorProtocol;
 
 /// <summary>
 /// Screen for setting up the PVP fighting deck and equipment of the main character, with class tabs

@@ -83,9 +83,9 @@ public class InAdventurePvpUI : GUIPopupWindow
 		
 		// Maps each UI state to its view handler, which ShowWindow calls with the caller's
 		// arguments.
-		deleCall[(int)eUIState.TW_PVP] 										= SetPVPView;
-		deleCall[(int)eUIState.TW_PVPHitory] 										= SetPVPHistoryView;
-		deleCall[(int)eUIState.TW_PVPContact] 										= SetPvpUserView;
+		deleCall[(int)UIStateMachine.eCallPopupFuncType.InAdventurePvpUI_SetView] 										= SetPVPView;
+		deleCall[(int)UIStateMachine.eCallPopupFuncType.InAdventurePvpUI_HistoryView] 										= SetPVPHistoryView;
+		deleCall[(int)UIStateMachine.eCallPopupFuncType.InAdventurePvpUI_PvpUserView] 										= SetPvpUserView;
 
 		UIStateMachine.StaticUIMachine.MoveToContentsRoot(UIStateMachine.StaticUIMachine.rootPopupCommon.transform,transform);
 		base.Awake();
@@ -704,7 +704,7 @@ public class InAdventurePvpUI : GUIPopupWindow
 		UIStateMachine.StaticUIMachine.TownUI.UserInfo.UserInfoUpdate();
 		UIStateMachine.StaticUIMachine.RemovePath(gameObject);
 		HideWindow();
-		UIStateMachine.ShowPopup( "InAdventureRank", UIStateMachine.StaticUIMachine.rootPopupCommon_Child.transform, (int)eUIState.TW_AdvRank, null, true, null, 0 );	
+		UIStateMachine.ShowPopup( "InAdventureRank", UIStateMachine.StaticUIMachine.rootPopupCommon_Child.transform, (int)UIStateMachine.eCallPopupFuncType.InAdventureRankView_SetFunc, null, true, null, 0 );	
 		cPersistData.Instance.m_RankBack = cPersistData.eRankBack.PVP;
 	}
 	
@@ -773,7 +773,7 @@ public class InAdventurePvpUI : GUIPopupWindow
 	
 	public void RewardView()
 	{
-		UIStateMachine.ShowPopup( "InAdventureRankRewardView", UIStateMachine.StaticUIMachine.root.transform, (int)eUIState.PU_PVPRankReward, m_RankParent, null, null, 0 );
+		UIStateMachine.ShowPopup( "InAdventureRankRewardView", UIStateMachine.StaticUIMachine.root.transform, (int)UIStateMachine.eCallPopupFuncType.InAdventureRankRewardView_PVP, m_RankParent, null, null, 0 );
 	}
 	
 	public void PVPReady()

@@ -56,10 +56,10 @@ public	class	InAdventureRank	: GUIPopupWindow
 		if(UIStateMachine.StaticUIMachine == null) return;
 		UIStateMachine.StaticUIMachine.MoveToContentsRoot(UIStateMachine.StaticUIMachine.rootPopupCommon_Child.transform, this.transform);
 		
-		deleCall[(int)eDelegates.DELE_SET_ADVENTURE_RANK]	=this.SetAdventureRank;
-		deleCall[(int)eDelegates.DELE_UPDATE_PVE_RANK]	=this.AdventureRankUpdate_PVE;
-		deleCall[(int)eDelegates.DELE_UPDATE_PVP_RANK]	=this.AdventureRankUpdate_PVP;
-		deleCall[(int)eDelegates.DELE_UPDATE_MY_RANK]	=this.AdventureRankUpdate_MyRank;
+		deleCall[(int)UIStateMachine.eCallPopupFuncType.InAdventureRankView_SetFunc]	=this.SetAdventureRank;
+		deleCall[(int)UIStateMachine.eCallPopupFuncType.InAdventureRankView_UpdateFunc_PVE]	=this.AdventureRankUpdate_PVE;
+		deleCall[(int)UIStateMachine.eCallPopupFuncType.InAdventureRankView_UpdateFunc_PVP]	=this.AdventureRankUpdate_PVP;
+		deleCall[(int)UIStateMachine.eCallPopupFuncType.InAdventureRankView_UpdateFunc_MyRank]	=this.AdventureRankUpdate_MyRank;
 		
 		base.Awake();
 	}
@@ -285,7 +285,7 @@ public	class	InAdventureRank	: GUIPopupWindow
 		UIStateMachine.ShowPopup(
 			"InAdventureRankRewardView"				,
 			UIStateMachine.StaticUIMachine.root.transform		,
-			(int)eDelegates.DELE_REQ_PVP			,
+			(int)UIStateMachine.eCallPopupFuncType.InAdventureRankRewardView_PVP			,
 			m_RankParent
 		);
 
@@ -295,7 +295,7 @@ public	class	InAdventureRank	: GUIPopupWindow
 		UIStateMachine.ShowPopup(
 			"InAdventureRankRewardView"				,
 			UIStateMachine.StaticUIMachine.root.transform		,
-			(int)eDelegates.DELE_REQ_PVE			,
+			(int)UIStateMachine.eCallPopupFuncType.InAdventureRankRewardView_PVE			,
 			m_RankParent
 		);
 	}
@@ -434,7 +434,7 @@ public	class	InAdventureRank	: GUIPopupWindow
 			UIStateMachine.ShowPopup(
 				"InAdventurePvpUI",	
 				UIStateMachine.StaticUIMachine.rootPopupCommon.transform,
-				(int)eDelegates.DELE_LOAD_DATA
+				(int)UIStateMachine.eCallPopupFuncType.InAdventurePvpUI_SetView
 				);
 			break;
 		case cPersistData.eRankBack.PVE:
@@ -448,7 +448,7 @@ public	class	InAdventureRank	: GUIPopupWindow
 			UIStateMachine.ShowPopup(
 				"InAdventurePveUI",	
 				UIStateMachine.StaticUIMachine.rootPopupCommon.transform,
-				(int)eDelegates.DELE_GET_PVE );
+				(int)UIStateMachine.eCallPopupFuncType.InAdventurePveUI );
 			break;
 		}
 	}

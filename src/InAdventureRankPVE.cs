@@ -339,7 +339,7 @@ public class InAdventureRankPVE : UnityEngine.MonoBehaviour {
 				for(byte i = 0; i < m_Reward.Length; ++i) {
 					if(m_Reward[i].m_EtcIcon.m_Icon.cachedGameObject.GetInstanceID() == objects.GetInstanceID()) {
 						ProtoData.RWDListProtoInfo rwlist = ProtoData.RWDListProto.GetInfo(m_reward[i]);
-						UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UISceneInfo.StateSubType.Item_View, rwlist.m_Type, rwlist.m_VLID, rwlist.m_Count, 0.0f );
+						UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailItem_SetStackItem, rwlist.m_Type, rwlist.m_VLID, rwlist.m_Count, 0.0f );
 					}
 				}
 			};
@@ -483,16 +483,16 @@ public class InAdventureRankPVE : UnityEngine.MonoBehaviour {
 			case ZenriMex.eElement.Earth_ElementReinforce:
 			case ZenriMex.eElement.Dark_ElementReinforce:
 			case ZenriMex.eElement.Light_ElementReinforce:
-				UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.TownUI.rootEvent.transform, (int)UISceneInfo.StateSubType.PVE_Summon_Ranking, summon );
+				UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.TownUI.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailSummon_Normal_Whale, summon );
 				break;
 			default:
-				UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UISceneInfo.StateSubType.Sum_View, summon );
+				UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailSummon_Normal, summon );
 				break;
 		}
 	}
 
 	private void RewardItemView(int idx)	{
 		ZenriMex.Item item = new ZenriMex.Item(new ZenriMex.ItemInfo() { m_KindID = idx });
-		UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UISceneInfo.StateSubType.Item_Ranking, item);
+		UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailItem_SetItem, item);
 	}
 }

@@ -822,7 +822,7 @@ public class InAdventureRankPVP : MonoBehaviour
                         if (m_Reward[i].m_EtcIcon.m_Icon.cachedGameObject.GetInstanceID() == objects.GetInstanceID())
                         {
                             ProtoData.RWDListProtoInfo pInfoEtc = ProtoData.RWDListProto.GetInfo(m_reward[i]);
-                            UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, eItemDetailPop.EtcToDetail, pInfoEtc.m_Type, pInfoEtc.m_VLID, pInfoEtc.m_Count);
+                            UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailItem_SetStackItem, pInfoEtc.m_Type, pInfoEtc.m_VLID, pInfoEtc.m_Count);
                             break;
                         }
                     }
@@ -1122,11 +1122,11 @@ public class InAdventureRankPVP : MonoBehaviour
             case ZenriMex.eElement.Earth_ElementReinforce:
             case ZenriMex.eElement.Dark_ElementReinforce:
             case ZenriMex.eElement.Light_ElementReinforce:
-                UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.TownUI.rootEvent.transform, eSummonDetailPop.InBoxAdv_Reinforce, pSummon);
+                UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.TownUI.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailSummon_Normal_Whale, pSummon);
                 break;
 
             default:
-                UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform, eSummonDetailPop.InBoxAdv_Summon, pSummon);
+                UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailSummon_Normal, pSummon);
                 break;
         }
     }
@@ -1135,6 +1135,6 @@ public class InAdventureRankPVP : MonoBehaviour
     void RewardItemView(int idx)
     {
         ZenriMex.Item pItem = new ZenriMex.Item(new ZenriMex.ItemInfo() { m_KindID = idx });
-        UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, eItemDetailPop.InBoxAdv_Sale, pItem);
+        UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailItem_SetItem, pItem);
     }
 }

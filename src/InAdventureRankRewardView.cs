@@ -59,8 +59,8 @@ public class InAdventureRankRewardView : GUIPopupWindow
 
 		// Handlers must be registered before ShowWindow runs, since it dispatches through deleCall
 		// by the window type.
-		deleCall[(int)WindowType.PVE_REWARD]	= PVERewardSet;
-		deleCall[(int)WindowType.PVP_REWARD]	= PVPRewardSet;
+		deleCall[(int)UIStateMachine.eCallPopupFuncType.InAdventureRankRewardView_PVE]	= PVERewardSet;
+		deleCall[(int)UIStateMachine.eCallPopupFuncType.InAdventureRankRewardView_PVP]	= PVPRewardSet;
 
 		base.Awake();
 	}

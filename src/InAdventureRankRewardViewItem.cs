@@ -205,7 +205,7 @@ public class InAdventureRankRewardViewItem : MonoBehaviour
 							UIStateMachine.ShowPopup(
 								"InDetailItem", 
 								UIStateMachine.StaticUIMachine.rootEvent.transform, 
-								(int)GUIPopupWindow.WindowType.ITEM_DETAIL_ETC, 
+								(int)UIStateMachine.eCallPopupFuncType.InDetailItem_SetStackItem, 
 								info.m_Type, 
 								info.m_VLID, 
 								info.m_Count, 
@@ -296,14 +296,14 @@ public class InAdventureRankRewardViewItem : MonoBehaviour
 			UIStateMachine.ShowPopup(
 				"InDetailSummon", 
 				UIStateMachine.StaticUIMachine.TownUI.rootEvent.transform, 
-				(int)GUIPopupWindow.WindowType.SUM_DETAIL_WIN, 
+				(int)UIStateMachine.eCallPopupFuncType.InDetailSummon_Normal_Whale, 
 				summon);
 			break;
 		default:
 			UIStateMachine.ShowPopup(
 				"InDetailSummon", 
 				UIStateMachine.StaticUIMachine.rootEvent.transform, 
-				(int)GUIPopupWindow.WindowType.SUM_DETAIL_BACK,
+				(int)UIStateMachine.eCallPopupFuncType.InDetailSummon_Normal,
 				summon);
 			break;
 		}
@@ -316,7 +316,7 @@ public class InAdventureRankRewardViewItem : MonoBehaviour
 		UIStateMachine.ShowPopup(
 			"InDetailItem", 
 			UIStateMachine.StaticUIMachine.rootEvent.transform, 
-			(int)GUIPopupWindow.WindowType.ITEM_DETAIL_BACK, 
+			(int)UIStateMachine.eCallPopupFuncType.InDetailItem_SetItem, 
 			item);
 	}
 }

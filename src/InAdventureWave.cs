@@ -65,7 +65,7 @@ public class InAdventureWave : GUIPopupWindow
 
 		UIStateMachine.StaticUIMachine.MoveToContentsRoot(UIStateMachine.StaticUIMachine.rootPopupCommon.transform, transform);
 		
-		deleCall[(int)WindowType.WAVE_INFO]					= SetWaveInfo;
+		deleCall[(int)UIStateMachine.eCallPopupFuncType.InAdventureWave]					= SetWaveInfo;
 		
 		base.Awake();
 	}
@@ -264,7 +264,7 @@ public class InAdventureWave : GUIPopupWindow
 	public void RewardView()
 	{
 		UIStateMachine.ShowPopup("InAdventureWaveRewardView", UIStateMachine.StaticUIMachine.root.transform,
-		                         (int)WindowType.WAVE_REWARD_LIST_POP, m_ViewParent, m_bCanReward, m_LastClearWaveNo);
+		                         (int)UIStateMachine.eCallPopupFuncType.InAdventureWaveRewardView, m_ViewParent, m_bCanReward, m_LastClearWaveNo);
 	}
 
 	public void CloseFunc()

@@ -1,4 +1,3 @@
-using ArdorBase;
 using ZenriMex;
 using ProtoData;
 using System;

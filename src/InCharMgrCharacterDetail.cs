@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using ZenriMex;
 using ProtoData;
-using SBSocket;
 using System.Text;
 
 /// <summary>
@@ -53,7 +52,7 @@ public class InCharMgrCharacterDetail : GUIPopupWindow
     {
         // Registers the handler under this window's id; ShowWindow dispatches to it through the
         // same table.
-        deleCall[(int)eWindow.eWINDOW_CHARACTERDETAIL] = CharacterInfoSet;
+        deleCall[(int)UIStateMachine.eCallPopupFuncType.InCharacterDetail_CharacterInfoSet] = CharacterInfoSet;
 
         if (UIStateMachine.StaticUIMachine != null)
         {
@@ -168,7 +167,7 @@ public class InCharMgrCharacterDetail : GUIPopupWindow
         List<string> TotalOption = new List<string>();
         // SkillIcon is indexed by KindID - 1, so kind ids start at 1 and the array needs one icon
         // per kind.
-        NGUITools.SetActive(InfoSet.SkillIcon[Character.KindID - 1].gameObject, true);
+        NGUITools.SetActive(InfoSet.SkillIcon[(int)Character.KindID - 1].gameObject, true);
 
         if (PCAInfo != null)
         {

@@ -670,7 +670,7 @@ public class InCharMgrSumEquip : GUIPopupWindow
     }
 
     /// <summary>
-    /// Looks up a skill's base description code and shape. A SummonsBoss skill is described by the
+    /// Looks up a skill's base description code and shape. An ST_Summon skill is described by the
     /// active skill of its transform at level 1 instead of by itself. Code 1 adds the skill's
     /// damage to m_Damege and code 2 adds it to m_Heal.
     /// </summary>
@@ -684,7 +684,7 @@ public class InCharMgrSumEquip : GUIPopupWindow
         var skillInfo = ProtoData.SummonsSkillProto.GetInfo(activeID);
 
         //변신이 있을 시 변신 스킬을 추가 기술함.
-        if (skillInfo.m_Type == (int)eSkillType.SummonsBoss)
+        if (skillInfo.m_Type == (int)eSkillType.ST_Summon)
         {
             var sumSkillInfo = ProtoData.BossSkillProto.GetBossSkillInfo(skillInfo.m_optionValue[0], 1);
             var changeInfo = ProtoData.SummonsSkillProto.GetInfo(sumSkillInfo.m_ActiveSkill1);
@@ -820,8 +820,8 @@ public class InCharMgrSumEquip : GUIPopupWindow
 	{	
 		// Repeatrate
 		m_Cycle.Init();
-		m_Cycle.SetDecoAnim(0, 0);
-		m_Cycle.SetCloseAnim(0);
+		m_Cycle.SetDecoAnim(0, 0, false);
+		m_Cycle.SetCloseAnim(0, false);
 
 		// Name
 		m_Namelbl.text = string.Empty;
@@ -843,7 +843,7 @@ public class InCharMgrSumEquip : GUIPopupWindow
 		int fullRank = summon.fullReinforce;
 		
 		m_Cycle.Init();
-		m_Cycle.SetDecoAnim(rank, fullRank);
+		m_Cycle.SetDecoAnim(rank, fullRank, false);
 		if (summon.isFullReinforce)
 		{
 			m_Cycle.SetOnAnim(rank, true, true);
@@ -869,20 +869,20 @@ public class InCharMgrSumEquip : GUIPopupWindow
 		{
 			if (rank < 10)
 			{
-				m_Cycle.SetCloseAnim(10);
+				m_Cycle.SetCloseAnim(10, false);
 			}
 			else
 			{
-				m_Cycle.SetCloseAnim(fullRank);
+				m_Cycle.SetCloseAnim(fullRank, false);
 			}
 		}
 		else
 		{
-			m_Cycle.SetCloseAnim(fullRank);
+			m_Cycle.SetCloseAnim(fullRank, false);
 		}
 
-		m_Cycle.SetRankAnim(summon.Rank);
-		m_Cycle.SetStarAnim(summon.Rank);
+		m_Cycle.SetRankAnim(summon.Rank, false);
+		m_Cycle.SetStarAnim(summon.Rank, false);
 
 		var summonsInfo = ProtoData.SummonsProto.GetSummonsInfo(summon.KindID);
 

@@ -386,7 +386,7 @@ public class InCharMgrSummon : MonoBehaviour
 	}
     void DetailCloseFunc()
     {
-        GameObject hPopUp = UIStateMachine.PopupStackPeek();
+        GUIPopupWindow hPopUp = UIStateMachine.PopupStackPeek();
         if( hPopUp == null ) {
             return;
         }

@@ -30,8 +30,8 @@ public class InDetailItem : GUIPopupWindow
 
         // Handlers are registered only when the state machine exists at Awake, because the popup
         // is then re-parented under its event root.
-        deleCall[(int)UIDetailType.Item] = (SetItemDetail);
-        deleCall[(int)UIDetailType.StackItem] = (SetStackItemDetail);
+        deleCall[(int)UIStateMachine.eCallPopupFuncType.InDetailItem_SetItem] = (SetItemDetail);
+        deleCall[(int)UIStateMachine.eCallPopupFuncType.InDetailItem_SetStackItem] = (SetStackItemDetail);
 
         UIStateMachine.StaticUIMachine.MoveToContentsRoot(UIStateMachine.StaticUIMachine.rootEvnet_Child.transform, transform);
     }

@@ -421,7 +421,7 @@ public class InDetailSummonEvolve : MonoBehaviour
             Container_Store store = UIStateMachine.StaticUIMachine.GetState(eUIState.TW_Store).GetComponent<Container_Store>();
             // In the store, during a cash draw the store's redraw callback is passed along with
             // the popup. Otherwise, and everywhere outside the store, ElementReinforce summons
-            // open in ReRein state and all others open in Strength state.
+            // open in the Normal_Whale view and all others in the Normal view.
             if (store == null || !store.bCashDraw)
             {
                 switch (sum.element)
@@ -433,19 +433,19 @@ public class InDetailSummonEvolve : MonoBehaviour
                     case eElement.Dark_ElementReinforce:
                     case eElement.Light_ElementReinforce:
                         UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform,
-                            (int)InDetailSummon.eInDetailSummonState.ReRein, sum);
+                            (int)UIStateMachine.eCallPopupFuncType.InDetailSummon_Normal_Whale, sum);
                         break;
 
                     default:
                         UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform,
-                            (int)InDetailSummon.eInDetailSummonState.Strength, sum);
+                            (int)UIStateMachine.eCallPopupFuncType.InDetailSummon_Normal, sum);
                         break;
                 }
             }
             else
             {
                 UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform,
-                    (int)InDetailSummon.eInDetailSummonState.StrengthAfterCashDraw, sum, new Action(store.ReDrawSummon));
+                    (int)UIStateMachine.eCallPopupFuncType.InDetailSummon_ReDraw, sum, new Action(store.ReDrawSummon));
             }
         }
         else
@@ -459,12 +459,12 @@ public class InDetailSummonEvolve : MonoBehaviour
                 case eElement.Dark_ElementReinforce:
                 case eElement.Light_ElementReinforce:
                     UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform,
-                        (int)InDetailSummon.eInDetailSummonState.ReRein, sum);
+                        (int)UIStateMachine.eCallPopupFuncType.InDetailSummon_Normal_Whale, sum);
                     break;
 
                 default:
                     UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform,
-                        (int)InDetailSummon.eInDetailSummonState.Strength, sum);
+                        (int)UIStateMachine.eCallPopupFuncType.InDetailSummon_Normal, sum);
                     break;
             }
         }
@@ -608,10 +608,10 @@ public class InDetailSummonSkillInfo : GUIPopupWindow
 	protected void Awake()
 	{
 		// The deleCall slots map ShowWindow's type argument to the handler to run. The
-		// eDelecallcommand value passed to ShowWindow picks which one.
-		deleCall[ (int)eDelecallcommand.DelecallSetSkillView ] = SetSkillView;
-		deleCall[ (int)eDelecallcommand.DelecallSkillPreviewSceneLoadEnd ] = SkillPreviewSceneLoadEnd;
-		deleCall[ (int)eDelecallcommand.DelecallEnableReBtn ] = EnableReBtn;
+		// eCallPopupFuncType value passed to ShowWindow picks which one.
+		deleCall[ (int)UIStateMachine.eCallPopupFuncType.InDetailSummonSkillInfo_SetSkillView ] = SetSkillView;
+		deleCall[ (int)UIStateMachine.eCallPopupFuncType.InDetailSummonSkillInfo_SkillPreviewSceneLoadEnd ] = SkillPreviewSceneLoadEnd;
+		deleCall[ (int)UIStateMachine.eCallPopupFuncType.InDetailSummonSkillInfo_SkillReView ] = EnableReBtn;
 
 		UIStateMachine.StaticUIMachine.MoveToContentsRoot( UIStateMachine.StaticUIMachine.rootPopup.transform, transform );
 

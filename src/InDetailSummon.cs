@@ -1,5 +1,4 @@
 using ZenriMex;
-using PandoraTypes;
  
 using System;
 using System.Collections.Generic;
@@ -177,9 +176,9 @@ public class InDetailSummon : GUIPopupWindow
                     BoneAnimation filll = UIDataMgr.Instance.GetSummonIllustBone(m_TestID);
                     if (filll == null)
                         return;
-                    BoneAnimation daFill = NGUITools.AddChild(m_TestTarget.gameObject, filll.gameObject).GetComponent<BoneAnimation>();
-                    daFill.transform.localPosition = m_TestAnchor.localPosition;
-                    m_TestBone.Add(m_TestID, daFill);
+                    BoneAnimation daNewFill = NGUITools.AddChild(m_TestTarget.gameObject, filll.gameObject).GetComponent<BoneAnimation>();
+                    daNewFill.transform.localPosition = m_TestAnchor.localPosition;
+                    m_TestBone.Add(m_TestID, daNewFill);
                 }
                 BoneAnimation daShowFill = m_TestBone[m_TestID];
                 NGUITools.SetActive(daShowFill.gameObject, true);

@@ -67,7 +67,7 @@ public class InDungeonBoss : MonoBehaviour
 			m_Title.text	= string.Empty;
 
 			m_ClearInfo.SetBossInfo(-1);
-			m_BtnSet.SetSingleBtnInfo(true, 0);
+			m_BtnSet.SetSingleBtnInfo(true, 0, null);
 			
 			return;
 		}
@@ -108,7 +108,7 @@ public class InDungeonBoss : MonoBehaviour
 			m_Title.text	= string.Empty;
 			
 			m_ClearInfo.SetBossInfo(-1);
-			m_BtnSet.SetSingleBtnInfo(true, 0);
+			m_BtnSet.SetSingleBtnInfo(true, 0, null);
 			
 			return;
 		}

@@ -188,6 +188,6 @@ public class InDungeonBossInfo : MonoBehaviour {
 	{
 		ZenriMex.Item item = new ZenriMex.Item( new ZenriMex.ItemInfo(){ m_KindID = idx } );
 
-		UIStateMachine.ShowPopup("InDetailItem" , UIStateMachine.StaticUIMachine.rootEvent.transform , (int)PopupEvent.COMMON_ITEM_INFO , (object)(item) , null , null , 0f);
+		UIStateMachine.ShowPopup("InDetailItem" , UIStateMachine.StaticUIMachine.rootEvent.transform , (int)UIStateMachine.eCallPopupFuncType.InDetailItem_SetItem , (object)(item) , null , null , 0f);
 	}
 }

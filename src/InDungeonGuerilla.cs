@@ -117,7 +117,7 @@ public class InDungeonGuerilla : MonoBehaviour {
 	{
 		m_View.CloseFunc();
 		cPersistData.Instance.m_GurelliaEventInfo.LevelType = ZenriMex.eGameDifficultyType.Easy;
-		UIStateMachine.ShowPopup("InDungeonPartyRoom" , UIStateMachine.StaticUIMachine.rootPopupCommon.transform , (int)GuerillaTableID.EASY , (object)m_View.m_UserInfo.BitToggle , null , null , 0f );
+		UIStateMachine.ShowPopup("InDungeonPartyRoom" , UIStateMachine.StaticUIMachine.rootPopupCommon.transform , (int)UIStateMachine.eCallPopupFuncType.InPartyRoom_SetGueriilaParty , (object)m_View.m_UserInfo.BitToggle , null , null , 0f );
 	}
 
 	void HardFunc()
@@ -126,7 +126,7 @@ public class InDungeonGuerilla : MonoBehaviour {
 
 		m_View.CloseFunc();
 		cPersistData.Instance.m_GurelliaEventInfo.LevelType = ZenriMex.eGameDifficultyType.Normal;
-		UIStateMachine.ShowPopup("InDungeonPartyRoom" , UIStateMachine.StaticUIMachine.rootPopupCommon.transform , (int)GuerillaTableID.EASY , (object)m_View.m_UserInfo.BitToggle , null , null , 0f );
+		UIStateMachine.ShowPopup("InDungeonPartyRoom" , UIStateMachine.StaticUIMachine.rootPopupCommon.transform , (int)UIStateMachine.eCallPopupFuncType.InPartyRoom_SetGueriilaParty , (object)m_View.m_UserInfo.BitToggle , null , null , 0f );
 	}
 
 	void Init()

@@ -179,7 +179,7 @@ public class InDungeonMulti : MonoBehaviour {
 		// screen shown.
 		if( !m_bSingle )
 		{
-			UIStateMachine.ShowPopup("InDungeonPartyRoom", UIStateMachine.StaticUIMachine.rootPopupCommon.transform , (int)GuerillaTableID.MULTIROOM , (object)m_nTableID , (object)m_View.m_UserInfo.BitToggle , null , 0f );
+			UIStateMachine.ShowPopup("InDungeonPartyRoom", UIStateMachine.StaticUIMachine.rootPopupCommon.transform , (int)UIStateMachine.eCallPopupFuncType.InPartyRoom_SetMultiParty , (object)m_nTableID , (object)m_View.m_UserInfo.BitToggle , null , 0f );
 		}
 		else
 		{

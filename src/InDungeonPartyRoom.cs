@@ -883,7 +883,7 @@ public class InDungeonPartyRoom : GUIPopupWindow
 	public void GotoChat()
 	{
 		SlotAnimUnActive();
-		UIStateMachine.ShowPopup("CommonChat", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, 42, SlotAnimActive);
+		UIStateMachine.ShowPopup("CommonChat", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, 42, new System.Action(SlotAnimActive));
 	}
 
 	void ChatLabelFunc(string chatTxt)

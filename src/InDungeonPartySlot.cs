@@ -54,7 +54,7 @@ public class InDungeonPartySlot : MonoBehaviour {
 	
 	void OnInviteSlot( byte slotNm, string name ){
 		// Invite / 초기화
-		UIStateMachine.ShowPopup( "InDungeonPartyRoom", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, PartyRoom_funcID.INVITE_SUCCESS_MSG, slotNm, name );
+		UIStateMachine.ShowPopup( "InDungeonPartyRoom", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, (int)UIStateMachine.eCallPopupFuncType.InPartyRoom_InviteSlot, slotNm, name );
 	}
 	// Search Module
 	void OnSummitIDSearch(){

@@ -39,7 +39,6 @@ public class InDungeonSingleActInfo : MonoBehaviour
 		// The builder is reused across calls, so it is emptied before each format.
 		m_txt.Remove(0,m_txt.Length);
 		// Only these six elements produce text; any other value leaves the attribute label empty.
-		// Lightning is shown with the "DARK" string.
 		switch (sInfo.Element) {
 		case (byte)eElement.Water:
 			m_txt.AppendFormat("{0} : {1}",LocalizeArdor.GetUIString("ATTRIBUTE","UI_ST") ,LocalizeArdor.GetUIString("WATER","UI_ST"));
@@ -50,10 +49,10 @@ public class InDungeonSingleActInfo : MonoBehaviour
 		case (byte)eElement.Wind:
 			m_txt.AppendFormat("{0} : {1}",LocalizeArdor.GetUIString("ATTRIBUTE","UI_ST") ,LocalizeArdor.GetUIString("WIND","UI_ST"));
 			break;
-		case (byte)eElement.Land:
+		case (byte)eElement.Earth:
 			m_txt.AppendFormat("{0} : {1}",LocalizeArdor.GetUIString("ATTRIBUTE","UI_ST") ,LocalizeArdor.GetUIString("LAND","UI_ST"));
 			break;
-		case (byte)eElement.Lightning:
+		case (byte)eElement.Dark:
 			m_txt.AppendFormat("{0} : {1}",LocalizeArdor.GetUIString("ATTRIBUTE","UI_ST") ,LocalizeArdor.GetUIString("DARK","UI_ST"));
 			break;
 		case (byte)eElement.Light:

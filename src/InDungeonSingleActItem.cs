@@ -78,7 +78,7 @@ public class InDungeonSingleActItem : MonoBehaviour
     {
         Summons _data = new Summons(new SummonsInfo { m_KindID = idx });
 
-        UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform, (byte)ePopupSummonsInfoState.eTable, _data);
+        UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailSummon_Normal, _data);
     }
 
     /// <summary>
@@ -86,6 +86,6 @@ public class InDungeonSingleActItem : MonoBehaviour
     /// </summary>
     void DropItemView(int idx)
     {
-        UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, (byte)ePopupItemInfoState.eVendor, m_Reward.m_ItemIcon.item);
+        UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailItem_SetItem, m_Reward.m_ItemIcon.item);
     }
 }

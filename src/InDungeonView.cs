@@ -416,7 +416,7 @@ public class InDungeonView : GUIPopupWindow
 		byte resType	= (byte)arg2;
 		
 		Init();
-		// 35, 33 and 4 are ShowPopup type codes for InDungeonPartyRoom; the extra arguments are
+		// 35, 33 and 34 are ShowPopup type codes for InDungeonPartyRoom; the extra arguments are
 		// passed to that mode.
 		UIStateMachine.ShowPopup("InDungeonPartyRoom", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, 33, szMsg, resType);
 	}
@@ -428,7 +428,7 @@ public class InDungeonView : GUIPopupWindow
 		string szMsg	= (string)arg1;
 		
 		Init();
-		UIStateMachine.ShowPopup("InDungeonPartyRoom", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, 4, szMsg);
+		UIStateMachine.ShowPopup("InDungeonPartyRoom", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, 34, szMsg);
 	}
 
 	public void BossInfoSet(int monsterID)

@@ -37,7 +37,7 @@ public class InEventLogin : MonoBehaviour
 	public TownInvenSummonIcon m_SummonIcon;
 	public TownInvenItemIcon m_ItemIcon;
 
-	private List<EventInfo> m_List = new List<EventInfo>();
+	private List<ZenriMex.EventInfo> m_List = new List<ZenriMex.EventInfo>();
 
 	public UIToggle[] m_Tap;
 
@@ -173,7 +173,7 @@ public class InEventLogin : MonoBehaviour
 			return;
 		}
 
-		EventInfo info = m_List[idx];
+		ZenriMex.EventInfo info = m_List[idx];
 
 		// Earlier steps are already done: every complete mark is shown and the animation is
 		// stopped.
@@ -215,7 +215,7 @@ public class InEventLogin : MonoBehaviour
 	
 	void SetComplete()
 	{
-		EventInfo info = m_List [m_NowCompleteNo];
+		ZenriMex.EventInfo info = m_List [m_NowCompleteNo];
 
 		if (m_NowTSTimeTck < ServerTime.Now.Ticks) {
 			// m_bComplete keeps this branch from restarting the animation on every frame once it

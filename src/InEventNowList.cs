@@ -6,7 +6,7 @@ using ZenriMex;
 
 public class InEventNowList : MonoBehaviour {
 
-	List<EventInfo> m_Info;
+	List<ZenriMex.EventInfo> m_Info;
 
 	public GameObject ItemObject;
 	List<InEventNowListItem> m_Item;
@@ -32,7 +32,7 @@ public class InEventNowList : MonoBehaviour {
 		}
 		User myUser = ZenriMexMgr.MyUser;
 
-		List<EventInfo> nowEList = myUser.evnetList.NowEventList ();
+		List<ZenriMex.EventInfo> nowEList = myUser.evnetList.NowEventList ();
 		m_Info = nowEList;
 
 		// Only the pooled items are positioned, one cell height apart going down; items beyond the

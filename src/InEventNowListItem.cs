@@ -22,7 +22,7 @@ public class InEventNowListItem : MonoBehaviour {
 
 	private StringBuilder m_txt = new System.Text.StringBuilder ();
 
-	public void SetNowEvent(EventInfo _info)
+	public void SetNowEvent(ZenriMex.EventInfo _info)
 	{
 		Init ();
 

@@ -32,10 +32,10 @@ public class InEventView : GUIPopupWindow {
 		}
 		// Maps each UI state type to the setup method that ShowWindow calls with the window
 		// arguments.
-		deleCall [(int)UIStateMachine.Type.InEvent] = new deleCallFunc (SetNowEventList);
-		deleCall [(int)UIStateMachine.Type.InEventLoginWait] = new deleCallFunc (SetLoginKeep);
-		deleCall [(int)UIStateMachine.Type.InEventAttendance] = new deleCallFunc (SetAttendance);
-		deleCall [(int)UIStateMachine.Type.InEventUpdate] = new deleCallFunc (EventUpdateFunc);
+		deleCall [(int)UIStateMachine.eCallPopupFuncType.InEventView_Now] = new deleCallFunc (SetNowEventList);
+		deleCall [(int)UIStateMachine.eCallPopupFuncType.InEventView_Login] = new deleCallFunc (SetLoginKeep);
+		deleCall [(int)UIStateMachine.eCallPopupFuncType.InEventView_Attendance] = new deleCallFunc (SetAttendance);
+		deleCall [(int)UIStateMachine.eCallPopupFuncType.InEventView_Update] = new deleCallFunc (EventUpdateFunc);
 
 		UIStateMachine.StaticUIMachine.MoveToContentsRoot (UIStateMachine.StaticUIMachine.rootPopupCommon.transform, this.transform);
 	}
@@ -99,7 +99,7 @@ public class InEventView : GUIPopupWindow {
 
 		User myUser = ZenriMexMgr.MyUser;
 		
-		List<EventInfo> tsLoginList = myUser.evnetList.GetEventList (eEventType.TSLogin);
+		List<ZenriMex.EventInfo> tsLoginList = myUser.evnetList.GetEventList (eEventType.TSLogin);
 		if (tsLoginList == null || tsLoginList.Count == 0) {
 			// Tab 0 is turned off when there is no login keep event, and tab 2 when no events are
 			// running; tab 1, attendance, is always on.
@@ -173,7 +173,7 @@ public class InEventView : GUIPopupWindow {
 
 		User myUser = ZenriMexMgr.MyUser;
 
-		List<EventInfo> loginList = myUser.evnetList.GetEventList (eEventType.TSLogin);
+		List<ZenriMex.EventInfo> loginList = myUser.evnetList.GetEventList (eEventType.TSLogin);
 		// Without a login keep event this falls back to the attendance tab.
 		if (loginList == null || loginList.Count == 0) {
 			m_Tap [1].value = true;
@@ -190,7 +190,7 @@ public class InEventView : GUIPopupWindow {
 		Init ();
 
 		User myUser = ZenriMexMgr.MyUser;
-		List<EventInfo> nowEList = myUser.evnetList.NowEventList ();
+		List<ZenriMex.EventInfo> nowEList = myUser.evnetList.NowEventList ();
 		if (nowEList == null || nowEList.Count == 0) {
 			m_Tap [1].value = true;
 		}

@@ -44,13 +44,13 @@ public class InFriendView : GUIPopupWindow {
 
 
 	/// <summary>
-	/// Does nothing when no UI state machine exists, so the SET_FRIENDINFO handler is only
+	/// Does nothing when no UI state machine exists, so the InFriendView_Info handler is only
 	/// registered when one is present.
 	/// </summary>
 	protected void Awake() {
 		if (UIStateMachine.StaticUIMachine == null) return;
 		
-		deleCall[(int)POP_IDX.SET_FRIENDINFO] = SetFriendInfo;
+		deleCall[(int)UIStateMachine.eCallPopupFuncType.InFriendView_Info] = SetFriendInfo;
 		UIStateMachine.StaticUIMachine.MoveToContentsRoot(UIStateMachine.StaticUIMachine.rootPopupCommon_Child.transform, this.transform);
 		
 		UIPanel panel = GetComponent<UIPanel>();
@@ -63,7 +63,7 @@ public class InFriendView : GUIPopupWindow {
 	}
 	
     /// <summary>
-    /// The type index picks the handler from deleCall; only SET_FRIENDINFO is registered here, so
+    /// The type index picks the handler from deleCall; only InFriendView_Info is registered here, so
     /// any other type has no handler of its own.
     /// </summary>
     public override void ShowWindow(int type, object arg1 = null, object arg2 = null, object arg3 = null, float localPositionZ = 0)
@@ -289,7 +289,7 @@ public class InFriendView : GUIPopupWindow {
 	{
 		if (m_SummonEquipIcon[idx].summon == null) return;
 
-		UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)POP_IDX.SET_INDETAIL_SUMMON, m_SummonEquipIcon[idx].summon, (System.Action)OnCloseSummon);
+		UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailSummon_Normal, m_SummonEquipIcon[idx].summon, (System.Action)OnCloseSummon);
 		SingletonUtil<CommonUI3DMgr>.Instance.UnActiveFunc(UIStateMachine.StaticUIMachine.m_UI3DGroup);
 	}
 
@@ -311,14 +311,14 @@ public class InFriendView : GUIPopupWindow {
 	{
 		if (m_EquipItemIcon[idx].item == null) return;
 		
-		UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)POP_IDX.SET_INDETAIL_ITEM, m_EquipItemIcon[idx].item, null);
+		UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailItem_SetItem, m_EquipItemIcon[idx].item, null);
 	}
 
 	private void OnClickCostumeSlot(int idx)
 	{
 		if (m_CostumeItemIcon.item == null) return;
 		
-		UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)POP_IDX.SET_INDETAIL_ITEM, m_CostumeItemIcon.item, null);
+		UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailItem_SetItem, m_CostumeItemIcon.item, null);
 	}
 	/// <summary>
 	/// Sends every child tweener back to its start; the tweener list is looked up once and cached.

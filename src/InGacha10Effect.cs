@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using UserData;
-using ardormmosdk;
 using ZenriMex;
 using ProtoData;
 using static CommonPopUp;
@@ -60,6 +58,8 @@ public class InGacha10Effect : GUIPopupWindow {
 	/// that array must have at least as many entries as m_GachaIcon.
 	/// </summary>
 	private		Summons[]				m_summons		= new Summons[11];
+	// 아이템 10연 뽑기면 슬롯마다 아이템 (소환수 자리는 비어 있다)
+	private		ZenriMex.Item[]			m_items			= null;
 	/// <summary>
 	/// Index of the last icon opened, -1 before any. LastFrameSet opens only slots above it, so
 	/// each icon opens once.
@@ -82,7 +82,7 @@ public class InGacha10Effect : GUIPopupWindow {
 		
 		// Routes ShowWindow calls of this type to SetGacha10Effect; arg1 must then be a Summons
 		// array.
-		deleCall[(int)eCallType.GACHA_GRADE_EFFECT] = new deleCallFunc(SetGacha10Effect);
+		deleCall[(int)UIStateMachine.eCallPopupFuncType.InGachaEffect10_SummonFunc] = new deleCallFunc(SetGacha10Effect);
 		UIStateMachine.StaticUIMachine.MoveToContentsRoot(UIStateMachine.StaticUIMachine.rootEvnet_Child.transform, this.transform);
 	}
 
@@ -214,11 +214,29 @@ public class InGacha10Effect : GUIPopupWindow {
 		m_Gacha.PlayQueued(m_Gacha.clip.name,	QueueMode.CompleteOthers);
 		m_IconTotal.PlayQueued(m_IconTotal.clip.name, QueueMode.CompleteOthers);
 		m_summons		= TmpSummons;
+		m_items			= null;
 		
 		SetParticle();
 		// The repeat-purchase buttons show when the intro clip ends. AllOpenFunc cancels this
 		// timer and shows them at once.
 		Invoke("SetReDraw", m_Gacha.clip.length);
+	}
+
+	/// <summary>
+	/// The item ten-pull: the same reveal as SetGacha10Effect, with item icons in the slots; an
+	/// item's grade takes the place of a summon's rank.
+	/// </summary>
+	public void SetItem10Effect(ZenriMex.Item[] items)
+	{
+		SetGacha10Effect(new Summons[items.Length]);
+		m_items = items;
+	}
+
+	int SlotRank(int idx)
+	{
+		if (m_items != null)
+			return ProtoData.ItemProto.GetItemInfo(m_items[idx].KindID).m_Grade;
+		return m_summons[idx].Rank;
 	}
 
 	/// <summary>
@@ -241,7 +259,7 @@ public class InGacha10Effect : GUIPopupWindow {
 
 		GameObject gObj = null;
 		// Ranks above A get the special open effect.
-		if (m_summons[idx].Rank > (byte)eMONSTER_GRADE.A)
+		if (SlotRank(idx) > (byte)eMONSTER_GRADE.A)
 		{
 			gObj = SingletonDontD<UIDataMgr>.Instance.GetUIParticle(IconSpecialFxName);
 		}
@@ -252,7 +270,8 @@ public class InGacha10Effect : GUIPopupWindow {
 		m_FxOpen.Add(Instantiate(gObj, m_GachaIcon[idx].transform.position, Quaternion.identity) as GameObject);
 
 		m_GachaAnim[idx][m_GachaClip.name].wrapMode		=	WrapMode.Once;
-		m_GachaIcon[idx].SummonIconSet(m_summons[idx], 0, false);
+		if (m_items != null) m_GachaIcon[idx].ItemIconSet(m_items[idx]);
+		else m_GachaIcon[idx].SummonIconSet(m_summons[idx], 0, false);
 		m_GachaAnim[idx].Play(m_GachaClip.name);
 		
 		++m_ClockArrow;
@@ -275,7 +294,7 @@ public class InGacha10Effect : GUIPopupWindow {
 			NGUITools.SetActive(m_RankSprite[i].gameObject, false);
 		}
 
-		int TempRank = m_summons[idx].Rank;
+		int TempRank = SlotRank(idx);
 		// Ranks are 1-based: rank 1 uses sprite 0, so m_RankSprite needs an entry for every
 		// possible rank.
 		NGUITools.SetActive(m_RankSprite[TempRank-1].gameObject, true);
@@ -546,7 +565,7 @@ public class InGacha10Effect : GUIPopupWindow {
 		RankAnim(m_GachaIcon.Length - 1);
 	}
 
-	private void FxInit()
+	public void FxInit()
 	{
 		if (m_FxAura != null)
 		{

@@ -63,7 +63,7 @@ public class InGachaAnimKey : MonoBehaviour {
 			{
 				grade = eventGacha.Rank;
 			}
-			else if(eventGacha.eGacha == InGachaEffect.GachaType.SUMMON)
+			else if(eventGacha.eGacha == InGachaEffect.eGachaMode.Summon)
 			{
 				grade = eventGacha.EffectSummon.Rank;
 			}

@@ -127,6 +127,20 @@ public class InGachaSummonIcon : MonoBehaviour {
             NGUITools.SetActive(ClassSet[info.Type - 1].gameObject, true);
     }
 
+    /// <summary>
+    /// An item in the slot (the item ten-pull): its icon from the item atlas.
+    /// </summary>
+    public void ItemIconSet( ZenriMex.Item item )
+    {
+        Init();
+        this.summon = null;
+        ProtoData.ItemProtoInfo info = ProtoData.ItemProto.GetItemInfo(item.KindID);
+        if (info == null) return;
+
+        Icon.atlas = SingletonDontD<UIDataMgr>.Instance.GetItemAtlas();
+        Icon.spriteName = info.m_IconName;
+    }
+
     public void SummonIconSet( ZenriMex.Summons summon, int idx, bool notTextInfo = false )
     {
         Init();

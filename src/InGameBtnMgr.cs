@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using utilGameDatabase;
 
 /// <summary>
 /// Battle-screen button bar: pause or leave prompt, chat button and label, camera mode label, and a

@@ -35,7 +35,7 @@ public class InInviteView : GUIPopupWindow
 			return;
 		}
 
-		deleCall[ (int)PopupWindow.Invite ] = SetInviteView;
+		deleCall[ (int)UIStateMachine.eCallPopupFuncType.InInviteView ] = SetInviteView;
 		UIStateMachine.StaticUIMachine.MoveToContentsRoot( UIStateMachine.StaticUIMachine.rootPopupCommon.transform, transform );
 	}
 

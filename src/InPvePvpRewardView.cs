@@ -46,8 +46,8 @@ public class InPvePvpRewardView : GUIPopupWindow
 
 		// Registers a setup handler for each popup type; ShowWindow calls through this table by
 		// type.
-		deleCall[(int)ePopupWidgetType.PveReward]		= SetPveRewardView;
-		deleCall[(int)ePopupWidgetType.PvpReward]		= SetPvpRewardView;
+		deleCall[(int)UIStateMachine.eCallPopupFuncType.InPvePvpRewardView_PVE]		= SetPveRewardView;
+		deleCall[(int)UIStateMachine.eCallPopupFuncType.InPvePvpRewardView_PVP]		= SetPvpRewardView;
 
 		UIStateMachine.StaticUIMachine.MoveToContentsRoot(UIStateMachine.StaticUIMachine.rootPopupCommon_Child.transform, transform);
 		for(byte i = 0; i < m_Widgets.Length; i++)

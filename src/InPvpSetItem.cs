@@ -2,9 +2,7 @@ using UnityEngine;
 using ProtoData;
 using ZenriMex;
 using System.Collections.Generic;
-using PROVIDERSPACE;
 using System.Text;
-using NSRewardItem;
 using System;
 
     /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using ProtoData;
 using ZenriMex;
-using PROVIDERSPACE;
 using System;
 
 	/// <summary>
@@ -142,7 +141,7 @@ using System;
 			Summons result = m_Inven.InvenSummon.NowSummons[m_nSelectInvenID];
 
 			User user = ZenriMexMgr.MyUser;
-			if(user.IsSellSummons(result.OID) == false)
+			if(user.IsSellSummons(result.OID) != 0)
 			{
 				m_popUpSet.NullSet();
 				m_popUpSet.TitleText = LocalizeArdor.GetUIString("STORE_SELL_FAILED", "UI_ST");

@@ -59,12 +59,12 @@ public class InStoreBigItem : MonoBehaviour {
 
 		ZenriMex.User user = ZenriMex.ZenriMexMgr.MyUser;
 		ZenriMex.EventList list = user.evnetList;
-		ZenriMex.EventInfo info = new EventInfo();
+		ZenriMex.EventInfo info = new ZenriMex.EventInfo();
 		
 		// The builder is reused across redraws, so it is emptied before the sale text is built.
 		m_txt.Remove(0,m_txt.Length);
-		bool isRunning = list.GetEventInfo(ZenriMex.eEventType.INSPECT_AMO,ref info);
-		// The struck-through old price is shown only while the INSPECT_AMO event runs and a
+		bool isRunning = list.GetEventInfo(ZenriMex.eEventType.ShopSale,ref info);
+		// The struck-through old price is shown only while the ShopSale event runs and a
 		// positive sale price exists; otherwise the plain price, e.g. 12000 shows as "12,000".
 		if(isRunning && m_InAppInfo.m_CDPay_Sale > 0){
 			m_txt.AppendFormat("[FF0000][s]{0}[/s][-] -> {1}", String.Format("{0:n0}", m_InAppInfo.m_CDPay), String.Format("{0:n0}", m_InAppInfo.m_CDPay_Sale));

@@ -189,14 +189,14 @@ public class InStoreSmallItem : MonoBehaviour
 		User myUser = ZenriMexMgr.MyUser;
 
 		EventList elist = myUser.evnetList;
-		EventInfo einfo;
-		einfo = new EventInfo();
+		ZenriMex.EventInfo einfo;
+		einfo = new ZenriMex.EventInfo();
 
 		m_txt.Remove(0, m_txt.Length);
 
-		bool eventCheck = elist.GetEventInfo(eEventType.CashSale, ref einfo);
+		bool eventCheck = elist.GetEventInfo(eEventType.ShopSale, ref einfo);
 
-		// The sale price is shown only while a CashSale event is active, the sale price is above
+		// The sale price is shown only while a ShopSale event is active, the sale price is above
 		// 0, and the item is not an inventory expansion.
 		if (eventCheck && m_InAppInfo.m_CDPay_Sale > 0 && m_InAppInfo.m_CDGroup != eCDGroup.BuySummonInven && m_InAppInfo.m_CDGroup != eCDGroup.BuyItemInven)
 		{

@@ -176,10 +176,10 @@ public void SetTaskItemInfo(ProtoData.AQListProtoInfo _aqInfo, int _idx)
                 if (_missionInfo == null)
                     return;
 
-                MissionProtoInfo _info = MissionProto.GetInfo(_missionInfo.ID);
+                MissionProtoInfo _mInfo = MissionProto.GetInfo(_missionInfo.ID);
 
                 m_MissionIDs.Add(_missionInfo.ID);
-                m_MisstionItem[i].title.text = _info.m_Desc;
+                m_MisstionItem[i].title.text = _mInfo.m_Desc;
 
                 // A finished achievement shows every bar as complete; the bar value is left
                 // unchanged here.
@@ -456,7 +456,7 @@ public void SetTaskItemInfo(ProtoData.AQListProtoInfo _aqInfo, int _idx)
         {
             MissionProtoInfo _missionInfo = ProtoData.MissionProto.GetInfo(m_MissionIDs[i]);
 
-            if (_missionInfo.m_Type != (int)ZenriMex.eMissionType.ClearAct)     // 액트 클리어가 아닐때
+            if (_missionInfo.m_Type != (int)ZenriMex.eMissionType.ActClear)     // 액트 클리어가 아닐때
                 continue;
 
             for (byte j = 0; j < _missionInfo.m_Option1.Count; ++j)

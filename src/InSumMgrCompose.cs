@@ -377,7 +377,7 @@ public class InSumMgrCompose : MonoBehaviour
 		Summons selectSummon = m_Inven.InvenSummon.NowSummons[m_nSelectID];
 		if(selectSummon == null)	return;
 
-		UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform, (byte)InMyDetailSummon.PopType.C_BACK_ONLY,selectSummon);
+		UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailSummon_Normal,selectSummon);
 	}
 
 	private void CallByCompose()
@@ -468,7 +468,7 @@ public class InSumMgrCompose : MonoBehaviour
 	public void SetResultView(Summons ResultSummon)
 	{
 		m_ResultSum = ResultSummon;
-		UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform, (byte)InMyDetailSummon.PopType.C_FUSION, ResultSummon
+		UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailSummon_ReCompose, ResultSummon
 			, (Action)GoToReinforce, (Action<ulong>)CallByReCompose);
 	}
 

@@ -854,7 +854,7 @@ public class InSumMgrReinforce : MonoBehaviour
                 ZenriMex.User me = ZenriMexMgr.MyUser;
 
                 Byte Over1OnOff = 0;
-                Byte Over2OnOff = 0;
+                Int32 Over2OnOff = 0;
 
                 // The over-reinforce button is enabled only when another summon of the same kind
                 // exists that is not flagged by GetMainSummonChkec, and the max-reinforce check
@@ -1305,9 +1305,9 @@ public class InSumMgrReinforce : MonoBehaviour
         ZenriMex.User me = ZenriMexMgr.MyUser;
         m_ReinPlusTxt.text = me.stackItem.GetCount(eStackItemType.SummonPotion).ToString();
 
-        ZenriMex.EventInfo eventInfo = new EventInfo();
-        Boolean bEventInfoItem = me.evnetList.GetEventInfo(eEventType.RItemOpen_Type, ref eventInfo);
-        Boolean bEventInfoSum = me.evnetList.GetEventInfo(eEventType.SummonOpen_Type, ref eventInfo);
+        ZenriMex.EventInfo eventInfo = new ZenriMex.EventInfo();
+        Boolean bEventInfoItem = me.evnetList.GetEventInfo(eEventType.ReinforcePoint, ref eventInfo);
+        Boolean bEventInfoSum = me.evnetList.GetEventInfo(eEventType.ReinforcePrice, ref eventInfo);
 
         NGUITools.SetActive(m_EventMark, (bEventInfoItem || bEventInfoSum));
 

@@ -77,25 +77,25 @@ public class InSumMgrReinforceOver : MonoBehaviour
 		int CurCount = summon.ReinforcePoint / 15;
 		int TotCount = summon.fullReinforce;
 
-		m_Cycle.SetDecoAnim(CurCount, TotCount);
+		m_Cycle.SetDecoAnim(CurCount, TotCount, false);
 
 		// 강화 한계치만큼 강화 포인트가 도달한 상황
 		if (summon.isFullReinforce) m_Cycle.SetOnAnim(CurCount, true, true);
-		else m_Cycle.SetOnAnim(CurCount);
+		else m_Cycle.SetOnAnim(CurCount, true);
 
 		// 강화 원 애니메이션 갯수를 10개보다 많게 설정된 경우
 		if (TotCount > 10)
 		{
 			// 강화 수치가 10개보다 낮으면 10개만 전시
-			if (CurCount < 10) m_Cycle.SetCloseAnim(10);
-			else m_Cycle.SetCloseAnim(TotCount);
+			if (CurCount < 10) m_Cycle.SetCloseAnim(10, false);
+			else m_Cycle.SetCloseAnim(TotCount, false);
 		} // 10개만큼 표현
-		else m_Cycle.SetCloseAnim(TotCount);
+		else m_Cycle.SetCloseAnim(TotCount, false);
 
 		// 유닛 등급 설정
-		m_Cycle.SetRankAnim(summon.Rank);
+		m_Cycle.SetRankAnim(summon.Rank, false);
 		// 유닛 성급 설정
-		m_Cycle.SetStarAnim(summon.Rank);
+		m_Cycle.SetStarAnim(summon.Rank, false);
 	}
 
 	// 강화 대상 아이템 갯수 기준으로 아이템 생성
@@ -303,16 +303,16 @@ public class InSumMgrReinforceOver : MonoBehaviour
 				m_uOID = summon.OID;
 				UIStateMachine.ShowPopup("InDetailSummon"
 				                         , UIStateMachine.StaticUIMachine.rootEvent.transform
-				                         , (int)UIStateMachine.PopUpState.SingleOverBtnAlone
+				                         , (int)UIStateMachine.eCallPopupFuncType.InDetailSummon_ReOverRein
 				                         , summon
-				                         , ReSetOverReinforce
+				                         , new System.Action<ulong>(ReSetOverReinforce)
 				                         , needGold);
 			} else
 			{
 				// 재료 유닛이 없는 경우는 상세 팝업 출력
 				UIStateMachine.ShowPopup("InDetailSummon"
 				                         , UIStateMachine.StaticUIMachine.rootEvent.transform
-				                         , (int)UIStateMachine.PopUpState.SummonDetail
+				                         , (int)UIStateMachine.eCallPopupFuncType.InDetailSummon_Normal
 				                         , summon);
 			}
 		} else
@@ -320,7 +320,7 @@ public class InSumMgrReinforceOver : MonoBehaviour
 			// 강화를 할 수 없는 단일 유닛인 경우는 상세 팝업 유닛 강화 완료 연출로 진입
 			UIStateMachine.ShowPopup("InDetailSummon"
 			                         , UIStateMachine.StaticUIMachine.rootEvent.transform
-			                         , (int)UIStateMachine.PopUpState.SummonDetail
+			                         , (int)UIStateMachine.eCallPopupFuncType.InDetailSummon_Normal
 			                         , summon);
 		}
 

@@ -69,7 +69,7 @@ public class InSumMgrReinforceSkill : MonoBehaviour
 
 	List<Item>	m_Item = new List<Item>();
 
-	TownInven.BottomInfoSet m_Infoset = new TownInven.BottomInfoSet(string.Empty, string.Empty, true, true);
+	TownInven.BottomInfoSet m_Infoset = new TownInven.BottomInfoSet(string.Empty, string.Empty, true, true, null, null);
 
 	List<UISprite> m_SliderBlank = new List<UISprite>();
 
@@ -188,7 +188,7 @@ public class InSumMgrReinforceSkill : MonoBehaviour
 
 		if(idx == -1)
 		{
-			m_Infoset.BottomInfoValueSet(LocalizeArdor.GetUIString("BUTTON_DETAIL", "UI_ST"), LocalizeArdor.GetUIString("BUTTON_SELECT_MAT", "UI_ST"), false, false);
+			m_Infoset.BottomInfoValueSet(LocalizeArdor.GetUIString("BUTTON_DETAIL", "UI_ST"), LocalizeArdor.GetUIString("BUTTON_SELECT_MAT", "UI_ST"), false, false, null, null);
 			m_Inven.InvenItem.SelectInfoSet(null, m_Infoset);
 		}
 		
@@ -198,7 +198,7 @@ public class InSumMgrReinforceSkill : MonoBehaviour
 		TownInvenItemIcon icon = m_Inven.IconItem.Find(delegate(TownInvenItemIcon x) {return x.idx == idx;} );
 		if(icon == null || icon.item == null)
 		{
-			m_Infoset.BottomInfoValueSet(LocalizeArdor.GetUIString("BUTTON_DETAIL", "UI_ST"), LocalizeArdor.GetUIString("BUTTON_SELECT_MAT", "UI_ST"), false, false);
+			m_Infoset.BottomInfoValueSet(LocalizeArdor.GetUIString("BUTTON_DETAIL", "UI_ST"), LocalizeArdor.GetUIString("BUTTON_SELECT_MAT", "UI_ST"), false, false, null, null);
 			m_Inven.InvenItem.SelectInfoSet(null, m_Infoset);
 
 			return;
@@ -323,7 +323,7 @@ public class InSumMgrReinforceSkill : MonoBehaviour
 
         // For the linked skill type, the name comes from the second skill. The exception is when
         // that second skill is a heal, buff or summon; then the first skill's name is kept.
-        if ((eSkillType)info.m_Type == eSkillType.ST_HPPositionLink)
+        if ((eSkillType)info.m_Type == eSkillType.ST_BuffActive)
         {
 			SkillProtoInfo  nextInfo = SummonsSkillProto.GetInfo(SkillUpinfo.m_ActiveSkillID2);
 			if(nextInfo != null)

@@ -2,6 +2,7 @@ using UnityEngine;
 using Holoville.HOTween;
 using Holoville.HOTween.Plugins;
 using ZenriMex;
+using ProtoData;
 
 public class InSummonBuildUpAnim : MonoBehaviour
 {

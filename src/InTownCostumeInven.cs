@@ -481,7 +481,7 @@ public class InTownCostumeInven : MonoBehaviour
 	
 	public void CostumeSortFunc()
 	{
-		UIStateMachine.ShowPopup("InInvenSortCostume",UIStateMachine.StaticUIMachine.rootEvent.transform,50,IconSort);
+		UIStateMachine.ShowPopup("InInvenSortCostume",UIStateMachine.StaticUIMachine.rootEvent.transform,50,new System.Action(IconSort));
 	}
 	
 	public void CostumeQuickSortFunc()

@@ -20,7 +20,7 @@ public class InTownEventInfo : MonoBehaviour {
 
 	public EvventIconInfo[] m_Info;
 	StringBuilder m_txt = new StringBuilder();
-	private List<EventInfo> m_Envets = new List<EventInfo>();
+	private List<ZenriMex.EventInfo> m_Envets = new List<ZenriMex.EventInfo>();
 
 	private void OnEnable() {
 		SetEvnetInfo();

@@ -569,7 +569,7 @@ public class InTownSummonInven : MonoBehaviour
 
 	public void SummonSortFunc()
 	{
-		UIStateMachine.ShowPopup("InInvenSortSummon",UIStateMachine.StaticUIMachine.rootEvent.transform, 52, IconSort);
+		UIStateMachine.ShowPopup("InInvenSortSummon",UIStateMachine.StaticUIMachine.rootEvent.transform, 52, new System.Action(IconSort));
 	}
 
 	public void SummonSortSwapFunc()

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using ZenriMex;
-using DefineUtil;
 using ProtoData;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Text;
 using ZenriMex;
-using DefineUtil;
 
 /// <summary>
 /// Area detail popup: lists the area's stages and boss icons, and hands clicks on to the
@@ -66,7 +65,7 @@ public class InWorldActGroup : MonoBehaviour
     {
         UIStateMachine.ShowPopup( "InDungeonView", 
                                        UIStateMachine.StaticUIMachine.rootPopupCommon.transform, 
-                                       ( int )PopupInDungeonView.eState.ePlayMulti,
+                                       ( int )UIStateMachine.eCallPopupFuncType.InDungeonView_SingleActInfo,
                                        m_ActIcon[ idx ].ActNo,
                                        m_InWorld.SingleActLv,
                                        m_nIdx
@@ -83,7 +82,7 @@ public class InWorldActGroup : MonoBehaviour
     {
         UIStateMachine.ShowPopup( "InDungeonView",
                                         UIStateMachine.StaticUIMachine.rootPopupCommon.transform,
-                                        ( int )PopupInDungeonView.eState.eBossSelect,
+                                        ( int )UIStateMachine.eCallPopupFuncType.InDungeonView_BossDGInfo,
                                         true,
                                         groupID
                                         );
@@ -96,7 +95,7 @@ public class InWorldActGroup : MonoBehaviour
     {
         UIStateMachine.ShowPopup( "InDungeonView",
                                         UIStateMachine.StaticUIMachine.rootPopupCommon.transform,
-                                        ( int )PopupInDungeonView.eState.eBossSelect,
+                                        ( int )UIStateMachine.eCallPopupFuncType.InDungeonView_BossDGInfo,
                                         false,
                                         groupID
                                         );

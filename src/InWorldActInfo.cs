@@ -1,7 +1,6 @@
 using UnityEngine;
 using ProtoData;
 using ZenriMex;
-using DefineUtil;
 
 /// <summary>
 /// One stage button on the area popup, shown as cleared, current quest, or locked.
@@ -238,7 +237,7 @@ public class InWorldActInfo : MonoBehaviour
             //メインクエスト完了後、次のストーリー背景が出てくる幕までの調整
             //次のメインストーリーの背景が一幕違うので調整。くっそ。。
             //filename Quest_Story000_04の幕
-            else if ( questMgr.CurScenarioQuest.openActNo == eOpenActNo.Story_004 )
+            else if ( questMgr.CurScenarioQuest.openActNo == (int)eOpenActNo.Story_004 )
             {
                 NGUITools.SetActive( CompleteAct.Btn.gameObject, true );
                 CompleteAct.Text.text = "No. " + ActNo;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DefineUtil;
 
 /// <summary>
 /// Boss entry icon; SetBossIcon always hides it, so it stays hidden after SetDetailMap runs.

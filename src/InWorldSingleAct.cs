@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Text;
 using System.Collections.Generic;
 using ZenriMex;
-using ZenriMex.Utils;
 using ProtoData;
 
 /// <summary>

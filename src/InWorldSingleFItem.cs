@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Text;
 using System;
 using ZenriMex;
-using ZenriMex.Utils;
 
 /// <summary>
 /// One friend entry: shows name, level and the time left until the play-with cooldown ends, and

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ZenriMex;
-using ZenriMex.Utils;
 
 /// <summary>
 /// Difficulty picker: opens a set of buttons, turns on only the levels that are unlocked, and saves

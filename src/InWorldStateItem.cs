@@ -1,6 +1,5 @@
 using UnityEngine;
 using ZenriMex;
-using ZenriMex.Utils;
 using ProtoData;
 
 /// <summary>

@@ -105,7 +105,7 @@ public class DataItem
 			return TextLoader.Get(eCommon.ITEM_BASEOPTION_DEF);
 		case ZenriMex.eItemOption.HP:
 			return TextLoader.Get(eCommon.ITEM_BASEOPTION_HP);
-		case ZenriMex.eItemOption.CRI:
+		case ZenriMex.eItemOption.LUC:
 			return TextLoader.Get(eCommon.ITEM_BASEOPTION_CRI);
 		}
 		return string.Empty;

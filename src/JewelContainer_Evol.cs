@@ -3,10 +3,7 @@ using ProtoData;
 using System;
 using System.Collections.Generic;
 using System.Text;
-using ArdorClient;
 using ZenriMex;
-using AMTool;
-using AMPack;
 
 /// <summary>
 /// Merge panel: slot 0 holds the target gem, slot 1 the material, and the goal slot previews the

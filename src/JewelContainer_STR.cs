@@ -4,9 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using ArdorClient;
 using ZenriMex;
-using AMPack;
 
 /// <summary>
 /// Reinforce panel: the goal slot holds the target, and up to ten material slots add reinforce

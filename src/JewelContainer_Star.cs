@@ -1,9 +1,6 @@
 using UnityEngine;
 using ProtoData;
 using System;
-using AMTool;
-using AMPack;
-using ArdorClient;
 
 /// <summary>
 /// Shows a grade as a row of stars 16 units apart, centred on x = 0.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ZenriMex;
 using ProtoData;
-using Ardor;
 
 
 /// <summary>

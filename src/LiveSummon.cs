@@ -21,7 +21,7 @@ public class LiveSummon : NpcControl3D
 	const float END_DELAY = 1.0f;
 
 	/// <summary>The actor that owns this summon (its attackers are redirected to it).</summary>
-	public Actor momActor
+	public CharacterControl momActor
 	{
 		get { return m_Owner; }
 	}
@@ -35,6 +35,14 @@ public class LiveSummon : NpcControl3D
 		AddState(eActorStateID.SummonDie,		new LiveSummonDieState());
 		AddState(eActorStateID.Idle,			new LiveSummonIdleState());
 		AddState(eActorStateID.FSMIdle,			new LiveSummonIdleState());
+	}
+
+	/// <summary>
+	/// State change with arguments; the summon's states take none, so this is ChangeState(fState).
+	/// </summary>
+	public void ChangeState(eActorStateID fState, object arg1, object arg2)
+	{
+		ChangeState(fState);
 	}
 
 	public void SetOwner(CharacterControl owner)

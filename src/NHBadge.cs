@@ -156,7 +156,7 @@ public class NHBadge : MonoBehaviour
 				return me.isAddedItem;
 			case eContentType.Town_Tray_Mission:
 				// This is the only case that checks questMgr for null.
-				return me.questMgr != null && (me.questMgr.hasDailyQuestRewards || me.questMgr.hasWeeklyQuestRewards);
+				return me.questMgr != null && (me.questMgr.isActiveDayQuest() || me.questMgr.isActiveWeekQuest());
 			case eContentType.Town_Tray_Library:
 				return false;
 			case eContentType.Town_Tray_Post:
@@ -168,7 +168,7 @@ public class NHBadge : MonoBehaviour
 			case eContentType.Town_Character:
 				return hasChanges(eContentType.Town_Tray_Summon) || hasChanges(eContentType.Town_Tray_Item);
 			case eContentType.Town_Quest:
-				return me.questMgr.isActiveQuest();
+				return me.questMgr.isActiveQuest(me.clearedAct.ClearAcDiff, me.clearedAct.ClearActNo);
 			case eContentType.Town_MultiReservation:
 				return false;
 			case eContentType.Town_WorldMap:
@@ -179,9 +179,9 @@ public class NHBadge : MonoBehaviour
 
 			// mission badges
 			case eContentType.Mission_Daily:
-				return me.questMgr.hasDailyQuestRewards;
+				return me.questMgr.isActiveDayQuest();
 			case eContentType.Mission_Weekly:
-				return me.questMgr.hasWeeklyQuestRewards;
+				return me.questMgr.isActiveWeekQuest();
 			case eContentType.Mission_Challenge:
 				return false;
 

@@ -173,7 +173,7 @@ public abstract class NHBaseBossGame : NHGameControllerEx
                 int atk = Owner.character.ATK;
                 int def = Owner.character.DEF;
                 int hp = Owner.character.HP;
-                int cri = Owner.character.CRI;
+                int cri = Owner.character.Cri;
 
                 // Retries every second until a _S2C_GameReward reply fills resultInfo; there is no
                 // retry limit and no exit on failure.
@@ -296,7 +296,7 @@ public abstract class NHBaseBossGame : NHGameControllerEx
         if (stageID != 0)
         {
             UserStatInfo characterStat = ArdorServer.MyUser.ToCharacterStatInfo(eDeckType.PVE);
-            characterKindType = characterStat.m_KindID;
+            characterKindType = (eCharacterKind)characterStat.m_KindID;
             costumeID = ArdorServer.MyUser.MainCharacter.costumeID;
             localGameMode = false;
         }

@@ -36,7 +36,7 @@ public class NHBossGameManager : MonoBehaviour
 
         // Online play takes the game type from the open and difficulty types; locally the
         // inspector value is used.
-        if (openType != eGameOpenType.Local)
+        if (openType != eGameOpenType.None)
         {
             baseBossGameType = NHConvert.ToBaseBossGameType(openType, ZenriMexMgr.gameDiffType);
             isLocal = false;

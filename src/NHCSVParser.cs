@@ -96,7 +96,7 @@ public class NHCSVParser
 	{
 		int index;
 		if (!headerIndices.TryGetValue(columnName, out index))
-			throw new KeyNotFoundException(NHCommonUtils.Fmt("[Key:{0}]", columnName));
+			throw new KeyNotFoundException(string.Format("[Key:{0}]", columnName));
 
 		if (index >= values.Count)
 			return string.Empty;
@@ -135,7 +135,7 @@ public class NHCSVParser
 		{
 			double dummy;
 			if (!double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out dummy))
-				throw new FormatException(NHCommonUtils.Fmt("[Line:{0}][Key:{1}] '{2}' is not a number", lineNumber, columnName, value));
+				throw new FormatException(string.Format("[Line:{0}][Key:{1}] '{2}' is not a number", lineNumber, columnName, value));
 		}
 		return value;
 	}

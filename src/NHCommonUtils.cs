@@ -403,24 +403,28 @@ public static class NHCommonUtils
 	#endregion Reflection
 
 	#region GameObject
-	static Dictionary<Type, Component> safeDummies = new Dictionary<Type, Component>();
+	static Dictionary<Type, UnityEngine.Object> safeDummies = new Dictionary<Type, UnityEngine.Object>();
 
 	/// <summary>
-	/// 연결이 빠진 컴포넌트라도 쓰기가 실패하지 않도록, null 이면 숨겨진 대용 컴포넌트를 돌려줍니다.
+	/// 연결이 빠진 오브젝트라도 쓰기가 실패하지 않도록, null 이면 숨겨진 대용 오브젝트(게임 오브젝트 또는
+	/// 컴포넌트)를 돌려줍니다.
 	/// </summary>
-	public static T Safe<T>(T component) where T : Component
+	public static T Safe<T>(T obj) where T : UnityEngine.Object
 	{
-		if (component != null)
-			return component;
+		if (obj != null)
+			return obj;
 
-		Component dummy;
+		UnityEngine.Object dummy;
 		if (!safeDummies.TryGetValue(typeof(T), out dummy) || dummy == null)
 		{
 			Debug.LogWarning(Fmt("NHCommonUtils.Safe : missing {0}", typeof(T).Name));
 			GameObject go = new GameObject("Safe_" + typeof(T).Name);
 			go.SetActive(false);
 			UnityEngine.Object.DontDestroyOnLoad(go);
-			dummy = go.AddComponent<T>();
+			if (typeof(T) == typeof(GameObject))
+				dummy = go;
+			else
+				dummy = go.AddComponent(typeof(T));
 			safeDummies[typeof(T)] = dummy;
 		}
 		return dummy as T;

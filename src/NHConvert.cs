@@ -87,7 +87,7 @@ public class NHConvert
             // Summons and equipment rewards use shared face and item icons rather than icons
             // specific to rewards.
             case ZenriMex.eRewardType.Summons: return IconPackage.eIconType.Summon_Face;                 
-            case ZenriMex.eRewardType.Equip: return IconPackage.eIconType.Item;
+            case ZenriMex.eRewardType.Item: return IconPackage.eIconType.Item;
             case ZenriMex.eRewardType.StackItem: return IconPackage.eIconType.Reward_StackItem;
             case ZenriMex.eRewardType.SummonsTkt : return IconPackage.eIconType.Reward_SummonsTkt;
             case ZenriMex.eRewardType.ItemTkt: return IconPackage.eIconType.Reward_ItemTkt;

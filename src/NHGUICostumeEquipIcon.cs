@@ -135,7 +135,7 @@ public class NHGUICostumeEquipIcon : MonoBehaviour {
 				uiLabInfo.text = NHCommonUtils.Fmt("HP + {0}", dataItem.OPTION_1_VL);
 				break;
 
-			case eItemOption.CRI :
+			case eItemOption.LUC :
 				uiLabInfo.text = NHCommonUtils.Fmt("LUC + {0}", dataItem.OPTION_1_VL);
 				break;
 			}				

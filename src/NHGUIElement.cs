@@ -1,6 +1,5 @@
 using UnityEngine;
 using PathologicalGames;
-using GameAccount;
 
 /// <summary>
 /// Pooled GUI element that despawns itself back to the "GUI" pool once its longest tween (delay

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using PathologicalGames;
-using GameAccount;
 
 /// <summary>
 /// Shows one emoticon at a time; each emoticon prefab is instantiated once per ID and then reused

@@ -1,6 +1,5 @@
 using UnityEngine;
 using PathologicalGames;
-using GameAccount;
 
 public class NHGUIEventSM : MonoBehaviour
 {

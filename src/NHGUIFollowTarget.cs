@@ -1,6 +1,5 @@
 using UnityEngine;
 using PathologicalGames;
-using GameAccount;
 
 /// <summary>
 /// Keeps this UI object over a world target by mapping its viewport position into panel

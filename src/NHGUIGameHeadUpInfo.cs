@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using PathologicalGames;
-using GameAccount;
 using ZenriMex;
 
 using bool_string = System.Collections.Generic.KeyValuePair<bool, string>;
@@ -124,7 +123,7 @@ public class NHGUIGameHeadUpInfo : NHGUIHeadUpInfo
 	}
 
 	//-----------------------------------------------------------------------------
-	public override void SetOwner(ZenriMex.Actor owner)
+	public override void SetOwner(Actor owner)
 	{
 		base.SetOwner(owner);
 		// Team colors are chosen once here; if NHGameController is missing, playerTeamIDType keeps
@@ -367,7 +366,7 @@ public class NHGUIGameHeadUpInfo : NHGUIHeadUpInfo
 				// Guards against division by zero when max HP is 0; the bar then shows empty.
 				if (owner.HP != 0)
 				{
-					tempHPRate = (float)owner.CurHP / (float)owner.HP;
+					tempHPRate = (float)owner.NowHP / (float)owner.HP;
 				}
 
 				if (hpBarSlider.value != tempHPRate)
@@ -453,7 +452,7 @@ public class NHGUIGameHeadUpInfo : NHGUIHeadUpInfo
 	{
 		// Requests are ignored for dead or zero-HP owners, so the bar is not shown again after
 		// death.
-		if (owner.CurStateID == eActorStateID.Die || owner.CurHP == 0)
+		if (owner.CurStateID == eActorStateID.Die || owner.NowHP == 0)
 		{
 			return;
 		}
@@ -466,7 +465,7 @@ public class NHGUIGameHeadUpInfo : NHGUIHeadUpInfo
 			float hpValue = 0f;
 			if (owner.HP != 0)
 			{
-				hpValue = (float)owner.CurHP / (float)owner.HP;
+				hpValue = (float)owner.NowHP / (float)owner.HP;
 			}
 			// Updating the value while hidden means the next change compares against current HP
 			// rather than an old value.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using PathologicalGames;
-using GameAccount;
 using ZenriMex;
 
 //-----------------------------------------------------------------------------
@@ -10,10 +9,10 @@ public class NHGUIHeadUpInfo : MonoBehaviour
 	/// Actor this display reports on; subclasses read its HP and state, and it is set through
 	/// SetOwner.
 	/// </summary>
-	protected ZenriMex.Actor owner;
+	protected Actor owner;
 
 	//-----------------------------------------------------------------------------
-	public virtual void SetOwner(ZenriMex.Actor owner)
+	public virtual void SetOwner(Actor owner)
 	{
 		this.owner = owner;
 	}

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using PathologicalGames;
-using GameAccount;
 
 /// <summary>
 /// Combo counter. The first call plays the intro; later calls within the hide delay play a move

@@ -1,5 +1,4 @@
 using UnityEngine;
-using NGUITable;
 using ZenriMex;
 
 /// <summary>

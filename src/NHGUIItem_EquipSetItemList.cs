@@ -1,5 +1,4 @@
 using ZenriMex;
-using GameStateMachine;
 using UnityEngine;
 
 /// <summary>
@@ -26,7 +25,7 @@ public class NHGUIItem_EquipSetItemList : MonoBehaviour
             m_uiEquipIcon.SetMode(NHGUIItem_EquipIcon.eType.Info);
         }
 
-        m_uiEquipIcon.SetRewardIcon(eRewardType.EQUIP, kindID);
+        m_uiEquipIcon.SetRewardIcon(eRewardType.Item, kindID);
         m_uiEquipIcon.SetMode(NHGUIItem_EquipIcon.eType.Info);
         m_uiEquipIcon.ReflashState(true);
         uiLabName.text = TextLoader.Get(Files.ItemName, kindID);

@@ -16,7 +16,7 @@ public class NHGUIItem_EventList : MonoBehaviour
 
     IconPackage m_iconPackage;
 
-    public void SetEventList(EventInfo _info)
+    public void SetEventList(ZenriMex.EventInfo _info)
     {
         string title = string.Empty;
         string desc = string.Empty;

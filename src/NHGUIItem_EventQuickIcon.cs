@@ -12,7 +12,7 @@ public class NHGUIItem_EventQuickIcon : MonoBehaviour
 
     IconPackage m_iconPackage;
 
-    public void SetEventQuickIcon(EventInfo _info)
+    public void SetEventQuickIcon(ZenriMex.EventInfo _info)
     {
         CommFunc.MakeEventIcon(uiGoAnchor, ref m_iconPackage, _info);
 

@@ -1,5 +1,4 @@
 using ZenriMex;
-using GameStateMachine;
 using UnityEngine;
 
 public class NHGUIItem_EventViewAttendanceList : MonoBehaviour

@@ -69,11 +69,11 @@ public class NHGUIItem_InGameCharacter : NHMessageObject
 
 		if (uiHP != null)
 		{
-            uiHP.text = string.Format("{0} / {1}", owner.CurHP, owner.HP);
+            uiHP.text = string.Format("{0} / {1}", owner.NowHP, owner.HP);
         }
 
         // Divides by owner.HP without the zero check that UpdatingHPBar makes.
-        float hpRate = (float)owner.CurHP / (float)owner.HP;
+        float hpRate = (float)owner.NowHP / (float)owner.HP;
 
         if (uiHPBar != null)
 		{
@@ -177,14 +177,14 @@ public class NHGUIItem_InGameCharacter : NHMessageObject
 
             if (owner.HP != 0)
             {
-                tempHPRate = (float)owner.CurHP / (float)owner.HP;
+                tempHPRate = (float)owner.NowHP / (float)owner.HP;
             }
 
             if (tempHPRate != uiHPBar.value)
             {
                 prevHPRate = uiHPBar.value;
                 uiHPBar.value = tempHPRate;
-                uiHP.text = string.Format("{0} / {1}", owner.CurHP, owner.HP);
+                uiHP.text = string.Format("{0} / {1}", owner.NowHP, owner.HP);
                 hpBarTime = 0f;
             }
 

@@ -36,7 +36,7 @@ public class NHGUIItem_InGameCharacterSkill : MonoBehaviour
 			characterSkillIcon = IconPackage.Load(uiCharacterSkillIconAnchor, "CharacterSkillIcon");
 			if (characterSkillIcon != null)
 			{
-				characterSkillIcon.SetIcon(IconPackage.eIconType.CharacterSkill_Circle, (int)owner.CharacterKindType);
+				characterSkillIcon.SetIcon(IconPackage.eIconType.CharacterSkill_Circle, (int)owner.PcType);
 			}
 		}
 

@@ -20,7 +20,7 @@ public class NHGUIItem_InPVPUserButton : MonoBehaviour
 		if (owner != null)
 		{
 			// Example: CurHP 300 of HP 1200 shows 0.25. HP of zero gives no valid ratio.
-			uiHPBar.value = (float)owner.CurHP / (float)owner.HP;
+			uiHPBar.value = (float)owner.NowHP / (float)owner.HP;
 		}
 	}
 

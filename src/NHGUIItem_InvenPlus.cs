@@ -79,8 +79,8 @@ public class NHGUIItem_InvenPlus : MonoBehaviour
 			// The unit cost is scaled by a count taken from the current inventory size, so the
 			// price changes as the inventory grows.
 			price = uieInvMode == InvenMode.SummonInv ?
-				remotePay.CD_Pay * user.tutorialSave.GetSummonsInvenBuyCount(user.SummonInven.InvenCnt) :
-				remotePay.CD_Pay * user.tutorialSave.GetItemInvenBuyCount(user.ItemInven.invenCount);
+				remotePay.CD_Pay * user.SummonInven.GetInvenBuyCount(user.clearedAct.ClearActNo) :
+				remotePay.CD_Pay * user.ItemInven.GetInvenBuyCount(user.clearedAct.ClearActNo);
 			// Red text when the player cannot afford it; {0:n0} adds thousands separators, for
 			// example 12000 becomes 12,000.
 			uiLabPrice.text = user.Cash < price ?

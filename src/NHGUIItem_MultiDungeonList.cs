@@ -169,7 +169,7 @@ public class NHGUIItem_MultiDungeonList : MonoBehaviour
 							TextLoader.Get(eCommon.WARNING_NOSUMMON_DESC),
 							TextLoader.Get(eCommon.WARNING_NOSUMMON_TITLE));
 
-						if (NHPopup_YesNo.lastReply == NHPopup_YesNo.eReply.NO)
+						if (NHPopup_YesNo.lastReply == PopupReply.No)
 							yield break;
 					}
 					if (isPlayable())
@@ -187,7 +187,7 @@ public class NHGUIItem_MultiDungeonList : MonoBehaviour
 							TextLoader.Get(eCommon.WARNING_NOSUMMON_DESC),
 							TextLoader.Get(eCommon.WARNING_NOSUMMON_TITLE));
 
-						if (NHPopup_YesNo.lastReply == NHPopup_YesNo.eReply.NO)
+						if (NHPopup_YesNo.lastReply == PopupReply.No)
 							yield break;
 					}
 					if (isPlayable())

@@ -133,7 +133,7 @@ public class NHGUIItem_QuestOhterTownList : MonoBehaviour
 		if (mainQuest == null)
 		{
 			mainQuestdata = TableData<TableMainQuest, DataMainQuest>.Instance.Find(ArdorServer.MyUser.questMgr.nextScenarioQuestID);	// 처음 받을 메인 퀘스트
-			if (mainQuestdata.StartTown == (byte)m_etownType)
+			if ((byte)mainQuestdata.StartTown == (byte)m_etownType)
 			{
 				receviveQuestCount++;
 			}
@@ -150,7 +150,7 @@ public class NHGUIItem_QuestOhterTownList : MonoBehaviour
 				}
 
 				// Once rewarded, this checks the current quest's start town, not the next quest's.
-				if (mainQuestdata.StartTown == (byte)m_etownType)
+				if ((byte)mainQuestdata.StartTown == (byte)m_etownType)
 				{
 					receviveQuestCount++;
 				}
@@ -159,7 +159,7 @@ public class NHGUIItem_QuestOhterTownList : MonoBehaviour
 			{
 				// Only a completed but not yet rewarded main quest counts toward rewards, in its
 				// end town.
-				if (mainQuest.isComplete && mainQuestdata.EndTown == (byte)m_etownType)
+				if (mainQuest.isComplete && (byte)mainQuestdata.EndTown == (byte)m_etownType)
 				{
 					rewardQuestCount++;
 				}
@@ -187,7 +187,7 @@ public class NHGUIItem_QuestOhterTownList : MonoBehaviour
 			if (subQuest != null)
 			{	// 수락한 퀘스트
 				// Accepted side quests count toward rewards here only when complete and rewarded.
-				if (subQuest.isComplete && subQuest.isRewarded && subQuestData.EndTown == (byte)m_etownType)
+				if (subQuest.isComplete && subQuest.isRewarded && (byte)subQuestData.EndTown == (byte)m_etownType)
 				{	// 클리어했음
 					++rewardQuestCount;
 				}
@@ -196,7 +196,7 @@ public class NHGUIItem_QuestOhterTownList : MonoBehaviour
 			{	// 아직 수락 안한 퀘스트
 				// A side quest not yet accepted counts as new when it can be received and starts
 				// in this town.
-				if (questMgr.IsEnableRecv(subQuestData.ID, eQuestType.SubQuest) && subQuestData.StartTown == (byte)m_etownType)
+				if (questMgr.IsEnableRecv(subQuestData.ID, eQuestType.SubQuest, ArdorServer.MyUser.clearedAct.ClearAcDiff, ArdorServer.MyUser.clearedAct.ClearActNo) && (byte)subQuestData.StartTown == (byte)m_etownType)
 				{	// 새로 받을 수 있는 퀘스트
 					++receviveQuestCount;
 				}

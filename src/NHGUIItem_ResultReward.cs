@@ -11,7 +11,7 @@ public class NHGUIItem_ResultReward : MonoBehaviour
 	public void Init(NHResultRewardInfo info)
 	{
 		// A None reward hides the parent slot, not only this item.
-		if (info.type == NHResultRewardInfo.eRewardType.None)
+		if (info.type == ZenriMex.eRewardType.None)
 		{
 			this.transform.parent.gameObject.SetActive(false);
 			return;

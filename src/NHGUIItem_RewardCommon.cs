@@ -10,7 +10,7 @@ public class NHGUIItem_RewardCommon  : Item_RewardBase
 	public UILabel uiLabCount;
 	private IconPackage loadedIcon = null;
 
-	private eRewardType eType = eRewardType.InValid;
+	private eRewardType eType = eRewardType.None;
 	private int id = 0;
 	private int count = 0;
 

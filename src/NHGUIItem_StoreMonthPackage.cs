@@ -43,7 +43,7 @@ public class NHGUIItem_StoreMonthPackage : NHGUIItem_StorePackage
 			}
 		);
 
-		DataEvent_PackageList[] refListItem = TableData<TableEvent_PackageList, DataEvent_PackageList>.Instance.FindByListID(TableData<TableEvent_Package,DataEvent_Package>.Instance.Find(good.PackType, good.PackNo).ListID);
+		DataEvent_PackageList[] refListItem = TableData<TableEvent_PackageList, DataEvent_PackageList>.Instance.FindByListID(TableData<TableEvent_Package,DataEvent_Package>.Instance.Find((ePackType)good.PackType, good.PackNo).ListID);
 
 		// Child i shows item i + 3. A zero item number or an item beyond the list hides the child.
 		for( int i = 0, imax = iteratorGoEtc.childCount; i < imax; ++i )
@@ -87,7 +87,7 @@ public class NHGUIItem_StoreMonthPackage : NHGUIItem_StorePackage
 					{
 						DataSummons dataMercenary = TableData<TableSummons, DataSummons>.Instance.Find(refGMSRWD.GMS_ID_VL);
 						// The amount label is only shown for special summons.
-						if( dataMercenary != null && dataMercenary.SpecialType != eSummons_SpecialType.None )
+						if( dataMercenary != null && dataMercenary.SpecialType != eSpecialType.None )
 						{
 							uiLabGMSItem.text = NHCommonUtils.Fmt("X{0}", refGMSRWD.GMS_VL);
 						}

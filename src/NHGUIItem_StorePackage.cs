@@ -65,7 +65,7 @@ public class NHGUIItem_StorePackage : MonoBehaviour
 				}
 			);
 
-			DataEvent_PackageList[] refListItem = TableData<TableEvent_PackageList, DataEvent_PackageList>.Instance.FindByListID(TableData<TableEvent_Package,DataEvent_Package>.Instance.Find(good.PackType, good.PackNo).ListID);
+			DataEvent_PackageList[] refListItem = TableData<TableEvent_PackageList, DataEvent_PackageList>.Instance.FindByListID(TableData<TableEvent_Package,DataEvent_Package>.Instance.Find((ePackType)good.PackType, good.PackNo).ListID);
 
 			// Child i shows item i. A zero item number leaves the child as it is, with its label
 			// cleared.

@@ -773,7 +773,7 @@ public class NHGUIItem_SummonIconLong : MonoBehaviour
 	public static void OnIconSortReinforce(ref List<NHGUIItem_SummonIconLong> _iconList, NHGUIItem_SummonIconLong target = null, NHGUIItem_SummonIconLong[] materialList = null)
 	{
 		User user = ArdorServer.MyUser;
-		int goal = 0;
+		short goal = 0;
 		int gold = 0;
 		int num = 0;
 		int num2 = 0;
@@ -831,7 +831,7 @@ public class NHGUIItem_SummonIconLong : MonoBehaviour
 	public static void OnIconSortSkillUp(ref List<NHGUIItem_SummonIconLong> _iconList, NHGUIItem_SummonIconLong target = null, NHGUIItem_SummonIconLong[] materialList = null)
 	{
 		User user = ArdorServer.MyUser;
-		int goal = 0;
+		short goal = 0;
 		int gold = 0;
 		int num = 0;
 		int num2 = 0;

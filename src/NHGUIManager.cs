@@ -66,7 +66,7 @@ public class NHGUIManager : NHMonoSingleton<NHGUIManager>
 					return true;
 				else if(contentType == eContentType.Town_Tray_Item && user.ItemInven.IsFull)
 					return true;
-				else if(contentType == eContentType.Town_Tray && user.SummonInven.IsFull && user.ItemInven.IsFull)
+				else if(contentType == eContentType.Town_SubMenuTray && user.SummonInven.IsFull && user.ItemInven.IsFull)
 					return true;
 			}
 			break;

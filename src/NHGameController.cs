@@ -51,8 +51,8 @@ public abstract class NHGameController : NHSceneController
 
 		instance = this;
 
-		readyEffectManager = FindObjectOfType<ReadyEffectMgr>();
-		baseGameHUD = FindObjectOfType<NHBaseGameHUD>();
+		readyEffectManager = FindObjectOfType(typeof(ReadyEffectMgr)) as ReadyEffectMgr;
+		baseGameHUD = FindObjectOfType(typeof(NHBaseGameHUD)) as NHBaseGameHUD;
 	}
 
 	protected override void OnDestroy()

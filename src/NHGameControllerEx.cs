@@ -364,7 +364,7 @@ public class NHGameControllerEx : NHGameController
 				// With zero max HP the rate stays 0, which counts as low HP and prefers heal
 				// skills instead of dividing by zero.
 				if (character.HP != 0)
-					hpRate = (float)character.CurHP / (float)character.HP;
+					hpRate = (float)character.NowHP / (float)character.HP;
 				
 				byte[] skillIndexes;
 				if (hpRate <= minHPRateForHealSkill)
@@ -847,7 +847,7 @@ public class NHGameControllerEx : NHGameController
 			// The warning is shown below 20% HP and hidden otherwise. For example, 19 of 100 HP
 			// shows it and 20 of 100 hides it. The enabled check avoids restarting the effect on
 			// every hit.
-			float hpRate = (float)character.CurHP / (float)character.HP;
+			float hpRate = (float)character.NowHP / (float)character.HP;
 			if (hpRate < 0.2f)
 			{
 				if (!SingletonUtil<CameraMgr>.Instance.ControlCam.IsHPWarningEnabled())

@@ -204,7 +204,7 @@ public static class NHGameDataExporter
 		{
 			// Enums are written as their integer value; the importer accepts either a number or a
 			// member name.
-			sb.AppendFormat("{0}\t", (int)value);
+			sb.AppendFormat("{0}\t", Convert.ToInt32(value));
 		}
 		else if(fieldType.IsArray)
 		{

@@ -1,9 +1,7 @@
 using System;
 
 using ZenriMex;
-using Charactor;
 
-using Monster;
 
 using UnityEngine;
 
@@ -174,7 +172,7 @@ public class NHGameHUD : NHBaseGameHUD
 
     void OnCameraButtonClick()
     {
-		CameraControl.SetCameraModeEx(true);
+		SingletonUtil<CameraMgr>.Instance.ControlCam.SetCameraMode(true);
         UpdateCameraDesc();
     }
 

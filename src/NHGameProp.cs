@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using Charactor;
 using System;
-using Monster;
 using ZenriMex;
 
 /// <summary>

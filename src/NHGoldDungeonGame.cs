@@ -97,7 +97,7 @@ public class NHGoldDungeonGame : NHBaseScenarioGame
 		else
 		{
 			UserStatInfo userStatInfo = ArdorServer.MyUser.ToCharacterStatInfo(eDeckType.PVE);
-			this.characterKindType = userStatInfo.m_KindID;
+			this.characterKindType = (eCharacterKind)userStatInfo.m_KindID;
 			this.costumeID = ArdorServer.MyUser.MainCharacter.costumeID;
 			this.localGameMode = false;
 		}
@@ -470,7 +470,7 @@ public class NHGoldDungeonGame : NHBaseScenarioGame
 			// NPCs already in the Die state are skipped.
 			if (dataType != null && dataType.CurStateID != eActorStateID.Die)
 			{
-				dataType.Send(124, 0, new object[0]);
+				dataType.Send(124, (ZenriMex.Target)0, new object[0]);
 			}
 		}
 	}
@@ -753,7 +753,7 @@ public class NHGoldDungeonGame : NHBaseScenarioGame
 				int aTK = base.Owner.character.ATK;
 				int dEF = base.Owner.character.DEF;
 				int hP = base.Owner.character.HP;
-				int cRI = base.Owner.character.CRI;
+				int cRI = base.Owner.character.Cri;
 				// Repeats the request every second until a reward packet fills resultInfo. Other
 				// packets are ignored, and without a reply this loop never ends.
 				while (true)

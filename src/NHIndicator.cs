@@ -91,7 +91,7 @@ public class NHIndicator : NHMonoAutoSingleton<NHIndicator>
 	/// </summary>
 	public eIndicatorType GetActIndicator(int actID, eGameDifficultyType diff)
 	{
-		if (ZenriMexMgr.MyUser == null || MyQuestMgr.Instance == null)
+		if (ZenriMexMgr.MyUser == null)
 			return eIndicatorType.None;
 
 		ScenarioQuest quest = ZenriMexMgr.MyUser.questMgr.CurScenarioQuest;

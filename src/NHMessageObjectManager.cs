@@ -22,9 +22,9 @@ public class NHMessageObjectManager : MonoBehaviour
 	protected List<sMessageBuffer> messageBuffers = new List<sMessageBuffer>(16);
 
 	/// <summary>
-	/// One subscriber list for each message type, indexed by the enum value below GameMessageMax.
+	/// One subscriber list for each message type, indexed by the enum value below TypeEnd.
 	/// </summary>
-	protected List<NHMessageObject>[] subscribeMessageObjects = new List<NHMessageObject>[X2.EnumValue(eGameMessage.GameMessageMax)];
+	protected List<NHMessageObject>[] subscribeMessageObjects = new List<NHMessageObject>[X2.EnumValue(eGameMessage.TypeEnd)];
 	/// <summary>
 	/// Reverse index that lets RemoveMessageObject drop an object from every list it joined.
 	/// </summary>
@@ -50,7 +50,7 @@ public class NHMessageObjectManager : MonoBehaviour
 	void Awake()
 	{
 		// Every slot is filled here, so the lists are never null when they are indexed later.
-		int size = X2.EnumValue(eGameMessage.GameMessageMax);
+		int size = X2.EnumValue(eGameMessage.TypeEnd);
 		for (int i = 0; i < size; ++i)
 		{
 			subscribeMessageObjects[i] = new List<NHMessageObject>();
@@ -121,7 +121,7 @@ public class NHMessageObjectManager : MonoBehaviour
 
 	public void SubscribeToMessage(eGameMessage messageType, NHMessageObject messageObject)
 	{
-		if (messageType >= eGameMessage.GameMessageMax)
+		if (messageType >= eGameMessage.TypeEnd)
 			return;
 
 		if (subscribeMessageObjects[X2.EnumValue(messageType)].Contains(messageObject))
@@ -136,7 +136,7 @@ public class NHMessageObjectManager : MonoBehaviour
 
 	public void SendGameMessageToAll(NHMessageObject sender, eGameMessage messageType, object arg1 = null, object arg2 = null)
 	{
-		if (messageType >= eGameMessage.GameMessageMax)
+		if (messageType >= eGameMessage.TypeEnd)
 			return;
 
 		List<NHMessageObject> list = subscribeMessageObjects[X2.EnumValue(messageType)];
@@ -157,7 +157,7 @@ public class NHMessageObjectManager : MonoBehaviour
 
 	public void PostGameMessageToAll(NHMessageObject sender, eGameMessage messageType, object arg1 = null, object arg2 = null)
 	{
-		if (messageType >= eGameMessage.GameMessageMax)
+		if (messageType >= eGameMessage.TypeEnd)
 			return;
 
 		sMessageBuffer mb = new sMessageBuffer();

@@ -131,7 +131,7 @@ public abstract class NHMultiBossGame : NHBaseBossGame
 		stageID = ZenriMexMgr.StageID;
 
 		UserStatInfo userInfo = ArdorServer.MyUser.ToCharacterStatInfo(eDeckType.PVE);
-		characterKindType = userInfo.m_KindID;
+		characterKindType = (eCharacterKind)userInfo.m_KindID;
 
 		costumeID = ArdorServer.MyUser.MainCharacter.costumeID;		
 		localGameMode = false;

@@ -174,7 +174,7 @@ abstract class NHMultiGame : NHBaseScenarioGame
 
 			UserStatInfo userStat = ArdorServer.MyUser.ToCharacterStatInfo(eDeckType.PVE);
 
-			characterKindType = userStat.m_KindID;
+			characterKindType = (eCharacterKind)userStat.m_KindID;
 			costumeID = ArdorServer.MyUser.MainCharacter.costumeID;
 
 			localGameMode = false;
@@ -559,7 +559,7 @@ abstract class NHMultiGame : NHBaseScenarioGame
 		resultInfo.rewardInfos[0].count = 0;
 		resultInfo.rewardInfos[0].eventReward = false;
 
-		resultInfo.rewardInfos[1].type = eRewardType.Equip;
+		resultInfo.rewardInfos[1].type = eRewardType.Item;
 		resultInfo.rewardInfos[1].id = 2;
 		resultInfo.rewardInfos[1].count = 0;
 		resultInfo.rewardInfos[1].eventReward = false;
@@ -1050,7 +1050,7 @@ abstract class NHMultiGame : NHBaseScenarioGame
 				int atk = Owner.character.ATK;
 				int def = Owner.character.DEF;
 				int hp = Owner.character.HP;
-				int cri = Owner.character.CRI;
+				int cri = Owner.character.Cri;
 
 				// The result request is repeated once per second until a GameReward reply fills
 				// resultInfo. There is no retry limit.

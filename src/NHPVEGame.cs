@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using ArdorFB;
 using ZenriMex;
 
 //=============================================================================
@@ -154,7 +153,7 @@ public class NHPVEGame : NHBaseScenarioGame
 			modID = ZenriMexMgr.PveModID;
 
 			UserStatInfo	userCharInfo = ArdorServer.MyUser.ToCharacterStatInfo(eDeckType.PVE);
-			characterKindType	= userCharInfo.m_KindID;
+			characterKindType	= (eCharacterKind)userCharInfo.m_KindID;
 			costumeID			= ArdorServer.MyUser.MainCharacter.costumeID;
 
 			localGameMode = false;
@@ -882,7 +881,7 @@ public class NHPVEGame : NHBaseScenarioGame
 				int		atk				= Owner.character.ATK;
 				int		def				= Owner.character.DEF;
 				int		hp				= Owner.character.HP;
-				int		cri				= Owner.character.CRI;
+				int		cri				= Owner.character.Cri;
 
 				NHAsyncServerCaller.Params_S2C_PVEGameReward	gameReward = null;
 

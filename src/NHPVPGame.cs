@@ -100,7 +100,7 @@ public class NHPVPGame : NHGameController
 			mManager.SubscribeToMessage( eGameMessage.ChangeAttackTargetInPVP, this );
 		}
 
-		if ( ZenriMexMgr.gameOpenType == eGameOpenType.DEFAULT )
+		if ( ZenriMexMgr.gameOpenType == eGameOpenType.None )
 		{
 			localGameMode = true;
 		}

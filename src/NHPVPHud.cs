@@ -21,7 +21,7 @@ public class NHPVPHud : NHBaseGameHUD
 	
 	public	void	Init(CharacterControl cha)
 	{
-		int Slot = (int)cha.CharacterKindType - 1;
+		int Slot = (int)cha.PcType - 1;
 		
 		if(cha.teamID == ZenriMex.eTeamID.Blue)
 		{

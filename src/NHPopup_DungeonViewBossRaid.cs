@@ -252,7 +252,7 @@ public class NHPopup_DungeonViewBossRaid : NHGUIPopup<NHPopup_DungeonViewBossRai
 			loadedSummonIcons[i].SetSummonInfo(!issummons ? null : summons[i], OnClickSummonItem);
 			//--------------------------------
 			// 콜백을 지웠으므로  변경 외형 복구
-			loadedSummonIcons[i].ApplyBossRecommandElement(null == dgInfo ? eElement.지_0 : (eElement)dgInfo.ReqElemental);
+			loadedSummonIcons[i].ApplyBossRecommandElement(null == dgInfo ? eElement.None : (eElement)dgInfo.ReqElemental);
 			
 			loadedSummonIcons[i].ReflashState(true);
 		}

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using NarrativeSet;
 using ZenriMex;
 
 public class NHPopup_DungeonViewGuerilla : NHGUIPopup<NHPopup_DungeonViewGuerilla>

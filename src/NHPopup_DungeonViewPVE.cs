@@ -717,7 +717,7 @@ public class NHPopup_DungeonViewPVE : NHGUIPopup<NHPopup_DungeonViewPVE>
 
 		// The ticket check runs last, after all warning and inventory popups, just before asking
 		// to start.
-		if( _user.mana.IsEnableJoinResource( eGameOpenType.PVE, m_SelectPveID) )
+		if( _user.mana.IsEnableJoinResource( eGameOpenType.PVE, (short)m_SelectPveID, eGameDifficultyType.Easy) )
 		{
 			m_txt.Remove( 0, m_txt.Length );
 			

@@ -1,4 +1,5 @@
 using UnityEngine;
+using ZenriMex;
 
 // NHItem_ItemInfo_Current.cs를 Popup으로 변형한 코드.
 public class NHPopup_EquipItemDetailCurrent : NHGUIPopup<NHPopup_EquipItemDetailCurrent>

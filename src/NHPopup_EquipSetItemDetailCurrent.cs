@@ -164,9 +164,9 @@ public class NHPopup_EquipSetItemDetailCurrent : NHGUIPopup<NHPopup_EquipSetItem
 
 		var setData = TableData<TableSet_Item, DataSet_Item>.Instance.Find( currentItem.SetItemID );
 
-		// Both label arrays need at least MAX_SETITME_EFFECT entries. The title of each row is
+		// Both label arrays need at least SetGrade.Max entries. The title of each row is
 		// formatted with that grade's set-piece count.
-		for (int i = 0, max = (int)DataSet_Item.SetGrade.MAX_SETITME_EFFECT ; i < max ; i++) {
+		for (int i = 0, max = (int)DataSet_Item.SetGrade.Max ; i < max ; i++) {
 			uiLabSetTitle[i].text = NHCommonUtils.Fmt( TextLoader.Get(eCommon.ITEM_SETOPTION_TITLE), setData.GetSetCount(i));
 			uiLabSetInfo[i].text = currentItem.TableData.GetStrSetOptionDesc( (DataSet_Item.SetGrade)i );
 		}

@@ -87,8 +87,8 @@ public class NHPopup_EvaluationView :NHGUIPopup<NHPopup_EvaluationView>
 		
 		// Page 1 is read first; when its first entry has the player's name, it fills the editor as
 		// the player's own review.
-		List<EvaluateInfo> evals = user.Evaluation.GetEavluate(dataSummon.ID, 1);
-		if(evals == null || evals.Count == 0)
+		EvaluateInfo[] evals = user.Evaluation.GetEavluate(dataSummon.ID, 1);
+		if(evals == null || evals.Length == 0)
 			OnMineEvaluation();
 		else
 			OnMineEvaluation(evals[0]);
@@ -258,7 +258,7 @@ public class NHPopup_EvaluationView :NHGUIPopup<NHPopup_EvaluationView>
 					{
 					case S2CMethodPacketID._S2C_EvaluateList :
 						
-						List<EvaluateInfo> evals = user.Evaluation.GetEavluate(dataSummon.ID, m_scrollPage);
+						EvaluateInfo[] evals = user.Evaluation.GetEavluate(dataSummon.ID, m_scrollPage);
 						// The new page is appended and the wrap content is resized to the larger
 						// count.
 						loadedEvaluateList.InsertRange(loadedEvaluateList.Count, evals);

@@ -108,7 +108,7 @@ public class NHPopup_EventView : NHGUIPopup<NHPopup_EventView>
 			case eTab.E_TAB_KEEPLOGIN:
 			{
 				//연속 로그인.
-				List<EventInfo> eventInfo = ArdorServer.MyUser.evnetList.tsLogin.tsEvent;
+				List<ZenriMex.EventInfo> eventInfo = ArdorServer.MyUser.evnetList.tsLogin.tsEvent;
 				// With no login streak events the view falls back to the attendance tab and turns
 				// its objects on directly.
 				if(eventInfo == null || eventInfo.Count == 0)

@@ -68,7 +68,7 @@ public class NHPopup_GotoNpc : NHGUIPopup<NHPopup_GotoNpc>
         yield return new WaitForSeconds(0.5f);
 
         Quaternion qtr = Quaternion.LookRotation(targetPos - cContol.transform.position);
-        cContol.SetDesiredRotation(qtr);
+        cContol.SetRotation(qtr);
         cContol.InputEnabled = BackupInputEnabled;
 
         NHEventManager.Instance.CheckEvent(targetNPC.GetEventManagerTrigger(), null);

@@ -281,7 +281,7 @@ public class NHPopup_ItemEquip : NHGUIPopup<NHPopup_ItemEquip>
             case eItemOption.HP:
                 sb.Append(ItemCompareStatToLabel(compairItem.optionType, currentStatInfo.m_HP.r, compairStatInfo.m_HP.r));
                 break;
-            case eItemOption.CRI:
+            case eItemOption.LUC:
                 sb.Append(ItemCompareStatToLabel(compairItem.optionType, currentStatInfo.m_CRI.r, compairStatInfo.m_CRI.r));
                 break;
         }
@@ -302,7 +302,7 @@ public class NHPopup_ItemEquip : NHGUIPopup<NHPopup_ItemEquip>
                 case eItemOption.HP:
                     sb.Append(ItemCompareStatToLabel(currentItem.optionType, currentStatInfo.m_HP.r, compairStatInfo.m_HP.r));
                     break;
-                case eItemOption.CRI:
+                case eItemOption.LUC:
                     sb.Append(ItemCompareStatToLabel(currentItem.optionType, currentStatInfo.m_CRI.r, compairStatInfo.m_CRI.r));
                     break;
             }
@@ -444,7 +444,7 @@ public class NHPopup_ItemEquip : NHGUIPopup<NHPopup_ItemEquip>
             case eItemOption.ATK: sb.Append( "텍스트 로드 작업 필요 ATK : "); break;
             case eItemOption.DEF: sb.Append( "텍스트 로드 작업 필요 DEF : " ); break;
             case eItemOption.HP: sb.Append("텍스트 로드 작업 필요 HP : " ); break;
-            case eItemOption.CRI: sb.Append("텍스트 로드 작업 필요 LUC : "); break;
+            case eItemOption.LUC: sb.Append("텍스트 로드 작업 필요 LUC : "); break;
         }
 
         sb.Append(" ");

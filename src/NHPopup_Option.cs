@@ -423,7 +423,7 @@ public class NHPopup_Option : NHGUIPopup<NHPopup_Option>
 		bool loggedIn = (NHMonoSingleton<NHHiveModule>.Instance != null) ? NHMonoSingleton<NHHiveModule>.Instance.IsHiveLogined : false;
 		var hiveLogIn = OptionMgr.HiveLogIn;
 		var isGuest = (NHMonoSingleton<NHHiveModule>.Instance != null) ? NHMonoSingleton<NHHiveModule>.Instance.isGuest : false;
-		var labelIdx = (isGuest || (!loggedIn && !hiveLogIn)) ? eCommon.POPUP_HIVEACCOUNT_LOGIN : eCommon.POPUP_HIVEACCOUNT_LOGOUT;
+		var labelIdx = (isGuest || (!loggedIn && !hiveLogIn)) ? eCommon.OPTION_LOGIN : eCommon.OPTION_LOGOUT;
 		var labelStr = TextLoader.Get(Files.Common, (int)labelIdx);
 		uiLabelHiveLog.text = labelStr;
 
@@ -551,7 +551,7 @@ public class NHPopup_Option : NHGUIPopup<NHPopup_Option>
 			NHDebug.ShowCallstack = false;
 			foreach (var kv in resArgs)
 			{
-				NHDebug.LogWarning(kv);
+				NHDebug.Log(NHDebug.LogType.Warning, kv.ToString());
 			}
 			NHDebug.ShowCallstack = true;
 		};

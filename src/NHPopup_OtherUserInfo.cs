@@ -109,7 +109,7 @@ public class NHPopup_OtherUserInfo : NHGUIPopup<NHPopup_OtherUserInfo>
 		for (int i=0; i<m_uicharacters.Length; ++i)
 		{
 			ZenriMex.Character character = null;
-			user.pvpInfo.GetCharacterInfo(_name, (ZenriMex.eCharacterKind)(m_Kindid+i), out character);
+			user.pvpInfo.GetCharacterInfo(_name, (ZenriMex.eCharacterKind)((int)m_Kindid+i), out character);
 			m_uicharacters[i] = character;
 		}
 

@@ -62,7 +62,7 @@ public class NHPopup_RewardQuest : NHGUIPopup<NHPopup_RewardQuest>
 			}
 			// Scenario and sub quests take their NPC from the quest's EndTrigger. The other types
 			// use the fixed NPC 54, the same value as ARMUNPC.
-			dataQuestTownNPC = TableData<TableQuestTownNPC, DataQuestTownNPC>.Instance.Find(dataMainQuest.EndTrigger);
+			dataQuestTownNPC = TableData<TableQuestTownNPC, DataQuestTownNPC>.Instance.Find((int)dataMainQuest.EndTrigger);
 			break;
 		}
 		case ZenriMex.eQuestType.Day:
@@ -134,7 +134,7 @@ public class NHPopup_RewardQuest : NHGUIPopup<NHPopup_RewardQuest>
 			{
 				uiLabQesutInfo.text = TextLoader.Get(eCommon.QUEST_REWARD_SUBDESC);
 			}
-			dataQuestTownNPC = TableData<TableQuestTownNPC, DataQuestTownNPC>.Instance.Find(dataSubQuest.EndTrigger);
+			dataQuestTownNPC = TableData<TableQuestTownNPC, DataQuestTownNPC>.Instance.Find((int)dataSubQuest.EndTrigger);
 			break;
 		}
 		}

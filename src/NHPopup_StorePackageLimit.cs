@@ -77,9 +77,7 @@ public class NHPopup_StorePackageLimit : NHGUIPopup<NHPopup_StorePackageLimit>
 	 	foreach(var Item in m_packageGoodsDict) {
 			// 作成
 			var newItem = NGUITools.AddChild( trGrid.gameObject, NHAssets.Load<NGUIResourceCustomFont>(NHMainUIPath.Back.NGUILocalizeFontPackage).Label );
-			// A bundle can be bought only while sold count is below the limit. For example, a
-			// limit of 1 with 1 bought gives false.
-			newItem.GetComponent<NHGUIItem_StorePackage>().SetData( Item.Value, Item.Value.GetSaleMaxCount() > Item.Value.BuyCount);
+			newItem.GetComponent<NHGUIItem_StorePackage>().SetData( Item.Value );
 		}
 		
 		uiTable.Reposition();
@@ -99,7 +97,7 @@ public class NHPopup_StorePackageLimit : NHGUIPopup<NHPopup_StorePackageLimit>
 		// 制限系パッケージリストデータ
 		foreach(PackageShopGood packageShopGood in cStoreManager.Instance.DicPackShopGood.Values)
 		{
-			switch(packageShopGood.PackType){
+			switch((ePackType)packageShopGood.PackType){
 				case ePackType.OnceDaily:
 				case ePackType.Daily:
 				case ePackType.AccountOnce:
@@ -143,7 +141,7 @@ public class NHPopup_StorePackageLimit : NHGUIPopup<NHPopup_StorePackageLimit>
 						disablePackageKeyList.Add(packageShopGood.PackNo);
 						enablePackage = null;
 					}
-				}else if(packageShopGood.PackType == ePackType.Daily 
+				}else if((ePackType)packageShopGood.PackType == ePackType.Daily 
 					 && (enablePackage.Pack_No + 1) == packageShopGood.PackNo )
 				{
 					// A Daily bundle numbered one above the event bundle is hidden. For example,

@@ -76,9 +76,7 @@ public class NHPopup_StorePackageMonthly : NHGUIPopup<NHPopup_StorePackageMonthl
 			// 作成
 			var newItem = NGUITools.AddChild( trGrid.gameObject, NHAssets.Load<NGUIResourceCustomFont>(NHMainUIPath.Back.NGUILocalizeFontPackage).Label  );
 			
-			// A bundle is buyable while bought count is below its sale limit. For example, a limit
-			// of 3 with 2 bought gives true.
-			newItem.GetComponent<NHGUIItem_StorePackage>().SetData( Item, Item.GetSaleMaxCount() > Item.BuyCount);
+			newItem.GetComponent<NHGUIItem_StorePackage>().SetData( Item );
 		}
 		
 		uiTable.Reposition();

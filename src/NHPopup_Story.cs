@@ -56,7 +56,7 @@ public class NHPopup_Story : NHGUIPopup<NHPopup_Story>
 					NGUITools.Destroy(opennedNPC);
 				}
 
-				TableData<TableDialogSpeaker, DataDialogSpeaker> dat = TableData<TableDialogSpeaker, DataDialogSpeaker>.Instance;
+				TableDialogSpeaker dat = TableData<TableDialogSpeaker, DataDialogSpeaker>.Instance;
 
 				DataDialogSpeaker ddSpeaker = dat.Find(_speakerID);
 
@@ -153,7 +153,7 @@ public class NHPopup_Story : NHGUIPopup<NHPopup_Story>
 
 			if(nNeedBackIdle)
 			{
-				CurrentSpeacker.PlayAnimationByStory("Idle");
+				CurrentSpeacker.PlayAnimationByName("Idle", true);
 			}
 			nNeedBackIdle = false;
 			CurrentSpeacker = null;
@@ -255,7 +255,7 @@ public class NHPopup_Story : NHGUIPopup<NHPopup_Story>
 
 	private bool ConsistDialog(int _EventID)
 	{
-		TableData<TableDialogEvent, DataDialogEvent> dat = TableData<TableDialogEvent, DataDialogEvent>.Instance;
+		TableDialogEvent dat = TableData<TableDialogEvent, DataDialogEvent>.Instance;
 
 		currentdialogEvent = dat.Find(_EventID);
 
@@ -316,14 +316,14 @@ public class NHPopup_Story : NHGUIPopup<NHPopup_Story>
 
 			if(nNeedBackIdle)
 			{
-				CurrentSpeacker.PlayAnimationByStory("Idle");
+				CurrentSpeacker.PlayAnimationByName("Idle", true);
 			}
 
 			nNeedBackIdle = false;
 			CurrentSpeacker = null;
 		}
 		
-		TableData<TableDialogSpeaker, DataDialogSpeaker> dialogSpeaker = TableData<TableDialogSpeaker, DataDialogSpeaker>.Instance;
+		TableDialogSpeaker dialogSpeaker = TableData<TableDialogSpeaker, DataDialogSpeaker>.Instance;
 		
 		int emotion = currentdialogEvent.Emoticon;
 
@@ -340,15 +340,15 @@ public class NHPopup_Story : NHGUIPopup<NHPopup_Story>
 			{
 				int emotionCode = currentdialogEvent.Emoticon;
 				// Only codes above NONE show an emote.
-				if(eDialogEventEmotion.NONE < (eDialogEventEmotion)emotionCode)
+				if(eDialogEmoticon.NONE < (eDialogEmoticon)emotionCode)
 				{
 					CurrentSpeacker.HeadUpInfo.ShowEmoticon(emotionCode);
 				}
 
-				if(DataDialogEvent.eSpeakerAnimation.NONE != currentdialogEvent.Animation)
+				if(DataDialogEvent.eSpeakerAnimation.X != currentdialogEvent.Animation)
 				{
 					string strClipName = GetSpeakerAnimationClip(currentdialogEvent.Animation);
-					CurrentSpeacker.PlayAnimationByStory(strClipName);
+					CurrentSpeacker.PlayAnimationByName(strClipName, true);
 					// Remembered so the actor is returned to Idle on the next event or when the
 					// popup closes.
 					nNeedBackIdle = true;

@@ -161,7 +161,7 @@ public class NHPopup_SummonDetailCurrent : NHGUIPopup<NHPopup_SummonDetailCurren
 		//특성아이콘
 		if(m_uiFaceIconPackge == null)
 		{
-			m_uiFaceIconPackge = IconPackage.Load(uiFaceIconAnchor);
+			m_uiFaceIconPackge = IconPackage.Load(uiFaceIconAnchor, string.Empty);
 		}
 		m_uiFaceIconPackge.SetIcon(IconPackage.eIconType.Summon_Face, typeID);
 

@@ -180,7 +180,7 @@ public class NHPopup_SummonDetailSelect : NHGUIPopup<NHPopup_SummonDetailSelect>
 		//특성아이콘
 		if(m_uiFaceIconPackge == null)
 		{
-			m_uiFaceIconPackge = IconPackage.Load(uiFaceIconAnchor);
+			m_uiFaceIconPackge = IconPackage.Load(uiFaceIconAnchor, string.Empty);
 		}
 		m_uiFaceIconPackge.SetIcon(IconPackage.eIconType.Summon_Face, typeID);
 

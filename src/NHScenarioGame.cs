@@ -78,7 +78,7 @@ public class NHScenarioGame : NHBaseScenarioGame
 			actID = dataScenarioGame.ActID;
 
 			ZenriMex.UserStatInfo info = ZenriMex.ArdorServer.MyUser.ToCharacterStatInfo(ZenriMex.eDeckType.PVE);
-			this.characterKindType = info.m_KindID;
+			this.characterKindType = (eCharacterKind)info.m_KindID;
 			this.costumeID = ZenriMex.ArdorServer.MyUser.MainCharacter.costumeID;
 			localGameMode = false;
 		} else {
@@ -536,7 +536,7 @@ public class NHScenarioGame : NHBaseScenarioGame
 					return;
 				}
 
-				if (!ArdorServer.MyUser.clearedAct.IsOpenSceanarioAct((short)actNo, difficultyType, ArdorServer.MyUser.questMgr.CurScenarioQuest))
+				if (ArdorServer.MyUser.clearedAct.IsOpenSceanarioAct((short)actNo, difficultyType, ArdorServer.MyUser.questMgr.CurScenarioQuest) == 0)
 				{
 					string message = TextLoader.Get(eCommon.SINARIOGAME_NOTOPEN_MAINQUEST);
 					NHGUIPopup<NHPopup_SimpleMessage>.Show(message);
@@ -629,7 +629,7 @@ public class NHScenarioGame : NHBaseScenarioGame
 		info.rewardInfos[0].id = 2;
 		info.rewardInfos[0].count = 0;
 		info.rewardInfos[0].eventReward = false;
-		info.rewardInfos[1].type = ZenriMex.eRewardType.Equip;
+		info.rewardInfos[1].type = ZenriMex.eRewardType.Item;
 		info.rewardInfos[1].id = 10101;
 		info.rewardInfos[1].count = 0;
 		info.rewardInfos[1].eventReward = false;
@@ -900,7 +900,7 @@ public class NHScenarioGame : NHBaseScenarioGame
                 int atk = Owner.character.ATK;
                 int def = Owner.character.DEF;
                 int hp = Owner.character.HP;
-                int cri = Owner.character.CRI;
+                int cri = Owner.character.Cri;
                 while (true)
                 {
                     yield return

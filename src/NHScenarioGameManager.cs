@@ -42,7 +42,7 @@ public class NHScenarioGameManager : MonoBehaviour
 		
 		// A real open type from the network manager overrides the inspector choice and skips
 		// copying the inspector test settings below.
-		if(curGameOpenType != eGameOpenType.NONE)
+		if(curGameOpenType != eGameOpenType.None)
 		{
 			baseScenarioGameType = NHConvert.ToBaseScenarioGameType(curGameOpenType, curGameDifficultyType);
 			

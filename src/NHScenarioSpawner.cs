@@ -91,7 +91,7 @@ public class NHScenarioSpawner : MonoBehaviour
 		}
 		else if(spawnerType == eScenarioSpawner.TreasureBox)
 		{
-			actor = NHCharacterManager.Instance.CreateTreasureBox(transform.position, transform.rotation, AnObjectID, (ushort)0, eTeamID.Neutral);
+			actor = NHCharacterManager.Instance.CreateTreasureBox(transform.position, transform.rotation, AnObjectID, (ushort)0, eTeamID.None);
 		}
 		
 		// For a spawner type not handled above, actor is still null here.

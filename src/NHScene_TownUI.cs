@@ -518,7 +518,7 @@ public class NHScene_TownUI : NHMessageObject
 		Vector3 createPos = town3D.charCreatePoint.position;
 		Vector3 pos;
 		// A saved town position overrides the default spawn point.
-		if( ZenriMexMgrComponent.LoadTownPos (out pos) ) {
+		if( ZenriMexMgrComponent.instance.LoadTownPos (out pos) ) {
 			createPos = pos;
 		}
 

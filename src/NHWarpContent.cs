@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-using NHLib.Extensions;
 
 /// <summary>
 /// Recycles a fixed pool of row transforms in a vertical scroll view, moving rows that leave the

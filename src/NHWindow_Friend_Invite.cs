@@ -93,7 +93,7 @@ public class NHWindow_Friend_Invite : MonoBehaviour {
 	void SetReward() {
 		// Reward tier ids start at 1, so set i shows row i + 1. A missing invite row would throw.
 		for(byte i = 0; i < rewardSets.Length; ++i) {
-			DataInviteRWD _data = TableData<TableInviteRWD, DataInviteRWD>.Instance.Find((uint)i + 1);
+			DataInviteRWD _data = TableData<TableInviteRWD, DataInviteRWD>.Instance.Find(i + 1);
             int _id = 0, _cnt = 0;
             _id = _data.Invite_FR_CNT;
 			_cnt = _data.Invite_RWD;
@@ -102,7 +102,7 @@ public class NHWindow_Friend_Invite : MonoBehaviour {
 			NHCommonUtils.sb.AppendFormat(TextLoader.Get(eCommon.FRIEND_INVITE_REWARD), _id);
 			rewardSets[i].uiLabReward.text = NHCommonUtils.sb.ToString();
 
-			DataRWDList _rwddata = TableData<TableRWDList, DataRWDList>.Instance.Find((uint)_cnt);
+			DataRWDList _rwddata = TableData<TableRWDList, DataRWDList>.Instance.Find(_cnt);
 			// If no reward list entry exists, the count label keeps its previous text.
 			if(_rwddata == null) {
 				continue;

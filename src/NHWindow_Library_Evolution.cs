@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using ZenriMex;
-using SkillInfomation;
 
 /// <summary>
 /// Evolution charts grouped by element, with one toggle per element tab.

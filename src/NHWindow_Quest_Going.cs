@@ -36,7 +36,7 @@ public class NHWindow_Quest_Going : MonoBehaviour
         gameObject.SetActive(false);
 
         // Setting the target to the current position stops movement before the actor goes idle.
-        Actor.ControlActor.rvoController.SetTargetPos(Actor.ControlActor.transform.position, -1);
+        Actor.ControlActor.rvoController.SetTargetPos(Actor.ControlActor.transform.position);
         Actor.ControlActor.ChangeState(eActorStateID.Idle);
     }
 

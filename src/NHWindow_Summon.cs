@@ -109,7 +109,7 @@ public class NHWindow_Summon : NHGUIWindow
 		{
 			User myUser = ArdorServer.MyUser;
 			int num = 0;
-			int num2 = 0;
+			short num2 = 0;
 			int num3 = 0;
 			byte b = 0;
 			// MAX marks "no tab chosen yet"; the checks below only pick a tab while it is still

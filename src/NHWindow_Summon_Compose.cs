@@ -2,9 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using NHLibComponent;
 using ZenriMex;
-using ZenriMex.Server;
 
 // 현재 합성중인 아이콘을 알고 있어야 함
 // Target + Material

@@ -468,7 +468,7 @@ public class NHWindow_Summon_Evoluation : MonoBehaviour {
 						ReflashState( false );
 
 						NHGUIPopup<NHPopup_SummonFusionAnim>.Show((PopupReply popupParam) => {
-						},(int)NHPopup_SummonFusionAnim.eMode.Evolute, 
+						},0, 
 							result_id,
 							material_id,
 							param.Info.m_OID

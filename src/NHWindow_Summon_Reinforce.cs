@@ -472,7 +472,7 @@ public class NHWindow_Summon_Reinforce : MonoBehaviour
 			// 경험치바 리셋
 			User ServerUser = ArdorServer.MyUser;
 			int Gold = 0;
-			int goal = 0;
+			short goal = 0;
 			Summons targetSummon = m_uiSummonIcon.GetSummons;
 
 			List<ulong> matOID = new List<ulong>();
@@ -508,7 +508,7 @@ public class NHWindow_Summon_Reinforce : MonoBehaviour
 		error = 0;
 		User User = ArdorServer.MyUser;
 		int Gold = 0;
-		int diffEXP = 0;
+		short diffEXP = 0;
 				
 		ulong tOID = 0;
 		// With no target on screen the passed card is checked as a target with no materials.
@@ -694,7 +694,7 @@ public class NHWindow_Summon_Reinforce : MonoBehaviour
 
 		User ServerUser = ArdorServer.MyUser;
 		int Gold = 0;
-		int goal = 0;
+		short goal = 0;
 		if (m_uiSummonIcon.IsInstSummons == false)
 		{
 			Summons target = icon.GetSummons;
@@ -870,7 +870,7 @@ public class NHWindow_Summon_Reinforce : MonoBehaviour
 		float timeConst = 1.5f;
 		float timeVal = 0f;
 		int Gold = 0;
-		int goal = 0;
+		short goal = 0;
 		int error = ServerUser.IsEnableReinforceSummons(tSummon.OID, matarial.ToArray(), out goal, out Gold, bUsePotion);
 		float fullexp = TableData<TableReinforce, DataReinforce>.Instance.GetAccumulationExp(tSummon.Rank, tSummon.fullReinforce);
 		// prevPoint is replaced by the simulated total for target plus all materials, so later

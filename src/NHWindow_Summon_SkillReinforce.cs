@@ -552,7 +552,7 @@ public class NHWindow_Summon_SkillReinforce : MonoBehaviour
 		ZenriMex.User myUser = ZenriMex.ArdorServer.MyUser;
 
 		int gold = 0;
-		int goal = 0;
+		short goal = 0;
 
 		{
 			ZenriMex.Summons targetSummon = m_uiSummonIcon.GetSummons;
@@ -595,7 +595,7 @@ public class NHWindow_Summon_SkillReinforce : MonoBehaviour
 		ZenriMex.User myUser = ZenriMex.ArdorServer.MyUser;
 
 		int gold = 0;
-		int goal = 0;
+		short goal = 0;
 		ulong targetOID = 0;
 
 		if (m_uiSummonIcon.IsInstSummons == false)
@@ -784,15 +784,13 @@ public class NHWindow_Summon_SkillReinforce : MonoBehaviour
 		ZenriMex.User myUser = ZenriMex.ArdorServer.MyUser;
 
 		int gold = 0;
-		int goal = 0;
+		short goal = 0;
 
 		if (m_uiSummonIcon.IsInstSummons == false)
 		{
 			// 타겟 없음.
 			ZenriMex.Summons summon = icon.GetSummons;
-			// In this call the out arguments are passed as gold then goal, the reverse of the
-			// other call sites; neither value is read here.
-			byte error = myUser.IsEnableSkillUp(summon.OID, new ulong[]{}, out gold, out goal, false);
+			byte error = myUser.IsEnableSkillUp(summon.OID, new ulong[]{}, out goal, out gold, false);
 			if (error > 0 && error != ERROR_INSUFFICIENCY_GOLD)
 			{
 				icon.DisableColor(true);
@@ -812,7 +810,7 @@ public class NHWindow_Summon_SkillReinforce : MonoBehaviour
 			ulong targetOID = m_uiSummonIcon.GetSummons.OID;
 			matarial.Add(icon.GetSummons.OID);
 
-			byte error = myUser.IsEnableSkillUp(targetOID, matarial.ToArray(), out gold, out goal, false);
+			byte error = myUser.IsEnableSkillUp(targetOID, matarial.ToArray(), out goal, out gold, false);
 			if (error > 0 && error != ERROR_INSUFFICIENCY_GOLD)
 			{
 				// 비활성 텍스쳐 보여주기.
@@ -823,12 +821,12 @@ public class NHWindow_Summon_SkillReinforce : MonoBehaviour
 
 	private void OnIconClear()
 	{
-		m_uiSummonIcon.SetSummonInfo(null);
+		m_uiSummonIcon.SetSummonInfo((ZenriMex.Summons)null);
 		m_uiSummonIcon.cachedGameObject.SetActive(false);
 
 		Array.ForEach(m_uiMaterialIcons, x =>
 		{
-			x.SetSummonInfo(null);
+			x.SetSummonInfo((ZenriMex.Summons)null);
 			x.cachedGameObject.SetActive(false);
 		});
 	}
@@ -939,7 +937,7 @@ public class NHWindow_Summon_SkillReinforce : MonoBehaviour
 		float time = 0;
 		const float timeConst = 1.0f;
 			
-		int goal = 0;
+		short goal = 0;
 		int gold = 0;
 
 		int error = myUser.IsEnableSkillUp(targetSummon.OID, matarial.ToArray(), out goal, out gold, bUsePotion);

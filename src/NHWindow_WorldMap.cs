@@ -3,7 +3,7 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using ZenriMex;
-using ZenriMex.EventList;
+using static ZenriMex.EventList;
 using PathologicalGames;
 
 /// <summary>
@@ -512,7 +512,7 @@ public class NHWindow_WorldMap : NHGUIWindow
 	/// </summary>
 	IEnumerator UpdateTick()
 	{
-		GuerillaDungeon tmpGueriilaInfo = ArdorServer.MyUser.evnetList.guerillaDg;
+		ZenriMex.EventList.GuerillaDungeon tmpGueriilaInfo = ArdorServer.MyUser.evnetList.guerillaDg;
 
 
 		long endtick = tmpGueriilaInfo.EndGdTimeTick;

@@ -4,7 +4,6 @@ using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
                using UnityEngine;
 
-using NHLib.Extensions;
 
 public class NHWrapContentEx : UIWrapContent
 {

@@ -122,6 +122,11 @@ public abstract class Npc : Actor
 	{
 		get { return m_MonsterID; }
 	}
+
+	public DataMonster DataMonster
+	{
+		get { return TableData<TableMonster, DataMonster>.Instance.Find(m_MonsterID); }
+	}
 	
 	public override string actorName
 	{
@@ -311,7 +316,7 @@ public abstract class Npc : Actor
 			short passive = PveGenProto.GetPveProtoInfo(ZenriMexMgr.ActNo).m_PvePassive;
 			if (passive != 0)
 			{
-				AddBuff(passive, Buff.MakeBuffID());
+				AddBuff(passive, Buff.MakeBuffID(), true, false, null);
 			}
 		}
 	}
@@ -335,9 +340,9 @@ public abstract class Npc : Actor
 					// Passive boss buffs are applied only in single-player games.
 					if (ZenriMexMgr.isMultiGame == false)
 					{
-						AddBuff(BossSkills[i].m_BuffSkill1, Buff.MakeBuffID());
-						AddBuff(BossSkills[i].m_BuffSkill2, Buff.MakeBuffID());
-						AddBuff(BossSkills[i].m_BuffSkill3, Buff.MakeBuffID());
+						AddBuff(BossSkills[i].m_BuffSkill1, Buff.MakeBuffID(), true, false, null);
+						AddBuff(BossSkills[i].m_BuffSkill2, Buff.MakeBuffID(), true, false, null);
+						AddBuff(BossSkills[i].m_BuffSkill3, Buff.MakeBuffID(), true, false, null);
 					}
 				}
 			}

@@ -2,7 +2,6 @@ using UnityEngine;
 using ProtoData;
 using System;
 using ZenriMex;
-using ADOSocket;
 
 /// <summary>
 /// This is the attack state for 2D monsters. It repeats the attack clip every AttackDelayTime while

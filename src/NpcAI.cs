@@ -265,7 +265,7 @@ public class NpcAI : ADBehaviour
         }
     }
     
-    public void StopAI(bool bStop)
+    public void StopAI(bool bStop = true)
     {
         m_bStopAI = bStop;
     }

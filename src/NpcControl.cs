@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using ZenriMex;
-using ADOSocket;
 using ProtoData;
 using System.Text;
 
@@ -300,7 +299,7 @@ public class NpcControl : Npc
             xInst.m_Trans.position = CenterPosition;
             xInst.m_Trans.rotation = transform.rotation;
 
-            xInst.InitProjectile(this, m_ActionTarget, (int)m_BaseAttackProjectileID, 0, AttackType.AttackType_Normal);
+            xInst.InitProjectile(this, m_ActionTarget, (int)m_BaseAttackProjectileID, 0, AttackType.AttackType_Normal, 1, false);
         }
     }
 

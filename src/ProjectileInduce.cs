@@ -86,7 +86,7 @@ public class ProjectileInduce : MonoBehaviour
                     || (!m_isTargetPc && m_Attacker.isMine)
                     || (ZenriMexMgr.ModeID == ClientMode.InTown))
                 {
-                    if (m_AttackType == AttackType.Normal)
+                    if (m_AttackType == AttackType.AttackType_Normal)
                     {
                         bool bGuardCri = false;
                         bool bCri = false;

@@ -1,4 +1,3 @@
-using ManagedMemory;
 using UnityEngine;
 using System.Collections;
 using SmoothMoves;

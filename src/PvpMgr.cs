@@ -205,7 +205,7 @@ public class PvpMgr : MonoBehaviour
 
         for (int i = 0; i < m_BlueTeamList.Count; i++)
         {
-            if (m_BlueTeamList[i].PcType == idx)
+            if ((byte)m_BlueTeamList[i].PcType == idx)
             {
                 target = m_BlueTeamList[i];
                 break;
@@ -229,7 +229,7 @@ public class PvpMgr : MonoBehaviour
 
         for (int i = 0; i < m_RedTeamList.Count; i++)
         {
-            if (m_RedTeamList[i].PcType == idx)
+            if ((byte)m_RedTeamList[i].PcType == idx)
             {
                 target = m_RedTeamList[i];
                 break;
@@ -256,7 +256,7 @@ public class PvpMgr : MonoBehaviour
 
         for (int i = 0; i < list.Count; ++i)
         {
-            if (list[i].PcType == idx)
+            if ((byte)list[i].PcType == idx)
                 return list[i];
         }
 

@@ -256,7 +256,7 @@ public class QuestEvent : MonoBehaviour
         while(true)
         {
             // Stops the line entirely if the UI stack becomes empty while waiting.
-            Transform trUI = UIStateMachine.StackPeek();
+            UIStateActor trUI = UIStateMachine.StackPeek();
 
             if (!trUI)
                 yield break;

@@ -1,5 +1,4 @@
 using ProtoData;
-using Torlelia;
 
 /// <summary>
 /// Reward buffs start with length 0 and change Exp and Gold through OnReward.

@@ -1,30 +1,53 @@
+using System.Collections.Generic;
 using UnityEngine;
 using ZenriMex;
 
 /// <summary>
 /// 보상 아이콘 패키지 (eResourceFile.REWARDITEM_PACKAGE 프리팹).
-/// 보상 종류와 ID로 아이콘(IconPackage)을 붙이고, 수량과 보상 이름/설명을 가진다.
+/// 보상 종류에 맞는 보상 아이콘 프리팹(소환수, 장비, 그 밖의 보상)을 붙여 Item_RewardBase 로 그리고,
+/// 보상의 이름/설명을 가진다.
 /// </summary>
 public class RewardItemPackage : MonoBehaviour
 {
 	[Tooltip("아이콘이 붙을 위치. 비어 있으면 자신에게 붙인다.")]
 	public GameObject uiGoIconAnchor;
-	public UILabel uiLabCount;
 
-	private IconPackage loadedIcon = null;
+	/// <summary>
+	/// 보상 아이콘 프리팹은 종류마다 한 번 읽어 둔다. 읽기에 실패하면 다음에 다시 읽는다.
+	/// </summary>
+	static Dictionary<eResourceFile, GameObject> pfRewardIcons = new Dictionary<eResourceFile, GameObject>();
+
+	private eResourceFile loadedResource;
+	private Item_RewardBase loadedIcon = null;
 
 	public string rwdItemName { get; private set; }
 	public string rwdItemDesc { get; private set; }
 
 	public void SetRewardItem(eRewardType _type, int _id, int _count)
 	{
-		if (null == loadedIcon)
-			loadedIcon = IconPackage.Load(uiGoIconAnchor != null ? uiGoIconAnchor : gameObject, "icon");
-		if (null != loadedIcon)
-			loadedIcon.SetIcon(NHConvert.ToIconType(_type), _id);
+		eResourceFile resource = GetIconResource(_type);
+		if (loadedIcon != null && loadedResource != resource)
+		{
+			NGUITools.Destroy(loadedIcon.gameObject);
+			loadedIcon = null;
+		}
 
-		if (null != uiLabCount)
-			uiLabCount.text = _count.ToString();
+		if (loadedIcon == null)
+		{
+			GameObject pfIcon = LoadIconPrefab(resource);
+			if (pfIcon != null)
+			{
+				GameObject go = NGUITools.AddChild(uiGoIconAnchor != null ? uiGoIconAnchor : gameObject, pfIcon);
+				loadedIcon = go.GetComponent<Item_RewardBase>();
+				loadedResource = resource;
+			}
+		}
+
+		if (loadedIcon != null)
+		{
+			loadedIcon.SetRewardIcon(_type, _id, _count);
+			loadedIcon.ReflashState();
+		}
 
 		string strName;
 		string strDesc;
@@ -67,5 +90,26 @@ public class RewardItemPackage : MonoBehaviour
 			_name = TextLoader.Get(eCommon.CASH);
 		else if (_type == eRewardType.Ticket)
 			_name = TextLoader.Get(eCommon.TICKET);
+	}
+
+	static eResourceFile GetIconResource(eRewardType _type)
+	{
+		if (_type == eRewardType.Summons)
+			return eResourceFile.ITEM_REWARD_SUMMON;
+		if (_type == eRewardType.Equip || _type == eRewardType.Item)
+			return eResourceFile.ITEM_REWARD_EQUIP;
+		return eResourceFile.ITEM_REWARD_COMMON;
+	}
+
+	static GameObject LoadIconPrefab(eResourceFile resource)
+	{
+		GameObject pfIcon;
+		if (pfRewardIcons.TryGetValue(resource, out pfIcon) && pfIcon != null)
+			return pfIcon;
+
+		string path = TableData<TableResourceFile, DataResourceFile>.Instance.GetFileByID(resource);
+		pfIcon = NHAssets.Load<GameObject>(path);
+		pfRewardIcons[resource] = pfIcon;
+		return pfIcon;
 	}
 }

@@ -9,6 +9,12 @@ public class ScenarioActor : MonoBehaviour
     protected HeadHud headHud;
     public  HeadHud HeadHud { get { return headHud; } }
 
+    protected NHScenarioActorHeadUpInfo headUpInfo;
+    /// <summary>
+    /// Name, quest mark and emoticon over the actor; null until InitHeadUpInfo has run.
+    /// </summary>
+    public NHScenarioActorHeadUpInfo HeadUpInfo { get { return headUpInfo; } }
+
     [HideInInspector]
     public Vector3 m_MoveTargetPos;
     [HideInInspector]
@@ -210,6 +216,25 @@ public class ScenarioActor : MonoBehaviour
             animation.CrossFade(AnimName);
         else
             animation.Play(AnimName);
+    }
+
+    /// <summary>
+    /// Creates the head-up info GUI from prefab under anchor (the UI root), following this actor.
+    /// </summary>
+    public void InitHeadUpInfo(GameObject anchor, GameObject prefab)
+    {
+        if (headUpInfo == null)
+            headUpInfo = GetComponentInChildren<NHScenarioActorHeadUpInfo>();
+        if (headUpInfo == null)
+        {
+            // It sits on its own child (at the head when set), which the GUI follows.
+            GameObject go = new GameObject("HeadUpInfo");
+            go.transform.parent = (m_HeadPos != null) ? m_HeadPos : transform;
+            go.transform.localPosition = Vector3.zero;
+            headUpInfo = go.AddComponent<NHScenarioActorHeadUpInfo>();
+        }
+
+        headUpInfo.CreateGUI(anchor, prefab);
     }
 
     public void SetScenarioHud()

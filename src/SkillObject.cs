@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ProtoType;
 
 /// <summary>
 /// Fixed object that casts its map-object skill on a timer; only the host decides to cast.

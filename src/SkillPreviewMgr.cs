@@ -32,6 +32,8 @@ public class SkillPreviewMgr : MonoBehaviour
     public GameObject m_AttackerObj = null;
     public GameObject m_DefenderObj = null;
     public Summons m_ViewSummon;
+    //스킬 미리보기 창이 보여 줄 소환수 (창을 열기 전에 정한다).
+    public static Summons preViewSummon;
     private int m_SummonID = 0;
     private byte m_SummonSkillLevel = 0;
     private eSkillType m_SkillType;

@@ -59,26 +59,26 @@ public class SkillSummon : Skill
                     pos += offsetPos * m_Distance;
                     break;
                     
-                case (int)eOffsetType.Front:
+                case (int)eOffsetType.OT_East:
                     pos += (Camera.main.transform.right * m_Distance);
                     // In the fixed-side modes offsetPos becomes the final world position, and
                     // every pass of the loop gives the same spot.
                     offsetPos = pos;
                     break;
                     
-                case (int)eOffsetType.Back:
+                case (int)eOffsetType.OT_West:
                     pos += -(Camera.main.transform.right * m_Distance);
                     offsetPos = pos;
                     break;
 
-                case (int)eOffsetType.Left:
+                case (int)eOffsetType.OT_South:
                     Vector3 temp = Camera.main.transform.forward;
                     temp.y = 0;
                     pos += (((-temp) * m_Distance));
                     offsetPos = pos;
                     break;
 
-                case (int)eOffsetType.Right:
+                case (int)eOffsetType.OT_North:
                     Vector3 temp2 = Camera.main.transform.forward;
                     temp2.y = 0;
                     pos += (((temp2) * m_Distance));

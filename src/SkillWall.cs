@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using ZenriMex;
-using ProtoType;
 
 class SkillWall : ADBehaviour
 {

@@ -86,16 +86,16 @@ public class TableInGamePrice : TableData<TableInGamePrice, DataInGamePrice>
 	}
 
 	/// <summary>
-	/// Returns the first PVPFLIP row's Value, or 0 when there is none.
+	/// Returns the first PVPRefresh row's Value, or 0 when there is none.
 	/// </summary>
 	public int GetPvPRefreshPrice()
 	{
-		if (!Dic.ContainsKey(eInGamePriceType.PVPFLIP))
+		if (!Dic.ContainsKey(eInGamePriceType.PVPRefresh))
 		{
 			return 0;
 		}
 
-		var list = Dic[eInGamePriceType.PVPFLIP];
+		var list = Dic[eInGamePriceType.PVPRefresh];
 
 		if (1 > list.Count)
 		{

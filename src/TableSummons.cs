@@ -361,8 +361,8 @@ public class TableSummons : TableData<TableSummons, DataSummons>
             return null;
         }
 
-        // Common returns every chain regardless of element.
-        if (eElement.Common == element)
+        // Reinforce (7, the library's Common tab) returns every chain regardless of element.
+        if (eElement.Reinforce == element)
         {
             return m_allEvolveTable;
         }

@@ -126,7 +126,7 @@ public class TimeTrap : ActionObject
 
         if (traceActor != null)
         {
-            if ((traceActor.teamID == m_TeamID && m_TargetType == eTargetType.Assistance) ||
+            if ((traceActor.teamID == m_TeamID && m_TargetType == eTargetType.Friend) ||
                 (traceActor.teamID != m_TeamID && m_TargetType == eTargetType.Enemy) || 
                 m_TargetType == eTargetType.None)
             {   
@@ -203,7 +203,7 @@ public class TimeTrap : ActionObject
             Actor traceActor = Actor.FIndActor(uids[i]);
             if (traceActor != null)
             {
-                if ((traceActor.teamID == m_TeamID && m_TargetType == eTargetType.Assistance) || (traceActor.teamID != m_TeamID && m_TargetType == eTargetType.Enemy) || m_TargetType == eTargetType.None)
+                if ((traceActor.teamID == m_TeamID && m_TargetType == eTargetType.Friend) || (traceActor.teamID != m_TeamID && m_TargetType == eTargetType.Enemy) || m_TargetType == eTargetType.None)
                 {
                     int ChangedDmg = 0;
                     traceActor.Damaged(ref Damages[i], uid, (int)eIAType.IAT_TimeTrap, eElement.None, ref ChangedDmg, eDamageType.NormalDamage, false);

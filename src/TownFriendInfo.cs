@@ -48,7 +48,7 @@ public class TownFriendInfo : GUIPopupWindow {
 	protected void Awake() {
 		if (UIStateMachine.StaticUIMachine == null) return;
 		
-		deleCall[(int)POP_IDX.SET_FRIENDINFO] = SetFriendInfo;
+		deleCall[(int)UIStateMachine.eCallPopupFuncType.InFriendView_Info] = SetFriendInfo;
 		UIStateMachine.StaticUIMachine.MoveToContentsRoot(UIStateMachine.StaticUIMachine.rootPopupCommon_Child.transform, this.transform);
 		
 		if (m_Panel == null)
@@ -231,7 +231,7 @@ public class TownFriendInfo : GUIPopupWindow {
 		if (m_tonwUI == null) m_tonwUI = UIStateMachine.StaticUIMachine.TownUI;
 		if (m_SummonEquipIcon[idx].summon == null) return;
 
-		UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)POP_IDX.SET_INDETAIL_SUMMON, m_SummonEquipIcon[idx].summon, (System.Action)OnCloseSummon);
+		UIStateMachine.ShowPopup("InDetailSummon", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailSummon_Normal, m_SummonEquipIcon[idx].summon, (System.Action)OnCloseSummon);
 		SingletonUtil<CommonUI3DMgr>.Instance.UnActiveFunc(UIStateMachine.StaticUIMachine.m_UI3DGroup);
 	}
 
@@ -250,7 +250,7 @@ public class TownFriendInfo : GUIPopupWindow {
 		if (m_tonwUI == null) m_tonwUI = UIStateMachine.StaticUIMachine.TownUI;
 		if (m_EquipItemIcon[idx].item == null) return;
 		
-		UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)POP_IDX.SET_INDETAIL_ITEM, m_EquipItemIcon[idx].item, null);
+		UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailItem_SetItem, m_EquipItemIcon[idx].item, null);
 	}
 
 	private void OnClickCostumeSlot(int idx)
@@ -258,7 +258,7 @@ public class TownFriendInfo : GUIPopupWindow {
 		if (m_tonwUI == null) m_tonwUI = UIStateMachine.StaticUIMachine.TownUI;
 		if (m_CostumeItemIcon.item == null) return;
 		
-		UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)POP_IDX.SET_INDETAIL_ITEM, m_CostumeItemIcon.item, null);
+		UIStateMachine.ShowPopup("InDetailItem", UIStateMachine.StaticUIMachine.rootEvent.transform, (int)UIStateMachine.eCallPopupFuncType.InDetailItem_SetItem, m_CostumeItemIcon.item, null);
 	}
 	private void TweenEnable()
 	{

@@ -247,7 +247,7 @@ public class TownInvenItemEquip : MonoBehaviour
             switch (now.optionType)
             {
                 case eItemOption.ATK:
-                    value = ItemCompareToLabel(NowStateInfo.m_ATK, AfterStateInfo.m_ATK);
+                    value = ItemCompareToLabel((int)NowStateInfo.m_ATK, (int)AfterStateInfo.m_ATK);
                     if (!string.IsNullOrEmpty(value))
                     {
                         sb.AppendFormat("{0} {1} ", LocalizeArdor.GetUIString("ATK", "UI_ST"), value);
@@ -255,7 +255,7 @@ public class TownInvenItemEquip : MonoBehaviour
                     break;
 
                 case eItemOption.DEF:
-                    value = ItemCompareToLabel(NowStateInfo.m_DEF, AfterStateInfo.m_DEF);
+                    value = ItemCompareToLabel((int)NowStateInfo.m_DEF, (int)AfterStateInfo.m_DEF);
                     if (!string.IsNullOrEmpty(value))
                     {
                         sb.AppendFormat("{0} {1} ", LocalizeArdor.GetUIString("DEF", "UI_ST"), value);
@@ -263,7 +263,7 @@ public class TownInvenItemEquip : MonoBehaviour
                     break;
 
                 case eItemOption.HP:
-                    value = ItemCompareToLabel(NowStateInfo.m_HP, AfterStateInfo.m_HP);
+                    value = ItemCompareToLabel((int)NowStateInfo.m_HP, (int)AfterStateInfo.m_HP);
                     if (!string.IsNullOrEmpty(value))
                     {
                         sb.AppendFormat("{0} {1} ", LocalizeArdor.GetUIString("HP", "UI_ST"), value);
@@ -271,7 +271,7 @@ public class TownInvenItemEquip : MonoBehaviour
                     break;
 
                 case eItemOption.LUC:
-                    value = ItemCompareToLabel(NowStateInfo.m_LUC, AfterStateInfo.m_LUC);
+                    value = ItemCompareToLabel((int)NowStateInfo.m_LUC, (int)AfterStateInfo.m_LUC);
                     if (!string.IsNullOrEmpty(value))
                     {
                         sb.AppendFormat("{0} {1} ", LocalizeArdor.GetUIString("LUC", "UI_ST"), value);

@@ -224,7 +224,7 @@ public class TownInvenItemIcon : MonoBehaviour {
 	/// <summary>
 	/// A null item leaves the slot blank but still runs EquipFunc and restarts the countdown.
 	/// </summary>
-	public void ItemIconSet(Item item, int idx, string defaultT = "")
+	public void ItemIconSet(Item item, int idx = -1, string defaultT = "")
 	{
         if (item != null)
 		{

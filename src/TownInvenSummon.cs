@@ -210,7 +210,7 @@ public	class	TownInvenSummon : MonoBehaviour
 	// 소팅 창 열어주기
 	public	void SortWindowEnable()
 	{
-		UIStateMachine.ShowPopup("InvenSort", UIStateMachine.StaticUIMachine.rootEvent.transform, 52, SortSelectUpdate);
+		UIStateMachine.ShowPopup("InvenSort", UIStateMachine.StaticUIMachine.rootEvent.transform, 52, new System.Action(SortSelectUpdate));
 	}
 
 	void SortSelectUpdate()

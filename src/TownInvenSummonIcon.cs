@@ -166,7 +166,7 @@ public class TownInvenSummonIcon : MonoBehaviour
 	/// level, reinforce, represent or closeness data. A null info leaves the icon cleared with idx
 	/// -1.
 	/// </summary>
-	public void SummonIconProtoSet(SummonsProtoInfo info, int idx)
+	public void SummonIconProtoSet(SummonsProtoInfo info, int idx = -1)
 	{
 		Init();
 		if(info == null)
@@ -295,7 +295,7 @@ public class TownInvenSummonIcon : MonoBehaviour
     /// still leaves a clickable slot that holds idx. notTextInfo blanks the level and reinforce
     /// labels.
     /// </summary>
-    public void SummonIconSet(Summons summon, int idx, bool notTextInfo = false)
+    public void SummonIconSet(Summons summon = null, int idx = -1, bool notTextInfo = false)
     {
         Init();
         this.idx = idx;

@@ -247,7 +247,7 @@ public class TownMgr: MonoBehaviour
         }
         else if (state == UIState.US_Dungeon)
         {
-        	if( dungeonUI.type == EnumTownToDungeonHeader.Normal )
+        	if( dungeonUI.type == GameType.GT_None )
             SetVisibleDungeonUI(false);
         }
 

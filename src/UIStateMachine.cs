@@ -593,7 +593,7 @@ public class UIStateMachine : MonoBehaviour
 	/// For example, existing keys 0, 1 and 4 give the new entry key 5. Registering an instance that
 	/// is already present is ignored, so its actions are not replaced.
 	/// </summary>
-	public void AddPath(GameObject Obj, Action[] CloseFunc)
+	public void AddPath(GameObject Obj, params Action[] CloseFunc)
 	{
 		UIPathInfo PathInfo = new UIPathInfo();
 		PathInfo.m_Objectname = Obj.name;
@@ -1135,7 +1135,7 @@ public class UIStateMachine : MonoBehaviour
 	/// PrefabPopups entry is reached before a match. The null entry stops the search entirely. An
 	/// existing child with the same name under createPos is reused instead of creating a duplicate.
 	/// </summary>
-	public static GUIPopupWindow ShowPopup(string popupName, Transform createPos, int type, System.Object arg1 = null, System.Object arg2 = null, System.Object arg3 = null, float localPositionZ = 0)
+	public static GUIPopupWindow ShowPopup(string popupName, Transform createPos, int type = -1, System.Object arg1 = null, System.Object arg2 = null, System.Object arg3 = null, float localPositionZ = 0)
 	{
 		GUIPopupWindow popup = FindPopup(popupName);
 

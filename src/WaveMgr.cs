@@ -273,8 +273,8 @@ public class WaveMgr : MonoBehaviour {
             {
                 m_bClear = true;
 
-                foreach(Actor actor in Actor.ActorListIter)
-                {
+                for (var iter = Actor.ActorListIter; iter.MoveNext(); )
+                { Actor actor = iter.Current;
                     if (actor.actorType == eActorType.Boss
                         || actor.actorType == eActorType.Keep
                         || actor.actorType == eActorType.Monster)
@@ -317,8 +317,8 @@ public class WaveMgr : MonoBehaviour {
 
     IEnumerator RoundClear()
     {
-        foreach (Actor PCActor in Actor.PCListIter)
-        {
+        for (var iter = Actor.PCListIter; iter.MoveNext(); )
+        { Actor PCActor = iter.Current;
             CharacterControl PC = PCActor as CharacterControl;
             if(m_MainChaKind == (eCharacterKind)PC.PcType)
             {
@@ -376,8 +376,8 @@ public class WaveMgr : MonoBehaviour {
         if (m_NowRound == 0)
         {
             m_bStart = true;
-            foreach (Actor PCActor in Actor.PCListIter)
-            {
+            for (var iter = Actor.PCListIter; iter.MoveNext(); )
+            { Actor PCActor = iter.Current;
                 CharacterControl PC = PCActor as CharacterControl;
                 PC.ChangeState(eActorStateID.Idle);
             }
@@ -413,8 +413,8 @@ public class WaveMgr : MonoBehaviour {
     {
         if (m_Orb.m_ActionTarget != null)
         {
-            foreach (Actor PCActor in Actor.PCListIter)
-            {
+            for (var iter = Actor.PCListIter; iter.MoveNext(); )
+            { Actor PCActor = iter.Current;
                 CharacterControl PC = PCActor as CharacterControl;
                 // Only the two allies are redirected to the orb's attacker; the player's own
                 // character is left alone.
@@ -460,8 +460,8 @@ public class WaveMgr : MonoBehaviour {
         int hp = 0, atk = 0, def = 0;
         short luc = 0;
 
-        foreach (Actor actor in Actor.ActorListIter)
-        {
+        for (var iter = Actor.ActorListIter; iter.MoveNext(); )
+        { Actor actor = iter.Current;
             Npc npc = actor as Npc;
             if (null != npc)
                 npc.Send((ushort)ePD.Rq_GestureMotion, Target.All);

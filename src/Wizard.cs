@@ -1,7 +1,6 @@
 using UnityEngine;
 using ZenriMex;
 using ProtoData;
-using ADOSocket;
 
 public class Wizard : CharacterControl2D
 {

@@ -85,6 +85,13 @@ public class cInviteManager
 		return m_cInvite;
 	}
 
+	// 가장 최근에 받은 초대 (없으면 null).
+	public cInviteData GetLastInviteReq()
+	{
+		InviteReqOrder();
+		return (m_cInvite.Count > 0) ? m_cInvite[m_cInvite.Count - 1] : null;
+	}
+
 	// m_cInvite List에서 일치하는 InvitorName을 m_cInvite에서 삭제한다.
 	public void InviteReqCancel( string InvitorName )
 	{

@@ -394,15 +394,15 @@ namespace ProtoData
         public static int PveBoxMakeRate { get { return GetVlu(eBalanceType.PVE_BOX_MAKE_RATE); } }
 
         /// <summary>
-        /// idx is added to the enum value of PVE_RESURRECTION_TIME_1, so idx 0 reads _1, idx 1 the
+        /// idx is added to the enum value of PVE_RESURRECTION_TIME1, so idx 0 reads TIME1, idx 1 the
         /// next member, and so on. This only works while those enum members stay consecutive; an
         /// idx past the last one reads an unrelated key or falls back to 0.
         /// </summary>
-        public static int PveResurrectionTime(int idx) { return GetVlu(eBalanceType.PVE_RESURRECTION_TIME_1 + idx); }
+        public static int PveResurrectionTime(int idx) { return GetVlu(eBalanceType.PVE_RESURRECTION_TIME1 + idx); }
         /// <summary>
-        /// Same offset rule as PveResurrectionTime, based on PVE_RESURRECTION_HP_RATE_1.
+        /// Same offset rule as PveResurrectionTime, based on PVE_RESURRECTION_HPRATE1.
         /// </summary>
-        public static int PveResurrectionHpRate(int idx) { return GetVlu(eBalanceType.PVE_RESURRECTION_HP_RATE_1 + idx); }
+        public static int PveResurrectionHpRate(int idx) { return GetVlu(eBalanceType.PVE_RESURRECTION_HPRATE1 + idx); }
 
         public static int PvEOpenCondition { get { return GetVlu(eBalanceType.PVE_OPEN_CONDITION); } }
         public static int PvPOpenCondition { get { return GetVlu(eBalanceType.PVP_OPEN_CONDITION); } }

@@ -256,8 +256,8 @@ namespace ProtoData
         static public void ReadXml()
         {
 
-            // Each row holds the stage number, then five lists for Normal, five for HardNormal and
-            // five for Hell, in that fixed column order.
+            // Each row holds the stage number, then five lists for Forest, five for Fire and
+            // five for Wind, in that fixed column order.
             if (0 >= m_InfoMap.Count)
             {
                 System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
@@ -298,7 +298,7 @@ namespace ProtoData
                     count++;
                     ConverToList(node.ChildNodes[count].InnerText, norList.m_BossList);
                     count++;
-                    info.m_MonsterMap.Add(ZenriMex.GameDungeonType.Normal, norList);
+                    info.m_MonsterMap.Add(ZenriMex.GameDungeonType.Forest, norList);
 
                     MosterIDList hardList = new MosterIDList();
                     ConverToList(node.ChildNodes[count].InnerText, hardList.m_MonList1);
@@ -311,7 +311,7 @@ namespace ProtoData
                     count++;
                     ConverToList(node.ChildNodes[count].InnerText, hardList.m_BossList);
                     count++;
-                    info.m_MonsterMap.Add(ZenriMex.GameDungeonType.HardNormal, hardList);
+                    info.m_MonsterMap.Add(ZenriMex.GameDungeonType.Fire, hardList);
 
                     MosterIDList hellList = new MosterIDList();
                     ConverToList(node.ChildNodes[count].InnerText, hellList.m_MonList1);
@@ -324,7 +324,7 @@ namespace ProtoData
                     count++;
                     ConverToList(node.ChildNodes[count].InnerText, hellList.m_BossList);
                     count++;
-                    info.m_MonsterMap.Add(ZenriMex.GameDungeonType.Hell, hellList);
+                    info.m_MonsterMap.Add(ZenriMex.GameDungeonType.Wind, hellList);
                     
                     m_InfoMap.Add(info.m_ActNm, info);
                 }

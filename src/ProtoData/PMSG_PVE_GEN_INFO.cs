@@ -134,7 +134,7 @@ namespace ProtoData
                     }
                     break;
 
-                case ZenriMex.ZenriMexObjectType.Monster_Normal:
+                case ZenriMex.ZenriMexObjectType.Monster_Normal1:
                 default:
                     {
                         // The roll falls into cumulative bands: 0-59 gives the 60 pool, 60-89 the

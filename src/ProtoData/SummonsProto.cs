@@ -74,6 +74,13 @@ namespace ProtoData
     /// </summary>
     static class SummonsProto
     {
+        // 소환수 종족 (SummonsProtoInfo.Type), 1~16
+        public enum eCharacterKind : byte
+        {
+            king = 1, queen, demon, dragon, angel, undead, leo, magicalMonster,
+            elf, devil, yokai, spirit, hero, beastMan, monster, wandering,
+        }
+
         // < Token, Data >
         static Dictionary<int, SummonTextInfo> m_TextInfoMap = new Dictionary<int, SummonTextInfo>();
 
@@ -334,7 +341,7 @@ namespace ProtoData
                 // Only monsters at Unique rank or higher, and not of the Special element, go into
                 // the pool used by RandomEnableGachaSimmonsID.
                 if(info.Rank >= (byte)eSummonsRank.Unique
-                    && info.Element != (byte)eElementType.Special)
+                    && info.Element != (byte)ZenriMex.eElementType.Special)
                 {
                     m_LoadLevelViewList.Add(info.ID);
                 }

@@ -44,7 +44,7 @@ namespace ZenriMex
 			UnRegister();
 		}
 
-		public void InitADObject(byte OwnerPlayerID, uint UniqueID, bool persistent)
+		public void InitADObject(byte OwnerPlayerID, uint UniqueID, bool persistent = true)
 		{
 			m_OwnerPlayerID = OwnerPlayerID;
 			m_ANObjcetID = UniqueID;

@@ -4,17 +4,14 @@ using System.Runtime.InteropServices;
 namespace ZenriMex
 {
 	/// <summary>
-	/// Who an object's call goes to. The callers name the same targets several ways; those are the
-	/// same values.
+	/// Who an object's call goes to. ADObject.Send tells only All (every player, through the
+	/// server; a receiver skips what is its own) and Host apart, so the other names the callers use
+	/// are All.
 	/// </summary>
 	public enum Target : byte
 	{
 		All = 0,
 		Host,
-		// 보낸 쪽을 뺀 모두
-		Others,
-		// 보낸 쪽만
-		Me,
 
 		AllClients = All,
 		Broadcast = All,
@@ -24,10 +21,12 @@ namespace ZenriMex
 		Zone = All,
 		DYNAMICCELL = All,
 		Select = All,
-		Server = Host,
-		OTHERS = Others,
-		Other = Others,
-		SELF = Me,
+		Others = All,
+		OTHERS = All,
+		Other = All,
+		Me = All,
+		SELF = All,
+		Server = All,
 	}
 
 	/// <summary>

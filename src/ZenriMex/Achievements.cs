@@ -25,6 +25,9 @@ namespace ZenriMex
         /// </summary>
         public eAQType aqType { get { return m_AQType; } }
 
+        // 업적 퀘스트 테이블 정보
+        public DataAchievementQuest tableData { get { return TableData<TableAchievementQuest, DataAchievementQuest>.Instance.Find(m_QuestID); } }
+
         public Achievements(ulong OID, int QuestID, bool DBLoaded) : base(OID, QuestID, DBLoaded)
         {
             AQListProtoInfo info = AQListProto.GetInfo(m_QuestID);

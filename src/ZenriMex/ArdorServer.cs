@@ -740,11 +740,23 @@ namespace ZenriMex
 		{
 			cPersistData.Instance.m_GurelliaEventInfo.ID = ID;
 			cPersistData.Instance.m_GurelliaEventInfo.EndTime = EndTime;
+			MyUser.evnetList.guerillaDg.SetOpen(ID, EndTime);
 		}
 
 		public override void S2C_GuerillaDGInfo(GuerillaDGInfo info)
 		{
 			cPersistData.Instance.m_GurelliaEventInfo.Info = info;
+			MyUser.evnetList.guerillaDg.SetInfo(info);
+		}
+
+		public override void S2C_Attendance(Int32 AttendCount, String rewardList, bool IsReward)
+		{
+			MyUser.evnetList.attendanceInfo = new EventList.Attendance(AttendCount, rewardList, IsReward);
+		}
+
+		public override void S2C_OnceAttendance(Int32 AttendCount, String rewardList, bool IsReward)
+		{
+			MyUser.evnetList.newAttendacne = new EventList.NewUserAttendance(AttendCount, rewardList, IsReward);
 		}
 
 		public override void S2C_EventList(EventInfo[] infos)
@@ -836,7 +848,7 @@ namespace ZenriMex
 			if (IsCurrWeek)
 				MyUser.pvpInfo.PVPCurRankInfo(ranktick, LeagueType, pageNo, rankingList);
 			else
-				MyUser.pvpInfo.PVPRankInfo(ranktick, LeagueType, pageNo, rankingList);
+				MyUser.pvpInfo.PVPRankPageInfo(ranktick, LeagueType, pageNo, rankingList);
 		}
 
 		public override void S2C_PVPMyRanking(ePVPLeagueType LeagueType, ePVPLeagueType PrevLeagueType, Int32 WeekNo, bool CanRecvReward, int myPageNo, PVPRankingInfo prevInfo,

@@ -28,6 +28,19 @@ namespace ZenriMex
 
 		private SummonsDeck	m_TutorialBackupDeck;
 
+		// 캐릭터를 가진 유저 (이름, 레벨), UpdateStat 이 채우는 능력치
+		private User m_User;
+		private UserStatInfo m_StatInfo = new UserStatInfo();
+
+		public enum eStat
+		{
+			ATK,
+			DEF,
+			HP,
+			CRI,
+			BattlePoint,
+		}
+
 		public Character(CharacterInfo Info)
 		{
 			this.m_OID     = Info.m_OID      ;
@@ -80,6 +93,151 @@ namespace ZenriMex
 			get{ return this.m_PVPEquipSlot;}
 		}
 
+		public User user
+		{
+			get { return this.m_User; }
+			set { this.m_User = value; }
+		}
+
+		// UpdateStat 으로 계산한 능력치
+		public UserStatInfo StatInfo
+		{
+			get { return this.m_StatInfo; }
+		}
+
+		// 캐릭터 레벨은 유저 레벨
+		public short Level
+		{
+			get { return (m_User != null) ? m_User.Level : m_StatInfo.m_Level; }
+		}
+
+		public string GetUserName()
+		{
+			return (m_User != null) ? m_User.Name : m_StatInfo.m_NickName;
+		}
+
+		public short GetUserLevel()
+		{
+			return Level;
+		}
+
+		public string GetStrName()
+		{
+			switch (m_KindID)
+			{
+			case eCharacterKind.Fighter:	return TextLoader.Get(eCommon.WARRIOR_NAME);
+			case eCharacterKind.Wizard:		return TextLoader.Get(eCommon.WIZARD_NAME);
+			case eCharacterKind.Archer:		return TextLoader.Get(eCommon.ARCHER_NAME);
+			}
+			return string.Empty;
+		}
+
+		// 캐릭터 액티브 스킬 (PCASkill) 의 이름, 그 레벨에서 열린 스킬의 설명
+		public string GetStrSkillName()
+		{
+			DataPCASkill data = TableData<TablePCASkill, DataPCASkill>.Instance.Find(m_KindID, Level);
+			DataSummonsSkill skill = (data == null) ? null : TableData<TableSummonsSkill, DataSummonsSkill>.Instance.Find(data.A_Skill_1_ID);
+			return (skill == null) ? string.Empty : skill.GetStrName();
+		}
+
+		public string GetStrSkillDesc(int level)
+		{
+			DataPCASkill data = TableData<TablePCASkill, DataPCASkill>.Instance.Find(m_KindID, level);
+			return (data == null) ? string.Empty : TextLoader.Get(Files.SkillText, data.SkillText);
+		}
+
+		// 아이템 슬롯에 표시하는, 장착한 캐릭터 종류 (글자 아이콘 표가 없어 종류 이름)
+		public string GetStrKindIconInSlot()
+		{
+			return GetStrName();
+		}
+
+		// 코스튬 슬롯 아이템의 의상 이름, 없으면 빈 문자열
+		public string costumeName
+		{
+			get
+			{
+				DataItem data = (costumeID == 0) ? null : TableItem.Instance.Find(costumeID);
+				return (data == null || data.m_CostumeName == null) ? string.Empty : data.m_CostumeName;
+			}
+		}
+
+		// dir (1 / -1) 만큼 다음 캐릭터 종류, Fighter ~ Archer 를 돈다
+		public eCharacterKind GetNextCharacterType(int dir)
+		{
+			int count = (int)eCharacterKind.End - 1;
+			int next = ((int)m_KindID - 1 + dir) % count;
+			if (next < 0)
+				next += count;
+			return (eCharacterKind)(next + 1);
+		}
+
+		// 능력치를 다시 계산한다
+		public void UpdateStat(eDeckType deckType = eDeckType.PVE)
+		{
+			short level = Level;
+			m_StatInfo.Clear();
+			m_StatInfo.m_KindID = (byte)m_KindID;
+			m_StatInfo.m_Level = level;
+			if (m_User != null)
+				m_StatInfo.m_NickName = m_User.Name;
+			CaclBaseStat(ref m_StatInfo, level, deckType);
+		}
+
+		private SummonsDeck GetDeck(eDeckType deckType)
+		{
+			return (deckType == eDeckType.PVP) ? m_PVPSummonsDeck : m_SummonsDeck;
+		}
+
+		public bool IsEquippedSummons(Summons summons, eDeckType deckType)
+		{
+			return summons != null && GetDeck(deckType).IsEquiped(summons.OID);
+		}
+
+		// 덱의 모든 슬롯에 소환수가 있다
+		public bool IsFullEquipedSummons(eDeckType deckType)
+		{
+			SummonsDeck deck = GetDeck(deckType);
+			for (byte i = 0; i < (byte)eSummonsDeckIndex.End; i++)
+			{
+				if (deck.IsEmptySlot(i))
+					return false;
+			}
+			return true;
+		}
+
+		// User.IsEnableEquipSummons 의 결과 (0 이면 장착 가능)
+		public byte IsEnableEquipSummons(Summons summons, byte SlotNo, eDeckType deckType)
+		{
+			if (summons == null)
+				return 2;
+			return m_User.IsEnableEquipSummons(summons.OID, m_OID, SlotNo, deckType);
+		}
+
+		// 장착중인 current 를 choice 로 바꿀 수 있는지, User.IsSwapSummons 의 결과
+		public byte IsSwapSummons(Summons current, Summons choice, eDeckType deckType)
+		{
+			if (choice == null)
+				return 1;
+			int slot = (current == null) ? -1 : GetDeck(deckType).SummonSlot.IndexOf(current);
+			if (slot < 0)
+				return 3;
+			return m_User.IsSwapSummons(choice.OID, current.OID, m_OID, (byte)slot, deckType);
+		}
+
+		public int GetStat(eStat stat)
+		{
+			switch (stat)
+			{
+			case eStat.ATK:			return (int)m_StatInfo.ATK;
+			case eStat.DEF:			return (int)m_StatInfo.DEF;
+			case eStat.HP:			return (int)m_StatInfo.HP;
+			case eStat.CRI:			return (int)m_StatInfo.CRI;
+			case eStat.BattlePoint:	return (int)m_StatInfo.m_BattlePower;
+			}
+			return 0;
+		}
+
 		public int costumeID
 		{
 			// Slot 0 is read as the costume slot; an empty slot gives 0.
@@ -99,6 +257,7 @@ namespace ZenriMex
 			Info.m_KindID = (byte)this.m_KindID;
 			// The clone gets OID 0, so items equipped on the clone later are tagged with owner 0.
 			Character target = new Character(Info);
+			target.m_User = this.m_User;
 			for (int i = 0; i < (int)eCharacterrEquipSlot.End; i++)
 			{
 				if(this.m_EquipSlot[i] != null)

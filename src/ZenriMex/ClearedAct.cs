@@ -17,7 +17,92 @@ namespace ZenriMex
         private Dictionary<Int16, eGameDifficultyType> m_MultiClearedMap = new Dictionary<short, eGameDifficultyType>(); // 주간보스, 지속적인 소탕전과 같이 한 레벨당 한 번에 갈 수 있는 던전
         private Dictionary<Int16, eGameDifficultyType> m_BossClearedMap = new Dictionary<short, eGameDifficultyType>(); // 콜로세움 짝 보스전, 단일 보스전 차원의 던전
 
+        // 가장 최근에 클리어한 시나리오 스테이지
+        private eGameDifficultyType m_JustClearedDiff = eGameDifficultyType.None;
+        private int m_JustClearedActID = 0;
+
         public ClearedAct() { }
+
+        /// <summary>
+        /// 그 난이도에서 클리어한 마지막 시나리오 액트 번호. 더 높은 난이도를 하고 있으면 그
+        /// 난이도는 모두 클리어한 것이고, 아직 열리지 않은 난이도는 0.
+        /// </summary>
+        public Int16 GetScenarioActNo(eGameDifficultyType diff)
+        {
+            if (m_ScenarioDifficulty > diff)
+                return (Int16)TableData<TableScenarioGame, DataScenarioGame>.Instance.MaxActNo();
+            if (m_ScenarioDifficulty == diff)
+                return m_ScenarioActNo;
+            return 0;
+        }
+
+        public Int16 GetLastClearedActNo(eGameDifficultyType diff)
+        {
+            return GetScenarioActNo(diff);
+        }
+
+        // 그 난이도의 시나리오 액트를 클리어 했는지
+        public bool IsCleardSingleAct(int ActNo, eGameDifficultyType diff)
+        {
+            return GetScenarioActNo(diff) >= ActNo;
+        }
+
+        /// <summary>
+        /// 클리어하지 않았으면 makeDesc 일 때 lockDesc 에 열림 조건 ("난이도 지역-액트 클리어") 을 준다.
+        /// </summary>
+        public bool IsCleardSingleAct(int ActNo, eGameDifficultyType diff, out string lockDesc, bool makeDesc)
+        {
+            lockDesc = string.Empty;
+            if (IsCleardSingleAct(ActNo, diff))
+                return true;
+
+            DataScenarioGame data = TableData<TableScenarioGame, DataScenarioGame>.Instance.Find(diff, ActNo);
+            if (makeDesc && data != null)
+            {
+                eCommon level = eCommon.LEVEL_EASY_ADD;
+                if (diff == eGameDifficultyType.Normal)		level = eCommon.LEVEL_NORMAL_ADD;
+                else if (diff == eGameDifficultyType.Hard)	level = eCommon.LEVEL_HARD_ADD;
+                lockDesc = TextLoader.Get(level) + " " + string.Format(TextLoader.Get(eCommon.DUNGEON_OPENCONDITION), data.RegionID, data.ActID);
+            }
+            return false;
+        }
+
+        // 지역의 첫 액트(쉬움)가 클리어 했거나 다음에 할 액트면 열림
+        public bool IsOpenRegion(int regionID)
+        {
+            List<DataScenarioGame> acts = TableData<TableScenarioGame, DataScenarioGame>.Instance.GetRegionGroups(regionID);
+            if (acts == null)
+                return false;
+
+            int nextActNo = GetScenarioActNo(eGameDifficultyType.Easy) + 1;
+            foreach (DataScenarioGame act in acts)
+            {
+                if (act.Difficulty == eGameDifficultyType.Easy && act.ActNo <= nextActNo)
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// 이 스테이지를 클리어하면 새로 열리는 난이도: 지금 하고 있는 난이도의 마지막 액트를 처음
+        /// 클리어하는 것이면 다음 난이도, 아니면 None.
+        /// </summary>
+        public eGameDifficultyType IsNewOpenDiffculty(int stageID)
+        {
+            DataScenarioGame data = TableData<TableScenarioGame, DataScenarioGame>.Instance.Find(stageID);
+            if (data == null || data.Difficulty != m_ScenarioDifficulty || data.Difficulty == eGameDifficultyType.Hard)
+                return eGameDifficultyType.None;
+
+            if (data.ActNo > m_ScenarioActNo && data.ActNo >= TableData<TableScenarioGame, DataScenarioGame>.Instance.MaxActNo())
+                return data.Difficulty + 1;
+            return eGameDifficultyType.None;
+        }
+
+        public void SetJustClearedActInfo(eGameDifficultyType diff, int actID)
+        {
+            m_JustClearedDiff = diff;
+            m_JustClearedActID = actID;
+        }
 
         public eGameDifficultyType ClearAcDiff
         {

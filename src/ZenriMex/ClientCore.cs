@@ -42,8 +42,8 @@ namespace ZenriMex
 		bool m_NoDelay = false;
 		Queue<object> m_Events = new Queue<object>();
 
-		byte[] m_RecvBuf = new byte[8192];
-		byte[] m_Pending = new byte[8192];
+		const int RECV_BUF_SIZE = 8192;
+		byte[] m_Pending = new byte[RECV_BUF_SIZE];
 		int m_PendingLen = 0;
 		long m_LastRecvPckTick = 0;
 
@@ -133,28 +133,40 @@ namespace ZenriMex
 					return;
 				}
 			}
-			BeginReceive(socket);
+			BeginReceive(new Receiving(socket));
 		}
 
-		void BeginReceive(Socket socket)
+		// One socket's receive, with its own buffer.
+		class Receiving
+		{
+			public Socket socket;
+			public byte[] buf = new byte[RECV_BUF_SIZE];
+
+			public Receiving(Socket socket)
+			{
+				this.socket = socket;
+			}
+		}
+
+		void BeginReceive(Receiving recv)
 		{
 			try
 			{
-				socket.BeginReceive(m_RecvBuf, 0, m_RecvBuf.Length, SocketFlags.None, OnReceived, socket);
+				recv.socket.BeginReceive(recv.buf, 0, recv.buf.Length, SocketFlags.None, OnReceived, recv);
 			}
 			catch (Exception)
 			{
-				Lost(socket);
+				Lost(recv.socket);
 			}
 		}
 
 		void OnReceived(IAsyncResult ar)
 		{
-			Socket socket = (Socket)ar.AsyncState;
+			Receiving recv = (Receiving)ar.AsyncState;
 			int count;
 			try
 			{
-				count = socket.EndReceive(ar);
+				count = recv.socket.EndReceive(ar);
 			}
 			catch (Exception)
 			{
@@ -163,23 +175,23 @@ namespace ZenriMex
 
 			lock (m_Lock)
 			{
-				if (socket != m_Socket)
+				if (recv.socket != m_Socket)
 					return;
 
-				if (count <= 0 || !TakeFrames(count))
+				if (count <= 0 || !TakeFrames(recv.buf, count))
 				{
-					Lost(socket);
+					Lost(recv.socket);
 					return;
 				}
 			}
-			BeginReceive(socket);
+			BeginReceive(recv);
 		}
 
 		/// <summary>
 		/// Adds the bytes just received and queues every frame they complete; a frame still short
 		/// of bytes waits for the next receive. False when a length cannot be a frame.
 		/// </summary>
-		bool TakeFrames(int count)
+		bool TakeFrames(byte[] data, int count)
 		{
 			if (m_PendingLen + count > m_Pending.Length)
 			{
@@ -187,7 +199,7 @@ namespace ZenriMex
 				System.Buffer.BlockCopy(m_Pending, 0, bigger, 0, m_PendingLen);
 				m_Pending = bigger;
 			}
-			System.Buffer.BlockCopy(m_RecvBuf, 0, m_Pending, m_PendingLen, count);
+			System.Buffer.BlockCopy(data, 0, m_Pending, m_PendingLen, count);
 			m_PendingLen += count;
 
 			int pos = 0;

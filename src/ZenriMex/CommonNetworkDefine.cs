@@ -203,6 +203,9 @@ namespace ZenriMex
         Gacha10SummonCon,
 
         PVEResurrect,
+        Gacha10ItemCon,
+        Gacha10SummonsFpoint,
+        Gacha10ItemFPoint,
 	}
 	  
 	public enum eCategory : byte
@@ -277,6 +280,20 @@ namespace ZenriMex
 	{
 		PVE = 0,
 		PVP,
+		/// <summary>
+		/// No deck: icons shown outside the deck screens, which read neither deck.
+		/// </summary>
+		None,
+		// The names the newer UI passes for None.
+		NONE = None,
+		Invalid = None,
+		End = None,
+		All = None,
+		Base = None,
+		IDENTIFIED = None,
+		NORMAL = None,
+		DEFENCE = None,
+		Attack = None,
 	}
 
 	public enum eElement
@@ -288,6 +305,7 @@ namespace ZenriMex
 		Earth = 4,
 		Dark = 5,
 		Light = 6,
+		NONE = None,
 		/// <summary>
 		/// Each reinforced element is its base element plus Reinforce (7): Water 1 becomes 8, Light
 		/// 6 becomes 13.
@@ -618,11 +636,13 @@ namespace ZenriMex
 		Cash,
 		Summons,
 		Item,
+		Equip = Item, //장비 (the newer UI's name)
 		GoldMulti,
 		ExpMulti,
 		StackItem,
 		SummonsTkt,
 		ItemTkt,
+		Heart,
 	}
 
 	public enum eServerGroup : byte
@@ -656,9 +676,7 @@ namespace ZenriMex
         ST_Pull,
         ST_Heal,
         ST_Summon,
-        /// <summary>
-        /// Explicit, so 19 has no member; ST_Summon before it is 18.
-        /// </summary>
+        ST_InstallTrap,
         ST_BuffActive = 20,
 	}
 

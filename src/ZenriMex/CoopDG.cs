@@ -183,7 +183,7 @@ namespace ZenriMex
             int refDataType = (int)eDgType;
             for (int i = 0; i < CoopDGList.Count; i++)
             {
-                if ( eDgType == DataCoopDGOpenTime.EnumMultiDGType.eCoopDGType_None
+                if ( eDgType == DataCoopDGOpenTime.EnumMultiDGType.E_MULTI_TYPE_NONE
                     || refDataType == CoopDGList[i].DoungenType)
                 {
                     Templist.Add(i);

@@ -10,6 +10,9 @@ namespace ZenriMex
         public DayQuest(ulong OID, int QuestID, bool DBLoaded) : base(OID, QuestID, DBLoaded)
         { }
 
+        // 일일 퀘스트 테이블 정보
+        public DataDailyQuest tableData { get { return TableData<TableDailyQuest, DataDailyQuest>.Instance.Find(m_QuestID); } }
+
         public override bool GetReward(out eRewardType RewardType, out int RewardVlu, out int count, out int Exp)
         {
             RewardType = eRewardType.None;

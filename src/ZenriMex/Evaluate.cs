@@ -58,6 +58,33 @@ namespace ZenriMex
 			}
 			return m_Evaluate [kindID].m_Page [pageNo];
 		}
+		// 그 페이지를 지운다 (다시 받기 전에)
+		public void OnPageClear(int kindID, int pageNo)
+		{
+			if (m_Evaluate.ContainsKey (kindID))
+				m_Evaluate[kindID].m_Page.Remove(pageNo);
+		}
+
+		// 받아 둔 평가들의 평균 점수, 없으면 0
+		public float GetEvaluateAverage(int kindID)
+		{
+			if (m_Evaluate.ContainsKey (kindID) == false)
+				return 0f;
+
+			int sum = 0, count = 0;
+			foreach (EvaluateInfo[] page in m_Evaluate[kindID].m_Page.Values)
+			{
+				if (page == null)
+					continue;
+				foreach (EvaluateInfo info in page)
+				{
+					sum += info.Score;
+					count++;
+				}
+			}
+			return (count == 0) ? 0f : (float)sum / count;
+		}
+
 		public int MaxPageNo(int kindID)
 		{
 			

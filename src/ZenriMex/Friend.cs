@@ -15,14 +15,14 @@ namespace ZenriMex
         private DateTime m_SendFPointTime;
 		
 		// 접속종료 시간 2주 후 삭제
-		private DateTime m_LoginTime;		
+		protected DateTime m_LoginTime;		
  
 		private readonly ulong			m_UserOID				= 0;
 		public  readonly string			m_Name					= string.Empty;
         private readonly int m_SummonsID;
         private readonly int m_SummonsExp;
         private readonly Int16 m_SummonsReinforce, m_SummonsSkillUp;
-        private Summons m_FriendSummons;
+        protected Summons m_FriendSummons;
 
         private readonly Int16 m_PVEStageNo;
         private readonly Int16 m_PVEClearTime;

@@ -112,6 +112,34 @@ namespace ZenriMex
             }
         }
 
+        // 추천 친구 객체, 같은 OID 는 같은 객체로 둬서 같이 하기 여부가 남는다
+        Dictionary<ulong, RecommendFriend> m_RecommendFriendObjs = new Dictionary<ulong, RecommendFriend>();
+
+        public List<RecommendFriend> recommendFrinds
+        {
+            get
+            {
+                List<RecommendFriend> list = new List<RecommendFriend>();
+                foreach (RecommendFriendInfo info in m_RecommendFriends)
+                {
+                    RecommendFriend friend;
+                    if (!m_RecommendFriendObjs.TryGetValue(info.m_FriendOID, out friend))
+                    {
+                        friend = new RecommendFriend(info);
+                        m_RecommendFriendObjs.Add(info.m_FriendOID, friend);
+                    }
+                    list.Add(friend);
+                }
+                return list;
+            }
+        }
+
+        // 추천 친구 중에서 찾는다, 없으면 null
+        public Friend GetRecommendFriend(ulong FriendOID)
+        {
+            return recommendFrinds.Find(x => x.OID == FriendOID);
+        }
+
 
         /// <summary>
         /// Null when no helper friend is set, when that OID has left the friend map, or when the
@@ -215,6 +243,17 @@ namespace ZenriMex
         public bool IsFriend(ulong FriendOID)
         {
             return m_FriendMap.ContainsKey(FriendOID);
+        }
+
+        // 이름으로 (채팅에서 고른 유저)
+        public bool IsFriend(string FriendName)
+        {
+            foreach (Friend friend in m_FriendMap.Values)
+            {
+                if (friend.m_Name == FriendName)
+                    return true;
+            }
+            return false;
         }
 
         public bool CanRemove(ulong FriendOID)

@@ -768,6 +768,36 @@ public struct LimitedShopGood
   /// Byte->ShopGame의 구매 유무
   [MarshalAs(UnmanagedType.U1)]
   public byte BuyCount;
+
+  // 위 필드를 상점 화면이 쓰는 이름으로 (프로퍼티라 패킷 배치는 그대로)
+  public Int32 No { get { return StoreID; } }
+  public Int32 OrderNo { get { return StoreID; } }
+  public Int32 NormalPrice { get { return Price; } }
+  public int RemainCount { get { return Math.Max(0, SellLimit - BuyCount); } }
+  public BMarketItem[] BasicItems { get { return ToItems(GoodProtoID); } }
+  public BMarketItem[] BonusItems { get { return ToItems(BonusProtoID); } }
+  // 이름은 하나만 오고 언어가 없다 (화면은 맞는 언어가 없으면 첫 이름을 쓴다)
+  public GoodName[] Names { get { return new GoodName[] { new GoodName(default(eLanguage), Name) }; } }
+
+  public struct GoodName
+  {
+    public eLanguage lang;
+    public string Name;
+
+    public GoodName(eLanguage lang, string name)
+    {
+      this.lang = lang;
+      this.Name = name;
+    }
+  }
+
+  public static BMarketItem[] ToItems(Int32[] ids)
+  {
+    BMarketItem[] items = new BMarketItem[(ids == null) ? 0 : ids.Length];
+    for (int i = 0; i < items.Length; i++)
+      items[i].no = ids[i];
+    return items;
+  }
 }
 #pragma warning disable 0169
 #endregion
@@ -971,6 +1001,9 @@ public struct PackageShopGood
 
   [MarshalAs(UnmanagedType.I8)]
   public long EndDateTick;
+
+  // 상품들 (GMS_RWD 번호)
+  public BMarketItem[] iteminfos { get { return LimitedShopGood.ToItems(GoodProtoID); } }
 }
 #endregion
 }

@@ -29,7 +29,7 @@ namespace ZenriMex
             while(true)
             {
                 yield return NHGUIPopup<NHPopup_Friendship>.ShowModal(new object[] { summonOID, AddedCash });
-                if (NHGUIPopup<NHPopup_Friendship>.lastReply == NHPopup_Friendship.eResult.Confirm)
+                if (NHGUIPopup<NHPopup_Friendship>.lastReply == PopupReply.Ok)
                 {
                     ArdorServer.MyUser.intimacyInfo = null;
                     yield break;

@@ -30,6 +30,14 @@ namespace ZenriMex
             }
         }
 
+        public bool isInventoryMax
+        {
+            get
+            {
+                return IsFull;
+            }
+        }
+
         public int ItemCnt
         {
             get
@@ -141,6 +149,19 @@ namespace ZenriMex
             Item taItem = null;
             if( m_ItemMap.TryGetValue(OID, out taItem) )
                 return taItem;
+            return null;
+        }
+
+        /// <summary>
+        /// An item of this kind that some character wears in the given deck, or null.
+        /// </summary>
+        public Item isEquipItem(int KindID, eDeckType deckType)
+        {
+            foreach (Item taItem in m_ItemMap.Values)
+            {
+                if (taItem.KindID == KindID && taItem.isCharacterEquipCheck(deckType))
+                    return taItem;
+            }
             return null;
         }
 

@@ -4,8 +4,8 @@ using ProtoData;
 namespace ZenriMex
 {
     /// <summary>
-    /// An item's stats come from ItemProto by KindID. Only the OID, expiry and equip owners are
-    /// per-instance.
+    /// An item's stats come from ItemProto by KindID. Only the OID, reinforce level, expiry and
+    /// equip owners are per-instance.
     /// </summary>
     public class Item
     {
@@ -23,6 +23,7 @@ namespace ZenriMex
         int m_SetItemID;
         ulong m_EquipedChaOID;
         ulong m_PVPEquipedChaOID;
+        byte m_Reinforce; //강화 단계
         /// <summary>
         /// MaxValue means the item never expires.
         /// </summary>
@@ -32,6 +33,7 @@ namespace ZenriMex
         {
             m_OID = Info.m_OID;
             m_KindID = Info.m_KindID;
+            m_Reinforce = Info.m_Reinforce;
 
             // A tick value of 0 means the item has no expiry.
             if (Info.m_ExpireTimeTick != 0)
@@ -209,16 +211,142 @@ namespace ZenriMex
             }
         }
 
+        /// <summary>
+        /// The Item.txt row of this kind; null when the table has no such row.
+        /// </summary>
+        public DataItem TableData
+        {
+            get
+            {
+                return TableItem.Instance.Find(m_KindID);
+            }
+        }
+
+        public byte Reinforce
+        {
+            get
+            {
+                return m_Reinforce;
+            }
+        }
 
         /// <summary>
-        /// The copy keeps only OID and KindID. Expiry and equip state are dropped.
+        /// The highest reinforce level: the number of steps ItemReinforce lists for the item's
+        /// grade.
+        /// </summary>
+        public byte FullReinforce
+        {
+            get
+            {
+                byte steps = 0;
+                for (int r = 0; r <= byte.MaxValue; r++)
+                {
+                    if (TableItemReinforce.Instance.GetInfo(m_Grade, (byte)r) != null)
+                        steps++;
+                }
+                return steps;
+            }
+        }
+
+        /// <summary>
+        /// The value of the item's option stat (optionType); 0 for an item without an option.
+        /// </summary>
+        public int optionValue
+        {
+            get
+            {
+                switch (m_Option)
+                {
+                    case eItemOption.ATK: return m_ATK;
+                    case eItemOption.DEF: return m_DEF;
+                    case eItemOption.HP: return m_HP;
+                    case eItemOption.LUC: return m_LUC;
+                }
+                return 0;
+            }
+        }
+
+        public bool isSetItem
+        {
+            get
+            {
+                return m_SetItemID > 0;
+            }
+        }
+
+        /// <summary>
+        /// Equipped by any character in the PVE deck (isEquipedMainSlot asks about the main
+        /// character only).
+        /// </summary>
+        public bool isEquipedPve
+        {
+            get
+            {
+                return m_EquipedChaOID != 0;
+            }
+        }
+
+        public bool isEquipedPvp
+        {
+            get
+            {
+                return m_PVPEquipedChaOID != 0;
+            }
+        }
+
+        /// <summary>
+        /// The equip slot the Item.txt row gives for this kind.
+        /// </summary>
+        public byte GetSlotNo()
+        {
+            return (byte)TableData.GetEquipSlot();
+        }
+
+        /// <summary>
+        /// Whether some character wears the item in the given deck; other deck types give false.
+        /// </summary>
+        public bool isCharacterEquipCheck(eDeckType deckType)
+        {
+            switch (deckType)
+            {
+                case eDeckType.PVE: return m_EquipedChaOID != 0;
+                case eDeckType.PVP: return m_PVPEquipedChaOID != 0;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Whether the character ChaOID wears the item in the given deck; other deck types give false.
+        /// </summary>
+        public bool isCharacterEquipCheck(eDeckType deckType, ulong ChaOID)
+        {
+            switch (deckType)
+            {
+                case eDeckType.PVE: return m_EquipedChaOID == ChaOID;
+                case eDeckType.PVP: return m_PVPEquipedChaOID == ChaOID;
+            }
+            return false;
+        }
+
+
+        /// <summary>
+        /// The copy keeps only OID, KindID and reinforce level. Expiry and equip state are dropped.
         /// </summary>
         public Item Clone()
+        {
+            return Clone(0);
+        }
+
+        /// <summary>
+        /// A copy AddReinforce levels higher, to preview a reinforce.
+        /// </summary>
+        public Item Clone(int AddReinforce)
         {
             ItemInfo iInfo;
             iInfo.m_OID = this.m_OID;
             iInfo.m_KindID = this.m_KindID;
             iInfo.m_ExpireTimeTick = 0;
+            iInfo.m_Reinforce = (byte)(this.m_Reinforce + AddReinforce);
             return new Item(iInfo);
         }
         
@@ -240,6 +368,17 @@ namespace ZenriMex
                     case eItemOption.DEF: m_DEF = (ushort)iInfo.m_OptionVl1; m_Option = eItemOption.DEF; break;
                     case eItemOption.HP: m_HP = (int)iInfo.m_OptionVl1; m_Option = eItemOption.HP; break;
                     case eItemOption.LUC: m_LUC = (short)iInfo.m_OptionVl1; m_Option = eItemOption.LUC; break;
+                }
+
+                // A reinforced item's stat is scaled by the percent that ItemReinforce gives its
+                // grade and level, as TableSummons.CalcStat does for summons: ATK 100 at 120 is 120.
+                DataItemReinforce rInfo = (m_Reinforce > 0) ? TableItemReinforce.Instance.GetInfo(m_Grade, m_Reinforce) : null;
+                if (rInfo != null)
+                {
+                    m_ATK = (ushort)(m_ATK * rInfo.StatMulti_ATK / 100);
+                    m_DEF = (ushort)(m_DEF * rInfo.StatMulti_DEF / 100);
+                    m_HP = m_HP * rInfo.StatMulti_HP / 100;
+                    m_LUC = (short)(m_LUC * rInfo.StatMulti_CRI / 100);
                 }
             }
         }

@@ -71,7 +71,7 @@ namespace ZenriMex
 
         //--------------------------------------------------
         #region //UI에서 사용할 함수 리소스 조건 체크
-        public bool IsEnableJoinResource(eGameOpenType OpenType, short ID, eGameDifficultyType diffType)
+        public bool IsEnableJoinResource(eGameOpenType OpenType, short ID, eGameDifficultyType diffType = eGameDifficultyType.None)
         {
             switch (OpenType)
             {
@@ -80,10 +80,11 @@ namespace ZenriMex
                     return IsEnableJoinMana(OpenType, ID, diffType);
                 case eGameOpenType.BossGame:
 				// GuerillaMulti and GuerillaBoss go to the ticket check, but that check only
-				// accepts BossGame and PVE, so these two always return false.
+				// accepts BossGame, PVE and PVP, so these two always return false.
 				case eGameOpenType.GuerillaMulti:
 				case eGameOpenType.GuerillaBoss:
 				case eGameOpenType.PVE:
+				case eGameOpenType.PVP:
                     return IsEnableJoinTicket(OpenType, ID, diffType);
                 case eGameOpenType.WAVE:
 					if (m_CurMana >= ProtoData.BalanceProto.WaveTokenRes)
@@ -118,6 +119,7 @@ namespace ZenriMex
 			{
 			case eGameOpenType.BossGame:
 			case eGameOpenType.PVE:
+			case eGameOpenType.PVP:
 				break;
 			default:
 				return false;
@@ -156,7 +158,7 @@ namespace ZenriMex
             return ReturnMana;
         }
 
-        short GetUseTicket(eGameOpenType type, short BossID, eGameDifficultyType diffType)
+        public short GetUseTicket(eGameOpenType type, short BossID = 0, eGameDifficultyType diffType = eGameDifficultyType.None)
         {
             short NeedTicket = 0;
 
@@ -177,6 +179,10 @@ namespace ZenriMex
 						// The PVE ticket cost is read from the m_NeedMana field.
 						NeedTicket = info.m_NeedMana;
 					}
+                    break;
+                case eGameOpenType.PVP:
+					// 전략대전 한 판에 티켓 2장 (InAdventurePvpItem 과 같다)
+					NeedTicket = 2;
                     break;
                 default:
                     NeedTicket = 0;

@@ -62,6 +62,12 @@ namespace ZenriMex
 		{
 			m_DoneCount = m_CompleteDoneCnt;
 		}
+
+		// 진행도 문구 "done/target"
+		public string CompleteDesc()
+		{
+			return string.Format("{0}/{1}", m_DoneCount, m_CompleteDoneCnt);
+		}
     }
    
     #region //Mission Instance Class

@@ -122,7 +122,7 @@ namespace ZenriMex {
                     if( m_MomUser.clearedAct.IsOpenSceanarioAct(
                         m_MomUser.clearedAct.ClearActNo, 
                         m_MomUser.clearedAct.ClearAcDiff, 
-                        m_MomUser.questMgr.CurScenarioQuest)  != CLEAR_STATUS.LOCK ) 
+                        m_MomUser.questMgr.CurScenarioQuest)  != (byte)CLEAR_STATUS.LOCK ) 
                         return true;
                     
                     break;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ProtoData;
-using ProtoPacket;
 
 
 namespace ZenriMex
@@ -31,6 +30,16 @@ namespace ZenriMex
         private bool m_NowRank = true;
 
         private long m_CurrWeekEndTick;
+
+        // 불러온 순위 목록 (페이지 순서대로)
+        private List<PVERankingInfo> m_RankInfos = new List<PVERankingInfo>();
+        private int m_RankPageNo;
+
+        public List<PVERankingInfo> RankInfos { get { return m_RankInfos; } }
+        public int RankPageNo { get { return m_RankPageNo; } set { m_RankPageNo = value; } }
+        public long RankTick { get { return m_RankTick; } set { m_RankTick = value; } }
+        // 지난 주 내 순위
+        public PVERankingInfo MyPrevPVERank { get { return prevInfo; } }
 
         public int MyPageNo
         {

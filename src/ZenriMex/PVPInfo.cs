@@ -57,8 +57,67 @@ namespace ZenriMex
 		Dictionary<int, List<PVPRankingInfo>>	m_RankCurProDics = new Dictionary<int, List<PVPRankingInfo>> ();
 
 		UInt64									m_PvpTargetOID;
+
+		// 리그 구분 없는 내 순위 정보와 불러온 순위 목록 (페이지 순서대로)
+		bool									m_CanRecvReward = false;
+		PVPRankingInfo							m_PVPRankInfo = new PVPRankingInfo();
+		PVPRankingInfo							m_PVPPrevRankInfo = new PVPRankingInfo();
+		List<PVPRankingInfo>					m_RankInfos = new List<PVPRankingInfo>();
+		int										m_RankPageNo;
+
 		public PVPInfo()
 		{
+		}
+
+		public bool CanRecvReward { get { return m_CanRecvReward; } }
+		// 이번 주 리그가 끝나는 시간
+		public long CurrWeekEndTick { get { return m_LeagueTick; } }
+		public PVPRankingInfo PVPRankInfo { get { return m_PVPRankInfo; } }
+		public PVPRankingInfo PVPPrevRankInfo { get { return m_PVPPrevRankInfo; } }
+		public List<PVPRankingInfo> RankInfos { get { return m_RankInfos; } }
+		public int PVPRankCount { get { return m_RankInfos.Count; } }
+		public int RankPageNo { get { return m_RankPageNo; } set { m_RankPageNo = value; } }
+		public long RankTick { get { return m_RankTick; } set { m_RankTick = value; } }
+
+		public void PVPMyRankInfo(int WeekNo, bool CanRecvReward, PVPRankingInfo info, PVPRankingInfo prevInfo, int totalUser)
+		{
+			m_WeekNo = WeekNo;
+			m_CanRecvReward = CanRecvReward;
+			m_PVPRankInfo = info;
+			m_PVPPrevRankInfo = prevInfo;
+			m_LeagueTotalUserCnt = totalUser;
+		}
+
+		// 이름으로 찾은 상대 유저의 캐릭터 (레벨, 이름, 능력치를 채운다)
+		public bool GetCharacterInfo(string name, eCharacterKind kind, out Character character)
+		{
+			character = null;
+			foreach (PVPTargetUserInfo target in m_TargetUserInfoMap.Values)
+			{
+				if (target.GetName() == name)
+				{
+					character = target.GetCharacter(kind);
+					return character != null;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// 서버 없이 (로컬 대전) 상대 유저 정보를 만든다. 레벨은 주어진 값, 종류가 없는 소환수
+		/// 자리는 건너뛴다.
+		/// </summary>
+		public void AddPVPTargetUserInofoInLocal(UInt64 OID, int level, PVPSummonsInfo[] SInfos)
+		{
+			PVPBaseUserInfo baseInfo;
+			PVPTargetUserInfo targetInfo = new PVPTargetUserInfo();
+			targetInfo.InitInfo(0, m_PVPBaseUserInfoMap.TryGetValue(OID, out baseInfo) ? baseInfo.m_Name : string.Empty);
+			targetInfo.SetLevel((Int16)level);
+			targetInfo.AddSummons(Array.FindAll(SInfos, x => x.m_KindID != 0));
+
+			m_TargetUserInfoMap.Remove(OID);
+			m_TargetUserInfoMap.Add(OID, targetInfo);
+			m_PvpTargetOID = OID;
 		}
 		
 		public int BattleWin
@@ -498,6 +557,7 @@ namespace ZenriMex
 			m_PrevTotalUserCnt = prevTotal;
 
 			m_WeekNo = WeekNo;
+			m_CanRecvReward = CanRecvReward;
 
 			switch (LeagueType)
 			{
@@ -579,6 +639,7 @@ namespace ZenriMex
 		/// </summary>
 		public void PVPMyRankRewardComplete()
 		{
+			m_CanRecvReward = false;
 			switch (leagueType)
 			{
 			case ePVPLeagueType.Beginner:
@@ -664,7 +725,7 @@ namespace ZenriMex
 			}
 		}
 
-		public void PVPRankInfo(long rankTick, ePVPLeagueType leagueType, int pageNo,  PVPRankingInfo[] rankingList)
+		public void PVPRankPageInfo(long rankTick, ePVPLeagueType leagueType, int pageNo,  PVPRankingInfo[] rankingList)
 		{
 			List<PVPRankingInfo>list = rankingList.ToList();
 			// A new rank tick means a new ranking snapshot, so every league's cached pages are
@@ -984,6 +1045,24 @@ namespace ZenriMex
 		public string GetName ()
 		{
 			return m_StatInfo.m_NickName;
+		}
+
+		public void SetLevel (Int16 level)
+		{
+			m_UserLv = level;
+		}
+
+		// 그 종류의 캐릭터, 이 유저의 이름과 레벨로 능력치를 계산해 둔다
+		public Character GetCharacter (eCharacterKind kind)
+		{
+			Character character = m_Characters [(int) kind];
+			if (character != null)
+			{
+				character.StatInfo.m_NickName = m_StatInfo.m_NickName;
+				character.StatInfo.m_Level = m_UserLv;
+				character.UpdateStat ();
+			}
+			return character;
 		}
 		
 		public Int16 GetLevel ()

@@ -33,6 +33,10 @@ namespace ZenriMex
 		/// DateTime ticks of the expiry; 0 when the item does not expire.
 		/// </summary>
 		public long m_ExpireTimeTick;
+		/// <summary>
+		/// Reinforce level; S2C_ReinforceItem sends the target item with its new level.
+		/// </summary>
+		public byte m_Reinforce;
 	}
 
 	[StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Unicode)]
@@ -287,5 +291,14 @@ namespace ZenriMex
 		public short m_Reinforce;
 		public int m_BuffID1;
 		public int m_BuffID2;
+	}
+
+	/// <summary>
+	/// One good of a black-market package: its GMS_RWD row.
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Unicode)]
+	public struct BMarketItem
+	{
+		public int no;
 	}
 }

@@ -70,6 +70,15 @@ namespace ZenriMex
 
         public void LinkMission(Mission m) { m_MissionList.Add(m); }
 
+        // 미션마다의 진행도 문구, 미션 순서대로
+        public List<string> CompleteDesc()
+        {
+            List<string> descs = new List<string>();
+            foreach (Mission m in m_MissionList)
+                descs.Add(m.CompleteDesc());
+            return descs;
+        }
+
         /// <summary>
         /// Out values are reset first so callers see None and zeros whenever the quest or reward
         /// row is missing; experience can still be set even when false is returned.

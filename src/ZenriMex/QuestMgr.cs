@@ -52,6 +52,13 @@ namespace ZenriMex
             }
         }
         
+        // 가지고 있는 서브 퀘스트
+        public List<SubQuest> SubQuests { get { return m_SubQuestMap.Values.ToList(); } }
+
+        // 일일 / 주간 퀘스트 ID, 없으면 null (OID 목록과 같다)
+        public int[] DayQuestIDs { get { return (m_DayQusetMap.Count == 0) ? null : m_DayQusetMap.Keys.ToArray(); } }
+        public int[] WeekQuestIDs { get { return (m_WeekQuestMap.Count == 0) ? null : m_WeekQuestMap.Keys.ToArray(); } }
+
         /// <summary>
         /// Returns null when there are no daily quests, the same as the other OID lists.
         /// </summary>

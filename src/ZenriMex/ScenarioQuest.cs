@@ -13,6 +13,9 @@ namespace ZenriMex
 
         public int openActNo { get { return m_OpenAct; } }
 
+        // 메인 퀘스트 테이블 정보
+        public DataMainQuest tableData { get { return TableData<TableMainQuest, DataMainQuest>.Instance.Find(m_QuestID); } }
+
         public ScenarioQuest(ulong OID, int QuestID) : base(OID, QuestID)
         {
             // A missing table row leaves next quest and opened chapter at 0.

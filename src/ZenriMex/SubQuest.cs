@@ -9,6 +9,9 @@ namespace ZenriMex
 
         public int openAct { get { return m_OpenAct; } }
 
+        // 서브 퀘스트 테이블 정보
+        public DataSubQuest tableData { get { return TableData<TableSubQuest, DataSubQuest>.Instance.Find(m_QuestID); } }
+
         public SubQuest(ulong OID, int QuestID) : base(OID, QuestID)
         {
             ProtoData.SubQuestProtoInfo info = ProtoData.SubQuestProto.GetInfo(QuestID);

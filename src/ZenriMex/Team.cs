@@ -30,7 +30,7 @@ namespace ZenriMex {
 		public void JoinTeam(byte SlotNo, string Username, Int16 Lv, eCharacterKind CharKindID, int costumeID) {
 			if (SlotNo >= 4) return;
 
-			TeamUserInfo info = new TeamUserInfo(Username, Lv, CharKindID, costumeID);
+			TeamUserInfo info = new TeamUserInfo(Username, Lv, CharKindID, costumeID, SlotNo);
 			m_UserList[SlotNo] = info;
 		}
 		public void LeaveTeam(string UserName) {
@@ -47,7 +47,7 @@ namespace ZenriMex {
 			if (SlotNo >= 4) return;
 
 			// An invited user is stored with kind None, which isInviteUser relies on.
-			TeamUserInfo info = new TeamUserInfo(Targetname, 0, eCharacterKind.None, 0);
+			TeamUserInfo info = new TeamUserInfo(Targetname, 0, eCharacterKind.None, 0, SlotNo);
 			m_UserList[SlotNo] = info;
 		}
 
@@ -77,18 +77,21 @@ namespace ZenriMex {
 		private readonly eCharacterKind m_CharKind;
 		private readonly Int16 m_Level;
 		private readonly int m_costumeID;
+		private readonly byte m_SlotNum;	// 팀 슬롯 번호
 
-		public TeamUserInfo(string Username, Int16 Lv, eCharacterKind CharKindID, int costumeID) {
+		public TeamUserInfo(string Username, Int16 Lv, eCharacterKind CharKindID, int costumeID, byte SlotNum) {
 			this.m_UserName = Username;
 			this.m_Level = Lv;
 			this.m_CharKind = CharKindID;
 			this.m_costumeID = costumeID;
+			this.m_SlotNum = SlotNum;
 		}
 
 		public string userName { get { return m_UserName; } }
 		public eCharacterKind charKind { get { return m_CharKind; } }
 		public Int16 level { get { return m_Level; } }
 		public int costumeID { get { return m_costumeID; } }
+		public byte slotNum { get { return m_SlotNum; } }
 		/// <summary>
 		/// Joined users always carry a real kind, so None means a pending invite.
 		/// </summary>

@@ -16,6 +16,7 @@ namespace ZenriMex
 		private Int16							m_Level;
 		private Int32							m_Exp;
 		private byte							m_SummonMileage;
+		private int								m_FailSaveRate;
 		
 		private Mana							m_Mana = null;
 		
@@ -42,6 +43,14 @@ namespace ZenriMex
 		private EventList						m_EventList = new EventList();
 		
 		private UserStatInfo					m_StatInfo = new UserStatInfo();
+		private CoopDG							m_CoopDG = new CoopDG();
+		private IntimacyInfo					m_IntimacyInfo = null;
+
+		// 요일 던전 / 보스 던전 입장 횟수
+		private Int16							m_WeekDGCount = 0;
+		private Int16							m_BossDGCount = 0;
+		private DateTime						m_WeekDGCountRefreshTime;
+		private DateTime						m_BossDGCountRefreshTime;
 		
 		private ulong							m_SelectChaOID = 0;
 		private ulong							m_UserOID = 0;
@@ -64,6 +73,7 @@ namespace ZenriMex
 		
 		public ulong 					UserOID { get { return m_UserOID; } }	
 		public byte 					SummonMileage {get{return m_SummonMileage;}}
+		public int 						FailSaveRate { get { return m_FailSaveRate; } }				//아이템 강화 실패 보정
 		
 		public bool 					isAddedItem { get { return m_Inventory.isAddedItem; } }					//아이템 신규 습득 여부
 		public bool 					isAddedSummons { get { return m_SummonInven.isAddedSummons; } }			//소환수 신규 습득 여부
@@ -85,6 +95,12 @@ namespace ZenriMex
 		public PVE 						PVEInfo { get { return m_PVE; } }
 		public PVPInfo 					pvpInfo { get { return m_PVPInfo; } }
 		public EventList				evnetList { get { return m_EventList; } }
+		public CoopDG					CoopDGReservation { get { return m_CoopDG; } }					//협동던전 예약
+		public IntimacyInfo				intimacyInfo { get { return m_IntimacyInfo; } set { m_IntimacyInfo = value; } }
+		public Int16					WeekDGCount { get { return m_WeekDGCount; } }
+		public Int16					BossDGCount { get { return m_BossDGCount; } }
+		public DateTime					WeekDGCountRefreshTime { get { return m_WeekDGCountRefreshTime; } }
+		public DateTime					BossDGCountRefreshTime { get { return m_BossDGCountRefreshTime; } }
 		
 		/// <summary>
 		/// Returns a new list each call, so changes to the list do not affect the map.
@@ -177,6 +193,7 @@ namespace ZenriMex
 			
 			m_Level = ProtoData.UserLevelProto.CaclLevel (Info.m_Exp);
 			m_MainSummonsOID = Info.m_MainSummonsOID;
+			m_FailSaveRate = Info.m_FailSaveRate;
 			
 			m_StatInfo.m_Level = m_Level;
 			m_StatInfo.m_NickName = Info.m_Name;
@@ -232,13 +249,215 @@ namespace ZenriMex
 				{
 					m_SelectChaOID = ChaInfoArray [i].m_OID;
 				}
-				m_CharacterMap.Add (ChaInfoArray [i].m_OID, new Character (ChaInfoArray [i]));
+				AddCharacter (ChaInfoArray [i]);
 			}
 		}
 
 		public void AddCharacter(CharacterInfo Info)
 		{
-			m_CharacterMap.Add (Info.m_OID, new Character (Info));
+			Character character = new Character (Info);
+			character.user = this;
+			m_CharacterMap.Add (Info.m_OID, character);
+		}
+
+		// 요일 던전 입장 횟수를 정하고, 다음 갱신은 다음 날
+		public void SetWeekDGInfo(Int16 count)
+		{
+			m_WeekDGCount = count;
+			m_WeekDGCountRefreshTime = ServerTime.Now.Date.AddDays(1);
+		}
+
+		public void SetBossDGInfo(Int16 count)
+		{
+			m_BossDGCount = count;
+			m_BossDGCountRefreshTime = ServerTime.Now.Date.AddDays(1);
+		}
+
+		// 종류로 캐릭터를 찾는다. 없으면 null
+		public Character FindCharacter(eCharacterKind kind)
+		{
+			foreach (Character character in m_CharacterMap.Values)
+			{
+				if (character.KindID == kind)
+					return character;
+			}
+			return null;
+		}
+
+		// 모든 캐릭터의 능력치를 다시 계산한다
+		public void UpdateAllCharacterStats()
+		{
+			foreach (Character character in m_CharacterMap.Values)
+				character.UpdateStat();
+		}
+
+		/// <summary>
+		/// 소환수 경험치 올리기 (레벨업): 재료 소환수들의 경험치를 대상이 받는다. exp 는 받은 뒤의
+		/// 경험치 (재료가 없으면 지금 경험치). 1 대상 없음, 2 이미 유저 경험치에 이름 (소환수는
+		/// 유저 레벨을 넘지 못한다), 3 재료 없음, 4 재료가 대상, 5 대표 소환수, 6 장착중.
+		/// </summary>
+		public byte IsEnableExpUpSummons(ulong TargetSummonsOID, ulong[] SrcSummonsOIDs, out int exp)
+		{
+			exp = 0;
+			Summons target = m_SummonInven.FindSummons(TargetSummonsOID);
+			if (target == null)
+				return 1;
+
+			exp = target.Exp;
+			if (target.Exp >= m_Exp)
+				return 2;
+
+			if (SrcSummonsOIDs != null)
+			{
+				foreach (ulong oid in SrcSummonsOIDs)
+				{
+					Summons src = m_SummonInven.FindSummons(oid);
+					if (src == null)
+						return 3;
+					if (oid == TargetSummonsOID)
+						return 4;
+					if (oid == m_MainSummonsOID)
+						return 5;
+					if (src.bEquiped)
+						return 6;
+					exp += src.Exp;
+				}
+			}
+			return 0;
+		}
+
+		/// <summary>
+		/// 아이템을 강화 대상으로 쓸 수 있는지: 1 없음, 2 강화 단계가 없는 아이템, 5 최대 강화,
+		/// 골드가 모자라면 NotEnoughBalance. gold 는 다음 단계 (ItemReinforce) 의 가격.
+		/// </summary>
+		public byte IsReinforceItem(ulong TargetItemOID, out int gold)
+		{
+			gold = 0;
+			Item target = m_Inventory.FindItem(TargetItemOID);
+			if (target == null)
+				return 1;
+
+			byte full = target.FullReinforce;
+			if (full == 0)
+				return 2;
+			if (target.Reinforce >= full)
+				return 5;
+
+			gold = TableItemReinforce.Instance.GetCostGold(target.grade, (byte)(target.Reinforce + 1));
+			if (m_Gold < gold)
+				return (byte)eReturnResult.NotEnoughBalance;
+			return 0;
+		}
+
+		/// <summary>
+		/// 재료로 강화할 수 있는지: 대상이 없으면 8, 대상 검사 (IsReinforceItem), 재료가 없으면 1,
+		/// 대상 자신이면 3, 장착중이면 6, 대상보다 등급이 낮으면 7. rate 는 성공 확률
+		/// (ItemReinforceRate, 대상 등급 / 재료 등급). IsUsePotion 은 C2S_ReinforceItem 의 물약 값
+		/// (아이템 강화 물약은 없어 늘 0).
+		/// </summary>
+		public byte IsEnableReinforceItem(ulong IsUsePotion, ulong TargetItemOID, ulong SrcItemOID, out int gold, out int rate)
+		{
+			rate = 0;
+			if (m_Inventory.FindItem(TargetItemOID) == null)
+			{
+				gold = 0;
+				return 8;
+			}
+
+			byte result = IsReinforceItem(TargetItemOID, out gold);
+			if (result > 0 && result != (byte)eReturnResult.NotEnoughBalance)
+				return result;
+
+			Item target = m_Inventory.FindItem(TargetItemOID);
+			Item src = m_Inventory.FindItem(SrcItemOID);
+			if (src == null)
+				return 1;
+			if (src.OID == target.OID)
+				return 3;
+			if (src.isEquiped)
+				return 6;
+			if (src.grade < target.grade)
+				return 7;
+
+			TableItemReinforceRate.Instance.GetRate(target.grade, src.grade, out rate);
+			return result;
+		}
+
+		/// <summary>
+		/// 아이템 진화 (등급 올리기) 대상으로 쓸 수 있는지: 1 없음, 2 아직 최대 강화가 아님 (진화는
+		/// 강화를 다 한 뒤), 3 다음 등급이 없음 (ItemReinforce 에 다음 등급 단계가 없다). 진화 가격
+		/// 표가 없어 gold 는 0 (서버가 남은 골드를 알려준다).
+		/// </summary>
+		public byte IsFusionItem(ulong TargetItemOID, out int gold)
+		{
+			gold = 0;
+			Item target = m_Inventory.FindItem(TargetItemOID);
+			if (target == null)
+				return 1;
+			if (target.Reinforce < target.FullReinforce)
+				return 2;
+
+			for (int r = 0; r <= byte.MaxValue; r++)
+			{
+				if (TableItemReinforce.Instance.GetInfo((byte)(target.grade + 1), (byte)r) != null)
+					return 0;
+			}
+			return 3;
+		}
+
+		// 재료로 진화할 수 있는지: 대상 검사 (IsFusionItem), 4 재료 없음, 5 재료가 대상, 6 재료 장착중
+		public byte IsEnableFusionItem(ulong TargetItemOID, ulong SrcItemOID, out int gold)
+		{
+			byte result = IsFusionItem(TargetItemOID, out gold);
+			if (result > 0)
+				return result;
+
+			Item src = m_Inventory.FindItem(SrcItemOID);
+			if (src == null)
+				return 4;
+			if (SrcItemOID == TargetItemOID)
+				return 5;
+			if (src.isEquiped)
+				return 6;
+			return 0;
+		}
+
+		/// <summary>
+		/// 자동 장착을 할 수 있는지 (kind 가 None 이면 모든 캐릭터): 1 모든 슬롯이 차 있음, 2 빈
+		/// 슬롯에 장착할 수 있는 (그 덱에서 장착 안 된) 아이템이 없음, 0 할 수 있음.
+		/// </summary>
+		public byte isEnableAutoEquip(eCharacterKind kind, eDeckType deckType)
+		{
+			bool hasEmptySlot = false;
+			foreach (Character cha in m_CharacterMap.Values)
+			{
+				if (kind != eCharacterKind.None && cha.KindID != kind)
+					continue;
+
+				Item[] slots = (deckType == eDeckType.PVP) ? cha.ItemEquipSlotsPvp : cha.ItemEquipSlots;
+				for (byte slot = 0; slot < (byte)eCharacterrEquipSlot.End; slot++)
+				{
+					if (slots[slot] != null)
+						continue;
+
+					hasEmptySlot = true;
+					foreach (Item item in m_Inventory.itemList)
+					{
+						ulong owner = (deckType == eDeckType.PVP) ? item.PVPEquipedChaOID : item.EquipedChaOID;
+						if (owner == 0 && cha.IsEnableEquipItem(item, slot, deckType))
+							return 0;
+					}
+				}
+			}
+			return (byte)(hasEmptySlot ? 2 : 1);
+		}
+
+		// 아이템을 장착한 캐릭터 (deckType 의 장비), 없으면 null
+		public Character GetCharacterByEquippedItem(Item item, eDeckType deckType)
+		{
+			if (item == null)
+				return null;
+			return GetCharacter(deckType == eDeckType.PVP ? item.PVPEquipedChaOID : item.EquipedChaOID);
 		}
 		
 		public void DeleteCharater(ulong ChaOID)
@@ -582,15 +801,40 @@ namespace ZenriMex
 			return true;
 		}
 		
-		public bool IsSellSummons(ulong OID)
+		// 0 팔 수 있음, 1 없는 소환수, 2 장착중
+		public byte IsSellSummons(ulong OID)
 		{
 			Summons sellSun = m_SummonInven.FindSummons(OID);
-			if(sellSun != null && !sellSun.bEquiped)
-				return true;
+			if(sellSun == null)
+				return 1;
+			if(sellSun.bEquiped)
+				return 2;
 			
-			return false;
+			return 0;
 		}
 		
+		/// <summary>
+		/// 모두 팔 수 있는지 (IsSellSummons), 판매 금액 합계 (소환수 테이블의 Gold, 판매 팝업이
+		/// 보여주는 값).
+		/// </summary>
+		public bool isEnableSummonSell(ulong[] SummonsOIDs, out int SellGold)
+		{
+			SellGold = 0;
+			bool enable = true;
+			foreach (ulong oid in SummonsOIDs)
+			{
+				if (IsSellSummons(oid) != 0)
+				{
+					enable = false;
+					continue;
+				}
+				DataSummons data = TableData<TableSummons, DataSummons>.Instance.Find(m_SummonInven.FindSummons(oid).KindID);
+				if (data != null)
+					SellGold += data.Gold;
+			}
+			return enable;
+		}
+
 		public void SellSummons(ulong OID, int SellGold)
 		{
 			DelSummons(OID);
@@ -736,7 +980,7 @@ namespace ZenriMex
 			// 30.
 			Int16 totalRP = (Int16)(ReinforcePoint - OriginalRP);
 			
-			bool bEvent = evnetList.GetEventInfo(eEventType.SummonReinforceReward,ref eventInfo);
+			bool bEvent = evnetList.GetEventInfo(eEventType.ReinforcePoint,ref eventInfo);
 			if(bEvent)
 			{
 				// The event bonus is a percentage of the gained points. With RewardValue 50 and
@@ -924,7 +1168,13 @@ namespace ZenriMex
 		//====================================합성====================================
 		public byte IsEnableFusionSummons(ulong TargetSummonsOID, ulong SrcSummonsOID)
 		{
-			int price = 0;
+			int price;
+			return IsEnableFusionSummons(TargetSummonsOID, SrcSummonsOID, out price);
+		}
+
+		// price 는 합성 골드 (IsFusionSummon)
+		public byte IsEnableFusionSummons(ulong TargetSummonsOID, ulong SrcSummonsOID, out int price)
+		{
 			byte result = IsFusionSummon(TargetSummonsOID, out price);
 			// Code 7, not enough gold, is held back so that the material checks below are reported
 			// first. It is returned only if all of them pass.
@@ -977,7 +1227,12 @@ namespace ZenriMex
 		//====================================합성====================================
 		public byte IsEnableRandomFusionSummons(ulong TargetSummonsOID, ulong SrcSummonsOID)
 		{
-			int price = 0;
+			int price;
+			return IsEnableRandomFusionSummons(TargetSummonsOID, SrcSummonsOID, out price);
+		}
+
+		public byte IsEnableRandomFusionSummons(ulong TargetSummonsOID, ulong SrcSummonsOID, out int price)
+		{
 			byte result = IsRandomFusionSummon(TargetSummonsOID, out price);
 			if(result > 0 && result != 7)
 				return result;
@@ -1028,6 +1283,32 @@ namespace ZenriMex
 		/// Checks a max-reinforce that uses one material of the same kind. Reports the new max
 		/// point and its gold cost.
 		/// </summary>
+		// 초월 강화 (IsEnableMaxReinforceSummons)
+		public byte IsEnableOverReinforceSummon(ulong TargetSummonsOID, ulong SrcSummonsOID, out byte MaxReinforcePoint, out Int32 RetUsedGold)
+		{
+			return IsEnableMaxReinforceSummons(TargetSummonsOID, SrcSummonsOID, out MaxReinforcePoint, out RetUsedGold);
+		}
+
+		/// <summary>
+		/// 재료 없이 대상만 초월 강화할 수 있는지: 1 대상 없음, 2 이미 최대, 골드가 모자라면
+		/// NotEnoughBalance. gold 는 다음 한 단계의 가격.
+		/// </summary>
+		public byte isOverReinforceSummon(ulong TargetSummonsOID, out Int32 gold)
+		{
+			gold = 0;
+			Summons TargetSun = m_SummonInven.FindSummons(TargetSummonsOID);
+			if(TargetSun == null)
+				return 1;
+
+			if(System.Convert.ToInt32(TargetSun.fullReinforce) >= TargetSun.Rank + 2 + 10)
+				return 2;
+
+			gold = (int) ProtoData.InGamePriceProto.GetMaxReinforcePrice (TargetSun.Rank, Convert.ToByte (TargetSun.maxReinforce / 2),  eInGamePriceType.MaxReinforce);
+			if(m_Gold < gold)
+				return (byte)eReturnResult.NotEnoughBalance;
+			return 0;
+		}
+
 		public byte IsEnableMaxReinforceSummons(ulong TargetSummonsOID, ulong SrcSummonsOID, out byte MaxReinforcePoint, out Int32 RetUsedGold)
 		{ 
 			MaxReinforcePoint = 0;
@@ -1247,13 +1528,13 @@ namespace ZenriMex
 				Character cha = GetCharacter(item.EquipedChaOID);
 				if(cha != null)
 				{
-					cha.UnEquipItem(ItemOID, (byte)eCharacterrEquipSlot.None, eDeckType.PVE);
+					cha.UnEquipItem(ItemOID, (byte)eCharacterrEquipSlot.End, eDeckType.PVE);
 				}
 				
 				cha = GetCharacter(item.PVPEquipedChaOID);
 				if(cha != null)
 				{
-					cha.UnEquipItem(ItemOID, (byte)eCharacterrEquipSlot.None, eDeckType.PVP);
+					cha.UnEquipItem(ItemOID, (byte)eCharacterrEquipSlot.End, eDeckType.PVP);
 				}
 			}
 			m_Inventory.DelItem(ItemOID);
@@ -1568,6 +1849,35 @@ namespace ZenriMex
 		public bool GetMainSummonChkec(ulong summonOID)
 		{
 			return m_MainSummonsOID.Equals(summonOID);
+		}
+
+		public bool GetMainSummonCheck(ulong summonOID)
+		{
+			return GetMainSummonChkec(summonOID);
+		}
+
+		// 대표 소환수인지
+		public bool IsLeaderMonster(Summons summons)
+		{
+			return summons != null && GetMainSummonChkec(summons.OID);
+		}
+
+		// 팔 수 있는 아이템들인지 (가지고 있고 장착중이 아님), 판매 금액 합계
+		public bool isEnableGatherSell(ulong[] ItemOIDs, out int SellGold)
+		{
+			SellGold = 0;
+			bool enable = true;
+			foreach (ulong oid in ItemOIDs)
+			{
+				Item item = m_Inventory.FindItem(oid);
+				if (item == null || item.isEquiped)
+				{
+					enable = false;
+					continue;
+				}
+				SellGold += item.SellGold;
+			}
+			return enable;
 		}
 
 		/// <summary>

@@ -92,6 +92,21 @@ namespace ZenriMex {
 		public ushort DEF { get { return m_DEF; } }
 		public Int16 LUC { get { return m_LUC; } }
 		public byte Rank { get { return m_Rank; } }
+		/// <summary>
+		/// The Summons.txt row of this kind; null when the table has no such row.
+		/// </summary>
+		public DataSummons tableData { get { return TableSummons.Instance.Find(m_KindID); } }
+		/// <summary>
+		/// The kind's base max level, the cap of Level.
+		/// </summary>
+		public int FullLv { get { return m_BaseMaxLv; } }
+		public Int16 CRI { get { return m_LUC; } } //치명(LUC)
+		public bool isRepresent { get { return ArdorServer.MyUser.GetMainSummonChkec(m_OID); } } //대표 소환수
+		/// <summary>
+		/// Special summons (reinforce, exp, skill-up, fusion material) per the table's SpecialType.
+		/// </summary>
+		public bool IsSpecialType { get { DataSummons data = tableData; return data != null && data.SpecialType != eSpecialType.None; } }
+		public bool isNew { get; set; } //뽑기에서 처음 얻은 종류
 
 		public bool IsEnableFusion { //진화 가능 여부
 			// Fusion needs (Rank + 2) * 15 reinforce points; for example Rank 1 needs 45.
@@ -146,6 +161,21 @@ namespace ZenriMex {
 		/// Packs the slot bits back into one byte so Clone can rebuild the same open slots.
 		/// </summary>
 		private byte curGemOpenSlotBit { get { Byte[] buff = new Byte[1]; m_GemSlotOpen.CopyTo(buff, 0); return buff[0]; } }
+		public string SkillName() { return tableData.GetStrSkillName(); }
+		public string SkillDesc(bool bClassSkill) { return tableData.GetStrSkillDesc(m_SkillLv, bClassSkill); }
+		public string NextSkillDecs(bool bClassSkill) { return tableData.GetStrSkillDesc(nextSkillLv, bClassSkill); }
+
+		/// <summary>
+		/// Whether the character wears this summons in its deck of the given type; other deck types
+		/// give false.
+		/// </summary>
+		public bool isCharacterEquipCheck(eDeckType deckType, Character character) {
+			switch (deckType) {
+			case eDeckType.PVE: return m_EquipedChaSet.Contains(character.OID);
+			case eDeckType.PVP: return m_PVPEquipedChaSet.Contains(character.OID);
+			}
+			return false;
+		}
 		public bool isMaxSkillUp { get { return m_SkillUpPoint < ProtoData.SummonsSkillUpProto.GetMaxSkillPoint(m_Rank, m_MaxReinforce) ? false : true; } }
 
 		/// <summary>
@@ -213,6 +243,13 @@ namespace ZenriMex {
 		/// </summary>
 		public void MaxReinforce(byte ReinforcePoint) {
 			m_MaxReinforce = ReinforcePoint;
+		}
+
+		/// <summary>
+		/// Sets the shown skill level only; the skill points stay as they are.
+		/// </summary>
+		public void SetSkillLevel(byte SkillLv) {
+			m_SkillLv = SkillLv;
 		}
 
 		/// <summary>
@@ -523,6 +560,33 @@ namespace ZenriMex {
 		}
 
 		/// <summary>
+		/// 소환수가 장착된 슬롯 번호, 없으면 255
+		/// </summary>
+		public byte GetSummonSlot(ulong OID) {
+			for(int i=0, iMax=m_SummonSlot.Count; i<iMax; i++) {
+				if (m_SummonSlot[i] != null && m_SummonSlot[i].OID == OID) return (byte)i;
+			}
+			return 255;
+		}
+
+		/// <summary>
+		/// 첫번째 빈 슬롯 번호, 없으면 -1
+		/// </summary>
+		public int GetEmptySlotIndex() {
+			for(int i=0, iMax=m_SummonSlot.Count; i<iMax; i++) {
+				if (m_SummonSlot[i] == null) return i;
+			}
+			return -1;
+		}
+
+		/// <summary>
+		/// 모든 슬롯이 비어있는지
+		/// </summary>
+		public bool IsFullEmptySummonSlot() {
+			return GetSummmonCount() == 0;
+		}
+
+		/// <summary>
 		/// 소환수 장착 개수
 		/// </summary>
 		public byte GetSummmonCount() {
@@ -576,6 +640,15 @@ namespace ZenriMex {
 		public int summonsCount {get {return m_SummonsMap.Count; }}
 		public int emptyCount { get { return m_InvenCnt - m_SummonsMap.Count; } }
 		public bool isAddedSummons { get { return (m_NewSummonUOIDList.Count > 0) ; } }
+		public bool isInventoryMax { get { return IsFull; } }
+
+		/// <summary>
+		/// 도감: 해당 종류의 소환수를 얻은 적이 있는지. KindIDs past the capture bits count as not
+		/// captured.
+		/// </summary>
+		public bool IsCaptureSummon(int SummonsID) {
+			return SummonsID < m_SummonsCaptureBitArray.Length && m_SummonsCaptureBitArray.Get(SummonsID);
+		}
 
 		/// <summary>
 		/// 소환수 리스트 설정

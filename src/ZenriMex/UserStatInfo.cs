@@ -4,8 +4,8 @@ namespace ZenriMex
 {
 	/// <summary>
 	/// A character's stats as the deck, items, skills and gemstones add them up
-	/// (Character.CaclBaseStat). The base stats are Hercules-guarded values (HerculesBase), so that
-	/// memory tools cannot find and change them; the rest are plain.
+	/// (Character.CaclBaseStat). The base stats are Hercules-guarded values, so that memory tools
+	/// cannot find and change them; the rest are plain.
 	/// </summary>
 	public class UserStatInfo
 	{
@@ -13,13 +13,15 @@ namespace ZenriMex
 		public short m_Level;
 		public string m_NickName;
 
-		public HerculesBase m_ATK;
-		public HerculesBase m_DEF;
-		public HerculesBase m_HP;
-		public HerculesBase m_LUC;
-		public HerculesBase m_Cri;
-		public HerculesBase m_AtkSpeed;
-		public HerculesBase m_MoveSpeed;
+		public HerculesInt m_ATK;
+		public HerculesInt m_DEF;
+		public HerculesInt m_HP;
+		public HerculesInt m_LUC;
+		public HerculesShort m_Cri;
+		// 버프 테이블이 더하는 크리티컬
+		public HerculesInt m_CRI;
+		public HerculesShort m_AtkSpeed;
+		public HerculesShort m_MoveSpeed;
 
 		// 버프 퍼센트 (1 = 100%)
 		public float m_ATKPer;
@@ -52,13 +54,14 @@ namespace ZenriMex
 			m_KindID = src.m_KindID;
 			m_Level = src.m_Level;
 			m_NickName = src.m_NickName;
-			m_ATK = (int)src.m_ATK;
-			m_DEF = (int)src.m_DEF;
-			m_HP = (int)src.m_HP;
-			m_LUC = (int)src.m_LUC;
-			m_Cri = (int)src.m_Cri;
-			m_AtkSpeed = (int)src.m_AtkSpeed;
-			m_MoveSpeed = (int)src.m_MoveSpeed;
+			m_ATK = src.m_ATK;
+			m_DEF = src.m_DEF;
+			m_HP = src.m_HP;
+			m_LUC = src.m_LUC;
+			m_Cri = src.m_Cri;
+			m_CRI = src.m_CRI;
+			m_AtkSpeed = src.m_AtkSpeed;
+			m_MoveSpeed = src.m_MoveSpeed;
 			m_ATKPer = src.m_ATKPer;
 			m_DEFPer = src.m_DEFPer;
 			m_HPPer = src.m_HPPer;
@@ -76,19 +79,11 @@ namespace ZenriMex
 			Array.Copy(src.m_SummonsSkillLv, m_SummonsSkillLv, m_SummonsSkillLv.Length);
 		}
 
-		/// <summary>
-		/// The same crit value as m_Cri, by the name the buff tables use.
-		/// </summary>
-		public ref HerculesBase m_CRI
-		{
-			get { return ref m_Cri; }
-		}
-
 		// 퍼센트 버프까지 더한 최종 수치
 		public float ATK { get { return (int)m_ATK * (1f + m_ATKPer); } }
 		public float DEF { get { return (int)m_DEF * (1f + m_DEFPer); } }
 		public float HP { get { return (int)m_HP * (1f + m_HPPer); } }
-		public float CRI { get { return (int)m_Cri * (1f + m_CRIPer); } }
+		public float CRI { get { return ((short)m_Cri + (int)m_CRI) * (1f + m_CRIPer); } }
 
 		/// <summary>
 		/// Everything back to zero; the kind, level and name stay.
@@ -99,9 +94,10 @@ namespace ZenriMex
 			m_DEF = 0;
 			m_HP = 0;
 			m_LUC = 0;
-			m_Cri = 0;
-			m_AtkSpeed = 0;
-			m_MoveSpeed = 0;
+			m_Cri = (short)0;
+			m_CRI = 0;
+			m_AtkSpeed = (short)0;
+			m_MoveSpeed = (short)0;
 			m_ATKPer = 0f;
 			m_DEFPer = 0f;
 			m_HPPer = 0f;

@@ -10,6 +10,9 @@ namespace ZenriMex
         public WeekQuest(ulong OID, int QuestID, bool DBLoaded) : base(OID, QuestID, DBLoaded)
         { }
 
+        // 주간 퀘스트 테이블 정보
+        public DataWeeklyQuest tableData { get { return TableData<TableWeeklyQuest, DataWeeklyQuest>.Instance.Find(m_QuestID); } }
+
         public override bool GetReward(out eRewardType RewardType, out int RewardVlu, out int count, out int Exp)
         {
             RewardType = eRewardType.None;

@@ -67,7 +67,7 @@ namespace ZenriMex
         {
             get
             {
-                return m_Instance == null ? null : (m_Instance.m_AdorServer == null ? null : m_Instance.m_AdorServer.MyUser);
+                return m_Instance == null ? null : (m_Instance.m_AdorServer == null ? null : ArdorServer.MyUser);
             }
         }
 
@@ -792,7 +792,7 @@ namespace ZenriMex
                             }
                         }
 
-                        actor.InitActor(aStat, 0, DungeonMgr.GenMonsterFloor, PrefabID, isBoss == false ? ZenriMexObjectType.Monster_Normal1 : ZenriMexObjectType.Monster_Boss, eTeamID.Monster, 0);
+                        actor.InitActor(aStat, 0, DungeonMgr.GenMonsterFloor, PrefabID, isBoss == false ? ZenriMexObjectType.Monster_Normal1 : ZenriMexObjectType.Monster_Boss, eTeamID.White, 0);
                         NpcGroup.AddActor(0, actor);
 
                         // The wave monster is created blind, unregistered and inactive, so it does
@@ -1259,7 +1259,7 @@ namespace ZenriMex
                         Turret actor = servGo.GetComponent<Turret>();
                         if (actor != null)
                         {
-                            actor.InitActor(aStat, 0, DungeonMgr.GenMonsterFloor, 0, ZenriMexObjectType.SkillTurret, eTeamID.Blue, CreatorUID, skillID, SlotNo);
+                            actor.InitActor(aStat, 0, DungeonMgr.GenMonsterFloor, 0, ZenriMexObjectType.Turret, eTeamID.Blue, CreatorUID, skillID, SlotNo);
                             actor.SetCri(bCri);
                         }
 
@@ -1463,7 +1463,7 @@ namespace ZenriMex
                         {
                             CalcMobStrongStat(ref aStat, mInfo);
 
-                            mobActor.InitActor(aStat, GroupID, DungeonMgr.GenMonsterFloor, monsterID, Type, TeamID);
+                            mobActor.InitActor(aStat, GroupID, DungeonMgr.GenMonsterFloor, monsterID, Type, TeamID, 0);
                             NpcGroup.AddActor(GroupID, mobActor);
 
                             Npc mob = mobActor as Npc;

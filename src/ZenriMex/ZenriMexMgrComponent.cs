@@ -412,9 +412,9 @@ namespace ZenriMex
         IEnumerator DelayDoExecer(BinaryReader br)
         {
             Buffer buf = Buffer.Create();
-            // The copy drops the last 4 bytes of the stream, so a 10-byte packet becomes 6 bytes.
-            // The bytes are copied before the wait so that the replay does not depend on br after
-            // the 0.1 second delay.
+            // A received packet's stream begins with the 4-byte frame length and br stands after it,
+            // at the method ID, so Length - 4 bytes are the whole packet. The bytes are copied
+            // before the wait so that the replay does not depend on br after the 0.1 second delay.
             buf.BeginWriting(true).Write(br.ReadBytes((int)br.BaseStream.Length - 4), 0, (int)br.BaseStream.Length - 4);
             BinaryReader newBr = buf.BeginReading();
 

@@ -268,6 +268,11 @@ public class UIToggle : MonoBehaviour
 
 	public void Set(bool state)
 	{
+		Set(state, true);
+	}
+
+	public void Set(bool state, bool notify)
+	{
 		if (!mStarted)
 		{
 			mIsActive = state;
@@ -276,6 +281,7 @@ public class UIToggle : MonoBehaviour
 		}
 		if (mIsActive == state) return;
 		mIsActive = state;
+		if (!notify) return;
 
 		UIToggle previous = current;
 		current = this;

@@ -55,6 +55,8 @@ namespace UnityEngine
 		public Color GetColor(string propertyName) { Color c; return m_Colors.TryGetValue(propertyName, out c) ? c : Color.white; }
 		public void SetColor(string propertyName, Color color) { m_Colors[propertyName] = color; }
 		public void SetFloat(string propertyName, float value) { m_Floats[propertyName] = value; }
+		public void SetColor(int nameID, Color color) { m_Colors["#" + nameID] = color; }
+		public void SetFloat(int nameID, float value) { m_Floats["#" + nameID] = value; }
 		public void SetTexture(string propertyName, Texture texture) { m_Textures[propertyName] = texture; }
 		public bool HasProperty(string propertyName) { return m_Colors.ContainsKey(propertyName) || m_Floats.ContainsKey(propertyName) || m_Textures.ContainsKey(propertyName); }
 	}

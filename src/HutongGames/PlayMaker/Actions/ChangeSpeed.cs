@@ -31,7 +31,7 @@ namespace HutongGames.PlayMaker.Actions
 				}
 				
 				// The packet goes to all clients. A keep time of 0 leaves the new speed in place.
-				m_Me.Send((ushort)ePacketCSInGame.Speed_DecreaseRate, Target.All, m_Speed, m_KeepTime);		//패킷보냄 
+				m_Me.Send((ushort)eActorSRFC.ChangeSpeed, Target.All, m_Speed, m_KeepTime);		//패킷보냄 
 			}
 			
 			Finish(); 

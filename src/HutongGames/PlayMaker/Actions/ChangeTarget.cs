@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using ZenriMex;
 
 namespace HutongGames.PlayMaker.Actions
 {
@@ -44,10 +45,10 @@ namespace HutongGames.PlayMaker.Actions
             // actor type's bits out of the mask.
             m_ActorTypeBit = -1;
             m_ActorTypeBit = m_ActorTypeBit ^ (int)eActorType.PC;
-            m_ActorTypeBit = m_ActorTypeBit ^ (int)eActorType.NPC;
+            m_ActorTypeBit = m_ActorTypeBit ^ (int)eActorType.Boss;
             m_ActorTypeBit = m_ActorTypeBit ^ (int)eActorType.Monster;
-            m_ActorTypeBit = m_ActorTypeBit ^ (int)eActorType.SUMMONS;
-            m_ActorTypeBit = m_ActorTypeBit ^ (int)eActorType.TOTEM;
+            m_ActorTypeBit = m_ActorTypeBit ^ (int)eActorType.LiveSummons;
+            m_ActorTypeBit = m_ActorTypeBit ^ (int)eActorType.Turret;
 
 			if(m_Me == null )
 			{
@@ -154,7 +155,7 @@ namespace HutongGames.PlayMaker.Actions
 			}
 			
 
-			if(TargetType == eTargetType.FRIENDLY )
+			if(TargetType == eTargetType.Friend )
 			{
 				m_bEnemy = false; 
 			}
@@ -226,7 +227,7 @@ namespace HutongGames.PlayMaker.Actions
 			fDistance = float.MaxValue;  
 			
 			
-			if(TargetType == eTargetType.FRIENDLY )
+			if(TargetType == eTargetType.Friend )
 			{
 				m_bEnemy = false; 
 			}
@@ -293,7 +294,7 @@ namespace HutongGames.PlayMaker.Actions
 				iLevel = int.MaxValue; 
 			}
 
-			if(TargetType == eTargetType.FRIENDLY )
+			if(TargetType == eTargetType.Friend )
 			{
 				m_bEnemy = false; 
 			}

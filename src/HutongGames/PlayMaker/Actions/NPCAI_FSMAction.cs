@@ -293,11 +293,11 @@ namespace HutongGames.PlayMaker.Actions
 					bool bNumber = int.TryParse(m_SayHuhuStr, out nTableID);
 					if (bNumber)
 					{
-						m_Me.Send(PktID.Play_HudText, ZenriMex.Target.All, nTableID);
+						m_Me.Send((ushort)eActorSRFC.SayHuHu, ZenriMex.Target.All, nTableID);
 					}
 					else
 					{
-						m_Me.Send(PktID.Play_CommonText, ZenriMex.Target.All, m_SayHuhuStr);
+						m_Me.Send((ushort)eActorSRFC.SayHuHuStr, ZenriMex.Target.All, m_SayHuhuStr);
 					}
 				}
 			}

@@ -1,5 +1,0 @@
-public enum eSummons_SpecialType
-{
-	None = 0,
-	Special,
-}
