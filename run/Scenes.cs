@@ -1,0 +1,228 @@
+// The scenes of the game as the host builds them (the scene files are not in the tree): each registered by the
+// name the scripts load it by, each making the GameObjects the scripts find by name, with the components that
+// the scene's own classes are. The settings (content and data folders, server address) go to the code through
+// the settings it has: Engine.ContentPath / Engine.PersistentDataPath, ZenriMexMgrComponent's server fields and
+// CDS's address.
+using System;
+using System.Collections.Generic;
+using Pathfinding;
+using PathologicalGames;
+using UnityEngine;
+using ZenriMex;
+
+public class StartSettings
+{
+	public string ContentPath;				// Assets/ 대신 (null 이면 엔진 기본값)
+	public string DataPath;					// Application.persistentDataPath (null 이면 엔진 기본값)
+	public string ServerIP = "127.0.0.1";
+	public int ServerPort = 8000;
+	public string CDSUrl = "http://127.0.0.1:8080/mcc/mcc_check_v2.php";
+}
+
+public static class Scenes
+{
+	/// <summary>The boot scene (build index 0), holding NHLauncher.</summary>
+	public const string Boot = "Launcher";
+
+	/// <summary>The scenes in the order they were loaded.</summary>
+	public static readonly List<string> Loaded = new List<string>();
+
+	/// <summary>Called as each scene loads (before its objects awake).</summary>
+	public static Action<string> OnLoad;
+
+	static StartSettings s_Settings;
+
+	public static void Register(StartSettings settings)
+	{
+		s_Settings = settings;
+		if (settings.ContentPath != null)
+			Engine.ContentPath = settings.ContentPath;
+		if (settings.DataPath != null)
+			Engine.PersistentDataPath = settings.DataPath;
+		Loaded.Clear();
+
+		Register(Boot, BuildBoot);
+		Register("Connect", BuildConnect);
+		Register("Cleanup", BuildCleanup);
+		Register("Loading", BuildLoading);
+		Register("Town_SW1", BuildTown);
+		Register("_TownUI", BuildNHTownUI);
+		Register("TownUI", BuildTownUI);
+		Register("IngameUI", () => BuildGameUI<GameUI>());
+		Register("IngameUIPve", () => BuildGameUI<GameUI>());
+		Register("IngameUIPvp", () => BuildGameUI<GameUI_Pvp>());
+		Register("PVP_Arena", BuildPVPArena);
+		Register("Scenario_IntroBase", () => Make<ScenarioSceneMgr>("Scenario"));
+		Register("Scenario_SkillPreview", () => Make<SkillPreviewMgr>("Sc_SkillPreview"));
+	}
+
+	static void Register(string name, Action build)
+	{
+		Engine.RegisterScene(name, () =>
+		{
+			Loaded.Add(name);
+			if (OnLoad != null)
+				OnLoad(name);
+			build();
+		});
+	}
+
+	static GameObject Make(string name, Transform parent = null, bool active = true) { return SceneObjects.Make(name, parent, active); }
+	static T Make<T>(string name, Transform parent = null, bool active = true) where T : Component { return SceneObjects.Make<T>(name, parent, active); }
+	static T Add<T>(GameObject go) where T : Component { return SceneObjects.Add<T>(go); }
+
+	// ---------------------------------------------------------------- boot
+	// _LevelTransaction (DontDestroyOnLoad: fades and the loading screen) comes first, so that it is awake when
+	// NHLauncher.Awake starts the splash.
+	static void BuildBoot()
+	{
+		GameObject goTrans = Make("_LevelTransaction");
+		NHLevelTransaction trans = Add<NHLevelTransaction>(goTrans);
+
+		NHFading fading = Make<NHFading>("Fading", goTrans.transform);
+		fading.actionObj = new NHFadingAction[] { Make<NHFadingActionSprite>("FadeBlackWithCharacter", fading.transform) };
+		trans.m_Fading = fading;
+
+		NHLoading loading = Make<NHLoading>("Loading", goTrans.transform);
+		loading.m_LoadingActionObject = new NHLoadingAction[] { Make<NHLoadingActionScene>("LoadingScene", loading.transform) };
+		trans.m_Loading = loading;
+
+		trans.m_Notice = Make<NHNotice>("Notice", goTrans.transform);
+		trans.m_PopupExitGame = Make<NHPopup_ExitGame>("PopupExitGame", goTrans.transform);
+
+		Make<NHLauncher>("NHLauncher");
+	}
+
+	// ---------------------------------------------------------------- Connect (title and login)
+	// The CI panel (RalratiaCIMgr) shows first; its end turns on the login panel, where LgoinInput starts.
+	// ZenriMexMgr (network, DontDestroyOnLoad) also carries NHNet and NHHiveModule, which live as long as it.
+	static void BuildConnect()
+	{
+		GameObject goCI = Make("UI Root (CI)");
+		UIRoot uiCI = Add<UIRoot>(goCI);
+		Add<UIPanel>(goCI);
+		GameObject stateCI = Make("CI", goCI.transform, false);
+		Make<RalratiaCIMgr>("RalratiaCI", stateCI.transform);
+
+		GameObject goLogin = Make("UI Root (Login)");
+		UIRoot uiLogin = Add<UIRoot>(goLogin);
+		Add<UIPanel>(goLogin);
+		// 로그인 화면의 팝업 (LgoinInput, CDS, BundleDownLoader 가 UIStateMachine.StaticUIMachine.Popup 으로 띄운다)
+		MakeUIStateMachine<UIStateMachine>(goLogin);
+
+		GameObject stateLogin = Make("Login", goLogin.transform, false);
+		GameObject goInput = Make("LoginInput", stateLogin.transform);
+		LgoinInput input = goInput.AddComponent<LgoinInput>();
+		input.m_IDInputObj = Make("IDInput", goInput.transform);
+		UIInput idInput = Add<UIInput>(input.m_IDInputObj);
+		input.m_PassInputObj = Make("PassInput", goInput.transform);
+		UIInput passInput = Add<UIInput>(input.m_PassInputObj);
+		input.m_ErrorTextLable = Make<UILabel>("ErrorText", goInput.transform).gameObject;
+		SceneObjects.Add<LgoinInput>(goInput);
+		EventDelegate.Set(idInput.onSubmit, input.OnIDSubmit);
+		EventDelegate.Set(passInput.onSubmit, input.OnPassSumit);
+		EventDelegate.Set(input.m_GuestBtn.onClick, input.OnGuestLogin);
+		EventDelegate.Set(input.m_HiveBtn.onClick, input.OnHiveLogin);
+		EventDelegate.Set(input.m_CpiBtn.onClick, input.OnCPIBtnClick);
+		EventDelegate.Set(Add<UIButton>(input.m_TouchBoxCollider.gameObject).onClick, input.OnTouchScreen);	// 화면 터치: 접속
+
+		LoginSceneMgr mgr = Make<LoginSceneMgr>("LoginSceneMgr");
+		mgr.uiCI = uiCI;
+		mgr.uiLogin = uiLogin;
+		mgr.stateCI = stateCI;
+		mgr.stateLogin = stateLogin;
+		mgr.m_bgmMgr = Make("BGM", null, false);
+
+		GameObject goNet = Make("ZenriMexMgr");
+		ZenriMexMgrComponent net = Add<ZenriMexMgrComponent>(goNet);
+		net.m_ServerIP = s_Settings.ServerIP;
+		net.m_OuterServerIP = s_Settings.ServerIP;
+		net.m_ServerPort = s_Settings.ServerPort;
+		Add<NHNet>(goNet);
+		Add<NHHiveModule>(goNet);
+
+		Make<BundleDownLoader>("DownLoad");
+		Make<CDS>("CDS").m_CDSUrl = s_Settings.CDSUrl;
+	}
+
+	// ---------------------------------------------------------------- Cleanup
+	static void BuildCleanup()
+	{
+		Make<NHCleanup>("Cleanup");
+	}
+
+	// ---------------------------------------------------------------- Loading (LoadLevel: loads LoadLevel.loadingLveelNmae, then the UI scene)
+	static void BuildLoading()
+	{
+		GameObject go = Make("Loading");
+		LoadLevel load = Add<LoadLevel>(go);
+		load.CommonLoadEvent = Make<CommonLoadScene>("CommonLoadScene", go.transform);
+		load.CommonLoadEventPvp = Make<CommonLoadScenePvp>("CommonLoadScenePvp", go.transform);
+		load.CommonLoadEventPve = Make<CommonLoadScenePve>("CommonLoadScenePve", go.transform);
+	}
+
+	// ---------------------------------------------------------------- town (3D) and its UI scenes
+	static void BuildTown()
+	{
+		GameObject go = Make("Town");
+		NHScene_TownNormal town = go.AddComponent<NHScene_TownNormal>();
+		town.npcRoot = Make("NPC", go.transform);				// NHPopup_GotoNpc, NHWindow_Quest_Going 이 찾는다
+		CarrotPicker carrot = Make("CarrotPick").AddComponent<CarrotPicker>();	// CharacterControl 이 찾는다
+		carrot.m_CarrotObj = Make("Carrot", carrot.transform);
+		carrot.m_CarrotObj.AddComponent<Renderer>();
+		SceneObjects.Add<CarrotPicker>(carrot.gameObject);
+		town.carrotPicker = carrot;
+		SceneObjects.Add<NHScene_TownNormal>(go);
+		MakePathfinding();
+	}
+
+	// 새 세대 마을 UI: "TownUI" 오브젝트의 NHScene_TownUI (NHScene_Town3D.AttachTownUI 가 찾는다), NHGUIManager, GUI 풀.
+	static void BuildNHTownUI()
+	{
+		GameObject go = Make("TownUI");
+		Add<NHGUIManager>(go);
+		Add<NHScene_TownUI>(go);
+		Make<SpawnPool>("GUI");
+	}
+
+	// 옛 세대 마을 UI: TownUI (UIStateMachine) 와 그 팝업.
+	static void BuildTownUI()
+	{
+		MakeUIStateMachine<TownUI>(Make("TownUI"));
+	}
+
+	// 옛 세대 UI (UIStateMachine) 의 공통: UIRoot, 팝업, 팝업/이벤트 패널의 첫 자식 패널 (UIStateMachine.Start 이 쓴다).
+	static T MakeUIStateMachine<T>(GameObject go) where T : UIStateMachine
+	{
+		UIRoot root = Add<UIRoot>(go);
+		T ui = go.AddComponent<T>();
+		ui.root = root;
+		ui.Popup = Make<CommonPopUp>("Popup", go.transform, false);
+		SceneObjects.Add<T>(go);
+		Make<UIPanel>("Panel", ui.rootPopup.transform);
+		Make<UIPanel>("Panel", ui.rootEvent.transform);
+		return ui;
+	}
+
+	// 옛 세대 전투 UI.
+	static void BuildGameUI<T>() where T : UIStateMachine
+	{
+		MakeUIStateMachine<T>(Make("GameUI"));
+	}
+
+	// PVP 아레나: NHPVPGame 과 그 HUD, A*.
+	static void BuildPVPArena()
+	{
+		GameObject go = Make("PVPGame");
+		Add<NHPVPGame>(go);
+		Add<NHPVPHud>(go);
+		MakePathfinding();
+	}
+
+	// 액터가 움직이는 씬의 A* (GridGraph 둘).
+	static void MakePathfinding()
+	{
+		AstarPath astar = Make<AstarPath>("A*");
+		astar.graphs = new NavGraph[] { new GridGraph(), new GridGraph() };
+	}
+}
