@@ -89,6 +89,8 @@ public static class Scenes
 
 		trans.m_Notice = Make<NHNotice>("Notice", goTrans.transform);
 		trans.m_PopupExitGame = Make<NHPopup_ExitGame>("PopupExitGame", goTrans.transform);
+		// The waiting indicator every server request starts and stops; it keeps itself across scenes.
+		Make<NHActivityIndicator>("_ActivityIndicator");
 
 		Make<NHLauncher>("NHLauncher");
 	}

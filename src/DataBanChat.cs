@@ -8,8 +8,7 @@ public class DataBanChat
     public const string DATA_PATH = "BanChat";
 	
     /// <summary>
-    /// A banned word. It is compared after upper-casing and is also used as a regular expression
-    /// pattern.
+    /// A banned word. It is compared after upper-casing, as plain text.
     /// </summary>
     public readonly string Word;
 }

@@ -9,8 +9,7 @@ public class DataBanNickName
 	
     public readonly int ID;
     /// <summary>
-    /// A banned word. It is used as written, with no upper-casing, both for Contains and as a
-    /// regular expression pattern.
+    /// A banned word. It is upper-cased for Contains and used as a regular expression pattern.
     /// </summary>
     public readonly string Word;
 }

@@ -233,6 +233,7 @@ public class NHGUIItem_StoreCreditList : MonoBehaviour
 			if (m_uiInAppData.CD_Pay > user.Cash)
 			{
 				yield return NHGUIPopup<NHPopup_SimpleMessage>.ShowModal(TextLoader.Get(eCommon.GLOBAL_CASHSHORTAGE));
+				cr.Stop();
 				yield break;
 			}
 			bool continuePurchase = false;

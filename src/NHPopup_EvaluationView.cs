@@ -96,7 +96,8 @@ public class NHPopup_EvaluationView :NHGUIPopup<NHPopup_EvaluationView>
 		loadedEvaluateList.Clear();
 		// The list is rebuilt from page 1 only; later pages are appended as OnEvaluationItem
 		// scrolls them into view.
-		loadedEvaluateList.InsertRange(0, evals.ToList());
+		if (evals != null)
+			loadedEvaluateList.InsertRange(0, evals.ToList());
 		uiWrapContent.SetNHWrapContent(uiGoPrefab, loadedEvaluateList.Count, OnEvaluationItem);
 		
 		if(!_onlyBody)

@@ -50,7 +50,7 @@ public class TableBanChat : TableData<TableBanChat, DataBanChat>
                 // masks to "**", and the space is reinserted to give "* *".
                 byte[] byteStr = new byte[strBanChat.Length];
                 for(int convertidx=0; convertidx < strBanChat.Length; ++convertidx) byteStr[convertidx] = 42; //ASCII '*'
-                string convertVal = Regex.Replace(word, strBanChat, Encoding.Default.GetString(byteStr));
+                string convertVal = Regex.Replace(word, Regex.Escape(strBanChat), Encoding.Default.GetString(byteStr));
                 StringBuilder sb = new StringBuilder(convertVal);
                 // Spaces are inserted in ascending order. Each insert shifts later characters,
                 // which restores the original layout.

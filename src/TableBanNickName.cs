@@ -38,14 +38,15 @@ public class TableBanNickName : TableData<TableBanNickName, DataBanNickName>
 
         for (int i = 0, j = Data.Length; i < j; i++)
         {
-            if (word.Contains(Data[i].Word))
+            string strBanWord = Data[i].Word.ToUpper();
+            if (word.Contains(strBanWord))
             {
                 bIsBanChat = true;
 				// The mask is as long as the word, so the recorded space positions stay valid
 				// after replacement.
-				byte[] byteStr = new byte[Data[i].Word.Length];
-                for (int convertidx = 0; convertidx < Data[i].Word.Length; ++convertidx) byteStr[convertidx] = 42; //ASCII '*'
-				string convertVal = Regex.Replace(word, Data[i].Word, Encoding.Default.GetString(byteStr));
+				byte[] byteStr = new byte[strBanWord.Length];
+                for (int convertidx = 0; convertidx < strBanWord.Length; ++convertidx) byteStr[convertidx] = 42; //ASCII '*'
+				string convertVal = Regex.Replace(word, Regex.Escape(strBanWord), Encoding.Default.GetString(byteStr));
                 StringBuilder sb = new StringBuilder(convertVal);
                 foreach (int idx in idxList)
                     sb.Insert(idx, ' ');

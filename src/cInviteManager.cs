@@ -97,11 +97,9 @@ public class cInviteManager
 	{
 		if( m_cInvite.Count == 0 ) return;
 
-		// Matches by substring, not equality, so an invite whose inviter name merely contains the
-		// given name is removed as well.
 		m_cInvite.RemoveAll( x =>
 		                    {
-			return x.InvitorName.Contains(InvitorName);
+			return x.InvitorName == InvitorName;
 		});
 	}
 

@@ -1,9 +1,9 @@
 /// <summary>
-/// Gemstone grade, from Onyx up to Diamond.
+/// Gemstone grade, from Onyx (1) up to Diamond, the top grade (CSDefine.MAX_GEMSTONE_GRADE, 6).
 /// </summary>
 public enum eGemGrade : byte
 {
 	None = 0,
 	Onyx,
-	Diamond,
+	Diamond = 6,
 }

@@ -192,7 +192,16 @@ namespace ZenriMex
 				return;
 
 			MyUser.ItemInven.DelItem(OID);
-			MyUser.ItemInven.AddItem(new Item(Info));
+			Item item = new Item(Info);
+			MyUser.ItemInven.AddItem(item);
+
+			// 장착중이던 아이템이면 같은 슬롯에 새 아이템을 장착한다
+			Character cha = MyUser.GetCharacter(old.EquipedChaOID);
+			if (cha != null)
+				cha.EquipItem(item, (byte)Array.IndexOf(cha.ItemEquipSlots, old), eDeckType.PVE);
+			cha = MyUser.GetCharacter(old.PVPEquipedChaOID);
+			if (cha != null)
+				cha.EquipItem(item, (byte)Array.IndexOf(cha.ItemEquipSlotsPvp, old), eDeckType.PVP);
 		}
 
 		/// <summary>
@@ -709,29 +718,40 @@ namespace ZenriMex
 		}
 
 		#region CHAT
+		// The NH chat windows read ChattingMgr; ChatMgr feeds the old UIStateMachine screens, only
+		// while one is up.
 		public override void S2C_JoinedChatChannel(UInt16 ChannelID)
 		{
 			SingletonUtil<ChatMgr>.Instance.m_ChatChannel = ChannelID;
+			ChattingMgr.Instance.m_usChannel = ChannelID;
 		}
 
 		public override void S2C_ChannelChat(string ID, string Msg)
 		{
-			SingletonUtil<ChatMgr>.Instance.SetChatInChannel(ID, Msg);
+			if (UIStateMachine.StaticUIMachine != null)
+				SingletonUtil<ChatMgr>.Instance.SetChatInChannel(ID, Msg);
+			ChattingMgr.Instance.SetChatInChannel(ID, Msg);
 		}
 
 		public override void S2C_Whisper(string ID, string Msg)
 		{
-			SingletonUtil<ChatMgr>.Instance.SetChatInWhisper(ID, Msg);
+			if (UIStateMachine.StaticUIMachine != null)
+				SingletonUtil<ChatMgr>.Instance.SetChatInWhisper(ID, Msg);
+			ChattingMgr.Instance.SetChatInWhisper(ID, Msg);
 		}
 
 		public override void S2C_TakeMsg(string nickName, byte TakeType, eRewardType rType, Int32 ID)
 		{
-			SingletonUtil<ChatMgr>.Instance.SetChatInTakeMsg(nickName, TakeType, rType, ID);
+			if (UIStateMachine.StaticUIMachine != null)
+				SingletonUtil<ChatMgr>.Instance.SetChatInTakeMsg(nickName, TakeType, rType, ID);
+			ChattingMgr.Instance.SetChatInTakeMsg(nickName, TakeType, rType, ID);
 		}
 
 		public override void S2C_Chat(Byte PlayerID, String Name, String Chat)
 		{
-			SingletonUtil<ChatMgr>.Instance.SetChatInTown(Name, Chat);
+			if (UIStateMachine.StaticUIMachine != null)
+				SingletonUtil<ChatMgr>.Instance.SetChatInTown(Name, Chat);
+			ChattingMgr.Instance.SetChatInTown(Name, Chat);
 		}
 		#endregion
 
@@ -965,6 +985,19 @@ namespace ZenriMex
 			for (int i = 0; i < UsedItemOID.Length; i++)
 				MyUser.DelItem(UsedItemOID[i]);
 			MyUser.gemstoneInven.AddGemstones(Infos);
+			MyUser.Gold = UpdatedGold;
+		}
+
+		/// <summary>
+		/// ReinforcePoint is the target's new point total; the material gems are used up.
+		/// </summary>
+		public override void S2C_GemstoneReinforceResult(UInt64 TargetOID, UInt64[] SrcGemstoneOIDs, Int16 ReinforcePoint, Int32 UpdatedGold)
+		{
+			for (int i = 0; i < SrcGemstoneOIDs.Length; i++)
+				MyUser.DelGemstone(SrcGemstoneOIDs[i]);
+			Gemstone target = MyUser.gemstoneInven.FindGemstone(TargetOID);
+			if (target != null)
+				target.SetReinforce(ReinforcePoint);
 			MyUser.Gold = UpdatedGold;
 		}
 

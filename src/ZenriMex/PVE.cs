@@ -103,8 +103,8 @@ namespace ZenriMex
         }
 
         /// <summary>
-        /// Adds entries to a page of m_CurRankingDics, skipping any whose name is contained in a
-        /// name already on that page; rankTick is not used, so nothing here ever clears this cache.
+        /// Adds entries to a page of m_CurRankingDics, skipping any whose name is already on that
+        /// page; rankTick is not used, so nothing here ever clears this cache.
         /// </summary>
         public void SetCurRanking(long rankTick, int page, PVERankingInfo[] arr)
         {
@@ -125,9 +125,7 @@ namespace ZenriMex
 
                 if (m_CurRankingDics.TryGetValue(page, out list))
                 {
-                    // Contains is a substring test, so a name like "Bo" is skipped once "Bob" is
-                    // on the page, and a null Name throws.
-                    i = list.FindIndex(x => x.Name.Contains(info.Name));
+                    i = list.FindIndex(x => x.Name == info.Name);
 
                     if (i == -1)
                     {
@@ -174,7 +172,7 @@ namespace ZenriMex
 
                 if (m_RankingRankDics.TryGetValue(page, out list))
                 {
-                    i = list.FindIndex(x => x.Name.Contains(info.Name));
+                    i = list.FindIndex(x => x.Name == info.Name);
 
                     if (i == -1)
                     {

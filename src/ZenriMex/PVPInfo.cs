@@ -673,10 +673,7 @@ namespace ZenriMex
 				case ePVPLeagueType.Beginner:
 					if (m_RankCurBeginnerDics.TryGetValue(pageNo, out infoList))
 					{
-						// An entry is skipped when a stored name contains its name as a substring.
-						// Because of this, a player whose name is part of another stored name on
-						// the same page is dropped.
-						int idx = infoList.FindIndex(x => x.Name.Contains(info.Name));
+						int idx = infoList.FindIndex(x => x.Name == info.Name);
 						if(idx == -1)
 						{
 							infoList.Add (info);
@@ -692,7 +689,7 @@ namespace ZenriMex
 				case ePVPLeagueType.Ama:
 					if (m_RankCurAmaDics.TryGetValue(pageNo, out infoList))
 					{
-						int idx = infoList.FindIndex(x => x.Name.Contains(info.Name));
+						int idx = infoList.FindIndex(x => x.Name == info.Name);
 						if(idx == -1)
 						{
 							infoList.Add (info);
@@ -708,7 +705,7 @@ namespace ZenriMex
 				case ePVPLeagueType.Pro:
 					if (m_RankCurProDics.TryGetValue(pageNo, out infoList))
 					{
-						int idx = infoList.FindIndex(x => x.Name.Contains(info.Name));
+						int idx = infoList.FindIndex(x => x.Name == info.Name);
 						if(idx == -1)
 						{
 							infoList.Add (info);
@@ -750,7 +747,7 @@ namespace ZenriMex
 				case ePVPLeagueType.Beginner:
 					if (m_RankBeginnerDics.TryGetValue(pageNo, out infoList))
 					{
-						int idx = infoList.FindIndex(x => x.Name.Contains(info.Name));
+						int idx = infoList.FindIndex(x => x.Name == info.Name);
 						if(idx == -1)
 						{
 							infoList.Add (info);
@@ -766,7 +763,7 @@ namespace ZenriMex
 				case ePVPLeagueType.Ama:
 					if (m_RankAmaDics.TryGetValue(pageNo, out infoList))
 					{
-						int idx = infoList.FindIndex(x => x.Name.Contains(info.Name));
+						int idx = infoList.FindIndex(x => x.Name == info.Name);
 						if(idx == -1)
 						{
 							infoList.Add (info);
@@ -782,7 +779,7 @@ namespace ZenriMex
 				case ePVPLeagueType.Pro:
 					if (m_RankProDics.TryGetValue(pageNo, out infoList))
 					{
-						int idx = infoList.FindIndex(x => x.Name.Contains(info.Name));
+						int idx = infoList.FindIndex(x => x.Name == info.Name);
 						if(idx == -1)
 						{
 							infoList.Add (info);

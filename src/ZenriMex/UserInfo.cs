@@ -122,11 +122,7 @@ namespace ZenriMex {
 		public bool bEquiped { get { return (m_EquipedChaSet.Count > 0 || m_PVPEquipedChaSet.Count > 0) ; } }
 
 		public int leaderSkill { get { return m_LeaderSkill; } }
-		/// <summary>
-		/// The result is cast to byte before widening, so a total above 255 wraps; for example
-		/// (maxReinforce 10 + Rank 3 + 2) * 15 = 225 fits, but 18 * 15 = 270 becomes 14.
-		/// </summary>
-		public Int16 fullReinforcePoint { get { return (byte)((maxReinforce + m_Rank + 2) * 15); } }
+		public Int16 fullReinforcePoint { get { return (Int16)((maxReinforce + m_Rank + 2) * 15); } }
 		public byte fullReinforce { get { return (byte)(maxReinforce + m_Rank + 2); } }
 
 		public UInt64[] equipedChaOIDs { get { return m_EquipedChaSet.ToArray(); } }

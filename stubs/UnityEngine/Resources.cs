@@ -25,6 +25,9 @@ namespace UnityEngine
 
 		public byte[] bytes { get { return m_Bytes; } }
 
+		// Unity 의 TextAsset 은 ToString 이 내용을 준다 (스크립트의 로더들이 그렇게 읽는다).
+		public override string ToString() { return text; }
+
 		public string text
 		{
 			get
