@@ -179,7 +179,7 @@ public abstract class NHBaseBossGame : NHGameControllerEx
                 // retry limit and no exit on failure.
                 while (true)
                 {
-                    yield return NHNet.Request("C2S_GameReusltReq", clearBossID, deathMonsterIDs, clearTime, atk, def, hp, cri).
+                    yield return NHNet.Request("C2S_GameReusltReq", clearBossID, deathMonsterIDs, clearTime, atk, def, hp, (short)cri).
                         OnReceived((S2CMethodPacketID SRFCID, object parameters) =>
                         {
                             switch (SRFCID)

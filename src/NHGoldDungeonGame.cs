@@ -758,7 +758,7 @@ public class NHGoldDungeonGame : NHBaseScenarioGame
 				// packets are ignored, and without a reply this loop never ends.
 				while (true)
 				{
-					yield return NHNet.Request("C2S_GameReusltReq", new object[] { killedBossID, array, num, aTK, dEF, hP, cRI }).OnReceived((S2CMethodPacketID packetID, object parameters) => {
+					yield return NHNet.Request("C2S_GameReusltReq", new object[] { killedBossID, array, num, aTK, dEF, hP, (short)cRI }).OnReceived((S2CMethodPacketID packetID, object parameters) => {
 						if (packetID != S2CMethodPacketID._S2C_GameReward)
 						{
 							return NHNet.eWait.Continue;

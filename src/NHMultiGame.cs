@@ -1063,7 +1063,7 @@ abstract class NHMultiGame : NHBaseScenarioGame
 					, atk
 					, def
 					, hp
-				, cri)
+				, (short)cri)
 					.OnReceived((ZenriMex.S2CMethodPacketID SRFCID, object parameters) =>
 						{
 							if (SRFCID != ZenriMex.S2CMethodPacketID._S2C_GameReward)

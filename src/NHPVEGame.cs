@@ -890,7 +890,7 @@ public class NHPVEGame : NHBaseScenarioGame
 				while (true)
 				{
 					yield return	NHNet.Request("C2S_GameReusltReq", new object[]
-					{	killedBossID, deathMonsterIDs, clearTime, atk, def, hp, cri })
+					{	killedBossID, deathMonsterIDs, clearTime, atk, def, hp, (short)cri })
 					.OnReceived((ZenriMex.S2CMethodPacketID SRFCID, object parameters) =>
 					{	switch (SRFCID)
 						{	case S2CMethodPacketID._S2C_PVEGameReward:

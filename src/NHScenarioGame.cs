@@ -911,7 +911,7 @@ public class NHScenarioGame : NHBaseScenarioGame
                             atk,
                             def,
                             hp,
-                            cri })
+                            (short)cri })
                             .OnReceived((SRFCID, parameters) =>
                             {
                                 // Only an S2C_GameReward reply fills resultInfo and stops waiting;

@@ -403,7 +403,7 @@ public class NHWindow_Store : NHGUIWindow
 			case eCDGroup.GachaSummon:
 			case eCDGroup.GachaSummonConDis:
 
-				yield return NHNet.RequestOneToOne("C2S_GachaSummons", data.cdCode)(
+				yield return NHNet.RequestOneToOne("C2S_GachaSummons", (gachaTypeTable[idx] == eCDGroup.GachaSummon ? GachaType.Cash : GachaType.ConDisCash), false)(
 					delegate(System.Object parameters, ErrorCode error)
 					{
 						gachaResult = parameters;
@@ -416,7 +416,7 @@ public class NHWindow_Store : NHGUIWindow
 			case eCDGroup.Gacha10Summon:
 			case eCDGroup.Gacha10SummonCon:
 
-				yield return NHNet.RequestOneToOne("C2S_GachaTenSummons", data.cdCode)(
+				yield return NHNet.RequestOneToOne("C2S_GachaTenSummons", gachaTypeTable[idx] == eCDGroup.Gacha10SummonCon)(
 					delegate(System.Object parameters, ErrorCode error)
 					{
 						gachaResult = parameters;
@@ -429,7 +429,7 @@ public class NHWindow_Store : NHGUIWindow
 			case eCDGroup.GachaItem:
 			case eCDGroup.GachaItemConDis:
 
-				yield return NHNet.RequestOneToOne("C2S_ItemGacha", data.cdCode)(
+				yield return NHNet.RequestOneToOne("C2S_ItemGacha", (gachaTypeTable[idx] == eCDGroup.GachaItem ? GachaType.Cash : GachaType.ConDisCash))(
 					delegate(System.Object parameters, ErrorCode error)
 					{
 						gachaResult = parameters;
@@ -520,7 +520,7 @@ public class NHWindow_Store : NHGUIWindow
 		{
 			case eCDGroup.GachaSummonFPoint:
 
-				yield return NHNet.RequestOneToOne("C2S_GachaSummons", data.cdCode)(
+				yield return NHNet.RequestOneToOne("C2S_GachaSummons", GachaType.FriendPoint, false)(
 					delegate(System.Object parameters, ErrorCode error)
 					{
 						gachaResult = parameters;
@@ -544,7 +544,7 @@ public class NHWindow_Store : NHGUIWindow
 
 			case eCDGroup.GachaItemFPoint:
 
-				yield return NHNet.RequestOneToOne("C2S_ItemGacha", data.cdCode)(
+				yield return NHNet.RequestOneToOne("C2S_ItemGacha", GachaType.FriendPoint)(
 					delegate(System.Object parameters, ErrorCode error)
 					{
 						gachaResult = parameters;

@@ -621,6 +621,12 @@ namespace ZenriMex
 		{
 			MyUser.questMgr.SetAchievementsDBLoaded(Info, MissionInfos);
 		}
+
+		public override void S2C_UpdateDayQuestRewrad(bool bDayRecved, bool bWeekRecved)
+		{
+			MyUser.questMgr.isRecvedDayQuestReward = bDayRecved;
+			MyUser.questMgr.isRecvedWeekQuestReward = bWeekRecved;
+		}
 		#endregion
 
 		#region TEAM
@@ -650,6 +656,17 @@ namespace ZenriMex
 		{
 			if (MyTeam != null)
 				MyTeam.InvitedUser(Targetname, SlotNo);
+		}
+
+		/// <summary>
+		/// A party invite: it waits in cInviteManager for 60 seconds, and the town's invite button
+		/// shows for a while.
+		/// </summary>
+		public override void S2C_InviteTeamReq(string InvitorName, short ActNm, eGameOpenType type, eGameDifficultyType diffType, UInt16 GameSvrID, UInt16 TeamID, eGameOpenType guerillaType, Byte NeedTicket)
+		{
+			cInviteManager.Instance.SetInviteReq(new cInviteManager.cInviteData(InvitorName, ActNm, type, diffType, GameSvrID, TeamID, guerillaType, NeedTicket, ServerTime.Now.AddSeconds(60).Ticks));
+			if (NHScene_TownUI.Instance != null)
+				NHScene_TownUI.Instance.OnEnableInviteTeam();
 		}
 
 		public override void S2C_InviteTeamCancle(string Targetnamee)
@@ -967,6 +984,40 @@ namespace ZenriMex
 		{
 			MyUser.SummonInven.InitCaptureBit(captureBytes, intimacyBYtes);
 		}
+
+		public override void S2C_BoostInfo(Int64 ExpEndTick, Int64 GoldEndTick, Int16 ReinforceCount, Int16 SkillupCount, byte FusionCount)
+		{
+			MyUser.BoostInfo.ExpBoost = ExpEndTick;
+			MyUser.BoostInfo.GoldBoost = GoldEndTick;
+			MyUser.BoostInfo.OnBoostFuncTrigger();
+		}
+		#endregion
+
+		#region STORE
+		public override void S2C_LShopOpen(Int64 EndTime)
+		{
+			cStoreManager.Instance.LimitStoreEndTime = new DateTime(EndTime);
+		}
+
+		public override void S2C_LShopGoods(LimitedShopGood[] info)
+		{
+			for (int i = 0; i < info.Length; i++)
+				cStoreManager.Instance.SetDicLimitShopGood(info[i]);
+			cStoreManager.Instance.RcvLimitStoreDataFromSvr = true;
+		}
+
+		public override void S2C_PShopGoods(Byte TotalCnt, PackageShopGood[] info)
+		{
+			for (int i = 0; i < info.Length; i++)
+				cStoreManager.Instance.SetDicPackShopGood(info[i]);
+			cStoreManager.Instance.RcvPackStoreDataFromSvr = true;
+		}
+
+		public override void S2C_DailyPayList(byte IsLogin, DailyPayInfo[] infos)
+		{
+			for (int i = 0; i < infos.Length; i++)
+				cStoreManager.Instance.SetDicCrownTicket(infos[i]);
+		}
 		#endregion
 
 		#region GEMSTONE
@@ -986,6 +1037,20 @@ namespace ZenriMex
 				MyUser.DelItem(UsedItemOID[i]);
 			MyUser.gemstoneInven.AddGemstones(Infos);
 			MyUser.Gold = UpdatedGold;
+			Container_JewelManagement jewel = JewelScreen();
+			if (jewel != null)
+				jewel.ReceivedDataJewelCreateProcess(Infos, UsedItemOID, UpdatedGold);
+		}
+
+		/// <summary>
+		/// The gem screen while it is up: it waits for the results of its requests.
+		/// </summary>
+		static Container_JewelManagement JewelScreen()
+		{
+			if (UIStateMachine.StaticUIMachine == null)
+				return null;
+			Container_JewelManagement jewel = UIStateMachine.Find("Container_JewelManagement") as Container_JewelManagement;
+			return (jewel != null && jewel.gameObject.activeInHierarchy) ? jewel : null;
 		}
 
 		/// <summary>
@@ -999,6 +1064,9 @@ namespace ZenriMex
 			if (target != null)
 				target.SetReinforce(ReinforcePoint);
 			MyUser.Gold = UpdatedGold;
+			Container_JewelManagement jewel = JewelScreen();
+			if (jewel != null)
+				jewel.ReceivedDataJewelReinforceProcess(TargetOID, SrcGemstoneOIDs, ReinforcePoint, UpdatedGold);
 		}
 
 		public override void S2C_AddGemstone(GemstoneInfo info)
@@ -1010,6 +1078,9 @@ namespace ZenriMex
 		{
 			MyUser.GemstoneFusionRet(TargetOID, SrcOID, UpdateGrade);
 			MyUser.Gold = UpdateGold;
+			Container_JewelManagement jewel = JewelScreen();
+			if (jewel != null)
+				jewel.ReceivedDataJewelEvolutionProcess(TargetOID, SrcOID, UpdateGrade, UpdateGold);
 		}
 
 		public override void S2C_GemstoneEquip(UInt64 SummonsOID, Byte SlotNo, UInt64 GemstoneOID)

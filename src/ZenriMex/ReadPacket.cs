@@ -285,6 +285,46 @@ namespace ZenriMex
                     return new DateTime(br.ReadInt64());
                 }
 
+                /// <summary>
+                /// A class, not a marshalled struct: its fields in declaration order, the guarded
+                /// ones as their plain values and the arrays at their fixed lengths, uncounted.
+                /// </summary>
+                [PacketAttr(typeof(UserStatInfo))]
+                private static object ReadUserStatInfo(BinaryReader br)
+                {
+                    UserStatInfo info = new UserStatInfo();
+                    info.m_KindID = br.ReadByte();
+                    info.m_Level = br.ReadInt16();
+                    info.m_NickName = (string)Readustring(br);
+                    info.m_ATK = br.ReadInt32();
+                    info.m_DEF = br.ReadInt32();
+                    info.m_HP = br.ReadInt32();
+                    info.m_LUC = br.ReadInt32();
+                    info.m_Cri = br.ReadInt16();
+                    info.m_CRI = br.ReadInt32();
+                    info.m_AtkSpeed = br.ReadInt16();
+                    info.m_MoveSpeed = br.ReadInt16();
+                    info.m_ATKPer = br.ReadSingle();
+                    info.m_DEFPer = br.ReadSingle();
+                    info.m_HPPer = br.ReadSingle();
+                    info.m_CRIPer = br.ReadSingle();
+                    info.m_AddCriDMG = br.ReadInt32();
+                    info.m_AddCriDMGPer = br.ReadInt32();
+                    info.m_BloodSucking = br.ReadInt32();
+                    info.m_Resurrection = br.ReadInt32();
+                    info.m_DPSPoint = br.ReadSingle();
+                    info.m_DEFPoint = br.ReadSingle();
+                    info.m_AddDPS = br.ReadSingle();
+                    info.m_BattlePower = br.ReadSingle();
+                    for (int i = 0; i < info.m_EquipItem.Length; ++i)
+                        info.m_EquipItem[i] = br.ReadInt32();
+                    for (int i = 0; i < info.m_SummonsID.Length; ++i)
+                        info.m_SummonsID[i] = br.ReadInt32();
+                    for (int i = 0; i < info.m_SummonsSkillLv.Length; ++i)
+                        info.m_SummonsSkillLv[i] = br.ReadByte();
+                    return info;
+                }
+
         /////////////////////// STRUCT ARRAY START
 
                 [PacketAttr(typeof(CharacterInfo[]))]

@@ -221,6 +221,40 @@ namespace ZenriMex
                     bw.Write(((DateTime)obj).Ticks);
                 }
 
+                [PacketAttr(typeof(UserStatInfo))]
+                private static void WriteUserStatInfo(BinaryWriter bw, object obj)
+                {
+                    UserStatInfo info = (UserStatInfo)obj;
+                    bw.Write(info.m_KindID);
+                    bw.Write(info.m_Level);
+                    WriteString(bw, info.m_NickName ?? string.Empty);
+                    bw.Write((int)info.m_ATK);
+                    bw.Write((int)info.m_DEF);
+                    bw.Write((int)info.m_HP);
+                    bw.Write((int)info.m_LUC);
+                    bw.Write((short)info.m_Cri);
+                    bw.Write((int)info.m_CRI);
+                    bw.Write((short)info.m_AtkSpeed);
+                    bw.Write((short)info.m_MoveSpeed);
+                    bw.Write(info.m_ATKPer);
+                    bw.Write(info.m_DEFPer);
+                    bw.Write(info.m_HPPer);
+                    bw.Write(info.m_CRIPer);
+                    bw.Write(info.m_AddCriDMG);
+                    bw.Write(info.m_AddCriDMGPer);
+                    bw.Write(info.m_BloodSucking);
+                    bw.Write(info.m_Resurrection);
+                    bw.Write(info.m_DPSPoint);
+                    bw.Write(info.m_DEFPoint);
+                    bw.Write(info.m_AddDPS);
+                    bw.Write(info.m_BattlePower);
+                    for (int i = 0; i < info.m_EquipItem.Length; ++i)
+                        bw.Write(info.m_EquipItem[i]);
+                    for (int i = 0; i < info.m_SummonsID.Length; ++i)
+                        bw.Write(info.m_SummonsID[i]);
+                    bw.Write(info.m_SummonsSkillLv);
+                }
+
         /////////////////////// STRUCT ARRAY START
 
                 /// <summary>

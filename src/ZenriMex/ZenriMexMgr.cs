@@ -341,6 +341,7 @@ namespace ZenriMex
             ZenriMexMgrComponent.instance.StopCoroutine("SendPing");
             ZenriMexMgrComponent.instance.StopCoroutine("SendXignCodeCookie");
             m_bReadySend = false;
+            NHNet.OnDisconnected();
 
             disConnectTime = Time.realtimeSinceStartup;
 

@@ -494,6 +494,62 @@ namespace Game.Tests
 			Assert.Equal(600, MyUser.Gold);
 		}
 
+		// The gem screen waits on its create request; the reply reaches it while it is up. An empty
+		// result is a failed create: the failure shows at once and the OK button replaces Complete.
+		[Fact]
+		public void GemMakeReplyEndsTheGemScreensWait()
+		{
+			// The failure text comes from the UI_ST sheet, as the language download leaves it.
+			string savedPersistent = Engine.PersistentDataPath;
+			Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "ItemJobTests_" + Guid.NewGuid().ToString("N"));
+			try
+			{
+				string lang = LocalizeArdor.m_eNowLanguage.ToString();
+				Directory.CreateDirectory(Path.Combine(Engine.PersistentDataPath, lang, "xml"));
+				File.WriteAllText(Path.Combine(Engine.PersistentDataPath, lang, "xml", "UI_ST.xml"), "<Form></Form>");
+				PlayerPrefs.SetInt(lang + "UI_ST", CurrentBundleVersion.StringVersion);
+				IEnumerator load = LocalizeArdor.GetXmlDocWWW(LocalizeArdor.m_eNowLanguage, "UI_ST");
+				while (load.MoveNext()) { }
+
+				new GameObject("UI Root").AddComponent<UIStateMachine>().PrefabPopups = new GameObject[0];
+				new GameObject("MyQuestMgr").AddComponent<MyQuestMgr>();
+				GameObject screenObj = new GameObject("Container_JewelManagement");
+				screenObj.SetActive(false);
+				Container_JewelManagement screen = screenObj.AddComponent<Container_JewelManagement>();
+				screen.m_goBtnComplete = new GameObject("Complete");
+				screen.m_goBtnOK = new GameObject("OK");
+				screen.m_aniCreate = new GameObject("JewelCreateAni").AddComponent<JewelAnimCtrl>();
+				screen.m_aniCreate.m_RunAnim = screen.m_aniCreate.gameObject.AddComponent<Animation>();
+				GameObject createObj = new GameObject("Create");
+				createObj.SetActive(false);
+				JewelContainer_Create create = createObj.AddComponent<JewelContainer_Create>();
+				create.m_uiJSlot = new UISprite[0];
+				create.m_ulJChance = new UILabel[0];
+				create.m_goIocnParent = new GameObject[0];
+				typeof(JewelContainer_Create).GetField("m_goResJewelIcon", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(create, new InJewelIcon[0]);
+				create.m_goResPanel = new GameObject("ResPanel");
+				create.m_ulRes = new GameObject("Res").AddComponent<UILabel>();
+				create.m_ulCompleteMsg = new GameObject("CompleteMsg").AddComponent<UILabel>();
+				create.m_ulInfoMsg = new GameObject("InfoMsg").AddComponent<UILabel>();
+				createObj.SetActive(true);
+				screen.m_JewelContainer_Create = create;
+				screenObj.SetActive(true);
+				screen.BtnShow(false);
+
+				Receive(S2CMethodPacketID._S2C_GemstoneMakeResult, new GemstoneInfo[0], new ulong[0], 600);
+				Engine.Frame();
+				Assert.True(create.m_goResPanel.activeSelf);
+				Assert.True(screen.m_goBtnOK.activeSelf);
+				Assert.False(screen.m_goBtnComplete.activeSelf);
+				Assert.True(MyQuestMgr.Instance.WaitCallComplete);
+			}
+			finally
+			{
+				Directory.Delete(Engine.PersistentDataPath, true);
+				Engine.PersistentDataPath = savedPersistent;
+			}
+		}
+
 		// Gem reinforce: the materials' points add up to the target's (capped at its grade's need),
 		// and the reply sets the target's new total and uses up the materials.
 		[Fact]

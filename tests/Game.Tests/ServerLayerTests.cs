@@ -97,6 +97,10 @@ namespace Game.Tests
 		[Fact]
 		public void RequestEndsOnItsReplyOrOnErrCode()
 		{
+			// After an earlier connection was lost, requests wait for the server's greeting.
+			SendToClient(S2CMethodPacketID._S2C_ConnectInfo, new byte[0], new byte[0], (ushort)0);
+			ReceiveRequest(C2SMethodPacketID._C2S_SendPing);
+
 			ResultType joined = ResultType.Failed;
 			ushort channel = 0;
 			bool joinDone = false;
@@ -127,6 +131,33 @@ namespace Game.Tests
 			RunUntil(() => rankDone);
 			Assert.Equal(ResultType.Failed, ranked);
 			Assert.Equal((ushort)C2SMethodPacketID._C2S_PVERanking, NHNet.lastErrorC2SPacketID);
+		}
+
+		// A party invite from the server waits in cInviteManager, where the invite popup takes it,
+		// until 60 seconds after it came (cInviteManager drops it then).
+		[Fact]
+		public void PartyInviteReachesTheInviteList()
+		{
+			cInviteManager invites = cInviteManager.Instance;
+			invites.InviteReqClear();
+			try
+			{
+				long before = ServerTime.Now.Ticks;
+				SendToClient(S2CMethodPacketID._S2C_InviteTeamReq, "ann", (short)3, eGameOpenType.Week, eGameDifficultyType.Hard, (ushort)4, (ushort)5, eGameOpenType.None, (byte)1);
+				RunUntil(() => invites.GetLastInviteReq() != null);
+				long after = ServerTime.Now.Ticks;
+
+				cInviteManager.cInviteData invite = invites.GetLastInviteReq();
+				Assert.Equal("ann", invite.InvitorName);
+				Assert.Equal((short)3, invite.ActID);
+				Assert.Equal(eGameDifficultyType.Hard, invite.LevelType);
+				Assert.Equal((ushort)5, invite.TeamID);
+				Assert.InRange(invite.m_Tick, before + TimeSpan.FromSeconds(60).Ticks, after + TimeSpan.FromSeconds(60).Ticks);
+			}
+			finally
+			{
+				invites.InviteReqClear();
+			}
 		}
 
 		static BinaryReader Message(S2CMethodPacketID id, params object[] args)

@@ -364,6 +364,46 @@ namespace Game.Tests
 			Assert.Equal(full.ReinforcePoint, full.fullReinforcePoint);
 		}
 
+		// Store gacha: the store window's single crown summon button asks the server for a cash
+		// summon draw in the request's own form (GachaType, IsTutorial), as NHNet calls it by name.
+		[Fact]
+		public void StoreSummonButtonSendsTheCashSummonRequest()
+		{
+			Connect();
+			User user = NewSummonUser();
+			user.Cash = 300;
+			ArdorServer.MyUser = user;
+			if (TableINAPTable.isInitialized)
+				((ITableData)TableINAPTable.Instance).DestroyInstance();
+			DataINAPTable summon = new DataINAPTable();
+			Set(summon, "CD_CODE", 1);
+			Set(summon, "CD_GROUP", eCDGroup.GachaSummon);
+			Set(summon, "CD_TYPE", DataINAPTable.eCDType.Cash);
+			Set(summon, "CD_Pay", 300);
+			TableINAPTable.Create(new DataINAPTable[] { summon });
+			try
+			{
+				GameObject storeGo = new GameObject("Window_Store");
+				storeGo.SetActive(false);
+				NHWindow_Store store = storeGo.AddComponent<NHWindow_Store>();
+				store.uiButtonCrownPackages = new UIButton[] { Child<UIButton>(storeGo, "Summon"), Child<UIButton>(storeGo, "Summon10"), Child<UIButton>(storeGo, "Item"), Child<UIButton>(storeGo, "Item10") };
+				store.uiButtonsCrownSummonNav = new UIButton[] { Child<UIButton>(storeGo, "CrownPrev"), Child<UIButton>(storeGo, "CrownNext") };
+				store.uiButtonsFriendSummonNav = new UIButton[] { Child<UIButton>(storeGo, "FriendPrev"), Child<UIButton>(storeGo, "FriendNext") };
+				store.uiTabs = new UIToggle[0];
+				storeGo.SetActive(true);
+
+				store.uiButtonCrownPackages[0].gameObject.SendMessage("OnClick");
+				BinaryReader request = ReceiveRequest(C2SMethodPacketID._C2S_GachaSummons);
+				Assert.Equal(GachaType.Cash, (GachaType)Packet.Read(request, typeof(GachaType)));
+				Assert.False((bool)Packet.Read(request, typeof(bool)));
+				Assert.Equal(request.BaseStream.Length, request.BaseStream.Position);
+			}
+			finally
+			{
+				((ITableData)TableINAPTable.Instance).DestroyInstance();
+			}
+		}
+
 		// ---- server on 127.0.0.1 (as ServerLayerTests) ----
 
 		void Connect()
