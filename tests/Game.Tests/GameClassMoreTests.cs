@@ -9,8 +9,8 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Tests of the game classes that need files still on the "not yet compiling" list
-	/// (TextLoader, NHCommonUtils, CommFunc, NHEventManager, ServerTime, the game data exporter and importer).
+	/// Tests of the game classes that rest on the rest of the game (TextLoader, NHCommonUtils, CommFunc,
+	/// NHEventManager, ServerTime, the game data exporter and importer).
 	/// </summary>
 	public class GameClassMoreTests
 	{
