@@ -257,6 +257,7 @@ namespace ZenriMex
 				if (MyUser != null)
 					MyUser.Dispose();
 				MyUser = new User();
+				NewmarkMgr.SetMomUser(MyUser);
 			}
 
 			GameObject loginInput = GameObject.Find("LoginInput");

@@ -1,0 +1,173 @@
+using System;
+using System.IO;
+using UnityEngine;
+using ZenriMex;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The town hub's badges and new-marks: the server's messages through ArdorServer change the
+	/// user, and the marks the town menus read (NewmarkMgr for InTownTopDownMenu and Container_Post,
+	/// NHBadge.hasChanges for the NHGUIManager badges) follow.
+	/// </summary>
+	[Collection("Engine")]
+	public class TownJobTests : IDisposable
+	{
+		readonly ArdorServer m_Server;
+
+		public TownJobTests()
+		{
+			Engine.Reset();
+			ArdorServer.MyUser = null;
+			m_Server = new ArdorServer();
+			// The login reply makes the user the town's marks are read from.
+			Receive(S2CMethodPacketID._S2C_LoginAck, LoginResult.Login_Success, 7UL, 0UL);
+			// The boss and PVE marks are kept across users; start with them seen.
+			NewmarkMgr.OpenedBoss();
+			NewmarkMgr.OpendBossMulti();
+			NewmarkMgr.OpenedPVE();
+			NewmarkMgr.OpenedScenarioMap();
+		}
+
+		public void Dispose()
+		{
+			ArdorServer.MyUser = null;
+			Engine.Reset();
+		}
+
+		// The server's message, as ZenriMexMgr hands it to ArdorServer.
+		void Receive(S2CMethodPacketID id, params object[] args)
+		{
+			MemoryStream stream = new MemoryStream();
+			BinaryWriter bw = new BinaryWriter(stream);
+			bw.Write((ushort)id);
+			Packet.Write(bw, args);
+			bw.Flush();
+			stream.Position = 0;
+			m_Server.DoExecer(new BinaryReader(stream));
+		}
+
+		// New mail lights the town's post mark, the left menu and the post tray badge; opening that
+		// category in the post window (Container_Post) puts them out.
+		[Fact]
+		public void NewMailLightsTheTownMarksUntilOpened()
+		{
+			Assert.NotNull(ArdorServer.MyUser);
+			Assert.False(NewmarkMgr.IsOnNewMark(eNewmarkType.Mail));
+			Assert.False(NewmarkMgr.IsOnNewMark(eNewmarkType.LeftSideUI));
+			Assert.False(NHBadge.hasChanges(eContentType.Town_Tray_Post));
+
+			Receive(S2CMethodPacketID._S2C_NewMail, eCategory.Gold);
+			Assert.True(NewmarkMgr.IsOnNewMark(eNewmarkType.Mail));
+			Assert.True(NewmarkMgr.IsOnNewMark(eNewmarkType.LeftSideUI));
+			Assert.True(NHBadge.hasChanges(eContentType.Town_Tray_Post));
+			Assert.True(NHBadge.hasChanges(eContentType.Post_Gift));
+
+			NewmarkMgr.OpenedMail(eCategory.Gold);
+			Assert.False(NewmarkMgr.IsOnNewMark(eNewmarkType.Mail));
+			Assert.False(NewmarkMgr.IsOnNewMark(eNewmarkType.LeftSideUI));
+			Assert.False(NHBadge.hasChanges(eContentType.Town_Tray_Post));
+		}
+
+		// Each tab of the post window shows the mark of its own category only.
+		[Theory]
+		[InlineData(eCategory.Mana, eNewmarkType.Mail_Mana)]
+		[InlineData(eCategory.FPoint, eNewmarkType.Mail_FPoint)]
+		[InlineData(eCategory.Gold, eNewmarkType.Mail_Gold)]
+		[InlineData(eCategory.Cash, eNewmarkType.Mail_Cash)]
+		[InlineData(eCategory.etc, eNewmarkType.Mail_etc)]
+		public void NewMailMarksOnlyItsOwnPostTab(eCategory category, eNewmarkType mark)
+		{
+			Receive(S2CMethodPacketID._S2C_NewMail, category);
+			foreach (eNewmarkType tab in new eNewmarkType[] { eNewmarkType.Mail_Mana, eNewmarkType.Mail_FPoint, eNewmarkType.Mail_Gold, eNewmarkType.Mail_Cash, eNewmarkType.Mail_etc })
+				Assert.Equal(tab == mark, NewmarkMgr.IsOnNewMark(tab));
+			Assert.Equal(category == eCategory.FPoint, NHBadge.hasChanges(eContentType.Post_FriendPoints));
+		}
+	
+		static void WriteXml(string path, string row, params string[][] rows)
+		{
+			System.Text.StringBuilder sb = new System.Text.StringBuilder("<root>");
+			foreach (string[] cells in rows)
+			{
+				sb.Append("<").Append(row).Append(">");
+				for (int i = 0; i < cells.Length; i++)
+					sb.Append("<c").Append(i).Append(">").Append(cells[i]).Append("</c").Append(i).Append(">");
+				sb.Append("</").Append(row).Append(">");
+			}
+			sb.Append("</root>");
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllText(path, sb.ToString());
+		}
+
+		// Clearing scenario acts (the server's cleared-act update) lights the Battle menu until the
+		// scenario map is seen, and the boss and PVE marks of the adventure guild until each is
+		// opened: the boss of Easy act 2 (BossBTL.xml) and PVE from Easy act PVE_OPEN_CONDITION = 4
+		// (Balance.xml).
+		[Fact]
+		public void ClearedActsLightBattleBossAndPveMarksUntilSeen()
+		{
+			const short BOSS_ACT = 2, PVE_ACT = 4;
+			string dir = Path.Combine(Path.GetTempPath(), "TownJobTests_" + Guid.NewGuid().ToString("N"));
+			string savedContent = Engine.ContentPath, savedData = Engine.PersistentDataPath;
+			try
+			{
+				Engine.ContentPath = dir;
+				Engine.PersistentDataPath = Path.Combine(dir, "persist");
+				string lang = LocalizeArdor.m_eNowLanguage.ToString();
+				Directory.CreateDirectory(Path.Combine(Engine.PersistentDataPath, lang, "xml"));
+				File.WriteAllText(Path.Combine(Engine.PersistentDataPath, lang, "xml", "Bossbtl_ST.xml"), "<root></root>");
+				PlayerPrefs.SetInt(lang + "Bossbtl_ST", CurrentBundleVersion.StringVersion);
+				System.Collections.IEnumerator load = LocalizeArdor.GetXmlDocWWW(LocalizeArdor.m_eNowLanguage, "Bossbtl_ST");
+				while (load.MoveNext()) { }
+				// BossBTL row: ID, type, group, name, scene, act limit, four monsters, tickets,
+				// rewards, description, difficulty limit.
+				WriteXml(Path.Combine(dir, "BundleResources/xml/BossBTL.xml"), "BossBTL",
+					new[] { "71", "1", "7", "", "BossScene", BOSS_ACT.ToString(), "0", "0", "0", "0", "1", "1", "", ((int)eGameDifficultyType.Easy).ToString() });
+				WriteXml(Path.Combine(dir, "BundleResources/xml/Balance.xml"), "Balance",
+					new[] { "1", ((int)ProtoData.eBalanceType.PVE_OPEN_CONDITION).ToString(), PVE_ACT.ToString(), "" });
+				ProtoData.BossBTLProto.Clear();
+				ProtoData.BalanceProto.Clear();
+
+				Assert.False(NewmarkMgr.IsOnNewMark(eNewmarkType.Battle));
+
+				Receive(S2CMethodPacketID._S2C_UpdateClearedAct, eGameOpenType.ScenarioGame, (short)1, eGameDifficultyType.Easy);
+				Assert.True(NewmarkMgr.IsOnNewMark(eNewmarkType.Battle));
+				Assert.False(NewmarkMgr.IsOnNewMark(eNewmarkType.AdventureGuild));
+				NewmarkMgr.OpenedScenarioMap();
+				Assert.False(NewmarkMgr.IsOnNewMark(eNewmarkType.Battle));
+
+				// The boss act opens both the solo and the multi boss; each goes out on its own.
+				Receive(S2CMethodPacketID._S2C_UpdateClearedAct, eGameOpenType.ScenarioGame, BOSS_ACT, eGameDifficultyType.Easy);
+				NewmarkMgr.OpenedScenarioMap();
+				Assert.True(NewmarkMgr.IsOnNewMark(eNewmarkType.Boss));
+				Assert.True(NewmarkMgr.IsOnNewMark(eNewmarkType.BossMulti));
+				Assert.True(NewmarkMgr.IsOnNewMark(eNewmarkType.Battle));
+				NewmarkMgr.OpenedBoss();
+				Assert.False(NewmarkMgr.IsOnNewMark(eNewmarkType.Boss));
+				Assert.True(NewmarkMgr.IsOnNewMark(eNewmarkType.AdventureGuild));
+				NewmarkMgr.OpendBossMulti();
+				Assert.False(NewmarkMgr.IsOnNewMark(eNewmarkType.AdventureGuild));
+				Assert.False(NewmarkMgr.IsOnNewMark(eNewmarkType.Battle));
+
+				// PVE opens with the Easy act only.
+				Receive(S2CMethodPacketID._S2C_UpdateClearedAct, eGameOpenType.ScenarioGame, PVE_ACT, eGameDifficultyType.Normal);
+				Assert.False(NewmarkMgr.IsOnNewMark(eNewmarkType.PVE));
+				Receive(S2CMethodPacketID._S2C_UpdateClearedAct, eGameOpenType.ScenarioGame, PVE_ACT, eGameDifficultyType.Easy);
+				Assert.True(NewmarkMgr.IsOnNewMark(eNewmarkType.PVE));
+				Assert.True(NewmarkMgr.IsOnNewMark(eNewmarkType.AdventureGuild));
+				Assert.False(NewmarkMgr.IsOnNewMark(eNewmarkType.Boss));
+				NewmarkMgr.OpenedPVE();
+				Assert.False(NewmarkMgr.IsOnNewMark(eNewmarkType.AdventureGuild));
+			}
+			finally
+			{
+				ProtoData.BossBTLProto.Clear();
+				ProtoData.BalanceProto.Clear();
+				Engine.ContentPath = savedContent;
+				Engine.PersistentDataPath = savedData;
+				if (Directory.Exists(dir)) Directory.Delete(dir, true);
+			}
+		}
+	}
+}
