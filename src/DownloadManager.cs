@@ -158,7 +158,10 @@ public class DownloadManager : MonoBehaviour
 
 		if (!requests.ContainsKey(fileName))
 		{
+			// The caller reads the bundle at once, so the new request is waited for.
 			StartDownload(fileName);
+			while (!requests[fileName].isDone)
+				System.Threading.Thread.Sleep(1);
 			return GetWWW(fileName);
 		}
 		return null;
