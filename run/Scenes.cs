@@ -199,11 +199,25 @@ public static class Scenes
 		UIRoot root = Add<UIRoot>(go);
 		T ui = go.AddComponent<T>();
 		ui.root = root;
-		ui.Popup = Make<CommonPopUp>("Popup", go.transform, false);
+		ui.Popup = MakeCommonPopUp(go.transform);
 		SceneObjects.Add<T>(go);
 		Make<UIPanel>("Panel", ui.rootPopup.transform);
 		Make<UIPanel>("Panel", ui.rootEvent.transform);
 		return ui;
+	}
+
+	// 공용 팝업 (CommonPopUp): 버튼의 글은 버튼 아래, 글 폼의 글은 폼 아래. Init 이 끄는 것 (EnableWidgets) 은 버튼들과 폼들.
+	static CommonPopUp MakeCommonPopUp(Transform parent)
+	{
+		CommonPopUp popup = Make<CommonPopUp>("Popup", parent, false);
+		popup.singleBtnText.transform.parent = popup.SingleBtn.transform;
+		popup.leftBtnText.transform.parent = popup.LeftBtn.transform;
+		popup.rightBtnText.transform.parent = popup.RightBtn.transform;
+		popup.NormalSet.Parent.name = "NormalSet";
+		popup.NormalSet.Info.transform.parent = popup.NormalSet.Parent.transform;
+		popup.FriendSet.Parent.name = "FriendSet";
+		popup.EnableWidgets = new GameObject[] { popup.SingleBtn.gameObject, popup.LeftBtn.gameObject, popup.RightBtn.gameObject, popup.NormalSet.Parent, popup.FriendSet.Parent };
+		return popup;
 	}
 
 	// 옛 세대 전투 UI.

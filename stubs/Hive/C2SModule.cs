@@ -1,9 +1,15 @@
 // Stand-in for the Hive platform SDK, namespace C2SModule (sign-in, billing, promotion, push and the
-// GP trackers): the calls the scripts make, not the service. Off a device the SDK does not start:
-// Social.Initialize fails, and so does every other call, with the same error. A purchase or a restore
-// answers unpaid; only a test's own call may set Inapp.testPaidResult to have one answered as paid.
+// GP trackers): the calls the scripts make, not the service. Social.Initialize starts and answers SNS_LOGIN
+// as a start with no sign-in kept (the login buttons show); Sns.Login answers SNS_AUTH with the account of
+// this data folder (vid, uid, did and a session token, made on this machine at the first sign-in and kept in
+// Application.persistentDataPath/hive_account.txt). A purchase or a restore answers unpaid; only a test's
+// own call may set Inapp.testPaidResult to have one answered as paid. Promotion has nothing to show. The
+// other calls (friends, messages, SDK screens, push, trackers) answer that they are not available here.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Security.Cryptography;
+using UnityEngine;
 
 namespace C2SModule
 {
@@ -50,15 +56,51 @@ namespace C2SModule
 		TERM_AGREE,
 	}
 
-	/// <summary>The one answer of this stand-in: the module is not running on this machine.</summary>
-	internal static class NotOnDevice
+	/// <summary>The answers of this stand-in that are no result: a service that is not here, or a refusal.</summary>
+	internal static class Refuse
 	{
 		public const int CODE = -1;
 
-		public static bool Fail(out Error error)
+		public static bool Fail(out Error error, string message = "not available: this service has no stand-in here")
 		{
-			error = new Error(CODE, "C2SModule is not initialized: no device module on this platform");
+			error = new Error(CODE, message);
 			return false;
+		}
+	}
+
+	/// <summary>
+	/// The signed-in account of this machine, kept in hive_account.txt under Application.persistentDataPath
+	/// (did, uid, vid, sessionToken, one "key=value" a line): made at the first sign-in, the same afterwards.
+	/// </summary>
+	internal static class Account
+	{
+		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "hive_account.txt"); } }
+
+		public static Dictionary<string, string> Load()
+		{
+			Dictionary<string, string> keys = new Dictionary<string, string>();
+			if (File.Exists(FilePath))
+				foreach (string line in File.ReadAllLines(FilePath))
+				{
+					int eq = line.IndexOf('=');
+					if (eq > 0)
+						keys[line.Substring(0, eq)] = line.Substring(eq + 1);
+				}
+			return keys;
+		}
+
+		/// <summary>The value kept under the key, made (a number, or hex for the token) and saved if there is none.</summary>
+		public static string Get(string key)
+		{
+			Dictionary<string, string> keys = Load();
+			string value;
+			if (keys.TryGetValue(key, out value))
+				return value;
+			byte[] bytes = RandomNumberGenerator.GetBytes(16);
+			value = key == "sessionToken" ? Convert.ToHexString(bytes).ToLowerInvariant() : (BitConverter.ToUInt64(bytes, 0) >> 2).ToString();
+			Directory.CreateDirectory(Application.persistentDataPath);
+			File.AppendAllText(FilePath, key + "=" + value + Environment.NewLine);
+			return value;
 		}
 	}
 
@@ -72,88 +114,119 @@ namespace C2SModule
 			s_CommonResultDelegate = resultDelegate;
 		}
 
-		/// <summary>Fails as the SDK does off a device, so the game keeps to its own ID login.</summary>
+		internal static void Answer(Api api, Parameter result, Action<Parameter, Error> onResult)
+		{
+			if (onResult != null)
+				onResult(result, null);
+			else if (s_CommonResultDelegate != null)
+				s_CommonResultDelegate(api, result, null);
+		}
+
+		/// <summary>
+		/// Starts the module: answers SNS_LOGIN as a start with no sign-in kept (not authorized, no auto-login
+		/// type), with this machine's device id.
+		/// </summary>
 		public static bool Initialize(Parameter moduleInfo, ref Error error)
 		{
-			return NotOnDevice.Fail(out error);
+			error = null;
+			Parameter result = new Parameter();
+			result["isAuthorized"] = false;
+			result["did"] = Account.Get("did");
+			Answer(Api.SNS_LOGIN, result, null);
+			return true;
 		}
 
 		public static bool Show(Parameter arg, out Error error)
 		{
-			return NotOnDevice.Fail(out error);
+			return Refuse.Fail(out error);
 		}
 
 		public static bool Show(Parameter arg, out Error error, Action<Parameter, Error> onResult)
 		{
-			return NotOnDevice.Fail(out error);
+			return Refuse.Fail(out error);
 		}
 	}
 
 	public static class Sns
 	{
+		/// <summary>
+		/// Signs in (guest: type "guest"; account: no parameter) and answers SNS_AUTH with the account kept
+		/// for this data folder: vid, uid, did and its session token.
+		/// </summary>
 		public static bool Login(Parameter arg, out Error error)
 		{
-			return NotOnDevice.Fail(out error);
+			return Login(arg, out error, null);
 		}
 
 		public static bool Login(Parameter arg, out Error error, Action<Parameter, Error> onResult)
 		{
-			return NotOnDevice.Fail(out error);
+			error = null;
+			Parameter result = new Parameter();
+			if (arg != null && "guest".Equals(arg.ContainsKey("type") ? arg["type"] as string : null))
+				result["type"] = "guest";
+			foreach (string key in new[] { "vid", "uid", "did", "sessionToken" })
+				result[key] = Account.Get(key);
+			Social.Answer(Api.SNS_AUTH, result, onResult);
+			return true;
 		}
 
+		/// <summary>Signs out: the account stays kept for the next sign-in.</summary>
 		public static bool Logout(Parameter arg, out Error error)
 		{
-			return NotOnDevice.Fail(out error);
+			return Logout(arg, out error, null);
 		}
 
 		public static bool Logout(Parameter arg, out Error error, Action<Parameter, Error> onResult)
 		{
-			return NotOnDevice.Fail(out error);
+			error = null;
+			if (onResult != null)
+				onResult(new Parameter(), null);
+			return true;
 		}
 
 		public static bool User(Parameter arg, out Error error)
 		{
-			return NotOnDevice.Fail(out error);
+			return Refuse.Fail(out error);
 		}
 
 		public static bool User(Parameter arg, out Error error, Action<Parameter, Error> onResult)
 		{
-			return NotOnDevice.Fail(out error);
+			return Refuse.Fail(out error);
 		}
 
 		public static bool Friends(Parameter arg, out Error error)
 		{
-			return NotOnDevice.Fail(out error);
+			return Refuse.Fail(out error);
 		}
 
 		public static bool Friends(Parameter arg, out Error error, Action<Parameter, Error> onResult)
 		{
-			return NotOnDevice.Fail(out error);
+			return Refuse.Fail(out error);
 		}
 
 		public static bool Message(Parameter arg, out Error error)
 		{
-			return NotOnDevice.Fail(out error);
+			return Refuse.Fail(out error);
 		}
 
 		public static bool Message(Parameter arg, out Error error, Action<Parameter, Error> onResult)
 		{
-			return NotOnDevice.Fail(out error);
+			return Refuse.Fail(out error);
 		}
 
 		public static bool Show(Parameter arg, out Error error)
 		{
-			return NotOnDevice.Fail(out error);
+			return Refuse.Fail(out error);
 		}
 
 		public static bool Show(Parameter arg, out Error error, Action<Parameter, Error> onResult)
 		{
-			return NotOnDevice.Fail(out error);
+			return Refuse.Fail(out error);
 		}
 
 		public static bool Post(Parameter arg, out Error error)
 		{
-			return NotOnDevice.Fail(out error);
+			return Refuse.Fail(out error);
 		}
 	}
 
@@ -179,7 +252,7 @@ namespace C2SModule
 		static bool Answer(Api api, out Error error)
 		{
 			if (testPaidResult == null)
-				return NotOnDevice.Fail(out error);
+				return Refuse.Fail(out error, "not paid");
 
 			error = null;
 			if (Social.s_CommonResultDelegate != null)
@@ -190,12 +263,13 @@ namespace C2SModule
 
 	public static class Promotion
 	{
+		/// <summary>There is no banner, notice or offerwall to show.</summary>
 		public static bool Show(Parameter arg, out Error error)
 		{
-			return NotOnDevice.Fail(out error);
+			return Refuse.Fail(out error, "nothing to show");
 		}
 
-		/// <summary>No offerwall off a device (-14 would turn on the free-crown offerwall button).</summary>
+		/// <summary>No offerwall (-14 would turn on the free-crown offerwall button).</summary>
 		public static int GetOfferwallState()
 		{
 			return 0;
@@ -206,12 +280,12 @@ namespace C2SModule
 	{
 		public static bool Register(Parameter arg, out Error error)
 		{
-			return NotOnDevice.Fail(out error);
+			return Refuse.Fail(out error);
 		}
 
 		public static bool Description(Parameter arg, out Error error)
 		{
-			return NotOnDevice.Fail(out error);
+			return Refuse.Fail(out error);
 		}
 	}
 }
@@ -223,12 +297,12 @@ namespace C2SModule.GP
 	{
 		public static bool SetEnable(Parameter arg, out Error error)
 		{
-			return NotOnDevice.Fail(out error);
+			return Refuse.Fail(out error);
 		}
 
 		public static bool SendEvent(Parameter arg, out Error error)
 		{
-			return NotOnDevice.Fail(out error);
+			return Refuse.Fail(out error);
 		}
 	}
 }

@@ -1,7 +1,7 @@
 // Stand-in for the sample scripts that come with the Hive SDK (the C2S "common module" sample), which the
 // sample screens in src (TitleManager, PlayFirstManager, HubUserManager) build on: CommonModuleDelegate,
 // FrizzleMonoBehaviour, BuildInfo and FriendItem. Plain stored values; the calls go to the C2SModule
-// stand-in, so they fail as the SDK does off a device.
+// stand-in, which answers as that stand-in does.
 using System;
 using UnityEngine;
 

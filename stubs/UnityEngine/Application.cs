@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: Application (scene loading through the scenes the host registers with
 // Engine.RegisterScene, paths from the Engine settings) and AsyncOperation.
-// The program runs as a desktop player: platform WindowsPlayer, isEditor false.
+// The program runs as the player it is built for, Android (its market type, its Android plug-ins): platform
+// Android, isEditor false.
 using System.Globalization;
 
 namespace UnityEngine
@@ -33,7 +34,7 @@ namespace UnityEngine
 	{
 		public static string persistentDataPath { get { return Engine.PersistentDataPath; } }
 		public static string dataPath { get { return Engine.ContentPath; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 

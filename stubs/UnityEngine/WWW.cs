@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: WWW and WWWForm. The request goes over HTTP (HttpClient) to the address given,
 // in the background; a coroutine can yield the WWW until isDone. file:// addresses read the file.
-// texture is always null (no images here); assetBundle reads the downloaded bytes as in AssetBundle.CreateFromMemory.
+// A failed request is logged (its address and error). texture is always null (no images here); assetBundle reads the downloaded bytes as in AssetBundle.CreateFromMemory.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -80,6 +80,8 @@ namespace UnityEngine
 				m_Error = e is OperationCanceledException ? "aborted" : e.Message;
 				m_Bytes = null;
 			}
+			if (m_Error != null)
+				Debug.LogWarning("WWW " + (post != null ? "POST " : "GET ") + url + ": " + m_Error);	// 실패한 요청은 로그에 남긴다
 		}
 
 		public bool isDone { get { return m_Task.IsCompleted; } }
