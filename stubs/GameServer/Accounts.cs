@@ -1,0 +1,172 @@
+// Stands in for the game's servers (not rebuilt): the accounts, in memory for the server's run, keyed
+// by the sign-in id (vid). A new account starts from the starter file beside the server (plain JSON:
+// its coins, characters, items, summons and gems, by the kind ids of the game's tables). Every
+// answer reads and changes these records; the packet structs are the project's own.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using MiniJSON;
+using ZenriMex;
+
+public class Account
+{
+	public ulong vid;
+	public ulong OID;
+	public string name;
+	public int exp, gold, cash, fpoint;
+	public short mana, ticket;
+	public short invenCount, summonsInvenCount, gemstoneInvenCount;
+	public long tutorialSave;
+	public byte summonMileage;
+	public ulong mainCharOID, mainSummonsOID;
+	public List<CharacterInfo> characters = new List<CharacterInfo>();
+	public List<ItemInfo> items = new List<ItemInfo>();
+	public List<SummonsInfo> summons = new List<SummonsInfo>();
+	public List<DeckInfo> deck = new List<DeckInfo>();
+	public List<GemstoneInfo> gemstones = new List<GemstoneInfo>();
+	public Session session;		// the connection it is logged in on, or null
+
+	public ZenriMex.UserInfo ToUserInfo()
+	{
+		ZenriMex.UserInfo info = new ZenriMex.UserInfo();
+		info.m_OID = OID;
+		info.m_Name = name;
+		info.m_Exp = exp;
+		info.m_Mana = mana;
+		info.m_Ticket = ticket;
+		info.m_Gold = gold;
+		info.m_Cash = cash;
+		info.m_FPoint = fpoint;
+		info.m_InvenCnt = invenCount;
+		info.m_SummonsInvenCnt = summonsInvenCount;
+		info.m_GemstoneInvenCnt = gemstoneInvenCount;
+		info.m_MainChaOID = mainCharOID;
+		info.m_MainSummonsOID = mainSummonsOID;
+		info.m_SummonMileage = summonMileage;
+		info.m_TutorialSave = tutorialSave;
+		info.TutorialAccept = new byte[15];
+		info.TutorialComplete = new byte[15];
+		return info;
+	}
+}
+
+public class Accounts
+{
+	readonly Dictionary<ulong, Account> m_ByVid = new Dictionary<ulong, Account>();
+	readonly Dictionary<string, Account> m_ByName = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
+	readonly string m_StarterFile;
+	ulong m_LastOID = 0;
+
+	public Accounts(string starterFile)
+	{
+		m_StarterFile = starterFile;
+	}
+
+	/// <summary>A new object id (accounts, characters, items, summons, gems share one count).</summary>
+	public ulong NewOID()
+	{
+		return ++m_LastOID;
+	}
+
+	public Account Find(ulong vid)
+	{
+		Account a;
+		return m_ByVid.TryGetValue(vid, out a) ? a : null;
+	}
+
+	public Account FindByName(string name)
+	{
+		Account a;
+		return m_ByName.TryGetValue(name, out a) ? a : null;
+	}
+
+	/// <summary>
+	/// The account of a new user, from the starter file; null when the name is taken.
+	/// </summary>
+	public Account Create(ulong vid, string name)
+	{
+		if (FindByName(name) != null)
+			return null;
+
+		Dictionary<string, object> starter = (Dictionary<string, object>)Json.Deserialize(File.ReadAllText(m_StarterFile));
+		Account a = new Account();
+		a.vid = vid;
+		a.OID = NewOID();
+		a.name = name;
+		a.exp = Int(starter, "exp");
+		a.gold = Int(starter, "gold");
+		a.cash = Int(starter, "cash");
+		a.fpoint = Int(starter, "fpoint");
+		a.mana = (short)Int(starter, "mana");
+		a.ticket = (short)Int(starter, "ticket");
+		a.invenCount = (short)Int(starter, "invenCount");
+		a.summonsInvenCount = (short)Int(starter, "summonsInvenCount");
+		a.gemstoneInvenCount = (short)Int(starter, "gemstoneInvenCount");
+
+		foreach (Dictionary<string, object> c in List(starter, "characters"))
+		{
+			CharacterInfo info = new CharacterInfo();
+			info.m_OID = NewOID();
+			info.m_KindID = (byte)Int(c, "kind");
+			a.characters.Add(info);
+		}
+		if (a.characters.Count > 0)
+			a.mainCharOID = a.characters[0].m_OID;
+
+		foreach (Dictionary<string, object> i in List(starter, "items"))
+		{
+			ItemInfo info = new ItemInfo();
+			info.m_OID = NewOID();
+			info.m_KindID = Int(i, "kind");
+			a.items.Add(info);
+		}
+
+		// A summons with a "deckSlot" sits in that slot of the main character's PVE deck.
+		foreach (Dictionary<string, object> s in List(starter, "summons"))
+		{
+			SummonsInfo info = new SummonsInfo();
+			info.m_OID = NewOID();
+			info.m_KindID = Int(s, "kind");
+			info.m_Exp = Int(s, "exp");
+			a.summons.Add(info);
+			if (s.ContainsKey("deckSlot") && a.mainCharOID != 0)
+			{
+				DeckInfo d = new DeckInfo();
+				d.m_CharOID = a.mainCharOID;
+				d.m_SummonsOID = info.m_OID;
+				d.m_SlotNo = (short)Int(s, "deckSlot");
+				d.m_DeckType = (byte)eDeckType.PVE;
+				a.deck.Add(d);
+				if (a.mainSummonsOID == 0)
+					a.mainSummonsOID = info.m_OID;
+			}
+		}
+
+		foreach (Dictionary<string, object> g in List(starter, "gemstones"))
+		{
+			GemstoneInfo info = new GemstoneInfo();
+			info.m_OID = NewOID();
+			info.m_GemType = Int(g, "type");
+			info.m_Grade = (byte)Int(g, "grade");
+			a.gemstones.Add(info);
+		}
+
+		m_ByVid[vid] = a;
+		m_ByName[name] = a;
+		return a;
+	}
+
+	static int Int(Dictionary<string, object> d, string key)
+	{
+		object v;
+		return d.TryGetValue(key, out v) ? Convert.ToInt32(v) : 0;
+	}
+
+	static IEnumerable<Dictionary<string, object>> List(Dictionary<string, object> d, string key)
+	{
+		object v;
+		if (d.TryGetValue(key, out v))
+			foreach (object o in (List<object>)v)
+				yield return (Dictionary<string, object>)o;
+	}
+}

@@ -1,0 +1,119 @@
+// Stands in for the game's servers (not rebuilt): the CDS and the CDN over HTTP. The CDS check
+// answers in the XML that CDS reads, pointing cloud and CDN at this stand-in; the CDN serves the
+// folder CDN/ of the content folder (its root is the CDN root), with info/version.gvs told the game
+// server's port, and makes each asset bundle the downloader asks for on the fly, as the zip archive
+// the engine stand-in reads, from the content folder's BundleResources/<bundle>/.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using System.Text;
+using System.Threading;
+using MiniJSON;
+
+public partial class GameServer
+{
+	HttpListener m_Http;
+
+	void StartHttp()
+	{
+		m_Http = new HttpListener();
+		m_Http.Prefixes.Add("http://127.0.0.1:" + httpPort + "/");
+		m_Http.Start();
+		new Thread(ServeHttp) { IsBackground = true }.Start();
+	}
+
+	void StopHttp()
+	{
+		m_Http.Close();
+	}
+
+	void ServeHttp()
+	{
+		while (true)
+		{
+			HttpListenerContext context;
+			try
+			{
+				context = m_Http.GetContext();
+			}
+			catch (Exception)
+			{
+				return;
+			}
+			string path = context.Request.Url.AbsolutePath;
+			try
+			{
+				byte[] body = Answer(path);
+				if (body == null)
+				{
+					Log("HTTP {0}: not found", path);
+					context.Response.StatusCode = 404;
+				}
+				else
+					context.Response.OutputStream.Write(body, 0, body.Length);
+				context.Response.Close();
+			}
+			catch (Exception e)
+			{
+				Log("HTTP {0} failed: {1}", path, e.Message);
+			}
+		}
+	}
+
+	byte[] Answer(string path)
+	{
+		string cdn = Path.Combine(m_Content, "CDN");
+		if (path == "/mcc/mcc_check_v2.php")
+			return Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><cds><result_value>1</result_value><result_msg>OK</result_msg>"
+				+ "<cloud_url>127.0.0.1</cloud_url><cdn_url>http://127.0.0.1:" + httpPort + "</cdn_url></cds>");
+
+		string rel = Uri.UnescapeDataString(path).TrimStart('/');
+		string file = Path.GetFullPath(Path.Combine(cdn, rel));
+		if (!file.StartsWith(Path.GetFullPath(cdn) + Path.DirectorySeparatorChar))
+			return null;
+
+		if (rel == "info/version.gvs" && File.Exists(file))
+		{
+			// The versions the CDN allows, each pointed at this game server.
+			List<object> list = (List<object>)Json.Deserialize(File.ReadAllText(file));
+			foreach (Dictionary<string, object> entry in list)
+				entry["port"] = port.ToString();
+			return Encoding.UTF8.GetBytes(Json.Serialize(list));
+		}
+		if (File.Exists(file))
+			return File.ReadAllBytes(file);
+
+		string bundles = Path.Combine(m_Content, "BundleResources");
+		if (rel == "BundleData.txt" || rel == "BuildStates.txt")
+		{
+			// The bundles are the folders of BundleResources.
+			List<object> list = new List<object>();
+			if (Directory.Exists(bundles))
+				foreach (string dir in Directory.GetDirectories(bundles))
+				{
+					Dictionary<string, object> entry = new Dictionary<string, object>();
+					if (rel == "BundleData.txt")
+						entry["name"] = Path.GetFileName(dir);
+					else
+					{
+						entry["bundleName"] = Path.GetFileName(dir);
+						entry["version"] = 1;
+					}
+					list.Add(entry);
+				}
+			return Encoding.UTF8.GetBytes(Json.Serialize(list));
+		}
+		if (rel.EndsWith(".assetBundle") && Directory.Exists(Path.Combine(bundles, rel.Substring(0, rel.Length - 12))))
+		{
+			string dir = Path.Combine(bundles, rel.Substring(0, rel.Length - 12));
+			MemoryStream zip = new MemoryStream();
+			using (ZipArchive archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+				foreach (string f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
+					archive.CreateEntryFromFile(f, Path.GetRelativePath(dir, f).Replace('\\', '/'));
+			return zip.ToArray();
+		}
+		return null;
+	}
+}

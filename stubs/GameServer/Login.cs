@@ -1,0 +1,64 @@
+// Stands in for the game's servers (not rebuilt): the login job's answers. A sign-in id (vid) with no
+// account is asked for a nickname; the nickname makes the account from the starter file; then (and
+// straight away for a known vid) the account's state goes to the client as ArdorServer takes it, and
+// the client is sent to the town. The town's own requests (its player actor, load ends, pings) too.
+using System;
+using UnityEngine;
+using ZenriMex;
+
+public partial class GameServer
+{
+	void C2S_vidLoginReq(Session s, ulong vid, ulong uid, ulong did, string DeviceModel, string SessionKey, eMarketType MarketType, bool bGuest, string OsVersion)
+	{
+		Account a = accounts.Find(vid);
+		if (a == null)
+		{
+			s.vid = vid;
+			s.Send(S2CMethodPacketID._S2C_NickNameReq);
+			return;
+		}
+		LogIn(s, a);
+	}
+
+	void C2S_CreateUser(Session s, string NickName)
+	{
+		Account a = s.vid != 0 && !string.IsNullOrEmpty(NickName) ? accounts.Create(s.vid, NickName) : null;
+		if (a == null)
+		{
+			s.Send(S2CMethodPacketID._S2C_CrateUserAck, accounts.FindByName(NickName ?? "") != null ? CreateUserResult.DuplicateID : CreateUserResult.Fail);
+			return;
+		}
+		Log("account {0} ({1}) made for vid {2}", a.name, a.OID, a.vid);
+		s.vid = 0;
+		s.Send(S2CMethodPacketID._S2C_CrateUserAck, CreateUserResult.Success);
+		LogIn(s, a);
+	}
+
+	// The state that ArdorServer's handlers take, in the order the user's parts need each other,
+	// then the town.
+	void LogIn(Session s, Account a)
+	{
+		if (a.session != null && a.session != s)
+			a.session.socket.Close();
+		s.account = a;
+		a.session = s;
+		Log("{0} logs in", a.name);
+
+		s.Send(S2CMethodPacketID._S2C_LoginAck, LoginResult.Login_Success, a.OID, a.OID);
+		s.Send(S2CMethodPacketID._S2C_ServerTime, DateTime.Now.Ticks);
+		s.Send(S2CMethodPacketID._S2C_SetuserInfo, a.ToUserInfo(), "");
+		s.Send(S2CMethodPacketID._S2C_CharacterList, (byte)a.characters.Count, a.characters.ToArray());
+		s.Send(S2CMethodPacketID._S2C_ItemList, (ushort)a.items.Count, a.items.ToArray());
+		s.Send(S2CMethodPacketID._S2C_SummonsList, (ushort)a.summons.Count, a.summons.ToArray());
+		s.Send(S2CMethodPacketID._S2C_DeckInfo, a.deck.ToArray());
+		s.Send(S2CMethodPacketID._S2C_GemstoneList, (short)a.gemstones.Count, a.gemstones.ToArray());
+		s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, 0L);
+		s.Send(S2CMethodPacketID._S2C_TutorialSave, a.tutorialSave);
+		s.Send(S2CMethodPacketID._S2C_SetClientMode, ClientMode.InTown);
+	}
+
+	void C2S_SendPing(Session s, int Tick)
+	{
+		s.Send(S2CMethodPacketID._S2C_SendPing, Tick);
+	}
+}
