@@ -127,6 +127,10 @@ public static class Scenes
 		EventDelegate.Set(input.m_HiveBtn.onClick, input.OnHiveLogin);
 		EventDelegate.Set(input.m_CpiBtn.onClick, input.OnCPIBtnClick);
 		EventDelegate.Set(Add<UIButton>(input.m_TouchBoxCollider.gameObject).onClick, input.OnTouchScreen);	// 화면 터치: 접속
+		// 새 계정의 닉네임 입력 창 (S2C_NickNameReq 가 연다): 입력, 확인 버튼
+		NickNMSet nick = Make<NickNMSet>("NickName", stateLogin.transform, false);
+		EventDelegate.Set(nick.m_Input.onSubmit, nick.InputFunc);
+		EventDelegate.Set(nick.Btn.onClick, nick.InputFunc);
 
 		LoginSceneMgr mgr = Make<LoginSceneMgr>("LoginSceneMgr");
 		mgr.uiCI = uiCI;
@@ -200,6 +204,7 @@ public static class Scenes
 		T ui = go.AddComponent<T>();
 		ui.root = root;
 		ui.Popup = Make<CommonPopUp>("Popup", go.transform, false);
+		ui.Loading = Make<CommonLoading>("Loading", go.transform, false);
 		SceneObjects.Add<T>(go);
 		Make<UIPanel>("Panel", ui.rootPopup.transform);
 		Make<UIPanel>("Panel", ui.rootEvent.transform);

@@ -278,10 +278,39 @@ namespace ZenriMex
 			}
 		}
 
+		/// <summary>
+		/// A new user: the login screen's nickname panel asks for the name (C2S_CreateUser).
+		/// </summary>
 		public override void S2C_NickNameReq()
 		{
 			isNewUser = true;
 			m_ModeID = ClientMode.CreateUser;
+
+			NickNMSet[] nickSet = Resources.FindObjectsOfTypeAll<NickNMSet>();
+			if (nickSet.Length > 0)
+				nickSet[0].SetNickName();
+		}
+
+		/// <summary>
+		/// The account is made: the panel closes and the login goes on. A name that is taken (or
+		/// refused) leaves the panel up for another name.
+		/// </summary>
+		public override void S2C_CrateUserAck(CreateUserResult Ret)
+		{
+			NickNMSet[] nickSet = Resources.FindObjectsOfTypeAll<NickNMSet>();
+			if (nickSet.Length == 0 || UIStateMachine.StaticUIMachine == null)
+				return;
+
+			if (Ret == CreateUserResult.Success)
+			{
+				nickSet[0].gameObject.SetActive(false);
+				return;
+			}
+
+			CommonPopUp.PopupSet popupSet = new CommonPopUp.PopupSet();
+			popupSet.TitleText = LocalizeArdor.GetUIString("NICKNAME_FAIL_TITLE", "UI_ST");
+			popupSet.LeftText = LocalizeArdor.GetUIString("BUTTON_CLOSE", "UI_ST_LOGIN");
+			UIStateMachine.StaticUIMachine.Popup.ErrorPopupSet(popupSet, LocalizeArdor.GetUIString("NICKNAME_FAIL_INFO_1", "UI_ST"));
 		}
 
 		/// <summary>

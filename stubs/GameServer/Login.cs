@@ -25,7 +25,9 @@ public partial class GameServer
 		Account a = s.vid != 0 && !string.IsNullOrEmpty(NickName) ? accounts.Create(s.vid, NickName) : null;
 		if (a == null)
 		{
-			s.Send(S2CMethodPacketID._S2C_CrateUserAck, accounts.FindByName(NickName ?? "") != null ? CreateUserResult.DuplicateID : CreateUserResult.Fail);
+			bool taken = accounts.FindByName(NickName ?? "") != null;
+			Log("nickname \"{0}\" refused{1}", NickName, taken ? ": in use" : "");
+			s.Send(S2CMethodPacketID._S2C_CrateUserAck, taken ? CreateUserResult.DuplicateID : CreateUserResult.Fail);
 			return;
 		}
 		Log("account {0} ({1}) made for vid {2}", a.name, a.OID, a.vid);
