@@ -29,6 +29,9 @@ public class AndroidManager
 		get
 		{
 			string language = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+			// A machine with no language set (the invariant culture, "iv") speaks English, as .NET does.
+			if (language == "iv")
+				return "en";
 			if (language == "zh")
 				return language + "_" + countryCode;
 			return language;

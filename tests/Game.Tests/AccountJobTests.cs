@@ -391,6 +391,31 @@ namespace Game.Tests
 		// ------------------------------------------------------------------ launch / patch
 
 		[Fact]
+		public void XmlTablesReadFromTheBundleAfterTheDownloadFreedIt()
+		{
+			// The downloader frees its bundle requests when it ends; a table read later asks for the
+			// Xml bundle again and reads it at once.
+			Write("cdn/xml/UserLevel.xml", "<root><UserLevel><a>1</a><b>0</b><c>0</c></UserLevel><UserLevel><a>2</a><b>100</b><c>0</c></UserLevel></root>");
+			System.IO.Compression.ZipFile.CreateFromDirectory(Path.Combine(Engine.ContentPath, "cdn/xml"), Path.Combine(m_Dir, "Xml.assetBundle"));
+			DownloadManager.SetManualUrl(new Uri(m_Dir + "/").AbsoluteUri);
+			FieldInfo useBundle = typeof(BundleDownLoader).GetField("m_isUseBundle", BindingFlags.NonPublic | BindingFlags.Static);
+			useBundle.SetValue(null, true);
+			ProtoData.UserLevelProto.Clear();
+			try
+			{
+				DownloadManager.Instance.FreeWWWLoadAssetBundle(null);
+				Assert.Equal(2, ProtoData.UserLevelProto.CaclLevel(150));
+			}
+			finally
+			{
+				useBundle.SetValue(null, false);
+				ProtoData.UserLevelProto.Clear();
+				DownloadManager.Instance.FreeWWWLoadAssetBundle(null);
+				DownloadManager.SetManualUrl(null);
+			}
+		}
+
+		[Fact]
 		public void CdsAnswersGiveTheServerAndTheCdn()
 		{
 			// The CDS answer (XML) names the cloud and CDN addresses; the CDN's version list (JSON)
