@@ -1,7 +1,10 @@
 // The host's stand-in for the scene files: makes GameObjects with their components and fills their serialized
 // fields as a scene would. A field of an engine or NGUI type that the scene does not set by hand gets a child
 // object of its own, named after the field; arrays and lists are empty, strings "", [Serializable] classes are
-// made. Fields of the game's own classes are left to the scene builders (Scenes.cs).
+// made; an array or list read at constant indices (arr[2]) gets that many children. A field that the code clones
+// (a prefab: NGUITools.AddChild, Instantiate) gets a prefab (Prefabs.cs). In a prefab (a window's), a field of
+// the game's own component type gets a child of its own too; in a scene those are left to the scene builders
+// (Scenes.cs).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -32,10 +35,20 @@ public static class SceneObjects
 
 	public static T Add<T>(GameObject go) where T : Component
 	{
-		T c = go.GetComponent<T>();
+		return (T)Add(go, typeof(T));
+	}
+
+	/// <summary>
+	/// The component on the object (added if missing), its serialized fields wired. In a prefab (a window's own
+	/// prefab or scene) a field of the game's own component type is a child too, as a prefab's references can
+	/// only point into itself (or at other prefabs).
+	/// </summary>
+	public static Component Add(GameObject go, Type type, bool prefab = false)
+	{
+		Component c = go.GetComponent(type);
 		if (c == null)
-			c = go.AddComponent<T>();
-		Wire(c, go.transform, 0);
+			c = go.AddComponent(type);
+		Wire(c, go.transform, 0, prefab);
 		return c;
 	}
 
@@ -65,7 +78,7 @@ public static class SceneObjects
 	}
 
 	// Unity 가 저장하는 필드: public 이나 [SerializeField], [NonSerialized] 와 [HideInInspector] 는 빼고.
-	static void Wire(object target, Transform owner, int depth)
+	static void Wire(object target, Transform owner, int depth, bool prefab)
 	{
 		for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
 		{
@@ -82,38 +95,76 @@ public static class SceneObjects
 					if (depth > 3)
 						continue;
 					object inner = v ?? Activator.CreateInstance(ft);
-					Wire(inner, owner, depth + 1);
+					Wire(inner, owner, depth + 1, prefab);
 					f.SetValue(target, inner);
 					continue;
 				}
-				if (ft.IsValueType || (v != null && !(v is Object && (Object)v == null)))
+				if (ft.IsValueType || (v != null && !(v is Object && (Object)v == null) && !(v is ICollection && ((ICollection)v).Count == 0)))
 					continue;
-				if (ft == typeof(string))
-					f.SetValue(target, "");
-				else if (ft.IsArray && ft.GetArrayRank() == 1)
-					f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
-				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
-					f.SetValue(target, Activator.CreateInstance(ft));
-				else if (depth > 3)
-					continue;
-				else if (ft == typeof(GameObject))
-					f.SetValue(target, Make(f.Name, owner));
-				else if (ft == typeof(Transform))
-					f.SetValue(target, Make(f.Name, owner).transform);
-				else if (ft == typeof(AnimationClip))
+				Type cloned;
+				if ((ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) && Prefabs.IsCloned(f, out cloned))
 				{
-					AnimationClip clip = new AnimationClip();
-					clip.name = f.Name;
-					f.SetValue(target, clip);
+					// 코드가 복제하는 프리팹: 복제본에서 꺼내는 컴포넌트의 프리팹.
+					GameObject pf = Prefabs.Get(cloned, cloned == typeof(GameObject) ? f.Name : cloned.Name);
+					f.SetValue(target, ft == typeof(GameObject) ? (object)pf : pf.GetComponent(ft));
 				}
-				else if (IsMadeByScene(ft))
+				else if (ft == typeof(string))
+					f.SetValue(target, "");
+				else if ((ft.IsArray && ft.GetArrayRank() == 1) || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)))
 				{
-					GameObject child = Make(f.Name, owner);
-					Component c = child.AddComponent(ft);
-					Wire(c, child.transform, depth + 1);
-					f.SetValue(target, c);
+					// 코드가 상수 첨자로 읽는 만큼 (arr[2] 이면 3 개) 자식으로 채운다. 만들 수 없는 형식이면 비운다.
+					Type et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+					List<object> items = new List<object>();
+					for (int i = 0; i < Prefabs.IndexedCount(f) && depth <= 3; i++)
+					{
+						object item = Child(et, f.Name + "[" + i + "]", owner, depth, prefab);
+						if (item == null)
+							break;
+						items.Add(item);
+					}
+					IList list = ft.IsArray ? (IList)Array.CreateInstance(et, items.Count) : (IList)Activator.CreateInstance(ft);
+					for (int i = 0; i < items.Count; i++)
+					{
+						if (ft.IsArray)
+							list[i] = items[i];
+						else
+							list.Add(items[i]);
+					}
+					f.SetValue(target, list);
+				}
+				else if (depth <= 3)
+				{
+					object child = Child(ft, f.Name, owner, depth, prefab);
+					if (child != null)
+						f.SetValue(target, child);
 				}
 			}
 		}
+	}
+
+	// 필드 하나의 자식: GameObject, Transform, 클립, 엔진과 NGUI 의 컴포넌트 (프리팹 안이면 게임의 컴포넌트도). 아니면 null.
+	static object Child(Type ft, string name, Transform owner, int depth, bool prefab)
+	{
+		if (ft == typeof(GameObject))
+			return Make(name, owner);
+		if (ft == typeof(Transform))
+			return Make(name, owner).transform;
+		if (ft == typeof(AnimationClip))
+		{
+			AnimationClip clip = new AnimationClip();
+			clip.name = name;
+			return clip;
+		}
+		if (!IsMadeByScene(ft) && !(prefab && IsGameComponent(ft)))
+			return null;
+		GameObject child = Make(name, owner);
+		Component c = child.AddComponent(ft);
+		Wire(c, child.transform, depth + 1, prefab);
+		return c;
+	}
+
+	static bool IsGameComponent(Type t)
+	{
+		return typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters && t.Assembly == typeof(NHGUIWindow).Assembly;
 	}
 }

@@ -40,6 +40,7 @@ public static class Scenes
 		if (settings.DataPath != null)
 			Engine.PersistentDataPath = settings.DataPath;
 		Loaded.Clear();
+		Prefabs.Register();
 
 		Register(Boot, BuildBoot);
 		Register("Connect", BuildConnect);
@@ -110,7 +111,7 @@ public static class Scenes
 		UIRoot uiLogin = Add<UIRoot>(goLogin);
 		Add<UIPanel>(goLogin);
 		// 로그인 화면의 팝업 (LgoinInput, CDS, BundleDownLoader 가 UIStateMachine.StaticUIMachine.Popup 으로 띄운다)
-		MakeUIStateMachine<UIStateMachine>(goLogin);
+		MakeUIStateMachine<UIStateMachine>(goLogin, false);
 
 		GameObject stateLogin = Make("Login", goLogin.transform, false);
 		GameObject goInput = Make("LoginInput", stateLogin.transform);
@@ -187,20 +188,28 @@ public static class Scenes
 		Make<SpawnPool>("GUI");
 	}
 
-	// 옛 세대 마을 UI: TownUI (UIStateMachine) 와 그 팝업.
+	// 옛 세대 마을 UI: TownUI (UIStateMachine) 와 그 팝업, 마을 메뉴 (InTownBtnMgr, TownUI 가 GetComponent 로 찾는다).
+	// 로그인 뒤에는 Loading 이 이 씬을, 마을 (NHScene_Town3D) 이 "_TownUI" 를 함께 올리고, 마을은 "TownUI" 라는 이름으로
+	// 새 세대의 뿌리를 찾는다: 그래서 이 뿌리는 다른 이름이다.
 	static void BuildTownUI()
 	{
-		MakeUIStateMachine<TownUI>(Make("TownUI"));
+		GameObject go = Make("UI Root (Town)");
+		Add<InTownBtnMgr>(go);
+		MakeUIStateMachine<TownUI>(go);
 	}
 
 	// 옛 세대 UI (UIStateMachine) 의 공통: UIRoot, 팝업, 팝업/이벤트 패널의 첫 자식 패널 (UIStateMachine.Start 이 쓴다).
-	static T MakeUIStateMachine<T>(GameObject go) where T : UIStateMachine
+	// 마을과 전투의 UI 씬 (ownFields) 의 필드는 프리팹처럼 제 안을 가리킨다: 게임 형식의 필드도 자식으로 만든다. 로그인
+	// 화면의 것은 팝업만 쓴다.
+	static T MakeUIStateMachine<T>(GameObject go, bool ownFields = true) where T : UIStateMachine
 	{
 		UIRoot root = Add<UIRoot>(go);
 		T ui = go.AddComponent<T>();
 		ui.root = root;
 		ui.Popup = MakeCommonPopUp(go.transform);
-		SceneObjects.Add<T>(go);
+		SceneObjects.Add(go, typeof(T), ownFields);
+		if (ui.Tutorial != null)
+			ui.Tutorial.gameObject.SetActive(false);	// 튜토리얼은 쓸 때 스스로 켠다
 		Make<UIPanel>("Panel", ui.rootPopup.transform);
 		Make<UIPanel>("Panel", ui.rootEvent.transform);
 		return ui;

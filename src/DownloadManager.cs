@@ -67,6 +67,8 @@ public class DownloadManager : MonoBehaviour
 	{
 		if (instance == null)
 			instance = this;
+		// 설정은 만들어질 때 읽는다 (BundleDownLoader 는 ConfigLoaded 를 기다리고, 실패 때만 DoInit 을 다시 부른다).
+		StartCoroutine(DoInit());
 	}
 
 	#region Configuration

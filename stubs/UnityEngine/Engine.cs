@@ -10,7 +10,9 @@
 //       Runs one frame: Start, FixedUpdate (fixed steps), Update, Invoke, coroutines, LateUpdate,
 //       end-of-frame coroutines, then the Destroy calls and the level loads of the frame.
 //   Engine.QuitRequested   true once Application.Quit has been called (OnApplicationQuit has then been sent).
-//   Engine.Reset()         destroys every object and forgets the scenes, invokes, coroutines and loads.
+//   Engine.SceneSource     the host's builder for a scene name not registered (a window's scene), or null.
+//   Engine.AssetSource     the host's asset for a Resources load that no file answers (a prefab), or null.
+//   Engine.Reset()         destroys every object and forgets the scenes, invokes, coroutines, loads and sources.
 //
 // Settings (static properties; set them before use, or set the environment variables):
 //   Engine.ContentPath          the folder that stands for the project's Assets/ (Resources.Load,
@@ -42,6 +44,12 @@ namespace UnityEngine
 		}
 
 		public static bool QuitRequested { get; internal set; }
+
+		/// <summary>The host's scenes made when first loaded by a name not registered: the builder for the name, or null.</summary>
+		public static Func<string, Action> SceneSource;
+
+		/// <summary>The host's assets (prefabs) for a Resources load that no file answers: (path, type) to the asset, or null.</summary>
+		public static Func<string, Type, Object> AssetSource;
 
 		internal static readonly List<GameObject> s_GameObjects = new List<GameObject>();
 		internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
@@ -105,6 +113,8 @@ namespace UnityEngine
 			s_SceneBuilders.Clear();
 			s_LoadedLevelName = "";
 			QuitRequested = false;
+			SceneSource = null;
+			AssetSource = null;
 		}
 
 		// ---------------------------------------------------------------- messages
@@ -433,6 +443,12 @@ namespace UnityEngine
 		internal static AsyncOperation RequestLoad(string name, bool additive, bool async)
 		{
 			int index = s_SceneNames.IndexOf(name);
+			Action build = index < 0 && SceneSource != null ? SceneSource(name) : null;
+			if (build != null)
+			{
+				RegisterScene(name, build);
+				index = s_SceneNames.IndexOf(name);
+			}
 			if (index < 0)
 			{
 				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");

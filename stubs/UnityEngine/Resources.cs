@@ -3,7 +3,7 @@
 //   Resources.Load("a/b")                  -> {ContentPath}/**/Resources/a/b.* (any Resources folder, as in Unity)
 //   Resources.LoadAssetAtPath("Assets/x.y") -> {ContentPath}/x.y
 // Text files (.txt .xml .bytes .json .csv .html .htm .yaml .fnt) load as a TextAsset; prefabs, textures, sounds
-// and other art are not there, so those loads give null.
+// and other art are not there, so those loads give null, or what the host's Engine.AssetSource gives (a prefab).
 // An AssetBundle is read from a zip archive (from WWW.assetBundle or AssetBundle.CreateFromMemory): its entries
 // load by file name without extension, text entries as TextAssets, anything else as null.
 using System;
@@ -69,7 +69,7 @@ namespace UnityEngine
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			if (!Directory.Exists(Engine.ContentPath))
-				return null;
+				return Engine.AssetSource != null ? Engine.AssetSource(path, systemTypeInstance) : null;
 			foreach (string dir in Directory.GetDirectories(Engine.ContentPath, "Resources", SearchOption.AllDirectories))
 			{
 				string full = Path.Combine(dir, path);
@@ -83,7 +83,7 @@ namespace UnityEngine
 						return asset;
 				}
 			}
-			return null;
+			return Engine.AssetSource != null ? Engine.AssetSource(path, systemTypeInstance) : null;
 		}
 
 		public static ResourceRequest LoadAsync(string path, Type type)
@@ -101,7 +101,8 @@ namespace UnityEngine
 		{
 			if (!assetPath.StartsWith("Assets/"))
 				return null;
-			return TextAsset.FromFile(Path.Combine(Engine.ContentPath, assetPath.Substring("Assets/".Length)), type);
+			Object asset = TextAsset.FromFile(Path.Combine(Engine.ContentPath, assetPath.Substring("Assets/".Length)), type);
+			return asset == null && Engine.AssetSource != null ? Engine.AssetSource(assetPath, type) : asset;
 		}
 
 		public static void UnloadAsset(Object assetToUnload) { }
