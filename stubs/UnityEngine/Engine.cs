@@ -7,7 +7,8 @@
 //       Awake/OnEnable are held until build() returns, as Unity awakens a scene once it is all loaded.
 //       Nothing is loaded at start: the host calls Application.LoadLevel(first scene) itself.
 //   Engine.Frame()
-//       Runs one frame: Start, FixedUpdate (fixed steps), Update, Invoke, coroutines, LateUpdate,
+//       Runs one frame: Start, FixedUpdate (fixed steps, each followed by the trigger messages), Update, Invoke,
+//       coroutines, the animations (and their events), LateUpdate,
 //       end-of-frame coroutines, then the Destroy calls and the level loads of the frame.
 //   Engine.QuitRequested   true once Application.Quit has been called (OnApplicationQuit has then been sent).
 //   Engine.Reset()         destroys every object and forgets the scenes, invokes, coroutines and loads.
@@ -77,12 +78,14 @@ namespace UnityEngine
 				Time.s_FixedTime += Time.fixedDeltaTime;
 				Time.s_InFixedStep = true;
 				Send(Msg.FixedUpdate);
+				Physics.Step();
 				RunCoroutines(Coroutine.Wait.FixedUpdate);
 				Time.s_InFixedStep = false;
 			}
 			Send(Msg.Update);
 			RunInvokes();
 			RunCoroutines(Coroutine.Wait.Frame);
+			Animation.Advance(Time.deltaTime);
 			Send(Msg.LateUpdate);
 			FlushDestroy();
 			RunCoroutines(Coroutine.Wait.EndOfFrame);
