@@ -127,6 +127,10 @@ public static class Scenes
 		EventDelegate.Set(input.m_HiveBtn.onClick, input.OnHiveLogin);
 		EventDelegate.Set(input.m_CpiBtn.onClick, input.OnCPIBtnClick);
 		EventDelegate.Set(Add<UIButton>(input.m_TouchBoxCollider.gameObject).onClick, input.OnTouchScreen);	// 화면 터치: 접속
+		// 새 계정의 닉네임 입력 창 (S2C_NickNameReq 가 연다): 입력, 확인 버튼
+		NickNMSet nick = Make<NickNMSet>("NickName", stateLogin.transform, false);
+		EventDelegate.Set(nick.m_Input.onSubmit, nick.InputFunc);
+		EventDelegate.Set(nick.Btn.onClick, nick.InputFunc);
 
 		LoginSceneMgr mgr = Make<LoginSceneMgr>("LoginSceneMgr");
 		mgr.uiCI = uiCI;
@@ -199,11 +203,26 @@ public static class Scenes
 		UIRoot root = Add<UIRoot>(go);
 		T ui = go.AddComponent<T>();
 		ui.root = root;
-		ui.Popup = Make<CommonPopUp>("Popup", go.transform, false);
+		ui.Popup = MakeCommonPopUp(go.transform);
+		ui.Loading = Make<CommonLoading>("Loading", go.transform, false);
 		SceneObjects.Add<T>(go);
 		Make<UIPanel>("Panel", ui.rootPopup.transform);
 		Make<UIPanel>("Panel", ui.rootEvent.transform);
 		return ui;
+	}
+
+	// 공용 팝업 (CommonPopUp): 버튼의 글은 버튼 아래, 글 폼의 글은 폼 아래. Init 이 끄는 것 (EnableWidgets) 은 버튼들과 폼들.
+	static CommonPopUp MakeCommonPopUp(Transform parent)
+	{
+		CommonPopUp popup = Make<CommonPopUp>("Popup", parent, false);
+		popup.singleBtnText.transform.parent = popup.SingleBtn.transform;
+		popup.leftBtnText.transform.parent = popup.LeftBtn.transform;
+		popup.rightBtnText.transform.parent = popup.RightBtn.transform;
+		popup.NormalSet.Parent.name = "NormalSet";
+		popup.NormalSet.Info.transform.parent = popup.NormalSet.Parent.transform;
+		popup.FriendSet.Parent.name = "FriendSet";
+		popup.EnableWidgets = new GameObject[] { popup.SingleBtn.gameObject, popup.LeftBtn.gameObject, popup.RightBtn.gameObject, popup.NormalSet.Parent, popup.FriendSet.Parent };
+		return popup;
 	}
 
 	// 옛 세대 전투 UI.
