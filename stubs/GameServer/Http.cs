@@ -65,9 +65,10 @@ public partial class GameServer
 	byte[] Answer(string path)
 	{
 		string cdn = Path.Combine(m_Content, "CDN");
+		// The CDS reads its answer element after element (XmlReader.ReadToFollowing): one a line, as its server sends them.
 		if (path == "/mcc/mcc_check_v2.php")
-			return Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><cds><result_value>1</result_value><result_msg>OK</result_msg>"
-				+ "<cloud_url>127.0.0.1</cloud_url><cdn_url>http://127.0.0.1:" + httpPort + "</cdn_url></cds>");
+			return Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><cds>\n<result_value>1</result_value>\n<result_msg>OK</result_msg>\n"
+				+ "<cloud_url>127.0.0.1</cloud_url>\n<cdn_url>http://127.0.0.1:" + httpPort + "</cdn_url></cds>");
 
 		string rel = Uri.UnescapeDataString(path).TrimStart('/');
 		string file = Path.GetFullPath(Path.Combine(cdn, rel));
@@ -105,13 +106,18 @@ public partial class GameServer
 				}
 			return Encoding.UTF8.GetBytes(Json.Serialize(list));
 		}
-		if (rel.EndsWith(".assetBundle") && Directory.Exists(Path.Combine(bundles, rel.Substring(0, rel.Length - 12))))
+		// The code asks for a bundle by its own name ("Xml"), and reads the folder by another case ("xml").
+		string bundleDir = null;
+		if (rel.EndsWith(".assetBundle") && Directory.Exists(bundles))
+			foreach (string d in Directory.GetDirectories(bundles))
+				if (string.Equals(Path.GetFileName(d), rel.Substring(0, rel.Length - 12), StringComparison.OrdinalIgnoreCase))
+					bundleDir = d;
+		if (bundleDir != null)
 		{
-			string dir = Path.Combine(bundles, rel.Substring(0, rel.Length - 12));
 			MemoryStream zip = new MemoryStream();
 			using (ZipArchive archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
-				foreach (string f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
-					archive.CreateEntryFromFile(f, Path.GetRelativePath(dir, f).Replace('\\', '/'));
+				foreach (string f in Directory.GetFiles(bundleDir, "*", SearchOption.AllDirectories))
+					archive.CreateEntryFromFile(f, Path.GetRelativePath(bundleDir, f).Replace('\\', '/'));
 			return zip.ToArray();
 		}
 		return null;
