@@ -69,6 +69,14 @@ public class DownloadManager : MonoBehaviour
 			instance = this;
 	}
 
+	// The configuration is read once, when the manager starts; after a failure BundleDownLoader
+	// starts DoInit again.
+	void Start()
+	{
+		if (inistate == IniState.InitStart)
+			StartCoroutine(DoInit());
+	}
+
 	#region Configuration
 	/// <summary>
 	/// Reads the bundle configuration. On failure inistate is InitFail and ConfigLoaded stays false.
@@ -148,7 +156,8 @@ public class DownloadManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The finished request of a bundle, requested again when it was removed earlier.
+	/// The finished request of a bundle, requested again when it was removed earlier: the bundle was
+	/// downloaded before, so it is read again at once (its loaders use it in the same call).
 	/// </summary>
 	public WWW GetWWWReload(string fileName)
 	{
@@ -159,6 +168,8 @@ public class DownloadManager : MonoBehaviour
 		if (!requests.ContainsKey(fileName))
 		{
 			StartDownload(fileName);
+			while (!requests[fileName].isDone)
+				System.Threading.Thread.Sleep(1);
 			return GetWWW(fileName);
 		}
 		return null;

@@ -24,6 +24,16 @@ public class Account
 	public List<SummonsInfo> summons = new List<SummonsInfo>();
 	public List<DeckInfo> deck = new List<DeckInfo>();
 	public List<GemstoneInfo> gemstones = new List<GemstoneInfo>();
+	public List<ItemEquipInfo> itemEquips = new List<ItemEquipInfo>();
+	public List<StackInfo> stacks = new List<StackInfo>();
+	public List<QuestInfo> quests = new List<QuestInfo>();
+	public List<MissionInfo> missions = new List<MissionInfo>();
+	public List<ClearedActInfo> clearedActs = new List<ClearedActInfo>();
+	public List<BaseFriendInfo> friends = new List<BaseFriendInfo>();
+	public List<ZenriMex.EventInfo> events = new List<ZenriMex.EventInfo>();
+	public int attendCount;
+	public DateTime lastAttend;		// the day of the last attendance counted
+	public eTownType town = eTownType.Normal;
 	public Session session;		// the connection it is logged in on, or null
 
 	public ZenriMex.UserInfo ToUserInfo()
@@ -72,6 +82,14 @@ public class Accounts
 	{
 		Account a;
 		return m_ByVid.TryGetValue(vid, out a) ? a : null;
+	}
+
+	public Account FindByOID(ulong OID)
+	{
+		foreach (Account a in m_ByVid.Values)
+			if (a.OID == OID)
+				return a;
+		return null;
 	}
 
 	public Account FindByName(string name)

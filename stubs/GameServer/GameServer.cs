@@ -29,6 +29,7 @@ public partial class GameServer
 		this.port = port;
 		this.httpPort = httpPort;
 		m_Content = content;
+		UnityEngine.Engine.ContentPath = content;	// the game's tables, where the answers use them
 		accounts = new Accounts(starterFile);
 	}
 
@@ -190,7 +191,7 @@ public class Session
 	public readonly Socket socket;
 	public Account account;
 	public ulong vid;			// the sign-in id of a login waiting for its nickname
-	public byte playerID = 1;	// the player's id in the town or room
+	public byte playerID;		// the player's id in the town or room (the client's own is 0 until a room says)
 
 	public Session(Socket socket)
 	{

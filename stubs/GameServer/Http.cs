@@ -46,11 +46,9 @@ public partial class GameServer
 			try
 			{
 				byte[] body = Answer(path);
+				Log("HTTP {0}{1}", path, body == null ? ": not found" : "");
 				if (body == null)
-				{
-					Log("HTTP {0}: not found", path);
 					context.Response.StatusCode = 404;
-				}
 				else
 					context.Response.OutputStream.Write(body, 0, body.Length);
 				context.Response.Close();
@@ -65,9 +63,10 @@ public partial class GameServer
 	byte[] Answer(string path)
 	{
 		string cdn = Path.Combine(m_Content, "CDN");
+		// One element a line: CDS reads each value and then looks for the next name after it.
 		if (path == "/mcc/mcc_check_v2.php")
-			return Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><cds><result_value>1</result_value><result_msg>OK</result_msg>"
-				+ "<cloud_url>127.0.0.1</cloud_url><cdn_url>http://127.0.0.1:" + httpPort + "</cdn_url></cds>");
+			return Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<cds>\n<result_value>1</result_value>\n<result_msg>OK</result_msg>\n"
+				+ "<cloud_url>127.0.0.1</cloud_url>\n<cdn_url>http://127.0.0.1:" + httpPort + "</cdn_url>\n</cds>\n");
 
 		string rel = Uri.UnescapeDataString(path).TrimStart('/');
 		string file = Path.GetFullPath(Path.Combine(cdn, rel));
@@ -85,35 +84,19 @@ public partial class GameServer
 		if (File.Exists(file))
 			return File.ReadAllBytes(file);
 
+		// A bundle of the list (BundleData.txt, BuildStates.txt) is the folder of BundleResources of its
+		// name (Xml.assetBundle: BundleResources/xml), zipped.
 		string bundles = Path.Combine(m_Content, "BundleResources");
-		if (rel == "BundleData.txt" || rel == "BuildStates.txt")
-		{
-			// The bundles are the folders of BundleResources.
-			List<object> list = new List<object>();
-			if (Directory.Exists(bundles))
-				foreach (string dir in Directory.GetDirectories(bundles))
+		if (rel.EndsWith(".assetBundle") && Directory.Exists(bundles))
+			foreach (string dir in Directory.GetDirectories(bundles))
+				if (string.Equals(Path.GetFileName(dir) + ".assetBundle", rel, StringComparison.OrdinalIgnoreCase))
 				{
-					Dictionary<string, object> entry = new Dictionary<string, object>();
-					if (rel == "BundleData.txt")
-						entry["name"] = Path.GetFileName(dir);
-					else
-					{
-						entry["bundleName"] = Path.GetFileName(dir);
-						entry["version"] = 1;
-					}
-					list.Add(entry);
+					MemoryStream zip = new MemoryStream();
+					using (ZipArchive archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+						foreach (string f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
+							archive.CreateEntryFromFile(f, Path.GetRelativePath(dir, f).Replace('\\', '/'));
+					return zip.ToArray();
 				}
-			return Encoding.UTF8.GetBytes(Json.Serialize(list));
-		}
-		if (rel.EndsWith(".assetBundle") && Directory.Exists(Path.Combine(bundles, rel.Substring(0, rel.Length - 12))))
-		{
-			string dir = Path.Combine(bundles, rel.Substring(0, rel.Length - 12));
-			MemoryStream zip = new MemoryStream();
-			using (ZipArchive archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
-				foreach (string f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
-					archive.CreateEntryFromFile(f, Path.GetRelativePath(dir, f).Replace('\\', '/'));
-			return zip.ToArray();
-		}
 		return null;
 	}
 }

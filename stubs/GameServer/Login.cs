@@ -36,6 +36,19 @@ public partial class GameServer
 		LogIn(s, a);
 	}
 
+	// A connection lost after the login takes it up again: the client keeps its state.
+	void C2S_ReConnect(Session s, ulong PcOID, ulong UserOID)
+	{
+		Account a = accounts.FindByOID(PcOID);
+		bool ok = a != null && a.OID == UserOID;
+		if (ok)
+		{
+			s.account = a;
+			a.session = s;
+		}
+		s.Send(S2CMethodPacketID._S2C_ReConnect, ok);
+	}
+
 	// The state that ArdorServer's handlers take, in the order the user's parts need each other,
 	// then the town.
 	void LogIn(Session s, Account a)
@@ -53,10 +66,35 @@ public partial class GameServer
 		s.Send(S2CMethodPacketID._S2C_ItemList, (ushort)a.items.Count, a.items.ToArray());
 		s.Send(S2CMethodPacketID._S2C_SummonsList, (ushort)a.summons.Count, a.summons.ToArray());
 		s.Send(S2CMethodPacketID._S2C_DeckInfo, a.deck.ToArray());
+		s.Send(S2CMethodPacketID._S2C_ItemEquipInfo, a.itemEquips.ToArray());
 		s.Send(S2CMethodPacketID._S2C_GemstoneList, (short)a.gemstones.Count, a.gemstones.ToArray());
 		s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, 0L);
+		s.Send(S2CMethodPacketID._S2C_SendStackInfo, a.stacks.ToArray());
+		s.Send(S2CMethodPacketID._S2C_QuestList, (byte)a.quests.Count, a.quests.ToArray());
+		s.Send(S2CMethodPacketID._S2C_MissionList, (byte)a.missions.Count, a.missions.ToArray());
+		s.Send(S2CMethodPacketID._S2C_ClearedInfos, a.clearedActs.ToArray());
+		s.Send(S2CMethodPacketID._S2C_FriendList, (byte)a.friends.Count, a.friends.ToArray());
+		s.Send(S2CMethodPacketID._S2C_EventList, a.events.ToArray());
 		s.Send(S2CMethodPacketID._S2C_TutorialSave, a.tutorialSave);
 		s.Send(S2CMethodPacketID._S2C_SetClientMode, ClientMode.InTown);
+	}
+
+	// The town's UI is up (once a run): the day's attendance is counted.
+	void C2S_LoginComplete(Session s)
+	{
+		Account a = s.account;
+		bool counted = a.lastAttend == DateTime.Today;
+		if (!counted)
+		{
+			a.attendCount++;
+			a.lastAttend = DateTime.Today;
+		}
+		s.Send(S2CMethodPacketID._S2C_Attendance, a.attendCount, "", counted);
+	}
+
+	// The store's stand-by at login: a failure would be answered with S2C_ErrCode; there is none.
+	void C2S_IABStandBy(Session s, eMarketType market, string osversion, string macaddress, string platform, string nationality, string currency, string appversion)
+	{
 	}
 
 	void C2S_SendPing(Session s, int Tick)
