@@ -67,14 +67,8 @@ public class DownloadManager : MonoBehaviour
 	{
 		if (instance == null)
 			instance = this;
-	}
-
-	// The configuration is read once, when the manager starts; after a failure BundleDownLoader
-	// starts DoInit again.
-	void Start()
-	{
-		if (inistate == IniState.InitStart)
-			StartCoroutine(DoInit());
+		// 설정은 만들어질 때 읽는다 (BundleDownLoader 는 ConfigLoaded 를 기다리고, 실패 때만 DoInit 을 다시 부른다).
+		StartCoroutine(DoInit());
 	}
 
 	#region Configuration
@@ -156,8 +150,7 @@ public class DownloadManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The finished request of a bundle, requested again when it was removed earlier: the bundle was
-	/// downloaded before, so it is read again at once (its loaders use it in the same call).
+	/// The finished request of a bundle, requested again when it was removed earlier.
 	/// </summary>
 	public WWW GetWWWReload(string fileName)
 	{
@@ -167,6 +160,7 @@ public class DownloadManager : MonoBehaviour
 
 		if (!requests.ContainsKey(fileName))
 		{
+			// The caller reads the bundle at once, so the new request is waited for.
 			StartDownload(fileName);
 			while (!requests[fileName].isDone)
 				System.Threading.Thread.Sleep(1);
