@@ -56,6 +56,7 @@ public class Player
 				return Fail("\"" + m_WaitName + "\" did not appear in " + WAIT_LIMIT + " s");
 			}
 			m_WaitName = null;
+			m_WaitUntil = -1;
 		}
 		else if (now < m_WaitUntil)
 			return true;

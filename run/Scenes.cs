@@ -128,6 +128,9 @@ public static class Scenes
 		EventDelegate.Set(input.m_HiveBtn.onClick, input.OnHiveLogin);
 		EventDelegate.Set(input.m_CpiBtn.onClick, input.OnCPIBtnClick);
 		EventDelegate.Set(Add<UIButton>(input.m_TouchBoxCollider.gameObject).onClick, input.OnTouchScreen);	// 화면 터치: 접속
+		// 로그인 버튼은 꺼진 채 시작한다: 내용 받기가 끝나면 BundleDownLoader 가 SNS_LOGIN 이 정한 것을 켠다.
+		input.m_GuestBtn.gameObject.SetActive(false);
+		input.m_HiveBtn.gameObject.SetActive(false);
 		// 새 계정의 닉네임 입력 창 (S2C_NickNameReq 가 연다): 입력, 확인 버튼
 		NickNMSet nick = Make<NickNMSet>("NickName", stateLogin.transform, false);
 		EventDelegate.Set(nick.m_Input.onSubmit, nick.InputFunc);

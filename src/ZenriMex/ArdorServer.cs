@@ -226,7 +226,7 @@ namespace ZenriMex
 
 		#region ENGINE
 		/// <summary>
-		/// The server speaks first: from here on requests may be sent.
+		/// The server speaks first: from here on requests may be sent, and the login (or the reconnect) goes out.
 		/// </summary>
 		public override void S2C_ConnectInfo(Byte[] key, Byte[] pIP, UInt16 port)
 		{
@@ -244,6 +244,8 @@ namespace ZenriMex
 
 			if (m_CanReconnectTry && m_PcOID != 0 && MyUser != null)
 				ArdorServerCaller.Instance.C2S_ReConnect(m_PcOID, MyUser.UserOID);
+			else
+				ZenriMexMgrComponent.instance.DoHiveLogin();	// 처음 접속: 하이브 계정 (vid) 으로 로그인
 		}
 
 		public override void S2C_LoginAck(LoginResult Ret, UInt64 PcOID, UInt64 GuestUserOID)

@@ -1,5 +1,6 @@
 // Stand-in for the AndroidManager plug-in, the bridge to the game's Android activity (device language,
-// OS version, MAC address, country, and calls into the activity). It gives this machine's values; the
+// OS version, MAC address, country, and calls into the activity). It gives this machine's values (English
+// where the machine sets no language); the
 // MAC address is not read (empty), and calls into the activity do nothing, as there is none.
 using System;
 using System.Globalization;
@@ -29,6 +30,8 @@ public class AndroidManager
 		get
 		{
 			string language = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+			if (language == "iv")
+				language = "en";	// 언어가 없는 기계 (invariant) 는 영어로: 기기에는 언제나 언어가 있다
 			if (language == "zh")
 				return language + "_" + countryCode;
 			return language;

@@ -66,8 +66,8 @@ public partial class GameServer
 	{
 		string cdn = Path.Combine(m_Content, "CDN");
 		if (path == "/mcc/mcc_check_v2.php")
-			return Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><cds><result_value>1</result_value><result_msg>OK</result_msg>"
-				+ "<cloud_url>127.0.0.1</cloud_url><cdn_url>http://127.0.0.1:" + httpPort + "</cdn_url></cds>");
+			return Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<cds>\n<result_value>1</result_value>\n<result_msg>OK</result_msg>\n"
+				+ "<cloud_url>127.0.0.1</cloud_url>\n<cdn_url>http://127.0.0.1:" + httpPort + "</cdn_url>\n</cds>\n");	// 줄마다 한 요소: CDS 는 요소 하나를 읽고 다음 요소로 ReadToFollowing 한다
 
 		string rel = Uri.UnescapeDataString(path).TrimStart('/');
 		string file = Path.GetFullPath(Path.Combine(cdn, rel));
