@@ -1,6 +1,5 @@
 // Stand-in for the AndroidManager plug-in, the bridge to the game's Android activity (device language,
-// OS version, MAC address, country, and calls into the activity). It gives this machine's values (English
-// where the machine sets no language); the
+// OS version, MAC address, country, and calls into the activity). It gives this machine's values; the
 // MAC address is not read (empty), and calls into the activity do nothing, as there is none.
 using System;
 using System.Globalization;
@@ -30,8 +29,9 @@ public class AndroidManager
 		get
 		{
 			string language = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+			// A machine with no language set (the invariant culture, "iv") speaks English, as .NET does.
 			if (language == "iv")
-				language = "en";	// 언어가 없는 기계 (invariant) 는 영어로: 기기에는 언제나 언어가 있다
+				return "en";
 			if (language == "zh")
 				return language + "_" + countryCode;
 			return language;
