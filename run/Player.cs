@@ -8,6 +8,7 @@
 //                                     label (and the sprite name where one is set) and the buttons and inputs
 //   quit
 // A name that is not there or not active, or a wait that runs out, is said and the run ends with exit code 1.
+// Where several active objects have the name, name#2 is the second of them (in the order they were made).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -128,8 +129,11 @@ public class Player
 	}
 
 	// 이름이나 경로 끝 ("Grid/Slot1/Button") 이 맞는 오브젝트: 켜진 것을 먼저. say 이면 없거나 꺼진 것을 말한다.
+	// 같은 이름이 여럿이면 "이름#2" 가 두 번째 (켜진 것 가운데, 만들어진 순서로).
 	static GameObject Find(string name, bool say)
 	{
+		int nth = name.Contains("#") ? int.Parse(name.Substring(name.LastIndexOf('#') + 1)) : 1;
+		name = nth > 1 || name.EndsWith("#1") ? name.Substring(0, name.LastIndexOf('#')) : name;
 		string[] parts = name.Split('/');
 		GameObject inactive = null;
 		foreach (GameObject go in Resources.FindObjectsOfTypeAll<GameObject>())
@@ -142,7 +146,7 @@ public class Player
 				t = t.parent;
 			if (i >= 0)
 				continue;
-			if (go.activeInHierarchy)
+			if (go.activeInHierarchy && --nth == 0)
 				return go;
 			inactive = go;
 		}

@@ -124,6 +124,12 @@ public static class Prefabs
 				// 이름이 겹치면 (NHPopup_Shop, NHPopup_Shop_Big: "Popup_Shop") "NH" + 이름인 쪽.
 				if (wnd != null && (!s_Windows.ContainsKey(wnd) || t.Name == "NH" + wnd))
 					s_Windows[wnd] = t;
+				// SelectPopup 으로 고르는 다른 이름들 (PopupNameToEnum 이 읽는 안쪽 enum 의 "Popup_" 값들)
+				foreach (Type e in t.GetNestedTypes())
+					if (e.IsEnum)
+						foreach (string n in Enum.GetNames(e))
+							if (n.StartsWith("Popup_") && !s_Windows.ContainsKey(n))
+								s_Windows[n] = t;
 			}
 		}
 		Type found;

@@ -7,5 +7,54 @@ public static class Windows
 {
 	public static void Fill(GameObject go, Type component)
 	{
+		// 뽑기 결과 팝업: 그 연출 (한 번은 InGachaEffect, 10 연은 InGacha10Effect) 이 같은 오브젝트에.
+		if (component == typeof(NHPopup_GachaEffect))
+		{
+			if (go.name.Contains("10"))
+				Gacha10Effect((InGacha10Effect)SceneObjects.Add(go, typeof(InGacha10Effect), true));
+			else
+				GachaEffect((InGachaEffect)SceneObjects.Add(go, typeof(InGachaEffect), true));
+		}
+	}
+
+	// 등급 (1 ~ 7) 마다 하나씩: 빈 클립, 스프라이트.
+	const int RANKS = 7;
+
+	// 한 번 뽑기의 연출: 등급마다 빈 클립 (등급 애니메이션에 그 이름의 상태).
+	static void GachaEffect(InGachaEffect effect)
+	{
+		effect.RankClip = new AnimationClip[RANKS];
+		for (int i = 0; i < RANKS; i++)
+		{
+			effect.RankClip[i] = new AnimationClip { name = "Rank" + (i + 1) };
+			effect.RankAnim.AddClip(effect.RankClip[i], effect.RankClip[i].name);
+		}
+	}
+
+	// 11 연 뽑기의 연출: 열한 칸 (각각 여는 애니메이션), 등급 스프라이트, 버튼들 (모두 열기, 다시 뽑기, 닫기: 프리팹의 연결).
+	static void Gacha10Effect(InGacha10Effect effect)
+	{
+		effect.m_GachaIcon = new InGachaSummonIcon[11];
+		for (int i = 0; i < effect.m_GachaIcon.Length; i++)
+		{
+			GameObject icon = SceneObjects.Make("m_GachaIcon[" + i + "]", effect.transform);
+			icon.AddComponent<Animation>().AddClip(effect.m_GachaClip, effect.m_GachaClip.name);
+			effect.m_GachaIcon[i] = (InGachaSummonIcon)SceneObjects.Add(icon, typeof(InGachaSummonIcon), true);
+		}
+		effect.m_RankSprite = new UISprite[RANKS];
+		for (int i = 0; i < RANKS; i++)
+			effect.m_RankSprite[i] = SceneObjects.Make<UISprite>("m_RankSprite[" + i + "]", effect.transform);
+		effect.m_Gacha.clip.length = 3f;	// 빈 도입 클립도 3 초는 돈다: 그동안 모두 열기를 누를 수 있다
+		OnClick(effect.AllOpenBtn, effect, "AllOpenFunc");
+		OnClick(effect.PriceBtn, effect, "ReDrawFunc");
+		OnClick(effect.CloseBtn, effect, "CloseFunc");
+	}
+
+	// 버튼이 누르면 부르는 것, 프리팹에 저장된 대로 (대상과 메서드 이름: 복제본에서는 복제본의 것).
+	static void OnClick(UIButton button, MonoBehaviour target, string method)
+	{
+		EventDelegate call = new EventDelegate();
+		call.Set(target, method);
+		button.onClick.Add(call);
 	}
 }

@@ -773,7 +773,8 @@ public struct LimitedShopGood
   public Int32 No { get { return StoreID; } }
   public Int32 OrderNo { get { return StoreID; } }
   public Int32 NormalPrice { get { return Price; } }
-  public int RemainCount { get { return Math.Max(0, SellLimit - BuyCount); } }
+  // BuyCount 는 남은 구매 횟수 (옛 한정 상점도 구매마다 하나씩 줄인다)
+  public int RemainCount { get { return BuyCount; } }
   public BMarketItem[] BasicItems { get { return ToItems(GoodProtoID); } }
   public BMarketItem[] BonusItems { get { return ToItems(BonusProtoID); } }
   // 이름은 하나만 오고 언어가 없다 (화면은 맞는 언어가 없으면 첫 이름을 쓴다)

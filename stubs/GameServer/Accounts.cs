@@ -34,6 +34,7 @@ public class Account
 	public int attendCount;
 	public DateTime lastAttend;		// the day of the last attendance counted
 	public eTownType town = eTownType.Normal;
+	public Dictionary<string, int> bought = new Dictionary<string, int>();	// the store's limited goods bought, by table and number
 	public Session session;		// the connection it is logged in on, or null
 
 	public ZenriMex.UserInfo ToUserInfo()
