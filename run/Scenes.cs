@@ -141,7 +141,9 @@ public static class Scenes
 		mgr.uiLogin = uiLogin;
 		mgr.stateCI = stateCI;
 		mgr.stateLogin = stateLogin;
-		mgr.m_bgmMgr = Make("BGM", null, false);
+		mgr.m_bgmMgr = Make("BGM", null, false);	// 켜지면 BGMPlayer 가 깨어 씬을 넘어 남는다
+		Add<AudioSource>(mgr.m_bgmMgr);
+		Add<BGMPlayer>(mgr.m_bgmMgr);
 
 		GameObject goNet = Make("ZenriMexMgr");
 		ZenriMexMgrComponent net = Add<ZenriMexMgrComponent>(goNet);
@@ -162,13 +164,15 @@ public static class Scenes
 	}
 
 	// ---------------------------------------------------------------- Loading (LoadLevel: loads LoadLevel.loadingLveelNmae, then the UI scene)
+	// 로딩 화면은 UI 씬이다 (CommonLoadScene 이 UIRoot 를 찾는다): 그 필드는 제 안을 가리킨다.
 	static void BuildLoading()
 	{
 		GameObject go = Make("Loading");
+		Add<UIRoot>(go);
 		LoadLevel load = Add<LoadLevel>(go);
-		load.CommonLoadEvent = Make<CommonLoadScene>("CommonLoadScene", go.transform);
-		load.CommonLoadEventPvp = Make<CommonLoadScenePvp>("CommonLoadScenePvp", go.transform);
-		load.CommonLoadEventPve = Make<CommonLoadScenePve>("CommonLoadScenePve", go.transform);
+		load.CommonLoadEvent = (CommonLoadScene)SceneObjects.Add(Make("CommonLoadScene", go.transform), typeof(CommonLoadScene), true);
+		load.CommonLoadEventPvp = (CommonLoadScenePvp)SceneObjects.Add(Make("CommonLoadScenePvp", go.transform), typeof(CommonLoadScenePvp), true);
+		load.CommonLoadEventPve = (CommonLoadScenePve)SceneObjects.Add(Make("CommonLoadScenePve", go.transform), typeof(CommonLoadScenePve), true);
 	}
 
 	// ---------------------------------------------------------------- town (3D) and its UI scenes
