@@ -13,7 +13,8 @@ namespace Game.Tests
 	// and the fades, the code's own transition loads "Connect", the CI plays and the login screen starts: the SDK
 	// answers its first-start SNS_LOGIN and (on Android) the content check asks the CDS. With the server stand-in
 	// the download ends in the login buttons, the guest login answers SNS_AUTH with the account kept in the data
-	// folder, and the touch connects and logs in with it: a new account is asked its nickname. Without a server
+	// folder, and the touch connects and logs in with it: a new account is asked its nickname, then goes to the
+	// town. Without a server
 	// the CDS request fails into the code's own popup, whose Close quits.
 	[Collection("Engine")]
 	public class StartTests : IDisposable
@@ -26,7 +27,9 @@ namespace Game.Tests
 			Engine.Reset();
 			Engine.PersistentDataPath = m_SavedDataPath;
 			Engine.ContentPath = m_SavedContent;
-			// 내용을 받은 뒤의 게임은 번들을 쓴다: 다른 시험들은 번들 없이 읽는다.
+			// 내용을 받고 마을에 간 게임은 번들을 쓰고 마을 모드다: 다른 시험들은 새로 시작한 것처럼.
+			if (ZenriMexMgr.ModeID != ClientMode.None)
+				ZenriMexMgr.ModeID = ClientMode.Login;
 			typeof(BundleDownLoader).GetField("m_isUseBundle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 			if (Directory.Exists(m_DataPath))
 				Directory.Delete(m_DataPath, true);
@@ -69,7 +72,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void GuestSignInConnectsAndAsksTheNickname()
+		public void GuestSignInMakesTheAccountAndGoesToTown()
 		{
 			string root = AppContext.BaseDirectory;
 			while (!File.Exists(Path.Combine(root, "Game.csproj")))
@@ -91,7 +94,16 @@ namespace Game.Tests
 
 				input.m_TouchBoxCollider.gameObject.SendMessage("OnClick");
 				Frames(1000, () => GameObject.Find("NickName") != null);
-				Assert.NotNull(GameObject.Find("NickName"));
+				NickNMSet nick = GameObject.Find("NickName").GetComponent<NickNMSet>();
+
+				// 닉네임을 정하면 계정이 생기고 마을로 간다.
+				nick.m_Input.value = "Tester";
+				nick.Btn.gameObject.SendMessage("OnClick");
+				Assert.Equal("Play as Tester?\nThe nickname cannot be changed later.", popup.NormalSet.Info.text);
+				popup.RightBtn.gameObject.SendMessage("OnClick");
+				Frames(1000, () => Scenes.Loaded.Contains("_TownUI"));
+				Assert.Equal(new[] { Scenes.Boot, "Connect", "Loading", "Town_SW1", "TownUI", "_TownUI" }, Scenes.Loaded.ToArray());
+				Assert.Equal("Tester", server.accounts.FindByName("Tester").name);
 			}
 			finally
 			{
