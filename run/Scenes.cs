@@ -138,7 +138,7 @@ public static class Scenes
 		mgr.uiLogin = uiLogin;
 		mgr.stateCI = stateCI;
 		mgr.stateLogin = stateLogin;
-		mgr.m_bgmMgr = Make("BGM", null, false);
+		mgr.m_bgmMgr = Make<BGMPlayer>("BGM", null, false).gameObject;	// 배경음 (DontDestroyOnLoad): LoadLevel 이 BGMPlayer.instance 를 쓴다
 
 		GameObject goNet = Make("ZenriMexMgr");
 		ZenriMexMgrComponent net = Add<ZenriMexMgrComponent>(goNet);
@@ -162,8 +162,10 @@ public static class Scenes
 	static void BuildLoading()
 	{
 		GameObject go = Make("Loading");
+		Add<UIRoot>(go);	// CommonLoadScene 이 UIRoot 아래의 스프라이트를 찾는다
 		LoadLevel load = Add<LoadLevel>(go);
-		load.CommonLoadEvent = Make<CommonLoadScene>("CommonLoadScene", go.transform);
+		// 로딩 화면의 소환수 표시는 씬 안에서 완결된다 (그 안의 게임 컴포넌트 필드도 자식으로 만든다)
+		load.CommonLoadEvent = (CommonLoadScene)SceneObjects.Add(Make("CommonLoadScene", go.transform), typeof(CommonLoadScene), true);
 		load.CommonLoadEventPvp = Make<CommonLoadScenePvp>("CommonLoadScenePvp", go.transform);
 		load.CommonLoadEventPve = Make<CommonLoadScenePve>("CommonLoadScenePve", go.transform);
 	}
