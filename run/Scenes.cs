@@ -141,7 +141,7 @@ public static class Scenes
 		mgr.uiLogin = uiLogin;
 		mgr.stateCI = stateCI;
 		mgr.stateLogin = stateLogin;
-		mgr.m_bgmMgr = Make("BGM", null, false);	// 켜지면 BGMPlayer 가 깨어 씬을 넘어 남는다
+		mgr.m_bgmMgr = Make("BGM", null, false);	// 배경음 (DontDestroyOnLoad): LoadLevel 이 BGMPlayer.instance 를 쓴다
 		Add<AudioSource>(mgr.m_bgmMgr);
 		Add<BGMPlayer>(mgr.m_bgmMgr);
 
@@ -164,12 +164,12 @@ public static class Scenes
 	}
 
 	// ---------------------------------------------------------------- Loading (LoadLevel: loads LoadLevel.loadingLveelNmae, then the UI scene)
-	// 로딩 화면은 UI 씬이다 (CommonLoadScene 이 UIRoot 를 찾는다): 그 필드는 제 안을 가리킨다.
 	static void BuildLoading()
 	{
 		GameObject go = Make("Loading");
-		Add<UIRoot>(go);
+		Add<UIRoot>(go);	// CommonLoadScene 이 UIRoot 아래의 스프라이트를 찾는다
 		LoadLevel load = Add<LoadLevel>(go);
+		// 로딩 화면의 소환수 표시는 씬 안에서 완결된다 (그 안의 게임 컴포넌트 필드도 자식으로 만든다)
 		load.CommonLoadEvent = (CommonLoadScene)SceneObjects.Add(Make("CommonLoadScene", go.transform), typeof(CommonLoadScene), true);
 		load.CommonLoadEventPvp = (CommonLoadScenePvp)SceneObjects.Add(Make("CommonLoadScenePvp", go.transform), typeof(CommonLoadScenePvp), true);
 		load.CommonLoadEventPve = (CommonLoadScenePve)SceneObjects.Add(Make("CommonLoadScenePve", go.transform), typeof(CommonLoadScenePve), true);
