@@ -164,6 +164,8 @@ public partial class GameServer
 			s.Send(S2CMethodPacketID._S2C_ErrCode, (short)ErrorCode.SvrErr, id);
 			return;
 		}
+		if (r.name != "C2S_SendPing")
+			Log("{0}", r.name);
 		object[] args = new object[r.args.Length + 1];
 		args[0] = s;
 		for (int i = 0; i < r.args.Length; i++)
