@@ -128,6 +128,9 @@ public static class Scenes
 		EventDelegate.Set(input.m_HiveBtn.onClick, input.OnHiveLogin);
 		EventDelegate.Set(input.m_CpiBtn.onClick, input.OnCPIBtnClick);
 		EventDelegate.Set(Add<UIButton>(input.m_TouchBoxCollider.gameObject).onClick, input.OnTouchScreen);	// 화면 터치: 접속
+		// 로그인 버튼은 꺼진 채 시작한다: 내용 받기가 끝나면 BundleDownLoader 가 SNS_LOGIN 이 정한 것을 켠다.
+		input.m_GuestBtn.gameObject.SetActive(false);
+		input.m_HiveBtn.gameObject.SetActive(false);
 		// 새 계정의 닉네임 입력 창 (S2C_NickNameReq 가 연다): 입력, 확인 버튼
 		NickNMSet nick = Make<NickNMSet>("NickName", stateLogin.transform, false);
 		EventDelegate.Set(nick.m_Input.onSubmit, nick.InputFunc);
@@ -138,7 +141,9 @@ public static class Scenes
 		mgr.uiLogin = uiLogin;
 		mgr.stateCI = stateCI;
 		mgr.stateLogin = stateLogin;
-		mgr.m_bgmMgr = Make("BGM", null, false);
+		mgr.m_bgmMgr = Make("BGM", null, false);	// 배경음 (DontDestroyOnLoad): LoadLevel 이 BGMPlayer.instance 를 쓴다
+		Add<AudioSource>(mgr.m_bgmMgr);
+		Add<BGMPlayer>(mgr.m_bgmMgr);
 
 		GameObject goNet = Make("ZenriMexMgr");
 		ZenriMexMgrComponent net = Add<ZenriMexMgrComponent>(goNet);
@@ -162,10 +167,12 @@ public static class Scenes
 	static void BuildLoading()
 	{
 		GameObject go = Make("Loading");
+		Add<UIRoot>(go);	// CommonLoadScene 이 UIRoot 아래의 스프라이트를 찾는다
 		LoadLevel load = Add<LoadLevel>(go);
-		load.CommonLoadEvent = Make<CommonLoadScene>("CommonLoadScene", go.transform);
-		load.CommonLoadEventPvp = Make<CommonLoadScenePvp>("CommonLoadScenePvp", go.transform);
-		load.CommonLoadEventPve = Make<CommonLoadScenePve>("CommonLoadScenePve", go.transform);
+		// 로딩 화면의 소환수 표시는 씬 안에서 완결된다 (그 안의 게임 컴포넌트 필드도 자식으로 만든다)
+		load.CommonLoadEvent = (CommonLoadScene)SceneObjects.Add(Make("CommonLoadScene", go.transform), typeof(CommonLoadScene), true);
+		load.CommonLoadEventPvp = (CommonLoadScenePvp)SceneObjects.Add(Make("CommonLoadScenePvp", go.transform), typeof(CommonLoadScenePvp), true);
+		load.CommonLoadEventPve = (CommonLoadScenePve)SceneObjects.Add(Make("CommonLoadScenePve", go.transform), typeof(CommonLoadScenePve), true);
 	}
 
 	// ---------------------------------------------------------------- town (3D) and its UI scenes
