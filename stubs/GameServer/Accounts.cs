@@ -24,6 +24,7 @@ public class Account
 	public List<SummonsInfo> summons = new List<SummonsInfo>();
 	public List<DeckInfo> deck = new List<DeckInfo>();
 	public List<GemstoneInfo> gemstones = new List<GemstoneInfo>();
+	public List<GemstoneEquipInfo> gemEquips = new List<GemstoneEquipInfo>();
 	public Session session;		// the connection it is logged in on, or null
 
 	public ZenriMex.UserInfo ToUserInfo()

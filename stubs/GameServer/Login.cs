@@ -54,6 +54,7 @@ public partial class GameServer
 		s.Send(S2CMethodPacketID._S2C_SummonsList, (ushort)a.summons.Count, a.summons.ToArray());
 		s.Send(S2CMethodPacketID._S2C_DeckInfo, a.deck.ToArray());
 		s.Send(S2CMethodPacketID._S2C_GemstoneList, (short)a.gemstones.Count, a.gemstones.ToArray());
+		s.Send(S2CMethodPacketID._S2C_GemstoneEquipList, a.gemEquips.ToArray());
 		s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, 0L);
 		s.Send(S2CMethodPacketID._S2C_TutorialSave, a.tutorialSave);
 		s.Send(S2CMethodPacketID._S2C_SetClientMode, ClientMode.InTown);
