@@ -34,6 +34,7 @@ public class Account
 	public int attendCount;
 	public DateTime lastAttend;		// the day of the last attendance counted
 	public eTownType town = eTownType.Normal;
+	public List<GemstoneEquipInfo> gemEquips = new List<GemstoneEquipInfo>();
 	public Session session;		// the connection it is logged in on, or null
 
 	public ZenriMex.UserInfo ToUserInfo()
