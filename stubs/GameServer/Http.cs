@@ -97,6 +97,13 @@ public partial class GameServer
 							archive.CreateEntryFromFile(f, Path.GetRelativePath(dir, f).Replace('\\', '/'));
 					return zip.ToArray();
 				}
+		// A bundle of no folder holds only art (prefabs are the host's): an empty archive.
+		if (rel.EndsWith(".assetBundle"))
+		{
+			MemoryStream empty = new MemoryStream();
+			new ZipArchive(empty, ZipArchiveMode.Create, true).Dispose();
+			return empty.ToArray();
+		}
 		return null;
 	}
 }

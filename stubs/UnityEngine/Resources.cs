@@ -5,7 +5,7 @@
 // Text files (.txt .xml .bytes .json .csv .html .htm .yaml .fnt) load as a TextAsset; prefabs, textures, sounds
 // and other art are not there, so those loads give null, or what the host's Engine.AssetSource gives (a prefab).
 // An AssetBundle is read from a zip archive (from WWW.assetBundle or AssetBundle.CreateFromMemory): its entries
-// load by file name without extension, text entries as TextAssets, anything else as null.
+// load by file name without extension, text entries as TextAssets; a prefab is the host's (Engine.AssetSource).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -167,7 +167,9 @@ namespace UnityEngine
 		public Object Load(string name, Type type)
 		{
 			TextAsset t;
-			return TextAsset.Accepts(type) && m_Texts.TryGetValue(name, out t) ? t : null;
+			if (TextAsset.Accepts(type) && m_Texts.TryGetValue(name, out t))
+				return t;
+			return type != typeof(TextAsset) && Engine.AssetSource != null ? Engine.AssetSource(name, type) : null;
 		}
 
 		public AssetBundleRequest LoadAsync(string name, Type type)
