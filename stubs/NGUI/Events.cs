@@ -232,12 +232,15 @@ public class UIButtonMessage : MonoBehaviour
 
 /// <summary>
 /// A check box: a click flips value, and every change of value runs onChange with current set to this toggle.
-/// Until Start, value only records startsActive; Start then applies it, running onChange.
+/// Until Start, value only records startsActive; Start then applies it, running onChange. Toggles of one group
+/// (not 0) are tabs: turning one on turns the others off, and a click does not turn the one that is on off.
 /// </summary>
 public class UIToggle : MonoBehaviour
 {
 	public static UIToggle current;
+	static readonly List<UIToggle> s_Grouped = new List<UIToggle>();
 
+	public int group = 0;
 	public bool startsActive = false;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -261,9 +264,20 @@ public class UIToggle : MonoBehaviour
 		Set(startsActive);
 	}
 
+	void OnEnable()
+	{
+		if (group != 0)
+			s_Grouped.Add(this);
+	}
+
+	void OnDisable()
+	{
+		s_Grouped.Remove(this);
+	}
+
 	void OnClick()
 	{
-		if (enabled) value = !value;
+		if (enabled && !(group != 0 && value)) value = !value;
 	}
 
 	public void Set(bool state)
@@ -281,6 +295,10 @@ public class UIToggle : MonoBehaviour
 		}
 		if (mIsActive == state) return;
 		mIsActive = state;
+		if (state && group != 0)
+			foreach (UIToggle other in s_Grouped.ToArray())
+				if (other != this && other.group == group)
+					other.Set(false, notify);
 		if (!notify) return;
 
 		UIToggle previous = current;
