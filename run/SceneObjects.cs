@@ -102,7 +102,7 @@ public static class SceneObjects
 				if (ft.IsValueType || (v != null && !(v is Object && (Object)v == null) && !(v is ICollection && ((ICollection)v).Count == 0)))
 					continue;
 				Type cloned;
-				if ((ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) && Prefabs.IsCloned(f, out cloned))
+				if ((ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) && Prefabs.IsCloned(f, out cloned) && !cloned.IsAbstract)
 				{
 					// 코드가 복제하는 프리팹: 복제본에서 꺼내는 컴포넌트의 프리팹.
 					GameObject pf = Prefabs.Get(cloned, cloned == typeof(GameObject) ? f.Name : cloned.Name);
@@ -122,6 +122,9 @@ public static class SceneObjects
 							break;
 						items.Add(item);
 					}
+					// 색 배열은 프리팹의 팔레트 (랭크나 등급마다 색 하나, 1 부터): 일곱 랭크 (eSummonsRank) 만큼 흰색.
+					for (int i = 0; et == typeof(Color) && i < 7; i++)
+						items.Add(Color.white);
 					IList list = ft.IsArray ? (IList)Array.CreateInstance(et, items.Count) : (IList)Activator.CreateInstance(ft);
 					for (int i = 0; i < items.Count; i++)
 					{
@@ -157,6 +160,10 @@ public static class SceneObjects
 		}
 		if (!IsMadeByScene(ft) && !(prefab && IsGameComponent(ft)))
 			return null;
+		// 프리팹 안에서 제 위의 컴포넌트를 가리키는 필드 (창의 부분이 창을): 그 컴포넌트.
+		for (Transform t = owner; prefab && IsGameComponent(ft) && t != null; t = t.parent)
+			if (t.GetComponent(ft) != null)
+				return t.GetComponent(ft);
 		GameObject child = Make(name, owner);
 		Component c = child.AddComponent(ft);
 		Wire(c, child.transform, depth + 1, prefab);

@@ -150,6 +150,8 @@ public static class Scenes
 		net.m_ServerPort = s_Settings.ServerPort;
 		Add<NHNet>(goNet);
 		Add<NHHiveModule>(goNet);
+		// 번들을 쓰는 동안 NHAssets 가 프리팹을 찾아 두는 풀 (게임은 Prefab_Others 번들의 PrefabPool 프리팹에서 만든다)
+		SceneObjects.Add(goNet, Prefabs.TypeOf("PrefabPool"));
 
 		Make<BundleDownLoader>("DownLoad");
 		Make<CDS>("CDS").m_CDSUrl = s_Settings.CDSUrl;
@@ -193,8 +195,12 @@ public static class Scenes
 	{
 		GameObject go = Make("TownUI");
 		Add<NHGUIManager>(go);
-		Add<NHScene_TownUI>(go);
+		NHScene_TownUI ui = Add<NHScene_TownUI>(go);
 		Make<SpawnPool>("GUI");
+		// 이벤트 버튼은 UI 헬퍼 (UIButton_ShowPopup_Event) 가, 미션 버튼은 퀘스트 버튼처럼 (페이드 뒤) 창을 연다.
+		new NHUIHelperData(ui.uiBtnEvent, NHUIHelperType.UIButton_ShowPopup_Event).UpdateControl();
+		EventDelegate.Set(Make<UIButton>("uiBtnMission", go.transform).onClick,
+			() => NHLevelTransaction.FadeOut(() => NHMonoSingleton<NHGUIManager>.Instance.ShowWindow("Mission")));
 	}
 
 	// 옛 세대 마을 UI: TownUI (UIStateMachine) 와 그 팝업, 마을 메뉴 (InTownBtnMgr, TownUI 가 GetComponent 로 찾는다).

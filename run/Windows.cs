@@ -7,5 +7,34 @@ public static class Windows
 {
 	public static void Fill(GameObject go, Type component)
 	{
+		if (component == typeof(NHWindow_Mission))
+			go.GetComponent<NHWindow_Mission>().uitoggle = Tabs(go, typeof(NHWindow_Mission_Daily), typeof(NHWindow_Mission_Weekly),
+				typeof(NHWindow_Mission_Challenge), typeof(NHWindow_Mission_Costume));
+		else if (component == typeof(NHWindow_Quest))
+		{
+			NHWindow_Quest quest = go.GetComponent<NHWindow_Quest>();
+			quest.uitoggle = Tabs(go, typeof(NHWindow_Quest_Main), typeof(NHWindow_Quest_Sub));
+			SceneObjects.Add(SceneObjects.Make("Navi", go.transform), typeof(NHWindow_Quest_Navi), true);
+			quest.uinpcGoing.gameObject.SetActive(false);	// 길 안내: NPC 에게 가는 동안만
+		}
+		else if (component == typeof(NHPopup_EventView))
+			go.GetComponent<NHPopup_EventView>().uitoggle = Tabs(go, typeof(NHPopup_EventView_KeepConnect), typeof(NHPopup_EventView_Attendance),
+				typeof(NHPopup_EventView_EventList));
+	}
+
+	// 탭: 부분마다 토글 하나 (한 그룹), 토글이 켜진 동안 그 부분 (UIToggledObjects) 이 보인다. 이름은 부분의 끝 이름 + "Tab".
+	static UIToggle[] Tabs(GameObject go, params Type[] parts)
+	{
+		UIToggle[] toggles = new UIToggle[parts.Length];
+		for (int i = 0; i < parts.Length; i++)
+		{
+			string name = parts[i].Name.Substring(parts[i].Name.LastIndexOf('_') + 1);
+			GameObject part = SceneObjects.Make(name, go.transform, false);
+			SceneObjects.Add(part, parts[i], true);
+			toggles[i] = SceneObjects.Make<UIToggle>(name + "Tab", go.transform);
+			toggles[i].group = go.GetInstanceID();
+			toggles[i].gameObject.AddComponent<UIToggledObjects>().activate.Add(part);
+		}
+		return toggles;
 	}
 }

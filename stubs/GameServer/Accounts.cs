@@ -34,6 +34,12 @@ public class Account
 	public int attendCount;
 	public DateTime lastAttend;		// the day of the last attendance counted
 	public eTownType town = eTownType.Normal;
+	public DateTime questDay, questWeek;	// the day (the week's Sunday) the daily (weekly) quests are of
+	public bool dayAllClear, weekAllClear;	// their all-clear reward taken
+	public DateTime attendRewarded, onceLast, onceRewarded;	// the days of the attendance rewards; of the new-user attendance counted
+	public int onceCount;
+	public long commonEventSave, commonEventSaveTime;
+	public Dictionary<string, object> starter;	// the starter file it was made from (its attendance lists)
 	public Session session;		// the connection it is logged in on, or null
 
 	public ZenriMex.UserInfo ToUserInfo()
@@ -54,6 +60,8 @@ public class Account
 		info.m_MainSummonsOID = mainSummonsOID;
 		info.m_SummonMileage = summonMileage;
 		info.m_TutorialSave = tutorialSave;
+		info.m_CommonEventSave = commonEventSave;
+		info.m_CommonEventSaveTimeTick = commonEventSaveTime;
 		info.TutorialAccept = new byte[15];
 		info.TutorialComplete = new byte[15];
 		return info;
@@ -111,6 +119,8 @@ public class Accounts
 		a.vid = vid;
 		a.OID = NewOID();
 		a.name = name;
+		a.starter = starter;
+		GameServer.MakeEvents(a, starter);
 		a.exp = Int(starter, "exp");
 		a.gold = Int(starter, "gold");
 		a.cash = Int(starter, "cash");

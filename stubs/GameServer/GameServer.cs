@@ -30,6 +30,8 @@ public partial class GameServer
 		this.httpPort = httpPort;
 		m_Content = content;
 		UnityEngine.Engine.ContentPath = content;	// the game's tables, where the answers use them
+		// NHAssets without bundles loads a GameData table through Resources, by its path past "Resources/": read here from Assets.
+		UnityEngine.Engine.AssetSource = (path, type) => path.StartsWith("Assets/") ? null : UnityEngine.Resources.LoadAssetAtPath("Assets/BundleResources/" + path + ".txt", type);
 		accounts = new Accounts(starterFile);
 	}
 
@@ -192,6 +194,7 @@ public class Session
 	public Account account;
 	public ulong vid;			// the sign-in id of a login waiting for its nickname
 	public byte playerID;		// the player's id in the town or room (the client's own is 0 until a room says)
+	public DateTime stepStart;	// when the stay-online step under way began (Events.cs)
 
 	public Session(Socket socket)
 	{

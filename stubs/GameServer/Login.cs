@@ -70,6 +70,7 @@ public partial class GameServer
 		s.Send(S2CMethodPacketID._S2C_GemstoneList, (short)a.gemstones.Count, a.gemstones.ToArray());
 		s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, 0L);
 		s.Send(S2CMethodPacketID._S2C_SendStackInfo, a.stacks.ToArray());
+		SendQuestState(s, a);
 		s.Send(S2CMethodPacketID._S2C_QuestList, (byte)a.quests.Count, a.quests.ToArray());
 		s.Send(S2CMethodPacketID._S2C_MissionList, (byte)a.missions.Count, a.missions.ToArray());
 		s.Send(S2CMethodPacketID._S2C_ClearedInfos, a.clearedActs.ToArray());
@@ -82,14 +83,7 @@ public partial class GameServer
 	// The town's UI is up (once a run): the day's attendance is counted.
 	void C2S_LoginComplete(Session s)
 	{
-		Account a = s.account;
-		bool counted = a.lastAttend == DateTime.Today;
-		if (!counted)
-		{
-			a.attendCount++;
-			a.lastAttend = DateTime.Today;
-		}
-		s.Send(S2CMethodPacketID._S2C_Attendance, a.attendCount, "", counted);
+		SendAttendance(s, s.account);
 	}
 
 	// The store's stand-by at login: a failure would be answered with S2C_ErrCode; there is none.

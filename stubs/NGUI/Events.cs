@@ -240,6 +240,12 @@ public class UIToggle : MonoBehaviour
 
 	public bool startsActive = false;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
+	// Toggles of one group (not 0) are tabs: one turned on turns the others off, and a tap can't turn the one on off.
+	public int group = 0;
+	static readonly List<UIToggle> s_List = new List<UIToggle>();
+
+	void OnEnable() { s_List.Add(this); }
+	void OnDisable() { s_List.Remove(this); }
 
 	bool mIsActive = true;
 	bool mStarted = false;
@@ -263,7 +269,7 @@ public class UIToggle : MonoBehaviour
 
 	void OnClick()
 	{
-		if (enabled) value = !value;
+		if (enabled && (group == 0 || !value)) value = !value;
 	}
 
 	public void Set(bool state)
@@ -281,6 +287,9 @@ public class UIToggle : MonoBehaviour
 		}
 		if (mIsActive == state) return;
 		mIsActive = state;
+		if (state && group != 0)
+			foreach (UIToggle other in s_List.ToArray())
+				if (other != this && other.group == group) other.Set(false);
 		if (!notify) return;
 
 		UIToggle previous = current;
