@@ -193,8 +193,23 @@ public static class Scenes
 	{
 		GameObject go = Make("TownUI");
 		Add<NHGUIManager>(go);
-		Add<NHScene_TownUI>(go);
+		Add<NHScene_TownUI>(go).uiSimpleChatIcon = Make<NHGUIItem_SimpleChatIcon>("uiSimpleChatIcon", go.transform);
+		MakeTownMenu(go.transform, "Friend", "Post");
 		Make<SpawnPool>("GUI");
+	}
+
+	// 마을의 공통 UI (NHTownUI_Global): 서브 메뉴 버튼이 트레이를 열고, 트레이의 버튼은 그 이름의 창을 연다 (마을의 다른 창 버튼처럼
+	// 화면을 어둡게 한 뒤).
+	static void MakeTownMenu(Transform parent, params string[] windows)
+	{
+		NHTownUI_Global global = Make<NHTownUI_Global>("Global", parent);
+		EventDelegate.Set(Make<UIButton>("uiBtnSubMenu", global.transform).onClick, () => global.uiGoSubMenuTray.SetActive(true));
+		foreach (string wnd in windows)
+		{
+			string name = wnd;
+			EventDelegate.Set(Make<UIButton>("uiBtn" + name, global.uiGoSubMenuTray.transform).onClick,
+				() => NHLevelTransaction.FadeOut(() => NHMonoSingleton<NHGUIManager>.Instance.ShowWindow(name)));
+		}
 	}
 
 	// 옛 세대 마을 UI: TownUI (UIStateMachine) 와 그 팝업, 마을 메뉴 (InTownBtnMgr, TownUI 가 GetComponent 로 찾는다).

@@ -3,9 +3,10 @@
 using System;
 using UnityEngine;
 
-public static class Windows
+public static partial class Windows
 {
 	public static void Fill(GameObject go, Type component)
 	{
+		Social(go, component);
 	}
 }

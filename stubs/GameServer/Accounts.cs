@@ -35,6 +35,8 @@ public class Account
 	public DateTime lastAttend;		// the day of the last attendance counted
 	public eTownType town = eTownType.Normal;
 	public Session session;		// the connection it is logged in on, or null
+	public List<MailInfo> mails = new List<MailInfo>();
+	public ushort chatChannel;
 
 	public ZenriMex.UserInfo ToUserInfo()
 	{
@@ -90,6 +92,11 @@ public class Accounts
 			if (a.OID == OID)
 				return a;
 		return null;
+	}
+
+	public IEnumerable<Account> All()
+	{
+		return m_ByVid.Values;
 	}
 
 	public Account FindByName(string name)
