@@ -150,6 +150,9 @@ public static class Scenes
 		net.m_ServerPort = s_Settings.ServerPort;
 		Add<NHNet>(goNet);
 		Add<NHHiveModule>(goNet);
+		// 서버 오류 창 (ErrPopUp.PopupOn 이 여는 하나): 접속 관리자와 함께 남고, 확인 버튼이 닫는다
+		ErrPopUp err = Make<ErrPopUp>("ErrPopUp", goNet.transform);
+		EventDelegate.Set(Make<UIButton>("OkBtn", err.transform).onClick, err.OnPopUpOk);
 
 		Make<BundleDownLoader>("DownLoad");
 		Make<CDS>("CDS").m_CDSUrl = s_Settings.CDSUrl;

@@ -171,7 +171,7 @@ public partial class GameServer
 			info.m_LoginTimeTick = f.m_LoginTimeTick;
 			list.Insert(0, info);
 		}
-		s.Send(S2CMethodPacketID._S2C_RecommendFriend, list.ToArray());
+		s.Send(S2CMethodPacketID._S2C_RecommendFriend, (object)list.ToArray());
 	}
 
 	// ---------------------------------------------------------------- mail
