@@ -3,7 +3,7 @@
 using System;
 using UnityEngine;
 
-public static class Windows
+public static partial class Windows
 {
 	public static void Fill(GameObject go, Type component)
 	{
@@ -24,6 +24,7 @@ public static class Windows
 		else if (component == typeof(NHPopup_EventView))
 			go.GetComponent<NHPopup_EventView>().uitoggle = Tabs(go, typeof(NHPopup_EventView_KeepConnect), typeof(NHPopup_EventView_Attendance),
 				typeof(NHPopup_EventView_EventList));
+		Social(go, component);
 	}
 
 	// 캐릭터 창: 탭 셋 (소환수, 장비, 능력치; 한 무리) 이 제 판을 켜고, 장비 슬롯 일곱 (eCharacterrEquipSlot 순).

@@ -42,6 +42,8 @@ public class Account
 	public long commonEventSave, commonEventSaveTime;
 	public Dictionary<string, object> starter;	// the starter file it was made from (its attendance lists)
 	public Session session;		// the connection it is logged in on, or null
+	public List<MailInfo> mails = new List<MailInfo>();
+	public ushort chatChannel;
 
 	public ZenriMex.UserInfo ToUserInfo()
 	{
@@ -99,6 +101,11 @@ public class Accounts
 			if (a.OID == OID)
 				return a;
 		return null;
+	}
+
+	public IEnumerable<Account> All()
+	{
+		return m_ByVid.Values;
 	}
 
 	public Account FindByName(string name)
