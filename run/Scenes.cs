@@ -141,7 +141,9 @@ public static class Scenes
 		mgr.uiLogin = uiLogin;
 		mgr.stateCI = stateCI;
 		mgr.stateLogin = stateLogin;
-		mgr.m_bgmMgr = Make("BGM", null, false);
+		mgr.m_bgmMgr = Make("BGM", null, false);	// 배경음 (DontDestroyOnLoad): LoadLevel 이 BGMPlayer.instance 를 쓴다
+		Add<AudioSource>(mgr.m_bgmMgr);
+		Add<BGMPlayer>(mgr.m_bgmMgr);
 
 		GameObject goNet = Make("ZenriMexMgr");
 		ZenriMexMgrComponent net = Add<ZenriMexMgrComponent>(goNet);
@@ -150,6 +152,11 @@ public static class Scenes
 		net.m_ServerPort = s_Settings.ServerPort;
 		Add<NHNet>(goNet);
 		Add<NHHiveModule>(goNet);
+		// 번들을 쓰는 동안 NHAssets 가 프리팹을 찾아 두는 풀 (게임은 Prefab_Others 번들의 PrefabPool 프리팹에서 만든다)
+		SceneObjects.Add(goNet, Prefabs.TypeOf("PrefabPool"));
+		// 서버 오류 창 (ErrPopUp.PopupOn 이 여는 하나): 접속 관리자와 함께 남고, 확인 버튼이 닫는다
+		ErrPopUp err = Make<ErrPopUp>("ErrPopUp", goNet.transform);
+		EventDelegate.Set(Make<UIButton>("OkBtn", err.transform).onClick, err.OnPopUpOk);
 
 		Make<BundleDownLoader>("DownLoad");
 		Make<CDS>("CDS").m_CDSUrl = s_Settings.CDSUrl;
@@ -165,10 +172,12 @@ public static class Scenes
 	static void BuildLoading()
 	{
 		GameObject go = Make("Loading");
+		Add<UIRoot>(go);	// CommonLoadScene 이 UIRoot 아래의 스프라이트를 찾는다
 		LoadLevel load = Add<LoadLevel>(go);
-		load.CommonLoadEvent = Make<CommonLoadScene>("CommonLoadScene", go.transform);
-		load.CommonLoadEventPvp = Make<CommonLoadScenePvp>("CommonLoadScenePvp", go.transform);
-		load.CommonLoadEventPve = Make<CommonLoadScenePve>("CommonLoadScenePve", go.transform);
+		// 로딩 화면의 소환수 표시는 씬 안에서 완결된다 (그 안의 게임 컴포넌트 필드도 자식으로 만든다)
+		load.CommonLoadEvent = (CommonLoadScene)SceneObjects.Add(Make("CommonLoadScene", go.transform), typeof(CommonLoadScene), true);
+		load.CommonLoadEventPvp = (CommonLoadScenePvp)SceneObjects.Add(Make("CommonLoadScenePvp", go.transform), typeof(CommonLoadScenePvp), true);
+		load.CommonLoadEventPve = (CommonLoadScenePve)SceneObjects.Add(Make("CommonLoadScenePve", go.transform), typeof(CommonLoadScenePve), true);
 	}
 
 	// ---------------------------------------------------------------- town (3D) and its UI scenes
@@ -191,8 +200,28 @@ public static class Scenes
 	{
 		GameObject go = Make("TownUI");
 		Add<NHGUIManager>(go);
-		Add<NHScene_TownUI>(go);
+		NHScene_TownUI ui = Add<NHScene_TownUI>(go);
+		ui.uiSimpleChatIcon = Make<NHGUIItem_SimpleChatIcon>("uiSimpleChatIcon", go.transform);
+		MakeTownMenu(go.transform, "Friend", "Post");
 		Make<SpawnPool>("GUI");
+		// 이벤트 버튼은 UI 헬퍼 (UIButton_ShowPopup_Event) 가, 미션 버튼은 퀘스트 버튼처럼 (페이드 뒤) 창을 연다.
+		new NHUIHelperData(ui.uiBtnEvent, NHUIHelperType.UIButton_ShowPopup_Event).UpdateControl();
+		EventDelegate.Set(Make<UIButton>("uiBtnMission", go.transform).onClick,
+			() => NHLevelTransaction.FadeOut(() => NHMonoSingleton<NHGUIManager>.Instance.ShowWindow("Mission")));
+	}
+
+	// 마을의 공통 UI (NHTownUI_Global): 서브 메뉴 버튼이 트레이를 열고, 트레이의 버튼은 그 이름의 창을 연다 (마을의 다른 창 버튼처럼
+	// 화면을 어둡게 한 뒤).
+	static void MakeTownMenu(Transform parent, params string[] windows)
+	{
+		NHTownUI_Global global = Make<NHTownUI_Global>("Global", parent);
+		EventDelegate.Set(Make<UIButton>("uiBtnSubMenu", global.transform).onClick, () => global.uiGoSubMenuTray.SetActive(true));
+		foreach (string wnd in windows)
+		{
+			string name = wnd;
+			EventDelegate.Set(Make<UIButton>("uiBtn" + name, global.uiGoSubMenuTray.transform).onClick,
+				() => NHLevelTransaction.FadeOut(() => NHMonoSingleton<NHGUIManager>.Instance.ShowWindow(name)));
+		}
 	}
 
 	// 옛 세대 마을 UI: TownUI (UIStateMachine) 와 그 팝업, 마을 메뉴 (InTownBtnMgr, TownUI 가 GetComponent 로 찾는다).

@@ -3,58 +3,77 @@
 using System;
 using UnityEngine;
 
-public static class Windows
+public static partial class Windows
 {
 	public static void Fill(GameObject go, Type component)
 	{
-		// 뽑기 결과 팝업: 그 연출 (한 번은 InGachaEffect, 10 연은 InGacha10Effect) 이 같은 오브젝트에.
-		if (component == typeof(NHPopup_GachaEffect))
+		if (component == typeof(NHWindow_Character))
+			Character(go.GetComponent<NHWindow_Character>());
+		else if (component == typeof(NHGUIItem_EquipIcon))
+			go.GetComponent<NHGUIItem_EquipIcon>().rankColor = new Color[7];	// 등급 (1-7) 마다 테 색
+		else if (component == typeof(NHWindow_Mission))
+			go.GetComponent<NHWindow_Mission>().uitoggle = Tabs(go, typeof(NHWindow_Mission_Daily), typeof(NHWindow_Mission_Weekly),
+				typeof(NHWindow_Mission_Challenge), typeof(NHWindow_Mission_Costume));
+		else if (component == typeof(NHWindow_Quest))
 		{
-			if (go.name.Contains("10"))
-				Gacha10Effect((InGacha10Effect)SceneObjects.Add(go, typeof(InGacha10Effect), true));
-			else
-				GachaEffect((InGachaEffect)SceneObjects.Add(go, typeof(InGachaEffect), true));
+			NHWindow_Quest quest = go.GetComponent<NHWindow_Quest>();
+			quest.uitoggle = Tabs(go, typeof(NHWindow_Quest_Main), typeof(NHWindow_Quest_Sub));
+			SceneObjects.Add(SceneObjects.Make("Navi", go.transform), typeof(NHWindow_Quest_Navi), true);
+			quest.uinpcGoing.gameObject.SetActive(false);	// 길 안내: NPC 에게 가는 동안만
 		}
+		else if (component == typeof(NHPopup_EventView))
+			go.GetComponent<NHPopup_EventView>().uitoggle = Tabs(go, typeof(NHPopup_EventView_KeepConnect), typeof(NHPopup_EventView_Attendance),
+				typeof(NHPopup_EventView_EventList));
+		Social(go, component);
+		Store(go, component);
 	}
 
-	// 등급 (1 ~ 7) 마다 하나씩: 빈 클립, 스프라이트.
-	const int RANKS = 7;
-
-	// 한 번 뽑기의 연출: 등급마다 빈 클립 (등급 애니메이션에 그 이름의 상태).
-	static void GachaEffect(InGachaEffect effect)
+	// 캐릭터 창: 탭 셋 (소환수, 장비, 능력치; 한 무리) 이 제 판을 켜고, 장비 슬롯 일곱 (eCharacterrEquipSlot 순).
+	static void Character(NHWindow_Character w)
 	{
-		effect.RankClip = new AnimationClip[RANKS];
-		for (int i = 0; i < RANKS; i++)
-		{
-			effect.RankClip[i] = new AnimationClip { name = "Rank" + (i + 1) };
-			effect.RankAnim.AddClip(effect.RankClip[i], effect.RankClip[i].name);
-		}
+		GameObject equip = SceneObjects.Make("equipItemInv", w.transform);
+		SceneObjects.Add(equip, typeof(NHWindow_Character_EquipItemInv), true);
+		GameObject state = SceneObjects.Make("stateInfo", w.transform);
+		SceneObjects.Add(state, typeof(NHWindow_Character_StateInfo), true);
+		w.uitoggles = Tabs(w.transform, "uitoggles", w.summonInven.gameObject, equip, state);
+		for (int i = 0; i < (int)ZenriMex.eCharacterrEquipSlot.End; i++)
+			SceneObjects.Make<NHGUIEquipIconSlot>("equipSlot[" + (ZenriMex.eCharacterrEquipSlot)i + "]", w.transform).slotType = (ZenriMex.eCharacterrEquipSlot)i;
 	}
 
-	// 11 연 뽑기의 연출: 열한 칸 (각각 여는 애니메이션), 등급 스프라이트, 버튼들 (모두 열기, 다시 뽑기, 닫기: 프리팹의 연결).
-	static void Gacha10Effect(InGacha10Effect effect)
+	// 탭 토글들: 창마다 한 무리 (하나를 켜면 나머지는 꺼진다), 각각 제 판을 켜고 끈다 (UIToggledObjects).
+	static UIToggle[] Tabs(Transform parent, string name, params GameObject[] panels)
 	{
-		effect.m_GachaIcon = new InGachaSummonIcon[11];
-		for (int i = 0; i < effect.m_GachaIcon.Length; i++)
+		UIToggle[] tabs = new UIToggle[panels.Length];
+		for (int i = 0; i < panels.Length; i++)
 		{
-			GameObject icon = SceneObjects.Make("m_GachaIcon[" + i + "]", effect.transform);
-			icon.AddComponent<Animation>().AddClip(effect.m_GachaClip, effect.m_GachaClip.name);
-			effect.m_GachaIcon[i] = (InGachaSummonIcon)SceneObjects.Add(icon, typeof(InGachaSummonIcon), true);
+			Transform old = parent.Find(name + "[" + i + "]");
+			if (old != null)
+				UnityEngine.Object.DestroyImmediate(old.gameObject);
+			tabs[i] = Tab(parent, name + "[" + i + "]", panels[i]);
 		}
-		effect.m_RankSprite = new UISprite[RANKS];
-		for (int i = 0; i < RANKS; i++)
-			effect.m_RankSprite[i] = SceneObjects.Make<UISprite>("m_RankSprite[" + i + "]", effect.transform);
-		effect.m_Gacha.clip.length = 3f;	// 빈 도입 클립도 3 초는 돈다: 그동안 모두 열기를 누를 수 있다
-		OnClick(effect.AllOpenBtn, effect, "AllOpenFunc");
-		OnClick(effect.PriceBtn, effect, "ReDrawFunc");
-		OnClick(effect.CloseBtn, effect, "CloseFunc");
+		return tabs;
 	}
 
-	// 버튼이 누르면 부르는 것, 프리팹에 저장된 대로 (대상과 메서드 이름: 복제본에서는 복제본의 것).
-	static void OnClick(UIButton button, MonoBehaviour target, string method)
+	// 탭: 부분마다 토글 하나 (한 그룹), 토글이 켜진 동안 그 부분 (UIToggledObjects) 이 보인다. 이름은 부분의 끝 이름 + "Tab".
+	static UIToggle[] Tabs(GameObject go, params Type[] parts)
 	{
-		EventDelegate call = new EventDelegate();
-		call.Set(target, method);
-		button.onClick.Add(call);
+		UIToggle[] toggles = new UIToggle[parts.Length];
+		for (int i = 0; i < parts.Length; i++)
+		{
+			string name = parts[i].Name.Substring(parts[i].Name.LastIndexOf('_') + 1);
+			GameObject part = SceneObjects.Make(name, go.transform, false);
+			SceneObjects.Add(part, parts[i], true);
+			toggles[i] = Tab(go.transform, name + "Tab", part);
+		}
+		return toggles;
+	}
+
+	// 탭 하나: 창마다 한 무리 (하나를 켜면 나머지는 꺼진다), 켜진 동안 제 판 (UIToggledObjects) 이 보인다.
+	static UIToggle Tab(Transform parent, string name, GameObject panel)
+	{
+		UIToggle tab = SceneObjects.Make<UIToggle>(name, parent);
+		tab.group = parent.gameObject.GetInstanceID();
+		tab.gameObject.AddComponent<UIToggledObjects>().activate.Add(panel);
+		return tab;
 	}
 }

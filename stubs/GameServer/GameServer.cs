@@ -30,6 +30,8 @@ public partial class GameServer
 		this.httpPort = httpPort;
 		m_Content = content;
 		UnityEngine.Engine.ContentPath = content;	// the game's tables, where the answers use them
+		// NHAssets without bundles loads a GameData table through Resources, by its path past "Resources/": read here from Assets.
+		UnityEngine.Engine.AssetSource = (path, type) => path.StartsWith("Assets/") ? null : UnityEngine.Resources.LoadAssetAtPath("Assets/BundleResources/" + path + ".txt", type);
 		accounts = new Accounts(starterFile);
 	}
 
@@ -164,6 +166,8 @@ public partial class GameServer
 			s.Send(S2CMethodPacketID._S2C_ErrCode, (short)ErrorCode.SvrErr, id);
 			return;
 		}
+		if (r.name != "C2S_SendPing")
+			Log("{0}", r.name);
 		object[] args = new object[r.args.Length + 1];
 		args[0] = s;
 		for (int i = 0; i < r.args.Length; i++)
@@ -192,6 +196,7 @@ public class Session
 	public Account account;
 	public ulong vid;			// the sign-in id of a login waiting for its nickname
 	public byte playerID;		// the player's id in the town or room (the client's own is 0 until a room says)
+	public DateTime stepStart;	// when the stay-online step under way began (Events.cs)
 
 	public Session(Socket socket)
 	{

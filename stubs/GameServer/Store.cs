@@ -38,7 +38,7 @@ public partial class GameServer
 	}
 
 	// The game's table class over those rows.
-	T Table<T, D>(string file) where T : TableData<T, D>, new() where D : class, new()
+	T GameTable<T, D>(string file) where T : TableData<T, D>, new() where D : class, new()
 	{
 		if (!TableData<T, D>.isInitialized)
 			TableData<T, D>.Create(Rows<D>(file).ToArray());
@@ -47,7 +47,7 @@ public partial class GameServer
 
 	DataINAPTable InApp(eCDGroup group)
 	{
-		DataINAPTable[] rows = Table<TableINAPTable, DataINAPTable>("INAPTable.txt").GetInAppGroup(group);
+		DataINAPTable[] rows = GameTable<TableINAPTable, DataINAPTable>("INAPTable.txt").GetInAppGroup(group);
 		return rows.Length > 0 ? rows[0] : null;
 	}
 
@@ -80,11 +80,6 @@ public partial class GameServer
 		return false;
 	}
 
-	static void SendCoins(Session s)
-	{
-		s.Send(S2CMethodPacketID._S2C_UpdateCoins, s.account.gold, s.account.cash, s.account.fpoint);
-	}
-
 	// ---------------------------------------------------------------- summon gacha
 	// count summons drawn from the display list of the draw's kind (crown or friend), paid by the group's row.
 	SummonsInfo[] Draw(Session s, C2SMethodPacketID request, eCDGroup group, eGachaDisplaySummonType list, int count)
@@ -95,7 +90,7 @@ public partial class GameServer
 			Refuse(s, request, ErrorCode.NotEnoughSummonInven);
 			return null;
 		}
-		DataGachaDisplaySummon display = Table<TableGachaDisplaySummon, DataGachaDisplaySummon>("GachaDisplaySummon.txt").Find(list);
+		DataGachaDisplaySummon display = GameTable<TableGachaDisplaySummon, DataGachaDisplaySummon>("GachaDisplaySummon.txt").Find(list);
 		List<int> kinds = display == null ? new List<int>() : new List<int>(Array.FindAll(display.SummonID, k => k != 0));
 		if (kinds.Count == 0 || !Pay(a, InApp(group)))
 		{
@@ -136,7 +131,7 @@ public partial class GameServer
 	void C2S_BuyStackItem(Session s, byte CDCode)
 	{
 		Account a = s.account;
-		DataINAPTable row = Table<TableINAPTable, DataINAPTable>("INAPTable.txt").GetInfo(CDCode);
+		DataINAPTable row = GameTable<TableINAPTable, DataINAPTable>("INAPTable.txt").GetInfo(CDCode);
 		if (!Pay(a, row))
 		{
 			Refuse(s, C2SMethodPacketID._C2S_BuyStackItem, ErrorCode.PurchaseFail);
@@ -290,7 +285,7 @@ public partial class GameServer
 	// A reward of the GMS_RWD table (times n) to the account, the client told of it.
 	void Reward(Session s, int gmsID, int n)
 	{
-		DataGMS_RWD rwd = Table<TableGMS_RWD, DataGMS_RWD>("GMS_RWD.txt").Find(gmsID);
+		DataGMS_RWD rwd = GameTable<TableGMS_RWD, DataGMS_RWD>("GMS_RWD.txt").Find(gmsID);
 		if (rwd == null)
 			return;
 		Account a = s.account;
@@ -315,7 +310,7 @@ public partial class GameServer
 	void C2S_PShopGoods(Session s)
 	{
 		List<PackageShopGood> goods = new List<PackageShopGood>();
-		TableEvent_PackageList lists = Table<TableEvent_PackageList, DataEvent_PackageList>("Event_PackageList.txt");
+		TableEvent_PackageList lists = GameTable<TableEvent_PackageList, DataEvent_PackageList>("Event_PackageList.txt");
 		foreach (DataEvent_Package row in Rows<DataEvent_Package>("Event_Package.txt"))
 		{
 			if (!IsOpen(row.Pack_Start_Time, row.Pack_End_Time))
