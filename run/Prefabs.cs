@@ -54,13 +54,16 @@ public static class Prefabs
 		return s_Holder != null && t.gameObject == s_Holder;
 	}
 
-	// Resources.Load / LoadAssetAtPath 의 경로 끝 이름이 게임의 컴포넌트를 가리키면 그 프리팹.
+	// Resources.Load / LoadAssetAtPath 의 경로 끝 이름이 게임의 컴포넌트를 가리키면 그 프리팹. 이름이 가리키지 않아도 게임의
+	// 컴포넌트로 읽으면 (NHAssets.Load<NGUIResourceCustomFont>) 그 컴포넌트의 프리팹.
 	static Object Load(string path, Type type)
 	{
 		if (type != null && type != typeof(GameObject) && type != typeof(Object) && !typeof(Component).IsAssignableFrom(type))
 			return null;
 		string name = Path.GetFileNameWithoutExtension(path);
 		Type component = TypeOf(name, path.Contains("GUIPrefabs/Popups/") || path.Contains("GUIPrefabs/Windows/"));
+		if (component == null && type != null && type.Assembly == typeof(NHGUIWindow).Assembly)
+			component = type;
 		if (component == null || (type != null && typeof(Component).IsAssignableFrom(type) && !type.IsAssignableFrom(component)))
 			return null;
 		GameObject prefab = Get(component, name);

@@ -164,9 +164,6 @@ public static class SceneObjects
 		for (Transform t = owner; prefab && IsGameComponent(ft) && t != null; t = t.parent)
 			if (t.GetComponent(ft) != null)
 				return t.GetComponent(ft);
-		// 옛 세대 팝업은 제 씬의 뿌리 아래에 있다 (UIStateMachine.MoveToContentsRoot 가 팝업을 옮기고 그 뿌리를 지운다).
-		if (typeof(GUIPopupWindow).IsAssignableFrom(ft))
-			owner = Make("(" + name + ")", owner).transform;
 		GameObject child = Make(name, owner);
 		Component c = child.AddComponent(ft);
 		// 애니메이션의 클립도 빈 클립 (아트가 없다)

@@ -92,6 +92,8 @@ public static class Scenes
 		trans.m_PopupExitGame = Make<NHPopup_ExitGame>("PopupExitGame", goTrans.transform);
 		// The waiting indicator every server request starts and stops; it keeps itself across scenes.
 		Make<NHActivityIndicator>("_ActivityIndicator");
+		// The NH UI's refresher (NHGlobalEvent and NHUIHelper marked dirty are redrawn at its LateUpdate); it keeps itself.
+		Make<NHUIHelperUpdater>("_UIHelperUpdater");
 
 		Make<NHLauncher>("NHLauncher");
 	}

@@ -1,4 +1,4 @@
-// What the store's popups' code finds in their own prefabs: the gacha result popups' reveal (the old UI's effect on
+// What the store's popups' code finds in their own prefabs: a package row's seven item places, the gacha result popups' reveal (the old UI's effect on
 // the same object, InGachaEffect for one, InGacha10Effect for ten and one), its rank clips (blank: no art), the eleven
 // icons with the animation each opens with, the rank sprites, and the buttons' calls as the prefab stores them.
 using System;
@@ -11,6 +11,10 @@ public static partial class Windows
 
 	static void Store(GameObject go, Type component)
 	{
+		// 패키지 한 줄: 상품 자리 일곱 (PackageShopGood 의 상품 수), 각각 이름 글.
+		if (component == typeof(NHGUIItem_StorePackage))
+			for (int i = 0; i < 7; i++)
+				SceneObjects.Make<UILabel>("label", SceneObjects.Make("item[" + i + "]", go.GetComponent<NHGUIItem_StorePackage>().uiGoItem.transform).transform);
 		if (component != typeof(NHPopup_GachaEffect))
 			return;
 		if (go.name.Contains("10"))

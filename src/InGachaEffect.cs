@@ -199,8 +199,10 @@ public class InGachaEffect : GUIPopupWindow {
         m_AnimKey = GetComponentInChildren<InGachaAnimKey>();
 
         // Registers SkipResultView as this path's action, so the UI state machine can skip the
-        // reveal; CloseFunc removes it again.
-        UIStateMachine.StaticUIMachine.AddPath( gameObject, new Action[]{ SkipResultView } );
+        // reveal; CloseFunc removes it again. Without the machine (the NH store's popup) there is
+        // no path, as the fade above.
+        if ( UIStateMachine.StaticUIMachine != null )
+            UIStateMachine.StaticUIMachine.AddPath( gameObject, new Action[]{ SkipResultView } );
     }
 
     public void SetItemAnimFunc( object param1 = null, object param2 = null, object param3 = null )
@@ -230,7 +232,8 @@ public class InGachaEffect : GUIPopupWindow {
         m_eGacha = eGachaMode.Item;
         m_AnimKey = GetComponentInChildren<InGachaAnimKey>();
 
-        UIStateMachine.StaticUIMachine.AddPath( gameObject, new Action[]{ SkipResultView } );
+        if ( UIStateMachine.StaticUIMachine != null )
+            UIStateMachine.StaticUIMachine.AddPath( gameObject, new Action[]{ SkipResultView } );
     }
 
     /// <summary>
