@@ -278,7 +278,7 @@ public partial class GameServer
 		int roll = s_Random.Next(100);
 		int lucky = Ids(roll < 60 ? row.D60_Item_ID : roll < 90 ? row.D30_Item_ID : row.D10_Item_ID, 1)[0];
 		Reward(s, lucky, Math.Max(1, row.D_Item_Count));
-		Log("{0} buys black market good {1} for {2} gems (lucky {3})", a.name, StoreID, row.D_Cost, lucky);
+		Log("{0} buys black market good {1} for {2} crowns (lucky {3})", a.name, StoreID, row.D_Cost, lucky);
 		s.Send(S2CMethodPacketID._S2C_LShopBuyResult, StoreID, (byte)Remaining(a, key, row.LStor_Sell_Limit), lucky);
 	}
 
