@@ -54,6 +54,7 @@ public static class Scenes
 		Register("PVP_Arena", BuildPVPArena);
 		Register("Scenario_IntroBase", () => Make<ScenarioSceneMgr>("Scenario"));
 		Register("Scenario_SkillPreview", () => Make<SkillPreviewMgr>("Sc_SkillPreview"));
+		BattleScenes.Register(Register);
 	}
 
 	static void Register(string name, Action build)

@@ -44,6 +44,9 @@ public class AttackCollider : MonoBehaviour
 	{
 		if( gameObject.activeSelf )	
 			return;
+		// A collider that starts inactive in the character prefab (CharacterControl3D) has not woken yet.
+		if( m_SCollider == null )
+			m_SCollider = GetComponent<SphereCollider>();
 
 
 		// The passed target count is overridden here, so the 99-extra-target cutoff is reached

@@ -230,6 +230,10 @@ public class CharacterControl : Actor
                 {
                     ChangeState(eActorStateID.CharInit);
                 }
+
+                // The battle's controller sets its HUD up from the skills made above.
+                if (m_SkillMgr != null && NHMessageObjectManager.Instance != null)
+                    NHMessageObjectManager.Instance.SendGameMessageToAll(null, eGameMessage.CharacterInitialized, this, null);
             }
             else if (ZenriMexMgr.ModeID == ClientMode.InGame && m_bBot)
             {
@@ -564,6 +568,8 @@ public class CharacterControl : Actor
             }
             m_State = newState;
             m_State.InitState(oldStateID, arg1, arg2);
+            if (stateID == eActorStateID.Die && NHMessageObjectManager.Instance != null)
+                NHMessageObjectManager.Instance.SendGameMessageToAll(null, eGameMessage.ActorDeath, new sGMActorDeath { victim = this }, null);
         }
     }
 

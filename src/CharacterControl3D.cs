@@ -452,13 +452,13 @@ public class CharacterControl3D : CharacterControl {
 	}
 
 	/// <summary>
-	/// Archer and mage choose between two clips by RandNo 0 or 1; other values, and other job
-	/// classes, give an empty name.
+	/// The combo's motions 1 to 4 play A, B, C and D (the eJobClass values 0 to 3); B and D choose
+	/// between two clips by RandNo 0 or 1.
 	/// </summary>
 	public override string MakeAttackAnimName(int MotionID, byte RandNo)
 	{
 		m_StrBuilder.Length = 0;
-		switch(MotionID)
+		switch(MotionID - 1)
 		{
 		case (int)eJobClass.jc_Warrior:
 			m_StrBuilder.AppendFormat("Attack_A");

@@ -47,6 +47,8 @@ public abstract class NHGameController : NHSceneController
 
 	protected override void Awake()
 	{
+		// 전투의 메시지 관리자 (마을에서는 NHScene_Town3D 가 만든다). base.Awake 가 여기에 등록한다.
+		NHMessageObjectManager.CreateInstance(transform);
 		base.Awake();
 
 		instance = this;

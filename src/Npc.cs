@@ -410,6 +410,9 @@ public abstract class Npc : Actor
 			{
 				StartCoroutine("StateCorutine");
 			}
+			// The battle's controller counts the dead (portal, boss, result).
+			if (fState == eActorStateID.Die && NHMessageObjectManager.Instance != null)
+				NHMessageObjectManager.Instance.SendGameMessageToAll(null, eGameMessage.ActorDeath, new sGMActorDeath { victim = this }, null);
 		}
 	}
 

@@ -80,7 +80,10 @@ namespace Pathfinding
 		}
 	}
 
-	/// <summary> A path from one point to another: on open ground, the straight line. </summary>
+	/// <summary>
+	/// A path from one point to another: on open ground, the straight line, through a point each
+	/// world unit as a grid graph's nodes are (the movers steer from one point to the next).
+	/// </summary>
 	public class ABPath : Path
 	{
 		public Vector3 originalStartPoint;
@@ -88,8 +91,9 @@ namespace Pathfinding
 		public ABPath(Vector3 start, Vector3 end)
 		{
 			originalStartPoint = start;
-			vectorPath.Add(start);
-			vectorPath.Add(end);
+			int steps = Mathf.Max(1, Mathf.CeilToInt(Vector3.Distance(start, end)));
+			for (int i = 0; i <= steps; i++)
+				vectorPath.Add(Vector3.Lerp(start, end, (float)i / steps));
 		}
 	}
 

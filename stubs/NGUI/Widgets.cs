@@ -272,6 +272,8 @@ public class UIAtlas : MonoBehaviour
 
 	public Texture texture { get { return (spriteMaterial != null) ? spriteMaterial.mainTexture : null; } }
 
+	public List<UISpriteData> spriteList { get { return mSprites; } set { mSprites = value; } }
+
 	public UISpriteData GetSprite(string name)
 	{
 		if (string.IsNullOrEmpty(name)) return null;

@@ -6,6 +6,9 @@
 //       is the order of registration. Loading it runs build(), which creates the scene's GameObjects; their
 //       Awake/OnEnable are held until build() returns, as Unity awakens a scene once it is all loaded.
 //       Nothing is loaded at start: the host calls Application.LoadLevel(first scene) itself.
+//   Engine.AddAssetFinder(Func<string, Type, Object> find)
+//       Adds a finder for the assets that are not files here (prefabs): Resources.Load and LoadAssetAtPath ask each
+//       finder, with the path as given (without its extension), when no file answers.
 //   Engine.Frame()
 //       Runs one frame: Start, FixedUpdate (fixed steps, each followed by the trigger messages), Update, Invoke,
 //       coroutines, the animations (and their events), LateUpdate,
@@ -64,6 +67,22 @@ namespace UnityEngine
 			}
 		}
 
+		static readonly List<Func<string, Type, Object>> s_AssetFinders = new List<Func<string, Type, Object>>();
+
+		// 파일이 없는 에셋 (프리팹): 호스트의 찾기가 (경로, 형식) 으로 답하거나 null.
+		public static void AddAssetFinder(Func<string, Type, Object> find) { s_AssetFinders.Add(find); }
+
+		internal static Object FindHostAsset(string path, Type type)
+		{
+			foreach (Func<string, Type, Object> find in s_AssetFinders)
+			{
+				Object o = find(path, type);
+				if (o != null && (type == null || type.IsInstanceOfType(o)))
+					return o;
+			}
+			return null;
+		}
+
 		public static void Frame()
 		{
 			Time.BeginFrame();
@@ -106,6 +125,7 @@ namespace UnityEngine
 			s_Loads.Clear();
 			s_SceneNames.Clear();
 			s_SceneBuilders.Clear();
+			s_AssetFinders.Clear();
 			s_LoadedLevelName = "";
 			QuitRequested = false;
 		}

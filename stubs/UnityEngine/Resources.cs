@@ -3,7 +3,8 @@
 //   Resources.Load("a/b")                  -> {ContentPath}/**/Resources/a/b.* (any Resources folder, as in Unity)
 //   Resources.LoadAssetAtPath("Assets/x.y") -> {ContentPath}/x.y
 // Text files (.txt .xml .bytes .json .csv .html .htm .yaml .fnt) load as a TextAsset; prefabs, textures, sounds
-// and other art are not there, so those loads give null.
+// and other art are not there: a load that no file answers asks the host's finders (Engine.AddAssetFinder, with the
+// path as given, without its extension), else gives null.
 // An AssetBundle is read from a zip archive (from WWW.assetBundle or AssetBundle.CreateFromMemory): its entries
 // load by file name without extension, text entries as TextAssets, anything else as null.
 using System;
@@ -83,7 +84,7 @@ namespace UnityEngine
 						return asset;
 				}
 			}
-			return null;
+			return Engine.FindHostAsset(path, systemTypeInstance);
 		}
 
 		public static ResourceRequest LoadAsync(string path, Type type)
@@ -101,7 +102,8 @@ namespace UnityEngine
 		{
 			if (!assetPath.StartsWith("Assets/"))
 				return null;
-			return TextAsset.FromFile(Path.Combine(Engine.ContentPath, assetPath.Substring("Assets/".Length)), type);
+			return TextAsset.FromFile(Path.Combine(Engine.ContentPath, assetPath.Substring("Assets/".Length)), type)
+				?? Engine.FindHostAsset(Path.ChangeExtension(assetPath, null), type);
 		}
 
 		public static void UnloadAsset(Object assetToUnload) { }

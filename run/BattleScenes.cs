@@ -1,0 +1,339 @@
+// The host's stand-in for the battle scenes and the prefabs a battle loads (the scene and prefab files are not in
+// the tree). A floor scene (the names the floor rows give, DataFloor.SceneName) holds what the battle code finds in
+// it: the tagged "StageSet" with its routes ("Route01": "StartPoint", "Portal", the spawner groups "NPC01".. with
+// "Spawner01".., "TriggerNPC01".., "Obstacle"), the ground, the main camera, A*, and the bootstrap
+// (NHScenarioGameManager) with the game prefab of each battle kind (the game with its HUD). An actor prefab is a
+// blank placeholder with the components the code asks of it: the RVO controller, its network object, a collider
+// with a kinematic body, a head-up point, an attack collider, and the animation clips the code plays by name, each
+// attack clip sending its hit event (AnimationAttackTriger) halfway, as the art's clips do.
+using System;
+using System.Collections.Generic;
+using Pathfinding;
+using UnityEngine;
+using ZenriMex;
+
+public static class BattleScenes
+{
+	/// <summary>The floor scenes of the stages (the build settings' list).</summary>
+	public static readonly string[] Floors = { "Scenario_Forest_01", "Scenario_Forest_02" };
+
+	static GameObject s_Holder;
+	static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
+
+	public static void Register(Action<string, Action> register)
+	{
+		s_Prefabs.Clear();
+		s_Holder = null;
+		foreach (string floor in Floors)
+			register(floor, BuildFloor);
+		Engine.AddAssetFinder(FindPrefab);
+	}
+
+	static GameObject Make(string name, Transform parent = null, bool active = true) { return SceneObjects.Make(name, parent, active); }
+	static T Make<T>(string name, Transform parent = null, bool active = true) where T : Component { return SceneObjects.Make<T>(name, parent, active); }
+	static T Add<T>(GameObject go) where T : Component { return SceneObjects.Add<T>(go); }
+
+	static GameObject At(GameObject go, float x, float z)
+	{
+		go.transform.localPosition = new Vector3(x, 0f, z);
+		return go;
+	}
+
+	// ---------------------------------------------------------------- floor scene
+	// The route runs along +z: the start at 0, the spawner groups at 8, 16, 24 (four monster spawners and four
+	// treasure box spawners each, filled as the rows say), the portal at 40.
+	static void BuildFloor()
+	{
+		GameObject stageSet = Make("StageSet");
+		stageSet.tag = "StageSet";
+		GameObject route = Make("Route01", stageSet.transform);
+		Make("StartPoint", route.transform);
+		GameObject portal = At(Make("Portal", route.transform), 0f, 40f);
+		portal.AddComponent<NHScenarioPortal>();
+		BoxCollider portalBox = portal.AddComponent<BoxCollider>();
+		portalBox.size = new Vector3(4f, 4f, 4f);
+		portalBox.isTrigger = true;
+		for (int group = 1; group <= 3; group++)
+		{
+			GameObject npc = At(Make(string.Format("NPC{0:00}", group), route.transform), 0f, group * 8f);
+			for (int i = 1; i <= 4; i++)
+			{
+				At(Make(string.Format("Spawner{0:00}", i), npc.transform), (i - 2.5f) * 2f, 0f).AddComponent<NHScenarioSpawner>().spawnerType = eScenarioSpawner.Monster;
+				At(Make(string.Format("Box{0:00}", i), npc.transform), (i - 2.5f) * 2f, 2f).AddComponent<NHScenarioSpawner>().spawnerType = eScenarioSpawner.TreasureBox;
+			}
+		}
+		Make("Obstacle", route.transform);
+
+		GameObject ground = Make("Ground");
+		ground.tag = "Ground";
+		BoxCollider groundBox = ground.AddComponent<BoxCollider>();
+		groundBox.size = new Vector3(200f, 1f, 200f);
+		groundBox.center = new Vector3(0f, -0.5f, 0f);
+
+		GameObject cam = Make("Main Camera");
+		cam.tag = "MainCamera";
+		cam.transform.position = new Vector3(0f, 12f, -10f);
+		Add<Camera>(cam);
+		Add<CameraControl>(cam);
+
+		GameObject bgm = Make("BGMPlayer");		// 씬의 배경 음악 (처음 것이 씬을 넘어 남는다)
+		bgm.AddComponent<AudioSource>();
+		Add<BGMPlayer>(bgm);
+
+		AstarPath astar = Make<AstarPath>("A*");
+		astar.graphs = new NavGraph[] { new GridGraph() };
+
+		NHScenarioGameManager manager = Make<NHScenarioGameManager>("ScenarioGameManager");
+		manager.gamePrefabs = new GameObject[] { Prefab("ScenarioGame", BuildScenarioGame) };
+	}
+
+	// ---------------------------------------------------------------- prefabs
+	static Transform Holder
+	{
+		get
+		{
+			if (s_Holder == null)
+			{
+				s_Holder = new GameObject("(battle prefabs)");
+				s_Holder.SetActive(false);
+				UnityEngine.Object.DontDestroyOnLoad(s_Holder);
+			}
+			return s_Holder.transform;
+		}
+	}
+
+	// 프리팹은 보관소 (꺼진 채 씬을 넘어 남는다) 아래에서 만들어진다: 그 안의 것은 깨어나지 않는다.
+	static GameObject Prefab(string key, Action<GameObject> build)
+	{
+		GameObject prefab;
+		if (!s_Prefabs.TryGetValue(key, out prefab) || prefab == null)
+		{
+			prefab = Make(key.Substring(key.LastIndexOf('/') + 1), Holder);
+			build(prefab);
+			s_Prefabs[key] = prefab;
+		}
+		return prefab;
+	}
+
+	// Resources.Load 이 받은 경로 ("Prefab/Actor/Monster/Goblin", "Assets/BundleResources/Prefab/Others/PrefabPool").
+	static UnityEngine.Object FindPrefab(string path, Type type)
+	{
+		if (type != null && type != typeof(GameObject) && type != typeof(UnityEngine.Object))
+			return null;
+		if (path.Contains("UI/AtlasIcon/Summon/"))
+			return Prefab(path, BuildIconAtlas);
+		int at = path.IndexOf("Prefab/");
+		if (at < 0)
+			return null;
+		string[] parts = path.Substring(at + "Prefab/".Length).Split('/');
+		string name = parts[parts.Length - 1];
+		if (name.Length == 0)
+			return null;
+		if (parts[0] == "Actor" && parts[1] == "PC")
+			return Prefab(path, go => BuildCharacter(go, parts[2]));
+		if (parts[0] == "Actor" && (parts[1] == "Summons" || parts[1] == "SUMMONS"))
+			return Prefab("Summon/" + name, BuildSummon);
+		if (parts[0] == "Actor" && parts[1] == "Monster")
+			return Prefab(path, BuildMonster);
+		if (parts[0] == "Others" && name == "Treasure Box")
+			return Prefab(path, BuildTreasureBox);
+		Type pool = typeof(NHAssets).Assembly.GetType(name);
+		if (parts[0] == "Others" && pool != null && typeof(MonoBehaviour).IsAssignableFrom(pool))
+			return Prefab(path, go => go.AddComponent(pool));	// PrefabPool, EffectPool (internal): 그 이름의 관리자
+		if (parts[0] == "FX")
+			return Prefab(path, go => go.AddComponent<Renderer>());	// 효과: 그릴 것만
+		Console.WriteLine("(no prefab " + path + ")");
+		return null;
+	}
+
+	// 이야기 전투: 게임 (층을 넘어 남는다) 과 그 UI: HUD, 옛 세대 GameUI (소환수 스킬 버튼), 창 관리자.
+	static void BuildScenarioGame(GameObject go)
+	{
+		NHScenarioGame game = Add<NHScenarioGame>(go);
+		game.carrotPickPrefab = Prefab("CarrotPick", BuildCarrotPick);
+		game.pathArrowPrefab = Prefab("PathArrow", BuildPathArrow);
+		BuildBattleUI<NHScenarioHUD>(go.transform);
+	}
+
+	static void BuildBattleUI<THUD>(Transform parent) where THUD : NHGameHUD
+	{
+		GameObject hudRoot = Make("HUD", parent);
+		Add<UIRoot>(hudRoot);
+		THUD hud = Make<THUD>("GameHUD", hudRoot.transform);
+		hud.gameObject.AddComponent<TweenAlpha>();
+
+		GameObject uiRoot = Make("GameUI", parent);
+		Add<UIRoot>(uiRoot);
+		GameUI ui = uiRoot.AddComponent<GameUI>();
+		ui.Popup = Make<CommonPopUp>("Popup", uiRoot.transform, false);
+		ui.Skills = Make<InGameSummonSkill>("Skills", uiRoot.transform);
+		ui.Skills.skillInfos = new SummonSkillInfo[6];
+		for (int i = 0; i < ui.Skills.skillInfos.Length; i++)
+		{
+			ui.Skills.skillInfos[i] = Fill(Make<SummonSkillInfo>("Skill" + i, ui.Skills.transform), 1);
+			ui.Skills.skillInfos[i].Icon.AttriIconSet = Many<UISprite>(ui.Skills.skillInfos[i].Icon.transform, "Attri", 6);	// 바람 불 물 땅 어둠 빛
+		}
+		ui.PlayerSkillIcon = new UISprite[] { Make<UISprite>("Fighter", uiRoot.transform), Make<UISprite>("Archer", uiRoot.transform), Make<UISprite>("Wizard", uiRoot.transform) };
+		ui.AutoButtons = new GameObject[] { Make("AutoOff", uiRoot.transform), Make("AutoSemi", uiRoot.transform), Make("AutoFull", uiRoot.transform) };
+		ui.HpItem = Fill(Make<InGameBtn>("HpItem", uiRoot.transform), 1);
+		ui.AvoidBtn = Fill(Make<InGameBtn>("AvoidBtn", uiRoot.transform), 1);
+		ui.PlayerSkill = Fill(Make<InGameOwnSkillBtn>("PlayerSkill", uiRoot.transform), 1);
+		ui.BossBar = Fill(Make<InGameBossBar>("BossBar", uiRoot.transform), 1);
+		ui.ConsitionInfo = Fill(Make<InGameCondition>("ConsitionInfo", uiRoot.transform), 1);
+		ui.CamText = Fill(Make<InGameCamText>("CamText", uiRoot.transform), 1);
+		ui.SumVisual = Fill(Make<InGameSumVisual>("SumVisual", uiRoot.transform), 1);
+		ui.DungeonIntro = Fill(Make<InGameDungeonIntro>("DungeonIntro", uiRoot.transform), 1);
+		AddClip(ui.DungeonIntro.IntroAnim, "DungeonTitle", 1.5f, WrapMode.Once, null);
+		Animation deco = Make<Animation>("Deco", ui.DungeonIntro.transform);
+		AddClip(deco, "Deco", 0.5f, WrapMode.Once, null);
+		deco.clip = deco.GetClip("Deco");
+		ui.DungeonIntro.DecoAnim = new Animation[] { deco };
+		SceneObjects.Add<GameUI>(uiRoot);
+		ui.FadeWidget.gameObject.AddComponent<BoxCollider>();
+		Make<UIPanel>("Panel", ui.rootPopup.transform);
+		Make<UIPanel>("Panel", ui.rootEvent.transform);
+
+		GameObject mgr = Make("GameMgr", parent);
+		mgr.tag = "GameMgr";
+		GameMgr gameMgr = Add<GameMgr>(mgr);
+		gameMgr.readyEffectMgr = Make<ReadyEffectMgr>("ReadyEffectMgr", mgr.transform);
+
+		GameObject guiRoot = Make("GUI Root", parent);
+		Add<NHGUIManager>(guiRoot);
+		Make<PathologicalGames.SpawnPool>("GUI", guiRoot.transform);
+	}
+
+	// 씬이 채워 두는 게임 쪽 컴포넌트 필드 (UIStateMachine 의 패널들): 필드 이름의 자식에 그 컴포넌트를 만든다.
+	static T Fill<T>(T c, int depth, params string[] skip) where T : Component
+	{
+		for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+			foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
+			{
+				Type ft = f.FieldType;
+				if (!typeof(MonoBehaviour).IsAssignableFrom(ft) || ft.IsAbstract || ft.Assembly != typeof(GameUI).Assembly || (UnityEngine.Object)f.GetValue(c) != null || f.IsDefined(typeof(HideInInspector), true) || Array.IndexOf(skip, f.Name) >= 0)
+					continue;
+				Component child = (Component)typeof(SceneObjects).GetMethod("Add").MakeGenericMethod(ft).Invoke(null, new object[] { Make(f.Name, c.transform) });
+				if (depth > 0)
+					Fill(child, depth - 1);
+				f.SetValue(c, child);
+			}
+		return c;
+	}
+
+	// 소환수 아이콘 아틀라스: 소환수 표의 그림 이름 (File1) 마다 스프라이트 하나.
+	static void BuildIconAtlas(GameObject go)
+	{
+		UIAtlas atlas = go.AddComponent<UIAtlas>();
+		System.Collections.IDictionary summons = (System.Collections.IDictionary)typeof(NHAssets).Assembly.GetType("ProtoData.SummonsProto").GetProperty("summonMaps").GetValue(null);	// internal
+		foreach (object info in summons.Values)
+		{
+			string file = (string)info.GetType().GetField("File1").GetValue(info);
+			if (!string.IsNullOrEmpty(file))
+				atlas.spriteList.Add(new UISpriteData { name = file });
+		}
+	}
+
+	static T[] Many<T>(Transform parent, string name, int count) where T : Component
+	{
+		T[] list = new T[count];
+		for (int i = 0; i < count; i++)
+			list[i] = Make<T>(name + i, parent);
+		return list;
+	}
+
+	static void BuildCarrotPick(GameObject go)
+	{
+		CarrotPicker carrot = go.AddComponent<CarrotPicker>();
+		carrot.m_CarrotObj = Make("Carrot", go.transform);
+		carrot.m_CarrotObj.AddComponent<Renderer>();
+		SceneObjects.Add<CarrotPicker>(go);
+	}
+
+	static void BuildPathArrow(GameObject go)
+	{
+		go.AddComponent<Seeker>();
+		Make("Arrow", go.transform).AddComponent<Renderer>();
+		Add<PathArrow>(go);
+	}
+
+	// 애니메이션: 이름마다 길이 하나, 공격은 가운데에 맞는 순간 (AnimationAttackTriger).
+	static void AddClips(GameObject go, string[] loops, string[] onces, string[] attacks)
+	{
+		Animation anim = go.AddComponent<Animation>();
+		foreach (string name in loops)
+			AddClip(anim, name, 1f, WrapMode.Loop, null);
+		foreach (string name in onces)
+			AddClip(anim, name, 0.8f, WrapMode.Once, null);
+		foreach (string name in attacks)
+			AddClip(anim, name, 0.6f, WrapMode.Once, "AnimationAttackTriger");
+	}
+
+	static void AddClip(Animation anim, string name, float length, WrapMode mode, string hitEvent)
+	{
+		AnimationClip clip = new AnimationClip();
+		clip.name = name;
+		clip.length = length;
+		clip.wrapMode = mode;
+		if (hitEvent != null)
+			clip.AddEvent(new AnimationEvent { functionName = hitEvent, time = length * 0.5f });
+		anim.AddClip(clip, name);
+	}
+
+	// 액터의 공통: RVO, 네트워크 오브젝트, 몸 (구와 키네마틱 몸), 머리 위 자리.
+	static void BuildActor(GameObject go, float radius)
+	{
+		go.tag = "Actor";
+		go.AddComponent<Pathfinding.RVO.RVOController>().maxSpeed = 5f;
+		go.AddComponent<Seeker>();
+		go.AddComponent<ArdorRVOController>();
+		go.AddComponent<ZenriMex.ADObject>();
+		SphereCollider body = go.AddComponent<SphereCollider>();
+		body.radius = radius;
+		body.center = new Vector3(0f, radius, 0f);
+		go.AddComponent<Rigidbody>().isKinematic = true;
+		Make("HeadUpPos", go.transform).transform.localPosition = new Vector3(0f, 2f, 0f);
+	}
+
+	static AttackCollider MakeAttackCollider(Transform parent)
+	{
+		GameObject go = Make("AttackCollider", parent, false);
+		SphereCollider sphere = go.AddComponent<SphereCollider>();
+		sphere.isTrigger = true;
+		return go.AddComponent<AttackCollider>();
+	}
+
+	static void BuildCharacter(GameObject go, string kind)
+	{
+		BuildActor(go, 0.5f);
+		AddClips(go, new[] { "Idle", "Run" }, new[] { "Die", "Hit01" }, new[] { "Attack_A", "Attack_B_01", "Attack_B_02", "Attack_C", "Attack_D_01", "Attack_D_02", "Skill" });
+		go.AddComponent<HeadHud>();
+		CharacterControl control = kind == "Archer" ? (CharacterControl)go.AddComponent<Archer3D>() : go.AddComponent<CharacterControl3D>();
+		control.m_AttackCollider = MakeAttackCollider(go.transform);
+	}
+
+	static void BuildMonster(GameObject go)
+	{
+		BuildActor(go, 0.5f);
+		AddClips(go, new[] { "Idle", "Run", "Stu" }, new[] { "Die", "Hit01", "Dmg01", "Dmg02", "Dmg03", "Getup" }, new[] { "Attack" });
+		go.AddComponent<HeadHud>();
+		go.AddComponent<NpcControl3D>();
+	}
+
+	// 소환수: 나타나고 (Gen01), 스킬을 쓰고 (Gen02, 가운데에서 스킬이 시작된다), 사라진다 (Gen).
+	static void BuildSummon(GameObject go)
+	{
+		Animation anim = go.AddComponent<Animation>();
+		AddClip(anim, "Gen01", 0.6f, WrapMode.Once, null);
+		AddClip(anim, "Gen02", 0.8f, WrapMode.Once, "AnimationAttackTriger");
+		AddClip(anim, "Gen", 0.5f, WrapMode.Once, null);
+		Summon summon = go.AddComponent<Summon>();
+		summon.m_SkillPos = Make("SkillPos", go.transform).transform;
+	}
+
+	static void BuildTreasureBox(GameObject go)
+	{
+		BuildActor(go, 0.5f);
+		AddClips(go, new[] { "Idle" }, new[] { "Die", "Open" }, new string[0]);
+		go.AddComponent<TreasureBox>();
+	}
+}
