@@ -26,7 +26,8 @@ public static class BattleScenes
 		s_Holder = null;
 		foreach (string floor in Floors)
 			register(floor, BuildFloor);
-		Engine.AddAssetFinder(FindPrefab);
+		Func<string, Type, UnityEngine.Object> windows = Engine.AssetSource;	// Prefabs: 창과 이름의 컴포넌트
+		Engine.AssetSource = (path, type) => FindPrefab(path, type) ?? (windows != null ? windows(path, type) : null);
 	}
 
 	static GameObject Make(string name, Transform parent = null, bool active = true) { return SceneObjects.Make(name, parent, active); }
@@ -120,6 +121,7 @@ public static class BattleScenes
 	{
 		if (type != null && type != typeof(GameObject) && type != typeof(UnityEngine.Object))
 			return null;
+		path = System.IO.Path.ChangeExtension(path, null);
 		if (path.Contains("UI/AtlasIcon/Summon/"))
 			return Prefab(path, BuildIconAtlas);
 		int at = path.IndexOf("Prefab/");
@@ -307,8 +309,11 @@ public static class BattleScenes
 		BuildActor(go, 0.5f);
 		AddClips(go, new[] { "Idle", "Run" }, new[] { "Die", "Hit01" }, new[] { "Attack_A", "Attack_B_01", "Attack_B_02", "Attack_C", "Attack_D_01", "Attack_D_02", "Skill" });
 		go.AddComponent<HeadHud>();
-		CharacterControl control = kind == "Archer" ? (CharacterControl)go.AddComponent<Archer3D>() : go.AddComponent<CharacterControl3D>();
+		CharacterControl control = kind == "Archer" ? (CharacterControl)Add<Archer3D>(go) : Add<CharacterControl3D>(go);
 		control.m_AttackCollider = MakeAttackCollider(go.transform);
+		CharacterControl3D body = (CharacterControl3D)control;
+		foreach (GameObject mesh in new[] { body.m_Mesh, body.m_AddMesh1, body.m_AddMesh2 })
+			mesh.AddComponent<Renderer>();
 	}
 
 	static void BuildMonster(GameObject go)
@@ -316,7 +321,7 @@ public static class BattleScenes
 		BuildActor(go, 0.5f);
 		AddClips(go, new[] { "Idle", "Run", "Stu" }, new[] { "Die", "Hit01", "Dmg01", "Dmg02", "Dmg03", "Getup" }, new[] { "Attack" });
 		go.AddComponent<HeadHud>();
-		go.AddComponent<NpcControl3D>();
+		Add<NpcControl3D>(go);
 	}
 
 	// 소환수: 나타나고 (Gen01), 스킬을 쓰고 (Gen02, 가운데에서 스킬이 시작된다), 사라진다 (Gen).
@@ -326,7 +331,7 @@ public static class BattleScenes
 		AddClip(anim, "Gen01", 0.6f, WrapMode.Once, null);
 		AddClip(anim, "Gen02", 0.8f, WrapMode.Once, "AnimationAttackTriger");
 		AddClip(anim, "Gen", 0.5f, WrapMode.Once, null);
-		Summon summon = go.AddComponent<Summon>();
+		Summon summon = Add<Summon>(go);
 		summon.m_SkillPos = Make("SkillPos", go.transform).transform;
 	}
 
@@ -334,6 +339,6 @@ public static class BattleScenes
 	{
 		BuildActor(go, 0.5f);
 		AddClips(go, new[] { "Idle" }, new[] { "Die", "Open" }, new string[0]);
-		go.AddComponent<TreasureBox>();
+		Add<TreasureBox>(go);
 	}
 }

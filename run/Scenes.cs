@@ -40,6 +40,7 @@ public static class Scenes
 		if (settings.DataPath != null)
 			Engine.PersistentDataPath = settings.DataPath;
 		Loaded.Clear();
+		Prefabs.Register();
 
 		Register(Boot, BuildBoot);
 		Register("Connect", BuildConnect);
@@ -111,7 +112,7 @@ public static class Scenes
 		UIRoot uiLogin = Add<UIRoot>(goLogin);
 		Add<UIPanel>(goLogin);
 		// 로그인 화면의 팝업 (LgoinInput, CDS, BundleDownLoader 가 UIStateMachine.StaticUIMachine.Popup 으로 띄운다)
-		MakeUIStateMachine<UIStateMachine>(goLogin);
+		MakeUIStateMachine<UIStateMachine>(goLogin, false);
 
 		GameObject stateLogin = Make("Login", goLogin.transform, false);
 		GameObject goInput = Make("LoginInput", stateLogin.transform);
@@ -128,6 +129,9 @@ public static class Scenes
 		EventDelegate.Set(input.m_HiveBtn.onClick, input.OnHiveLogin);
 		EventDelegate.Set(input.m_CpiBtn.onClick, input.OnCPIBtnClick);
 		EventDelegate.Set(Add<UIButton>(input.m_TouchBoxCollider.gameObject).onClick, input.OnTouchScreen);	// 화면 터치: 접속
+		// 로그인 버튼은 꺼진 채 시작한다: 내용 받기가 끝나면 BundleDownLoader 가 SNS_LOGIN 이 정한 것을 켠다.
+		input.m_GuestBtn.gameObject.SetActive(false);
+		input.m_HiveBtn.gameObject.SetActive(false);
 		// 새 계정의 닉네임 입력 창 (S2C_NickNameReq 가 연다): 입력, 확인 버튼
 		NickNMSet nick = Make<NickNMSet>("NickName", stateLogin.transform, false);
 		EventDelegate.Set(nick.m_Input.onSubmit, nick.InputFunc);
@@ -138,7 +142,9 @@ public static class Scenes
 		mgr.uiLogin = uiLogin;
 		mgr.stateCI = stateCI;
 		mgr.stateLogin = stateLogin;
-		mgr.m_bgmMgr = Make("BGM", null, false);
+		mgr.m_bgmMgr = Make("BGM", null, false);	// 배경음 (DontDestroyOnLoad): LoadLevel 이 BGMPlayer.instance 를 쓴다
+		Add<AudioSource>(mgr.m_bgmMgr);
+		Add<BGMPlayer>(mgr.m_bgmMgr);
 
 		GameObject goNet = Make("ZenriMexMgr");
 		ZenriMexMgrComponent net = Add<ZenriMexMgrComponent>(goNet);
@@ -162,10 +168,12 @@ public static class Scenes
 	static void BuildLoading()
 	{
 		GameObject go = Make("Loading");
+		Add<UIRoot>(go);	// CommonLoadScene 이 UIRoot 아래의 스프라이트를 찾는다
 		LoadLevel load = Add<LoadLevel>(go);
-		load.CommonLoadEvent = Make<CommonLoadScene>("CommonLoadScene", go.transform);
-		load.CommonLoadEventPvp = Make<CommonLoadScenePvp>("CommonLoadScenePvp", go.transform);
-		load.CommonLoadEventPve = Make<CommonLoadScenePve>("CommonLoadScenePve", go.transform);
+		// 로딩 화면의 소환수 표시는 씬 안에서 완결된다 (그 안의 게임 컴포넌트 필드도 자식으로 만든다)
+		load.CommonLoadEvent = (CommonLoadScene)SceneObjects.Add(Make("CommonLoadScene", go.transform), typeof(CommonLoadScene), true);
+		load.CommonLoadEventPvp = (CommonLoadScenePvp)SceneObjects.Add(Make("CommonLoadScenePvp", go.transform), typeof(CommonLoadScenePvp), true);
+		load.CommonLoadEventPve = (CommonLoadScenePve)SceneObjects.Add(Make("CommonLoadScenePve", go.transform), typeof(CommonLoadScenePve), true);
 	}
 
 	// ---------------------------------------------------------------- town (3D) and its UI scenes
@@ -192,21 +200,29 @@ public static class Scenes
 		Make<SpawnPool>("GUI");
 	}
 
-	// 옛 세대 마을 UI: TownUI (UIStateMachine) 와 그 팝업.
+	// 옛 세대 마을 UI: TownUI (UIStateMachine) 와 그 팝업, 마을 메뉴 (InTownBtnMgr, TownUI 가 GetComponent 로 찾는다).
+	// 로그인 뒤에는 Loading 이 이 씬을, 마을 (NHScene_Town3D) 이 "_TownUI" 를 함께 올리고, 마을은 "TownUI" 라는 이름으로
+	// 새 세대의 뿌리를 찾는다: 그래서 이 뿌리는 다른 이름이다.
 	static void BuildTownUI()
 	{
-		MakeUIStateMachine<TownUI>(Make("TownUI"));
+		GameObject go = Make("UI Root (Town)");
+		Add<InTownBtnMgr>(go);
+		MakeUIStateMachine<TownUI>(go);
 	}
 
 	// 옛 세대 UI (UIStateMachine) 의 공통: UIRoot, 팝업, 팝업/이벤트 패널의 첫 자식 패널 (UIStateMachine.Start 이 쓴다).
-	static T MakeUIStateMachine<T>(GameObject go) where T : UIStateMachine
+	// 마을과 전투의 UI 씬 (ownFields) 의 필드는 프리팹처럼 제 안을 가리킨다: 게임 형식의 필드도 자식으로 만든다. 로그인
+	// 화면의 것은 팝업만 쓴다.
+	static T MakeUIStateMachine<T>(GameObject go, bool ownFields = true) where T : UIStateMachine
 	{
 		UIRoot root = Add<UIRoot>(go);
 		T ui = go.AddComponent<T>();
 		ui.root = root;
 		ui.Popup = MakeCommonPopUp(go.transform);
 		ui.Loading = Make<CommonLoading>("Loading", go.transform, false);
-		SceneObjects.Add<T>(go);
+		SceneObjects.Add(go, typeof(T), ownFields);
+		if (ui.Tutorial != null)
+			ui.Tutorial.gameObject.SetActive(false);	// 튜토리얼은 쓸 때 스스로 켠다
 		Make<UIPanel>("Panel", ui.rootPopup.transform);
 		Make<UIPanel>("Panel", ui.rootEvent.transform);
 		return ui;

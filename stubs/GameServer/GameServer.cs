@@ -29,6 +29,7 @@ public partial class GameServer
 		this.port = port;
 		this.httpPort = httpPort;
 		m_Content = content;
+		UnityEngine.Engine.ContentPath = content;	// the game's tables, where the answers use them
 		accounts = new Accounts(starterFile);
 	}
 
@@ -163,6 +164,8 @@ public partial class GameServer
 			s.Send(S2CMethodPacketID._S2C_ErrCode, (short)ErrorCode.SvrErr, id);
 			return;
 		}
+		if (r.name != "C2S_SendPing")
+			Log("{0}", r.name);
 		object[] args = new object[r.args.Length + 1];
 		args[0] = s;
 		for (int i = 0; i < r.args.Length; i++)
@@ -190,7 +193,7 @@ public class Session
 	public readonly Socket socket;
 	public Account account;
 	public ulong vid;			// the sign-in id of a login waiting for its nickname
-	public byte playerID = 1;	// the player's id in the town or room
+	public byte playerID;		// the player's id in the town or room (the client's own is 0 until a room says)
 
 	public Session(Socket socket)
 	{

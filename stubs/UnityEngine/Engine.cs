@@ -6,15 +6,14 @@
 //       is the order of registration. Loading it runs build(), which creates the scene's GameObjects; their
 //       Awake/OnEnable are held until build() returns, as Unity awakens a scene once it is all loaded.
 //       Nothing is loaded at start: the host calls Application.LoadLevel(first scene) itself.
-//   Engine.AddAssetFinder(Func<string, Type, Object> find)
-//       Adds a finder for the assets that are not files here (prefabs): Resources.Load and LoadAssetAtPath ask each
-//       finder, with the path as given (without its extension), when no file answers.
 //   Engine.Frame()
 //       Runs one frame: Start, FixedUpdate (fixed steps, each followed by the trigger messages), Update, Invoke,
 //       coroutines, the animations (and their events), LateUpdate,
 //       end-of-frame coroutines, then the Destroy calls and the level loads of the frame.
 //   Engine.QuitRequested   true once Application.Quit has been called (OnApplicationQuit has then been sent).
-//   Engine.Reset()         destroys every object and forgets the scenes, invokes, coroutines and loads.
+//   Engine.SceneSource     the host's builder for a scene name not registered (a window's scene), or null.
+//   Engine.AssetSource     the host's asset for a Resources load that no file answers (a prefab), or null.
+//   Engine.Reset()         destroys every object and forgets the scenes, invokes, coroutines, loads and sources.
 //
 // Settings (static properties; set them before use, or set the environment variables):
 //   Engine.ContentPath          the folder that stands for the project's Assets/ (Resources.Load,
@@ -47,6 +46,12 @@ namespace UnityEngine
 
 		public static bool QuitRequested { get; internal set; }
 
+		/// <summary>The host's scenes made when first loaded by a name not registered: the builder for the name, or null.</summary>
+		public static Func<string, Action> SceneSource;
+
+		/// <summary>The host's assets (prefabs) for a Resources load that no file answers: (path, type) to the asset, or null.</summary>
+		public static Func<string, Type, Object> AssetSource;
+
 		internal static readonly List<GameObject> s_GameObjects = new List<GameObject>();
 		internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
 		internal static int s_HoldAwake;
@@ -65,22 +70,6 @@ namespace UnityEngine
 				s_SceneNames.Add(name);
 				s_SceneBuilders.Add(build);
 			}
-		}
-
-		static readonly List<Func<string, Type, Object>> s_AssetFinders = new List<Func<string, Type, Object>>();
-
-		// 파일이 없는 에셋 (프리팹): 호스트의 찾기가 (경로, 형식) 으로 답하거나 null.
-		public static void AddAssetFinder(Func<string, Type, Object> find) { s_AssetFinders.Add(find); }
-
-		internal static Object FindHostAsset(string path, Type type)
-		{
-			foreach (Func<string, Type, Object> find in s_AssetFinders)
-			{
-				Object o = find(path, type);
-				if (o != null && (type == null || type.IsInstanceOfType(o)))
-					return o;
-			}
-			return null;
 		}
 
 		public static void Frame()
@@ -125,9 +114,10 @@ namespace UnityEngine
 			s_Loads.Clear();
 			s_SceneNames.Clear();
 			s_SceneBuilders.Clear();
-			s_AssetFinders.Clear();
 			s_LoadedLevelName = "";
 			QuitRequested = false;
+			SceneSource = null;
+			AssetSource = null;
 		}
 
 		// ---------------------------------------------------------------- messages
@@ -456,6 +446,12 @@ namespace UnityEngine
 		internal static AsyncOperation RequestLoad(string name, bool additive, bool async)
 		{
 			int index = s_SceneNames.IndexOf(name);
+			Action build = index < 0 && SceneSource != null ? SceneSource(name) : null;
+			if (build != null)
+			{
+				RegisterScene(name, build);
+				index = s_SceneNames.IndexOf(name);
+			}
 			if (index < 0)
 			{
 				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
