@@ -197,6 +197,8 @@ public static class Scenes
 		Add<NHGUIManager>(go);
 		Add<NHScene_TownUI>(go);
 		Make<SpawnPool>("GUI");
+		Make<NHUIHelperUpdater>("NHUIHelperUpdater");	// NHGlobalEvent 의 갱신을 매 프레임 돌린다 (창들이 다시 그린다)
+		Make<NHCharacterRT>("NHCharacterRT");			// 캐릭터 창과 던전 창이 캐릭터를 세우는 곳
 	}
 
 	// 옛 세대 마을 UI: TownUI (UIStateMachine) 와 그 팝업, 마을 메뉴 (InTownBtnMgr, TownUI 가 GetComponent 로 찾는다).
