@@ -4,6 +4,7 @@
 //                                     suffix (Grid/Slot1/Button) exists (at most 30 s)
 //   click <name>                      NGUI's tap: OnClick sent to that active object (its collider must be on)
 //   type <name> <text> | submit <name>  its UIInput's value set as a keyboard would (onChange runs) | its onSubmit
+//   key <key>                         a key pressed and let go (Escape: Android's back key)
 //   screen                            each active UI root, window and popup, with the path and text of each active
 //                                     label (and the sprite name where one is set) and the buttons and inputs
 //   quit
@@ -91,6 +92,14 @@ public class Player
 					m_WaitName = line.Substring(line.IndexOf(' ') + 1).Trim();
 					m_WaitUntil = now + WAIT_LIMIT;
 				}
+				return true;
+			}
+			KeyCode key;
+			if (command == "key")
+			{
+				if (!Enum.TryParse(name, out key))
+					return Fail("no key \"" + name + "\"");
+				Engine.PressKey(key);
 				return true;
 			}
 			GameObject go = Find(name, true);

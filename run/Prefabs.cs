@@ -61,6 +61,16 @@ public static class Prefabs
 			return null;
 		string name = Path.GetFileNameWithoutExtension(path);
 		Type component = TypeOf(name, path.Contains("GUIPrefabs/Popups/") || path.Contains("GUIPrefabs/Windows/"));
+		// 그림 자리: 아이콘 아틀라스 (UIDataMgr 가 이름으로 불러 UIAtlas 를 꺼낸다: NPCFace, ItemIcon, Icon_Quest...) 는 빈
+		// 아틀라스, 메뉴의 배지 (NHBadge: GUIPrefabs/Badges/Badge_New) 는 제 이름의 스프라이트.
+		if (component == null && (name.Contains("Icon") || name.EndsWith("Face")))
+			component = typeof(UIAtlas);
+		if (component == null && path.Contains("GUIPrefabs/Badges/"))
+		{
+			GameObject badge = Get(typeof(UISprite), name);
+			badge.GetComponent<UISprite>().spriteName = name;
+			return badge;
+		}
 		if (component == null || (type != null && typeof(Component).IsAssignableFrom(type) && !type.IsAssignableFrom(component)))
 			return null;
 		GameObject prefab = Get(component, name);

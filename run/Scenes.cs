@@ -173,6 +173,7 @@ public static class Scenes
 		load.CommonLoadEvent = (CommonLoadScene)SceneObjects.Add(Make("CommonLoadScene", go.transform), typeof(CommonLoadScene), true);
 		load.CommonLoadEventPvp = (CommonLoadScenePvp)SceneObjects.Add(Make("CommonLoadScenePvp", go.transform), typeof(CommonLoadScenePvp), true);
 		load.CommonLoadEventPve = (CommonLoadScenePve)SceneObjects.Add(Make("CommonLoadScenePve", go.transform), typeof(CommonLoadScenePve), true);
+		Windows.Fill(go, typeof(LoadLevel));
 	}
 
 	// ---------------------------------------------------------------- town (3D) and its UI scenes
@@ -205,8 +206,18 @@ public static class Scenes
 	static void BuildTownUI()
 	{
 		GameObject go = Make("UI Root (Town)");
-		Add<InTownBtnMgr>(go);
-		MakeUIStateMachine<TownUI>(go);
+		SceneObjects.Add(go, typeof(InTownBtnMgr), true);
+		TownUI ui = MakeUIStateMachine<TownUI>(go);
+		// 마을 메뉴는 뿌리의 InTownBtnMgr 하나, 그 유저 정보는 TownUI 의 것.
+		InTownBtnMgr btns = go.GetComponent<InTownBtnMgr>();
+		UnityEngine.Object.DestroyImmediate(ui.TownBtnMgr.gameObject);
+		UnityEngine.Object.DestroyImmediate(btns.UserInfoSet.gameObject);
+		ui.TownBtnMgr = btns;
+		btns.UserInfoSet = ui.UserInfo;
+		// 팝업 (채팅, 옵션) 은 제 씬처럼 감싼 것 안에 있다: Awake 에서 팝업 뿌리로 옮기고 감싼 것을 지운다.
+		foreach (GUIPopupWindow popup in go.GetComponentsInChildren<GUIPopupWindow>(true))
+			popup.transform.parent = Make(popup.name, popup.transform.parent).transform;
+		Windows.Fill(go, typeof(TownUI));
 	}
 
 	// 옛 세대 UI (UIStateMachine) 의 공통: UIRoot, 팝업, 팝업/이벤트 패널의 첫 자식 패널 (UIStateMachine.Start 이 쓴다).

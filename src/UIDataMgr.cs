@@ -231,6 +231,9 @@ public class UIDataMgr : SingletonDontD<UIDataMgr>
 				}
 			}
 		}
+		// No sheet holds the sprite: no atlas, as for an unknown summon.
+		if(iconNO < 0)
+			return null;
 		return m_SummonIcon[iconNO];
 	}
 	

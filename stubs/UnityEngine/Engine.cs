@@ -13,6 +13,7 @@
 //   Engine.QuitRequested   true once Application.Quit has been called (OnApplicationQuit has then been sent).
 //   Engine.SceneSource     the host's builder for a scene name not registered (a window's scene), or null.
 //   Engine.AssetSource     the host's asset for a Resources load that no file answers (a prefab), or null.
+//   Engine.PressKey(key)   a key the player presses (the back key): down in the next frame, up in the one after.
 //   Engine.Reset()         destroys every object and forgets the scenes, invokes, coroutines, loads and sources.
 //
 // Settings (static properties; set them before use, or set the environment variables):
@@ -52,6 +53,11 @@ namespace UnityEngine
 		/// <summary>The host's assets (prefabs) for a Resources load that no file answers: (path, type) to the asset, or null.</summary>
 		public static Func<string, Type, Object> AssetSource;
 
+		public static void PressKey(KeyCode key)
+		{
+			Input.s_Pressed = key;
+		}
+
 		internal static readonly List<GameObject> s_GameObjects = new List<GameObject>();
 		internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
 		internal static int s_HoldAwake;
@@ -75,6 +81,7 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Time.BeginFrame();
+			Input.BeginFrame();
 			RunStarts();
 			for (int steps = 0; Time.fixedDeltaTime > 0f && Time.s_FixedTime + Time.fixedDeltaTime <= Time.s_Time; steps++)
 			{
@@ -116,6 +123,7 @@ namespace UnityEngine
 			s_SceneBuilders.Clear();
 			s_LoadedLevelName = "";
 			QuitRequested = false;
+			Input.s_Pressed = Input.s_Down = Input.s_Up = KeyCode.None;
 			SceneSource = null;
 			AssetSource = null;
 		}

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: input. No device is attached: nothing is pressed or touched.
+// Stand-in for the Unity engine: input. No device is attached: nothing is touched; a key the host presses
+// (Engine.PressKey) is down in the next frame and up in the one after.
 namespace UnityEngine
 {
 	public struct Touch
@@ -17,7 +18,17 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return false; }
 		public static bool GetMouseButtonDown(int button) { return false; }
 		public static bool GetMouseButtonUp(int button) { return false; }
-		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetKeyUp(KeyCode key) { return false; }
+		public static bool GetKeyDown(KeyCode key) { return key != KeyCode.None && key == s_Down; }
+		public static bool GetKeyUp(KeyCode key) { return key != KeyCode.None && key == s_Up; }
+
+		internal static KeyCode s_Pressed, s_Down, s_Up;
+
+		// 프레임이 시작할 때: 누른 키는 이번 프레임에 down, 지난 프레임에 down 이던 키는 up.
+		internal static void BeginFrame()
+		{
+			s_Up = s_Down;
+			s_Down = s_Pressed;
+			s_Pressed = KeyCode.None;
+		}
 	}
 }
