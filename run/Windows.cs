@@ -4,10 +4,28 @@ using System;
 using System.Reflection;
 using UnityEngine;
 
-public static class Windows
+public static partial class Windows
 {
 	public static void Fill(GameObject go, Type component)
 	{
+		if (component == typeof(NHWindow_Character))
+			Character(go.GetComponent<NHWindow_Character>());
+		else if (component == typeof(NHGUIItem_EquipIcon))
+			go.GetComponent<NHGUIItem_EquipIcon>().rankColor = new Color[7];	// 등급 (1-7) 마다 테 색
+		else if (component == typeof(NHWindow_Mission))
+			go.GetComponent<NHWindow_Mission>().uitoggle = Tabs(go, typeof(NHWindow_Mission_Daily), typeof(NHWindow_Mission_Weekly),
+				typeof(NHWindow_Mission_Challenge), typeof(NHWindow_Mission_Costume));
+		else if (component == typeof(NHWindow_Quest))
+		{
+			NHWindow_Quest quest = go.GetComponent<NHWindow_Quest>();
+			quest.uitoggle = Tabs(go, typeof(NHWindow_Quest_Main), typeof(NHWindow_Quest_Sub));
+			SceneObjects.Add(SceneObjects.Make("Navi", go.transform), typeof(NHWindow_Quest_Navi), true);
+			quest.uinpcGoing.gameObject.SetActive(false);	// 길 안내: NPC 에게 가는 동안만
+		}
+		else if (component == typeof(NHPopup_EventView))
+			go.GetComponent<NHPopup_EventView>().uitoggle = Tabs(go, typeof(NHPopup_EventView_KeepConnect), typeof(NHPopup_EventView_Attendance),
+				typeof(NHPopup_EventView_EventList));
+		Social(go, component);
 		// 소환수 원형 장식 (로딩 화면, 소환수 상세): 등급 연출은 등급 - 1 로 읽는다, 별이 여섯 단계까지.
 		foreach (InDetailSummonCycle cycle in go.GetComponentsInChildren<InDetailSummonCycle>(true))
 			Grow(cycle, "m_RankAnim", 6);
@@ -28,5 +46,54 @@ public static class Windows
 		for (int i = 0; i < count; i++)
 			arr.SetValue(old != null && i < old.Length ? old.GetValue(i) : SceneObjects.Make(field + "[" + i + "]", owner.transform).AddComponent(et), i);
 		f.SetValue(owner, arr);
+	}
+
+	// 캐릭터 창: 탭 셋 (소환수, 장비, 능력치; 한 무리) 이 제 판을 켜고, 장비 슬롯 일곱 (eCharacterrEquipSlot 순).
+	static void Character(NHWindow_Character w)
+	{
+		GameObject equip = SceneObjects.Make("equipItemInv", w.transform);
+		SceneObjects.Add(equip, typeof(NHWindow_Character_EquipItemInv), true);
+		GameObject state = SceneObjects.Make("stateInfo", w.transform);
+		SceneObjects.Add(state, typeof(NHWindow_Character_StateInfo), true);
+		w.uitoggles = Tabs(w.transform, "uitoggles", w.summonInven.gameObject, equip, state);
+		for (int i = 0; i < (int)ZenriMex.eCharacterrEquipSlot.End; i++)
+			SceneObjects.Make<NHGUIEquipIconSlot>("equipSlot[" + (ZenriMex.eCharacterrEquipSlot)i + "]", w.transform).slotType = (ZenriMex.eCharacterrEquipSlot)i;
+	}
+
+	// 탭 토글들: 창마다 한 무리 (하나를 켜면 나머지는 꺼진다), 각각 제 판을 켜고 끈다 (UIToggledObjects).
+	static UIToggle[] Tabs(Transform parent, string name, params GameObject[] panels)
+	{
+		UIToggle[] tabs = new UIToggle[panels.Length];
+		for (int i = 0; i < panels.Length; i++)
+		{
+			Transform old = parent.Find(name + "[" + i + "]");
+			if (old != null)
+				UnityEngine.Object.DestroyImmediate(old.gameObject);
+			tabs[i] = Tab(parent, name + "[" + i + "]", panels[i]);
+		}
+		return tabs;
+	}
+
+	// 탭: 부분마다 토글 하나 (한 그룹), 토글이 켜진 동안 그 부분 (UIToggledObjects) 이 보인다. 이름은 부분의 끝 이름 + "Tab".
+	static UIToggle[] Tabs(GameObject go, params Type[] parts)
+	{
+		UIToggle[] toggles = new UIToggle[parts.Length];
+		for (int i = 0; i < parts.Length; i++)
+		{
+			string name = parts[i].Name.Substring(parts[i].Name.LastIndexOf('_') + 1);
+			GameObject part = SceneObjects.Make(name, go.transform, false);
+			SceneObjects.Add(part, parts[i], true);
+			toggles[i] = Tab(go.transform, name + "Tab", part);
+		}
+		return toggles;
+	}
+
+	// 탭 하나: 창마다 한 무리 (하나를 켜면 나머지는 꺼진다), 켜진 동안 제 판 (UIToggledObjects) 이 보인다.
+	static UIToggle Tab(Transform parent, string name, GameObject panel)
+	{
+		UIToggle tab = SceneObjects.Make<UIToggle>(name, parent);
+		tab.group = parent.gameObject.GetInstanceID();
+		tab.gameObject.AddComponent<UIToggledObjects>().activate.Add(panel);
+		return tab;
 	}
 }
