@@ -258,6 +258,14 @@ public static class Prefabs
 					break;
 			}
 			MethodBase called = Called(m, list[i], typeArgs, methodArgs);
+			// CommFunc.MakeScrollList<T>(grid, 항목 프리팹, ...) 도 항목 프리팹을 복제한다.
+			if (called != null && called.Name == "MakeScrollList" && called.IsGenericMethod)
+				for (int j = i - 1; j >= 0 && j >= i - 12; j--)
+				{
+					FieldInfo f = list[j].op == OpCodes.Ldfld ? m.Module.ResolveField(list[j].token, typeArgs, methodArgs) : null;
+					if (f != null && f.FieldType == ((MethodInfo)called).GetGenericArguments()[0])
+						s_Cloned[Key(f)] = f.FieldType;
+				}
 			if (called == null || !(called.Name == "Instantiate" || (called.Name == "AddChild" && called.GetParameters().Length == 2)))
 				continue;
 			FieldInfo field = null;

@@ -193,6 +193,7 @@ public static class Scenes
 		town.carrotPicker = carrot;
 		SceneObjects.Add<NHScene_TownNormal>(go);
 		MakePathfinding();
+		Make<Camera>("Main Camera").tag = "MainCamera";
 	}
 
 	// 새 세대 마을 UI: "TownUI" 오브젝트의 NHScene_TownUI (NHScene_Town3D.AttachTownUI 가 찾는다), NHGUIManager, GUI 풀.
@@ -202,8 +203,10 @@ public static class Scenes
 		Add<NHGUIManager>(go);
 		NHScene_TownUI ui = Add<NHScene_TownUI>(go);
 		ui.uiSimpleChatIcon = Make<NHGUIItem_SimpleChatIcon>("uiSimpleChatIcon", go.transform);
-		MakeTownMenu(go.transform, "Friend", "Post");
+		MakeTownMenu(go.transform, "Friend", "Post", "Summon", "Library");
 		Make<SpawnPool>("GUI");
+		Make<NHUIHelperUpdater>("NHUIHelperUpdater");	// 창들의 NHGlobalEvent 새로 고침 (LateUpdate)
+		Make<NHCharacterRT>("NHCharacterRT");			// 캐릭터 창의 캐릭터 모습
 		// 이벤트 버튼은 UI 헬퍼 (UIButton_ShowPopup_Event) 가, 미션 버튼은 퀘스트 버튼처럼 (페이드 뒤) 창을 연다.
 		new NHUIHelperData(ui.uiBtnEvent, NHUIHelperType.UIButton_ShowPopup_Event).UpdateControl();
 		EventDelegate.Set(Make<UIButton>("uiBtnMission", go.transform).onClick,

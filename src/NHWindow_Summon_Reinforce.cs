@@ -699,7 +699,7 @@ public class NHWindow_Summon_Reinforce : MonoBehaviour
 		{
 			Summons target = icon.GetSummons;
 			// Potion use is passed as false here, so dimming ignores the toggle.
-			byte err = ServerUser.IsEnableReinforceSummons(target.OID, null, out goal, out Gold, false);
+			byte err = ServerUser.IsEnableReinforceSummons(target.OID, new ulong[0], out goal, out Gold, false);
 			if (err > 0 &&
 				err != ERROR_INSUFFICIENCY_GOLD )
 			{

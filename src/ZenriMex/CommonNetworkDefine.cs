@@ -305,7 +305,10 @@ namespace ZenriMex
 		Earth = 4,
 		Dark = 5,
 		Light = 6,
-		NONE = None,
+		/// <summary>
+		/// No element (material summons); what lies at or above it is not a fighting element.
+		/// </summary>
+		NONE = 7,
 		/// <summary>
 		/// Each reinforced element is its base element plus Reinforce (7): Water 1 becomes 8, Light
 		/// 6 becomes 13.

@@ -3,14 +3,18 @@
 // made from the account, reads the costs from the game's tables), then the account is changed and
 // the result goes back as ArdorServer takes it; a refused one fails with S2C_ErrCode.
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
 using ZenriMex;
 
 public partial class GameServer
 {
 	// The account as the game's User sees it.
-	static User Model(Account a)
+	User Model(Account a)
 	{
+		ReadTexts();
 		User u = new User();
 		u.SetUserInfo(a.ToUserInfo());
 		u.AddCharacter(a.characters.ToArray());
@@ -20,6 +24,28 @@ public partial class GameServer
 		u.gemstoneInven.AddGemstones(a.gemstones.ToArray());
 		u.InitGemstoneEquip(a.gemEquips.ToArray());
 		return u;
+	}
+
+	bool m_TextsRead;
+
+	// The game's tables read their names through LocalizeArdor, from the language files the client
+	// keeps once downloaded: the server keeps the CDN's copies the same way, in a folder of its own.
+	void ReadTexts()
+	{
+		if (m_TextsRead)
+			return;
+		m_TextsRead = true;
+		Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "GameServer-" + port);
+		string dir = Path.Combine(Engine.PersistentDataPath, LocalizeArdor.m_eNowLanguage.ToString(), "xml");
+		Directory.CreateDirectory(dir);
+		foreach (string file in Directory.GetFiles(Path.Combine(m_Content, "CDN", "Language", "US"), "*.xml"))
+		{
+			File.Copy(file, Path.Combine(dir, Path.GetFileName(file)), true);
+			IEnumerator load = LocalizeArdor.GetXmlDocWWW(LocalizeArdor.m_eNowLanguage, Path.GetFileNameWithoutExtension(file));
+			while (load.MoveNext())
+			{
+			}
+		}
 	}
 
 	static bool Refused(Session s, int result, ErrorCode code, C2SMethodPacketID id)
@@ -215,7 +241,7 @@ public partial class GameServer
 				kinds.Add(k.ID);
 		if (Refused(s, kinds.Count == 0 ? 1 : 0, ErrorCode.SummonFusionFail, C2SMethodPacketID._C2S_RandomFusionSummons))
 			return;
-		Fuse(s, TargetSummonsOID, SrcSummonsOID, kinds[new Random().Next(kinds.Count)], gold);
+		Fuse(s, TargetSummonsOID, SrcSummonsOID, kinds[new System.Random().Next(kinds.Count)], gold);
 	}
 
 	void Fuse(Session s, ulong TargetSummonsOID, ulong SrcSummonsOID, int kind, int gold)
