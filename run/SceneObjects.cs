@@ -166,6 +166,9 @@ public static class SceneObjects
 				return t.GetComponent(ft);
 		GameObject child = Make(name, owner);
 		Component c = child.AddComponent(ft);
+		// 애니메이션의 클립도 빈 클립 (아트가 없다)
+		if (c is Animation)
+			((Animation)c).clip = (AnimationClip)Child(typeof(AnimationClip), name, owner, depth, prefab);
 		Wire(c, child.transform, depth + 1, prefab);
 		return c;
 	}

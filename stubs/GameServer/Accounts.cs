@@ -41,6 +41,7 @@ public class Account
 	public int onceCount;
 	public long commonEventSave, commonEventSaveTime;
 	public Dictionary<string, object> starter;	// the starter file it was made from (its attendance lists)
+	public Dictionary<string, int> bought = new Dictionary<string, int>();	// the store's limited goods bought, by table and number
 	public Session session;		// the connection it is logged in on, or null
 	public List<MailInfo> mails = new List<MailInfo>();
 	public ushort chatChannel;
