@@ -40,6 +40,7 @@ public class Account
 	public int onceCount;
 	public long commonEventSave, commonEventSaveTime;
 	public Dictionary<string, object> starter;	// the starter file it was made from (its attendance lists)
+	public List<GemstoneEquipInfo> gemEquips = new List<GemstoneEquipInfo>();
 	public Session session;		// the connection it is logged in on, or null
 
 	public ZenriMex.UserInfo ToUserInfo()

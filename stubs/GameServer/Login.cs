@@ -68,6 +68,7 @@ public partial class GameServer
 		s.Send(S2CMethodPacketID._S2C_DeckInfo, a.deck.ToArray());
 		s.Send(S2CMethodPacketID._S2C_ItemEquipInfo, a.itemEquips.ToArray());
 		s.Send(S2CMethodPacketID._S2C_GemstoneList, (short)a.gemstones.Count, a.gemstones.ToArray());
+		s.Send(S2CMethodPacketID._S2C_GemstoneEquipList, a.gemEquips.ToArray());
 		s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, 0L);
 		s.Send(S2CMethodPacketID._S2C_SendStackInfo, a.stacks.ToArray());
 		SendQuestState(s, a);
