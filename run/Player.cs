@@ -2,7 +2,8 @@
 // standard input), one a line, while the frames go on, and echoes each as it runs.
 //   wait <seconds> | wait <name>      frames run for that long, or until an active object of that name or path
 //                                     suffix (Grid/Slot1/Button) exists (at most 30 s)
-//   click <name>                      NGUI's tap: OnClick sent to that active object (its collider must be on)
+//   click <name>                      NGUI's tap: OnClick sent to that active object (its collider must be on);
+//                                     <name>#n is the n-th of that name (list items cloned from one prefab)
 //   type <name> <text> | submit <name>  its UIInput's value set as a keyboard would (onChange runs) | its onSubmit
 //   screen                            each active UI root, window and popup, with the path and text of each active
 //                                     label (and the sprite name where one is set) and the buttons and inputs
@@ -130,6 +131,10 @@ public class Player
 	// 이름이나 경로 끝 ("Grid/Slot1/Button") 이 맞는 오브젝트: 켜진 것을 먼저. say 이면 없거나 꺼진 것을 말한다.
 	static GameObject Find(string name, bool say)
 	{
+		// name#n: the n-th active object of that name (list items cloned from one prefab share a name)
+		int nth = 1, hash = name.LastIndexOf('#');
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth))
+			name = name.Substring(0, hash);
 		string[] parts = name.Split('/');
 		GameObject inactive = null;
 		foreach (GameObject go in Resources.FindObjectsOfTypeAll<GameObject>())
@@ -142,7 +147,7 @@ public class Player
 				t = t.parent;
 			if (i >= 0)
 				continue;
-			if (go.activeInHierarchy)
+			if (go.activeInHierarchy && --nth == 0)
 				return go;
 			inactive = go;
 		}

@@ -154,6 +154,7 @@ public static class Scenes
 		Add<NHHiveModule>(goNet);
 		// 번들을 쓰는 동안 NHAssets 가 프리팹을 찾아 두는 풀 (게임은 Prefab_Others 번들의 PrefabPool 프리팹에서 만든다)
 		SceneObjects.Add(goNet, Prefabs.TypeOf("PrefabPool"));
+		Make<NHUIHelperUpdater>("NHUIHelperUpdater");	// NHGlobalEvent.SetDirty 의 새로 그리기 (매 프레임, DontDestroyOnLoad)
 
 		Make<BundleDownLoader>("DownLoad");
 		Make<CDS>("CDS").m_CDSUrl = s_Settings.CDSUrl;

@@ -8,8 +8,13 @@ public static class Windows
 	public static void Fill(GameObject go, Type component)
 	{
 		if (component == typeof(NHWindow_Mission))
+		{
 			go.GetComponent<NHWindow_Mission>().uitoggle = Tabs(go, typeof(NHWindow_Mission_Daily), typeof(NHWindow_Mission_Weekly),
 				typeof(NHWindow_Mission_Challenge), typeof(NHWindow_Mission_Costume));
+			// 도전 과제의 줄 (NHWarpContent 가 복제한 뒤에 코드가 꺼내는 컴포넌트)
+			go.GetComponentsInChildren<NHWindow_Mission_Challenge>(true)[0].uiGoPrefab = Prefabs.Get(typeof(NHGUIItem_MissionList), "NHGUIItem_MissionList");
+			go.GetComponentsInChildren<NHWindow_Mission_Costume>(true)[0].uiGoPrefab = Prefabs.Get(typeof(NHGUIItem_MissionChallengeList), "NHGUIItem_MissionChallengeList");
+		}
 		else if (component == typeof(NHWindow_Quest))
 		{
 			NHWindow_Quest quest = go.GetComponent<NHWindow_Quest>();
@@ -20,6 +25,18 @@ public static class Windows
 		else if (component == typeof(NHPopup_EventView))
 			go.GetComponent<NHPopup_EventView>().uitoggle = Tabs(go, typeof(NHPopup_EventView_KeepConnect), typeof(NHPopup_EventView_Attendance),
 				typeof(NHPopup_EventView_EventList));
+		// 줄을 돌려 쓰는 목록 (NHWarpContent): 스크롤 뷰 (그 패널) 안에, 한 줄에 하나, 칸 높이 100.
+		foreach (NHWarpContent wrap in go.GetComponentsInChildren<NHWarpContent>(true))
+		{
+			UIScrollView[] views = wrap.transform.parent.GetComponentsInChildren<UIScrollView>(true);
+			if (views.Length == 0 || wrap.GetComponentInParent<UIScrollView>() != null)
+				continue;
+			UIScrollView view = views[0];
+			SceneObjects.Add<UIPanel>(view.gameObject);
+			wrap.transform.parent = view.transform;
+			wrap.m_uiCellH = 100;
+			wrap.m_uiCellMultiWidth = 1;
+		}
 	}
 
 	// 탭: 부분마다 토글 하나 (한 그룹), 토글이 켜진 동안 그 부분 (UIToggledObjects) 이 보인다. 이름은 부분의 끝 이름 + "Tab".

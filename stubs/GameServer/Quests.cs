@@ -118,6 +118,7 @@ public partial class GameServer
 				case eMissionType.FriendCount: count = a.friends.Count; break;
 				case eMissionType.Level: count = ProtoData.UserLevelProto.CaclLevel(a.exp) >= d.m_Option1[0] ? 1 : 0; break;
 			}
+			count = Math.Min(count, Need(d));
 			if (count == m.m_DoneCount)
 				continue;
 			m.m_DoneCount = count;
@@ -127,29 +128,25 @@ public partial class GameServer
 		}
 	}
 
-	// Done: each mission has its count (as the client's missions count: Option_1, or Option_3 for an
-	// act-clear count; one for the others).
+	// The count a mission is done at, as the client's missions take it: Option_1 (Option_4 for kills
+	// and items taken, Option_3 for an act-clear count), or one.
+	static int Need(DataMission d)
+	{
+		switch (d != null ? (eMissionType)d.m_Type : 0)
+		{
+			case eMissionType.CollectItem: case eMissionType.KillMonster: return d.m_Option4[0];
+			case eMissionType.ActClearCount: return d.m_Option3[0];
+			case eMissionType.RandomFusionSummonCount: case eMissionType.RefineSummonsCount: case eMissionType.FusionSummonsCount:
+			case eMissionType.GoldCollector: case eMissionType.CardCollector: case eMissionType.Seller: case eMissionType.MosterHunter:
+			case eMissionType.BossHunter: case eMissionType.ItemCollector: case eMissionType.CashCollector: case eMissionType.GachaCount:
+				return d.m_Option1[0];
+		}
+		return 1;
+	}
+
 	static bool IsDone(Account a, QuestInfo q)
 	{
-		foreach (MissionInfo m in a.missions)
-		{
-			if (m.m_QuestOID != q.m_OID)
-				continue;
-			DataMission d = TableData<TableMission, DataMission>.Instance.Find(m.m_MissionID);
-			int need = 1;
-			switch (d != null ? (eMissionType)d.m_Type : 0)
-			{
-				case eMissionType.CollectItem: case eMissionType.KillMonster: need = d.m_Option4[0]; break;
-				case eMissionType.ActClearCount: need = d.m_Option3[0]; break;
-				case eMissionType.RandomFusionSummonCount: case eMissionType.RefineSummonsCount: case eMissionType.FusionSummonsCount:
-				case eMissionType.GoldCollector: case eMissionType.CardCollector: case eMissionType.Seller: case eMissionType.MosterHunter:
-				case eMissionType.BossHunter: case eMissionType.ItemCollector: case eMissionType.CashCollector: case eMissionType.GachaCount:
-					need = d.m_Option1[0]; break;
-			}
-			if (m.m_DoneCount < need)
-				return false;
-		}
-		return true;
+		return !a.missions.Exists(m => m.m_QuestOID == q.m_OID && m.m_DoneCount < Need(TableData<TableMission, DataMission>.Instance.Find(m.m_MissionID)));
 	}
 
 	// The quest's reward (an RWDList row) and experience, by its table.
