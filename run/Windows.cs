@@ -3,11 +3,15 @@
 using System;
 using UnityEngine;
 
-public static class Windows
+public static partial class Windows
 {
 	public static void Fill(GameObject go, Type component)
 	{
-		if (component == typeof(NHWindow_Mission))
+		if (component == typeof(NHWindow_Character))
+			Character(go.GetComponent<NHWindow_Character>());
+		else if (component == typeof(NHGUIItem_EquipIcon))
+			go.GetComponent<NHGUIItem_EquipIcon>().rankColor = new Color[7];	// 등급 (1-7) 마다 테 색
+		else if (component == typeof(NHWindow_Mission))
 		{
 			go.GetComponent<NHWindow_Mission>().uitoggle = Tabs(go, typeof(NHWindow_Mission_Daily), typeof(NHWindow_Mission_Weekly),
 				typeof(NHWindow_Mission_Challenge), typeof(NHWindow_Mission_Costume));
@@ -25,18 +29,44 @@ public static class Windows
 		else if (component == typeof(NHPopup_EventView))
 			go.GetComponent<NHPopup_EventView>().uitoggle = Tabs(go, typeof(NHPopup_EventView_KeepConnect), typeof(NHPopup_EventView_Attendance),
 				typeof(NHPopup_EventView_EventList));
+		Social(go, component);
 		// 줄을 돌려 쓰는 목록 (NHWarpContent): 스크롤 뷰 (그 패널) 안에, 한 줄에 하나, 칸 높이 100.
 		foreach (NHWarpContent wrap in go.GetComponentsInChildren<NHWarpContent>(true))
 		{
 			UIScrollView[] views = wrap.transform.parent.GetComponentsInChildren<UIScrollView>(true);
 			if (views.Length == 0 || wrap.GetComponentInParent<UIScrollView>() != null)
 				continue;
-			UIScrollView view = views[0];
-			SceneObjects.Add<UIPanel>(view.gameObject);
-			wrap.transform.parent = view.transform;
+			SceneObjects.Add<UIPanel>(views[0].gameObject);
+			wrap.transform.parent = views[0].transform;
 			wrap.m_uiCellH = 100;
 			wrap.m_uiCellMultiWidth = 1;
 		}
+	}
+
+	// 캐릭터 창: 탭 셋 (소환수, 장비, 능력치; 한 무리) 이 제 판을 켜고, 장비 슬롯 일곱 (eCharacterrEquipSlot 순).
+	static void Character(NHWindow_Character w)
+	{
+		GameObject equip = SceneObjects.Make("equipItemInv", w.transform);
+		SceneObjects.Add(equip, typeof(NHWindow_Character_EquipItemInv), true);
+		GameObject state = SceneObjects.Make("stateInfo", w.transform);
+		SceneObjects.Add(state, typeof(NHWindow_Character_StateInfo), true);
+		w.uitoggles = Tabs(w.transform, "uitoggles", w.summonInven.gameObject, equip, state);
+		for (int i = 0; i < (int)ZenriMex.eCharacterrEquipSlot.End; i++)
+			SceneObjects.Make<NHGUIEquipIconSlot>("equipSlot[" + (ZenriMex.eCharacterrEquipSlot)i + "]", w.transform).slotType = (ZenriMex.eCharacterrEquipSlot)i;
+	}
+
+	// 탭 토글들: 창마다 한 무리 (하나를 켜면 나머지는 꺼진다), 각각 제 판을 켜고 끈다 (UIToggledObjects).
+	static UIToggle[] Tabs(Transform parent, string name, params GameObject[] panels)
+	{
+		UIToggle[] tabs = new UIToggle[panels.Length];
+		for (int i = 0; i < panels.Length; i++)
+		{
+			Transform old = parent.Find(name + "[" + i + "]");
+			if (old != null)
+				UnityEngine.Object.DestroyImmediate(old.gameObject);
+			tabs[i] = Tab(parent, name + "[" + i + "]", panels[i]);
+		}
+		return tabs;
 	}
 
 	// 탭: 부분마다 토글 하나 (한 그룹), 토글이 켜진 동안 그 부분 (UIToggledObjects) 이 보인다. 이름은 부분의 끝 이름 + "Tab".
@@ -48,10 +78,17 @@ public static class Windows
 			string name = parts[i].Name.Substring(parts[i].Name.LastIndexOf('_') + 1);
 			GameObject part = SceneObjects.Make(name, go.transform, false);
 			SceneObjects.Add(part, parts[i], true);
-			toggles[i] = SceneObjects.Make<UIToggle>(name + "Tab", go.transform);
-			toggles[i].group = go.GetInstanceID();
-			toggles[i].gameObject.AddComponent<UIToggledObjects>().activate.Add(part);
+			toggles[i] = Tab(go.transform, name + "Tab", part);
 		}
 		return toggles;
+	}
+
+	// 탭 하나: 창마다 한 무리 (하나를 켜면 나머지는 꺼진다), 켜진 동안 제 판 (UIToggledObjects) 이 보인다.
+	static UIToggle Tab(Transform parent, string name, GameObject panel)
+	{
+		UIToggle tab = SceneObjects.Make<UIToggle>(name, parent);
+		tab.group = parent.gameObject.GetInstanceID();
+		tab.gameObject.AddComponent<UIToggledObjects>().activate.Add(panel);
+		return tab;
 	}
 }

@@ -34,14 +34,16 @@ public class Account
 	public int attendCount;
 	public DateTime lastAttend;		// the day of the last attendance counted
 	public eTownType town = eTownType.Normal;
+	public List<GemstoneEquipInfo> gemEquips = new List<GemstoneEquipInfo>();
 	public DateTime questDay, questWeek;	// the day (the week's Sunday) the daily (weekly) quests are of
 	public bool dayAllClear, weekAllClear;	// their all-clear reward taken
 	public DateTime attendRewarded, onceLast, onceRewarded;	// the days of the attendance rewards; of the new-user attendance counted
 	public int onceCount;
 	public long commonEventSave, commonEventSaveTime;
 	public Dictionary<string, object> starter;	// the starter file it was made from (its attendance lists)
-	public List<GemstoneEquipInfo> gemEquips = new List<GemstoneEquipInfo>();
 	public Session session;		// the connection it is logged in on, or null
+	public List<MailInfo> mails = new List<MailInfo>();
+	public ushort chatChannel;
 
 	public ZenriMex.UserInfo ToUserInfo()
 	{
@@ -99,6 +101,11 @@ public class Accounts
 			if (a.OID == OID)
 				return a;
 		return null;
+	}
+
+	public IEnumerable<Account> All()
+	{
+		return m_ByVid.Values;
 	}
 
 	public Account FindByName(string name)
