@@ -2,7 +2,8 @@
 // standard input), one a line, while the frames go on, and echoes each as it runs.
 //   wait <seconds> | wait <name>      frames run for that long, or until an active object of that name or path
 //                                     suffix (Grid/Slot1/Button) exists (at most 30 s)
-//   click <name>                      NGUI's tap: OnClick sent to that active object (its collider must be on)
+//   click <name>                      NGUI's tap: OnClick sent to that active object (its collider must be on);
+//                                     <name>#n is the n-th of that name (list items cloned from one prefab)
 //   type <name> <text> | submit <name>  its UIInput's value set as a keyboard would (onChange runs) | its onSubmit
 //   key <key>                         a key pressed and let go (Escape: Android's back key)
 //   screen                            each active UI root, window and popup, with the path and text of each active
@@ -141,8 +142,10 @@ public class Player
 	// 같은 이름이 여럿이면 "이름#2" 가 두 번째 (켜진 것 가운데, 만들어진 순서로).
 	static GameObject Find(string name, bool say)
 	{
-		int nth = name.Contains("#") ? int.Parse(name.Substring(name.LastIndexOf('#') + 1)) : 1;
-		name = nth > 1 || name.EndsWith("#1") ? name.Substring(0, name.LastIndexOf('#')) : name;
+		// name#n: the n-th active object of that name (list items cloned from one prefab share a name)
+		int nth = 1, hash = name.LastIndexOf('#');
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth))
+			name = name.Substring(0, hash);
 		string[] parts = name.Split('/');
 		GameObject inactive = null;
 		foreach (GameObject go in Resources.FindObjectsOfTypeAll<GameObject>())

@@ -13,8 +13,13 @@ public static partial class Windows
 		else if (component == typeof(NHGUIItem_EquipIcon))
 			go.GetComponent<NHGUIItem_EquipIcon>().rankColor = new Color[7];	// 등급 (1-7) 마다 테 색
 		else if (component == typeof(NHWindow_Mission))
+		{
 			go.GetComponent<NHWindow_Mission>().uitoggle = Tabs(go, typeof(NHWindow_Mission_Daily), typeof(NHWindow_Mission_Weekly),
 				typeof(NHWindow_Mission_Challenge), typeof(NHWindow_Mission_Costume));
+			// 도전 과제의 줄 (NHWarpContent 가 복제한 뒤에 코드가 꺼내는 컴포넌트)
+			go.GetComponentsInChildren<NHWindow_Mission_Challenge>(true)[0].uiGoPrefab = Prefabs.Get(typeof(NHGUIItem_MissionList), "NHGUIItem_MissionList");
+			go.GetComponentsInChildren<NHWindow_Mission_Costume>(true)[0].uiGoPrefab = Prefabs.Get(typeof(NHGUIItem_MissionChallengeList), "NHGUIItem_MissionChallengeList");
+		}
 		else if (component == typeof(NHWindow_Quest))
 		{
 			NHWindow_Quest quest = go.GetComponent<NHWindow_Quest>();
@@ -28,6 +33,17 @@ public static partial class Windows
 		Social(go, component);
 		Summons(go, component);
 		Store(go, component);
+		// 줄을 돌려 쓰는 목록 (NHWarpContent): 스크롤 뷰 (그 패널) 안에, 한 줄에 하나, 칸 높이 100.
+		foreach (NHWarpContent wrap in go.GetComponentsInChildren<NHWarpContent>(true))
+		{
+			UIScrollView[] views = wrap.transform.parent.GetComponentsInChildren<UIScrollView>(true);
+			if (views.Length == 0 || wrap.GetComponentInParent<UIScrollView>() != null)
+				continue;
+			SceneObjects.Add<UIPanel>(views[0].gameObject);
+			wrap.transform.parent = views[0].transform;
+			wrap.m_uiCellH = 100;
+			wrap.m_uiCellMultiWidth = 1;
+		}
 		// 소환수 원형 장식 (로딩 화면, 소환수 상세): 등급 연출은 등급 - 1 로 읽는다, 별이 여섯 단계까지.
 		foreach (InDetailSummonCycle cycle in go.GetComponentsInChildren<InDetailSummonCycle>(true))
 			Grow(cycle, "m_RankAnim", 6);
