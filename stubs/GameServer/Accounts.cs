@@ -67,7 +67,7 @@ public class Accounts
 	readonly Dictionary<ulong, Account> m_ByVid = new Dictionary<ulong, Account>();
 	readonly Dictionary<string, Account> m_ByName = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
 	readonly string m_StarterFile;
-	ulong m_LastOID = 0;
+	ulong m_LastOID = 1;	// 1 is no account: the friend list shows a friend of OID 1 without its buttons (the game's own)
 
 	public Accounts(string starterFile)
 	{

@@ -196,7 +196,8 @@ namespace UnityEngine
 
 		static object CopyValue(object v, Dictionary<object, object> map, bool engine, int depth)
 		{
-			if (v == null || v is string || v.GetType().IsValueType)
+			// 값 형식은 그대로, 다만 [Serializable] 인 엔진과 게임 쪽 구조체는 아래에서 깊이 복사한다 (그 안의 참조도 복제본 안을 가리키게).
+			if (v == null || v is string || (v.GetType().IsValueType && (v.GetType().IsPrimitive || v.GetType().IsEnum || v.GetType().Assembly != typeof(GameObject).Assembly && v.GetType().Assembly.GetName().Name != "Assembly-CSharp" || !v.GetType().IsDefined(typeof(SerializableAttribute), false))))
 				return v;
 			object mapped;
 			if (v is Object)
@@ -224,7 +225,7 @@ namespace UnityEngine
 				return list;
 			}
 			// [Serializable] 인 게임 쪽 클래스는 Unity 처럼 깊이 복사한다 (.NET 의 컬렉션은 Unity 가 직렬화하지 않는다).
-			if (t.IsDefined(typeof(SerializableAttribute), false) && !(v is Delegate) && depth < 7 && !t.Assembly.GetName().Name.StartsWith("System") && t.Assembly != typeof(object).Assembly && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+			if (t.IsDefined(typeof(SerializableAttribute), false) && !(v is Delegate) && depth < 7 && !t.Assembly.GetName().Name.StartsWith("System") && t.Assembly != typeof(object).Assembly && (t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null))
 			{
 				object copy = Activator.CreateInstance(t, true);
 				CopyMembers(v, copy, map, depth + 1);
