@@ -216,8 +216,6 @@ public static class Scenes
 		new NHUIHelperData(ui.uiBtnEvent, NHUIHelperType.UIButton_ShowPopup_Event).UpdateControl();
 		EventDelegate.Set(Make<UIButton>("uiBtnMission", go.transform).onClick,
 			() => NHLevelTransaction.FadeOut(() => NHMonoSingleton<NHGUIManager>.Instance.ShowWindow("Mission")));
-		Make<NHUIHelperUpdater>("NHUIHelperUpdater");	// NHGlobalEvent 의 갱신을 매 프레임 돌린다 (창들이 다시 그린다)
-		Make<NHCharacterRT>("NHCharacterRT");			// 캐릭터 창과 던전 창이 캐릭터를 세우는 곳
 	}
 
 	// 마을의 공통 UI (NHTownUI_Global): 서브 메뉴 버튼이 트레이를 열고, 트레이의 버튼은 그 이름의 창을 연다 (마을의 다른 창 버튼처럼
