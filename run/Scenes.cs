@@ -200,6 +200,8 @@ public static class Scenes
 	static void BuildNHTownUI()
 	{
 		GameObject go = Make("TownUI");
+		Add<UIRoot>(go);
+		Make<Camera>("Camera", go.transform);			// UI 의 카메라 (연출 팝업이 뿌리에서 찾는다)
 		Add<NHGUIManager>(go);
 		NHScene_TownUI ui = Add<NHScene_TownUI>(go);
 		ui.uiSimpleChatIcon = Make<NHGUIItem_SimpleChatIcon>("uiSimpleChatIcon", go.transform);

@@ -788,11 +788,11 @@ public class NHGUIItem_SummonIconLong : MonoBehaviour
 			{
 				if (x.IsInstSummons)
 				{
-					num = ((user.IsEnableReinforceSummons(x.GetSummons.OID, null, out goal, out gold, false) != eError.NONE) ? 0 : 1);
+					num = ((user.IsEnableReinforceSummons(x.GetSummons.OID, new ulong[0], out goal, out gold, false) != eError.NONE) ? 0 : 1);
 				}
 				if (y.IsInstSummons)
 				{
-					num2 = ((user.IsEnableReinforceSummons(y.GetSummons.OID, null, out goal, out gold, false) != eError.NONE) ? 0 : 1);
+					num2 = ((user.IsEnableReinforceSummons(y.GetSummons.OID, new ulong[0], out goal, out gold, false) != eError.NONE) ? 0 : 1);
 				}
 			}
 			else
