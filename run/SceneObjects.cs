@@ -158,6 +158,8 @@ public static class SceneObjects
 			clip.name = name;
 			return clip;
 		}
+		if (ft == typeof(UITweener))
+			ft = typeof(TweenAlpha);	// 어떤 트윈이든 받는 필드: 가장 단순한 트윈
 		if (!IsMadeByScene(ft) && !(prefab && IsGameComponent(ft)))
 			return null;
 		// 프리팹 안에서 제 위의 컴포넌트를 가리키는 필드 (창의 부분이 창을): 그 컴포넌트.

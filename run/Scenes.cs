@@ -203,12 +203,9 @@ public static class Scenes
 		Add<NHGUIManager>(go);
 		NHScene_TownUI ui = Add<NHScene_TownUI>(go);
 		ui.uiSimpleChatIcon = Make<NHGUIItem_SimpleChatIcon>("uiSimpleChatIcon", go.transform);
-		MakeTownMenu(go.transform, "Friend", "Post");
+		MakeTownMenu(go.transform, "Friend", "Post", "Mission");
 		Make<SpawnPool>("GUI");
-		// 이벤트 버튼은 UI 헬퍼 (UIButton_ShowPopup_Event) 가, 미션 버튼은 퀘스트 버튼처럼 (페이드 뒤) 창을 연다.
-		new NHUIHelperData(ui.uiBtnEvent, NHUIHelperType.UIButton_ShowPopup_Event).UpdateControl();
-		EventDelegate.Set(Make<UIButton>("uiBtnMission", go.transform).onClick,
-			() => NHLevelTransaction.FadeOut(() => NHMonoSingleton<NHGUIManager>.Instance.ShowWindow("Mission")));
+		new NHUIHelperData(ui.uiBtnEvent, NHUIHelperType.UIButton_ShowPopup_Event).UpdateControl();	// 이벤트 버튼: UI 헬퍼가 연다
 	}
 
 	// 마을의 공통 UI (NHTownUI_Global): 서브 메뉴 버튼이 트레이를 열고, 트레이의 버튼은 그 이름의 창을 연다 (마을의 다른 창 버튼처럼

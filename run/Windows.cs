@@ -27,8 +27,16 @@ public static partial class Windows
 			quest.uinpcGoing.gameObject.SetActive(false);	// 길 안내: NPC 에게 가는 동안만
 		}
 		else if (component == typeof(NHPopup_EventView))
+		{
 			go.GetComponent<NHPopup_EventView>().uitoggle = Tabs(go, typeof(NHPopup_EventView_KeepConnect), typeof(NHPopup_EventView_Attendance),
 				typeof(NHPopup_EventView_EventList));
+			// 연속 접속: 단계 넷 (탭 하나와 시간 글 하나씩)
+			NHPopup_EventView_KeepConnect keep = go.GetComponentsInChildren<NHPopup_EventView_KeepConnect>(true)[0];
+			keep.uitoggle = Tabs(keep.transform, "uitoggle", new GameObject[4]);
+			keep.uiLabtoggle = new NHPopup_EventView_KeepConnect.tapLabel[4];
+			for (int i = 0; i < 4; i++)
+				keep.uiLabtoggle[i].label = new UILabel[] { SceneObjects.Make<UILabel>("time", keep.uitoggle[i].transform) };
+		}
 		Social(go, component);
 		// 줄을 돌려 쓰는 목록 (NHWarpContent): 스크롤 뷰 (그 패널) 안에, 한 줄에 하나, 칸 높이 100.
 		foreach (NHWarpContent wrap in go.GetComponentsInChildren<NHWarpContent>(true))
@@ -73,6 +81,8 @@ public static partial class Windows
 	static UIToggle[] Tabs(GameObject go, params Type[] parts)
 	{
 		UIToggle[] toggles = new UIToggle[parts.Length];
+		for (int i = 0; go.transform.Find("uitoggle[" + i + "]") != null; i++)
+			UnityEngine.Object.DestroyImmediate(go.transform.Find("uitoggle[" + i + "]").gameObject);	// 필드가 만든 토글 대신
 		for (int i = 0; i < parts.Length; i++)
 		{
 			string name = parts[i].Name.Substring(parts[i].Name.LastIndexOf('_') + 1);
@@ -88,7 +98,8 @@ public static partial class Windows
 	{
 		UIToggle tab = SceneObjects.Make<UIToggle>(name, parent);
 		tab.group = parent.gameObject.GetInstanceID();
-		tab.gameObject.AddComponent<UIToggledObjects>().activate.Add(panel);
+		if (panel != null)
+			tab.gameObject.AddComponent<UIToggledObjects>().activate.Add(panel);
 		return tab;
 	}
 }
