@@ -13,10 +13,12 @@ using ZenriMex;
 ///   PlayMaker[프리팹 이름]      PlayMaker 매크로 프리팹(PLAYMAKER_PATH 폴더)을 만듭니다.
 ///                               매크로 오브젝트가 없어질 때 끝납니다.
 ///   SaveTag[태그]               태그를 저장합니다 (IsNotSavedTag 조건).
+///   Popup[팝업 이름]            NHGUIManager 의 팝업 (Popup_NewUserEvent, Popup_RewardLogin ...). 닫힐 때 끝납니다.
 /// 팝업이 열려 있거나 매크로가 살아 있는 동안 이벤트가 진행 중(IsPlaying, WaitingNeeded)입니다.
 /// 이벤트가 끝나면 LinkEvent 가 이어서 실행됩니다.
 ///
 /// 실행 기록은 이벤트 ID 별로 PlayerPrefs 에 남기고 RepeatType 으로 다시 실행할 수 있는지 판단합니다.
+/// 공통(Common) 이벤트는 유저의 CommonEventSave (SaveIndex 번째 비트, 서버에 저장: C2S_CommonEventSaveReq) 에 남깁니다.
 /// 알 수 없는 조건은 만족하지 않은 것으로, 알 수 없는 명령은 건너뜁니다.
 /// </summary>
 public class NHEventManager
@@ -140,9 +142,22 @@ public class NHEventManager
 			case DataEvent.Check.eType.InSpecialTime:
 				// 야간 (0시 ~ 7시)
 				return DateTime.Now.Hour < 7;
+			case DataEvent.Check.eType.CheckRewardNewUser:
+				return ZenriMexMgr.MyUser != null && ZenriMexMgr.MyUser.evnetList.newAttendacne != null && ZenriMexMgr.MyUser.evnetList.newAttendacne.IsReward;
+			case DataEvent.Check.eType.CheckRewardAttendacne:
+				return ZenriMexMgr.MyUser != null && ZenriMexMgr.MyUser.evnetList.attendanceInfo != null && ZenriMexMgr.MyUser.evnetList.attendanceInfo.GetRewardCheck();
+			case DataEvent.Check.eType.CheckRewardLogin:
+				return ZenriMexMgr.MyUser != null && ZenriMexMgr.MyUser.evnetList.GetEventList(eEventType.Login).Exists(x => x.RecvReward == 0);
 			default:
 				return false;
 		}
+	}
+
+	// 공통 이벤트의 기록 (유저가 없으면 null: PlayerPrefs 에 남긴다).
+	static CommonEventSave CommonSave(DataEvent evt)
+	{
+		User user = ZenriMexMgr.MyUser;
+		return evt.Type == DataEvent.eType.Common && user != null ? user.commonEventSave : null;
 	}
 
 	static bool IsCompleteTutorial(int tutorialID)
@@ -164,6 +179,13 @@ public class NHEventManager
 	/// </summary>
 	public static bool CanPlay(DataEvent evt, DateTime now)
 	{
+		CommonEventSave save = CommonSave(evt);
+		if (save != null)
+		{
+			save.SyncDateInfo();
+			return !save.IsActive(evt.SaveIndex);
+		}
+
 		string key = string.Format(SAVE_KEY_FORMAT, evt.ID);
 		if (!PlayerPrefs.HasKey(key))
 			return true;
@@ -197,7 +219,14 @@ public class NHEventManager
 		playingMacro = false;
 
 		triggeredEvents.Add(evt.ID);
-		PlayerPrefs.SetString(string.Format(SAVE_KEY_FORMAT, evt.ID), DateTime.Now.Ticks.ToString());
+		CommonEventSave save = CommonSave(evt);
+		if (save != null)
+		{
+			save.SetEvent(evt.SaveIndex, true);
+			ArdorServerCaller.Instance.C2S_CommonEventSaveReq(save.GetSaveData(), save.GetSaveTime());
+		}
+		else
+			PlayerPrefs.SetString(string.Format(SAVE_KEY_FORMAT, evt.ID), DateTime.Now.Ticks.ToString());
 
 		string commands = (evt.OutputCommands ?? string.Empty).Replace("\"", string.Empty);
 		string[] lines = commands.Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
@@ -246,6 +275,10 @@ public class NHEventManager
 					macroObject = UnityEngine.Object.Instantiate(prefab) as GameObject;
 					playingMacro = (macroObject != null);
 				}
+				break;
+			case "Popup":
+				++openedPopupCount;
+				NHMonoSingleton<NHGUIManager>.Instance.ShowPopup(arg, OnPopupClosed);
 				break;
 			case "SaveTag":
 				NHPlayerPrefsHelper.SetBoolean(string.Format(TAG_KEY_FORMAT, arg), true);

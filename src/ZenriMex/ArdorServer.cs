@@ -833,6 +833,21 @@ namespace ZenriMex
 			MyUser.evnetList.AddEventList(infos);
 		}
 
+		/// <summary>
+		/// The events whose rewards were given (a login reward, a stay-online step) are marked received.
+		/// </summary>
+		public override void S2C_EventReward(Int32[] EventIds)
+		{
+			EventInfo info = new EventInfo();
+			for (int i = 0; i < EventIds.Length; i++)
+			{
+				if (!MyUser.evnetList.GetEventInfo(EventIds[i], ref info))
+					continue;
+				info.RecvReward = 1;
+				MyUser.evnetList.SetEvent(info);
+			}
+		}
+
 		public override void S2C_TSEventBegin(Int32 EventId, Byte CompleteNo, Int16 EventTime)
 		{
 			MyUser.evnetList.SetNowTSEevnt(EventId, CompleteNo, EventTime);

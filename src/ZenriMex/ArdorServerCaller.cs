@@ -480,6 +480,13 @@ namespace ZenriMex
 		{
 			ZenriMexMgr.SendSRFC((UInt16)C2SMethodPacketID._C2S_EventRewardReq, EventId);
 		}
+
+		// 공통 이벤트 기록 (CommonEventSave) 저장: 실패만 답한다 (SaveCommonEventFail)
+		[SRFC((UInt16)S2CMethodPacketID._S2C_ErrCode)]
+		public void C2S_CommonEventSaveReq(Int64 SaveData, Int64 SaveTimeTick)
+		{
+			ZenriMexMgr.SendSRFC((UInt16)C2SMethodPacketID._C2S_CommonEventSaveReq, SaveData, SaveTimeTick);
+		}
 		
 		[SRFC((UInt16)S2CMethodPacketID._S2C_TSEventBegin)]
 		public void C2S_TSEventBegin(int EventId)

@@ -90,6 +90,7 @@ namespace ZenriMex
 		public Post 					PostMgr { get { return m_Post; } }
 		public Evaluate 				Evaluation { get { return m_Evaluate; } }
 		public TutorialSave 			tutorialSave { get {return m_TutorialSave; } }
+		public CommonEventSave			commonEventSave { get; private set; }	// 공통 이벤트 기록 (64 비트)
 		public Boost 					BoostInfo {get { return m_BoostInfo; } }
 		
 		public PVE 						PVEInfo { get { return m_PVE; } }
@@ -210,6 +211,7 @@ namespace ZenriMex
 			}
 
 			m_TutorialSave = new TutorialSave (Info.m_TutorialSave);
+			commonEventSave = new CommonEventSave (Info.m_CommonEventSave, Info.m_CommonEventSaveTimeTick);
 			m_GemstoneInven = new GemstoneInven (Info.m_GemstoneInvenCnt);
 		}
 
