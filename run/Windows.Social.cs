@@ -29,6 +29,8 @@ public static partial class Windows
 		else if (component == typeof(NHPopup_Chat))
 		{
 			NHPopup_Chat w = go.GetComponent<NHPopup_Chat>();
+			foreach (UIToggle made in w.uitoggle)
+				UnityEngine.Object.DestroyImmediate(made.gameObject);
 			w.uitoggle = Tabs(go, new[] { "TabChannel", "TabTown", "TabWhisper" },
 				new[] { typeof(NHPopup_ChatChannel), typeof(NHPopup_ChatTown), typeof(NHPopup_ChatWhisper) });
 			w.uiGoTabBodys = Array.ConvertAll(w.uitoggle, t => t.GetComponent<UIToggledObjects>().activate[0]);

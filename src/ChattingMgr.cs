@@ -132,8 +132,9 @@ public class ChattingMgr : SingletonUtil<ChattingMgr>
 
 		QuickLabel(info);
 
-		// 채팅 창이 떠 있을 때만 알립니다.
-		if (NHGUIPopup<NHPopup_Chat>.self != null)
+		// 채팅 창이 떠 있고 이 대화의 탭이 골라져 있을 때만 알립니다 (골라진 탭은 제 목록의 마지막 줄을 읽습니다).
+		NHPopup_Chat.eTapType tab = list == m_ChannelTxt ? NHPopup_Chat.eTapType.CHANNEL : list == m_TownTxt ? NHPopup_Chat.eTapType.TOWN : NHPopup_Chat.eTapType.WHISPER;
+		if (NHGUIPopup<NHPopup_Chat>.self != null && NHGUIPopup<NHPopup_Chat>.self.uitoggle[(int)tab].value)
 			NHPopup_Chat.PrintChatInfo(info);
 	}
 	#endregion Receive

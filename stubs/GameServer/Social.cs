@@ -276,6 +276,7 @@ public partial class GameServer
 	void C2S_JoinChannel(Session s, ushort ChannelID)
 	{
 		s.account.chatChannel = ChannelID;
+		Log("{0} joins chat channel {1}", s.account.name, ChannelID);
 		s.Send(S2CMethodPacketID._S2C_JoinedChatChannel, ChannelID);
 	}
 

@@ -99,6 +99,7 @@ public class UIPanel : UIRect
 /// <summary>
 /// Scrolls the content of the panel on the same object.
 /// </summary>
+[RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
 	public enum Movement
