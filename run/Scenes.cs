@@ -92,6 +92,8 @@ public static class Scenes
 		trans.m_PopupExitGame = Make<NHPopup_ExitGame>("PopupExitGame", goTrans.transform);
 		// The waiting indicator every server request starts and stops; it keeps itself across scenes.
 		Make<NHActivityIndicator>("_ActivityIndicator");
+		// UI 헬퍼의 값 연결과 전역 이벤트를 프레임마다 갱신한다 (DontDestroyOnLoad).
+		Make<NHUIHelperUpdater>("NHUIHelperUpdater");
 
 		Make<NHLauncher>("NHLauncher");
 	}
@@ -203,12 +205,13 @@ public static class Scenes
 		Add<NHGUIManager>(go);
 		NHScene_TownUI ui = Add<NHScene_TownUI>(go);
 		ui.uiSimpleChatIcon = Make<NHGUIItem_SimpleChatIcon>("uiSimpleChatIcon", go.transform);
-		MakeTownMenu(go.transform, "Friend", "Post");
+		MakeTownMenu(go.transform, "Summon", "Item", "Library", "Friend", "Post");
 		Make<SpawnPool>("GUI");
 		// 이벤트 버튼은 UI 헬퍼 (UIButton_ShowPopup_Event) 가, 미션 버튼은 퀘스트 버튼처럼 (페이드 뒤) 창을 연다.
 		new NHUIHelperData(ui.uiBtnEvent, NHUIHelperType.UIButton_ShowPopup_Event).UpdateControl();
 		EventDelegate.Set(Make<UIButton>("uiBtnMission", go.transform).onClick,
 			() => NHLevelTransaction.FadeOut(() => NHMonoSingleton<NHGUIManager>.Instance.ShowWindow("Mission")));
+		Windows.TownLobby(ui);
 	}
 
 	// 마을의 공통 UI (NHTownUI_Global): 서브 메뉴 버튼이 트레이를 열고, 트레이의 버튼은 그 이름의 창을 연다 (마을의 다른 창 버튼처럼
@@ -233,12 +236,9 @@ public static class Scenes
 		GameObject go = Make("UI Root (Town)");
 		SceneObjects.Add(go, typeof(InTownBtnMgr), true);
 		TownUI ui = MakeUIStateMachine<TownUI>(go);
-		// 마을 메뉴는 뿌리의 InTownBtnMgr 하나, 그 유저 정보는 TownUI 의 것.
-		InTownBtnMgr btns = go.GetComponent<InTownBtnMgr>();
-		UnityEngine.Object.DestroyImmediate(ui.TownBtnMgr.gameObject);
-		UnityEngine.Object.DestroyImmediate(btns.UserInfoSet.gameObject);
-		ui.TownBtnMgr = btns;
-		btns.UserInfoSet = ui.UserInfo;
+		// 마을 메뉴 (뿌리의 InTownBtnMgr) 의 유저 정보는 TownUI 의 것 하나.
+		UnityEngine.Object.DestroyImmediate(ui.TownBtnMgr.UserInfoSet.gameObject);
+		ui.TownBtnMgr.UserInfoSet = ui.UserInfo;
 		// 팝업 (채팅, 옵션) 은 제 씬처럼 감싼 것 안에 있다: Awake 에서 팝업 뿌리로 옮기고 감싼 것을 지운다.
 		foreach (GUIPopupWindow popup in go.GetComponentsInChildren<GUIPopupWindow>(true))
 			popup.transform.parent = Make(popup.name, popup.transform.parent).transform;

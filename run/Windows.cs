@@ -26,6 +26,7 @@ public static partial class Windows
 			go.GetComponent<NHPopup_EventView>().uitoggle = Tabs(go, typeof(NHPopup_EventView_KeepConnect), typeof(NHPopup_EventView_Attendance),
 				typeof(NHPopup_EventView_EventList));
 		Social(go, component);
+		Town(go, component);
 		// 소환수 원형 장식 (로딩 화면, 소환수 상세): 등급 연출은 등급 - 1 로 읽는다, 별이 여섯 단계까지.
 		foreach (InDetailSummonCycle cycle in go.GetComponentsInChildren<InDetailSummonCycle>(true))
 			Grow(cycle, "m_RankAnim", 6);

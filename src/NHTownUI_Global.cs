@@ -71,8 +71,11 @@ public class NHTownUI_Global : MonoBehaviour
 	void ApplyGlobalUIState()
 	{
 		CloseSubMenuTray();
-		// 마을 화면으로 돌아오면 공통 UI 가 다시 보인다.
+		// 마을 화면으로 돌아오면 공통 UI 가 다시 보이고, 상단 바의 값 (UI 헬퍼) 을 새로 읽는다.
 		if (globalUIState == eType.Town)
+		{
 			gameObject.SetActive(true);
+			NHGlobalEvent.SetDirty();
+		}
 	}
 }
