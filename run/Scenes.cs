@@ -210,11 +210,11 @@ public static class Scenes
 		Add<NHGUIManager>(go);
 		NHScene_TownUI ui = Add<NHScene_TownUI>(go);
 		ui.uiSimpleChatIcon = Make<NHGUIItem_SimpleChatIcon>("uiSimpleChatIcon", go.transform);
-		MakeTownMenu(go.transform, "Friend", "Post", "Summon", "Library", "Mission");
+		MakeTownMenu(go.transform, "Summon", "Item", "Library", "Friend", "Post", "Mission");
 		Make<SpawnPool>("GUI");
-		Make<NHUIHelperUpdater>("NHUIHelperUpdater");	// 창들의 NHGlobalEvent 새로 고침 (LateUpdate)
 		Make<NHCharacterRT>("NHCharacterRT");			// 캐릭터 창의 캐릭터 모습
 		new NHUIHelperData(ui.uiBtnEvent, NHUIHelperType.UIButton_ShowPopup_Event).UpdateControl();	// 이벤트 버튼: UI 헬퍼가 연다
+		Windows.TownLobby(ui);
 	}
 
 	// 마을의 공통 UI (NHTownUI_Global): 서브 메뉴 버튼이 트레이를 열고, 트레이의 버튼은 그 이름의 창을 연다 (마을의 다른 창 버튼처럼
@@ -239,12 +239,9 @@ public static class Scenes
 		GameObject go = Make("UI Root (Town)");
 		SceneObjects.Add(go, typeof(InTownBtnMgr), true);
 		TownUI ui = MakeUIStateMachine<TownUI>(go);
-		// 마을 메뉴는 뿌리의 InTownBtnMgr 하나, 그 유저 정보는 TownUI 의 것.
-		InTownBtnMgr btns = go.GetComponent<InTownBtnMgr>();
-		UnityEngine.Object.DestroyImmediate(ui.TownBtnMgr.gameObject);
-		UnityEngine.Object.DestroyImmediate(btns.UserInfoSet.gameObject);
-		ui.TownBtnMgr = btns;
-		btns.UserInfoSet = ui.UserInfo;
+		// 마을 메뉴 (뿌리의 InTownBtnMgr) 의 유저 정보는 TownUI 의 것 하나.
+		UnityEngine.Object.DestroyImmediate(ui.TownBtnMgr.UserInfoSet.gameObject);
+		ui.TownBtnMgr.UserInfoSet = ui.UserInfo;
 		// 팝업 (채팅, 옵션) 은 제 씬처럼 감싼 것 안에 있다: Awake 에서 팝업 뿌리로 옮기고 감싼 것을 지운다.
 		foreach (GUIPopupWindow popup in go.GetComponentsInChildren<GUIPopupWindow>(true))
 			popup.transform.parent = Make(popup.name, popup.transform.parent).transform;
