@@ -64,6 +64,16 @@ public static class Prefabs
 		Type component = TypeOf(name, path.Contains("GUIPrefabs/Popups/") || path.Contains("GUIPrefabs/Windows/"));
 		if (component == null && type != null && type.Assembly == typeof(NHGUIWindow).Assembly)
 			component = type;
+		// 그림 자리: 아이콘 아틀라스 (UIDataMgr 가 이름으로 불러 UIAtlas 를 꺼낸다: NPCFace, ItemIcon, Icon_Quest...) 는 빈
+		// 아틀라스, 메뉴의 배지 (NHBadge: GUIPrefabs/Badges/Badge_New) 는 제 이름의 스프라이트.
+		if (component == null && (name.Contains("Icon") || name.EndsWith("Face")))
+			component = typeof(UIAtlas);
+		if (component == null && path.Contains("GUIPrefabs/Badges/"))
+		{
+			GameObject badge = Get(typeof(UISprite), name);
+			badge.GetComponent<UISprite>().spriteName = name;
+			return badge;
+		}
 		if (component == null || (type != null && typeof(Component).IsAssignableFrom(type) && !type.IsAssignableFrom(component)))
 			return null;
 		GameObject prefab = Get(component, name);
@@ -267,6 +277,14 @@ public static class Prefabs
 					break;
 			}
 			MethodBase called = Called(m, list[i], typeArgs, methodArgs);
+			// CommFunc.MakeScrollList<T>(grid, 항목 프리팹, ...) 도 항목 프리팹을 복제한다.
+			if (called != null && called.Name == "MakeScrollList" && called.IsGenericMethod)
+				for (int j = i - 1; j >= 0 && j >= i - 12; j--)
+				{
+					FieldInfo f = list[j].op == OpCodes.Ldfld ? m.Module.ResolveField(list[j].token, typeArgs, methodArgs) : null;
+					if (f != null && f.FieldType == ((MethodInfo)called).GetGenericArguments()[0])
+						s_Cloned[Key(f)] = f.FieldType;
+				}
 			if (called == null || !(called.Name == "Instantiate" || (called.Name == "AddChild" && called.GetParameters().Length == 2)))
 				continue;
 			FieldInfo field = null;

@@ -55,6 +55,7 @@ public static class Scenes
 		Register("PVP_Arena", BuildPVPArena);
 		Register("Scenario_IntroBase", () => Make<ScenarioSceneMgr>("Scenario"));
 		Register("Scenario_SkillPreview", () => Make<SkillPreviewMgr>("Sc_SkillPreview"));
+		BattleScenes.Register(Register);
 	}
 
 	static void Register(string name, Action build)
@@ -156,6 +157,7 @@ public static class Scenes
 		Add<NHHiveModule>(goNet);
 		// 번들을 쓰는 동안 NHAssets 가 프리팹을 찾아 두는 풀 (게임은 Prefab_Others 번들의 PrefabPool 프리팹에서 만든다)
 		SceneObjects.Add(goNet, Prefabs.TypeOf("PrefabPool"));
+		Make<NHUIHelperUpdater>("NHUIHelperUpdater");	// NHGlobalEvent.SetDirty 의 새로 그리기 (매 프레임, DontDestroyOnLoad)
 		// 서버 오류 창 (ErrPopUp.PopupOn 이 여는 하나): 접속 관리자와 함께 남고, 확인 버튼이 닫는다
 		ErrPopUp err = Make<ErrPopUp>("ErrPopUp", goNet.transform);
 		EventDelegate.Set(Make<UIButton>("OkBtn", err.transform).onClick, err.OnPopUpOk);
@@ -180,6 +182,7 @@ public static class Scenes
 		load.CommonLoadEvent = (CommonLoadScene)SceneObjects.Add(Make("CommonLoadScene", go.transform), typeof(CommonLoadScene), true);
 		load.CommonLoadEventPvp = (CommonLoadScenePvp)SceneObjects.Add(Make("CommonLoadScenePvp", go.transform), typeof(CommonLoadScenePvp), true);
 		load.CommonLoadEventPve = (CommonLoadScenePve)SceneObjects.Add(Make("CommonLoadScenePve", go.transform), typeof(CommonLoadScenePve), true);
+		Windows.Fill(go, typeof(LoadLevel));
 	}
 
 	// ---------------------------------------------------------------- town (3D) and its UI scenes
@@ -195,21 +198,23 @@ public static class Scenes
 		town.carrotPicker = carrot;
 		SceneObjects.Add<NHScene_TownNormal>(go);
 		MakePathfinding();
+		Make<Camera>("Main Camera").tag = "MainCamera";
 	}
 
 	// 새 세대 마을 UI: "TownUI" 오브젝트의 NHScene_TownUI (NHScene_Town3D.AttachTownUI 가 찾는다), NHGUIManager, GUI 풀.
 	static void BuildNHTownUI()
 	{
 		GameObject go = Make("TownUI");
+		Add<UIRoot>(go);
+		Make<Camera>("Camera", go.transform);			// UI 의 카메라 (연출 팝업이 뿌리에서 찾는다)
 		Add<NHGUIManager>(go);
 		NHScene_TownUI ui = Add<NHScene_TownUI>(go);
 		ui.uiSimpleChatIcon = Make<NHGUIItem_SimpleChatIcon>("uiSimpleChatIcon", go.transform);
-		MakeTownMenu(go.transform, "Friend", "Post");
+		MakeTownMenu(go.transform, "Summon", "Item", "Library", "Friend", "Post", "Mission");
 		Make<SpawnPool>("GUI");
-		// 이벤트 버튼은 UI 헬퍼 (UIButton_ShowPopup_Event) 가, 미션 버튼은 퀘스트 버튼처럼 (페이드 뒤) 창을 연다.
-		new NHUIHelperData(ui.uiBtnEvent, NHUIHelperType.UIButton_ShowPopup_Event).UpdateControl();
-		EventDelegate.Set(Make<UIButton>("uiBtnMission", go.transform).onClick,
-			() => NHLevelTransaction.FadeOut(() => NHMonoSingleton<NHGUIManager>.Instance.ShowWindow("Mission")));
+		Make<NHCharacterRT>("NHCharacterRT");			// 캐릭터 창의 캐릭터 모습
+		new NHUIHelperData(ui.uiBtnEvent, NHUIHelperType.UIButton_ShowPopup_Event).UpdateControl();	// 이벤트 버튼: UI 헬퍼가 연다
+		Windows.TownLobby(ui);
 	}
 
 	// 마을의 공통 UI (NHTownUI_Global): 서브 메뉴 버튼이 트레이를 열고, 트레이의 버튼은 그 이름의 창을 연다 (마을의 다른 창 버튼처럼
@@ -232,8 +237,15 @@ public static class Scenes
 	static void BuildTownUI()
 	{
 		GameObject go = Make("UI Root (Town)");
-		Add<InTownBtnMgr>(go);
-		MakeUIStateMachine<TownUI>(go);
+		SceneObjects.Add(go, typeof(InTownBtnMgr), true);
+		TownUI ui = MakeUIStateMachine<TownUI>(go);
+		// 마을 메뉴 (뿌리의 InTownBtnMgr) 의 유저 정보는 TownUI 의 것 하나.
+		UnityEngine.Object.DestroyImmediate(ui.TownBtnMgr.UserInfoSet.gameObject);
+		ui.TownBtnMgr.UserInfoSet = ui.UserInfo;
+		// 팝업 (채팅, 옵션) 은 제 씬처럼 감싼 것 안에 있다: Awake 에서 팝업 뿌리로 옮기고 감싼 것을 지운다.
+		foreach (GUIPopupWindow popup in go.GetComponentsInChildren<GUIPopupWindow>(true))
+			popup.transform.parent = Make(popup.name, popup.transform.parent).transform;
+		Windows.Fill(go, typeof(TownUI));
 	}
 
 	// 옛 세대 UI (UIStateMachine) 의 공통: UIRoot, 팝업, 팝업/이벤트 패널의 첫 자식 패널 (UIStateMachine.Start 이 쓴다).

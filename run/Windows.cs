@@ -1,6 +1,7 @@
 // What a window's code finds by name or path in its own prefab or scene (the generic stand-in, Prefabs.cs, makes
 // only the component and its serialized fields): added here, window by window.
 using System;
+using System.Reflection;
 using UnityEngine;
 
 public static partial class Windows
@@ -12,8 +13,13 @@ public static partial class Windows
 		else if (component == typeof(NHGUIItem_EquipIcon))
 			go.GetComponent<NHGUIItem_EquipIcon>().rankColor = new Color[7];	// 등급 (1-7) 마다 테 색
 		else if (component == typeof(NHWindow_Mission))
+		{
 			go.GetComponent<NHWindow_Mission>().uitoggle = Tabs(go, typeof(NHWindow_Mission_Daily), typeof(NHWindow_Mission_Weekly),
 				typeof(NHWindow_Mission_Challenge), typeof(NHWindow_Mission_Costume));
+			// 도전 과제의 줄 (NHWarpContent 가 복제한 뒤에 코드가 꺼내는 컴포넌트)
+			go.GetComponentsInChildren<NHWindow_Mission_Challenge>(true)[0].uiGoPrefab = Prefabs.Get(typeof(NHGUIItem_MissionList), "NHGUIItem_MissionList");
+			go.GetComponentsInChildren<NHWindow_Mission_Costume>(true)[0].uiGoPrefab = Prefabs.Get(typeof(NHGUIItem_MissionChallengeList), "NHGUIItem_MissionChallengeList");
+		}
 		else if (component == typeof(NHWindow_Quest))
 		{
 			NHWindow_Quest quest = go.GetComponent<NHWindow_Quest>();
@@ -22,10 +28,51 @@ public static partial class Windows
 			quest.uinpcGoing.gameObject.SetActive(false);	// 길 안내: NPC 에게 가는 동안만
 		}
 		else if (component == typeof(NHPopup_EventView))
+		{
 			go.GetComponent<NHPopup_EventView>().uitoggle = Tabs(go, typeof(NHPopup_EventView_KeepConnect), typeof(NHPopup_EventView_Attendance),
 				typeof(NHPopup_EventView_EventList));
+			// 연속 접속: 단계 넷 (탭 하나와 시간 글 하나씩)
+			NHPopup_EventView_KeepConnect keep = go.GetComponentsInChildren<NHPopup_EventView_KeepConnect>(true)[0];
+			keep.uitoggle = Tabs(keep.transform, "uitoggle", new GameObject[4]);
+			keep.uiLabtoggle = new NHPopup_EventView_KeepConnect.tapLabel[4];
+			for (int i = 0; i < 4; i++)
+				keep.uiLabtoggle[i].label = new UILabel[] { SceneObjects.Make<UILabel>("time", keep.uitoggle[i].transform) };
+		}
 		Social(go, component);
+		Summons(go, component);
 		Store(go, component);
+		Town(go, component);
+		// 줄을 돌려 쓰는 목록 (NHWarpContent): 스크롤 뷰 (그 패널) 안에, 한 줄에 하나, 칸 높이 100.
+		foreach (NHWarpContent wrap in go.GetComponentsInChildren<NHWarpContent>(true))
+		{
+			UIScrollView[] views = wrap.transform.parent.GetComponentsInChildren<UIScrollView>(true);
+			if (views.Length == 0 || wrap.GetComponentInParent<UIScrollView>() != null)
+				continue;
+			SceneObjects.Add<UIPanel>(views[0].gameObject);
+			wrap.transform.parent = views[0].transform;
+			wrap.m_uiCellH = 100;
+			wrap.m_uiCellMultiWidth = 1;
+		}
+		// 소환수 원형 장식 (로딩 화면, 소환수 상세): 등급 연출은 등급 - 1 로 읽는다, 별이 여섯 단계까지.
+		foreach (InDetailSummonCycle cycle in go.GetComponentsInChildren<InDetailSummonCycle>(true))
+			Grow(cycle, "m_RankAnim", 6);
+		// 마을의 유저 정보: 덱의 다섯 칸.
+		foreach (InTownUserInfo info in go.GetComponentsInChildren<InTownUserInfo>(true))
+			Grow(info, "SummonSprite", 5);
+	}
+
+	// 코드가 변수 첨자로 읽는 컴포넌트 배열: count 개가 되도록 제 이름의 자식으로 채운다.
+	static void Grow(Component owner, string field, int count)
+	{
+		FieldInfo f = owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		Array old = (Array)f.GetValue(owner);
+		if (old != null && old.Length >= count)
+			return;
+		Type et = f.FieldType.GetElementType();
+		Array arr = Array.CreateInstance(et, count);
+		for (int i = 0; i < count; i++)
+			arr.SetValue(old != null && i < old.Length ? old.GetValue(i) : SceneObjects.Make(field + "[" + i + "]", owner.transform).AddComponent(et), i);
+		f.SetValue(owner, arr);
 	}
 
 	// 캐릭터 창: 탭 셋 (소환수, 장비, 능력치; 한 무리) 이 제 판을 켜고, 장비 슬롯 일곱 (eCharacterrEquipSlot 순).
@@ -58,6 +105,8 @@ public static partial class Windows
 	static UIToggle[] Tabs(GameObject go, params Type[] parts)
 	{
 		UIToggle[] toggles = new UIToggle[parts.Length];
+		for (int i = 0; go.transform.Find("uitoggle[" + i + "]") != null; i++)
+			UnityEngine.Object.DestroyImmediate(go.transform.Find("uitoggle[" + i + "]").gameObject);	// 필드가 만든 토글 대신
 		for (int i = 0; i < parts.Length; i++)
 		{
 			string name = parts[i].Name.Substring(parts[i].Name.LastIndexOf('_') + 1);
@@ -73,7 +122,8 @@ public static partial class Windows
 	{
 		UIToggle tab = SceneObjects.Make<UIToggle>(name, parent);
 		tab.group = parent.gameObject.GetInstanceID();
-		tab.gameObject.AddComponent<UIToggledObjects>().activate.Add(panel);
+		if (panel != null)
+			tab.gameObject.AddComponent<UIToggledObjects>().activate.Add(panel);
 		return tab;
 	}
 }

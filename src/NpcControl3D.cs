@@ -259,6 +259,21 @@ public class NpcControl3D : Npc
 	}
 	
 	/// <summary>
+	/// The hit AnimationAttackTriger sends (NormalAttack), as NpcControl receives it.
+	/// </summary>
+	[SRFC((ushort)eActorSRFC.NormalAttack)]
+	private void NormalAttack(uint Targetuid, int Damage, int ChangedDmg)
+	{
+		NpcAttackState xAttackState = CurState as NpcAttackState;
+
+		if (xAttackState != null && m_eAttackRangeType == eAttackRangeType.ART_Close)
+		{
+			xAttackState.SetDamageInfo(Targetuid, Damage, ChangedDmg);
+			xAttackState.DoDamage();
+		}
+	}
+
+	/// <summary>
 	/// Projectiles come from the PVP pool in PVP games and from the GameMgr pool otherwise; the
 	/// popped object is activated and placed before InitProjectile.
 	/// </summary>
