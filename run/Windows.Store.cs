@@ -17,10 +17,16 @@ public static partial class Windows
 				SceneObjects.Make<UILabel>("label", SceneObjects.Make("item[" + i + "]", go.GetComponent<NHGUIItem_StorePackage>().uiGoItem.transform).transform);
 		if (component != typeof(NHPopup_GachaEffect))
 			return;
+		// 연출이 창보다 먼저 깬다: 옛 UI 가 있으면 연출의 Awake 가 (아직 부모 없는) 팝업을 옛 UI 의 뿌리로 옮기고, 창의
+		// Awake 가 그것을 창들의 뿌리로 데려온다 (반대 순서면 연출이 창들의 뿌리째 옮기며 그 뿌리를 지운다).
+		UnityEngine.Object.DestroyImmediate(go.GetComponent<NHPopup_GachaEffect>());
+		while (go.transform.childCount > 0)
+			UnityEngine.Object.DestroyImmediate(go.transform.GetChild(0).gameObject);
 		if (go.name.Contains("10"))
 			Gacha10Effect((InGacha10Effect)SceneObjects.Add(go, typeof(InGacha10Effect), true));
 		else
 			GachaEffect((InGachaEffect)SceneObjects.Add(go, typeof(InGachaEffect), true));
+		SceneObjects.Add(go, typeof(NHPopup_GachaEffect), true);
 	}
 
 	// 한 번 뽑기의 연출: 등급마다 빈 클립 (등급 애니메이션에 그 이름의 상태).
