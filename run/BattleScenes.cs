@@ -116,35 +116,29 @@ public static class BattleScenes
 		return prefab;
 	}
 
-	// Resources.Load 이 받은 경로 ("Prefab/Actor/Monster/Goblin", "Assets/BundleResources/Prefab/Others/PrefabPool").
+	// Resources.Load 의 경로 ("Assets/BundleResources/Prefab/Actor/Monster/Goblin") 나 번들의 이름 ("Actor_Monster/Goblin").
+	// 관리자들 (PrefabPool, EffectPool) 과 창은 Prefabs 의 것 (이름의 컴포넌트).
 	static UnityEngine.Object FindPrefab(string path, Type type)
 	{
 		if (type != null && type != typeof(GameObject) && type != typeof(UnityEngine.Object))
 			return null;
-		path = System.IO.Path.ChangeExtension(path, null);
-		if (path.Contains("UI/AtlasIcon/Summon/"))
-			return Prefab(path, BuildIconAtlas);
-		int at = path.IndexOf("Prefab/");
-		if (at < 0)
-			return null;
-		string[] parts = path.Substring(at + "Prefab/".Length).Split('/');
-		string name = parts[parts.Length - 1];
+		path = System.IO.Path.ChangeExtension(path, null).Replace("Assets/BundleResources/", "").Replace("Prefab/", "");
+		string[] parts = path.Split('/');
+		string name = parts[parts.Length - 1], where = parts.Length > 1 ? parts[parts.Length - 2] : "";
 		if (name.Length == 0)
 			return null;
-		if (parts[0] == "Actor" && parts[1] == "PC")
-			return Prefab(path, go => BuildCharacter(go, parts[2]));
-		if (parts[0] == "Actor" && (parts[1] == "Summons" || parts[1] == "SUMMONS"))
+		if (path.StartsWith("UI/AtlasIcon/Summon/") || (parts[0] == "UI_AtlasIcon" && name.StartsWith("SummonIcon_")))
+			return Prefab("Atlas/" + name, BuildIconAtlas);
+		if (path.StartsWith("Actor/PC/") || parts[0] == "Prefab_Character")
+			return Prefab("PC/" + name, go => BuildCharacter(go, where == "Prefab_Character" ? name : where));
+		if (path.StartsWith("Actor/Summons/") || path.StartsWith("Actor/SUMMONS/") || parts[0] == "Actor_Summons")
 			return Prefab("Summon/" + name, BuildSummon);
-		if (parts[0] == "Actor" && parts[1] == "Monster")
-			return Prefab(path, BuildMonster);
-		if (parts[0] == "Others" && name == "Treasure Box")
-			return Prefab(path, BuildTreasureBox);
-		Type pool = typeof(NHAssets).Assembly.GetType(name);
-		if (parts[0] == "Others" && pool != null && typeof(MonoBehaviour).IsAssignableFrom(pool))
-			return Prefab(path, go => go.AddComponent(pool));	// PrefabPool, EffectPool (internal): 그 이름의 관리자
-		if (parts[0] == "FX")
-			return Prefab(path, go => go.AddComponent<Renderer>());	// 효과: 그릴 것만
-		Console.WriteLine("(no prefab " + path + ")");
+		if (path.StartsWith("Actor/Monster/") || parts[0] == "Actor_Monster")
+			return Prefab("Monster/" + name, BuildMonster);
+		if (name == "Treasure Box")
+			return Prefab("Others/" + name, BuildTreasureBox);
+		if (path.StartsWith("FX/") || parts[0] == "FX_SummonSkill" || parts[0] == "ReadyEffect")
+			return Prefab("FX/" + name, go => go.AddComponent<Renderer>());	// 효과: 그릴 것만
 		return null;
 	}
 
@@ -161,7 +155,8 @@ public static class BattleScenes
 	{
 		GameObject hudRoot = Make("HUD", parent);
 		Add<UIRoot>(hudRoot);
-		THUD hud = Make<THUD>("GameHUD", hudRoot.transform);
+		THUD hud = (THUD)SceneObjects.Add(Make("GameHUD", hudRoot.transform), typeof(THUD), true);	// 판들 (캐릭터, 스킬, 보스 HP...) 은 제 프리팹에서
+		hud.uiSummonSkill.uiItemPrefab = Prefabs.Get(typeof(NHGUIItem_InGameSummonSkill), "SummonSkill");	// 소환수 스킬 버튼 다섯
 		hud.gameObject.AddComponent<TweenAlpha>();
 
 		GameObject uiRoot = Make("GameUI", parent);
@@ -214,7 +209,7 @@ public static class BattleScenes
 				Type ft = f.FieldType;
 				if (!typeof(MonoBehaviour).IsAssignableFrom(ft) || ft.IsAbstract || ft.Assembly != typeof(GameUI).Assembly || (UnityEngine.Object)f.GetValue(c) != null || f.IsDefined(typeof(HideInInspector), true) || Array.IndexOf(skip, f.Name) >= 0)
 					continue;
-				Component child = (Component)typeof(SceneObjects).GetMethod("Add").MakeGenericMethod(ft).Invoke(null, new object[] { Make(f.Name, c.transform) });
+				Component child = SceneObjects.Add(Make(f.Name, c.transform), ft);
 				if (depth > 0)
 					Fill(child, depth - 1);
 				f.SetValue(c, child);
@@ -307,7 +302,7 @@ public static class BattleScenes
 	static void BuildCharacter(GameObject go, string kind)
 	{
 		BuildActor(go, 0.5f);
-		AddClips(go, new[] { "Idle", "Run" }, new[] { "Die", "Hit01" }, new[] { "Attack_A", "Attack_B_01", "Attack_B_02", "Attack_C", "Attack_D_01", "Attack_D_02", "Skill" });
+		AddClips(go, new[] { "Idle", "Run" }, new[] { "Die", "Hit01", "Victory01", "Victory02" }, new[] { "Attack_A", "Attack_B_01", "Attack_B_02", "Attack_C", "Attack_D_01", "Attack_D_02", "Skill" });
 		go.AddComponent<HeadHud>();
 		CharacterControl control = kind == "Archer" ? (CharacterControl)Add<Archer3D>(go) : Add<CharacterControl3D>(go);
 		control.m_AttackCollider = MakeAttackCollider(go.transform);

@@ -5,7 +5,8 @@
 // Text files (.txt .xml .bytes .json .csv .html .htm .yaml .fnt) load as a TextAsset; prefabs, textures, sounds
 // and other art are not there, so those loads give null, or what the host's Engine.AssetSource gives (a prefab).
 // An AssetBundle is read from a zip archive (from WWW.assetBundle or AssetBundle.CreateFromMemory): its entries
-// load by file name without extension, text entries as TextAssets; a prefab is the host's (Engine.AssetSource).
+// load by file name without extension, text entries as TextAssets; a prefab is the host's (Engine.AssetSource, asked
+// "{bundle}/{name}", the bundle named as it was downloaded: "FX/Hit").
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -132,6 +133,7 @@ namespace UnityEngine
 	public class AssetBundle : Object
 	{
 		readonly Dictionary<string, TextAsset> m_Texts = new Dictionary<string, TextAsset>();
+		internal string m_Name;		// 받아 온 번들의 이름 ("FX"): 호스트는 "FX/이름" 으로 묻는다
 
 		internal AssetBundle(byte[] data)
 		{
@@ -169,7 +171,7 @@ namespace UnityEngine
 			TextAsset t;
 			if (TextAsset.Accepts(type) && m_Texts.TryGetValue(name, out t))
 				return t;
-			return type != typeof(TextAsset) && Engine.AssetSource != null ? Engine.AssetSource(name, type) : null;
+			return type != typeof(TextAsset) && Engine.AssetSource != null ? Engine.AssetSource(m_Name != null ? m_Name + "/" + name : name, type) : null;
 		}
 
 		public AssetBundleRequest LoadAsync(string name, Type type)

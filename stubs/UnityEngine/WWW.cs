@@ -44,11 +44,13 @@ namespace UnityEngine
 		byte[] m_Bytes;
 		string m_Error;
 		AssetBundle m_Bundle;
+		readonly string m_Url;
 
 		public WWW(string url) : this(url, null) { }
 
 		public WWW(string url, WWWForm form)
 		{
+			m_Url = url;
 			byte[] post = form != null ? form.data : null;
 			m_Task = Task.Run(() => Fetch(url, post));
 		}
@@ -107,7 +109,7 @@ namespace UnityEngine
 			get
 			{
 				if (m_Bundle == null && isDone && m_Error == null)
-					m_Bundle = new AssetBundle(bytes);
+					m_Bundle = new AssetBundle(bytes) { m_Name = System.IO.Path.GetFileNameWithoutExtension(new Uri(m_Url).AbsolutePath) };
 				return m_Bundle;
 			}
 		}

@@ -1,0 +1,56 @@
+// What the world map, its region popup and the stage view's code finds in their own prefabs: the map's entrances
+// (a town and the regions, each named as the map reads them: "Town_<eTownType>", "Region_<id>"), the region's act
+// buttons, and the stage view's slots (five summons, the two tabs, the three characters, the three difficulties).
+using System;
+using UnityEngine;
+
+public static partial class Windows
+{
+	static void Battle(GameObject go, Type component)
+	{
+		if (component == typeof(NHWindow_WorldMap))
+		{
+			NHWindow_WorldMap w = go.GetComponent<NHWindow_WorldMap>();
+			w.uiScrWorld.gameObject.AddComponent<UIPanel>();
+			foreach (string name in new[] { "Town_Normal", "Region_001" })
+			{
+				GameObject entrance = SceneObjects.Make(name, w.uiGoEntranceRoot.transform);
+				SceneObjects.Add(entrance, typeof(NHWindow_WorldMap_Region), true);
+				NHWindow_WorldMap_Region region = entrance.GetComponent<NHWindow_WorldMap_Region>();
+				region.ptcBlossoom.duration = 1f;	// 꽃잎이 날린다
+				Animation cloud = region.aniOpenCloud;
+				AnimationClip clip = new AnimationClip();	// 구름이 걷힌다
+				clip.name = "OpenCloud";
+				clip.length = 0.5f;
+				cloud.clip = clip;
+			}
+		}
+		else if (component == typeof(NHGUIInGameCombo))
+			go.GetComponent<NHGUIInGameCombo>().lineAnim.gameObject.AddComponent<ActiveAnimation>();	// 줄이 다 그어지면 세는 글이 간다
+		else if (component == typeof(NHPopup_Region))
+		{
+			NHPopup_Region w = go.GetComponent<NHPopup_Region>();
+			foreach (NHGUIItem_ActNormal old in w.uiActs)
+				UnityEngine.Object.DestroyImmediate(old.gameObject);
+			w.uiActs = new NHGUIItem_ActNormal[4];
+			for (int i = 0; i < w.uiActs.Length; i++)
+				w.uiActs[i] = (NHGUIItem_ActNormal)SceneObjects.Add(SceneObjects.Make("Act" + (i + 1), go.transform), typeof(NHGUIItem_ActNormal), true);
+		}
+		else if (component == typeof(NHPopup_DungeonViewSingle))
+		{
+			NHPopup_DungeonViewSingle w = go.GetComponent<NHPopup_DungeonViewSingle>();
+			w.uiGoSummonsAnchor = Objects(w.uigriSummons.transform, "Summon", 5);
+			w.uiTogTabs = Tabs(w.transform, "uiTogTabs", w.uiGoFriendsRoot, w.uiGoRewardsRoot);
+			w.uiGoChars = Objects(w.uiGriCharRoot.transform, "Char", 3);
+			w.uiGoDiff = Objects(w.transform, "Diff", 3);
+		}
+	}
+
+	static GameObject[] Objects(Transform parent, string name, int count)
+	{
+		GameObject[] list = new GameObject[count];
+		for (int i = 0; i < count; i++)
+			list[i] = SceneObjects.Make(name + (i + 1), parent);
+		return list;
+	}
+}
