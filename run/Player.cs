@@ -2,12 +2,15 @@
 // standard input), one a line, while the frames go on, and echoes each as it runs.
 //   wait <seconds> | wait <name>      frames run for that long, or until an active object of that name or path
 //                                     suffix (Grid/Slot1/Button) exists (at most 30 s)
-//   click <name>                      NGUI's tap: OnClick sent to that active object (its collider must be on)
+//   click <name>                      NGUI's tap: OnClick sent to that active object (its collider must be on);
+//                                     <name>#n is the n-th of that name (list items cloned from one prefab)
 //   type <name> <text> | submit <name>  its UIInput's value set as a keyboard would (onChange runs) | its onSubmit
+//   key <key>                         a key pressed and let go (Escape: Android's back key)
 //   screen                            each active UI root, window and popup, with the path and text of each active
 //                                     label (and the sprite name where one is set) and the buttons and inputs
 //   quit
 // A name that is not there or not active, or a wait that runs out, is said and the run ends with exit code 1.
+// Where several active objects have the name, name#2 is the second of them (in the order they were made).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -93,6 +96,14 @@ public class Player
 				}
 				return true;
 			}
+			KeyCode key;
+			if (command == "key")
+			{
+				if (!Enum.TryParse(name, out key))
+					return Fail("no key \"" + name + "\"");
+				Engine.PressKey(key);
+				return true;
+			}
 			GameObject go = Find(name, true);
 			if (go == null)
 				return Fail(null);
@@ -128,8 +139,13 @@ public class Player
 	}
 
 	// 이름이나 경로 끝 ("Grid/Slot1/Button") 이 맞는 오브젝트: 켜진 것을 먼저. say 이면 없거나 꺼진 것을 말한다.
+	// 같은 이름이 여럿이면 "이름#2" 가 두 번째 (켜진 것 가운데, 만들어진 순서로).
 	static GameObject Find(string name, bool say)
 	{
+		// name#n: the n-th active object of that name (list items cloned from one prefab share a name)
+		int nth = 1, hash = name.LastIndexOf('#');
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth))
+			name = name.Substring(0, hash);
 		string[] parts = name.Split('/');
 		GameObject inactive = null;
 		foreach (GameObject go in Resources.FindObjectsOfTypeAll<GameObject>())
@@ -142,7 +158,7 @@ public class Player
 				t = t.parent;
 			if (i >= 0)
 				continue;
-			if (go.activeInHierarchy)
+			if (go.activeInHierarchy && --nth == 0)
 				return go;
 			inactive = go;
 		}

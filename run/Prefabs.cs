@@ -54,13 +54,26 @@ public static class Prefabs
 		return s_Holder != null && t.gameObject == s_Holder;
 	}
 
-	// Resources.Load / LoadAssetAtPath 의 경로 끝 이름이 게임의 컴포넌트를 가리키면 그 프리팹.
+	// Resources.Load / LoadAssetAtPath 의 경로 끝 이름이 게임의 컴포넌트를 가리키면 그 프리팹. 이름이 가리키지 않아도 게임의
+	// 컴포넌트로 읽으면 (NHAssets.Load<NGUIResourceCustomFont>) 그 컴포넌트의 프리팹.
 	static Object Load(string path, Type type)
 	{
 		if (type != null && type != typeof(GameObject) && type != typeof(Object) && !typeof(Component).IsAssignableFrom(type))
 			return null;
 		string name = Path.GetFileNameWithoutExtension(path);
 		Type component = TypeOf(name, path.Contains("GUIPrefabs/Popups/") || path.Contains("GUIPrefabs/Windows/"));
+		if (component == null && type != null && type.Assembly == typeof(NHGUIWindow).Assembly)
+			component = type;
+		// 그림 자리: 아이콘 아틀라스 (UIDataMgr 가 이름으로 불러 UIAtlas 를 꺼낸다: NPCFace, ItemIcon, Icon_Quest...) 는 빈
+		// 아틀라스, 메뉴의 배지 (NHBadge: GUIPrefabs/Badges/Badge_New) 는 제 이름의 스프라이트.
+		if (component == null && (name.Contains("Icon") || name.EndsWith("Face")))
+			component = typeof(UIAtlas);
+		if (component == null && path.Contains("GUIPrefabs/Badges/"))
+		{
+			GameObject badge = Get(typeof(UISprite), name);
+			badge.GetComponent<UISprite>().spriteName = name;
+			return badge;
+		}
 		if (component == null || (type != null && typeof(Component).IsAssignableFrom(type) && !type.IsAssignableFrom(component)))
 			return null;
 		GameObject prefab = Get(component, name);
@@ -124,6 +137,12 @@ public static class Prefabs
 				// 이름이 겹치면 (NHPopup_Shop, NHPopup_Shop_Big: "Popup_Shop") "NH" + 이름인 쪽.
 				if (wnd != null && (!s_Windows.ContainsKey(wnd) || t.Name == "NH" + wnd))
 					s_Windows[wnd] = t;
+				// SelectPopup 으로 고르는 다른 이름들 (PopupNameToEnum 이 읽는 안쪽 enum 의 "Popup_" 값들)
+				foreach (Type e in t.GetNestedTypes())
+					if (e.IsEnum)
+						foreach (string n in Enum.GetNames(e))
+							if (n.StartsWith("Popup_") && !s_Windows.ContainsKey(n))
+								s_Windows[n] = t;
 			}
 		}
 		Type found;
@@ -258,6 +277,14 @@ public static class Prefabs
 					break;
 			}
 			MethodBase called = Called(m, list[i], typeArgs, methodArgs);
+			// CommFunc.MakeScrollList<T>(grid, 항목 프리팹, ...) 도 항목 프리팹을 복제한다.
+			if (called != null && called.Name == "MakeScrollList" && called.IsGenericMethod)
+				for (int j = i - 1; j >= 0 && j >= i - 12; j--)
+				{
+					FieldInfo f = list[j].op == OpCodes.Ldfld ? m.Module.ResolveField(list[j].token, typeArgs, methodArgs) : null;
+					if (f != null && f.FieldType == ((MethodInfo)called).GetGenericArguments()[0])
+						s_Cloned[Key(f)] = f.FieldType;
+				}
 			if (called == null || !(called.Name == "Instantiate" || (called.Name == "AddChild" && called.GetParameters().Length == 2)))
 				continue;
 			FieldInfo field = null;

@@ -158,6 +158,8 @@ public static class SceneObjects
 			clip.name = name;
 			return clip;
 		}
+		if (ft == typeof(UITweener))
+			ft = typeof(TweenAlpha);	// 어떤 트윈이든 받는 필드: 가장 단순한 트윈
 		if (!IsMadeByScene(ft) && !(prefab && IsGameComponent(ft)))
 			return null;
 		// 프리팹 안에서 제 위의 컴포넌트를 가리키는 필드 (창의 부분이 창을): 그 컴포넌트.
@@ -166,6 +168,9 @@ public static class SceneObjects
 				return t.GetComponent(ft);
 		GameObject child = Make(name, owner);
 		Component c = child.AddComponent(ft);
+		// 애니메이션의 클립도 빈 클립 (아트가 없다)
+		if (c is Animation)
+			((Animation)c).clip = (AnimationClip)Child(typeof(AnimationClip), name, owner, depth, prefab);
 		Wire(c, child.transform, depth + 1, prefab);
 		return c;
 	}

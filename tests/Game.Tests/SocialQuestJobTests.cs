@@ -116,6 +116,7 @@ namespace Game.Tests
 			m_SavedPersistent = Engine.PersistentDataPath;
 			Engine.ContentPath = s_Content;
 			Engine.PersistentDataPath = s_Persistent;
+			ClearTables();
 
 			// The text sheets, as the language download leaves them on the device.
 			string lang = LocalizeArdor.m_eNowLanguage.ToString();
@@ -133,12 +134,24 @@ namespace Game.Tests
 			m_Server = new ArdorServer();
 		}
 
+		// The XML tables are read once a run: these are the test's own, not those another test read from Assets.
+		static void ClearTables()
+		{
+			ProtoData.QuestProto.Clear();
+			ProtoData.SubQuestProto.Clear();
+			ProtoData.MissionProto.Clear();
+			ProtoData.DQListProto.Clear();
+			ProtoData.AQListProto.Clear();
+			ProtoData.RWDListProto.Clear();
+		}
+
 		public void Dispose()
 		{
 			ArdorServer.MyUser = null;
 			Engine.Reset();
 			Engine.ContentPath = m_SavedContent;
 			Engine.PersistentDataPath = m_SavedPersistent;
+			ClearTables();
 		}
 
 		// The server's message, as ZenriMexMgr hands it to ArdorServer.
