@@ -1,5 +1,6 @@
-// What the summons' windows find in their prefabs (Windows.cs): the summon window's tabs, the review popup's score toggles, the
-// summon icon's frame colours, the self-closing message's tween.
+// What the summons' windows find in their prefabs (Windows.cs): the summon and library windows' tabs, the
+// library's rank and element toggles, the review popup's score toggles and list, the summon icon's frame
+// colours, the self-closing message's tween.
 using System;
 using UnityEngine;
 
@@ -10,23 +11,26 @@ public static partial class Windows
 		if (component == typeof(NHWindow_Summon))
 		{
 			// 소환수 창: 탭 여섯 (eTapType 순; 탭마다 제 소환수 인벤토리).
-			UnityEngine.Object.DestroyImmediate(go.transform.Find("uitoggle[0]").gameObject);
+			Drop(go, "uitoggle[0]");
 			go.GetComponent<NHWindow_Summon>().uitoggle = Tabs(go, typeof(NHWindow_Summon_Reinforce), typeof(NHWindow_Summon_SkillReinforce),
 				typeof(NHWindow_Summon_LevelUp), typeof(NHWindow_Summon_Evoluation), typeof(NHWindow_Summon_Compose), typeof(NHWindow_Summon_OverReinforce));
 		}
+		else if (component == typeof(NHWindow_Library))
+		{
+			// 도감 창: 등급별 (등급 D-SSS 토글 일곱) 과 진화 (속성 토글 일곱) 두 탭.
+			Drop(go, "uitoggle[0]");
+			UIToggle[] tabs = Tabs(go, typeof(NHWindow_Library_Rank), typeof(NHWindow_Library_Evolution));
+			go.GetComponent<NHWindow_Library>().uitoggle = tabs;
+			GameObject rank = tabs[0].GetComponent<UIToggledObjects>().activate[0];
+			rank.GetComponent<NHWindow_Library_Rank>().uitoggleGrade = Group(rank, "uitoggleGrade", 7);
+			GameObject evolve = tabs[1].GetComponent<UIToggledObjects>().activate[0];
+			evolve.GetComponent<NHWindow_Library_Evolution>().uitoggle = Group(evolve, "uitoggle", 7);
+		}
 		else if (component == typeof(NHPopup_EvaluationView))
 		{
-			// 평가 창: 점수 (1-5) 토글 다섯, 한 무리.
-			UIToggle[] score = new UIToggle[5];
-			for (int i = 0; i < score.Length; i++)
-			{
-				score[i] = SceneObjects.Make<UIToggle>("uitoggleScore[" + i + "]", go.transform);
-				score[i].group = go.GetInstanceID();
-			}
+			// 평가 창: 점수 (1-5) 토글 다섯; 목록은 스크롤 뷰 (제 UIPanel) 안의 줄 (높이 100) 들.
 			NHPopup_EvaluationView view = go.GetComponent<NHPopup_EvaluationView>();
-			UnityEngine.Object.DestroyImmediate(go.transform.Find("uitoggleScore[0]").gameObject);
-			view.uitoggleScore = score;
-			// 평가 목록: 스크롤 뷰 (제 UIPanel) 안의 줄 (높이 100) 들.
+			view.uitoggleScore = Group(go, "uitoggleScore", 5);
 			view.uiScvIdentified.gameObject.AddComponent<UIPanel>();
 			view.uiWrapContent.transform.parent = view.uiScvIdentified.transform;
 			view.uiWrapContent.m_uiCellH = 100;
@@ -36,5 +40,26 @@ public static partial class Windows
 			go.GetComponent<NHGUIItem_SummonIconLong>().rankColor = new Color[7];	// 등급 (1-7) 마다 테 색
 		else if (component == typeof(NHPopup_SimpleMessage))
 			go.GetComponent<NHPopup_SimpleMessage>().uiMainTween = SceneObjects.Make<TweenAlpha>("uiMainTween", go.transform);
+	}
+
+	// 한 무리의 토글 count 개 (name[i]), 자리에 있던 name[0] 을 바꾼다.
+	static UIToggle[] Group(GameObject go, string name, int count)
+	{
+		Drop(go, name + "[0]");
+		UIToggle[] toggles = new UIToggle[count];
+		for (int i = 0; i < count; i++)
+		{
+			toggles[i] = SceneObjects.Make<UIToggle>(name + "[" + i + "]", go.transform);
+			toggles[i].group = go.GetInstanceID();
+		}
+		return toggles;
+	}
+
+	// 스탠드인이 먼저 만들어 둔 자식 (필드 하나의 자리) 을 치운다.
+	static void Drop(GameObject go, string name)
+	{
+		Transform old = go.transform.Find(name);
+		if (old != null)
+			UnityEngine.Object.DestroyImmediate(old.gameObject);
 	}
 }
