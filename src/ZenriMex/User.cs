@@ -90,7 +90,10 @@ namespace ZenriMex
 		public Post 					PostMgr { get { return m_Post; } }
 		public Evaluate 				Evaluation { get { return m_Evaluate; } }
 		public TutorialSave 			tutorialSave { get {return m_TutorialSave; } }
-		public CommonEventSave			commonEventSave { get; private set; }	// 공통 이벤트 기록 (64 비트)
+		// 공통 이벤트 기록 (64 비트): 처음 쓸 때 받은 값으로 만든다 (만들 때 이벤트 테이블로 날이 지난 기록을 지운다)
+		public CommonEventSave			commonEventSave { get { if (m_CommonEventSave == null) m_CommonEventSave = new CommonEventSave (m_CommonEventSaveData, m_CommonEventSaveTimeTick); return m_CommonEventSave; } }
+		CommonEventSave m_CommonEventSave = null;
+		long m_CommonEventSaveData, m_CommonEventSaveTimeTick;
 		public Boost 					BoostInfo {get { return m_BoostInfo; } }
 		
 		public PVE 						PVEInfo { get { return m_PVE; } }
@@ -211,7 +214,9 @@ namespace ZenriMex
 			}
 
 			m_TutorialSave = new TutorialSave (Info.m_TutorialSave);
-			commonEventSave = new CommonEventSave (Info.m_CommonEventSave, Info.m_CommonEventSaveTimeTick);
+			m_CommonEventSaveData = Info.m_CommonEventSave;
+			m_CommonEventSaveTimeTick = Info.m_CommonEventSaveTimeTick;
+			m_CommonEventSave = null;
 			m_GemstoneInven = new GemstoneInven (Info.m_GemstoneInvenCnt);
 		}
 
