@@ -106,6 +106,7 @@ public class MyQuestMgr : MonoBehaviour
 
 	public QuestActor GetActor(string npcName)
 	{
+		UpdateQuestActors();
 		QuestActor actor;
 		if (m_QuestActors.TryGetValue(npcName, out actor))
 			return actor;
@@ -127,24 +128,95 @@ public class MyQuestMgr : MonoBehaviour
 				ArdorServerCaller.Instance.C2S_RecvQuest(actor.m_nSubQID, (byte)eQuestType.SubQuest);
 				break;
 			case QuestActor.eQUEST_STATE.SUB_REWARD:
-				ArdorServerCaller.Instance.C2S_GetQuestReward(actor.m_uSubQOID);
+				RequestReward("C2S_GetQuestReward", actor.m_uSubQOID, eQuestType.SubQuest, actor.m_nSubQID,
+					TableData<TableSubQuest, DataSubQuest>.Instance.Find(actor.m_nSubQID).m_RewardVlu);
 				break;
 			case QuestActor.eQUEST_STATE.RECEIVE:
 				ArdorServerCaller.Instance.C2S_RecvQuest(MainQusetIDInUI, (byte)eQuestType.Scenario);
 				break;
 			case QuestActor.eQUEST_STATE.REWARD:
+				// 메인 퀘스트는 보상과 함께 다음 퀘스트를 받는다
 				if (questMgr != null && questMgr.CurScenarioQuest != null)
-					ArdorServerCaller.Instance.C2S_GetQuestReward(questMgr.CurScenarioQuest.OID);
+					RequestReward("C2S_GetQuestRewardAndRecv", questMgr.CurScenarioQuest.OID, eQuestType.Scenario, questMgr.CurScenarioQuest.questID,
+						questMgr.CurScenarioQuest.tableData.m_RewardVlu);
 				break;
 		}
 	}
 
 	/// <summary>
-	/// 마을 씬을 시작할 때 : 서브 퀘스트 목록을 다시 만들고, 마을을 옮겼는지 확인합니다.
+	/// 퀘스트 보상 요청 : 받으면 보상 팝업 (NHPopup_RewardQuest), 서버 오류면 기다림을 끝냅니다.
+	/// </summary>
+	static void RequestReward(string request, ulong questOID, eQuestType type, int questID, int rewardID)
+	{
+		NHNet.Request(request, questOID).OnReceived((S2CMethodPacketID SRFCID, object parameters) =>
+		{
+			if (SRFCID == S2CMethodPacketID._S2C_RecvQuestReward)
+			{
+				NHGUIPopup<NHPopup_RewardQuest>.Show(type, questID, rewardID);
+				NHGlobalEvent.SetDirty(true);
+				return NHNet.eWait.Stop;
+			}
+			return SRFCID == S2CMethodPacketID._S2C_ErrCode ? NHNet.eWait.Stop : NHNet.eWait.Continue;
+		});
+	}
+
+	/// <summary>
+	/// 이 마을의 퀘스트 NPC (TableQuestTownNPC) 마다 지금의 퀘스트 상태 : 메인 퀘스트를 받을 시작 NPC / 보상을 받을 끝 NPC,
+	/// 서브 퀘스트를 받을 / 보상을 받을 NPC. 한 NPC 에서는 메인 퀘스트가 앞섭니다.
+	/// </summary>
+	public void UpdateQuestActors()
+	{
+		m_QuestActors.Clear();
+		QuestMgr mgr = questMgr;
+		if (mgr == null)
+			return;
+
+		GameObject root = GameObject.Find("NPC");
+		foreach (DataQuestTownNPC npc in TableData<TableQuestTownNPC, DataQuestTownNPC>.Instance.GetTownNpcInfo(ZenriMexMgr.TownType))
+		{
+			QuestActor actor = new QuestActor();
+			actor.Init();
+			Transform t = (root != null) ? root.transform.Find(npc.GameObjectName) : null;
+			if (t == null)
+				continue;
+			actor.m_Actor = t.GetComponent<ScenarioActor>();
+			m_QuestActors[npc.GameObjectName] = actor;
+		}
+
+		short actNo = ZenriMexMgr.MyUser.clearedAct.GetScenarioActNo(eGameDifficultyType.Easy);
+		foreach (int id in TableData<TableSubQuest, DataSubQuest>.Instance.subQuestIDs)
+		{
+			DataSubQuest data = TableData<TableSubQuest, DataSubQuest>.Instance.Find(id);
+			SubQuest sub = mgr.GetSubQuest(id);
+			if (sub != null && sub.isComplete && !sub.isRewarded)
+				ForNpc(data.EndTrigger, x => x.SubQuestReward(id, sub.OID));
+			else if (sub == null && mgr.IsEnableRecv(id, eQuestType.SubQuest, eGameDifficultyType.Easy, actNo))
+				ForNpc(data.StartTrigger, x => x.SubQuestReceive(id));
+		}
+
+		ScenarioQuest cur = mgr.CurScenarioQuest;
+		DataMainQuest next = TableData<TableMainQuest, DataMainQuest>.Instance.Find(MainQusetIDInUI);
+		if (cur != null && cur.isComplete && !cur.isRewarded)
+			ForNpc(cur.tableData.EndTrigger, x => x.MainQuestReward());
+		else if (next != null && mgr.IsEnableRecv(next.ID, eQuestType.Scenario, eGameDifficultyType.Easy, actNo))
+			ForNpc(next.StartTrigger, x => x.MainQuestReceive());
+	}
+
+	void ForNpc(DataMainQuest.eQuestTrigger trigger, System.Action<QuestActor> set)
+	{
+		DataQuestTownNPC npc = TableData<TableQuestTownNPC, DataQuestTownNPC>.Instance.Find((int)trigger);
+		QuestActor actor;
+		if (npc != null && m_QuestActors.TryGetValue(npc.GameObjectName, out actor))
+			set(actor);
+	}
+
+	/// <summary>
+	/// 마을 씬을 시작할 때 : 서브 퀘스트 목록과 퀘스트 NPC 를 다시 만들고, 마을을 옮겼는지 확인합니다.
 	/// </summary>
 	public void SetTownSceneStartCheck()
 	{
 		m_SubQuestIDs.Clear();
+		UpdateQuestActors();
 
 		QuestMgr mgr = questMgr;
 		if (mgr != null)

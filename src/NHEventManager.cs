@@ -14,6 +14,7 @@ using ZenriMex;
 ///                               매크로 오브젝트가 없어질 때 끝납니다.
 ///   SaveTag[태그]               태그를 저장합니다 (IsNotSavedTag 조건).
 ///   Popup[팝업 이름]            NHGUIManager 의 팝업 (Popup_NewUserEvent, Popup_RewardLogin ...). 닫힐 때 끝납니다.
+///   Quest[NPC 오브젝트 이름]    그 NPC 의 퀘스트를 받거나 보상을 요청합니다 (MyQuestMgr.CheckNpc).
 /// 팝업이 열려 있거나 매크로가 살아 있는 동안 이벤트가 진행 중(IsPlaying, WaitingNeeded)입니다.
 /// 이벤트가 끝나면 LinkEvent 가 이어서 실행됩니다.
 ///
@@ -279,6 +280,10 @@ public class NHEventManager
 			case "Popup":
 				++openedPopupCount;
 				NHMonoSingleton<NHGUIManager>.Instance.ShowPopup(arg, OnPopupClosed);
+				break;
+			case "Quest":
+				if (MyQuestMgr.Instance != null)
+					MyQuestMgr.Instance.CheckNpc(arg);
 				break;
 			case "SaveTag":
 				NHPlayerPrefsHelper.SetBoolean(string.Format(TAG_KEY_FORMAT, arg), true);

@@ -53,17 +53,16 @@ public class NHIndicator : NHMonoAutoSingleton<NHIndicator>
 
 	public eIndicatorType GetNpcIndicator(string npcName)
 	{
-		eIndicatorType type;
-		if (npcName != null && npcIndicators.TryGetValue(npcName, out type))
-			return type;
-
-		// 아직 계산하지 않은 NPC 는 지금 상태로 본다.
+		// 퀘스트 NPC 는 지금 상태로 본다 (받거나 보상을 받으면 바로 바뀐다); 없으면 마지막에 계산한 표시.
 		if (MyQuestMgr.Instance != null && npcName != null)
 		{
 			QuestActor actor = MyQuestMgr.Instance.GetActor(npcName);
 			if (actor != null)
 				return ToIndicator(actor.m_QState);
 		}
+		eIndicatorType type;
+		if (npcName != null && npcIndicators.TryGetValue(npcName, out type))
+			return type;
 		return eIndicatorType.None;
 	}
 

@@ -473,7 +473,10 @@ namespace ZenriMex
 			m_ModeID = Mode;
 
 			if (Mode == ClientMode.InTown && (prevMode == ClientMode.Login || prevMode == ClientMode.CreateUser))
+			{
+				ZenriMexMgr.TownType = eTownType.Normal;	// the login's town: the normal one (Town_SW1, the Loading scene's own)
 				Application.LoadLevel("Loading");
+			}
 		}
 
 		public override void S2C_UpdateCoins(Int32 Gold, Int32 Cash, Int32 FPoint)
