@@ -1,6 +1,7 @@
 // What a window's code finds by name or path in its own prefab or scene (the generic stand-in, Prefabs.cs, makes
 // only the component and its serialized fields): added here, window by window.
 using System;
+using System.Reflection;
 using UnityEngine;
 
 public static partial class Windows
@@ -38,6 +39,9 @@ public static partial class Windows
 				keep.uiLabtoggle[i].label = new UILabel[] { SceneObjects.Make<UILabel>("time", keep.uitoggle[i].transform) };
 		}
 		Social(go, component);
+		Summons(go, component);
+		Store(go, component);
+		Town(go, component);
 		// 줄을 돌려 쓰는 목록 (NHWarpContent): 스크롤 뷰 (그 패널) 안에, 한 줄에 하나, 칸 높이 100.
 		foreach (NHWarpContent wrap in go.GetComponentsInChildren<NHWarpContent>(true))
 		{
@@ -49,6 +53,26 @@ public static partial class Windows
 			wrap.m_uiCellH = 100;
 			wrap.m_uiCellMultiWidth = 1;
 		}
+		// 소환수 원형 장식 (로딩 화면, 소환수 상세): 등급 연출은 등급 - 1 로 읽는다, 별이 여섯 단계까지.
+		foreach (InDetailSummonCycle cycle in go.GetComponentsInChildren<InDetailSummonCycle>(true))
+			Grow(cycle, "m_RankAnim", 6);
+		// 마을의 유저 정보: 덱의 다섯 칸.
+		foreach (InTownUserInfo info in go.GetComponentsInChildren<InTownUserInfo>(true))
+			Grow(info, "SummonSprite", 5);
+	}
+
+	// 코드가 변수 첨자로 읽는 컴포넌트 배열: count 개가 되도록 제 이름의 자식으로 채운다.
+	static void Grow(Component owner, string field, int count)
+	{
+		FieldInfo f = owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		Array old = (Array)f.GetValue(owner);
+		if (old != null && old.Length >= count)
+			return;
+		Type et = f.FieldType.GetElementType();
+		Array arr = Array.CreateInstance(et, count);
+		for (int i = 0; i < count; i++)
+			arr.SetValue(old != null && i < old.Length ? old.GetValue(i) : SceneObjects.Make(field + "[" + i + "]", owner.transform).AddComponent(et), i);
+		f.SetValue(owner, arr);
 	}
 
 	// 캐릭터 창: 탭 셋 (소환수, 장비, 능력치; 한 무리) 이 제 판을 켜고, 장비 슬롯 일곱 (eCharacterrEquipSlot 순).

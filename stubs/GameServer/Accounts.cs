@@ -41,6 +41,7 @@ public class Account
 	public int onceCount;
 	public long commonEventSave, commonEventSaveTime;
 	public Dictionary<string, object> starter;	// the starter file it was made from (its attendance lists)
+	public Dictionary<string, int> bought = new Dictionary<string, int>();	// the store's limited goods bought, by table and number
 	public Session session;		// the connection it is logged in on, or null
 	public List<MailInfo> mails = new List<MailInfo>();
 	public ushort chatChannel;
@@ -76,7 +77,7 @@ public class Accounts
 	readonly Dictionary<ulong, Account> m_ByVid = new Dictionary<ulong, Account>();
 	readonly Dictionary<string, Account> m_ByName = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
 	readonly string m_StarterFile;
-	ulong m_LastOID = 0;
+	ulong m_LastOID = 1;	// 1 is no account: the friend list shows a friend of OID 1 without its buttons (the game's own)
 
 	public Accounts(string starterFile)
 	{
