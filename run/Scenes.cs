@@ -157,7 +157,6 @@ public static class Scenes
 		Add<NHHiveModule>(goNet);
 		// 번들을 쓰는 동안 NHAssets 가 프리팹을 찾아 두는 풀 (게임은 Prefab_Others 번들의 PrefabPool 프리팹에서 만든다)
 		SceneObjects.Add(goNet, Prefabs.TypeOf("PrefabPool"));
-		Make<NHUIHelperUpdater>("NHUIHelperUpdater");	// NHGlobalEvent.SetDirty 의 새로 그리기 (매 프레임, DontDestroyOnLoad)
 		// 서버 오류 창 (ErrPopUp.PopupOn 이 여는 하나): 접속 관리자와 함께 남고, 확인 버튼이 닫는다
 		ErrPopUp err = Make<ErrPopUp>("ErrPopUp", goNet.transform);
 		EventDelegate.Set(Make<UIButton>("OkBtn", err.transform).onClick, err.OnPopUpOk);
