@@ -82,6 +82,10 @@ public static partial class Windows
 		SceneObjects.Add(equip, typeof(NHWindow_Character_EquipItemInv), true);
 		GameObject state = SceneObjects.Make("stateInfo", w.transform);
 		SceneObjects.Add(state, typeof(NHWindow_Character_StateInfo), true);
+		// 능력치 판: 주 캐릭터의 능력치 (UI 헬퍼가 읽는다)
+		foreach (NHUIHelperType type in new[] { NHUIHelperType.UILabel_Character_attackPoint, NHUIHelperType.UILabel_Character_defencePoint,
+			NHUIHelperType.UILabel_Character_hpPoint, NHUIHelperType.UILabel_Character_lucPoint, NHUIHelperType.UILabel_Character_strengthPoint })
+			SceneObjects.Make<HelperLabel>(type.ToString().Substring("UILabel_Character_".Length), state.transform).type = type;
 		w.uitoggles = Tabs(w.transform, "uitoggles", w.summonInven.gameObject, equip, state);
 		for (int i = 0; i < (int)ZenriMex.eCharacterrEquipSlot.End; i++)
 			SceneObjects.Make<NHGUIEquipIconSlot>("equipSlot[" + (ZenriMex.eCharacterrEquipSlot)i + "]", w.transform).slotType = (ZenriMex.eCharacterrEquipSlot)i;
@@ -125,5 +129,18 @@ public static partial class Windows
 		if (panel != null)
 			tab.gameObject.AddComponent<UIToggledObjects>().activate.Add(panel);
 		return tab;
+	}
+}
+
+// 프리팹의 라벨이 UI 헬퍼에 묶인 것: 복제된 라벨이 깨어날 때 제 값의 종류로 등록되고 그 값을 보인다.
+[RequireComponent(typeof(UILabel))]
+public class HelperLabel : MonoBehaviour
+{
+	public NHUIHelperType type;
+	void Awake()
+	{
+		NHUIHelperData data = new NHUIHelperData(GetComponent<UILabel>(), type);
+		NHUIHelper.Register(data);
+		data.UpdateControl();
 	}
 }

@@ -473,7 +473,10 @@ namespace ZenriMex
 			m_ModeID = Mode;
 
 			if (Mode == ClientMode.InTown && (prevMode == ClientMode.Login || prevMode == ClientMode.CreateUser))
+			{
+				MyUser.UpdateAllCharacterStats();	// the login's characters, items, decks and gems are in
 				Application.LoadLevel("Loading");
+			}
 		}
 
 		public override void S2C_UpdateCoins(Int32 Gold, Int32 Cash, Int32 FPoint)
