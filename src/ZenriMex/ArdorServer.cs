@@ -475,6 +475,7 @@ namespace ZenriMex
 			if (Mode == ClientMode.InTown && (prevMode == ClientMode.Login || prevMode == ClientMode.CreateUser))
 			{
 				ZenriMexMgr.TownType = eTownType.Normal;	// the login's town: the normal one (Town_SW1, the Loading scene's own)
+				MyUser.UpdateAllCharacterStats();	// the login's characters, items, decks and gems are in
 				Application.LoadLevel("Loading");
 			}
 		}
