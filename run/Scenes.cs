@@ -157,7 +157,6 @@ public static class Scenes
 		Add<NHHiveModule>(goNet);
 		// 번들을 쓰는 동안 NHAssets 가 프리팹을 찾아 두는 풀 (게임은 Prefab_Others 번들의 PrefabPool 프리팹에서 만든다)
 		SceneObjects.Add(goNet, Prefabs.TypeOf("PrefabPool"));
-		Make<NHUIHelperUpdater>("NHUIHelperUpdater");	// NHGlobalEvent.SetDirty 의 새로 그리기 (매 프레임, DontDestroyOnLoad)
 		// 서버 오류 창 (ErrPopUp.PopupOn 이 여는 하나): 접속 관리자와 함께 남고, 확인 버튼이 닫는다
 		ErrPopUp err = Make<ErrPopUp>("ErrPopUp", goNet.transform);
 		EventDelegate.Set(Make<UIButton>("OkBtn", err.transform).onClick, err.OnPopUpOk);
@@ -191,6 +190,17 @@ public static class Scenes
 		GameObject go = Make("Town");
 		NHScene_TownNormal town = go.AddComponent<NHScene_TownNormal>();
 		town.npcRoot = Make("NPC", go.transform);				// NHPopup_GotoNpc, NHWindow_Quest_Going 이 찾는다
+		Make<MyQuestMgr>("MyQuestMgr", go.transform);			// 마을의 퀘스트 NPC 상태 (TownUI 가 마을을 시작할 때 다시 만든다)
+		// 마을의 퀘스트 NPC (TableQuestTownNPC 의 이 마을 줄마다, 그 이름으로): 서 있는 ScenarioActor, 줄 순서대로 조금씩 떨어져.
+		List<DataQuestTownNPC> npcs = TableData<TableQuestTownNPC, DataQuestTownNPC>.Instance.GetTownNpcInfo(ZenriMex.eTownType.Normal);
+		for (int i = 0; i < npcs.Count; i++)
+		{
+			GameObject npc = Make(npcs[i].GameObjectName, town.npcRoot.transform);
+			npc.transform.position = new Vector3(5f * (i + 1), 0f, 5f);
+			Add<ArdorRVOController>(npc);
+			Add<HeadHud>(npc);
+			Add<ScenarioActor>(npc);
+		}
 		CarrotPicker carrot = Make("CarrotPick").AddComponent<CarrotPicker>();	// CharacterControl 이 찾는다
 		carrot.m_CarrotObj = Make("Carrot", carrot.transform);
 		carrot.m_CarrotObj.AddComponent<Renderer>();
