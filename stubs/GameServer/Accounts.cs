@@ -164,6 +164,7 @@ public class Accounts
 			info.m_OID = NewOID();
 			info.m_KindID = Int(s, "kind");
 			info.m_Exp = Int(s, "exp");
+			info.m_Reinforce = (short)Int(s, "reinforce");
 			a.summons.Add(info);
 			if (s.ContainsKey("deckSlot") && a.mainCharOID != 0)
 			{

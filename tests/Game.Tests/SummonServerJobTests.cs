@@ -93,11 +93,12 @@ namespace Game.Tests
 		public void LevelUpFeedsTheMaterialAndSaleTakesTheTableGold()
 		{
 			User user = ArdorServer.MyUser;
-			Summons target = Find(327, 120), material = Find(326, 200), main = Find(326, 0);
+			Summons target = Find(327, 120), material = Find(326, 200), main = user.SummonInven.FindSummons(user.MainDeck.GetSummons(0).OID);
+			int count = user.SummonInven.summonsCount;
 			// The main summon can't be fed: the server refuses as the window does, nothing changes.
 			ArdorServerCaller.Instance.C2S_LevelUp(target.OID, new ulong[] { main.OID });
 			RunUntil(S2CMethodPacketID._S2C_ErrCode);
-			Assert.Equal(4, user.SummonInven.summonsCount);
+			Assert.Equal(count, user.SummonInven.summonsCount);
 
 			ArdorServerCaller.Instance.C2S_LevelUp(target.OID, new ulong[] { material.OID });
 			RunUntil(S2CMethodPacketID._S2C_LevelUp);
@@ -109,7 +110,7 @@ namespace Game.Tests
 			ArdorServerCaller.Instance.C2S_SellSummonAll(new ulong[] { Find(327, 0).OID });
 			RunUntil(S2CMethodPacketID._S2C_SellSummonAll);
 			Assert.Equal(gold + 100, user.Gold);
-			Assert.Equal(2, user.SummonInven.summonsCount);
+			Assert.Equal(count - 2, user.SummonInven.summonsCount);
 		}
 
 		[Fact]
