@@ -55,6 +55,7 @@ public static class Scenes
 		Register("PVP_Arena", BuildPVPArena);
 		Register("Scenario_IntroBase", () => Make<ScenarioSceneMgr>("Scenario"));
 		Register("Scenario_SkillPreview", () => Make<SkillPreviewMgr>("Sc_SkillPreview"));
+		BattleScenes.Register(Register);
 	}
 
 	static void Register(string name, Action build)
@@ -92,6 +93,8 @@ public static class Scenes
 		trans.m_PopupExitGame = Make<NHPopup_ExitGame>("PopupExitGame", goTrans.transform);
 		// The waiting indicator every server request starts and stops; it keeps itself across scenes.
 		Make<NHActivityIndicator>("_ActivityIndicator");
+		// The NH UI's refresher (NHGlobalEvent and NHUIHelper marked dirty are redrawn at its LateUpdate); it keeps itself.
+		Make<NHUIHelperUpdater>("_UIHelperUpdater");
 
 		Make<NHLauncher>("NHLauncher");
 	}
@@ -178,6 +181,7 @@ public static class Scenes
 		load.CommonLoadEvent = (CommonLoadScene)SceneObjects.Add(Make("CommonLoadScene", go.transform), typeof(CommonLoadScene), true);
 		load.CommonLoadEventPvp = (CommonLoadScenePvp)SceneObjects.Add(Make("CommonLoadScenePvp", go.transform), typeof(CommonLoadScenePvp), true);
 		load.CommonLoadEventPve = (CommonLoadScenePve)SceneObjects.Add(Make("CommonLoadScenePve", go.transform), typeof(CommonLoadScenePve), true);
+		Windows.Fill(go, typeof(LoadLevel));
 	}
 
 	// ---------------------------------------------------------------- town (3D) and its UI scenes
@@ -186,6 +190,17 @@ public static class Scenes
 		GameObject go = Make("Town");
 		NHScene_TownNormal town = go.AddComponent<NHScene_TownNormal>();
 		town.npcRoot = Make("NPC", go.transform);				// NHPopup_GotoNpc, NHWindow_Quest_Going 이 찾는다
+		Make<MyQuestMgr>("MyQuestMgr", go.transform);			// 마을의 퀘스트 NPC 상태 (TownUI 가 마을을 시작할 때 다시 만든다)
+		// 마을의 퀘스트 NPC (TableQuestTownNPC 의 이 마을 줄마다, 그 이름으로): 서 있는 ScenarioActor, 줄 순서대로 조금씩 떨어져.
+		List<DataQuestTownNPC> npcs = TableData<TableQuestTownNPC, DataQuestTownNPC>.Instance.GetTownNpcInfo(ZenriMex.eTownType.Normal);
+		for (int i = 0; i < npcs.Count; i++)
+		{
+			GameObject npc = Make(npcs[i].GameObjectName, town.npcRoot.transform);
+			npc.transform.position = new Vector3(5f * (i + 1), 0f, 5f);
+			Add<ArdorRVOController>(npc);
+			Add<HeadHud>(npc);
+			Add<ScenarioActor>(npc);
+		}
 		CarrotPicker carrot = Make("CarrotPick").AddComponent<CarrotPicker>();	// CharacterControl 이 찾는다
 		carrot.m_CarrotObj = Make("Carrot", carrot.transform);
 		carrot.m_CarrotObj.AddComponent<Renderer>();
@@ -205,14 +220,11 @@ public static class Scenes
 		Add<NHGUIManager>(go);
 		NHScene_TownUI ui = Add<NHScene_TownUI>(go);
 		ui.uiSimpleChatIcon = Make<NHGUIItem_SimpleChatIcon>("uiSimpleChatIcon", go.transform);
-		MakeTownMenu(go.transform, "Friend", "Post", "Summon", "Library");
+		MakeTownMenu(go.transform, "Summon", "Item", "Library", "Friend", "Post", "Mission");
 		Make<SpawnPool>("GUI");
-		Make<NHUIHelperUpdater>("NHUIHelperUpdater");	// 창들의 NHGlobalEvent 새로 고침 (LateUpdate)
 		Make<NHCharacterRT>("NHCharacterRT");			// 캐릭터 창의 캐릭터 모습
-		// 이벤트 버튼은 UI 헬퍼 (UIButton_ShowPopup_Event) 가, 미션 버튼은 퀘스트 버튼처럼 (페이드 뒤) 창을 연다.
-		new NHUIHelperData(ui.uiBtnEvent, NHUIHelperType.UIButton_ShowPopup_Event).UpdateControl();
-		EventDelegate.Set(Make<UIButton>("uiBtnMission", go.transform).onClick,
-			() => NHLevelTransaction.FadeOut(() => NHMonoSingleton<NHGUIManager>.Instance.ShowWindow("Mission")));
+		new NHUIHelperData(ui.uiBtnEvent, NHUIHelperType.UIButton_ShowPopup_Event).UpdateControl();	// 이벤트 버튼: UI 헬퍼가 연다
+		Windows.TownLobby(ui);
 	}
 
 	// 마을의 공통 UI (NHTownUI_Global): 서브 메뉴 버튼이 트레이를 열고, 트레이의 버튼은 그 이름의 창을 연다 (마을의 다른 창 버튼처럼
@@ -235,8 +247,15 @@ public static class Scenes
 	static void BuildTownUI()
 	{
 		GameObject go = Make("UI Root (Town)");
-		Add<InTownBtnMgr>(go);
-		MakeUIStateMachine<TownUI>(go);
+		SceneObjects.Add(go, typeof(InTownBtnMgr), true);
+		TownUI ui = MakeUIStateMachine<TownUI>(go);
+		// 마을 메뉴 (뿌리의 InTownBtnMgr) 의 유저 정보는 TownUI 의 것 하나.
+		UnityEngine.Object.DestroyImmediate(ui.TownBtnMgr.UserInfoSet.gameObject);
+		ui.TownBtnMgr.UserInfoSet = ui.UserInfo;
+		// 팝업 (채팅, 옵션) 은 제 씬처럼 감싼 것 안에 있다: Awake 에서 팝업 뿌리로 옮기고 감싼 것을 지운다.
+		foreach (GUIPopupWindow popup in go.GetComponentsInChildren<GUIPopupWindow>(true))
+			popup.transform.parent = Make(popup.name, popup.transform.parent).transform;
+		Windows.Fill(go, typeof(TownUI));
 	}
 
 	// 옛 세대 UI (UIStateMachine) 의 공통: UIRoot, 팝업, 팝업/이벤트 패널의 첫 자식 패널 (UIStateMachine.Start 이 쓴다).

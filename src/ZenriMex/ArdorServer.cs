@@ -473,7 +473,11 @@ namespace ZenriMex
 			m_ModeID = Mode;
 
 			if (Mode == ClientMode.InTown && (prevMode == ClientMode.Login || prevMode == ClientMode.CreateUser))
+			{
+				ZenriMexMgr.TownType = eTownType.Normal;	// the login's town: the normal one (Town_SW1, the Loading scene's own)
+				MyUser.UpdateAllCharacterStats();	// the login's characters, items, decks and gems are in
 				Application.LoadLevel("Loading");
+			}
 		}
 
 		public override void S2C_UpdateCoins(Int32 Gold, Int32 Cash, Int32 FPoint)
@@ -831,6 +835,21 @@ namespace ZenriMex
 		public override void S2C_EventList(EventInfo[] infos)
 		{
 			MyUser.evnetList.AddEventList(infos);
+		}
+
+		/// <summary>
+		/// The events whose rewards were given (a login reward, a stay-online step) are marked received.
+		/// </summary>
+		public override void S2C_EventReward(Int32[] EventIds)
+		{
+			EventInfo info = new EventInfo();
+			for (int i = 0; i < EventIds.Length; i++)
+			{
+				if (!MyUser.evnetList.GetEventInfo(EventIds[i], ref info))
+					continue;
+				info.RecvReward = 1;
+				MyUser.evnetList.SetEvent(info);
+			}
 		}
 
 		public override void S2C_TSEventBegin(Int32 EventId, Byte CompleteNo, Int16 EventTime)
