@@ -309,6 +309,7 @@ public static class BattleScenes
 		BuildActor(go, 0.5f);
 		AddClips(go, new[] { "Idle", "Run" }, new[] { "Die", "Hit01" }, new[] { "Attack_A", "Attack_B_01", "Attack_B_02", "Attack_C", "Attack_D_01", "Attack_D_02", "Skill" });
 		go.AddComponent<HeadHud>();
+		go.AddComponent<DynamicDpad>();		// 손으로 움직이는 캐릭터 (마을) 의 방향 패드
 		CharacterControl control = kind == "Archer" ? (CharacterControl)Add<Archer3D>(go) : Add<CharacterControl3D>(go);
 		control.m_AttackCollider = MakeAttackCollider(go.transform);
 		CharacterControl3D body = (CharacterControl3D)control;

@@ -206,6 +206,10 @@ public static class Scenes
 		carrot.m_CarrotObj.AddComponent<Renderer>();
 		SceneObjects.Add<CarrotPicker>(carrot.gameObject);
 		town.carrotPicker = carrot;
+		GameObject cam = Make("Main Camera", go.transform);	// 마을 캐릭터가 따르게 하는 카메라
+		cam.tag = "MainCamera";
+		Add<Camera>(cam);
+		Add<CameraControl>(cam);
 		SceneObjects.Add<NHScene_TownNormal>(go);
 		MakePathfinding();
 		Make<Camera>("Main Camera").tag = "MainCamera";

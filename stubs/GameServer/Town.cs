@@ -48,4 +48,12 @@ public partial class GameServer
 				info.m_SummonsID[d.m_SlotNo] = a.summons.Find(x => x.m_OID == d.m_SummonsOID).m_KindID;
 		return info;
 	}
+
+	// A player's object's call in the town (its moves) goes to the other players there; alone, to no one.
+	void C2S_ForwardPacket(Session s, uint ADObjID, ushort rfcID, byte Target, object[] objs)
+	{
+		foreach (Session other in m_Sessions)
+			if (other != s && other.account != null && other.account.town == s.account.town)
+				other.Send(S2CMethodPacketID._S2C_ForwardPacket, ADObjID, rfcID, objs);
+	}
 }
