@@ -311,6 +311,7 @@ public static class BattleScenes
 		go.AddComponent<HeadHud>();
 		CharacterControl control = kind == "Archer" ? (CharacterControl)Add<Archer3D>(go) : Add<CharacterControl3D>(go);
 		control.m_AttackCollider = MakeAttackCollider(go.transform);
+		control.m_CurControlMode = ControlMode.Picking;	// 땅을 눌러 움직인다 (마을; 전투는 제 것을 정한다)
 		CharacterControl3D body = (CharacterControl3D)control;
 		foreach (GameObject mesh in new[] { body.m_Mesh, body.m_AddMesh1, body.m_AddMesh2 })
 			mesh.AddComponent<Renderer>();

@@ -6,8 +6,10 @@
 //                                     <name>#n is the n-th of that name (list items cloned from one prefab)
 //   type <name> <text> | submit <name>  its UIInput's value set as a keyboard would (onChange runs) | its onSubmit
 //   key <key>                         a key pressed and let go (Escape: Android's back key)
+//   tap <x> <z>                       a tap on the ground at that point of the world, as the main camera sees it
 //   screen                            each active UI root, window and popup, with the path and text of each active
-//                                     label (and the sprite name where one is set) and the buttons and inputs
+//                                     label (and the sprite name where one is set) and the buttons and inputs; then
+//                                     where each actor of the world stands
 //   quit
 // A name that is not there or not active, or a wait that runs out, is said and the run ends with exit code 1.
 // Where several active objects have the name, name#2 is the second of them (in the order they were made).
@@ -104,6 +106,16 @@ public class Player
 				Engine.PressKey(key);
 				return true;
 			}
+			float x, z;
+			if (command == "tap")
+			{
+				if (words.Length < 3 || !float.TryParse(name, NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+					|| !float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z) || Camera.main == null)
+					return Fail("\"" + line + "\": no point or no camera");
+				// 화면의 점: 땅의 점에서 카메라가 보는 쪽의 반대로 물러선 곳 (카메라의 광선이 그 점에 닿는다).
+				Engine.Tap(new Vector3(x, 0f, z) - Camera.main.transform.forward * 10f);
+				return true;
+			}
 			GameObject go = Find(name, true);
 			if (go == null)
 				return Fail(null);
@@ -182,6 +194,11 @@ public class Player
 				if (part.Length > 0)
 					sb.Append(go.name).Append('\n').Append(part);
 			}
+		foreach (Actor actor in GameObject.FindObjectsOfType<Actor>())
+		{
+			Vector3 p = actor.transform.position;
+			sb.AppendFormat(CultureInfo.InvariantCulture, "(world) {0} at ({1:0.0}, {2:0.0})\n", actor.name, p.x, p.z);
+		}
 		return sb.ToString();
 	}
 

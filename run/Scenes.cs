@@ -90,6 +90,7 @@ public static class Scenes
 		trans.m_Loading = loading;
 
 		trans.m_Notice = Make<NHNotice>("Notice", goTrans.transform);
+		trans.m_Notice.actionObj = Make<NHNoticeActionBar>("ActionBar", trans.m_Notice.transform);	// 공지 띠
 		trans.m_PopupExitGame = Make<NHPopup_ExitGame>("PopupExitGame", goTrans.transform);
 		// The waiting indicator every server request starts and stops; it keeps itself across scenes.
 		Make<NHActivityIndicator>("_ActivityIndicator");
@@ -196,9 +197,22 @@ public static class Scenes
 		carrot.m_CarrotObj.AddComponent<Renderer>();
 		SceneObjects.Add<CarrotPicker>(carrot.gameObject);
 		town.carrotPicker = carrot;
+		// 마을의 카메라: 캐릭터를 따라간다 (CharacterControl 이 CameraControl 을 찾는다).
+		GameObject cam = Make("Main Camera");
+		cam.tag = "MainCamera";
+		town.mainCamera = Add<Camera>(cam);
+		Add<CameraControl>(cam);
 		SceneObjects.Add<NHScene_TownNormal>(go);
 		MakePathfinding();
-		Make<Camera>("Main Camera").tag = "MainCamera";
+		Make<MyQuestMgr>("MyQuestMgr");		// 마을의 퀘스트와 튜토리얼 진행 (옛 마을 메뉴, 공용 팝업, NPC)
+		Make<TownMgr>("TownMgr");			// 마을의 플레이어 목록 (CharacterControl 이 더한다)
+		// 땅: 누르면 캐릭터가 간다 (캐릭터의 광선은 기본 층을 지나친다).
+		GameObject ground = Make("Ground", go.transform);
+		ground.tag = "Ground";
+		ground.layer = 8;
+		BoxCollider floor = ground.AddComponent<BoxCollider>();
+		floor.size = new Vector3(200f, 1f, 200f);
+		floor.center = new Vector3(0f, -0.5f, 0f);
 	}
 
 	// 새 세대 마을 UI: "TownUI" 오브젝트의 NHScene_TownUI (NHScene_Town3D.AttachTownUI 가 찾는다), NHGUIManager, GUI 풀.
@@ -239,6 +253,7 @@ public static class Scenes
 		GameObject go = Make("UI Root (Town)");
 		SceneObjects.Add(go, typeof(InTownBtnMgr), true);
 		TownUI ui = MakeUIStateMachine<TownUI>(go);
+		Make<HUDRoot>("HUDRoot", go.transform);	// 액터 머리 위의 글 (이름표) 이 붙는 곳
 		// 마을 메뉴 (뿌리의 InTownBtnMgr) 의 유저 정보는 TownUI 의 것 하나.
 		UnityEngine.Object.DestroyImmediate(ui.TownBtnMgr.UserInfoSet.gameObject);
 		ui.TownBtnMgr.UserInfoSet = ui.UserInfo;

@@ -102,6 +102,7 @@ namespace ZenriMex
 				case S2CMethodPacketID._S2C_CopyItemEquipPVEtoPVP:
 				case S2CMethodPacketID._S2C_GachaItemTenResult:
 				case S2CMethodPacketID._S2C_RankingUserInfo:
+				case S2CMethodPacketID._S2C_CreateTownPlayerActor:
 					break;
 				default:
 					return false;
@@ -181,6 +182,9 @@ namespace ZenriMex
 						MyUser.pvpInfo.RankViewUserInfo(p.name, p.UserEXP, p.SInfos, p.IInfos);
 					}
 					break;
+				case S2CMethodPacketID._S2C_CreateTownPlayerActor:
+					S2C_CreateTownPlayerActor((NHAsyncServerCaller.Params_S2C_CreateTownPlayerActor)parameters);
+					break;
 			}
 			return true;
 		}
@@ -215,6 +219,18 @@ namespace ZenriMex
 			ZenriMexMgr.StageID = 0;
 
 			Application.LoadLevel("Loading");
+		}
+
+		/// <summary>
+		/// A player of the town (this one's own or another's): the name plate's name and level,
+		/// and the character. While a window covers the town (NHPCDesertIsland) it is kept and made
+		/// when the town shows again.
+		/// </summary>
+		void S2C_CreateTownPlayerActor(NHAsyncServerCaller.Params_S2C_CreateTownPlayerActor p)
+		{
+			Actor.AddPlayerName(p.OwnerPlayerID, p.PlayerInfo.m_NickName, p.PlayerInfo.m_Level);
+			if (!NHPCDesertIsland.Instance.Capture(p.AnObjectID, p, p.OwnerPlayerID == MyPlayerID))
+				NHCharacterManager.Instance.CreateTownCharacter(p.PlayerInfo, p.AnObjectID, p.Pos, p.OwnerPlayerID, true);
 		}
 
 		void S2C_JoinComplete(eGameOpenType openType, int stageID)
@@ -853,15 +869,21 @@ namespace ZenriMex
 			MyUser.evnetList.SetNowTSEevnt(EventId, CompleteNo, EventTime);
 		}
 
+		/// <summary>
+		/// The operator's notices go to both notice bars: the old town menu's (cMassageManager) and
+		/// the NH one (NoticeListMgr, shown by NHNotice's action bar).
+		/// </summary>
 		public override void S2C_Notice(Byte count, NoticeInfo[] infos)
 		{
 			for (int i = 0; i < infos.Length; i++)
 				cMassageManager.Instance.SetNotice(infos[i]);
+			NoticeListMgr.Instance.NoticeAdd(infos);
 		}
 
 		public override void S2C_DeleteNotice(Int64 GroupNo, Int32 id)
 		{
 			cMassageManager.Instance.DeleteNotice(GroupNo, id);
+			NoticeListMgr.Instance.NoticeRemove(GroupNo);
 		}
 		#endregion
 

@@ -33,6 +33,7 @@ public class Account
 	public List<ZenriMex.EventInfo> events = new List<ZenriMex.EventInfo>();
 	public int attendCount;
 	public DateTime lastAttend;		// the day of the last attendance counted
+	public DateTime manaTime;		// when the mana regen was last counted (MinValue: not yet)
 	public eTownType town = eTownType.Normal;
 	public List<GemstoneEquipInfo> gemEquips = new List<GemstoneEquipInfo>();
 	public DateTime questDay, questWeek;	// the day (the week's Sunday) the daily (weekly) quests are of

@@ -69,7 +69,8 @@ public partial class GameServer
 		s.Send(S2CMethodPacketID._S2C_ItemEquipInfo, a.itemEquips.ToArray());
 		s.Send(S2CMethodPacketID._S2C_GemstoneList, (short)a.gemstones.Count, a.gemstones.ToArray());
 		s.Send(S2CMethodPacketID._S2C_GemstoneEquipList, a.gemEquips.ToArray());
-		s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, 0L);
+		Regen(a, DateTime.Now);
+		s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, RegenRemain(a, DateTime.Now));
 		s.Send(S2CMethodPacketID._S2C_SendStackInfo, a.stacks.ToArray());
 		SendQuestState(s, a);
 		s.Send(S2CMethodPacketID._S2C_QuestList, (byte)a.quests.Count, a.quests.ToArray());
@@ -78,6 +79,7 @@ public partial class GameServer
 		s.Send(S2CMethodPacketID._S2C_FriendList, (byte)a.friends.Count, a.friends.ToArray());
 		s.Send(S2CMethodPacketID._S2C_EventList, a.events.ToArray());
 		s.Send(S2CMethodPacketID._S2C_TutorialSave, a.tutorialSave);
+		SendNotices(s);
 		s.Send(S2CMethodPacketID._S2C_SetClientMode, ClientMode.InTown);
 	}
 
@@ -95,5 +97,6 @@ public partial class GameServer
 	void C2S_SendPing(Session s, int Tick)
 	{
 		s.Send(S2CMethodPacketID._S2C_SendPing, Tick);
+		TownTick(s);
 	}
 }

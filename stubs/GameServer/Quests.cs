@@ -206,7 +206,7 @@ public partial class GameServer
 		if (type == eRewardType.Gold || type == eRewardType.Cash)
 			s.Send(S2CMethodPacketID._S2C_UpdateCoins, a.gold, a.cash, a.fpoint);
 		else if (type == eRewardType.Mana || type == eRewardType.Ticket)
-			s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, 0L);
+			s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, RegenRemain(a, DateTime.Now));
 	}
 
 	// A quest's reward: once, when its missions are done. A challenge's next one follows it.

@@ -253,7 +253,7 @@ public partial class GameServer
 				return false;
 		}
 		s.Send(S2CMethodPacketID._S2C_UpdateCoins, a.gold, a.cash, a.fpoint);
-		s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, 0L);
+		s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, RegenRemain(a, DateTime.Now));
 		return true;
 	}
 

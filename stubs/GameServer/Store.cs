@@ -146,7 +146,7 @@ public partial class GameServer
 					count = a.mana += (short)row.CD_VL;
 				else
 					count = a.ticket += (short)row.CD_VL;
-				s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, 0L);
+				s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, RegenRemain(a, DateTime.Now));
 				break;
 			case eCDGroup.ResScroll:
 			case eCDGroup.PartyResSCroll:

@@ -1,6 +1,10 @@
 // Stands in for the game's servers (not rebuilt): the town's own requests. The player is alone in
 // the town: its actor is made at the place the client asks for, with the account's name, level,
-// main character and deck; the load end has every player (the one) ready.
+// main character and deck; the load end has every player (the one) ready. Mana and tickets come
+// back one each regen period (the Balance table's MANA_RE_TIME) up to the level's most (the level
+// table's MP), counted at the login and at each keep-alive; the operator's notices (notices.json
+// beside the server) go out at the login; a user's name gives that user's characters, decks and
+// equipment (the ranking's user view).
 using System;
 using UnityEngine;
 using ZenriMex;
@@ -47,5 +51,114 @@ public partial class GameServer
 			if (d.m_CharOID == a.mainCharOID && d.m_DeckType == (byte)eDeckType.PVE && d.m_SlotNo < info.m_SummonsID.Length)
 				info.m_SummonsID[d.m_SlotNo] = a.summons.Find(x => x.m_OID == d.m_SummonsOID).m_KindID;
 		return info;
+	}
+
+	// 액터의 동기화 (이동, 상태): 같은 마을의 다른 플레이어에게 넘긴다. 보낸 이에게는 답이 없다.
+	void C2S_ForwardPacket(Session s, uint ADObjID, ushort rfcID, byte Target, object[] objs)
+	{
+		foreach (Session other in LoggedIn())
+			if (other != s && other.account.town == s.account.town)
+				other.Send(S2CMethodPacketID._S2C_ForwardPacket, ADObjID, rfcID, objs);
+	}
+
+	// 회복: 마지막으로 센 때부터 주기마다 마나와 티켓이 하나씩, 레벨의 최대까지. 바뀌었으면 true.
+	public static bool Regen(Account a, DateTime now)
+	{
+		int period = RegenPeriod();
+		short max = ProtoData.UserLevelProto.GetMP(ProtoData.UserLevelProto.CaclLevel(a.exp));
+		if (a.manaTime == DateTime.MinValue || (a.mana >= max && a.ticket >= max))
+		{
+			a.manaTime = now;
+			return false;
+		}
+		int n = (int)((now - a.manaTime).TotalSeconds / period);
+		if (n <= 0)
+			return false;
+		a.manaTime = a.manaTime.AddSeconds(n * period);
+		a.mana = (short)Math.Max(a.mana, Math.Min(max, a.mana + n));
+		a.ticket = (short)Math.Max(a.ticket, Math.Min(max, a.ticket + n));
+		return true;
+	}
+
+	// 다음 회복까지 남은 틱 (S2C_UpdateMana 의 셋째 값).
+	public static long RegenRemain(Account a, DateTime now)
+	{
+		return a.manaTime.AddSeconds(RegenPeriod()).Ticks - now.Ticks;
+	}
+
+	// 회복 주기 (초): 밸런스 표가 없는 내용 폴더면 한 시간.
+	static int RegenPeriod()
+	{
+		bool table = System.IO.File.Exists(System.IO.Path.Combine(UnityEngine.Engine.ContentPath, "BundleResources/xml/Balance.xml"));
+		return table ? Math.Max(1, ProtoData.BalanceProto.ManaReTime) : 3600;
+	}
+
+	// 접속 유지 (ping) 마다: 회복되었으면 알린다.
+	void TownTick(Session s)
+	{
+		if (s.account != null && Regen(s.account, DateTime.Now))
+			s.Send(S2CMethodPacketID._S2C_UpdateMana, s.account.mana, s.account.ticket, RegenRemain(s.account, DateTime.Now));
+	}
+
+	// 운영 공지: 서버 옆 notices.json ([{ "text": ..., "repeat": 분 }]) 의 것을 로그인 때, 지금부터 하루 동안.
+	void SendNotices(Session s)
+	{
+		string file = System.IO.Path.Combine(AppContext.BaseDirectory, "notices.json");
+		if (!System.IO.File.Exists(file))
+			return;
+		System.Collections.Generic.List<NoticeInfo> list = new System.Collections.Generic.List<NoticeInfo>();
+		foreach (object o in (System.Collections.Generic.List<object>)MiniJSON.Json.Deserialize(System.IO.File.ReadAllText(file)))
+		{
+			System.Collections.Generic.Dictionary<string, object> d = (System.Collections.Generic.Dictionary<string, object>)o;
+			NoticeInfo n = new NoticeInfo();
+			n.GroupNo = list.Count + 1;
+			n.Type = eNoticeType.center;
+			n.MsgInfos = new NoticeMsgInfo[CSDefine.MAX_NOTICE_LANGUAGE];
+			for (int i = 0; i < n.MsgInfos.Length; i++)
+				n.MsgInfos[i].Msg = (string)d["text"];
+			n.RepeatTerm = d.ContainsKey("repeat") ? Convert.ToByte(d["repeat"]) : (byte)0;
+			n.BeginTimeTick = DateTime.Now.Ticks;
+			n.EndTimeTick = DateTime.Now.AddDays(1).Ticks;
+			list.Add(n);
+		}
+		s.Send(S2CMethodPacketID._S2C_Notice, (byte)list.Count, list.ToArray());
+	}
+
+	// 다른 유저 보기: 그 이름의 계정의 캐릭터마다 덱의 소환수와 장착한 아이템, 경험치.
+	void C2S_RankingUserInfo(Session s, string name, eDeckType deckType)
+	{
+		Account a = accounts.FindByName(name ?? "");
+		if (a == null)
+		{
+			s.Send(S2CMethodPacketID._S2C_ErrCode, (short)ErrorCode.SvrErr, (ushort)C2SMethodPacketID._C2S_RankingUserInfo);
+			return;
+		}
+		NHAsyncServerCaller.Params_S2C_RankingUserInfo p = new NHAsyncServerCaller.Params_S2C_RankingUserInfo();
+		p.name = a.name;
+		p.UserEXP = a.exp;
+		p.SInfos = a.deck.FindAll(d => d.m_DeckType == (byte)deckType).ConvertAll(d =>
+		{
+			SummonsInfo x = a.summons.Find(m => m.m_OID == d.m_SummonsOID);
+			PVPSummonsInfo i = new PVPSummonsInfo();
+			i.m_CharKind = (byte)a.characters.Find(c => c.m_OID == d.m_CharOID).m_KindID;
+			i.m_DeckSlotNo = (byte)d.m_SlotNo;
+			i.m_SummonsOID = x.m_OID;
+			i.m_KindID = x.m_KindID;
+			i.m_Exp = x.m_Exp;
+			i.m_Reinforce = x.m_Reinforce;
+			i.m_MaxReinforce = x.m_MaxReinforce;
+			i.m_SkillUpPoint = x.m_SkillUpPoint;
+			i.m_GemSlot = x.m_GemSlot;
+			return i;
+		}).ToArray();
+		p.IInfos = a.itemEquips.FindAll(e => e.m_DeckType == (byte)deckType).ConvertAll(e =>
+		{
+			PVPItemInfo i = new PVPItemInfo();
+			i.m_CharKind = (byte)a.characters.Find(c => c.m_OID == e.m_ChaOID).m_KindID;
+			i.m_KindID = a.items.Find(x => x.m_OID == e.m_ItemOID).m_KindID;
+			i.m_SlotNo = e.m_SlotNo;
+			return i;
+		}).ToArray();
+		s.Send(p);
 	}
 }

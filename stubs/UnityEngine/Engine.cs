@@ -14,6 +14,7 @@
 //   Engine.SceneSource     the host's builder for a scene name not registered (a window's scene), or null.
 //   Engine.AssetSource     the host's asset for a Resources load that no file answers (a prefab), or null.
 //   Engine.PressKey(key)   a key the player presses (the back key): down in the next frame, up in the one after.
+//   Engine.Tap(point)      a tap of the left mouse button at that screen point, the same way.
 //   Engine.Reset()         destroys every object and forgets the scenes, invokes, coroutines, loads and sources.
 //
 // Settings (static properties; set them before use, or set the environment variables):
@@ -56,6 +57,12 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key)
 		{
 			Input.s_Pressed = key;
+		}
+
+		public static void Tap(Vector3 screenPoint)
+		{
+			Input.s_Tapped = true;
+			Input.s_MousePosition = screenPoint;
 		}
 
 		internal static readonly List<GameObject> s_GameObjects = new List<GameObject>();
@@ -124,6 +131,7 @@ namespace UnityEngine
 			s_LoadedLevelName = "";
 			QuitRequested = false;
 			Input.s_Pressed = Input.s_Down = Input.s_Up = KeyCode.None;
+			Input.s_Tapped = Input.s_MouseDown = Input.s_MouseUp = false;
 			SceneSource = null;
 			AssetSource = null;
 		}

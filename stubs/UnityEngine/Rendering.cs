@@ -158,7 +158,8 @@ namespace UnityEngine
 		public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
 		public Vector3 WorldToViewportPoint(Vector3 position) { return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z); }
 		public Vector3 ViewportToWorldPoint(Vector3 position) { return new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z); }
-		public Ray ScreenPointToRay(Vector3 position) { return new Ray(position, Vector3.forward); }
+		// 화면의 점은 WorldToScreenPoint 처럼 그대로 세계의 점: 거기서 카메라가 보는 쪽으로.
+		public Ray ScreenPointToRay(Vector3 position) { return new Ray(position, transform.forward); }
 	}
 
 	public class GUIText : Behaviour

@@ -31,6 +31,7 @@ namespace Game.Tests
 			if (ZenriMexMgr.ModeID != ClientMode.None)
 				ZenriMexMgr.ModeID = ClientMode.Login;
 			typeof(BundleDownLoader).GetField("m_isUseBundle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+			typeof(NoticeListMgr).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);	// 로그인 때 받은 공지
 			if (Directory.Exists(m_DataPath))
 				Directory.Delete(m_DataPath, true);
 		}
