@@ -12,7 +12,7 @@ using Pathfinding;
 using UnityEngine;
 using ZenriMex;
 
-public static class BattleScenes
+public static partial class BattleScenes
 {
 	/// <summary>The floor scenes of the stages (the build settings' list).</summary>
 	public static readonly string[] Floors = { "Scenario_Forest_01", "Scenario_Forest_02" };
@@ -86,6 +86,7 @@ public static class BattleScenes
 
 		NHScenarioGameManager manager = Make<NHScenarioGameManager>("ScenarioGameManager");
 		manager.gamePrefabs = new GameObject[] { Prefab("ScenarioGame", BuildScenarioGame) };
+		ModeGames(manager);	// 다른 방식의 게임들 (BattleModes.cs)
 	}
 
 	// ---------------------------------------------------------------- prefabs
@@ -137,7 +138,7 @@ public static class BattleScenes
 			return Prefab("Monster/" + name, BuildMonster);
 		if (name == "Treasure Box")
 			return Prefab("Others/" + name, BuildTreasureBox);
-		if (path.StartsWith("FX/") || parts[0] == "FX_SummonSkill" || parts[0] == "ReadyEffect")
+		if (path.StartsWith("FX/") || parts[0] == "FX_SummonSkill" || parts[0] == "ReadyEffect" || parts[0] == "FX_UI")
 			return Prefab("FX/" + name, go => go.AddComponent<Renderer>());	// 효과: 그릴 것만
 		return null;
 	}

@@ -197,7 +197,7 @@ public static class CommFunc
 
 		int grade = RankGrade(rank, totalUser);
 		iconPath = NHCommonUtils.Fmt(RANK_ICON_PATH_FORMAT, grade + 1);
-		rankName = NHCommonUtils.Fmt("{0}{1}", rank, TextLoader.Get(eCommon.RANK_UNIT));
+		rankName = NHCommonUtils.Fmt(TextLoader.Get(eCommon.RANK_UNIT), rank);	// 순위 글은 순위를 넣는 형식 (순위 목록의 줄처럼)
 
 		string percent = bFormat ? NHCommonUtils.Fmt("{0:F2}%", ratio * 100f) : NHCommonUtils.Fmt("{0}%", RANK_PERCENTS[grade]);
 		rankNameNo = NHCommonUtils.Fmt("{0} {1}", TextLoader.Get(RANK_PERCENT_CALLS[grade]), percent);

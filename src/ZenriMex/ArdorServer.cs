@@ -881,6 +881,8 @@ namespace ZenriMex
 			gameOpenType = OpenType;
 			gameDifType = diffType;
 			ZenriMexMgr.StageID = ActNo;
+			if (OpenType == eGameOpenType.PVE && DungeonIDs.Length > 0)
+				ZenriMexMgr.PveModID = DungeonIDs[0];	// 층의 모드 (NHPVEGame 이 읽는다)
 			if (OpenType == eGameOpenType.ScenarioGame)
 				LastScenarioActNo = ActNo;
 			m_ModeID = ClientMode.InGame;

@@ -158,7 +158,8 @@ public partial class GameServer
 	{
 		ushort id = br.ReadUInt16();
 		Route r = FindRoute(id);
-		if (r == null || r.answer == null)
+		MethodInfo answer = r != null && r.args != null ? RoomAnswer(s, r.name) ?? r.answer : null;	// a room's game may answer on its own (Modes.cs)
+		if (answer == null)
 		{
 			// No answer here: logged, and failed as the server fails a request (the client ends its
 			// wait on S2C_ErrCode).
@@ -177,7 +178,7 @@ public partial class GameServer
 		}
 		try
 		{
-			r.answer.Invoke(this, args);
+			answer.Invoke(this, args);
 		}
 		catch (TargetInvocationException e)
 		{

@@ -1,0 +1,64 @@
+// Stands in for the game's servers (not rebuilt): the game rooms of the battle modes (PVE, PVP, gold, boss,
+// wave, guerrilla, co-op). A room is opened for the account by its create request (S2C_RoomInfo: the level of
+// its first floor) and lasts until the account goes back to the town. While the account is in a room, a
+// request answered by a method named after it and the room's game ("C2S_GameReusltReq_PVE") is answered there
+// (GameServer.Dispatch asks RoomAnswer): each mode's result, from the account's state and the request.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using ZenriMex;
+
+public partial class GameServer
+{
+	class Room
+	{
+		public ushort id16;
+		public eGameOpenType type;
+		public int id;				// 층, 던전, 보스의 번호
+		public int mod;
+		public eGameDifficultyType diff;
+		public DateTime start = DateTime.Now;
+		public int deaths;
+		public Account[] members;	// 함께 하는 계정들 (혼자면 그 하나)
+	}
+
+	readonly Dictionary<Account, Room> m_Rooms = new Dictionary<Account, Room>();
+	ushort m_LastRoomID;
+
+	MethodInfo RoomAnswer(Session s, string request)
+	{
+		Room room;
+		if (s.account == null || !m_Rooms.TryGetValue(s.account, out room))
+			return null;
+		if (request == "C2S_EnterTown")
+		{
+			m_Rooms.Remove(s.account);
+			return null;
+		}
+		return typeof(GameServer).GetMethod(request + "_" + room.type, BindingFlags.Instance | BindingFlags.NonPublic);
+	}
+
+	Room OpenRoom(Session s, eGameOpenType type, int id, eGameDifficultyType diff, string level, byte mod = 0, params Account[] members)
+	{
+		Room room = new Room { id16 = ++m_LastRoomID, type = type, id = id, mod = mod, diff = diff };
+		room.members = members.Length > 0 ? members : new Account[] { s.account };
+		for (byte i = 0; i < room.members.Length; i++)
+		{
+			Account m = room.members[i];
+			m_Rooms[m] = room;
+			if (m.session == null)
+				continue;
+			m.session.playerID = i;
+			m.session.Send(S2CMethodPacketID._S2C_RoomInfo, room.id16, level, (byte)0, new byte[] { mod }, new byte[0], (short)id, type, diff);
+			m.session.Send(S2CMethodPacketID._S2C_RoomMyPcInfo, i, m.name, (byte)0);
+		}
+		Log("{0}: {1} {2} opened ({3})", s.account.name, type, id, level);
+		return room;
+	}
+
+	// 전투의 끝 (모든 방식이 같은 요청): 방의 게임이 답한다.
+	void C2S_GameReusltReq_PVE(Session s, int killedBossID, int[] DeathMobIDs, double ClearTime, int ATK, int DEF, int HP, short LUC)
+	{
+		PveResult(s, m_Rooms[s.account], killedBossID, ClearTime);
+	}
+}
