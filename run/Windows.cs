@@ -11,7 +11,11 @@ public static partial class Windows
 		if (component == typeof(NHWindow_Character))
 			Character(go.GetComponent<NHWindow_Character>());
 		else if (component == typeof(NHGUIItem_EquipIcon))
-			go.GetComponent<NHGUIItem_EquipIcon>().rankColor = new Color[7];	// 등급 (1-7) 마다 테 색
+		{
+			NHGUIItem_EquipIcon icon = go.GetComponent<NHGUIItem_EquipIcon>();
+			icon.rankColor = new Color[7];	// 등급 (1-7) 마다 테 색
+			icon.uiLabState.transform.parent = icon.uiSprState.transform;	// 능력치 글은 그 바탕과 함께 숨는다 (빈 칸)
+		}
 		else if (component == typeof(NHWindow_Mission))
 		{
 			go.GetComponent<NHWindow_Mission>().uitoggle = Tabs(go, typeof(NHWindow_Mission_Daily), typeof(NHWindow_Mission_Weekly),
@@ -20,6 +24,8 @@ public static partial class Windows
 			go.GetComponentsInChildren<NHWindow_Mission_Challenge>(true)[0].uiGoPrefab = Prefabs.Get(typeof(NHGUIItem_MissionList), "NHGUIItem_MissionList");
 			go.GetComponentsInChildren<NHWindow_Mission_Costume>(true)[0].uiGoPrefab = Prefabs.Get(typeof(NHGUIItem_MissionChallengeList), "NHGUIItem_MissionChallengeList");
 		}
+		else if (component == typeof(NHWindow_Item))
+			go.GetComponent<NHWindow_Item>().uitoggle = Tabs(go, typeof(NHWindow_Item_Reinforce), typeof(NHWindow_Item_Evolution));
 		else if (component == typeof(NHWindow_Quest))
 		{
 			NHWindow_Quest quest = go.GetComponent<NHWindow_Quest>();

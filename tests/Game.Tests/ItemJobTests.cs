@@ -727,5 +727,19 @@ namespace Game.Tests
 			Assert.Null(fighter.ItemEquipSlots[WEAPON]);
 			Assert.Empty(m_Account.itemEquips);
 		}
+
+		// Sell one, then two at once: the gold goes up by their sell prices (50 each); a sold item is gone.
+		[Fact]
+		public void SellPaysThePrice()
+		{
+			Item bow = Find(103);
+			Assert.Equal(S2CMethodPacketID._S2C_SellItem, Request("C2S_SellItem", bow.OID));
+			Assert.Equal(5050, m_User.Gold);
+			Assert.Equal(S2CMethodPacketID._S2C_SellItemAll, Request("C2S_SellItemAll", new object[] { new ulong[] { Find(102).OID, Find(105).OID } }));
+			Assert.Equal(5150, m_User.Gold);
+			Assert.Equal(5150, m_Account.gold);
+			Assert.Equal(3, m_User.ItemInven.ItemCnt);
+			Assert.Equal(S2CMethodPacketID._S2C_ErrCode, Request("C2S_SellItem", bow.OID));
+		}
 	}
 }
