@@ -90,7 +90,6 @@ namespace ZenriMex
 			switch (id)
 			{
 				case S2CMethodPacketID._S2C_EnterTown:
-				case S2CMethodPacketID._S2C_CreateTownPlayerActor:
 				case S2CMethodPacketID._S2C_ScenarioJoinComplete:
 				case S2CMethodPacketID._S2C_WeekSingleJoinComplete:
 				case S2CMethodPacketID._S2C_PvPJoinComplete:
@@ -116,14 +115,6 @@ namespace ZenriMex
 			{
 				case S2CMethodPacketID._S2C_EnterTown:
 					S2C_EnterTown((NHAsyncServerCaller.Params_S2C_EnterTown)parameters);
-					break;
-				case S2CMethodPacketID._S2C_CreateTownPlayerActor:
-					{
-						// A town player: kept while the town is hidden (its entry, a full-screen window), made at once otherwise.
-						NHAsyncServerCaller.Params_S2C_CreateTownPlayerActor p = (NHAsyncServerCaller.Params_S2C_CreateTownPlayerActor)parameters;
-						if (!NHPCDesertIsland.Instance.Capture(p.AnObjectID, p, p.OwnerPlayerID == ZenriMexMgr.MyPlayerID))
-							NHCharacterManager.Instance.CreateTownCharacterAsync(p.PlayerInfo, p.AnObjectID, p.Pos, p.OwnerPlayerID, true);
-					}
 					break;
 				case S2CMethodPacketID._S2C_ScenarioJoinComplete:
 					S2C_JoinComplete(eGameOpenType.ScenarioGame, ((NHAsyncServerCaller.Params_S2C_ScenarioJoinComplete)parameters).stageID);
