@@ -1,5 +1,5 @@
 // What the summons' windows find in their prefabs (Windows.cs): the summon and library windows' tabs, the
-// library's rank and element toggles, the review popup's score toggles and list, the summon icon's frame
+// library's rank and element toggles, the review popup's score toggles and list, the sort popup's buttons, the summon icon's frame
 // colours, the self-closing message's tween.
 using System;
 using UnityEngine;
@@ -35,6 +35,15 @@ public static partial class Windows
 			view.uiWrapContent.transform.parent = view.uiScvIdentified.transform;
 			view.uiWrapContent.m_uiCellH = 100;
 			view.uiGoPrefab = Prefabs.Get(typeof(NHGUIItem_EvaluationView), "NHGUIItem_EvaluationView");
+		}
+		else if (component == typeof(NHPopup_SummonInvenSort))
+		{
+			// 정렬 창: 정렬 (eSortMainType 순) 마다 버튼 하나.
+			NHPopup_SummonInvenSort sort = go.GetComponent<NHPopup_SummonInvenSort>();
+			Drop(go, "uiBtnMainTypes[0]");
+			sort.uiBtnMainTypes = new UIButton[(int)NHGUIItem_SummonIconLong.eSortMainType.END];
+			for (int i = 0; i < sort.uiBtnMainTypes.Length; i++)
+				sort.uiBtnMainTypes[i] = SceneObjects.Make<UIButton>("uiBtnMainTypes[" + (NHGUIItem_SummonIconLong.eSortMainType)i + "]", go.transform);
 		}
 		else if (component == typeof(NHGUIItem_SummonIconLong))
 			go.GetComponent<NHGUIItem_SummonIconLong>().rankColor = new Color[7];	// 등급 (1-7) 마다 테 색

@@ -35,6 +35,7 @@ public partial class GameServer
 		if (m_TextsRead)
 			return;
 		m_TextsRead = true;
+		string saved = Engine.PersistentDataPath;
 		Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "GameServer-" + port);
 		string dir = Path.Combine(Engine.PersistentDataPath, LocalizeArdor.m_eNowLanguage.ToString(), "xml");
 		Directory.CreateDirectory(dir);
@@ -46,6 +47,7 @@ public partial class GameServer
 			{
 			}
 		}
+		Engine.PersistentDataPath = saved;
 	}
 
 	static bool Refused(Session s, int result, ErrorCode code, C2SMethodPacketID id)

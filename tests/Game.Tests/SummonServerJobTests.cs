@@ -28,6 +28,7 @@ namespace Game.Tests
 			Engine.Reset();
 			Engine.ContentPath = Path.Combine(root, "Assets");
 			Engine.PersistentDataPath = m_Data;
+			ClearProtos();
 			// The summons' text sheet, as the language download leaves it.
 			string lang = LocalizeArdor.m_eNowLanguage.ToString();
 			Directory.CreateDirectory(Path.Combine(m_Data, lang, "xml"));
@@ -63,11 +64,20 @@ namespace Game.Tests
 			ZenriMexMgr.Disconnect();
 			Engine.Frame();
 			ArdorServer.MyUser = null;
+			ArdorServer.m_CanReconnectTry = false;
 			m_Server.Kill();
+			ClearProtos();
 			Engine.Reset();
 			Engine.ContentPath = m_SavedContent;
 			Engine.PersistentDataPath = m_SavedData;
 			Directory.Delete(m_Data, true);
+		}
+
+		// The summons' and levels' tables are caches other tests fill with rows of their own.
+		static void ClearProtos()
+		{
+			typeof(User).Assembly.GetType("ProtoData.SummonsProto").GetMethod("Clear").Invoke(null, null);
+			ProtoData.UserLevelProto.Clear();
 		}
 
 		static void RunUntil(S2CMethodPacketID id)
