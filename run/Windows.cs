@@ -26,6 +26,17 @@ public static partial class Windows
 		}
 		else if (component == typeof(NHWindow_Item))
 			go.GetComponent<NHWindow_Item>().uitoggle = Tabs(go, typeof(NHWindow_Item_Reinforce), typeof(NHWindow_Item_Evolution));
+		else if (component == typeof(NHPopup_ItemFusionAnim))
+		{
+			// 강화/진화 연출: 팝업 자신의 애니메이션, 그 클립이 끝에 팝업을 닫는다 (아트의 클립처럼)
+			NHPopup_ItemFusionAnim anim = go.GetComponent<NHPopup_ItemFusionAnim>();
+			UnityEngine.Object.DestroyImmediate(anim.uiAnimFusion.gameObject);
+			anim.uiAnimFusion = go.AddComponent<Animation>();
+			AnimationClip clip = new AnimationClip { name = "Fusion", length = 1f };
+			clip.AddEvent(new AnimationEvent { functionName = "SetResultFunc", time = 0.5f });
+			clip.AddEvent(new AnimationEvent { functionName = "SetPopupEndFunc", time = 0.9f });
+			anim.uiAnimFusion.clip = clip;
+		}
 		else if (component == typeof(NHWindow_Quest))
 		{
 			NHWindow_Quest quest = go.GetComponent<NHWindow_Quest>();

@@ -240,7 +240,7 @@ public partial class GameServer
 			m_ReinforceRates = Table("Item/ItemReinforceRate.txt");
 		Dictionary<string, string> rates = target.grade <= m_ReinforceRates.Count ? m_ReinforceRates[target.grade - 1] : null;
 		string rate;
-		bool success = rates != null && (rates.TryGetValue("Grade_" + src.grade + "_Rate", out rate) || rates.TryGetValue("Grade" + src.grade + "_Rate", out rate))
+		bool success = rates != null && rates.TryGetValue("Grade" + src.grade + "_Rate", out rate)
 			&& m_Random.Next(10000) < int.Parse(rate);
 
 		a.gold -= int.Parse(step["CostGold"]);

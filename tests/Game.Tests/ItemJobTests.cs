@@ -741,5 +741,20 @@ namespace Game.Tests
 			Assert.Equal(3, m_User.ItemInven.ItemCnt);
 			Assert.Equal(S2CMethodPacketID._S2C_ErrCode, Request("C2S_SellItem", bow.OID));
 		}
+
+		// Reinforce the sword with the staff: the grade 1 step costs 3000 and succeeds (rate 100 %), the material is
+		// used up; the next step, for the armor with the ring, is more than the 2000 left and refused.
+		[Fact]
+		public void ReinforceAppliesTheStepAndRefusesWithoutGold()
+		{
+			Item sword = Find(101), staff = Find(102);
+			Assert.Equal(S2CMethodPacketID._S2C_ReinforceItem, Request("C2S_ReinforceItem", sword.OID, staff.OID, (byte)0));
+			Assert.Equal(1, m_User.ItemInven.FindItem(sword.OID).Reinforce);
+			Assert.Null(m_User.ItemInven.FindItem(staff.OID));
+			Assert.Equal(2000, m_User.Gold);
+			Assert.Equal(S2CMethodPacketID._S2C_ErrCode, Request("C2S_ReinforceItem", Find(104).OID, Find(105).OID, (byte)0));
+			Assert.Equal(2000, m_Account.gold);
+			Assert.Equal(0, m_Account.items.Find(i => i.m_KindID == 104).m_Reinforce);
+		}
 	}
 }
