@@ -137,6 +137,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void GemGoesIntoAnOpenedSlotAndOutForGold()
+		{
+			User user = ArdorServer.MyUser;
+			Summons summon = Find(327, 0);
+			Gemstone gem = user.gemstoneInven.gemStoneList[0];
+			int cash = user.Cash, gold = user.Gold;
+			Assert.Equal(1, user.isEnableEquipGemstone(summon.OID, 1, gem.OID));
+			ArdorServerCaller.Instance.C2S_OpenGemstoneSlot(summon.OID, 1);
+			RunUntil(S2CMethodPacketID._S2C_OpenGemstoneSlot);
+			Assert.Equal(cash - 30, user.Cash);
+			ArdorServerCaller.Instance.C2S_EquipGemstone(summon.OID, 1, gem.OID);
+			RunUntil(S2CMethodPacketID._S2C_GemstoneEquip);
+			Assert.Same(gem, summon.GemStoneSlot[1]);
+			ArdorServerCaller.Instance.C2S_UnEquipGemstone(summon.OID, 1, gem.OID);
+			RunUntil(S2CMethodPacketID._S2C_GemstoneUnEquip);
+			Assert.Null(summon.GemStoneSlot[1]);
+			Assert.Equal(gold - 100, user.Gold);
+		}
+
+		[Fact]
 		public void OwnReviewComesFirstAndGoesWhenDeleted()
 		{
 			Evaluate reviews = ArdorServer.MyUser.Evaluation;
