@@ -12,7 +12,7 @@ using Pathfinding;
 using UnityEngine;
 using ZenriMex;
 
-public static class BattleScenes
+public static partial class BattleScenes
 {
 	/// <summary>The floor scenes of the stages (the build settings' list).</summary>
 	public static readonly string[] Floors = { "Scenario_Forest_01", "Scenario_Forest_02" };
@@ -86,6 +86,7 @@ public static class BattleScenes
 
 		NHScenarioGameManager manager = Make<NHScenarioGameManager>("ScenarioGameManager");
 		manager.gamePrefabs = new GameObject[] { Prefab("ScenarioGame", BuildScenarioGame) };
+		ModeGames(manager);	// 다른 방식의 게임들 (BattleModes.cs)
 	}
 
 	// ---------------------------------------------------------------- prefabs
@@ -137,7 +138,7 @@ public static class BattleScenes
 			return Prefab("Monster/" + name, BuildMonster);
 		if (name == "Treasure Box")
 			return Prefab("Others/" + name, BuildTreasureBox);
-		if (path.StartsWith("FX/") || parts[0] == "FX_SummonSkill" || parts[0] == "ReadyEffect")
+		if (path.StartsWith("FX/") || parts[0] == "FX_SummonSkill" || parts[0] == "ReadyEffect" || parts[0] == "FX_UI")
 			return Prefab("FX/" + name, go => go.AddComponent<Renderer>());	// 효과: 그릴 것만
 		return null;
 	}
@@ -304,8 +305,10 @@ public static class BattleScenes
 		BuildActor(go, 0.5f);
 		AddClips(go, new[] { "Idle", "Run" }, new[] { "Die", "Hit01", "Victory01", "Victory02" }, new[] { "Attack_A", "Attack_B_01", "Attack_B_02", "Attack_C", "Attack_D_01", "Attack_D_02", "Skill" });
 		go.AddComponent<HeadHud>();
+		go.AddComponent<DynamicDpad>();		// 손으로 움직이는 캐릭터 (마을) 의 방향 패드
 		CharacterControl control = kind == "Archer" ? (CharacterControl)Add<Archer3D>(go) : Add<CharacterControl3D>(go);
 		control.m_AttackCollider = MakeAttackCollider(go.transform);
+		control.m_CurControlMode = ControlMode.Picking;	// 땅을 눌러 움직인다 (마을; 전투는 제 것을 정한다)
 		CharacterControl3D body = (CharacterControl3D)control;
 		foreach (GameObject mesh in new[] { body.m_Mesh, body.m_AddMesh1, body.m_AddMesh2 })
 			mesh.AddComponent<Renderer>();
