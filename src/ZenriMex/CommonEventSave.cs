@@ -121,8 +121,8 @@ namespace ZenriMex
 
         public long GetSaveData()
         {
-            // Count is 64, so this makes a 64-byte array. CopyTo on a bool BitArray writes one
-            // byte per bit, so ToInt64 reads only the first 8 entries.
+            // Count is 64, so this makes a 64-byte array. CopyTo into a byte array packs eight flags
+            // a byte, so the 64 flags fill its first 8 bytes, which ToInt64 reads.
             byte[] BitData = new byte[m_EventSave.Count];
             m_EventSave.CopyTo(BitData, 0);
 

@@ -24,7 +24,8 @@ namespace Game.Tests
 			TableDataManager.DestroyAllTables();
 			Engine.PersistentDataPath = m_SavedDataPath;
 			Engine.ContentPath = m_SavedContent;
-			ZenriMexMgr.ModeID = ClientMode.Login;
+			if (ZenriMexMgr.ModeID != ClientMode.None)
+				ZenriMexMgr.ModeID = ClientMode.Login;
 			typeof(BundleDownLoader).GetField("m_isUseBundle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 			if (Directory.Exists(m_DataPath))
 				Directory.Delete(m_DataPath, true);
@@ -141,6 +142,37 @@ namespace Game.Tests
 			{
 				server.Stop();
 			}
+		}
+
+		// The common events' flags (CommonEventSave): event n is bit n-1 of the 64 the server keeps; a new day clears a daily
+		// event's flag, and a weekly one's only when its week ends (Sunday).
+		[Fact]
+		public void CommonEventFlagsKeepTheirBitsAndClearByTheirRepeat()
+		{
+			DateTime tuesday = new DateTime(2026, 12, 8, 10, 0, 0);
+			ServerTime.Init(tuesday.Ticks);
+			TableData<TableEvent, DataEvent>.Create(new[] { Common(1, DataEvent.eRepeatType.Repeat_Day), Common(64, DataEvent.eRepeatType.Repeat_Week) });
+			CommonEventSave save = new CommonEventSave(0, tuesday.Ticks);
+			save.SetEvent(1, true);
+			save.SetEvent(64, true);
+			Assert.Equal(1L | long.MinValue, save.GetSaveData());
+
+			ServerTime.Init(tuesday.AddDays(1).Ticks);
+			CommonEventSave kept = new CommonEventSave(save.GetSaveData(), save.GetSaveTime());
+			Assert.False(kept.IsActive(1));
+			Assert.True(kept.IsActive(64));
+			ServerTime.Init(tuesday.AddDays(5).Ticks);
+			kept.SyncDateInfo();
+			Assert.False(kept.IsActive(64));
+		}
+
+		static DataEvent Common(int saveIndex, DataEvent.eRepeatType repeat)
+		{
+			DataEvent evt = new DataEvent();
+			foreach (object[] f in new[] { new object[] { "ID", saveIndex }, new object[] { "SaveIndex", saveIndex }, new object[] { "Trigger", "10" },
+				new object[] { "RepeatType", repeat }, new object[] { "Checks", "None" } })
+				typeof(DataEvent).GetField((string)f[0]).SetValue(evt, f[1]);
+			return evt;
 		}
 	}
 }
