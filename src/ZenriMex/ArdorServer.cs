@@ -90,7 +90,6 @@ namespace ZenriMex
 			switch (id)
 			{
 				case S2CMethodPacketID._S2C_EnterTown:
-				case S2CMethodPacketID._S2C_CreateTownPlayerActor:
 				case S2CMethodPacketID._S2C_ScenarioJoinComplete:
 				case S2CMethodPacketID._S2C_WeekSingleJoinComplete:
 				case S2CMethodPacketID._S2C_PvPJoinComplete:
@@ -103,6 +102,7 @@ namespace ZenriMex
 				case S2CMethodPacketID._S2C_CopyItemEquipPVEtoPVP:
 				case S2CMethodPacketID._S2C_GachaItemTenResult:
 				case S2CMethodPacketID._S2C_RankingUserInfo:
+				case S2CMethodPacketID._S2C_CreateTownPlayerActor:
 					break;
 				default:
 					return false;
@@ -115,14 +115,6 @@ namespace ZenriMex
 			{
 				case S2CMethodPacketID._S2C_EnterTown:
 					S2C_EnterTown((NHAsyncServerCaller.Params_S2C_EnterTown)parameters);
-					break;
-				case S2CMethodPacketID._S2C_CreateTownPlayerActor:
-					{
-						// A town player: kept while the town is hidden (its entry, a full-screen window), made at once otherwise.
-						NHAsyncServerCaller.Params_S2C_CreateTownPlayerActor p = (NHAsyncServerCaller.Params_S2C_CreateTownPlayerActor)parameters;
-						if (!NHPCDesertIsland.Instance.Capture(p.AnObjectID, p, p.OwnerPlayerID == ZenriMexMgr.MyPlayerID))
-							NHCharacterManager.Instance.CreateTownCharacterAsync(p.PlayerInfo, p.AnObjectID, p.Pos, p.OwnerPlayerID, true);
-					}
 					break;
 				case S2CMethodPacketID._S2C_ScenarioJoinComplete:
 					S2C_JoinComplete(eGameOpenType.ScenarioGame, ((NHAsyncServerCaller.Params_S2C_ScenarioJoinComplete)parameters).stageID);
@@ -190,6 +182,9 @@ namespace ZenriMex
 						MyUser.pvpInfo.RankViewUserInfo(p.name, p.UserEXP, p.SInfos, p.IInfos);
 					}
 					break;
+				case S2CMethodPacketID._S2C_CreateTownPlayerActor:
+					S2C_CreateTownPlayerActor((NHAsyncServerCaller.Params_S2C_CreateTownPlayerActor)parameters);
+					break;
 			}
 			return true;
 		}
@@ -224,6 +219,18 @@ namespace ZenriMex
 			ZenriMexMgr.StageID = 0;
 
 			Application.LoadLevel("Loading");
+		}
+
+		/// <summary>
+		/// A player of the town (this one's own or another's): the name plate's name and level,
+		/// and the character. While a window covers the town (NHPCDesertIsland) it is kept and made
+		/// when the town shows again.
+		/// </summary>
+		void S2C_CreateTownPlayerActor(NHAsyncServerCaller.Params_S2C_CreateTownPlayerActor p)
+		{
+			Actor.AddPlayerName(p.OwnerPlayerID, p.PlayerInfo.m_NickName, p.PlayerInfo.m_Level);
+			if (!NHPCDesertIsland.Instance.Capture(p.AnObjectID, p, p.OwnerPlayerID == MyPlayerID))
+				NHCharacterManager.Instance.CreateTownCharacter(p.PlayerInfo, p.AnObjectID, p.Pos, p.OwnerPlayerID, true);
 		}
 
 		void S2C_JoinComplete(eGameOpenType openType, int stageID)
@@ -484,6 +491,7 @@ namespace ZenriMex
 			if (Mode == ClientMode.InTown && (prevMode == ClientMode.Login || prevMode == ClientMode.CreateUser))
 			{
 				ZenriMexMgr.TownType = eTownType.Normal;	// the login's town: the normal one (Town_SW1, the Loading scene's own)
+				MyUser.UpdateAllCharacterStats();	// the login's characters, items, decks and gems are in
 				Application.LoadLevel("Loading");
 			}
 		}
@@ -865,15 +873,21 @@ namespace ZenriMex
 			MyUser.evnetList.SetNowTSEevnt(EventId, CompleteNo, EventTime);
 		}
 
+		/// <summary>
+		/// The operator's notices go to both notice bars: the old town menu's (cMassageManager) and
+		/// the NH one (NoticeListMgr, shown by NHNotice's action bar).
+		/// </summary>
 		public override void S2C_Notice(Byte count, NoticeInfo[] infos)
 		{
 			for (int i = 0; i < infos.Length; i++)
 				cMassageManager.Instance.SetNotice(infos[i]);
+			NoticeListMgr.Instance.NoticeAdd(infos);
 		}
 
 		public override void S2C_DeleteNotice(Int64 GroupNo, Int32 id)
 		{
 			cMassageManager.Instance.DeleteNotice(GroupNo, id);
+			NoticeListMgr.Instance.NoticeRemove(GroupNo);
 		}
 		#endregion
 
@@ -889,6 +903,8 @@ namespace ZenriMex
 			gameOpenType = OpenType;
 			gameDifType = diffType;
 			ZenriMexMgr.StageID = ActNo;
+			if (OpenType == eGameOpenType.PVE && DungeonIDs.Length > 0)
+				ZenriMexMgr.PveModID = DungeonIDs[0];	// 층의 모드 (NHPVEGame 이 읽는다)
 			if (OpenType == eGameOpenType.ScenarioGame)
 				LastScenarioActNo = ActNo;
 			m_ModeID = ClientMode.InGame;
