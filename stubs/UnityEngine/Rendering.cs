@@ -153,10 +153,18 @@ namespace UnityEngine
 		public int pixelWidth { get { return Screen.width; } }
 		public int pixelHeight { get { return Screen.height; } }
 
-		// 투영 없이: 화면 좌표 = 월드 좌표, 뷰포트는 화면 크기로 나눈 값
+		// 화면 좌표는 투영 없이 월드 좌표 그대로
 		public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
 		public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
-		public Vector3 WorldToViewportPoint(Vector3 position) { return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z); }
+		// 뷰포트는 원근으로: 카메라 앞 (z > 0) 의 점이 시야 안이면 x, y 가 0 과 1 사이.
+		public Vector3 WorldToViewportPoint(Vector3 position)
+		{
+			Vector3 p = transform.InverseTransformPoint(position);
+			float h = 2f * (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * p.z;
+			if (h == 0f)
+				return new Vector3(0.5f, 0.5f, p.z);
+			return new Vector3(0.5f + p.x / (h * pixelWidth / pixelHeight), 0.5f + p.y / h, p.z);
+		}
 		public Vector3 ViewportToWorldPoint(Vector3 position) { return new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z); }
 		// 화면의 점은 WorldToScreenPoint 처럼 그대로 세계의 점: 거기서 카메라가 보는 쪽으로.
 		public Ray ScreenPointToRay(Vector3 position) { return new Ray(position, transform.forward); }
