@@ -489,7 +489,11 @@ namespace ZenriMex
 			m_ModeID = Mode;
 
 			if (Mode == ClientMode.InTown && (prevMode == ClientMode.Login || prevMode == ClientMode.CreateUser))
+			{
+				ZenriMexMgr.TownType = eTownType.Normal;	// the login's town: the normal one (Town_SW1, the Loading scene's own)
+				MyUser.UpdateAllCharacterStats();	// the login's characters, items, decks and gems are in
 				Application.LoadLevel("Loading");
+			}
 		}
 
 		public override void S2C_UpdateCoins(Int32 Gold, Int32 Cash, Int32 FPoint)
@@ -899,6 +903,8 @@ namespace ZenriMex
 			gameOpenType = OpenType;
 			gameDifType = diffType;
 			ZenriMexMgr.StageID = ActNo;
+			if (OpenType == eGameOpenType.PVE && DungeonIDs.Length > 0)
+				ZenriMexMgr.PveModID = DungeonIDs[0];	// 층의 모드 (NHPVEGame 이 읽는다)
 			if (OpenType == eGameOpenType.ScenarioGame)
 				LastScenarioActNo = ActNo;
 			m_ModeID = ClientMode.InGame;
