@@ -37,6 +37,8 @@ public static partial class Windows
 			clip.AddEvent(new AnimationEvent { functionName = "SetPopupEndFunc", time = 0.9f });
 			anim.uiAnimFusion.clip = clip;
 		}
+		else if (component == typeof(NHPopup_EquipItemInvenSort))
+			Grow(go.GetComponent<NHPopup_EquipItemInvenSort>(), "uiBtnMainTypes", (int)NHGUIItem_EquipIcon.eSortMainType.END);	// 정렬마다 버튼 하나 (순서대로)
 		else if (component == typeof(NHWindow_Quest))
 		{
 			NHWindow_Quest quest = go.GetComponent<NHWindow_Quest>();

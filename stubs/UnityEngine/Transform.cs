@@ -20,8 +20,13 @@ namespace UnityEngine
 			get { return m_Parent; }
 			set
 			{
+				// 같은 부모를 다시 주면 그 마지막 자식이 된다 (정렬한 목록을 다시 붙여 그 순서로 놓는 창들이 기댄다)
 				if ((object)m_Parent == (object)value)
+				{
+					if ((object)value != null && value.m_Children.Remove(this))
+						value.m_Children.Add(this);
 					return;
+				}
 				for (Transform t = value; (object)t != null; t = t.m_Parent)
 					if ((object)t == (object)this)
 					{

@@ -624,6 +624,8 @@ namespace Game.Tests
 		// A new account signed in and in the town.
 		public ItemServerJobTests()
 		{
+			// The reinforce tables are the other tests' rows (made first, as a replied item reads them).
+			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ItemJobTests).TypeHandle);
 			string root = AppContext.BaseDirectory;
 			while (!File.Exists(Path.Combine(root, "Game.csproj")))
 				root = Path.GetDirectoryName(root.TrimEnd('/'));
@@ -648,6 +650,8 @@ namespace Game.Tests
 			net.AddComponent<ZenriMexMgrComponent>();
 			net.AddComponent<NHNet>();
 			NHNet.showIndicator = false;
+			ArdorServer.MyUser = null;
+			ArdorServer.m_CanReconnectTry = false;	// a first connection: no reconnect of an earlier test's user
 			Assert.True(ZenriMexMgr.Connect("127.0.0.1", (ushort)port));
 			RunUntil(() => NHNet.lastReceivedID == S2CMethodPacketID._S2C_ConnectInfo);
 			ArdorServerCaller.Instance.C2S_vidLoginReq(91, 1, 1, "pc", "key", eMarketType.GO, true, "os");
