@@ -20,6 +20,11 @@ public partial class GameServer
 	readonly string m_Content;
 	// One request at a time: Packet's coding is not thread-safe, and the accounts are shared.
 	readonly object m_Lock = new object();
+	/// <summary>
+	/// Set where the server runs in its client's process (the tests), whose Packet coding it shares: each connection's
+	/// answers then wait here until that process's own thread runs them (Pump), between its frames.
+	/// </summary>
+	public List<Action> pending;
 	readonly List<Session> m_Sessions = new List<Session>();
 	TcpListener m_Tcp;
 
@@ -81,12 +86,11 @@ public partial class GameServer
 	// another: an int32 length, the ushort request id, the arguments.
 	void Run(Session s)
 	{
-		lock (m_Lock)
-		{
+		Do(() => {
 			m_Sessions.Add(s);
 			IPEndPoint local = (IPEndPoint)s.socket.LocalEndPoint;
 			s.Send(S2CMethodPacketID._S2C_ConnectInfo, new byte[0], System.Text.Encoding.UTF8.GetBytes(local.Address.ToString()), (ushort)local.Port);
-		}
+		});
 		byte[] head = new byte[4];
 		try
 		{
@@ -95,8 +99,7 @@ public partial class GameServer
 				byte[] frame = new byte[BitConverter.ToInt32(head, 0)];
 				if (!ReadFull(s.socket, frame))
 					break;
-				lock (m_Lock)
-					Dispatch(s, new BinaryReader(new MemoryStream(frame)));
+				Do(() => Dispatch(s, new BinaryReader(new MemoryStream(frame))));
 			}
 		}
 		catch (Exception e)
@@ -110,6 +113,25 @@ public partial class GameServer
 				s.account.session = null;
 		}
 		s.socket.Close();
+	}
+
+	void Do(Action answer)
+	{
+		lock (m_Lock)
+			if (pending != null)
+				pending.Add(answer);
+			else
+				answer();
+	}
+
+	public void Pump()
+	{
+		lock (m_Lock)
+		{
+			foreach (Action answer in pending)
+				answer();
+			pending.Clear();
+		}
 	}
 
 	static bool ReadFull(Socket socket, byte[] buf)

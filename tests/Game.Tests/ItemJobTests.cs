@@ -606,107 +606,26 @@ namespace Game.Tests
 	}
 
 	/// <summary>
-	/// The item jobs from the login on, through the game server's stand-in (in this process, as SocialJobTests) and the
+	/// The item jobs from the login on, through the game server's stand-in (in this process) and the
 	/// client's network code, on the project's Assets (Item.xml, ItemReinforce, ItemReinforceRate) and starter account
 	/// (two swords 101, staff 102, bow 103, armor 104, ring 105; 5000 gold). The client's item tables are caches other
 	/// tests fill with their own rows: only what the replies carry is read on the client.
 	/// </summary>
 	[Collection("Engine")]
-	public class ItemServerJobTests : IDisposable
+	public class ItemServerJobTests : GameTest
 	{
-		readonly string m_Dir = Path.Combine(Path.GetTempPath(), "ItemServerJobTests_" + Guid.NewGuid().ToString("N"));
-		readonly string m_SavedContent = Engine.ContentPath;
-		readonly string m_SavedData = Engine.PersistentDataPath;
-		readonly GameServer m_Server;
 		readonly User m_User;
 		readonly Account m_Account;
 
 		// A new account signed in and in the town.
 		public ItemServerJobTests()
 		{
-			// The reinforce tables are the other tests' rows (made first, as a replied item reads them).
-			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ItemJobTests).TypeHandle);
-			string root = AppContext.BaseDirectory;
-			while (!File.Exists(Path.Combine(root, "Game.csproj")))
-				root = Path.GetDirectoryName(root.TrimEnd('/'));
-			Engine.Reset();
-			Engine.ContentPath = Path.Combine(root, "Assets");
-			Engine.PersistentDataPath = m_Dir;
 			// The language files, as the login's download leaves them.
-			string lang = LocalizeArdor.m_eNowLanguage.ToString();
-			Directory.CreateDirectory(Path.Combine(m_Dir, lang, "xml"));
-			foreach (string file in Directory.GetFiles(Path.Combine(Engine.ContentPath, "CDN/Language/US")))
-			{
-				string name = Path.GetFileNameWithoutExtension(file);
-				File.Copy(file, Path.Combine(m_Dir, lang, "xml", name + ".xml"));
-				PlayerPrefs.SetInt(lang + name, CurrentBundleVersion.StringVersion);
-				IEnumerator load = LocalizeArdor.GetXmlDocWWW(LocalizeArdor.m_eNowLanguage, name);
-				while (load.MoveNext()) { }
-			}
-			int port = FreePort();
-			m_Server = new GameServer(port, FreePort(), Engine.ContentPath, Path.Combine(root, "stubs/GameServer/starter.json"));
-			m_Server.Start();
-			GameObject net = new GameObject("ZenriMexMgr");
-			net.AddComponent<ZenriMexMgrComponent>();
-			net.AddComponent<NHNet>();
-			NHNet.showIndicator = false;
-			ArdorServer.MyUser = null;
-			ArdorServer.m_CanReconnectTry = false;	// a first connection: no reconnect of an earlier test's user
-			Assert.True(ZenriMexMgr.Connect("127.0.0.1", (ushort)port));
-			RunUntil(() => NHNet.lastReceivedID == S2CMethodPacketID._S2C_ConnectInfo);
-			ArdorServerCaller.Instance.C2S_vidLoginReq(91, 1, 1, "pc", "key", eMarketType.GO, true, "os");
-			RunUntil(() => ZenriMexMgr.ModeID == ClientMode.CreateUser);
-			ArdorServerCaller.Instance.C2S_CreateUser("Smith");
-			RunUntil(() => ZenriMexMgr.ModeID == ClientMode.InTown);
-			m_User = ArdorServer.MyUser;
-			m_Account = m_Server.accounts.FindByName("Smith");
-		}
-
-		public void Dispose()
-		{
-			ZenriMexMgr.Disconnect();
-			Engine.Frame();
-			ArdorServer.MyUser = null;
-			ArdorServer.m_CanReconnectTry = false;
-			m_Server.Stop();
-			Engine.Reset();
-			Engine.ContentPath = m_SavedContent;
-			Engine.PersistentDataPath = m_SavedData;
-			Directory.Delete(m_Dir, true);
-		}
-
-		static int FreePort()
-		{
-			System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-			l.Start();
-			int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
-			l.Stop();
-			return port;
-		}
-
-		static void RunUntil(Func<bool> done)
-		{
-			System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
-			while (!done())
-			{
-				Assert.True(watch.ElapsedMilliseconds < 10000, "timed out");
-				Engine.Frame();
-				System.Threading.Thread.Sleep(1);
-			}
-		}
-
-		// The request as the windows send it (NHNet.Request), then frames until its answer: the reply's id or S2C_ErrCode.
-		static S2CMethodPacketID Request(string name, params object[] args)
-		{
-			S2CMethodPacketID answer = 0;
-			NHNet.Request(name, args).OnReceived((id, parameters) => {
-				if (id != S2CMethodPacketID._S2C_ErrCode && !id.ToString().EndsWith(name.Substring(4)))
-					return NHNet.eWait.Continue;
-				answer = id;
-				return NHNet.eWait.Stop;
-			});
-			RunUntil(() => answer != 0);
-			return answer;
+			foreach (string file in Directory.GetFiles(Path.Combine(Harness.Assets, "CDN/Language/US")))
+				Harness.Sheet(Path.GetFileNameWithoutExtension(file));
+			Harness.StartServer();
+			m_User = Harness.SignIn(91, "Smith");
+			m_Account = Harness.Server.accounts.FindByName("Smith");
 		}
 
 		Item Find(int kind, int nth = 0)
@@ -722,12 +641,12 @@ namespace Game.Tests
 		{
 			Character fighter = m_User.MainCharacter;
 			Item sword = Find(101);
-			Assert.Equal(S2CMethodPacketID._S2C_ItemEquip, Request("C2S_ItemEquip", sword.OID, fighter.OID, WEAPON, eDeckType.PVE));
+			Assert.Equal(S2CMethodPacketID._S2C_ItemEquip, Harness.Request("C2S_ItemEquip", sword.OID, fighter.OID, WEAPON, eDeckType.PVE));
 			Assert.Same(sword, fighter.ItemEquipSlots[WEAPON]);
 			Assert.Equal(sword.OID, m_Account.itemEquips[0].m_ItemOID);
-			Assert.Equal(S2CMethodPacketID._S2C_ErrCode, Request("C2S_ItemEquip", Find(102).OID, fighter.OID, WEAPON, eDeckType.PVE));
+			Assert.Equal(S2CMethodPacketID._S2C_ErrCode, Harness.Request("C2S_ItemEquip", Find(102).OID, fighter.OID, WEAPON, eDeckType.PVE));
 
-			Assert.Equal(S2CMethodPacketID._S2C_ItemUnEquip, Request("C2S_ItemUnEquip", sword.OID, fighter.OID, WEAPON, eDeckType.PVE));
+			Assert.Equal(S2CMethodPacketID._S2C_ItemUnEquip, Harness.Request("C2S_ItemUnEquip", sword.OID, fighter.OID, WEAPON, eDeckType.PVE));
 			Assert.Null(fighter.ItemEquipSlots[WEAPON]);
 			Assert.Empty(m_Account.itemEquips);
 		}
@@ -737,13 +656,13 @@ namespace Game.Tests
 		public void SellPaysThePrice()
 		{
 			Item bow = Find(103);
-			Assert.Equal(S2CMethodPacketID._S2C_SellItem, Request("C2S_SellItem", bow.OID));
+			Assert.Equal(S2CMethodPacketID._S2C_SellItem, Harness.Request("C2S_SellItem", bow.OID));
 			Assert.Equal(5050, m_User.Gold);
-			Assert.Equal(S2CMethodPacketID._S2C_SellItemAll, Request("C2S_SellItemAll", new object[] { new ulong[] { Find(102).OID, Find(105).OID } }));
+			Assert.Equal(S2CMethodPacketID._S2C_SellItemAll, Harness.Request("C2S_SellItemAll", new object[] { new ulong[] { Find(102).OID, Find(105).OID } }));
 			Assert.Equal(5150, m_User.Gold);
 			Assert.Equal(5150, m_Account.gold);
 			Assert.Equal(3, m_User.ItemInven.ItemCnt);
-			Assert.Equal(S2CMethodPacketID._S2C_ErrCode, Request("C2S_SellItem", bow.OID));
+			Assert.Equal(S2CMethodPacketID._S2C_ErrCode, Harness.Request("C2S_SellItem", bow.OID));
 		}
 
 		// Reinforce the sword with the staff: the grade 1 step costs 3000 and succeeds (rate 100 %), the material is
@@ -752,11 +671,11 @@ namespace Game.Tests
 		public void ReinforceAppliesTheStepAndRefusesWithoutGold()
 		{
 			Item sword = Find(101), staff = Find(102);
-			Assert.Equal(S2CMethodPacketID._S2C_ReinforceItem, Request("C2S_ReinforceItem", sword.OID, staff.OID, (byte)0));
+			Assert.Equal(S2CMethodPacketID._S2C_ReinforceItem, Harness.Request("C2S_ReinforceItem", sword.OID, staff.OID, (byte)0));
 			Assert.Equal(1, m_User.ItemInven.FindItem(sword.OID).Reinforce);
 			Assert.Null(m_User.ItemInven.FindItem(staff.OID));
 			Assert.Equal(2000, m_User.Gold);
-			Assert.Equal(S2CMethodPacketID._S2C_ErrCode, Request("C2S_ReinforceItem", Find(104).OID, Find(105).OID, (byte)0));
+			Assert.Equal(S2CMethodPacketID._S2C_ErrCode, Harness.Request("C2S_ReinforceItem", Find(104).OID, Find(105).OID, (byte)0));
 			Assert.Equal(2000, m_Account.gold);
 			Assert.Equal(0, m_Account.items.Find(i => i.m_KindID == 104).m_Reinforce);
 		}

@@ -16,7 +16,7 @@ namespace Game.Tests
 	/// written here, tiny.
 	/// </summary>
 	[Collection("Engine")]
-	public class SocialQuestJobTests : IDisposable
+	public class SocialQuestJobTests : GameTest
 	{
 		const int MISSION_ACT_CLEAR = 901;		// ActClear: done once
 		const int MISSION_HUNT3 = 902;			// MosterHunter: 3 kills
@@ -24,11 +24,9 @@ namespace Game.Tests
 
 		static readonly string s_Root = Path.Combine(Path.GetTempPath(), "SocialQuestJobTests_" + Guid.NewGuid().ToString("N"));
 		static readonly string s_Content = Path.Combine(s_Root, "Assets");
-		static readonly string s_Persistent = Path.Combine(s_Root, "persistent");
 
 		static readonly DateTime WEDNESDAY_10 = new DateTime(2026, 12, 9, 10, 0, 0);
 
-		readonly string m_SavedContent, m_SavedPersistent;
 		readonly ArdorServer m_Server;
 
 		static SocialQuestJobTests()
@@ -111,47 +109,14 @@ namespace Game.Tests
 
 		public SocialQuestJobTests()
 		{
-			Engine.Reset();
-			m_SavedContent = Engine.ContentPath;
-			m_SavedPersistent = Engine.PersistentDataPath;
 			Engine.ContentPath = s_Content;
-			Engine.PersistentDataPath = s_Persistent;
-			ClearTables();
-
 			// The text sheets, as the language download leaves them on the device.
-			string lang = LocalizeArdor.m_eNowLanguage.ToString();
-			Directory.CreateDirectory(Path.Combine(s_Persistent, lang, "xml"));
 			foreach (string sheet in new string[] { "MQuest_ST", "SubQuest_ST", "Mission_ST", "DQList_ST", "AQList_ST", "Summon_ST" })
-			{
-				File.WriteAllText(Path.Combine(s_Persistent, lang, "xml", sheet + ".xml"), "<root></root>");
-				PlayerPrefs.SetInt(lang + sheet, CurrentBundleVersion.StringVersion);
-				System.Collections.IEnumerator load = LocalizeArdor.GetXmlDocWWW(LocalizeArdor.m_eNowLanguage, sheet);
-				while (load.MoveNext()) { }
-			}
+				Harness.Sheet(sheet, "<root></root>");
 
 			new GameObject("ZenriMexMgr").AddComponent<ZenriMexMgrComponent>();
 			ArdorServer.MyUser = new User();
 			m_Server = new ArdorServer();
-		}
-
-		// The XML tables are read once a run: these are the test's own, not those another test read from Assets.
-		static void ClearTables()
-		{
-			ProtoData.QuestProto.Clear();
-			ProtoData.SubQuestProto.Clear();
-			ProtoData.MissionProto.Clear();
-			ProtoData.DQListProto.Clear();
-			ProtoData.AQListProto.Clear();
-			ProtoData.RWDListProto.Clear();
-		}
-
-		public void Dispose()
-		{
-			ArdorServer.MyUser = null;
-			Engine.Reset();
-			Engine.ContentPath = m_SavedContent;
-			Engine.PersistentDataPath = m_SavedPersistent;
-			ClearTables();
 		}
 
 		// The server's message, as ZenriMexMgr hands it to ArdorServer.

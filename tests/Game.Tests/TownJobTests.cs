@@ -12,14 +12,12 @@ namespace Game.Tests
 	/// NHBadge.hasChanges for the NHGUIManager badges) follow.
 	/// </summary>
 	[Collection("Engine")]
-	public class TownJobTests : IDisposable
+	public class TownJobTests : GameTest
 	{
 		readonly ArdorServer m_Server;
 
 		public TownJobTests()
 		{
-			Engine.Reset();
-			ArdorServer.MyUser = null;
 			m_Server = new ArdorServer();
 			// The login reply makes the user the town's marks are read from.
 			Receive(S2CMethodPacketID._S2C_LoginAck, LoginResult.Login_Success, 7UL, 0UL);
@@ -28,12 +26,6 @@ namespace Game.Tests
 			NewmarkMgr.OpendBossMulti();
 			NewmarkMgr.OpenedPVE();
 			NewmarkMgr.OpenedScenarioMap();
-		}
-
-		public void Dispose()
-		{
-			ArdorServer.MyUser = null;
-			Engine.Reset();
 		}
 
 		// The server's message, as ZenriMexMgr hands it to ArdorServer.
@@ -178,108 +170,44 @@ namespace Game.Tests
 	// town shows its name, level, class and coins, the operator's notice and the name plate; a tap
 	// on the ground walks the character there; the back key opens the exit popup.
 	[Collection("Engine")]
-	public class TownStartTests : IDisposable
+	public class TownStartTests : GameTest
 	{
-		readonly string m_DataPath = Path.Combine(Path.GetTempPath(), "TownStartTests_" + Guid.NewGuid().ToString("N"));
-		readonly string m_SavedDataPath = Engine.PersistentDataPath, m_SavedContent = Engine.ContentPath;
-
-		public void Dispose()
-		{
-			Engine.Reset();
-			Engine.PersistentDataPath = m_SavedDataPath;
-			Engine.ContentPath = m_SavedContent;
-			ZenriMexMgr.ModeID = ClientMode.Login;
-			ArdorServer.MyUser = null;
-			NHUIHelper.curMainChar = null;
-			System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
-			typeof(BundleDownLoader).GetField("m_isUseBundle", hidden).SetValue(null, false);
-			typeof(NoticeListMgr).GetField("instance", hidden).SetValue(null, null);
-			if (Directory.Exists(m_DataPath))
-				Directory.Delete(m_DataPath, true);
-		}
-
-		static void Frames(Func<bool> until)
-		{
-			for (int frame = 0; frame < 5000 && !until(); frame++)
-			{
-				Engine.Frame();
-				System.Threading.Thread.Sleep(4);
-			}
-		}
-
 		static string Text(string name)
 		{
 			GameObject go = GameObject.Find(name);
 			return go != null ? go.GetComponent<UILabel>().text : null;
 		}
 
-		static int FreePort()
-		{
-			System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-			l.Start();
-			int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
-			l.Stop();
-			return port;
-		}
-
 		[Fact]
 		public void NewAccountTownShowsTheUserAndWalksWhereTapped()
 		{
-			string root = AppContext.BaseDirectory;
-			while (!File.Exists(Path.Combine(root, "Game.csproj")))
-				root = Path.GetDirectoryName(root.TrimEnd('/'));
-			int port = FreePort(), httpPort = FreePort();
 			// The server in a process of its own, as it runs beside the game (the tables' statics are not shared).
-			System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo("dotnet", string.Join(" ", Path.Combine(AppContext.BaseDirectory, "GameServer.dll"),
-				"--port", port, "--http-port", httpPort, "--content", Path.Combine(root, "Assets"), "--starter", Path.Combine(root, "stubs/GameServer/starter.json")));
-			start.RedirectStandardOutput = true;
-			System.Diagnostics.Process server = System.Diagnostics.Process.Start(start);
-			server.StandardOutput.ReadLine();
-			try
-			{
-				Engine.Reset();
-				Scenes.Register(new StartSettings { ContentPath = Path.Combine(root, "Assets"), DataPath = m_DataPath, ServerPort = port, CDSUrl = "http://127.0.0.1:" + httpPort + "/mcc/mcc_check_v2.php" });
-				Application.LoadLevel(Scenes.Boot);
-				Frames(() => GameObject.Find("m_GuestBtn") != null);
-				GameObject.Find("m_GuestBtn").SendMessage("OnClick");
-				UIStateMachine.StaticUIMachine.Popup.RightBtn.gameObject.SendMessage("OnClick");
-				GameObject.Find("m_TouchBoxCollider").SendMessage("OnClick");
-				Frames(() => GameObject.Find("NickName") != null);
-				NickNMSet nick = GameObject.Find("NickName").GetComponent<NickNMSet>();
-				nick.m_Input.value = "Hero";
-				nick.Btn.gameObject.SendMessage("OnClick");
-				UIStateMachine.StaticUIMachine.Popup.RightBtn.gameObject.SendMessage("OnClick");
-				Frames(() => Actor.ControlActor != null && Text("TownHUD(Clone)/NameT") != null);
+			Harness.StartServer(true);
+			Harness.ToTown("Hero");
+			Harness.RunUntil(() => Actor.ControlActor != null && Text("TownHUD(Clone)/NameT") != null);
 
-				// The lobby's top bar and the old UI's credits, from the account; the notice bar.
-				Assert.Equal(new[] { "Hero", "Warrior", "5,000", "100" },
-					new[] { Text("Character_UserName"), Text("Character_Name"), Text("CreditInfo_NowGold"), Text("CreditInfo_NowCrown") });
-				Assert.Equal(Text("Character_Level"), Text("UserInfo/LevelLabel"));
-				Assert.Equal("5,000", Text("CommonCredit/GoldValue"));
-				Assert.Equal("Lv. " + Text("Character_Level") + " Hero", Text("TownHUD(Clone)/NameT"));
-				Assert.StartsWith("Welcome", Text("uiLabNotice"));
+			// The lobby's top bar and the old UI's credits, from the account; the notice bar.
+			Assert.Equal(new[] { "Hero", "Warrior", "5,000", "100" },
+				new[] { Text("Character_UserName"), Text("Character_Name"), Text("CreditInfo_NowGold"), Text("CreditInfo_NowCrown") });
+			Assert.Equal(Text("Character_Level"), Text("UserInfo/LevelLabel"));
+			Assert.Equal("5,000", Text("CommonCredit/GoldValue"));
+			Assert.Equal("Lv. " + Text("Character_Level") + " Hero", Text("TownHUD(Clone)/NameT"));
+			Assert.StartsWith("Welcome", Text("uiLabNotice"));
 
-				// A tap on the ground 6 aside and 8 ahead, once the character takes input: it walks there.
-				float ready = Time.realtimeSinceStartup + 2f;
-				Frames(() => Time.realtimeSinceStartup > ready);
-				Engine.Tap(new Vector3(6f, 0f, 8f) - Camera.main.transform.forward * 10f);
-				Func<float> away = () => Mathf.Abs(Actor.ControlActor.transform.position.x - 6f) + Mathf.Abs(Actor.ControlActor.transform.position.z - 8f);
-				Frames(() => away() < 1f);
-				Assert.InRange(away(), 0f, 1f);
+			// A tap on the ground 6 aside and 8 ahead, once the character takes input: it walks there.
+			Harness.Wait(2f);
+			Engine.Tap(new Vector3(6f, 0f, 8f) - Camera.main.transform.forward * 10f);
+			Func<float> away = () => Mathf.Abs(Actor.ControlActor.transform.position.x - 6f) + Mathf.Abs(Actor.ControlActor.transform.position.z - 8f);
+			Harness.RunUntil(() => away() < 1f);
+			Assert.InRange(away(), 0f, 1f);
 
-				// With no window up (the day's event popups put away), the back key opens the exit popup.
-				foreach (NHGUIWindow window in GameObject.FindObjectsOfType<NHGUIWindow>())
-					window.HideWindow(null, true);
-				float shown = Time.realtimeSinceStartup + 1f;
-				Frames(() => Time.realtimeSinceStartup > shown);
-				Engine.PressKey(KeyCode.Escape);
-				Frames(() => GameObject.Find("PopupExitGame") != null);
-				Assert.NotNull(GameObject.Find("PopupExitGame"));
-			}
-			finally
-			{
-				server.Kill();
-			}
+			// With no window up (the day's event popups put away), the back key opens the exit popup.
+			foreach (NHGUIWindow window in GameObject.FindObjectsOfType<NHGUIWindow>())
+				window.HideWindow(null, true);
+			Harness.Wait(1f);
+			Engine.PressKey(KeyCode.Escape);
+			Harness.RunUntil(() => GameObject.Find("PopupExitGame") != null);
+			Assert.NotNull(GameObject.Find("PopupExitGame"));
 		}
 	}
 }

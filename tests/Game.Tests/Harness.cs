@@ -1,0 +1,286 @@
+// What the tests that sign in or start the game share: one reset of the game's static state, and the game server's
+// stand-in, the sign-in and the waits for its replies.
+//
+// A new test of that kind:
+//   [Collection("Engine")]
+//   public class MyJobTests : GameTest              // Harness.Reset before the constructor and after Dispose
+//   {
+//       public MyJobTests()
+//       {
+//           Harness.StartServer();                   // in this process (Harness.Server.accounts: the server's side);
+//                                                    // StartServer(true): its own process, as a user starts it
+//           Harness.SignIn(91, "Name");              // a new account, in the town: ArdorServer.MyUser
+//       }
+//       [Fact] public void Job()
+//       {
+//           ArdorServerCaller.Instance.C2S_...(...);
+//           Harness.Reply(S2CMethodPacketID._S2C_...);    // frames until that reply (or S2C_ErrCode): asserts it
+//       }
+//   }
+// From the start as run/ does it: Harness.Boot() (the server's ports, a new data folder), then Harness.Click(name) and
+// Harness.RunUntil(...); Harness.ToTown(name) signs a new guest in and names it. Each test has its own empty data folder
+// (Engine.PersistentDataPath, Harness.Data); Harness.Sheet puts a text sheet there as the language download leaves it.
+// Frames run only through Harness.Frame/RunUntil: an in-process server answers there.
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using ZenriMex;
+using Xunit;
+
+namespace Game.Tests
+{
+	public abstract class GameTest : IDisposable
+	{
+		protected GameTest()
+		{
+			Harness.Reset();
+		}
+
+		public virtual void Dispose()
+		{
+			Harness.Reset();
+		}
+	}
+
+	public static class Harness
+	{
+		public static readonly string Root = FindRoot(), Assets = Path.Combine(Root, "Assets"), Starter = Path.Combine(Root, "stubs/GameServer/starter.json");
+		static readonly string s_Temp = Path.Combine(Path.GetTempPath(), "GameTests_" + Guid.NewGuid().ToString("N"));
+		static int s_Tests;
+		static Process s_Process;
+
+		/// <summary>The server's stand-in in this process (its accounts), or null; Port and HttpPort: the running one's.</summary>
+		public static GameServer Server;
+		public static int Port, HttpPort;
+
+		/// <summary>This test's data folder (Engine.PersistentDataPath), new and empty.</summary>
+		public static string Data { get; private set; }
+
+		const BindingFlags STATIC = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+		static Harness()
+		{
+			AppDomain.CurrentDomain.ProcessExit += delegate { StopServer(); try { Directory.Delete(s_Temp, true); } catch (IOException) { } };
+		}
+
+		static string FindRoot()
+		{
+			string root = AppContext.BaseDirectory;
+			while (!File.Exists(Path.Combine(root, "Game.csproj")))
+				root = Path.GetDirectoryName(root.TrimEnd('/'));
+			return root;
+		}
+
+		static void Set(Type type, string field, object value)
+		{
+			type.GetField(field, STATIC).SetValue(null, value);
+		}
+
+		/// <summary>
+		/// A new start of the program: no connection (a new client, nothing to reconnect), no server, no user, no objects
+		/// or scenes, no bundles, tables, text sheets or events read before, the tree's Assets and a new data folder.
+		/// </summary>
+		public static void Reset()
+		{
+			ZenriMexMgr.Disconnect();
+			Set(typeof(ZenriMexMgr), "m_Instance", new ZenriMexMgr());
+			StopServer();
+			Engine.Reset();
+			Engine.ContentPath = Assets;
+			Engine.PersistentDataPath = Data = Path.Combine(s_Temp, (++s_Tests).ToString());
+			ArdorServer.MyUser = null;
+			ArdorServer.m_CanReconnectTry = false;
+			ArdorServer.showServerErrorPopup = true;
+			NHNet.lastReceivedID = (S2CMethodPacketID)0xFFFF;
+			NHNet.lastErrorCodeType = ErrorCode.Undefined;
+			NHNet.showIndicator = true;
+			Set(typeof(NHNet), "disconnnected", false);
+			OptionMgr.GuerillaCall = false;
+			NHUIHelper.curMainChar = null;
+			C2SModule.Inapp.testPaidResult = null;
+			C2SModule.Social.SetCommonResultDelegate(null);
+			// The program's state of one run: these classes' singletons, flags and caches as a new start has them.
+			foreach (Type t in new[] { typeof(cPersistData), typeof(GlobalData), typeof(cStoreManager), typeof(cInviteManager), typeof(cMassageManager), typeof(NHCharacterManager),
+				typeof(NoticeListMgr), typeof(NHEventManager), typeof(HiveModuleDelegate), typeof(CurrentBundleVersion), typeof(NewmarkMgr), typeof(LoginSceneMgr), typeof(BundleDownLoader), typeof(NHUIHelper), typeof(LocalizeArdor) })
+				foreach (FieldInfo f in t.GetFields(STATIC))
+				{
+					object v = f.GetValue(null);
+					if (v is IDictionary)
+						((IDictionary)v).Clear();
+					else if (v is IList)
+						((IList)v).Clear();
+					else if (!f.IsInitOnly && !f.IsLiteral && (v is string || v is User || f.FieldType.IsValueType || f.FieldType == t))
+						f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+				}
+			TableDataManager.DestroyAllTables();
+			TextLoader.Clear();
+			Set(typeof(GameConfig), "ConfigValues", null);
+			Set(typeof(NHCommonUtils), "languageSelectionIndex", -1);
+			foreach (Type t in typeof(User).Assembly.GetTypes())
+				if (t.Namespace == "ProtoData" && t.GetMethod("Clear", STATIC, null, Type.EmptyTypes, null) != null)
+					t.GetMethod("Clear", STATIC, null, Type.EmptyTypes, null).Invoke(null, null);
+			LocalizeArdor.m_eNowLanguage = eLocalLanguage.KR;
+		}
+
+		public static int FreePort()
+		{
+			TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+			l.Start();
+			int port = ((IPEndPoint)l.LocalEndpoint).Port;
+			l.Stop();
+			return port;
+		}
+
+		/// <summary>The server's stand-in on the content folder (the tree's Assets) and starter file: in this process, or in its own.</summary>
+		public static void StartServer(bool process = false, string starter = null, string content = null)
+		{
+			Port = FreePort();
+			HttpPort = FreePort();
+			if (process)
+			{
+				ProcessStartInfo start = new ProcessStartInfo("dotnet", string.Join(" ", Path.Combine(AppContext.BaseDirectory, "GameServer.dll"),
+					"--port", Port, "--http-port", HttpPort, "--content", content ?? Assets, "--starter", starter ?? Starter));
+				start.RedirectStandardOutput = true;
+				s_Process = Process.Start(start);
+				Assert.Contains("game server on", s_Process.StandardOutput.ReadLine());
+				return;
+			}
+			Server = new GameServer(Port, HttpPort, content ?? Assets, starter ?? Starter);
+			Server.pending = new System.Collections.Generic.List<Action>();
+			Server.Start();
+		}
+
+		static void StopServer()
+		{
+			if (Server != null)
+				Server.Stop();
+			if (s_Process != null && !s_Process.HasExited)
+				s_Process.Kill();
+			Server = null;
+			s_Process = null;
+		}
+
+		/// <summary>One frame; the in-process server answers what came in before it.</summary>
+		public static void Frame()
+		{
+			if (Server != null)
+				Server.Pump();
+			Engine.Frame();
+			Thread.Sleep(1);
+		}
+
+		public static void RunUntil(Func<bool> done)
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (!done())
+			{
+				Assert.True(watch.Elapsed.TotalSeconds < 20, "timed out");
+				Frame();
+			}
+		}
+
+		public static void Wait(float seconds)
+		{
+			float end = Time.realtimeSinceStartup + seconds;
+			RunUntil(() => Time.realtimeSinceStartup >= end);
+		}
+
+		/// <summary>Frames until the server's next message is that reply or S2C_ErrCode; it must be the reply.</summary>
+		public static void Reply(S2CMethodPacketID id)
+		{
+			NHNet.lastReceivedID = (S2CMethodPacketID)0xFFFF;
+			RunUntil(() => NHNet.lastReceivedID == id || NHNet.lastReceivedID == S2CMethodPacketID._S2C_ErrCode);
+			Assert.Equal(id, NHNet.lastReceivedID);
+		}
+
+		/// <summary>The request as the windows send it (NHNet.Request), then frames until its answer: the reply's id or S2C_ErrCode.</summary>
+		public static S2CMethodPacketID Request(string name, params object[] args)
+		{
+			S2CMethodPacketID answer = 0;
+			NHNet.Request(name, args).OnReceived((id, parameters) => {
+				if (id != S2CMethodPacketID._S2C_ErrCode && !id.ToString().EndsWith(name.Substring(4)))
+					return NHNet.eWait.Continue;
+				answer = id;
+				return NHNet.eWait.Stop;
+			});
+			RunUntil(() => answer != 0);
+			return answer;
+		}
+
+		/// <summary>A new run of the program's network part: it connects to the server and signs in with the vid.</summary>
+		public static void Connect(ulong vid)
+		{
+			if (GameObject.Find("ZenriMexMgr") == null)
+			{
+				GameObject net = new GameObject("ZenriMexMgr");
+				net.AddComponent<ZenriMexMgrComponent>();
+				net.AddComponent<NHNet>();
+			}
+			NHNet.showIndicator = false;
+			ZenriMexMgr.Disconnect();
+			Set(typeof(ZenriMexMgr), "m_Instance", new ZenriMexMgr());
+			ArdorServer.MyUser = null;
+			ArdorServer.m_CanReconnectTry = false;
+			NHNet.lastReceivedID = (S2CMethodPacketID)0xFFFF;
+			Assert.True(ZenriMexMgr.Connect("127.0.0.1", (ushort)Port));
+			RunUntil(() => NHNet.lastReceivedID == S2CMethodPacketID._S2C_ConnectInfo);
+			ArdorServerCaller.Instance.C2S_vidLoginReq(vid, 1, 1, "pc", "key", eMarketType.GO, true, "os");
+		}
+
+		/// <summary>A new vid signs in and names its account: the user in the town.</summary>
+		public static User SignIn(ulong vid, string name)
+		{
+			Connect(vid);
+			RunUntil(() => ZenriMexMgr.ModeID == ClientMode.CreateUser);
+			ArdorServerCaller.Instance.C2S_CreateUser(name);
+			RunUntil(() => ZenriMexMgr.ModeID == ClientMode.InTown && ArdorServer.MyUser != null);
+			return ArdorServer.MyUser;
+		}
+
+		/// <summary>The start as run/ does it (Scenes.Register), against the running server, in this test's data folder.</summary>
+		public static void Boot(StartSettings settings = null)
+		{
+			settings = settings ?? new StartSettings { ServerPort = Port, CDSUrl = "http://127.0.0.1:" + HttpPort + "/mcc/mcc_check_v2.php" };
+			settings.ContentPath = settings.ContentPath ?? Assets;
+			settings.DataPath = Data;
+			Scenes.Register(settings);
+			Application.LoadLevel(Scenes.Boot);
+		}
+
+		/// <summary>A tap as run/'s input gives it: frames until that object (a name or path, Player.Find) is up, then its OnClick.</summary>
+		public static void Click(string name)
+		{
+			RunUntil(() => Player.Find(name, false) != null);
+			Player.Find(name, false).SendMessage("OnClick");
+		}
+
+		/// <summary>From the start: a new guest, named, to the town.</summary>
+		public static void ToTown(string name)
+		{
+			Boot();
+			foreach (string tap in new[] { "m_GuestBtn", "RightBtn", "m_TouchBoxCollider" })
+				Click(tap);
+			RunUntil(() => Player.Find("NickName", false) != null);
+			Player.Find("NickName", false).GetComponent<NickNMSet>().m_Input.value = name;
+			Click("NickName/Btn");
+			Click("RightBtn");
+		}
+
+		/// <summary>A text sheet as the language download leaves it: that text, or the CDN's file of that name.</summary>
+		public static void Sheet(string name, string xml = null)
+		{
+			string lang = LocalizeArdor.m_eNowLanguage.ToString();
+			Directory.CreateDirectory(Path.Combine(Data, lang, "xml"));
+			File.WriteAllText(Path.Combine(Data, lang, "xml", name + ".xml"), xml ?? File.ReadAllText(Path.Combine(Assets, "CDN/Language/US", name + ".xml")));
+			PlayerPrefs.SetInt(lang + name, CurrentBundleVersion.StringVersion);
+			IEnumerator load = LocalizeArdor.GetXmlDocWWW(LocalizeArdor.m_eNowLanguage, name);
+			while (load.MoveNext()) { }
+		}
+	}
+}
