@@ -243,6 +243,8 @@ public class NHScenarioGame : NHBaseScenarioGame
 		InitRoute(routeID);
 		LoadStageSet(routeID);
         this.SpawnActors();
+        // The floor's monsters are out; the hero's start state (CharInitState) waits for this.
+        ZenriMexMgr.MonsterGenComplete(true);
         InitProp();
 
 		InitBackground(obstacleRoot);

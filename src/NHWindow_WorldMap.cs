@@ -211,6 +211,8 @@ public class NHWindow_WorldMap : NHGUIWindow
 	/// </summary>
 	IEnumerator ShowWindow(eStartLocation _eStartLocation, int _startValue)
 	{
+		// The progress seen now: the town's battle mark stays off until another act is cleared.
+		NewmarkMgr.OpenedScenarioMap();
 		yield return null;	//-UI정리
 
 		StopCoroutine("UpdateTick");

@@ -720,8 +720,9 @@ namespace ZenriMex
 		/// </summary>
 		public override void S2C_ErrCode(Int16 ErrCode)
 		{
+			// The error's own message (ErrPopupMsg, by code), else its name.
 			if (showServerErrorPopup)
-				ErrPopUp.PopupOn(((ErrorCode)ErrCode).ToString());
+				ErrPopUp.PopupOn(ProtoData.ErrPopupMsgProto.GetPopupMsg(ErrCode) ?? ((ErrorCode)ErrCode).ToString());
 		}
 
 		public override void S2C_ClearedInfos(ClearedActInfo[] clearedInfos)
