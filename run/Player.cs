@@ -6,11 +6,12 @@
 //                                     <name>#n is the n-th of that name (list items cloned from one prefab)
 //   type <name> <text> | submit <name>  its UIInput's value set as a keyboard would (onChange runs) | its onSubmit
 //   key <key>                         a key pressed and let go (Escape: Android's back key)
+//   tap <x> <z>                       a tap on the ground at that point of the world, as the main camera sees it
 //   screen                            each active UI root, window and popup, with the path and text of each active
-//                                     label (and the sprite name where one is set) and the buttons and inputs
+//                                     label (and the sprite name where one is set) and the buttons and inputs; then
+//                                     where each actor of the world stands
 //   quit
 // A name that is not there or not active, or a wait that runs out, is said and the run ends with exit code 1.
-// Where several active objects have the name, name#2 is the second of them (in the order they were made).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -104,6 +105,16 @@ public class Player
 				Engine.PressKey(key);
 				return true;
 			}
+			float x, z;
+			if (command == "tap")
+			{
+				if (words.Length < 3 || !float.TryParse(name, NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+					|| !float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z) || Camera.main == null)
+					return Fail("\"" + line + "\": no point or no camera");
+				// 화면의 점: 땅의 점에서 카메라가 보는 쪽의 반대로 물러선 곳 (카메라의 광선이 그 점에 닿는다).
+				Engine.Tap(new Vector3(x, 0f, z) - Camera.main.transform.forward * 10f);
+				return true;
+			}
 			GameObject go = Find(name, true);
 			if (go == null)
 				return Fail(null);
@@ -139,8 +150,7 @@ public class Player
 	}
 
 	// 이름이나 경로 끝 ("Grid/Slot1/Button") 이 맞는 오브젝트: 켜진 것을 먼저. say 이면 없거나 꺼진 것을 말한다.
-	// 같은 이름이 여럿이면 "이름#2" 가 두 번째 (켜진 것 가운데, 만들어진 순서로).
-	static GameObject Find(string name, bool say)
+	public static GameObject Find(string name, bool say)
 	{
 		// name#n: the n-th active object of that name (list items cloned from one prefab share a name)
 		int nth = 1, hash = name.LastIndexOf('#');
@@ -182,6 +192,11 @@ public class Player
 				if (part.Length > 0)
 					sb.Append(go.name).Append('\n').Append(part);
 			}
+		foreach (Actor actor in GameObject.FindObjectsOfType<Actor>())
+		{
+			Vector3 p = actor.transform.position;
+			sb.AppendFormat(CultureInfo.InvariantCulture, "(world) {0} at ({1:0.0}, {2:0.0})\n", actor.name, p.x, p.z);
+		}
 		return sb.ToString();
 	}
 

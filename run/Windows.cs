@@ -11,7 +11,11 @@ public static partial class Windows
 		if (component == typeof(NHWindow_Character))
 			Character(go.GetComponent<NHWindow_Character>());
 		else if (component == typeof(NHGUIItem_EquipIcon))
-			go.GetComponent<NHGUIItem_EquipIcon>().rankColor = new Color[7];	// 등급 (1-7) 마다 테 색
+		{
+			NHGUIItem_EquipIcon icon = go.GetComponent<NHGUIItem_EquipIcon>();
+			icon.rankColor = new Color[7];	// 등급 (1-7) 마다 테 색
+			icon.uiLabState.transform.parent = icon.uiSprState.transform;	// 능력치 글은 그 바탕과 함께 숨는다 (빈 칸)
+		}
 		else if (component == typeof(NHWindow_Mission))
 		{
 			go.GetComponent<NHWindow_Mission>().uitoggle = Tabs(go, typeof(NHWindow_Mission_Daily), typeof(NHWindow_Mission_Weekly),
@@ -20,6 +24,21 @@ public static partial class Windows
 			go.GetComponentsInChildren<NHWindow_Mission_Challenge>(true)[0].uiGoPrefab = Prefabs.Get(typeof(NHGUIItem_MissionList), "NHGUIItem_MissionList");
 			go.GetComponentsInChildren<NHWindow_Mission_Costume>(true)[0].uiGoPrefab = Prefabs.Get(typeof(NHGUIItem_MissionChallengeList), "NHGUIItem_MissionChallengeList");
 		}
+		else if (component == typeof(NHWindow_Item))
+			go.GetComponent<NHWindow_Item>().uitoggle = Tabs(go, typeof(NHWindow_Item_Reinforce), typeof(NHWindow_Item_Evolution));
+		else if (component == typeof(NHPopup_ItemFusionAnim))
+		{
+			// 강화/진화 연출: 팝업 자신의 애니메이션, 그 클립이 끝에 팝업을 닫는다 (아트의 클립처럼)
+			NHPopup_ItemFusionAnim anim = go.GetComponent<NHPopup_ItemFusionAnim>();
+			UnityEngine.Object.DestroyImmediate(anim.uiAnimFusion.gameObject);
+			anim.uiAnimFusion = go.AddComponent<Animation>();
+			AnimationClip clip = new AnimationClip { name = "Fusion", length = 1f };
+			clip.AddEvent(new AnimationEvent { functionName = "SetResultFunc", time = 0.5f });
+			clip.AddEvent(new AnimationEvent { functionName = "SetPopupEndFunc", time = 0.9f });
+			anim.uiAnimFusion.clip = clip;
+		}
+		else if (component == typeof(NHPopup_EquipItemInvenSort))
+			Grow(go.GetComponent<NHPopup_EquipItemInvenSort>(), "uiBtnMainTypes", (int)NHGUIItem_EquipIcon.eSortMainType.END);	// 정렬마다 버튼 하나 (순서대로)
 		else if (component == typeof(NHWindow_Quest))
 		{
 			NHWindow_Quest quest = go.GetComponent<NHWindow_Quest>();
@@ -43,6 +62,7 @@ public static partial class Windows
 		Summons(go, component);
 		Store(go, component);
 		Town(go, component);
+		Modes(go, component);
 		// 줄을 돌려 쓰는 목록 (NHWarpContent): 스크롤 뷰 (그 패널) 안에, 한 줄에 하나, 칸 높이 100.
 		foreach (NHWarpContent wrap in go.GetComponentsInChildren<NHWarpContent>(true))
 		{
@@ -83,6 +103,10 @@ public static partial class Windows
 		SceneObjects.Add(equip, typeof(NHWindow_Character_EquipItemInv), true);
 		GameObject state = SceneObjects.Make("stateInfo", w.transform);
 		SceneObjects.Add(state, typeof(NHWindow_Character_StateInfo), true);
+		// 능력치 판: 주 캐릭터의 능력치 (UI 헬퍼가 읽는다)
+		foreach (NHUIHelperType type in new[] { NHUIHelperType.UILabel_Character_attackPoint, NHUIHelperType.UILabel_Character_defencePoint,
+			NHUIHelperType.UILabel_Character_hpPoint, NHUIHelperType.UILabel_Character_lucPoint, NHUIHelperType.UILabel_Character_strengthPoint })
+			SceneObjects.Make<HelperLabel>(type.ToString().Substring("UILabel_Character_".Length), state.transform).type = type;
 		w.uitoggles = Tabs(w.transform, "uitoggles", w.summonInven.gameObject, equip, state);
 		for (int i = 0; i < (int)ZenriMex.eCharacterrEquipSlot.End; i++)
 			SceneObjects.Make<NHGUIEquipIconSlot>("equipSlot[" + (ZenriMex.eCharacterrEquipSlot)i + "]", w.transform).slotType = (ZenriMex.eCharacterrEquipSlot)i;
@@ -126,5 +150,18 @@ public static partial class Windows
 		if (panel != null)
 			tab.gameObject.AddComponent<UIToggledObjects>().activate.Add(panel);
 		return tab;
+	}
+}
+
+// 프리팹의 라벨이 UI 헬퍼에 묶인 것: 복제된 라벨이 깨어날 때 제 값의 종류로 등록되고 그 값을 보인다.
+[RequireComponent(typeof(UILabel))]
+public class HelperLabel : MonoBehaviour
+{
+	public NHUIHelperType type;
+	void Awake()
+	{
+		NHUIHelperData data = new NHUIHelperData(GetComponent<UILabel>(), type);
+		NHUIHelper.Register(data);
+		data.UpdateControl();
 	}
 }
