@@ -26,6 +26,7 @@ public static partial class BattleScenes
 		s_Holder = null;
 		foreach (string floor in Floors)
 			register(floor, BuildFloor);
+		RegisterTutorial(register);	// 튜토리얼의 층과 매크로 (BattleTutorial.cs)
 		Func<string, Type, UnityEngine.Object> windows = Engine.AssetSource;	// Prefabs: 창과 이름의 컴포넌트
 		Engine.AssetSource = (path, type) => FindPrefab(path, type) ?? (windows != null ? windows(path, type) : null);
 	}
@@ -44,6 +45,14 @@ public static partial class BattleScenes
 	// The route runs along +z: the start at 0, the spawner groups at 8, 16, 24 (four monster spawners and four
 	// treasure box spawners each, filled as the rows say), the portal at 40.
 	static void BuildFloor()
+	{
+		BuildFloorLayout();
+		NHScenarioGameManager manager = Make<NHScenarioGameManager>("ScenarioGameManager");
+		manager.gamePrefabs = new GameObject[] { Prefab("ScenarioGame", BuildScenarioGame) };
+		ModeGames(manager);	// 다른 방식의 게임들 (BattleModes.cs)
+	}
+
+	static void BuildFloorLayout()
 	{
 		GameObject stageSet = Make("StageSet");
 		stageSet.tag = "StageSet";
@@ -83,10 +92,6 @@ public static partial class BattleScenes
 
 		AstarPath astar = Make<AstarPath>("A*");
 		astar.graphs = new NavGraph[] { new GridGraph() };
-
-		NHScenarioGameManager manager = Make<NHScenarioGameManager>("ScenarioGameManager");
-		manager.gamePrefabs = new GameObject[] { Prefab("ScenarioGame", BuildScenarioGame) };
-		ModeGames(manager);	// 다른 방식의 게임들 (BattleModes.cs)
 	}
 
 	// ---------------------------------------------------------------- prefabs
@@ -136,6 +141,8 @@ public static partial class BattleScenes
 			return Prefab("Summon/" + name, BuildSummon);
 		if (path.StartsWith("Actor/Monster/") || parts[0] == "Actor_Monster")
 			return Prefab("Monster/" + name, BuildMonster);
+		if (parts[0] == "PlayMaker" || where == "PlayMaker")
+			return Macro(name);
 		if (name == "Treasure Box")
 			return Prefab("Others/" + name, BuildTreasureBox);
 		if (path.StartsWith("FX/") || parts[0] == "FX_SummonSkill" || parts[0] == "ReadyEffect" || parts[0] == "FX_UI")

@@ -442,6 +442,9 @@ public static class DungeonMgr
     public static Vector3 GetGatePos(int Floor)
     {
 		MapGenerator Generator = null;
+		// No generated dungeon (a floor scene of the new battles): no gate.
+		if( Floor < 1 || Floor > m_DungeonIDList.Count )
+			return Vector3.zero;
 		if( m_MapGenratorAllMap.TryGetValue( m_DungeonIDList[ Floor - 1]
 		                                    , out Generator ) ) {
 			return Generator.m_GatePos;

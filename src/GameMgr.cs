@@ -165,8 +165,10 @@ public class GameMgr : MonoBehaviour
 
         // The tutorial game hides option, potion, player-skill and boss UI, forces manual mode,
         // and starts the DoTutorial loop.
+        // The tutorial battle of the new generation (NHTutorialGame) guides through its own events instead.
         if (ZenriMexMgr.ModeID != ClientMode.None
-            && ZenriMexMgr.gameOpenType == eGameOpenType.TutorialGame)
+            && ZenriMexMgr.gameOpenType == eGameOpenType.TutorialGame
+            && NHGameController.Instance == null)
         {   
             if (ZenriMexMgr.gameOpenType == eGameOpenType.TutorialGame)
             {

@@ -81,6 +81,27 @@ public class NHTutorialGame : NHBaseScenarioGame {
     }
 
     /// <summary>
+    /// The tutorial's end (its boss killed, or the hero dead) goes back to the town once the end event (its macro
+    /// saves the tutorial) has finished.
+    /// </summary>
+    protected override void EndGame(eGameEnd type) {
+        base.EndGame(type);
+
+        if (ZenriMexMgr.isConnected && !resultTownEntered) {
+            resultTownEntered = true;
+            StartCoroutine(GoToTown());
+        }
+    }
+
+    IEnumerator GoToTown() {
+        while (NHEventManager.Instance.WaitingNeeded) {
+            yield return null;
+        }
+        yield return StartCoroutine(InitializingResultTownEntered());
+        ArdorServerCaller.Instance.C2S_EnterTown(eTownType.Normal);
+    }
+
+    /// <summary>
     /// Fires after each scene load; once the game has ended, the object destroys itself instead of
     /// building a level.
     /// </summary>

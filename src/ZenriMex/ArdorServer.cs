@@ -217,6 +217,7 @@ namespace ZenriMex
 			m_ModeID = ClientMode.InTown;
 			gameOpenType = eGameOpenType.None;
 			ZenriMexMgr.StageID = 0;
+			LoadLevel.loadingLveelNmae = "Town_SW1";	// 마을 (방의 레벨을 불러온 뒤에도)
 
 			Application.LoadLevel("Loading");
 		}

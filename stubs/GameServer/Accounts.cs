@@ -80,6 +80,12 @@ public class Accounts
 	readonly string m_StarterFile;
 	ulong m_LastOID = 1;	// 1 is no account: the friend list shows a friend of OID 1 without its buttons (the game's own)
 
+	/// <summary>
+	/// Tutorial flags every new account gets on top of the starter file's (TutorialSave bits): a run about other
+	/// jobs starts past the tutorial with 1 (the first tutorial, the one a new account plays on entering the town).
+	/// </summary>
+	public long tutorialsDone;
+
 	public Accounts(string starterFile)
 	{
 		m_StarterFile = starterFile;
@@ -140,6 +146,7 @@ public class Accounts
 		a.invenCount = (short)Int(starter, "invenCount");
 		a.summonsInvenCount = (short)Int(starter, "summonsInvenCount");
 		a.gemstoneInvenCount = (short)Int(starter, "gemstoneInvenCount");
+		a.tutorialSave = (long)(uint)Int(starter, "tutorialSave") | tutorialsDone;
 
 		foreach (Dictionary<string, object> c in List(starter, "characters"))
 		{

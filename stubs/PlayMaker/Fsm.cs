@@ -36,11 +36,46 @@ namespace HutongGames.PlayMaker
 	/// <summary> One state of a machine and the actions it runs. </summary>
 	public class FsmState
 	{
+		private string m_Name = "";
 		private FsmStateAction[] m_Actions = new FsmStateAction[0];
+
+		public FsmState()
+		{
+		}
+
+		internal FsmState(string name, FsmStateAction[] actions)
+		{
+			m_Name = name;
+			m_Actions = actions ?? new FsmStateAction[0];
+		}
+
+		public string Name
+		{
+			get { return m_Name; }
+		}
 
 		public FsmStateAction[] Actions
 		{
 			get { return m_Actions; }
+		}
+
+		internal FsmState Copy()
+		{
+			FsmStateAction[] actions = new FsmStateAction[m_Actions.Length];
+			for (int i = 0; i < actions.Length; i++)
+				actions[i] = m_Actions[i].Copy();
+			return new FsmState(m_Name, actions);
+		}
+
+		internal bool AllFinished
+		{
+			get
+			{
+				foreach (FsmStateAction action in m_Actions)
+					if (!action.Finished)
+						return false;
+				return true;
+			}
 		}
 	}
 

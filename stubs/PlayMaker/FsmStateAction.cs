@@ -24,10 +24,21 @@ namespace HutongGames.PlayMaker
 			get { return m_Fsm != null ? m_Fsm.Owner : null; }
 		}
 
+		internal FsmStateAction Copy()
+		{
+			return (FsmStateAction)MemberwiseClone();
+		}
+
 		internal void Init(Fsm fsm)
 		{
 			m_Fsm = fsm;
 			m_bFinished = false;
+		}
+
+		/// <summary> True once the action has called Finish in the state being run. </summary>
+		public bool Finished
+		{
+			get { return m_bFinished; }
 		}
 
 		/// <summary> Marks the action done, so its state stops calling OnUpdate. </summary>

@@ -71,6 +71,7 @@ namespace Game.Tests
 				root = Path.GetDirectoryName(root.TrimEnd('/'));
 			int port = FreePort(), httpPort = FreePort();
 			GameServer server = new GameServer(port, httpPort, Path.Combine(root, "Assets"), Path.Combine(root, "stubs/GameServer/starter.json"));
+			server.accounts.tutorialsDone = 1;	// past the tutorial a new account plays first
 			server.Start();
 			try
 			{

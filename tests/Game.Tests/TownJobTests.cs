@@ -231,7 +231,8 @@ namespace Game.Tests
 			int port = FreePort(), httpPort = FreePort();
 			// The server in a process of its own, as it runs beside the game (the tables' statics are not shared).
 			System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo("dotnet", string.Join(" ", Path.Combine(AppContext.BaseDirectory, "GameServer.dll"),
-				"--port", port, "--http-port", httpPort, "--content", Path.Combine(root, "Assets"), "--starter", Path.Combine(root, "stubs/GameServer/starter.json")));
+				"--port", port, "--http-port", httpPort, "--content", Path.Combine(root, "Assets"), "--starter", Path.Combine(root, "stubs/GameServer/starter.json"),
+				"--tutorials-done", 1));	// past the tutorial a new account plays first
 			start.RedirectStandardOutput = true;
 			System.Diagnostics.Process server = System.Diagnostics.Process.Start(start);
 			server.StandardOutput.ReadLine();
