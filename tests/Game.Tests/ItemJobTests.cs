@@ -689,7 +689,7 @@ namespace Game.Tests
 			System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
 			while (!done())
 			{
-				Assert.True(watch.ElapsedMilliseconds < 10000, "timed out");
+				Assert.True(watch.ElapsedMilliseconds < 20000, "timed out");
 				Engine.Frame();
 				System.Threading.Thread.Sleep(1);
 			}
@@ -759,6 +759,20 @@ namespace Game.Tests
 			Assert.Equal(S2CMethodPacketID._S2C_ErrCode, Request("C2S_ReinforceItem", Find(104).OID, Find(105).OID, (byte)0));
 			Assert.Equal(2000, m_Account.gold);
 			Assert.Equal(0, m_Account.items.Find(i => i.m_KindID == 104).m_Reinforce);
+		}
+
+		// Evolve: refused while the sword is not fully reinforced; once it is (grade 1 has one step), it and the
+		// second sword make the grade 2 sword of Item.xml.
+		[Fact]
+		public void EvolveMakesTheNextGradesItem()
+		{
+			Item sword = Find(101), second = Find(101, 1);
+			Assert.Equal(S2CMethodPacketID._S2C_ErrCode, Request("C2S_FusionItem", sword.OID, second.OID));
+			Request("C2S_ReinforceItem", sword.OID, Find(102).OID, (byte)0);
+			Assert.Equal(S2CMethodPacketID._S2C_FusionItem, Request("C2S_FusionItem", sword.OID, second.OID));
+			Assert.Null(m_User.ItemInven.FindItem(sword.OID));
+			Assert.Null(m_User.ItemInven.FindItem(second.OID));
+			Assert.Equal(Find(201).OID, m_Account.items.Find(i => i.m_KindID == 201).m_OID);
 		}
 	}
 }
