@@ -168,6 +168,7 @@ namespace ZenriMex
 					break;
 				case S2CMethodPacketID._S2C_AutoEquip:
 					MyUser.InitItemEquip(((NHAsyncServerCaller.Params_S2C_AutoEquip)parameters).EquipInfos);
+					MyUser.UpdateAllCharacterStats();	// the dressed characters' stats follow their items
 					break;
 				case S2CMethodPacketID._S2C_CopyItemEquipPVEtoPVP:
 					MyUser.InitItemEquip(((NHAsyncServerCaller.Params_S2C_CopyItemEquipPVEtoPVP)parameters).EquipInfos);

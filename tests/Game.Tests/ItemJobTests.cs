@@ -17,7 +17,7 @@ namespace Game.Tests
 	/// tests' own in the Item.xml cache (ProtoData.ItemProto); the reinforce steps and rates are the
 	/// rows ModelTests and UserModelTests make (grade 3 five steps, grade 4 two, ATK 100 + 10 percent
 	/// a step). The XML tables (gem points, buffs, sets, level passives) are filled in their caches
-	/// for the test and emptied after it: their loaders read TextAsset.ToString(), which the engine
+	/// for the test (in place of rows loaded before) and emptied after it: their loaders read TextAsset.ToString(), which the engine
 	/// stand-in does not give as the text.
 	/// </summary>
 	[Collection("Engine")]
@@ -134,8 +134,7 @@ namespace Game.Tests
 		void Fill(string proto, string field, Action<IDictionary> rows)
 		{
 			IDictionary map = (IDictionary)typeof(Item).Assembly.GetType(proto).GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-			if (map.Count > 0)
-				return;
+			map.Clear();
 			rows(map);
 			m_Filled.Add(map);
 		}
@@ -368,6 +367,7 @@ namespace Game.Tests
 		[Fact]
 		public void AutoEquipReplyFillsTheEmptySlots()
 		{
+			FillStatTables();	// the reply recounts the characters' stats
 			ReceiveItems(Info(1, SWORD3, 0), Info(2, ARMOR3, 0));
 			Assert.Equal(0, MyUser.isEnableAutoEquip(eCharacterKind.None, eDeckType.PVE));
 
@@ -773,6 +773,19 @@ namespace Game.Tests
 			Assert.Null(m_User.ItemInven.FindItem(sword.OID));
 			Assert.Null(m_User.ItemInven.FindItem(second.OID));
 			Assert.Equal(Find(201).OID, m_Account.items.Find(i => i.m_KindID == 201).m_OID);
+		}
+
+		// Auto-equip for the fighter: the sword, armor and ring go on; a second time nothing is left to wear.
+		[Fact]
+		public void AutoEquipDressesTheCharacter()
+		{
+			Character fighter = m_User.MainCharacter;
+			Assert.Equal(S2CMethodPacketID._S2C_AutoEquip, Request("C2S_AutoEquip", (byte)eCharacterKind.Fighter, (byte)eDeckType.PVE));
+			Assert.Same(Find(101), fighter.ItemEquipSlots[WEAPON]);
+			Assert.Same(Find(104), fighter.ItemEquipSlots[(int)eCharacterrEquipSlot.Armor]);
+			Assert.Same(Find(105), fighter.ItemEquipSlots[(int)eCharacterrEquipSlot.Ring]);
+			Assert.Equal(3, m_Account.itemEquips.Count);
+			Assert.Equal(S2CMethodPacketID._S2C_ErrCode, Request("C2S_AutoEquip", (byte)eCharacterKind.Fighter, (byte)eDeckType.PVE));
 		}
 	}
 }
