@@ -787,5 +787,16 @@ namespace Game.Tests
 			Assert.Equal(3, m_Account.itemEquips.Count);
 			Assert.Equal(S2CMethodPacketID._S2C_ErrCode, Request("C2S_AutoEquip", (byte)eCharacterKind.Fighter, (byte)eDeckType.PVE));
 		}
+
+		// Choosing the wizard as the main character (the Character window's close sends it); an unknown one is refused.
+		[Fact]
+		public void SelectCharacterMakesItTheMainOne()
+		{
+			Character wizard = m_User.FindCharacter(eCharacterKind.Wizard);
+			Assert.Equal(S2CMethodPacketID._S2C_SelectCharacter, Request("C2S_SelectCharacter", wizard.OID));
+			Assert.Same(wizard, m_User.MainCharacter);
+			Assert.Equal(wizard.OID, m_Account.mainCharOID);
+			Assert.Equal(S2CMethodPacketID._S2C_ErrCode, Request("C2S_SelectCharacter", 999999UL));
+		}
 	}
 }
