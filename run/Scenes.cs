@@ -191,7 +191,6 @@ public static class Scenes
 		GameObject go = Make("Town");
 		NHScene_TownNormal town = go.AddComponent<NHScene_TownNormal>();
 		town.npcRoot = Make("NPC", go.transform);				// NHPopup_GotoNpc, NHWindow_Quest_Going 이 찾는다
-		Make<MyQuestMgr>("MyQuestMgr", go.transform);			// 마을의 퀘스트 NPC 상태 (TownUI 가 마을을 시작할 때 다시 만든다)
 		// 마을의 퀘스트 NPC (TableQuestTownNPC 의 이 마을 줄마다, 그 이름으로): 서 있는 ScenarioActor, 줄 순서대로 조금씩 떨어져.
 		List<DataQuestTownNPC> npcs = TableData<TableQuestTownNPC, DataQuestTownNPC>.Instance.GetTownNpcInfo(ZenriMex.eTownType.Normal);
 		for (int i = 0; i < npcs.Count; i++)
