@@ -1,7 +1,7 @@
 // What the battle modes' dungeon windows find in their own prefabs: the tabs (a toggle each, in one group, and its
 // list's grid inside a scroll view's panel; the window's Awake sets the toggles' onChange anew, so the lists stay
 // shown, each filled when its tab is first on), the five deck slots, the three characters the window turns
-// between, the rank reward anchors.
+// between, the rank reward anchors; the other account's window (from a ranking) with its equipment and deck slots.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -19,6 +19,16 @@ public static partial class Windows
 			TabInfos(w, "uiTabs", 3);
 			SceneObjects.Add<UIPanel>(((UIScrollView)w.GetType().GetField("uiRankScrView").GetValue(w)).gameObject);
 		}
+		else if (component == typeof(NHPopup_OtherUserInfo))
+		{
+			// 순위의 다른 계정: 장비 일곱 칸 (eCharacterrEquipSlot 순) 과 덱의 다섯 칸.
+			for (int i = 0; i < (int)ZenriMex.eCharacterrEquipSlot.End; i++)
+				SceneObjects.Make<NHGUIEquipIconSlot>("equipSlot[" + (ZenriMex.eCharacterrEquipSlot)i + "]", go.transform).slotType = (ZenriMex.eCharacterrEquipSlot)i;
+			for (byte i = 0; i < 5; i++)
+				SceneObjects.Make<NHGUISummonSlot>("summonSlot[" + i + "]", go.transform).slotIndex = i;
+		}
+		else if (component == typeof(NHGUIItem_PveDungeonList))
+			Objects(go.GetComponent<NHGUIItem_PveDungeonList>(), "m_RewardNodes", 5);	// 도전, 초기화, 탐색 보상 셋
 	}
 
 	// count 개의 자식 (GameObject 나 컴포넌트) 로 된 배열 필드.

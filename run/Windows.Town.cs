@@ -16,7 +16,7 @@ public static partial class Windows
 		new NHUIHelperData(SceneObjects.Make<UIButton>("uiBtnOption", global.transform), NHUIHelperType.UIButton_ShowPopup_Option).UpdateControl();
 		foreach (NHUIHelperType type in new[] { NHUIHelperType.UILabel_Character_UserName, NHUIHelperType.UILabel_Character_Level, NHUIHelperType.UILabel_Character_Name,
 			NHUIHelperType.UILabel_CreditInfo_NowCrown, NHUIHelperType.UILabel_CreditInfo_NowGold, NHUIHelperType.UILabel_CreditInfo_NowToken, NHUIHelperType.UILabel_CreditInfo_NowTicket })
-			NHUIHelper.Register(new NHUIHelperData(SceneObjects.Make<UILabel>(type.ToString().Substring("UILabel_".Length), global.transform), type));
+			SceneObjects.Make<HelperLabel>(type.ToString().Substring("UILabel_".Length), global.transform).type = type;
 
 		Badge(global.transform.Find("uiBtnSubMenu"), eContentType.Town_SubMenuTray);
 		foreach (Transform button in global.uiGoSubMenuTray.transform)

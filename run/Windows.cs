@@ -134,15 +134,22 @@ public static partial class Windows
 	}
 }
 
-// 프리팹의 라벨이 UI 헬퍼에 묶인 것: 복제된 라벨이 깨어날 때 제 값의 종류로 등록되고 그 값을 보인다.
+// 프리팹의 라벨이 UI 헬퍼에 묶인 것: 복제된 라벨이 깨어날 때 제 값의 종류로 등록되고 그 값을 보인다 (지워질 때 풀린다).
 [RequireComponent(typeof(UILabel))]
 public class HelperLabel : MonoBehaviour
 {
 	public NHUIHelperType type;
+	NHUIHelperData data;
 	void Awake()
 	{
-		NHUIHelperData data = new NHUIHelperData(GetComponent<UILabel>(), type);
+		data = new NHUIHelperData(GetComponent<UILabel>(), type);
 		NHUIHelper.Register(data);
 		data.UpdateControl();
+	}
+
+	// 씬을 떠나면 (전투로) 묶음이 빈다: 지워진 라벨은 새로 고치지 않고, 헬퍼가 다음에 빈 것으로 지운다.
+	void OnDestroy()
+	{
+		data.Init(null);
 	}
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 챌린지 던전(PVE) 결과 창. 얻은 경험치와 골드를 보여준다 (결과 정보가 null 이면 비워 둔다).
+/// 챌린지 던전(PVE) 결과 창. 얻은 경험치와 골드를 보여준다 (NHPVEGame 의 결과 정보, null 이면 비워 둔다).
 /// 확인 버튼은 eResultGoToTown.Normal 을 ResultGoToTown 메시지로 모두에게 보낸다 (NHPopup_ResultScenarioGame 과 같다).
 /// </summary>
 public class NHPopup_ResultPveGame : NHGUIPopup<NHPopup_ResultPveGame>
@@ -21,7 +21,7 @@ public class NHPopup_ResultPveGame : NHGUIPopup<NHPopup_ResultPveGame>
 		}
 	}
 
-	private void ShowWindow(NHResultInfo resultInfo)
+	private void ShowWindow(NHPveResultInfo resultInfo)
 	{
 		if (resultInfo == null)
 		{

@@ -213,6 +213,7 @@ namespace ZenriMex
 			m_ModeID = ClientMode.InTown;
 			gameOpenType = eGameOpenType.None;
 			ZenriMexMgr.StageID = 0;
+			LoadLevel.loadingLveelNmae = "Town_SW1";	// 마을 (방의 레벨을 불러온 뒤에도)
 
 			Application.LoadLevel("Loading");
 		}
@@ -921,10 +922,11 @@ namespace ZenriMex
 		#region PVE & PVP
 		public override void S2C_PVERanking(Int64 ranktick, Int32 pageNo, bool IsCurrWeek, PVERankingInfo[] rankingList)
 		{
+			// 이번 주의 쪽은 순위 시각마다 새로 받는 목록에, 지난 주의 쪽은 "Cur" 목록에 (PVE.GetPVEInfo 가 그렇게 읽는다)
 			if (IsCurrWeek)
-				MyUser.PVEInfo.SetCurRanking(ranktick, pageNo, rankingList);
-			else
 				MyUser.PVEInfo.SetRanking(ranktick, pageNo, rankingList);
+			else
+				MyUser.PVEInfo.SetCurRanking(ranktick, pageNo, rankingList);
 		}
 
 		public override void S2C_PVEMyRanking(Int32 WeekNo, bool CanRecvReward, int myPageNo, PVERankingInfo prevInfo,
@@ -936,9 +938,9 @@ namespace ZenriMex
 		public override void S2C_PVPRanking(Int64 ranktick, ePVPLeagueType LeagueType, Int32 pageNo, bool IsCurrWeek, PVPRankingInfo[] rankingList)
 		{
 			if (IsCurrWeek)
-				MyUser.pvpInfo.PVPCurRankInfo(ranktick, LeagueType, pageNo, rankingList);
-			else
 				MyUser.pvpInfo.PVPRankPageInfo(ranktick, LeagueType, pageNo, rankingList);
+			else
+				MyUser.pvpInfo.PVPCurRankInfo(ranktick, LeagueType, pageNo, rankingList);
 		}
 
 		public override void S2C_PVPMyRanking(ePVPLeagueType LeagueType, ePVPLeagueType PrevLeagueType, Int32 WeekNo, bool CanRecvReward, int myPageNo, PVPRankingInfo prevInfo,

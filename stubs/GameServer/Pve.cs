@@ -191,4 +191,49 @@ public partial class GameServer
 		if (m_Rooms.TryGetValue(s.account, out room))
 			room.deaths++;
 	}
+
+	// 순위의 계정: 그 덱 (PVE, PVP) 의 캐릭터마다 소환수와 장비.
+	void C2S_RankingUserInfo(Session s, string name, eDeckType deckType)
+	{
+		Account other = accounts.FindByName(name ?? "");
+		if (other == null)
+		{
+			Fail(s, ErrorCode.NotExistRank, C2SMethodPacketID._C2S_RankingUserInfo);
+			return;
+		}
+		NHAsyncServerCaller.Params_S2C_RankingUserInfo p = new NHAsyncServerCaller.Params_S2C_RankingUserInfo();
+		p.SInfos = DeckSummons(other, deckType);
+		p.IInfos = DeckItems(other, deckType);
+		p.UserEXP = other.exp;
+		p.name = other.name;
+		s.Send(p);
+	}
+
+	static byte KindOf(Account a, ulong charOID)
+	{
+		return a.characters.Find(c => c.m_OID == charOID).m_KindID;
+	}
+
+	static PVPSummonsInfo[] DeckSummons(Account a, eDeckType deckType)
+	{
+		List<PVPSummonsInfo> list = new List<PVPSummonsInfo>();
+		foreach (DeckInfo d in a.deck)
+		{
+			if (d.m_DeckType != (byte)deckType)
+				continue;
+			SummonsInfo x = a.summons.Find(m => m.m_OID == d.m_SummonsOID);
+			list.Add(new PVPSummonsInfo { m_CharKind = KindOf(a, d.m_CharOID), m_DeckSlotNo = (byte)d.m_SlotNo, m_SummonsOID = x.m_OID, m_KindID = x.m_KindID,
+				m_Exp = x.m_Exp, m_Reinforce = x.m_Reinforce, m_MaxReinforce = x.m_MaxReinforce, m_SkillUpPoint = x.m_SkillUpPoint, m_GemSlot = x.m_GemSlot });
+		}
+		return list.ToArray();
+	}
+
+	static PVPItemInfo[] DeckItems(Account a, eDeckType deckType)
+	{
+		List<PVPItemInfo> list = new List<PVPItemInfo>();
+		foreach (ItemEquipInfo e in a.itemEquips)
+			if (e.m_DeckType == (byte)deckType)
+				list.Add(new PVPItemInfo { m_CharKind = KindOf(a, e.m_ChaOID), m_KindID = a.items.Find(i => i.m_OID == e.m_ItemOID).m_KindID, m_SlotNo = e.m_SlotNo });
+		return list.ToArray();
+	}
 }

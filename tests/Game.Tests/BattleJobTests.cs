@@ -501,7 +501,7 @@ namespace Game.Tests
 			PVERankingInfo bo = new PVERankingInfo { Ranking = 2, Name = "Bo", StageNo = 8 };
 			PVERankingInfo ann = new PVERankingInfo { Ranking = 11, Name = "Ann", StageNo = 3 };
 
-			// The last week's ranking: a page sent twice keeps each player once, "Bo" is not "Bob".
+			// This week's ranking: a page sent twice keeps each player once, "Bo" is not "Bob".
 			pve.SetRanking(100, 1, new[] { bob, bo });
 			pve.SetRanking(100, 1, new[] { bob, bo });
 			pve.SetRanking(100, 2, new[] { ann });
@@ -513,7 +513,7 @@ namespace Game.Tests
 			Assert.Null(pve.GetPVEInfo(2));
 			Assert.Equal(new[] { "Ann" }, pve.GetPVEInfo(1).ConvertAll(x => x.Name).ToArray());
 
-			// This week's ranking is kept apart.
+			// The last week's ranking is kept apart.
 			pve.SetCurRanking(300, 1, new[] { bob, bo, bob });
 			Assert.Equal(new[] { "Bob", "Bo" }, pve.GetPVEInfo(1, false).ConvertAll(x => x.Name).ToArray());
 		}

@@ -522,8 +522,9 @@ namespace Game.Tests
 		}
 
 		// Rankings: the rank screen's ranking pages come from the server's S2C_PVERanking /
-		// S2C_PVPRanking; a page keeps each player once, also when it is sent again, and a player
-		// whose name is part of another's is still listed.
+		// S2C_PVPRanking; this week's page is read as this week's (curRank), a page keeps each
+		// player once, also when it is sent again, and a player whose name is part of another's is
+		// still listed.
 		[Fact]
 		public void RankingPagesKeepEveryPlayerOnce()
 		{
@@ -533,7 +534,7 @@ namespace Game.Tests
 			PVERankingInfo bob = new PVERankingInfo { Ranking = 1, Name = "Bob", StageNo = 9, ClearTime = 100 };
 			PVERankingInfo bo = new PVERankingInfo { Ranking = 2, Name = "Bo", StageNo = 8, ClearTime = 200 };
 			for (int sent = 0; sent < 2; sent++)
-				ZenriMexMgr.DoExecer(Message(S2CMethodPacketID._S2C_PVERanking, 77L, 1, false, new PVERankingInfo[] { bob, bo }));
+				ZenriMexMgr.DoExecer(Message(S2CMethodPacketID._S2C_PVERanking, 77L, 1, true, new PVERankingInfo[] { bob, bo }));
 
 			Assert.Equal(1, user.PVEInfo.GetPVERankCounter(true));
 			List<PVERankingInfo> pve = user.PVEInfo.GetPVEInfo(1, true);
@@ -542,7 +543,7 @@ namespace Game.Tests
 			PVPRankingInfo ann = new PVPRankingInfo { Ranking = 1, Name = "Ann", Score = 50 };
 			PVPRankingInfo an = new PVPRankingInfo { Ranking = 2, Name = "An", Score = 40 };
 			for (int sent = 0; sent < 2; sent++)
-				ZenriMexMgr.DoExecer(Message(S2CMethodPacketID._S2C_PVPRanking, 77L, ePVPLeagueType.Pro, 1, false, new PVPRankingInfo[] { ann, an }));
+				ZenriMexMgr.DoExecer(Message(S2CMethodPacketID._S2C_PVPRanking, 77L, ePVPLeagueType.Pro, 1, true, new PVPRankingInfo[] { ann, an }));
 			List<PVPRankingInfo> pvp = user.pvpInfo.GetPVPInfo(ePVPLeagueType.Pro, 1, true);
 			Assert.Equal(new[] { "Ann", "An" }, pvp.ConvertAll(x => x.Name).ToArray());
 		}
