@@ -305,8 +305,10 @@ public static partial class BattleScenes
 		BuildActor(go, 0.5f);
 		AddClips(go, new[] { "Idle", "Run" }, new[] { "Die", "Hit01", "Victory01", "Victory02" }, new[] { "Attack_A", "Attack_B_01", "Attack_B_02", "Attack_C", "Attack_D_01", "Attack_D_02", "Skill" });
 		go.AddComponent<HeadHud>();
+		go.AddComponent<DynamicDpad>();		// 손으로 움직이는 캐릭터 (마을) 의 방향 패드
 		CharacterControl control = kind == "Archer" ? (CharacterControl)Add<Archer3D>(go) : Add<CharacterControl3D>(go);
 		control.m_AttackCollider = MakeAttackCollider(go.transform);
+		control.m_CurControlMode = ControlMode.Picking;	// 땅을 눌러 움직인다 (마을; 전투는 제 것을 정한다)
 		CharacterControl3D body = (CharacterControl3D)control;
 		foreach (GameObject mesh in new[] { body.m_Mesh, body.m_AddMesh1, body.m_AddMesh2 })
 			mesh.AddComponent<Renderer>();

@@ -28,6 +28,7 @@ namespace Game.Tests
 			Engine.Reset();
 			Engine.ContentPath = Path.Combine(root, "Assets");
 			Engine.PersistentDataPath = m_Data;
+			ClearProtos();
 			// The summons' text sheet, as the language download leaves it.
 			string lang = LocalizeArdor.m_eNowLanguage.ToString();
 			Directory.CreateDirectory(Path.Combine(m_Data, lang, "xml"));
@@ -63,11 +64,20 @@ namespace Game.Tests
 			ZenriMexMgr.Disconnect();
 			Engine.Frame();
 			ArdorServer.MyUser = null;
+			ArdorServer.m_CanReconnectTry = false;
 			m_Server.Kill();
+			ClearProtos();
 			Engine.Reset();
 			Engine.ContentPath = m_SavedContent;
 			Engine.PersistentDataPath = m_SavedData;
 			Directory.Delete(m_Data, true);
+		}
+
+		// The summons' and levels' tables are caches other tests fill with rows of their own.
+		static void ClearProtos()
+		{
+			typeof(User).Assembly.GetType("ProtoData.SummonsProto").GetMethod("Clear").Invoke(null, null);
+			ProtoData.UserLevelProto.Clear();
 		}
 
 		static void RunUntil(S2CMethodPacketID id)
@@ -93,11 +103,12 @@ namespace Game.Tests
 		public void LevelUpFeedsTheMaterialAndSaleTakesTheTableGold()
 		{
 			User user = ArdorServer.MyUser;
-			Summons target = Find(327, 120), material = Find(326, 200), main = Find(326, 0);
+			Summons target = Find(327, 120), material = Find(326, 200), main = user.SummonInven.FindSummons(user.MainDeck.GetSummons(0).OID);
+			int count = user.SummonInven.summonsCount;
 			// The main summon can't be fed: the server refuses as the window does, nothing changes.
 			ArdorServerCaller.Instance.C2S_LevelUp(target.OID, new ulong[] { main.OID });
 			RunUntil(S2CMethodPacketID._S2C_ErrCode);
-			Assert.Equal(4, user.SummonInven.summonsCount);
+			Assert.Equal(count, user.SummonInven.summonsCount);
 
 			ArdorServerCaller.Instance.C2S_LevelUp(target.OID, new ulong[] { material.OID });
 			RunUntil(S2CMethodPacketID._S2C_LevelUp);
@@ -109,7 +120,7 @@ namespace Game.Tests
 			ArdorServerCaller.Instance.C2S_SellSummonAll(new ulong[] { Find(327, 0).OID });
 			RunUntil(S2CMethodPacketID._S2C_SellSummonAll);
 			Assert.Equal(gold + 100, user.Gold);
-			Assert.Equal(2, user.SummonInven.summonsCount);
+			Assert.Equal(count - 2, user.SummonInven.summonsCount);
 		}
 
 		[Fact]
@@ -123,6 +134,26 @@ namespace Game.Tests
 			Assert.Same(summon, main.summonsDeck.GetSummons(1));
 			// The same kind twice is refused.
 			Assert.Equal(5, main.IsEnableEquipSummons(Find(327, 120), 2, eDeckType.PVE));
+		}
+
+		[Fact]
+		public void GemGoesIntoAnOpenedSlotAndOutForGold()
+		{
+			User user = ArdorServer.MyUser;
+			Summons summon = Find(327, 0);
+			Gemstone gem = user.gemstoneInven.gemStoneList[0];
+			int cash = user.Cash, gold = user.Gold;
+			Assert.Equal(1, user.isEnableEquipGemstone(summon.OID, 1, gem.OID));
+			ArdorServerCaller.Instance.C2S_OpenGemstoneSlot(summon.OID, 1);
+			RunUntil(S2CMethodPacketID._S2C_OpenGemstoneSlot);
+			Assert.Equal(cash - 30, user.Cash);
+			ArdorServerCaller.Instance.C2S_EquipGemstone(summon.OID, 1, gem.OID);
+			RunUntil(S2CMethodPacketID._S2C_GemstoneEquip);
+			Assert.Same(gem, summon.GemStoneSlot[1]);
+			ArdorServerCaller.Instance.C2S_UnEquipGemstone(summon.OID, 1, gem.OID);
+			RunUntil(S2CMethodPacketID._S2C_GemstoneUnEquip);
+			Assert.Null(summon.GemStoneSlot[1]);
+			Assert.Equal(gold - 100, user.Gold);
 		}
 
 		[Fact]
