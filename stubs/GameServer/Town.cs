@@ -65,7 +65,7 @@ public partial class GameServer
 	public static bool Regen(Account a, DateTime now)
 	{
 		int period = RegenPeriod();
-		short max = ProtoData.UserLevelProto.GetMP(ProtoData.UserLevelProto.CaclLevel(a.exp));
+		short max = MaxMana(a.exp);
 		if (a.manaTime == DateTime.MinValue || (a.mana >= max && a.ticket >= max))
 		{
 			a.manaTime = now;
@@ -86,11 +86,37 @@ public partial class GameServer
 		return a.manaTime.AddSeconds(RegenPeriod()).Ticks - now.Ticks;
 	}
 
-	// 회복 주기 (초): 밸런스 표가 없는 내용 폴더면 한 시간.
+	// 회복의 표는 서버가 파일에서 바로 읽는다: 같은 프로세스에서 돌 때 (시험) 클라이언트가 읽고 있는 표의 정적 상태를 건드리지 않도록.
+	// 회복 주기 (초): 밸런스 표 (Balance.xml) 의 MANA_RE_TIME 줄, 없으면 한 시간.
 	static int RegenPeriod()
 	{
-		bool table = System.IO.File.Exists(System.IO.Path.Combine(UnityEngine.Engine.ContentPath, "BundleResources/xml/Balance.xml"));
-		return table ? Math.Max(1, ProtoData.BalanceProto.ManaReTime) : 3600;
+		foreach (System.Xml.XmlNode row in TownTable("Balance.xml", "root/Balance"))
+			if (row.ChildNodes[1].InnerText == ((int)ProtoData.eBalanceType.MANA_RE_TIME).ToString())
+				return Math.Max(1, int.Parse(row.ChildNodes[2].InnerText));
+		return 3600;
+	}
+
+	// 레벨의 최대 마나: 요구 경험치 (UserLevel.xml: 레벨, 요구 경험치, MP) 를 더해 가며 닿은 가장 높은 레벨의 MP.
+	static short MaxMana(int exp)
+	{
+		short mp = 0;
+		int total = 0;
+		foreach (System.Xml.XmlNode row in TownTable("UserLevel.xml", "root/UserLevel"))
+		{
+			total += int.Parse(row.ChildNodes[1].InnerText);
+			if (exp < total)
+				break;
+			mp = short.Parse(row.ChildNodes[2].InnerText);
+		}
+		return mp;
+	}
+
+	static System.Xml.XmlNodeList TownTable(string file, string rows)
+	{
+		string path = System.IO.Path.Combine(UnityEngine.Engine.ContentPath, "BundleResources/xml", file);
+		System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+		doc.LoadXml(System.IO.File.Exists(path) ? System.IO.File.ReadAllText(path) : "<root/>");
+		return doc.SelectNodes(rows);
 	}
 
 	// 접속 유지 (ping) 마다: 회복되었으면 알린다.
