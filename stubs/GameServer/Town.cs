@@ -149,42 +149,4 @@ public partial class GameServer
 		}
 		s.Send(S2CMethodPacketID._S2C_Notice, (byte)list.Count, list.ToArray());
 	}
-
-	// 다른 유저 보기: 그 이름의 계정의 캐릭터마다 덱의 소환수와 장착한 아이템, 경험치.
-	void C2S_RankingUserInfo(Session s, string name, eDeckType deckType)
-	{
-		Account a = accounts.FindByName(name ?? "");
-		if (a == null)
-		{
-			s.Send(S2CMethodPacketID._S2C_ErrCode, (short)ErrorCode.SvrErr, (ushort)C2SMethodPacketID._C2S_RankingUserInfo);
-			return;
-		}
-		NHAsyncServerCaller.Params_S2C_RankingUserInfo p = new NHAsyncServerCaller.Params_S2C_RankingUserInfo();
-		p.name = a.name;
-		p.UserEXP = a.exp;
-		p.SInfos = a.deck.FindAll(d => d.m_DeckType == (byte)deckType).ConvertAll(d =>
-		{
-			SummonsInfo x = a.summons.Find(m => m.m_OID == d.m_SummonsOID);
-			PVPSummonsInfo i = new PVPSummonsInfo();
-			i.m_CharKind = (byte)a.characters.Find(c => c.m_OID == d.m_CharOID).m_KindID;
-			i.m_DeckSlotNo = (byte)d.m_SlotNo;
-			i.m_SummonsOID = x.m_OID;
-			i.m_KindID = x.m_KindID;
-			i.m_Exp = x.m_Exp;
-			i.m_Reinforce = x.m_Reinforce;
-			i.m_MaxReinforce = x.m_MaxReinforce;
-			i.m_SkillUpPoint = x.m_SkillUpPoint;
-			i.m_GemSlot = x.m_GemSlot;
-			return i;
-		}).ToArray();
-		p.IInfos = a.itemEquips.FindAll(e => e.m_DeckType == (byte)deckType).ConvertAll(e =>
-		{
-			PVPItemInfo i = new PVPItemInfo();
-			i.m_CharKind = (byte)a.characters.Find(c => c.m_OID == e.m_ChaOID).m_KindID;
-			i.m_KindID = a.items.Find(x => x.m_OID == e.m_ItemOID).m_KindID;
-			i.m_SlotNo = e.m_SlotNo;
-			return i;
-		}).ToArray();
-		s.Send(p);
-	}
 }
