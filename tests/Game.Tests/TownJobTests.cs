@@ -194,6 +194,8 @@ namespace Game.Tests
 			System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
 			typeof(BundleDownLoader).GetField("m_isUseBundle", hidden).SetValue(null, false);
 			typeof(NoticeListMgr).GetField("instance", hidden).SetValue(null, null);
+			typeof(NHEventManager).GetField("instance", hidden).SetValue(null, null);
+			TableDataManager.DestroyAllTables();	// the tables the town read from Assets
 			if (Directory.Exists(m_DataPath))
 				Directory.Delete(m_DataPath, true);
 		}
