@@ -78,6 +78,7 @@ namespace Game.Tests
 				ArdorServer.MyUser = null;				// a new run: no user, nothing to reconnect, no event playing
 				ArdorServer.m_CanReconnectTry = false;
 				OptionMgr.GuerillaCall = false;			// the town's login-complete not yet sent
+				NHUIHelper.UnregisterAllUnusedData();	// no UI helper of an earlier run's objects
 				typeof(NHEventManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 				Scenes.Register(new StartSettings { ContentPath = Path.Combine(root, "Assets"), DataPath = m_DataPath, ServerPort = port, CDSUrl = "http://127.0.0.1:" + httpPort + "/mcc/mcc_check_v2.php" });
 				Application.LoadLevel(Scenes.Boot);
@@ -151,6 +152,7 @@ namespace Game.Tests
 		{
 			DateTime tuesday = new DateTime(2026, 12, 8, 10, 0, 0);
 			ServerTime.Init(tuesday.Ticks);
+			TableDataManager.DestroyAllTables();
 			TableData<TableEvent, DataEvent>.Create(new[] { Common(1, DataEvent.eRepeatType.Repeat_Day), Common(64, DataEvent.eRepeatType.Repeat_Week) });
 			CommonEventSave save = new CommonEventSave(0, tuesday.Ticks);
 			save.SetEvent(1, true);
