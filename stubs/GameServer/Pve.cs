@@ -192,23 +192,7 @@ public partial class GameServer
 			room.deaths++;
 	}
 
-	// 순위의 계정: 그 덱 (PVE, PVP) 의 캐릭터마다 소환수와 장비.
-	void C2S_RankingUserInfo(Session s, string name, eDeckType deckType)
-	{
-		Account other = accounts.FindByName(name ?? "");
-		if (other == null)
-		{
-			Fail(s, ErrorCode.NotExistRank, C2SMethodPacketID._C2S_RankingUserInfo);
-			return;
-		}
-		NHAsyncServerCaller.Params_S2C_RankingUserInfo p = new NHAsyncServerCaller.Params_S2C_RankingUserInfo();
-		p.SInfos = DeckSummons(other, deckType);
-		p.IInfos = DeckItems(other, deckType);
-		p.UserEXP = other.exp;
-		p.name = other.name;
-		s.Send(p);
-	}
-
+	// 계정의 덱 (PVE, PVP): 캐릭터마다 소환수와 장비.
 	static byte KindOf(Account a, ulong charOID)
 	{
 		return a.characters.Find(c => c.m_OID == charOID).m_KindID;

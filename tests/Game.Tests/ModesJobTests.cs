@@ -51,6 +51,7 @@ namespace Game.Tests
 
 		public void Dispose()
 		{
+			LoadLevel.loadingLveelNmae = "Town_SW1";	// the level a room named (static), as a new start has it
 			ZenriMexMgr.Disconnect();
 			Engine.Frame();
 			ZenriMexMgr.ModeID = ClientMode.None;
