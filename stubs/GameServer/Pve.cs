@@ -192,6 +192,23 @@ public partial class GameServer
 			room.deaths++;
 	}
 
+	// 다른 유저 보기 (랭킹, 친구, 채팅): 그 이름의 계정의 덱과 경험치.
+	void C2S_RankingUserInfo(Session s, string name, eDeckType deckType)
+	{
+		Account other = accounts.FindByName(name ?? "");
+		if (other == null)
+		{
+			Fail(s, ErrorCode.NotExistRank, C2SMethodPacketID._C2S_RankingUserInfo);
+			return;
+		}
+		NHAsyncServerCaller.Params_S2C_RankingUserInfo p = new NHAsyncServerCaller.Params_S2C_RankingUserInfo();
+		p.SInfos = DeckSummons(other, deckType);
+		p.IInfos = DeckItems(other, deckType);
+		p.UserEXP = other.exp;
+		p.name = other.name;
+		s.Send(p);
+	}
+
 	// 계정의 덱 (PVE, PVP): 캐릭터마다 소환수와 장비.
 	static byte KindOf(Account a, ulong charOID)
 	{
