@@ -136,6 +136,8 @@ public static partial class BattleScenes
 			return Prefab("Summon/" + name, BuildSummon);
 		if (path.StartsWith("Actor/Monster/") || parts[0] == "Actor_Monster")
 			return Prefab("Monster/" + name, BuildMonster);
+		if (path.StartsWith("UI/Animtion/") || parts[0] == "UI_Animation")
+			return Prefab("UI/" + name, go => AddClip(go.AddComponent<Animation>(), "Idle", 1f, WrapMode.Loop, null));	// 창 안의 3D 모습: 선 자세
 		if (name == "Treasure Box")
 			return Prefab("Others/" + name, BuildTreasureBox);
 		if (path.StartsWith("FX/") || parts[0] == "FX_SummonSkill" || parts[0] == "ReadyEffect" || parts[0] == "FX_UI")

@@ -146,6 +146,8 @@ public static class Prefabs
 			}
 		}
 		Type found;
+		if (Windows.OldNames.TryGetValue(name, out found))
+			return found;
 		if (nhWindow && s_Windows.TryGetValue(name, out found))
 			return found;
 		if (s_ByName.TryGetValue(name, out found) && (!nhWindow || typeof(NHGUIWindow).IsAssignableFrom(found)))

@@ -49,6 +49,7 @@ public static class Scenes
 		Register("Town_SW1", BuildTown);
 		Register("_TownUI", BuildNHTownUI);
 		Register("TownUI", BuildTownUI);
+		Register("Inven", BuildInven);
 		Register("IngameUI", () => BuildGameUI<GameUI>());
 		Register("IngameUIPve", () => BuildGameUI<GameUI>());
 		Register("IngameUIPvp", () => BuildGameUI<GameUI_Pvp>());
@@ -270,6 +271,15 @@ public static class Scenes
 		foreach (GUIPopupWindow popup in go.GetComponentsInChildren<GUIPopupWindow>(true))
 			popup.transform.parent = Make(popup.name, popup.transform.parent).transform;
 		Windows.Fill(go, typeof(TownUI));
+	}
+
+	// 옛 세대 마을 UI 의 공용 인벤토리 (TownUI.Start 가 함께 올린다): 감싼 것 안의 TownInven, Awake 에서 창들의 뿌리로 옮겨 간다.
+	static void BuildInven()
+	{
+		GameObject go = Make("TownInven", Make("Inven").transform);
+		Add<UIWidget>(go);
+		SceneObjects.Add(go, typeof(TownInven), true);
+		Windows.Fill(go, typeof(TownInven));
 	}
 
 	// 옛 세대 UI (UIStateMachine) 의 공통: UIRoot, 팝업, 팝업/이벤트 패널의 첫 자식 패널 (UIStateMachine.Start 이 쓴다).

@@ -52,6 +52,7 @@ public static partial class Windows
 		InTownTopDownMenu menu = go.GetComponent<TownUI>().TownBtnMgr.TopDownMenus;
 		EventDelegate.Set(menu.m_OpenBtn.onClick, menu.OpenMenuFunc);
 		EventDelegate.Set(menu.m_CloseBtn.onClick, menu.CloseMenuFunc);
+		EventDelegate.Set(SceneObjects.Make<UIButton>("CharMgrBtn", menu.transform).onClick, menu.GoToCharMgr);	// 캐릭터 관리 (옛 캐릭터 화면)
 		foreach (UISprite mark in new[] { menu.m_NewEquip, menu.m_NewAll, menu.m_NewQuest, menu.m_NewChallenge, menu.m_NewSumDic, menu.m_NewEvent,
 			menu.m_NewPost, menu.m_NewFriend, menu.m_NewMission, menu.m_NewBattle, menu.m_StoreEvent })
 			mark.spriteName = mark.name;
