@@ -65,7 +65,7 @@ public partial class GameServer
 	public static bool Regen(Account a, DateTime now)
 	{
 		int period = RegenPeriod();
-		short max = ProtoData.UserLevelProto.GetMP(ProtoData.UserLevelProto.CaclLevel(a.exp));
+		short max = MaxMana(a.exp);
 		if (a.manaTime == DateTime.MinValue || (a.mana >= max && a.ticket >= max))
 		{
 			a.manaTime = now;
@@ -86,11 +86,37 @@ public partial class GameServer
 		return a.manaTime.AddSeconds(RegenPeriod()).Ticks - now.Ticks;
 	}
 
-	// 회복 주기 (초): 밸런스 표가 없는 내용 폴더면 한 시간.
+	// 회복의 표는 서버가 파일에서 바로 읽는다: 같은 프로세스에서 돌 때 (시험) 클라이언트가 읽고 있는 표의 정적 상태를 건드리지 않도록.
+	// 회복 주기 (초): 밸런스 표 (Balance.xml) 의 MANA_RE_TIME 줄, 없으면 한 시간.
 	static int RegenPeriod()
 	{
-		bool table = System.IO.File.Exists(System.IO.Path.Combine(UnityEngine.Engine.ContentPath, "BundleResources/xml/Balance.xml"));
-		return table ? Math.Max(1, ProtoData.BalanceProto.ManaReTime) : 3600;
+		foreach (System.Xml.XmlNode row in TownTable("Balance.xml", "root/Balance"))
+			if (row.ChildNodes[1].InnerText == ((int)ProtoData.eBalanceType.MANA_RE_TIME).ToString())
+				return Math.Max(1, int.Parse(row.ChildNodes[2].InnerText));
+		return 3600;
+	}
+
+	// 레벨의 최대 마나: 요구 경험치 (UserLevel.xml: 레벨, 요구 경험치, MP) 를 더해 가며 닿은 가장 높은 레벨의 MP.
+	static short MaxMana(int exp)
+	{
+		short mp = 0;
+		int total = 0;
+		foreach (System.Xml.XmlNode row in TownTable("UserLevel.xml", "root/UserLevel"))
+		{
+			total += int.Parse(row.ChildNodes[1].InnerText);
+			if (exp < total)
+				break;
+			mp = short.Parse(row.ChildNodes[2].InnerText);
+		}
+		return mp;
+	}
+
+	static System.Xml.XmlNodeList TownTable(string file, string rows)
+	{
+		string path = System.IO.Path.Combine(UnityEngine.Engine.ContentPath, "BundleResources/xml", file);
+		System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+		doc.LoadXml(System.IO.File.Exists(path) ? System.IO.File.ReadAllText(path) : "<root/>");
+		return doc.SelectNodes(rows);
 	}
 
 	// 접속 유지 (ping) 마다: 회복되었으면 알린다.
@@ -122,43 +148,5 @@ public partial class GameServer
 			list.Add(n);
 		}
 		s.Send(S2CMethodPacketID._S2C_Notice, (byte)list.Count, list.ToArray());
-	}
-
-	// 다른 유저 보기: 그 이름의 계정의 캐릭터마다 덱의 소환수와 장착한 아이템, 경험치.
-	void C2S_RankingUserInfo(Session s, string name, eDeckType deckType)
-	{
-		Account a = accounts.FindByName(name ?? "");
-		if (a == null)
-		{
-			s.Send(S2CMethodPacketID._S2C_ErrCode, (short)ErrorCode.SvrErr, (ushort)C2SMethodPacketID._C2S_RankingUserInfo);
-			return;
-		}
-		NHAsyncServerCaller.Params_S2C_RankingUserInfo p = new NHAsyncServerCaller.Params_S2C_RankingUserInfo();
-		p.name = a.name;
-		p.UserEXP = a.exp;
-		p.SInfos = a.deck.FindAll(d => d.m_DeckType == (byte)deckType).ConvertAll(d =>
-		{
-			SummonsInfo x = a.summons.Find(m => m.m_OID == d.m_SummonsOID);
-			PVPSummonsInfo i = new PVPSummonsInfo();
-			i.m_CharKind = (byte)a.characters.Find(c => c.m_OID == d.m_CharOID).m_KindID;
-			i.m_DeckSlotNo = (byte)d.m_SlotNo;
-			i.m_SummonsOID = x.m_OID;
-			i.m_KindID = x.m_KindID;
-			i.m_Exp = x.m_Exp;
-			i.m_Reinforce = x.m_Reinforce;
-			i.m_MaxReinforce = x.m_MaxReinforce;
-			i.m_SkillUpPoint = x.m_SkillUpPoint;
-			i.m_GemSlot = x.m_GemSlot;
-			return i;
-		}).ToArray();
-		p.IInfos = a.itemEquips.FindAll(e => e.m_DeckType == (byte)deckType).ConvertAll(e =>
-		{
-			PVPItemInfo i = new PVPItemInfo();
-			i.m_CharKind = (byte)a.characters.Find(c => c.m_OID == e.m_ChaOID).m_KindID;
-			i.m_KindID = a.items.Find(x => x.m_OID == e.m_ItemOID).m_KindID;
-			i.m_SlotNo = e.m_SlotNo;
-			return i;
-		}).ToArray();
-		s.Send(p);
 	}
 }

@@ -137,15 +137,18 @@ namespace Game.Tests
 			return port;
 		}
 
-		/// <summary>The server's stand-in on the content folder (the tree's Assets) and starter file: in this process, or in its own.</summary>
-		public static void StartServer(bool process = false, string starter = null, string content = null)
+		/// <summary>
+		/// The server's stand-in on the content folder (the tree's Assets) and starter file, in this process or in its own;
+		/// tutorialsDone: the tutorials each new account has done (1: past the one it plays first).
+		/// </summary>
+		public static void StartServer(bool process = false, long tutorialsDone = 0, string starter = null, string content = null)
 		{
 			Port = FreePort();
 			HttpPort = FreePort();
 			if (process)
 			{
 				ProcessStartInfo start = new ProcessStartInfo("dotnet", string.Join(" ", Path.Combine(AppContext.BaseDirectory, "GameServer.dll"),
-					"--port", Port, "--http-port", HttpPort, "--content", content ?? Assets, "--starter", starter ?? Starter));
+					"--port", Port, "--http-port", HttpPort, "--content", content ?? Assets, "--starter", starter ?? Starter, "--tutorials-done", tutorialsDone));
 				start.RedirectStandardOutput = true;
 				s_Process = Process.Start(start);
 				Assert.Contains("game server on", s_Process.StandardOutput.ReadLine());
@@ -153,6 +156,7 @@ namespace Game.Tests
 			}
 			Server = new GameServer(Port, HttpPort, content ?? Assets, starter ?? Starter);
 			Server.pending = new System.Collections.Generic.List<Action>();
+			Server.accounts.tutorialsDone = tutorialsDone;
 			Server.Start();
 		}
 

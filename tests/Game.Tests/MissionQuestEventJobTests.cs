@@ -15,7 +15,7 @@ namespace Game.Tests
 		[Fact]
 		public void EntryRewardsDailyMissionAndMainQuestFromTheStart()
 		{
-			Harness.StartServer();
+			Harness.StartServer(false, 1);	// past the tutorial a new account plays first
 			Harness.ToTown("Tester");
 
 			// Shown on entry: the new-user attendance, its first day's reward taken.

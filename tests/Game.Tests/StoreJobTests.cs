@@ -24,7 +24,7 @@ namespace Game.Tests
 			// The summons' text sheet as the language download leaves it (the user's summons read it).
 			Harness.Sheet("Summon_ST", "<root></root>");
 			File.WriteAllText(Path.Combine(Harness.Data, "starter.json"), "{ \"cash\": " + CROWNS + ", \"summonsInvenCount\": 50 }");
-			Harness.StartServer(false, Path.Combine(Harness.Data, "starter.json"));
+			Harness.StartServer(starter: Path.Combine(Harness.Data, "starter.json"));
 			ArdorServer.showServerErrorPopup = false;
 			cStoreManager.Instance.Init();
 			m_Me = Harness.SignIn(91, "Shopper");

@@ -182,7 +182,7 @@ namespace Game.Tests
 		public void NewAccountTownShowsTheUserAndWalksWhereTapped()
 		{
 			// The server in a process of its own, as it runs beside the game (the tables' statics are not shared).
-			Harness.StartServer(true);
+			Harness.StartServer(true, 1);	// past the tutorial a new account plays first
 			Harness.ToTown("Hero");
 			Harness.RunUntil(() => Actor.ControlActor != null && Text("TownHUD(Clone)/NameT") != null);
 
