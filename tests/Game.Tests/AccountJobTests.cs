@@ -15,36 +15,27 @@ namespace Game.Tests
 	// notices, launch (CDS, scene bundles). Data comes from a temp content folder in the formats the
 	// game's own loaders read.
 	[Collection("Engine")]
-	public class AccountJobTests : IDisposable
+	public class AccountJobTests : GameTest
 	{
-		readonly string m_Dir = Path.Combine(Path.GetTempPath(), "AccountJobTests_" + Guid.NewGuid().ToString("N"));
-		readonly string m_SavedContent = Engine.ContentPath;
-		readonly string m_SavedData = Engine.PersistentDataPath;
+		readonly string m_Dir;
 		TcpListener m_Listener;
 		Socket m_Server;
 
 		public AccountJobTests()
 		{
-			Engine.Reset();
+			m_Dir = Harness.Data;
 			Engine.ContentPath = Path.Combine(m_Dir, "Assets");
 			Engine.PersistentDataPath = Path.Combine(m_Dir, "persistent");
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			if (m_Listener != null)
 			{
-				ZenriMexMgr.Disconnect();
-				Engine.Frame();
 				m_Server.Close();
 				m_Listener.Stop();
-				ArdorServer.MyUser = null;
 			}
-			Engine.Reset();
-			Engine.ContentPath = m_SavedContent;
-			Engine.PersistentDataPath = m_SavedData;
-			if (Directory.Exists(m_Dir))
-				Directory.Delete(m_Dir, true);
+			base.Dispose();
 		}
 
 		void Write(string path, string text)

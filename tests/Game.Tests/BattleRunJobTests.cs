@@ -1,8 +1,4 @@
 using System;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using UnityEngine;
 using ZenriMex;
 using Xunit;
@@ -14,90 +10,15 @@ namespace Game.Tests
 	// saved; a story stage from the town's world map cleared (its rewards and the next act in the town), failed, and
 	// refused for mana with the code's own message.
 	[Collection("Engine")]
-	public class BattleRunJobTests : IDisposable
+	public class BattleRunJobTests : GameTest
 	{
-		readonly string m_DataPath = Path.Combine(Path.GetTempPath(), "BattleRunJobTests_" + Guid.NewGuid().ToString("N"));
-		readonly string m_SavedDataPath = Engine.PersistentDataPath, m_SavedContent = Engine.ContentPath;
-		GameServer m_Server;
-
-		public void Dispose()
-		{
-			if (m_Server != null)
-				m_Server.Stop();
-			Engine.Reset();
-			TableDataManager.DestroyAllTables();
-			Time.timeScale = 1f;
-			Engine.PersistentDataPath = m_SavedDataPath;
-			Engine.ContentPath = m_SavedContent;
-			if (ZenriMexMgr.ModeID != ClientMode.None)
-				ZenriMexMgr.ModeID = ClientMode.Login;
-			typeof(BundleDownLoader).GetField("m_isUseBundle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
-			if (Directory.Exists(m_DataPath))
-				Directory.Delete(m_DataPath, true);
-		}
-
-		// The server stand-in answers on its own threads, one request at a time under its lock; the game's frames
-		// take the same lock, so the two never read the game's shared tables (ProtoData) at once.
-		static object s_ServerLock = new object();
-
-		static void Frames(Func<bool> until, int max = 20000)
-		{
-			for (int frame = 0; frame < max && !until(); frame++)
-			{
-				lock (s_ServerLock)
-					Engine.Frame();
-				Thread.Sleep(2);
-			}
-			Assert.True(until(), "timed out");
-		}
-
-		static void Wait(float seconds)
-		{
-			float end = Time.realtimeSinceStartup + seconds;
-			Frames(() => Time.realtimeSinceStartup >= end);
-		}
-
-		static void Click(string name)
-		{
-			Frames(() => Player.Find(name, false) != null);
-			Player.Find(name, false).SendMessage("OnClick");
-		}
-
-		static int FreePort()
-		{
-			TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-			l.Start();
-			int port = ((IPEndPoint)l.LocalEndpoint).Port;
-			l.Stop();
-			return port;
-		}
-
 		// A new guest signed in to the server stand-in, up to the town.
-		Account SignIn(string nick, long tutorialsDone)
+		static Account SignIn(string nick, long tutorialsDone)
 		{
-			string root = AppContext.BaseDirectory;
-			while (!File.Exists(Path.Combine(root, "Game.csproj")))
-				root = Path.GetDirectoryName(root.TrimEnd('/'));
-			int port = FreePort(), httpPort = FreePort();
-			m_Server = new GameServer(port, httpPort, Path.Combine(root, "Assets"), Path.Combine(root, "stubs/GameServer/starter.json"));
-			m_Server.accounts.tutorialsDone = tutorialsDone;
-			m_Server.Start();
-			s_ServerLock = typeof(GameServer).GetField("m_Lock", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(m_Server);
-			Engine.Reset();
-			ArdorServer.MyUser = null;
-			ArdorServer.m_CanReconnectTry = false;
-			OptionMgr.GuerillaCall = false;
-			typeof(NHEventManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-			Scenes.Register(new StartSettings { ContentPath = Path.Combine(root, "Assets"), DataPath = m_DataPath, ServerPort = port, CDSUrl = "http://127.0.0.1:" + httpPort + "/mcc/mcc_check_v2.php" });
-			Application.LoadLevel(Scenes.Boot);
-			foreach (string tap in new[] { "m_GuestBtn", "RightBtn", "m_TouchBoxCollider" })
-				Click(tap);
-			Frames(() => Player.Find("NickName", false) != null);
-			Player.Find("NickName", false).GetComponent<NickNMSet>().m_Input.value = nick;
-			Click("NickName/Btn");
-			Click("RightBtn");
-			Frames(() => m_Server.accounts.FindByName(nick) != null);
-			return m_Server.accounts.FindByName(nick);
+			Harness.StartServer(false, tutorialsDone);
+			Harness.ToTown(nick);
+			Harness.RunUntil(() => Harness.Server.accounts.FindByName(nick) != null);
+			return Harness.Server.accounts.FindByName(nick);
 		}
 
 		// A new account's first town entry starts the tutorial (its event's macro loads the tutorial's floor); the
@@ -107,28 +28,28 @@ namespace Game.Tests
 		public void TutorialPlayedOnceForANewAccount()
 		{
 			Account a = SignIn("Rookie", 0);
-			Frames(() => Application.loadedLevelName == BattleScenes.TutorialFloors[0]);
-			Frames(() => NHGameController.Instance is NHTutorialGame && NHGameController.Instance.isGameProgress);	// started: manual play
-			Click("uiAutoPlayButton");
-			Frames(() => Application.loadedLevelName == BattleScenes.TutorialFloors[1]);
-			Frames(() => Application.loadedLevelName == "Town_SW1");
+			Harness.RunUntil(() => Application.loadedLevelName == BattleScenes.TutorialFloors[0]);
+			Harness.RunUntil(() => NHGameController.Instance is NHTutorialGame && NHGameController.Instance.isGameProgress);	// started: manual play
+			Harness.Click("uiAutoPlayButton");
+			Harness.RunUntil(() => Application.loadedLevelName == BattleScenes.TutorialFloors[1]);
+			Harness.RunUntil(() => Application.loadedLevelName == "Town_SW1");
 			Assert.Equal(1L, a.tutorialSave);
 			Assert.True(ArdorServer.MyUser.tutorialSave.isComplteTutorial(1));
-			Frames(() => Player.Find("Popup_NewUserEvent", false) != null);
+			Harness.RunUntil(() => Player.Find("Popup_NewUserEvent", false) != null);
 		}
 
 		// Opens the stage (the world map, region 1, the act), enters it and plays it in auto mode.
 		static void PlayStage(string act)
 		{
-			Click(act + "/uiBtnEnter");
-			Click("uiBtnInGame");
-			Frames(() => NHGameController.Instance is NHScenarioGame && NHGameController.Instance.isGameProgress);
-			Click("uiAutoPlayButton");
+			Harness.Click(act + "/uiBtnEnter");
+			Harness.Click("uiBtnInGame");
+			Harness.RunUntil(() => NHGameController.Instance is NHScenarioGame && NHGameController.Instance.isGameProgress);
+			Harness.Click("uiAutoPlayButton");
 		}
 
 		static string Label(string name)
 		{
-			Frames(() => Player.Find(name, false) != null);
+			Harness.RunUntil(() => Player.Find(name, false) != null);
 			return Player.Find(name, false).GetComponent<UILabel>().text;
 		}
 
@@ -139,35 +60,35 @@ namespace Game.Tests
 		public void StoryStageClearedFailedAndRefusedForMana()
 		{
 			Account a = SignIn("Hero", 1);
-			Click("NHGUIItem_NewUserEvent_0/uiWidgetOnOff[0]");
-			Click("Popup_SimpleReward/uiButtonOK");
-			Frames(() => Player.Find("Popup_NewUserEvent", false) == null);
+			Harness.Click("NHGUIItem_NewUserEvent_0/uiWidgetOnOff[0]");
+			Harness.Click("Popup_SimpleReward/uiButtonOK");
+			Harness.RunUntil(() => Player.Find("Popup_NewUserEvent", false) == null);
 			int gold = a.gold, exp = a.exp, mana = a.mana;
 
-			Click("uiBtnWorldMap");
-			Click("Region_001/uiBtnEnter");
+			Harness.Click("uiBtnWorldMap");
+			Harness.Click("Region_001/uiBtnEnter");
 			PlayStage("Act1");
-			Frames(() => Application.loadedLevelName == BattleScenes.Floors[1]);
-			Frames(() => Player.Find("Popup_ResultScenarioGame/uiConfirmButton", false) != null);
+			Harness.RunUntil(() => Application.loadedLevelName == BattleScenes.Floors[1]);
+			Harness.RunUntil(() => Player.Find("Popup_ResultScenarioGame/uiConfirmButton", false) != null);
 			DataScenarioGame act1 = TableData<TableScenarioGame, DataScenarioGame>.Instance.Find(1001);
 			Assert.Equal(gold + act1.ACT_Gold, a.gold);
 			Assert.Equal(exp + act1.ACT_EXP, a.exp);
 			Assert.Equal(mana - act1.NEED_MP, a.mana);
-			Click("Popup_ResultScenarioGame/uiConfirmButton");
-			Frames(() => Application.loadedLevelName == "Town_SW1");
+			Harness.Click("Popup_ResultScenarioGame/uiConfirmButton");
+			Harness.RunUntil(() => Application.loadedLevelName == "Town_SW1");
 			Assert.Equal((gold + act1.ACT_Gold).ToString("N0"), Label("Global/CreditInfo_NowGold"));
 			Assert.Equal(1, ArdorServer.MyUser.clearedAct.ClearActNo);
 
 			// The town opens on the region again: act 2 is open now.
 			gold = a.gold;
 			PlayStage("Popup_Region/Act2");
-			Frames(() => Player.Find("Popup_ResultFailScenarioGame/uiConfirmButton", false) != null);
+			Harness.RunUntil(() => Player.Find("Popup_ResultFailScenarioGame/uiConfirmButton", false) != null);
 			Assert.Equal(gold, a.gold);
 			Assert.Equal(1, ArdorServer.MyUser.clearedAct.ClearActNo);
-			Click("Popup_ResultFailScenarioGame/uiConfirmButton");
+			Harness.Click("Popup_ResultFailScenarioGame/uiConfirmButton");
 
-			Click("Popup_Region/Act2/uiBtnEnter");
-			Click("uiBtnInGame");
+			Harness.Click("Popup_Region/Act2/uiBtnEnter");
+			Harness.Click("uiBtnInGame");
 			Assert.Equal("Not enough mana to enter this stage.", Label("ErrPopUp/m_ErrTextLable"));
 			Assert.True(a.mana < TableData<TableScenarioGame, DataScenarioGame>.Instance.Find(1002).NEED_MP);
 		}

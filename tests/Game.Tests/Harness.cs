@@ -54,6 +54,7 @@ namespace Game.Tests
 		static readonly string s_Temp = Path.Combine(Path.GetTempPath(), "GameTests_" + Guid.NewGuid().ToString("N"));
 		static int s_Tests;
 		static Process s_Process;
+		static System.Text.StringBuilder s_Log = new System.Text.StringBuilder();
 
 		/// <summary>The server's stand-in in this process (its accounts), or null; Port and HttpPort: the running one's.</summary>
 		public static GameServer Server;
@@ -102,6 +103,8 @@ namespace Game.Tests
 			NHNet.showIndicator = true;
 			Set(typeof(NHNet), "disconnnected", false);
 			OptionMgr.GuerillaCall = false;
+			Set(typeof(LoadLevel), "m_LoadingLevelName", "Town_SW1");
+			Time.timeScale = 1f;
 			NHUIHelper.curMainChar = null;
 			C2SModule.Inapp.testPaidResult = null;
 			C2SModule.Social.SetCommonResultDelegate(null);
@@ -152,6 +155,10 @@ namespace Game.Tests
 				start.RedirectStandardOutput = true;
 				s_Process = Process.Start(start);
 				Assert.Contains("game server on", s_Process.StandardOutput.ReadLine());
+				// Its log is read on (a full pipe would stop it); a wait that runs out tells its end.
+				StreamReader output = s_Process.StandardOutput;
+				System.Text.StringBuilder log = s_Log = new System.Text.StringBuilder();
+				new Thread(() => { string line; while ((line = output.ReadLine()) != null) lock (log) log.AppendLine(line); }) { IsBackground = true }.Start();
 				return;
 			}
 			Server = new GameServer(Port, HttpPort, content ?? Assets, starter ?? Starter);
@@ -168,6 +175,7 @@ namespace Game.Tests
 				s_Process.Kill();
 			Server = null;
 			s_Process = null;
+			s_Log = new System.Text.StringBuilder();
 		}
 
 		/// <summary>One frame; the in-process server answers what came in before it.</summary>
@@ -184,7 +192,9 @@ namespace Game.Tests
 			Stopwatch watch = Stopwatch.StartNew();
 			while (!done())
 			{
-				Assert.True(watch.Elapsed.TotalSeconds < 20, "timed out");
+				if (watch.Elapsed.TotalSeconds > 20)
+					lock (s_Log)
+						Assert.Fail("timed out; the server's process last logged:\n" + s_Log.ToString(Math.Max(0, s_Log.Length - 2000), Math.Min(2000, s_Log.Length)));
 				Frame();
 			}
 		}
@@ -203,12 +213,20 @@ namespace Game.Tests
 			Assert.Equal(id, NHNet.lastReceivedID);
 		}
 
-		/// <summary>The request as the windows send it (NHNet.Request), then frames until its answer: the reply's id or S2C_ErrCode.</summary>
 		public static S2CMethodPacketID Request(string name, params object[] args)
+		{
+			return Request(0, name, args);
+		}
+
+		/// <summary>
+		/// The request as the windows send it (NHNet.Request), then frames until its answer: S2C_ErrCode or the reply
+		/// awaited (0: the one of the request's name); it gives the answer's id.
+		/// </summary>
+		public static S2CMethodPacketID Request(S2CMethodPacketID awaited, string name, params object[] args)
 		{
 			S2CMethodPacketID answer = 0;
 			NHNet.Request(name, args).OnReceived((id, parameters) => {
-				if (id != S2CMethodPacketID._S2C_ErrCode && !id.ToString().EndsWith(name.Substring(4)))
+				if (id != S2CMethodPacketID._S2C_ErrCode && (awaited != 0 ? id != awaited : !id.ToString().EndsWith(name.Substring(4))))
 					return NHNet.eWait.Continue;
 				answer = id;
 				return NHNet.eWait.Stop;
@@ -234,6 +252,7 @@ namespace Game.Tests
 			NHNet.lastReceivedID = (S2CMethodPacketID)0xFFFF;
 			Assert.True(ZenriMexMgr.Connect("127.0.0.1", (ushort)Port));
 			RunUntil(() => NHNet.lastReceivedID == S2CMethodPacketID._S2C_ConnectInfo);
+			Sheet("ErrPopupMsg_ST");	// a refusal's message, as the start's download leaves it
 			ArdorServerCaller.Instance.C2S_vidLoginReq(vid, 1, 1, "pc", "key", eMarketType.GO, true, "os");
 		}
 

@@ -12,16 +12,14 @@ namespace Game.Tests
 	// The server message layer (ArdorServer, ArdorServerCaller, NHNet / NHAsyncServerCaller) against
 	// a socket that plays the server on 127.0.0.1.
 	[Collection("Engine")]
-	public class ServerLayerTests : IDisposable
+	public class ServerLayerTests : GameTest
 	{
 		TcpListener m_Listener;
 		Socket m_Server;
 
 		public ServerLayerTests()
 		{
-			Engine.Reset();
-			ArdorServer.MyUser = null;
-
+			Harness.Sheet("ErrPopupMsg_ST");	// a refusal's message, as the start's download leaves it
 			GameObject net = new GameObject("ZenriMexMgr");
 			net.AddComponent<ZenriMexMgrComponent>();
 			net.AddComponent<NHNet>();
@@ -37,13 +35,11 @@ namespace Game.Tests
 			RunUntil(() => ZenriMexMgr.isConnected);
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
-			ZenriMexMgr.Disconnect();
-			Engine.Frame();
 			m_Server.Close();
 			m_Listener.Stop();
-			Engine.Reset();
+			base.Dispose();
 		}
 
 		[Fact]

@@ -55,7 +55,7 @@ namespace Game.Tests
 			Assert.Equal("Play as Tester?\nThe nickname cannot be changed later.", popup.NormalSet.Info.text);
 			popup.RightBtn.gameObject.SendMessage("OnClick");
 			Harness.RunUntil(() => Scenes.Loaded.Contains("_TownUI"));
-			Assert.Equal(new[] { Scenes.Boot, "Connect", "Loading", "Town_SW1", "TownUI", "_TownUI" }, Scenes.Loaded.ToArray());
+			Assert.Equal(new[] { Scenes.Boot, "Connect", "Loading", "Town_SW1", "TownUI", "_TownUI", "Inven" }, Scenes.Loaded.ToArray());
 			Assert.Equal("Tester", Harness.Server.accounts.FindByName("Tester").name);
 		}
 

@@ -19,33 +19,24 @@ namespace Game.Tests
 	/// in a temp folder that stands for Assets/.
 	/// </summary>
 	[Collection("Engine")]
-	public class SummonStoreJobTests : IDisposable
+	public class SummonStoreJobTests : GameTest
 	{
-		readonly string m_Dir = Path.Combine(Path.GetTempPath(), "SummonStoreJobTests_" + Guid.NewGuid().ToString("N"));
-		readonly string m_SavedContent = Engine.ContentPath;
 		TcpListener m_Listener;
 		Socket m_Server;
 
 		public SummonStoreJobTests()
 		{
-			Engine.ContentPath = Path.Combine(m_Dir, "Assets");
+			Engine.ContentPath = Path.Combine(Harness.Data, "Assets");
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
-			C2SModule.Social.SetCommonResultDelegate(null);
 			if (m_Server != null)
 			{
-				ZenriMexMgr.Disconnect();
-				Engine.Frame();
 				m_Server.Close();
 				m_Listener.Stop();
 			}
-			ArdorServer.MyUser = null;
-			Engine.Reset();
-			Engine.ContentPath = m_SavedContent;
-			if (Directory.Exists(m_Dir))
-				Directory.Delete(m_Dir, true);
+			base.Dispose();
 		}
 
 		void Write(string path, string text)
