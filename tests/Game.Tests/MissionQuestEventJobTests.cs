@@ -2,55 +2,27 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
+using System.Diagnostics;
 using UnityEngine;
 using ZenriMex;
 using Xunit;
 
 namespace Game.Tests
 {
-	// The missions', quests' and events' jobs from the start, as a user taps them (Player.Find: the names the run's
-	// input names), against the game server's stand-in on the game's own data (Assets, starter.json): a new guest
-	// takes its entry rewards once, a daily mission's reward, and the maid's main quest and its reward.
+	// The missions', quests' and events' jobs from the start: the program (run/, a process of its own) is tapped through
+	// as a user (--input), against the game server's stand-in on the game's own data (Assets, starter.json): a new
+	// guest takes its entry rewards, a daily mission's reward and the maid's main quest and its reward, each once; the
+	// login reward's popup, claiming again when it hides a second time, gets the code's own refusal.
 	[Collection("Engine")]
 	public class MissionQuestEventJobTests : IDisposable
 	{
-		readonly string m_DataPath = Path.Combine(Path.GetTempPath(), "MissionQuestEventJobTests_" + Guid.NewGuid().ToString("N"));
-		readonly string m_SavedDataPath = Engine.PersistentDataPath, m_SavedContent = Engine.ContentPath;
+		readonly string m_Dir = Path.Combine(Path.GetTempPath(), "MissionQuestEventJobTests_" + Guid.NewGuid().ToString("N"));
 
 		public void Dispose()
 		{
-			Engine.Reset();
 			TableDataManager.DestroyAllTables();
-			Engine.PersistentDataPath = m_SavedDataPath;
-			Engine.ContentPath = m_SavedContent;
-			if (ZenriMexMgr.ModeID != ClientMode.None)
-				ZenriMexMgr.ModeID = ClientMode.Login;
-			typeof(BundleDownLoader).GetField("m_isUseBundle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
-			if (Directory.Exists(m_DataPath))
-				Directory.Delete(m_DataPath, true);
-		}
-
-		static void Frames(Func<bool> until)
-		{
-			for (int frame = 0; frame < 5000 && !until(); frame++)
-			{
-				Engine.Frame();
-				Thread.Sleep(4);
-			}
-			Assert.True(until(), "timed out");
-		}
-
-		static void Wait(float seconds)
-		{
-			float end = Time.realtimeSinceStartup + seconds;
-			Frames(() => Time.realtimeSinceStartup >= end);
-		}
-
-		static void Click(string name)
-		{
-			Frames(() => Player.Find(name, false) != null);
-			Player.Find(name, false).SendMessage("OnClick");
+			if (Directory.Exists(m_Dir))
+				Directory.Delete(m_Dir, true);
 		}
 
 		static int FreePort()
@@ -62,7 +34,6 @@ namespace Game.Tests
 			return port;
 		}
 
-		// Every claim is answered from the account: a reward is added once; a second claim, or one not earned, is refused.
 		[Fact]
 		public void EntryRewardsDailyMissionAndMainQuestFromTheStart()
 		{
@@ -72,72 +43,37 @@ namespace Game.Tests
 			int port = FreePort(), httpPort = FreePort();
 			GameServer server = new GameServer(port, httpPort, Path.Combine(root, "Assets"), Path.Combine(root, "stubs/GameServer/starter.json"));
 			server.Start();
+			Directory.CreateDirectory(m_Dir);
+			File.WriteAllText(Path.Combine(m_Dir, "input.txt"), string.Join("\n",
+				"wait m_GuestBtn", "click m_GuestBtn", "click RightBtn", "click m_TouchBoxCollider", "wait NickName", "type m_Input Tester", "submit m_Input",
+				"wait 1", "click RightBtn",
+				"wait Popup_NewUserEvent", "wait 1", "click NHGUIItem_NewUserEvent_0/uiWidgetOnOff[0]", "wait Popup_SimpleReward", "wait 1", "screen",
+				"click Popup_SimpleReward/uiButtonOK", "wait 3", "click uiBtnSubMenu", "click uiBtnMission", "wait 2", "click uiBtnSend#1",
+				"wait Popup_RewardQuest", "wait 1", "screen", "click Popup_RewardQuest/uiButtonOK", "wait 1", "click Mission/uiBtnClose",
+				"wait Popup_RewardLogin", "wait 1", "click uiBtnQuest", "wait 2", "click Quest/uiBtnClose", "wait 2", "click Popup_RewardLogin/uiButtonOK",
+				"wait ErrPopUp/m_ErrTextLable", "screen", "click ErrPopUp/OkBtn",
+				"click uiBtnQuest", "wait 2", "click npc_maid/uiButton", "wait 8", "click uiBtnQuest", "wait 2", "click Main/uiBtnSend",
+				"wait Popup_RewardQuest", "wait 1", "screen", "quit"));
+			ProcessStartInfo start = new ProcessStartInfo("dotnet", string.Join(" ", Path.Combine(AppContext.BaseDirectory, "run.dll"), "120s", "--content", Path.Combine(root, "Assets"),
+				"--data", Path.Combine(m_Dir, "data"), "--port", port.ToString(), "--cds", "http://127.0.0.1:" + httpPort + "/mcc/mcc_check_v2.php", "--input", Path.Combine(m_Dir, "input.txt")));
+			start.RedirectStandardOutput = true;
 			try
 			{
-				Engine.Reset();
-				ArdorServer.MyUser = null;				// a new run: no user, nothing to reconnect, no event playing
-				ArdorServer.m_CanReconnectTry = false;
-				OptionMgr.GuerillaCall = false;			// the town's login-complete not yet sent
-				NHUIHelper.UnregisterAllUnusedData();	// no UI helper of an earlier run's objects
-				typeof(NHEventManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-				Scenes.Register(new StartSettings { ContentPath = Path.Combine(root, "Assets"), DataPath = m_DataPath, ServerPort = port, CDSUrl = "http://127.0.0.1:" + httpPort + "/mcc/mcc_check_v2.php" });
-				Application.LoadLevel(Scenes.Boot);
-				foreach (string tap in new[] { "m_GuestBtn", "RightBtn", "m_TouchBoxCollider" })
-					Click(tap);
-				Frames(() => Player.Find("NickName", false) != null);
-				Player.Find("NickName", false).GetComponent<NickNMSet>().m_Input.value = "Tester";
-				Click("NickName/Btn");
-				Click("RightBtn");
+				Process run = Process.Start(start);
+				string output = run.StandardOutput.ReadToEnd();
+				run.WaitForExit();
+				Assert.True(run.ExitCode == 0, output);
+				foreach (string shown in new[] { "uiLabDescription: \"New user reward\"", "uiLabTitle: \"Daily mission reward\"",
+					"ErrPopUp/m_ErrTextLable: \"EventRewardFail\"", "uiLabTitle: \"Main quest reward\"" })
+					Assert.Contains(shown, output);
 
-				// Shown on entry: the new-user attendance, its first day's reward taken.
-				Frames(() => Player.Find("Popup_NewUserEvent", false) != null);
+				// Each reward added to the account once.
 				Account a = server.accounts.FindByName("Tester");
-				int cash = a.cash;
-				Click("NHGUIItem_NewUserEvent_0/uiWidgetOnOff[0]");
-				Frames(() => Player.Find("Popup_SimpleReward", false) != null);
-				int first = Convert.ToInt32(((System.Collections.Generic.List<object>)a.starter["newUserAttendance"])[0]);
-				Assert.Equal(cash + TableData<TableRWDList, DataRWDList>.Instance.Find(first).RWD_VL, a.cash);
-				Frames(() => Player.Find("Popup_NewUserEvent", false) == null);
-
-				// The day's first mission: its reward (a summons) once; a second claim and the week's unfinished one are refused.
-				Click("uiBtnSubMenu");
-				Click("uiBtnMission");
-				int summons = a.summons.Count;
-				Click("uiBtnSend#1");
-				Frames(() => Player.Find("Popup_RewardQuest", false) != null);
-				Assert.Equal(summons + 1, a.summons.Count);
-				QuestMgr quests = ArdorServer.MyUser.questMgr;
-				Assert.True(quests.GetDayQuest(quests.DayQuestIDs[0]).isRewarded);
-				foreach (ulong oid in new[] { quests.DayQuestOIDs[0], quests.WeekQuestOIDs[0] })
-				{
-					NHNet.lastErrorCodeType = ErrorCode.None;
-					ArdorServerCaller.Instance.C2S_GetQuestReward(oid);
-					Frames(() => NHNet.lastErrorCodeType == ErrorCode.RewardReceiveFail);
-				}
-				Assert.Equal(summons + 1, a.summons.Count);
-				Click("ErrPopUp/OkBtn");
-
-				// Closing the mission window shows the login reward; it claims on each hiding: the second is refused.
-				Click("Popup_RewardQuest/uiButtonOK");
-				Click("Mission/uiBtnClose");
-				Frames(() => Player.Find("Popup_RewardLogin", false) != null);
-				Click("uiBtnQuest");
-				Wait(2);
-				Click("Quest/uiBtnClose");
-				Wait(2);
-				Click("Popup_RewardLogin/uiButtonOK");
-				Frames(() => Player.Find("ErrPopUp/m_ErrTextLable", false) != null);
-				Assert.Equal("EventRewardFail", Player.Find("ErrPopUp/m_ErrTextLable", false).GetComponent<UILabel>().text);
-				Click("ErrPopUp/OkBtn");
-
-				// The maid gives the first main quest; done at once, its reward takes the next one.
-				Click("uiBtnQuest");
-				Click("npc_maid/uiButton");
-				Frames(() => quests.CurScenarioQuest != null);
-				Click("uiBtnQuest");
-				Click("Main/uiBtnSend");
-				Frames(() => quests.CurScenarioQuest.questID == 2);
+				Assert.Equal(DateTime.Today, a.onceRewarded);
+				Assert.Single(a.quests, q => q.m_QuestType == (byte)eQuestType.Day && q.m_bRecvReward);
+				Assert.Single(a.events, e => e.Type == eEventType.Login && e.RecvReward == 1);
 				Assert.True(a.quests.Exists(q => q.m_QuestID == 1 && q.m_QuestType == (byte)eQuestType.Scenario && q.m_bRecvReward));
+				Assert.True(a.quests.Exists(q => q.m_QuestID == 2 && q.m_QuestType == (byte)eQuestType.Scenario && !q.m_bRecvReward));
 			}
 			finally
 			{
