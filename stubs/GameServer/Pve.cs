@@ -192,7 +192,7 @@ public partial class GameServer
 			room.deaths++;
 	}
 
-	// 순위의 계정: 그 덱 (PVE, PVP) 의 캐릭터마다 소환수와 장비.
+	// 다른 유저 보기 (랭킹, 친구, 채팅): 그 이름의 계정의 덱과 경험치.
 	void C2S_RankingUserInfo(Session s, string name, eDeckType deckType)
 	{
 		Account other = accounts.FindByName(name ?? "");
@@ -209,6 +209,7 @@ public partial class GameServer
 		s.Send(p);
 	}
 
+	// 계정의 덱 (PVE, PVP): 캐릭터마다 소환수와 장비.
 	static byte KindOf(Account a, ulong charOID)
 	{
 		return a.characters.Find(c => c.m_OID == charOID).m_KindID;

@@ -42,6 +42,7 @@ namespace Game.Tests
 				root = Path.GetDirectoryName(root.TrimEnd('/'));
 			int port = FreePort(), httpPort = FreePort();
 			GameServer server = new GameServer(port, httpPort, Path.Combine(root, "Assets"), Path.Combine(root, "stubs/GameServer/starter.json"));
+			server.accounts.tutorialsDone = 1;	// past the tutorial a new account plays first
 			server.Start();
 			Directory.CreateDirectory(m_Dir);
 			File.WriteAllText(Path.Combine(m_Dir, "input.txt"), string.Join("\n",

@@ -194,6 +194,8 @@ namespace Game.Tests
 			System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
 			typeof(BundleDownLoader).GetField("m_isUseBundle", hidden).SetValue(null, false);
 			typeof(NoticeListMgr).GetField("instance", hidden).SetValue(null, null);
+			typeof(NHEventManager).GetField("instance", hidden).SetValue(null, null);
+			TableDataManager.DestroyAllTables();	// the tables the town read from Assets
 			if (Directory.Exists(m_DataPath))
 				Directory.Delete(m_DataPath, true);
 		}
@@ -231,7 +233,8 @@ namespace Game.Tests
 			int port = FreePort(), httpPort = FreePort();
 			// The server in a process of its own, as it runs beside the game (the tables' statics are not shared).
 			System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo("dotnet", string.Join(" ", Path.Combine(AppContext.BaseDirectory, "GameServer.dll"),
-				"--port", port, "--http-port", httpPort, "--content", Path.Combine(root, "Assets"), "--starter", Path.Combine(root, "stubs/GameServer/starter.json")));
+				"--port", port, "--http-port", httpPort, "--content", Path.Combine(root, "Assets"), "--starter", Path.Combine(root, "stubs/GameServer/starter.json"),
+				"--tutorials-done", 1));	// past the tutorial a new account plays first
 			start.RedirectStandardOutput = true;
 			System.Diagnostics.Process server = System.Diagnostics.Process.Start(start);
 			server.StandardOutput.ReadLine();
