@@ -150,7 +150,7 @@ public class Player
 	}
 
 	// 이름이나 경로 끝 ("Grid/Slot1/Button") 이 맞는 오브젝트: 켜진 것을 먼저. say 이면 없거나 꺼진 것을 말한다.
-	static GameObject Find(string name, bool say)
+	public static GameObject Find(string name, bool say)
 	{
 		// name#n: the n-th active object of that name (list items cloned from one prefab share a name)
 		int nth = 1, hash = name.LastIndexOf('#');
