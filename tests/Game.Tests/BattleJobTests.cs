@@ -18,9 +18,22 @@ namespace Game.Tests
 	[Collection("Engine")]
 	public class BattleJobTests : IDisposable
 	{
+		readonly string m_SavedContent = Engine.ContentPath;
+
+		// The fighter's own tables (its passive skills, PCPSkillTBL) are the game's data, whatever an earlier test left.
+		public BattleJobTests()
+		{
+			string root = AppContext.BaseDirectory;
+			while (!File.Exists(Path.Combine(root, "Game.csproj")))
+				root = Path.GetDirectoryName(root.TrimEnd('/'));
+			Engine.ContentPath = Path.Combine(root, "Assets");
+			typeof(BundleDownLoader).GetField("m_isUseBundle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		}
+
 		public void Dispose()
 		{
 			Engine.Reset();
+			Engine.ContentPath = m_SavedContent;
 		}
 
 		// A fighter as the battle spawns it: the component on a GameObject, then InitActor with

@@ -27,11 +27,17 @@ namespace Game.Tests
 			Engine.Reset();
 			TableDataManager.DestroyAllTables();
 			Time.timeScale = 1f;
+			LoadLevel.loadingLveelNmae = "Town_SW1";	// the level a room named (static), as a new start has it
 			Engine.PersistentDataPath = m_SavedDataPath;
 			Engine.ContentPath = m_SavedContent;
 			if (ZenriMexMgr.ModeID != ClientMode.None)
 				ZenriMexMgr.ModeID = ClientMode.Login;
-			typeof(BundleDownLoader).GetField("m_isUseBundle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+			ArdorServer.MyUser = null;
+			NHUIHelper.curMainChar = null;
+			System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+			typeof(BundleDownLoader).GetField("m_isUseBundle", hidden).SetValue(null, false);
+			typeof(NoticeListMgr).GetField("instance", hidden).SetValue(null, null);
+			typeof(NHEventManager).GetField("instance", hidden).SetValue(null, null);
 			if (Directory.Exists(m_DataPath))
 				Directory.Delete(m_DataPath, true);
 		}
@@ -40,27 +46,48 @@ namespace Game.Tests
 		// take the same lock, so the two never read the game's shared tables (ProtoData) at once.
 		static object s_ServerLock = new object();
 
-		static void Frames(Func<bool> until, int max = 20000)
+		static void Frames(Func<bool> until, float seconds = 120f)
 		{
-			for (int frame = 0; frame < max && !until(); frame++)
+			DateTime end = DateTime.Now.AddSeconds(seconds);
+			while (DateTime.Now < end && !until())
 			{
 				lock (s_ServerLock)
 					Engine.Frame();
 				Thread.Sleep(2);
 			}
-			Assert.True(until(), "timed out");
+			if (!until())
+			{
+				// What the battle was doing, for the failure's message.
+				var it = Actor.ActorListIter;
+				string actors = "";
+				while (it.MoveNext())
+					actors += string.Format(" {0}[{1} {2}/{3}]", it.Current.name, it.Current.CurStateID, it.Current.NowHP, it.Current.HP);
+				Assert.Fail(string.Format("timed out in {0}, game {1}, {2}:{3}\n{4}", Application.loadedLevelName,
+					NHGameController.Instance == null ? "-" : NHGameController.Instance.GetStateName(), GlobalData.Instance.m_Auto, actors, Player.Screen()));
+			}
 		}
 
 		static void Wait(float seconds)
 		{
-			float end = Time.realtimeSinceStartup + seconds;
-			Frames(() => Time.realtimeSinceStartup >= end);
+			DateTime end = DateTime.Now.AddSeconds(seconds);
+			Frames(() => DateTime.Now >= end);
 		}
 
 		static void Click(string name)
 		{
 			Frames(() => Player.Find(name, false) != null);
 			Player.Find(name, false).SendMessage("OnClick");
+		}
+
+		// Taps a button until what it opens is there (a button taken while its window still opens does nothing).
+		static void ClickUntil(string name, string opened)
+		{
+			for (int i = 0; i < 30 && Player.Find(opened, false) == null; i++)
+			{
+				Click(name);
+				Wait(1);
+			}
+			Assert.NotNull(Player.Find(opened, false));
 		}
 
 		static int FreePort()
@@ -87,6 +114,7 @@ namespace Game.Tests
 			ArdorServer.MyUser = null;
 			ArdorServer.m_CanReconnectTry = false;
 			OptionMgr.GuerillaCall = false;
+			NHUIHelper.UnregisterAllUnusedData();	// no UI helper of an earlier run's objects
 			typeof(NHEventManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 			Scenes.Register(new StartSettings { ContentPath = Path.Combine(root, "Assets"), DataPath = m_DataPath, ServerPort = port, CDSUrl = "http://127.0.0.1:" + httpPort + "/mcc/mcc_check_v2.php" });
 			Application.LoadLevel(Scenes.Boot);
@@ -100,16 +128,17 @@ namespace Game.Tests
 			return m_Server.accounts.FindByName(nick);
 		}
 
-		// A new account's first town entry starts the tutorial (its event's macro loads the tutorial's floor); the
-		// tutorial battle played to its boss saves the tutorial's flag on the server and goes back to the town, where
-		// the entry's other events follow; signed in again, the town shows no tutorial.
+		// A new account's first town entry starts the tutorial (its event's macro asks the server for the tutorial's
+		// room); the tutorial battle played over its two floors to its boss saves the tutorial's flag on the server
+		// and goes back to the town, where the tutorial's event (first of the entry's) is not played again: the
+		// entry's next one is.
 		[Fact]
 		public void TutorialPlayedOnceForANewAccount()
 		{
 			Account a = SignIn("Rookie", 0);
 			Frames(() => Application.loadedLevelName == BattleScenes.TutorialFloors[0]);
 			Frames(() => NHGameController.Instance is NHTutorialGame && NHGameController.Instance.isGameProgress);	// started: manual play
-			Click("uiAutoPlayButton");
+			Auto();
 			Frames(() => Application.loadedLevelName == BattleScenes.TutorialFloors[1]);
 			Frames(() => Application.loadedLevelName == "Town_SW1");
 			Assert.Equal(1L, a.tutorialSave);
@@ -120,10 +149,21 @@ namespace Game.Tests
 		// Opens the stage (the world map, region 1, the act), enters it and plays it in auto mode.
 		static void PlayStage(string act)
 		{
-			Click(act + "/uiBtnEnter");
+			ClickUntil(act + "/uiBtnEnter", "uiBtnInGame");
 			Click("uiBtnInGame");
 			Frames(() => NHGameController.Instance is NHScenarioGame && NHGameController.Instance.isGameProgress);
-			Click("uiAutoPlayButton");
+			Auto();
+		}
+
+		// The auto button steps through the modes (kept from the last battle) up to full auto.
+		static void Auto()
+		{
+			for (int i = 0; i < 3 && GlobalData.Instance.m_Auto != eAutoMode.AUTOMODE_FULL_AUTO; i++)
+			{
+				Click("uiAutoPlayButton");
+				Wait(0.5f);
+			}
+			Assert.Equal(eAutoMode.AUTOMODE_FULL_AUTO, GlobalData.Instance.m_Auto);
 		}
 
 		static string Label(string name)
@@ -144,8 +184,9 @@ namespace Game.Tests
 			Frames(() => Player.Find("Popup_NewUserEvent", false) == null);
 			int gold = a.gold, exp = a.exp, mana = a.mana;
 
+			Wait(2);
 			Click("uiBtnWorldMap");
-			Click("Region_001/uiBtnEnter");
+			ClickUntil("Region_001/uiBtnEnter", "Popup_Region/Act1/uiBtnEnter");
 			PlayStage("Act1");
 			Frames(() => Application.loadedLevelName == BattleScenes.Floors[1]);
 			Frames(() => Player.Find("Popup_ResultScenarioGame/uiConfirmButton", false) != null);
@@ -166,7 +207,7 @@ namespace Game.Tests
 			Assert.Equal(1, ArdorServer.MyUser.clearedAct.ClearActNo);
 			Click("Popup_ResultFailScenarioGame/uiConfirmButton");
 
-			Click("Popup_Region/Act2/uiBtnEnter");
+			ClickUntil("Popup_Region/Act2/uiBtnEnter", "uiBtnInGame");
 			Click("uiBtnInGame");
 			Assert.Equal("Not enough mana to enter this stage.", Label("ErrPopUp/m_ErrTextLable"));
 			Assert.True(a.mana < TableData<TableScenarioGame, DataScenarioGame>.Instance.Find(1002).NEED_MP);
