@@ -21,16 +21,17 @@ namespace Game.Tests
 			return Harness.Server.accounts.FindByName(nick);
 		}
 
-		// A new account's first town entry starts the tutorial (its event's macro loads the tutorial's floor); the
-		// tutorial battle played to its boss saves the tutorial's flag on the server and goes back to the town, where
-		// the entry's other events follow; signed in again, the town shows no tutorial.
+		// A new account's first town entry starts the tutorial (its event's macro asks the server for the tutorial's
+		// room); the tutorial battle played over its two floors to its boss saves the tutorial's flag on the server
+		// and goes back to the town, where the tutorial's event (first of the entry's) is not played again: the
+		// entry's next one is.
 		[Fact]
 		public void TutorialPlayedOnceForANewAccount()
 		{
 			Account a = SignIn("Rookie", 0);
 			Harness.RunUntil(() => Application.loadedLevelName == BattleScenes.TutorialFloors[0]);
 			Harness.RunUntil(() => NHGameController.Instance is NHTutorialGame && NHGameController.Instance.isGameProgress);	// started: manual play
-			Harness.Click("uiAutoPlayButton");
+			Auto();
 			Harness.RunUntil(() => Application.loadedLevelName == BattleScenes.TutorialFloors[1]);
 			Harness.RunUntil(() => Application.loadedLevelName == "Town_SW1");
 			Assert.Equal(1L, a.tutorialSave);
@@ -41,10 +42,32 @@ namespace Game.Tests
 		// Opens the stage (the world map, region 1, the act), enters it and plays it in auto mode.
 		static void PlayStage(string act)
 		{
-			Harness.Click(act + "/uiBtnEnter");
+			ClickUntil(act + "/uiBtnEnter", "uiBtnInGame");
 			Harness.Click("uiBtnInGame");
 			Harness.RunUntil(() => NHGameController.Instance is NHScenarioGame && NHGameController.Instance.isGameProgress);
-			Harness.Click("uiAutoPlayButton");
+			Auto();
+		}
+
+		// The auto button steps through the modes (kept from the last battle) up to full auto.
+		static void Auto()
+		{
+			for (int i = 0; i < 3 && GlobalData.Instance.m_Auto != eAutoMode.AUTOMODE_FULL_AUTO; i++)
+			{
+				Harness.Click("uiAutoPlayButton");
+				Harness.Wait(0.5f);
+			}
+			Assert.Equal(eAutoMode.AUTOMODE_FULL_AUTO, GlobalData.Instance.m_Auto);
+		}
+
+		// Taps a button until what it opens is there (a button taken while its window still opens does nothing).
+		static void ClickUntil(string name, string opened)
+		{
+			for (int i = 0; i < 30 && Player.Find(opened, false) == null; i++)
+			{
+				Harness.Click(name);
+				Harness.Wait(1);
+			}
+			Assert.NotNull(Player.Find(opened, false));
 		}
 
 		static string Label(string name)
@@ -65,8 +88,9 @@ namespace Game.Tests
 			Harness.RunUntil(() => Player.Find("Popup_NewUserEvent", false) == null);
 			int gold = a.gold, exp = a.exp, mana = a.mana;
 
+			Harness.Wait(2);
 			Harness.Click("uiBtnWorldMap");
-			Harness.Click("Region_001/uiBtnEnter");
+			ClickUntil("Region_001/uiBtnEnter", "Popup_Region/Act1/uiBtnEnter");
 			PlayStage("Act1");
 			Harness.RunUntil(() => Application.loadedLevelName == BattleScenes.Floors[1]);
 			Harness.RunUntil(() => Player.Find("Popup_ResultScenarioGame/uiConfirmButton", false) != null);
@@ -87,7 +111,7 @@ namespace Game.Tests
 			Assert.Equal(1, ArdorServer.MyUser.clearedAct.ClearActNo);
 			Harness.Click("Popup_ResultFailScenarioGame/uiConfirmButton");
 
-			Harness.Click("Popup_Region/Act2/uiBtnEnter");
+			ClickUntil("Popup_Region/Act2/uiBtnEnter", "uiBtnInGame");
 			Harness.Click("uiBtnInGame");
 			Assert.Equal("Not enough mana to enter this stage.", Label("ErrPopUp/m_ErrTextLable"));
 			Assert.True(a.mana < TableData<TableScenarioGame, DataScenarioGame>.Instance.Find(1002).NEED_MP);
