@@ -56,6 +56,9 @@ public static partial class Windows
 			keep.uiLabtoggle = new NHPopup_EventView_KeepConnect.tapLabel[4];
 			for (int i = 0; i < 4; i++)
 				keep.uiLabtoggle[i].label = new UILabel[] { SceneObjects.Make<UILabel>("time", keep.uitoggle[i].transform) };
+			// 원의 애니메이션이 가진 두 클립 (돌기, 받기)
+			keep.uiAnimCircle.AddClip(keep.uiClipRotate, keep.uiClipRotate.name);
+			keep.uiAnimCircle.AddClip(keep.uiClipReceive, keep.uiClipReceive.name);
 		}
 		Social(go, component);
 		Battle(go, component);

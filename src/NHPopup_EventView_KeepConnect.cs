@@ -108,8 +108,7 @@ public class NHPopup_EventView_KeepConnect : MonoBehaviour
         }
         else
         {
-            // Unlike LateUpdate this selects the last completed step, not the next one; with 0
-            // completed both pick the first tab.
+            // The step in progress (index = steps completed); with 0 completed the first tab.
             m_eStep = (eStep)(tslogin.completeTsStep != 0 ? tslogin.completeTsStep : 0);
         }
 
@@ -120,7 +119,7 @@ public class NHPopup_EventView_KeepConnect : MonoBehaviour
 
     /// <summary>
     /// Runs once after enabling, after the toggles have initialised, and moves the selection to the
-    /// step in progress: 2 completed selects index 3.
+    /// step in progress: 2 completed selects index 2.
     /// </summary>
     void LateUpdate()
     {
@@ -136,7 +135,7 @@ public class NHPopup_EventView_KeepConnect : MonoBehaviour
             }
             else
             {
-                m_eStep = (eStep)(tslogin.completeTsStep != 0 ? tslogin.completeTsStep + 1 : 0);
+                m_eStep = (eStep)(tslogin.completeTsStep != 0 ? tslogin.completeTsStep : 0);
             }
 
             if (uitoggle.Length > 0)

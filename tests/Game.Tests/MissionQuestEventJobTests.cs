@@ -7,7 +7,7 @@ namespace Game.Tests
 {
 	// The missions', quests' and events' jobs from the start, as a user taps them (Player.Find: the names the run's
 	// input names), against the game server's stand-in on the game's own data (Assets, starter.json): a new guest
-	// takes its entry rewards once, a daily mission's reward, and the maid's main quest and its reward.
+	// takes its entry rewards once, the event popup's stay-online step and attendance, a daily mission's reward, and the maid's main quest and its reward.
 	[Collection("Engine")]
 	public class MissionQuestEventJobTests : GameTest
 	{
@@ -28,6 +28,29 @@ namespace Game.Tests
 			Assert.Equal(cash + TableData<TableRWDList, DataRWDList>.Instance.Find(first).RWD_VL, a.cash);
 			Harness.RunUntil(() => Player.Find("Popup_NewUserEvent", false) == null);
 
+			// The event popup: the first stay-online step (due at once) and the day's attendance, once; the next step,
+			// its minutes not gone by, is refused; reopened, the popup shows that step under way.
+			Harness.Click("uiBtnEvent");
+			Harness.Click("uiBtnReceive");
+			Harness.RunUntil(() => a.events.Find(e => e.ID == 11).RecvReward == 1);
+			Harness.Click("Popup_SimpleReward/uiButtonOK");
+			int gold = a.gold, day = Convert.ToInt32(((System.Collections.Generic.List<object>)a.starter["attendance"])[0]);
+			Harness.Click("AttendanceTab");
+			Harness.Click("uiGoRewardClickObejct");
+			Harness.RunUntil(() => a.gold != gold);
+			Assert.Equal(gold + TableData<TableRWDList, DataRWDList>.Instance.Find(day).RWD_VL, a.gold);
+			Harness.Click("Popup_SimpleReward/uiButtonOK");
+			NHNet.lastErrorCodeType = ErrorCode.None;
+			ArdorServerCaller.Instance.C2S_EventRewardReq(12);
+			Harness.RunUntil(() => NHNet.lastErrorCodeType == ErrorCode.EventRewardFail);
+			Harness.Click("ErrPopUp/OkBtn");
+			Harness.Click("Popup_EventView/uiButtonOK");
+			Harness.RunUntil(() => Player.Find("Popup_EventView", false) == null);
+			Harness.Click("uiBtnEvent");
+			Harness.Wait(1);
+			Assert.True(Player.Find("KeepConnect/uitoggle[1]", false).GetComponent<UIToggle>().value);
+			Harness.Click("Popup_EventView/uiButtonOK");
+
 			// The day's first mission: its reward (a summons) once; a second claim and the week's unfinished one are refused.
 			Harness.Click("uiBtnSubMenu");
 			Harness.Click("uiBtnMission");
@@ -37,10 +60,13 @@ namespace Game.Tests
 			Assert.Equal(summons + 1, a.summons.Count);
 			QuestMgr quests = ArdorServer.MyUser.questMgr;
 			Assert.True(quests.GetDayQuest(quests.DayQuestIDs[0]).isRewarded);
-			foreach (ulong oid in new[] { quests.DayQuestOIDs[0], quests.WeekQuestOIDs[0] })
+			foreach (ulong oid in new[] { quests.DayQuestOIDs[0], quests.WeekQuestOIDs[0], 0UL })
 			{
 				NHNet.lastErrorCodeType = ErrorCode.None;
-				ArdorServerCaller.Instance.C2S_GetQuestReward(oid);
+				if (oid == 0)
+					ArdorServerCaller.Instance.C2S_AttendanceRewardReq();	// the day's attendance, taken above
+				else
+					ArdorServerCaller.Instance.C2S_GetQuestReward(oid);
 				Harness.RunUntil(() => NHNet.lastErrorCodeType == ErrorCode.RewardReceiveFail);
 			}
 			Assert.Equal(summons + 1, a.summons.Count);
