@@ -81,8 +81,8 @@ namespace Game.Tests
 			Harness.RunUntil(() => { ArdorServer.MyUser.PostMgr.GetMails(eCategory.FPoint, out total, out mails); return mails != null && mails.Count == 1; });
 			Assert.Equal("Bob", mails[0].SenderName);
 			ArdorServerCaller.Instance.C2S_RecvMail(eCategory.FPoint, mails[0].OID, 1);
+			Harness.RunUntil(() => mails.Count == 0);
 			Harness.RunUntil(() => ArdorServer.MyUser.FPoint == points + 10);
-			Assert.Empty(mails);
 		}
 	}
 }
