@@ -12,6 +12,9 @@ namespace Game.Tests
 	[Collection("Engine")]
 	public class BattleRunJobTests : GameTest
 	{
+		// A fight's wait (the game's clock is the real one): a floor's waves or a stage to its result.
+		const double FIGHT = 90;
+
 		// A new guest signed in to the server stand-in, up to the town.
 		static Account SignIn(string nick, long tutorialsDone)
 		{
@@ -32,8 +35,8 @@ namespace Game.Tests
 			Harness.RunUntil(() => Application.loadedLevelName == BattleScenes.TutorialFloors[0]);
 			Harness.RunUntil(() => NHGameController.Instance is NHTutorialGame && NHGameController.Instance.isGameProgress);	// started: manual play
 			Auto();
-			Harness.RunUntil(() => Application.loadedLevelName == BattleScenes.TutorialFloors[1]);
-			Harness.RunUntil(() => Application.loadedLevelName == "Town_SW1");
+			Harness.RunUntil(() => Application.loadedLevelName == BattleScenes.TutorialFloors[1], FIGHT);
+			Harness.RunUntil(() => Application.loadedLevelName == "Town_SW1", FIGHT);
 			Assert.Equal(1L, a.tutorialSave);
 			Assert.True(ArdorServer.MyUser.tutorialSave.isComplteTutorial(1));
 			Harness.RunUntil(() => Player.Find("Popup_NewUserEvent", false) != null);
@@ -92,8 +95,8 @@ namespace Game.Tests
 			Harness.Click("uiBtnWorldMap");
 			ClickUntil("Region_001/uiBtnEnter", "Popup_Region/Act1/uiBtnEnter");
 			PlayStage("Act1");
-			Harness.RunUntil(() => Application.loadedLevelName == BattleScenes.Floors[1]);
-			Harness.RunUntil(() => Player.Find("Popup_ResultScenarioGame/uiConfirmButton", false) != null);
+			Harness.RunUntil(() => Application.loadedLevelName == BattleScenes.Floors[1], FIGHT);
+			Harness.RunUntil(() => Player.Find("Popup_ResultScenarioGame/uiConfirmButton", false) != null, FIGHT);
 			DataScenarioGame act1 = TableData<TableScenarioGame, DataScenarioGame>.Instance.Find(1001);
 			Assert.Equal(gold + act1.ACT_Gold, a.gold);
 			Assert.Equal(exp + act1.ACT_EXP, a.exp);
@@ -106,7 +109,7 @@ namespace Game.Tests
 			// The town opens on the region again: act 2 is open now.
 			gold = a.gold;
 			PlayStage("Popup_Region/Act2");
-			Harness.RunUntil(() => Player.Find("Popup_ResultFailScenarioGame/uiConfirmButton", false) != null);
+			Harness.RunUntil(() => Player.Find("Popup_ResultFailScenarioGame/uiConfirmButton", false) != null, FIGHT);
 			Assert.Equal(gold, a.gold);
 			Assert.Equal(1, ArdorServer.MyUser.clearedAct.ClearActNo);
 			Harness.Click("Popup_ResultFailScenarioGame/uiConfirmButton");

@@ -187,12 +187,13 @@ namespace Game.Tests
 			Thread.Sleep(1);
 		}
 
-		public static void RunUntil(Func<bool> done)
+		/// <summary>Frames until done, at most that many seconds (a battle's wait: its fights' time on the game's clock).</summary>
+		public static void RunUntil(Func<bool> done, double seconds = 20)
 		{
 			Stopwatch watch = Stopwatch.StartNew();
 			while (!done())
 			{
-				if (watch.Elapsed.TotalSeconds > 20)
+				if (watch.Elapsed.TotalSeconds > seconds)
 					lock (s_Log)
 						Assert.Fail("timed out; the server's process last logged:\n" + s_Log.ToString(Math.Max(0, s_Log.Length - 2000), Math.Min(2000, s_Log.Length)));
 				Frame();
