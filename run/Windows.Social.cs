@@ -44,6 +44,13 @@ public static partial class Windows
 			for (int i = 1; i <= 3; i++)
 				SceneObjects.Make<UIButton>("Emoticon" + i, w.uiChatEmoticon.uiEmoticonGrid.transform);
 		}
+		else if (component == typeof(NHGUIItem_ChatPick))
+		{
+			// 이름을 고른 메뉴의 모습 (이름, 두 버튼, 바탕) 은 targetObject 안: 코드는 그것을 켜고 끈다.
+			NHGUIItem_ChatPick pick = go.GetComponent<NHGUIItem_ChatPick>();
+			foreach (Component part in new Component[] { pick.uiLabUserName, pick.uiButtonUserInfo, pick.uiButtonFriendAdd, pick.backGround.transform })
+				part.transform.parent = pick.targetObject.transform;
+		}
 	}
 
 	// A toggle for each tab, and its body (off until its toggle turns on) with the tab's component, if any.

@@ -209,5 +209,27 @@ namespace Game.Tests
 			Harness.RunUntil(() => GameObject.Find("PopupExitGame") != null);
 			Assert.NotNull(GameObject.Find("PopupExitGame"));
 		}
+
+		// A name in the town chat: its menu's user view asks the server for that account's deck (C2S_RankingUserInfo)
+		// and shows its characters (NHPopup_OtherUserInfo); the menu goes.
+		[Fact]
+		public void ChatNameShowsThatUsersCharacters()
+		{
+			Harness.StartServer(false, 1);
+			Harness.ToTown("Ann");
+			Harness.RunUntil(() => Actor.ControlActor != null);
+			Account bob = Harness.Server.accounts.Create(99, "Bob");
+			new ArdorServer().S2C_Chat(2, "Bob", "hello");	// Bob's line, as the server's message gives it
+			Harness.Click("uiBtnChat");
+			Harness.Click("uiLabName");
+			Assert.Equal("Bob", Player.Find("targetObject/uiLabUserName", false).GetComponent<UILabel>().text);
+			NHUIHelper.OtherUserChar = null;
+			Harness.Click("uiButtonUserInfo");
+			Harness.RunUntil(() => NHUIHelper.OtherUserChar != null);
+			Assert.NotNull(Player.Find("Popup_OtherUserInfo", false));
+			Assert.Null(Player.Find("targetObject", false));
+			Assert.Equal("Bob", NHUIHelper.OtherUserChar.GetUserName());
+			Assert.Equal(bob.summons[0].m_KindID, NHUIHelper.OtherUserChar.summonsDeck.GetSummons(0).KindID);
+		}
 	}
 }
