@@ -1,7 +1,11 @@
-// The host's stand-in for the games of the other battle modes in a floor scene (the scene files are not in the
-// tree): NHScenarioGameManager's game prefabs by eBaseScenarioGame (the PVE game with its HUD, ...), each built as
-// the story game is (BattleScenes.cs).
+// The host's stand-in for the games of the other battle modes (the scene files are not in the tree): in a floor
+// scene, NHScenarioGameManager's game prefabs by eBaseScenarioGame (the PVE game with its HUD, ...), each built as
+// the story game is (BattleScenes.cs); the PVP arena (PVP_Arena): the ground, the arena camera, the PVP game with
+// its HUD (a button for each character of each team) and six spawn points, the player's three characters facing
+// the opponent's three.
+using System.Linq;
 using UnityEngine;
+using ZenriMex;
 
 public static partial class BattleScenes
 {
@@ -19,5 +23,86 @@ public static partial class BattleScenes
 		game.carrotPickPrefab = Prefab("CarrotPick", BuildCarrotPick);
 		game.pathArrowPrefab = Prefab("PathArrow", BuildPathArrow);
 		BuildBattleUI<NHPveHUD>(go.transform);
+	}
+
+	// 사용자 AI (PVP 의 상대, 함께 싸우는 AI): 캐릭터 아래의 PlayMaker 상태 기계, 코드의 AI 동작으로: 적을 고르고 (FSMIdle),
+	// 다가가고 (FSMKeepDistance), 한 번 친다 (FSMNormallAttack), 다시.
+	static void BuildUserAI(GameObject go)
+	{
+		go.AddComponent<PlayMakerFSM>().FsmName = "UserAI";
+		PlayMakerFSM.Define("UserAI",
+			new HutongGames.PlayMaker.FsmState("Idle", new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.UAI_Idle() }, "OnTarget"),
+			new HutongGames.PlayMaker.FsmState("OnTarget", new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.UAI_OnTarget() }, "Attack"),
+			new HutongGames.PlayMaker.FsmState("Attack", new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.UAI_Attack() }, "Idle"));
+	}
+
+	// ---------------------------------------------------------------- PVP arena
+	public static void BuildPVPArena()
+	{
+		GameObject ground = Make("Ground");
+		ground.tag = "Ground";
+		BoxCollider groundBox = ground.AddComponent<BoxCollider>();
+		groundBox.size = new Vector3(200f, 1f, 200f);
+		groundBox.center = new Vector3(0f, -0.5f, 0f);
+		GameObject cam = Make("Main Camera");
+		cam.tag = "MainCamera";
+		cam.transform.position = new Vector3(0f, 12f, -10f);
+		Add<Camera>(cam);
+		Add<PvpCamera>(cam);
+		AstarPath astar = Make<AstarPath>("A*");
+		astar.graphs = new Pathfinding.NavGraph[] { new Pathfinding.GridGraph() };
+
+		GameObject game = Make("PVPGame");
+		Add<NHPVPGame>(game);
+		GameObject hudRoot = Make("HUD", game.transform);
+		Add<UIRoot>(hudRoot);
+		NHPVPHud hud = (NHPVPHud)SceneObjects.Add(Make("PVPHud", hudRoot.transform), typeof(NHPVPHud), true);
+		hud.uiLblBlueName.text = hud.uiLblRedName.text = "USERNAME";	// 팀의 첫 캐릭터가 제 이름으로 바꾼다
+		hud.uiBlueTeamBtns = Many<NHGUIItem_InPVPUserButton>(hud.transform, "Blue", 3);
+		hud.uiRedTeamBtns = Many<NHGUIItem_InPVPUserButton>(hud.transform, "Red", 3);
+		Add<PvpMgr>(Make("PvpMgr"));		// 옛 세대의 것: 투사체 풀, 카메라가 보는 시작, 죽은 캐릭터의 팀 목록
+		GameObject oldRoot = Make("GameUI");
+		SceneObjects.Add(oldRoot, typeof(InGameBtnMgr), true);		// 옛 세대 UI (PvpMgr, 소환 스킬이 부른다) 와 그 버튼들
+		GameUI_Pvp oldUI = Scenes.MakeUIStateMachine<GameUI_Pvp>(oldRoot);
+		Windows.Objects(oldUI, "m_UInfo", 3);	// 팀의 캐릭터마다 (종류 - 1)
+		Windows.Objects(oldUI, "m_TInfo", 3);
+		foreach (InGamePvpUserInfo info in oldUI.m_UInfo.Concat(oldUI.m_TInfo))
+			Windows.Objects(info, "m_ULeader", 7);	// 리더 소환수의 속성 (eElement - 1) 과 없음
+		SceneObjects.Add<ActiveAnimation>(oldUI.Combo.LineAnim.gameObject);
+		foreach (GUIPopupWindow popup in oldUI.GetComponentsInChildren<GUIPopupWindow>(true))
+			popup.transform.parent = Make(popup.name, popup.transform.parent).transform;	// 팝업은 제 것 안에 (팝업 뿌리로 옮기며 감싼 것을 지운다)
+		GameObject guiRoot = Make("GUI Root", game.transform);
+		Add<NHGUIManager>(guiRoot);
+		Make<PathologicalGames.SpawnPool>("GUI", guiRoot.transform);
+
+		eCharacterKind[] kinds = { eCharacterKind.Fighter, eCharacterKind.Archer, eCharacterKind.Wizard };
+		for (int i = 0; i < 6; i++)
+		{
+			PvpSpawnPoint point = At(Make("SpawnPoint" + i), (i % 3 - 1) * 3f, i < 3 ? -6f : 6f).AddComponent<PvpSpawnPoint>();
+			point.m_eTeamID = i < 3 ? eTeamID.Blue : eTeamID.Red;
+			point.m_eChaKind = kinds[i % 3];
+			point.m_UID = i + 1;
+			point.transform.rotation = Quaternion.LookRotation(new Vector3(0f, 0f, i < 3 ? 1f : -1f));
+		}
+	}
+}
+
+/// <summary>
+/// The script of the 3D fighter's and wizard's prefabs (not in the tree with their art): CharacterControl3D that says
+/// its kind and has the AI's attack (FSMNormallAttack: FSMFighterAttackState, one swing), as Archer3D does.
+/// </summary>
+public class PC3D : CharacterControl3D
+{
+	public eActorPcType kind = eActorPcType.Fighter;
+
+	public override eActorPcType PcType
+	{
+		get { return kind; }
+	}
+
+	protected override void Awake()
+	{
+		base.Awake();
+		AddState(eActorStateID.FSMNormallAttack, new FSMFighterAttackState());
 	}
 }

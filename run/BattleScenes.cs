@@ -8,6 +8,7 @@
 // attack clip sending its hit event (AnimationAttackTriger) halfway, as the art's clips do.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Pathfinding;
 using UnityEngine;
 using ZenriMex;
@@ -121,6 +122,11 @@ public static partial class BattleScenes
 	// 관리자들 (PrefabPool, EffectPool) 과 창은 Prefabs 의 것 (이름의 컴포넌트).
 	static UnityEngine.Object FindPrefab(string path, Type type)
 	{
+		if (type != null && typeof(Component).IsAssignableFrom(type))
+		{
+			GameObject found = FindPrefab(path, typeof(GameObject)) as GameObject;	// 컴포넌트로 꺼낸 프리팹 (Wizard: MonoBehaviour)
+			return found != null ? found.GetComponent(type) : null;
+		}
 		if (type != null && type != typeof(GameObject) && type != typeof(UnityEngine.Object))
 			return null;
 		path = System.IO.Path.ChangeExtension(path, null).Replace("Assets/BundleResources/", "").Replace("Prefab/", "");
@@ -136,6 +142,8 @@ public static partial class BattleScenes
 			return Prefab("Summon/" + name, BuildSummon);
 		if (path.StartsWith("Actor/Monster/") || parts[0] == "Actor_Monster")
 			return Prefab("Monster/" + name, BuildMonster);
+		if (parts[0] == "Prefab_Others" && (name == "AI" || name == "Multi_AI"))
+			return Prefab("AI/" + name, BuildUserAI);	// 사용자 AI 의 상태 기계 (BattleModes.cs)
 		if (name == "Treasure Box")
 			return Prefab("Others/" + name, BuildTreasureBox);
 		if (path.StartsWith("FX/") || parts[0] == "FX_SummonSkill" || parts[0] == "ReadyEffect" || parts[0] == "FX_UI")
@@ -303,10 +311,15 @@ public static partial class BattleScenes
 	static void BuildCharacter(GameObject go, string kind)
 	{
 		BuildActor(go, 0.5f);
-		AddClips(go, new[] { "Idle", "Run" }, new[] { "Die", "Hit01", "Victory01", "Victory02" }, new[] { "Attack_A", "Attack_B_01", "Attack_B_02", "Attack_C", "Attack_D_01", "Attack_D_02", "Skill" });
+		string[] attacks = { "Attack_A", "Attack_B_01", "Attack_B_02", "Attack_C", "Attack_D_01", "Attack_D_02", "Skill" };
+		if (kind == "Archer")	// 궁수는 멀리서 쏘는 것도 (Arrow_)
+			attacks = attacks.Concat(new[] { "Arrow_Attack_A", "Arrow_Attack_B", "Arrow_Attack_C", "Arrow_Attack_D" }).ToArray();
+		AddClips(go, new[] { "Idle", "Run" }, new[] { "Die", "Hit01", "Victory01", "Victory02" }, attacks);
 		go.AddComponent<HeadHud>();
 		go.AddComponent<DynamicDpad>();		// 손으로 움직이는 캐릭터 (마을) 의 방향 패드
-		CharacterControl control = kind == "Archer" ? (CharacterControl)Add<Archer3D>(go) : Add<CharacterControl3D>(go);
+		CharacterControl control = kind == "Archer" ? (CharacterControl)Add<Archer3D>(go) : Add<PC3D>(go);
+		if (control is PC3D)
+			((PC3D)control).kind = kind == "Wizard" ? eActorPcType.Wizard : eActorPcType.Fighter;	// 종류 (PVP 의 HUD 와 상대 덱이 읽는다)
 		control.m_AttackCollider = MakeAttackCollider(go.transform);
 		control.m_CurControlMode = ControlMode.Picking;	// 땅을 눌러 움직인다 (마을; 전투는 제 것을 정한다)
 		CharacterControl3D body = (CharacterControl3D)control;

@@ -52,7 +52,7 @@ public static class Scenes
 		Register("IngameUI", () => BuildGameUI<GameUI>());
 		Register("IngameUIPve", () => BuildGameUI<GameUI>());
 		Register("IngameUIPvp", () => BuildGameUI<GameUI_Pvp>());
-		Register("PVP_Arena", BuildPVPArena);
+		Register("PVP_Arena", BattleScenes.BuildPVPArena);
 		Register("Scenario_IntroBase", () => Make<ScenarioSceneMgr>("Scenario"));
 		Register("Scenario_SkillPreview", () => Make<SkillPreviewMgr>("Sc_SkillPreview"));
 		BattleScenes.Register(Register);
@@ -276,7 +276,7 @@ public static class Scenes
 	// 옛 세대 UI (UIStateMachine) 의 공통: UIRoot, 팝업, 팝업/이벤트 패널의 첫 자식 패널 (UIStateMachine.Start 이 쓴다).
 	// 마을과 전투의 UI 씬 (ownFields) 의 필드는 프리팹처럼 제 안을 가리킨다: 게임 형식의 필드도 자식으로 만든다. 로그인
 	// 화면의 것은 팝업만 쓴다.
-	static T MakeUIStateMachine<T>(GameObject go, bool ownFields = true) where T : UIStateMachine
+	public static T MakeUIStateMachine<T>(GameObject go, bool ownFields = true) where T : UIStateMachine
 	{
 		UIRoot root = Add<UIRoot>(go);
 		T ui = go.AddComponent<T>();
@@ -309,15 +309,6 @@ public static class Scenes
 	static void BuildGameUI<T>() where T : UIStateMachine
 	{
 		MakeUIStateMachine<T>(Make("GameUI"));
-	}
-
-	// PVP 아레나: NHPVPGame 과 그 HUD, A*.
-	static void BuildPVPArena()
-	{
-		GameObject go = Make("PVPGame");
-		Add<NHPVPGame>(go);
-		Add<NHPVPHud>(go);
-		MakePathfinding();
 	}
 
 	// 액터가 움직이는 씬의 A* (GridGraph 둘).

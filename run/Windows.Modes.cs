@@ -32,7 +32,7 @@ public static partial class Windows
 	}
 
 	// count 개의 자식 (GameObject 나 컴포넌트) 로 된 배열 필드.
-	static void Objects(Component owner, string field, int count)
+	public static void Objects(Component owner, string field, int count)
 	{
 		FieldInfo f = owner.GetType().GetField(field);
 		Type et = f.FieldType.GetElementType();
@@ -40,7 +40,7 @@ public static partial class Windows
 		for (int i = 0; i < count; i++)
 		{
 			GameObject child = SceneObjects.Make(field + "[" + i + "]", owner.transform);
-			arr.SetValue(et == typeof(GameObject) ? (object)child : SceneObjects.Add(child, et), i);
+			arr.SetValue(et == typeof(GameObject) ? (object)child : SceneObjects.Add(child, et, true), i);
 		}
 		f.SetValue(owner, arr);
 	}

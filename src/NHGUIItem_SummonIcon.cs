@@ -183,7 +183,7 @@ public class NHGUIItem_SummonIcon : Item_RewardBase
 			if( null != uiSprFriendShipIcon )
 				uiSprFriendShipIcon.gameObject.SetActive(100f <= instInfo.IntimacyPer);
 		}
-		else if (0 < recommendInfo.m_FriendOID && null != info)
+		else if (null != recommendInfo && 0 < recommendInfo.m_FriendOID && null != info)	// 친구의 소환수일 때만 (표의 소환수만 받은 아이콘은 recommendInfo 가 없다)
 		{
 			if( null != uiLabLevel )
 				uiLabLevel.text = string.Format(TextLoader.Get(eCommon.GLOBAL_LEVEL), TableData<TableUserLevel, DataUserLevel>.Instance.CaclLevel(recommendInfo.m_SummonsExp));

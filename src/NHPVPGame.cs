@@ -31,7 +31,8 @@ public class NHPVPGame : NHGameController
 			case eGameMessage.CharacterInitialized:
 			{
 				CharacterControl cha = arg1 as CharacterControl;
-				cha.AddAI(true);
+				if (cha.ai == null)		// PVP 의 캐릭터는 Start 에서 제 AI 를 이미 붙였다 (둘이면 FSM 동작들이 멈춘 첫 것을 잡는다)
+					cha.AddAI(true);
 				if(cha.teamID == eTeamID.Blue)
 				{
 					m_BlueTeamList.Add(cha);

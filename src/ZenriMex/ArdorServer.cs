@@ -914,6 +914,14 @@ namespace ZenriMex
 			Application.LoadLevel("Loading");
 		}
 
+		/// <summary>
+		/// The room's monsters are made (or there are none): the characters waiting in their init state go on.
+		/// </summary>
+		public override void S2C_MonsterGenComplete(bool bComplete)
+		{
+			DungeonMgr.MonsterGenComplete(bComplete);
+		}
+
 		public override void S2C_SetHost(Byte HostPlayerID)
 		{
 			this.HostPlayerID = HostPlayerID;
@@ -995,6 +1003,8 @@ namespace ZenriMex
 		{
 			MyUser.FPoint = udpatedFpoint;
 			MyUser.pvpInfo.UpdateBaseUserinfo(targetUserOID, bWin, scoreVar);
+			if (PvpMgr.Instance != null)
+				PvpMgr.Instance.StopSendPVPResult();	// 아레나가 결과를 받을 때까지 되풀이해 보내던 것
 		}
 
 		public override void S2C_PVPDefenseHistroy(PVPBaseUserInfo[] Infos)

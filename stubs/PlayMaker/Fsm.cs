@@ -33,14 +33,40 @@ namespace HutongGames.PlayMaker
 		}
 	}
 
-	/// <summary> One state of a machine and the actions it runs. </summary>
+	/// <summary> One state of a machine, the actions it runs and its transitions (event name: next state). </summary>
 	public class FsmState
 	{
 		private FsmStateAction[] m_Actions = new FsmStateAction[0];
+		private readonly System.Collections.Generic.Dictionary<string, string> m_Transitions = new System.Collections.Generic.Dictionary<string, string>();
+
+		public FsmState() { }
+
+		public FsmState(string name, FsmStateAction[] actions, string finishedTo)
+		{
+			Name = name;
+			m_Actions = actions;
+			m_Transitions["FINISHED"] = finishedTo;
+		}
+
+		public string Name { get; private set; }
 
 		public FsmStateAction[] Actions
 		{
 			get { return m_Actions; }
+		}
+
+		internal string TransitionOf(string eventName)
+		{
+			string to;
+			return m_Transitions.TryGetValue(eventName, out to) ? to : null;
+		}
+
+		internal FsmState Copy()
+		{
+			FsmState copy = new FsmState(Name, System.Array.ConvertAll(m_Actions, a => a.Copy()), null);
+			foreach (System.Collections.Generic.KeyValuePair<string, string> t in m_Transitions)
+				copy.m_Transitions[t.Key] = t.Value;
+			return copy;
 		}
 	}
 

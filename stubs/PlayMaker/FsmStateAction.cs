@@ -30,6 +30,16 @@ namespace HutongGames.PlayMaker
 			m_bFinished = false;
 		}
 
+		internal bool Finished
+		{
+			get { return m_bFinished; }
+		}
+
+		internal FsmStateAction Copy()
+		{
+			return (FsmStateAction)MemberwiseClone();
+		}
+
 		/// <summary> Marks the action done, so its state stops calling OnUpdate. </summary>
 		public void Finish()
 		{
