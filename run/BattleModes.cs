@@ -29,11 +29,10 @@ public static partial class BattleScenes
 	// 다가가고 (FSMKeepDistance), 한 번 친다 (FSMNormallAttack), 다시.
 	static void BuildUserAI(GameObject go)
 	{
-		go.AddComponent<PlayMakerFSM>().FsmName = "UserAI";
-		PlayMakerFSM.Define("UserAI",
-			new HutongGames.PlayMaker.FsmState("Idle", new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.UAI_Idle() }, "OnTarget"),
-			new HutongGames.PlayMaker.FsmState("OnTarget", new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.UAI_OnTarget() }, "Attack"),
-			new HutongGames.PlayMaker.FsmState("Attack", new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.UAI_Attack() }, "Idle"));
+		PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
+		fsm.AddState("Idle", new HutongGames.PlayMaker.Actions.UAI_Idle());
+		fsm.AddState("OnTarget", new HutongGames.PlayMaker.Actions.UAI_OnTarget());
+		fsm.AddState("Attack", new HutongGames.PlayMaker.Actions.UAI_Attack()).AddTransition("FINISHED", "Idle");
 	}
 
 	// ---------------------------------------------------------------- PVP arena

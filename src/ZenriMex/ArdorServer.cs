@@ -169,6 +169,7 @@ namespace ZenriMex
 					break;
 				case S2CMethodPacketID._S2C_AutoEquip:
 					MyUser.InitItemEquip(((NHAsyncServerCaller.Params_S2C_AutoEquip)parameters).EquipInfos);
+					MyUser.UpdateAllCharacterStats();	// the dressed characters' stats follow their items
 					break;
 				case S2CMethodPacketID._S2C_CopyItemEquipPVEtoPVP:
 					MyUser.InitItemEquip(((NHAsyncServerCaller.Params_S2C_CopyItemEquipPVEtoPVP)parameters).EquipInfos);
@@ -741,8 +742,9 @@ namespace ZenriMex
 		/// </summary>
 		public override void S2C_ErrCode(Int16 ErrCode)
 		{
+			// The error's own message (ErrPopupMsg, by code), else its name.
 			if (showServerErrorPopup)
-				ErrPopUp.PopupOn(((ErrorCode)ErrCode).ToString());
+				ErrPopUp.PopupOn(ProtoData.ErrPopupMsgProto.GetPopupMsg(ErrCode) ?? ((ErrorCode)ErrCode).ToString());
 		}
 
 		public override void S2C_ClearedInfos(ClearedActInfo[] clearedInfos)

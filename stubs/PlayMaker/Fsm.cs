@@ -33,26 +33,47 @@ namespace HutongGames.PlayMaker
 		}
 	}
 
-	/// <summary> One state of a machine, the actions it runs and its transitions (event name: next state). </summary>
+	/// <summary> One state of a machine, the actions it runs and its transitions (event name: next state's name). </summary>
 	public class FsmState
 	{
+		private string m_Name = "";
 		private FsmStateAction[] m_Actions = new FsmStateAction[0];
-		private readonly System.Collections.Generic.Dictionary<string, string> m_Transitions = new System.Collections.Generic.Dictionary<string, string>();
+		private System.Collections.Generic.Dictionary<string, string> m_Transitions = new System.Collections.Generic.Dictionary<string, string>();
 
-		public FsmState() { }
-
-		public FsmState(string name, FsmStateAction[] actions, string finishedTo)
+		public FsmState()
 		{
-			Name = name;
-			m_Actions = actions;
-			m_Transitions["FINISHED"] = finishedTo;
 		}
 
-		public string Name { get; private set; }
+		internal FsmState(string name, FsmStateAction[] actions)
+		{
+			m_Name = name;
+			m_Actions = actions ?? new FsmStateAction[0];
+		}
+
+		public string Name
+		{
+			get { return m_Name; }
+		}
 
 		public FsmStateAction[] Actions
 		{
 			get { return m_Actions; }
+		}
+
+		internal FsmState Copy()
+		{
+			FsmStateAction[] actions = new FsmStateAction[m_Actions.Length];
+			for (int i = 0; i < actions.Length; i++)
+				actions[i] = m_Actions[i].Copy();
+			FsmState copy = new FsmState(m_Name, actions);
+			copy.m_Transitions = m_Transitions;
+			return copy;
+		}
+
+		/// <summary> The state the event leads to (FINISHED with none: the next one added). </summary>
+		public void AddTransition(string eventName, string toState)
+		{
+			m_Transitions[eventName] = toState;
 		}
 
 		internal string TransitionOf(string eventName)
@@ -61,12 +82,15 @@ namespace HutongGames.PlayMaker
 			return m_Transitions.TryGetValue(eventName, out to) ? to : null;
 		}
 
-		internal FsmState Copy()
+		internal bool AllFinished
 		{
-			FsmState copy = new FsmState(Name, System.Array.ConvertAll(m_Actions, a => a.Copy()), null);
-			foreach (System.Collections.Generic.KeyValuePair<string, string> t in m_Transitions)
-				copy.m_Transitions[t.Key] = t.Value;
-			return copy;
+			get
+			{
+				foreach (FsmStateAction action in m_Actions)
+					if (!action.Finished)
+						return false;
+				return true;
+			}
 		}
 	}
 

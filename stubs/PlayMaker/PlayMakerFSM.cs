@@ -3,11 +3,11 @@ using UnityEngine;
 using HutongGames.PlayMaker;
 
 /// <summary>
-/// Component that carries one state machine. Its states, variables and events come from the FSM asset, which
-/// does not exist here: a machine has the states its host defines for its name (Define; none, so an event has
-/// no transition, unless defined). Each instance runs its own copy of them: the first state is entered at Start, a
-/// state's actions get OnEnter, then OnUpdate each frame until they finish, and a state whose actions have all
-/// finished sends FINISHED; an event takes the current state's transition of that name.
+/// Component that carries one state machine. Its states come from the FSM asset, which does not exist here: a
+/// machine built without states does nothing, and an event has no transition. A machine given states (a macro the
+/// host builds in place of the asset, AddState: kept in its template, which a prefab's clones share) runs copies of
+/// them one after another, as each state's FINISHED event leads to the next (or to the state its transition names):
+/// entering a state calls OnEnter on its actions, the unfinished ones get OnUpdate each frame, and when all have called Finish the next state is entered.
 /// </summary>
 public class PlayMakerFSM : MonoBehaviour
 {
@@ -15,9 +15,10 @@ public class PlayMakerFSM : MonoBehaviour
 
 	private Fsm m_Fsm;
 	private FsmVariables m_Variables = new FsmVariables();
+	[SerializeField]
+	private FsmTemplate m_Template;
 	private FsmState[] m_States = new FsmState[0];
-	static readonly System.Collections.Generic.Dictionary<string, FsmState[]> s_Assets = new System.Collections.Generic.Dictionary<string, FsmState[]>();
-	private FsmState m_Active;
+	private int m_Active = -1;
 
 	public Fsm Fsm
 	{
@@ -36,60 +37,91 @@ public class PlayMakerFSM : MonoBehaviour
 
 	public FsmState[] FsmStates
 	{
-		get { return m_States; }
+		get { return m_States.Length == 0 && m_Template != null ? m_Template.States : m_States; }
 	}
 
-	/// <summary> The machine of the FSM asset of that name, as its host builds it. </summary>
-	public static void Define(string fsmName, params FsmState[] states)
+	/// <summary> The name of the state being run, or null. </summary>
+	public string ActiveStateName
 	{
-		s_Assets[fsmName] = states;
+		get { return m_Active >= 0 && m_Active < m_States.Length ? m_States[m_Active].Name : null; }
 	}
 
-	void Awake()
+	/// <summary> Adds a state with its actions (what the FSM asset holds); the states run in the order added. </summary>
+	public FsmState AddState(string name, params FsmStateAction[] actions)
 	{
-		FsmState[] asset;
-		if (s_Assets.TryGetValue(FsmName, out asset))
-			m_States = System.Array.ConvertAll(asset, s => s.Copy());	// 기계마다 제 동작들
-	}
-
-	void Start()
-	{
-		if (m_States.Length > 0)
-			Enter(m_States[0]);
-	}
-
-	void Update()
-	{
-		if (m_Active == null)
-			return;
-		bool finished = true;
-		foreach (FsmStateAction action in m_Active.Actions)
-		{
-			if (!action.Finished)
-				action.OnUpdate();
-			finished &= action.Finished;
-		}
-		if (finished)
-			SendEvent("FINISHED");
-	}
-
-	void Enter(FsmState state)
-	{
-		m_Active = state;
-		foreach (FsmStateAction action in state.Actions)
-		{
-			action.Init(Fsm);
-			action.Reset();
-			action.OnEnter();
-		}
+		if (m_Template == null)
+			m_Template = new FsmTemplate();
+		FsmState state = new FsmState(name, actions);
+		m_Template.Add(state);
+		return state;
 	}
 
 	/// <summary> Sends the named event to the machine. </summary>
 	public void SendEvent(string eventName)
 	{
-		string to = m_Active != null ? m_Active.TransitionOf(eventName) : null;
-		FsmState next = to != null ? System.Array.Find(m_States, s => s.Name == to) : null;
-		if (next != null)
-			Enter(next);
+		int to = Next(m_Active, eventName);
+		if (to >= 0)
+			Enter(to);
+	}
+
+	// 상태의 그 이벤트가 이끄는 상태 (없으면 -1; FINISHED 는 전이가 없으면 다음 상태).
+	int Next(int index, string eventName)
+	{
+		if (index < 0 || index >= m_States.Length)
+			return -1;
+		string to = m_States[index].TransitionOf(eventName);
+		if (to == null)
+			return eventName == "FINISHED" ? index + 1 : -1;
+		return System.Array.FindIndex(m_States, s => s.Name == to);
+	}
+
+	void Start()
+	{
+		if (m_Template == null)
+			return;
+		m_States = new FsmState[m_Template.States.Length];
+		for (int i = 0; i < m_States.Length; i++)
+			m_States[i] = m_Template.States[i].Copy();
+		if (m_States.Length > 0)
+			Enter(0);
+	}
+
+	void Update()
+	{
+		if (m_Active < 0 || m_Active >= m_States.Length)
+			return;
+		FsmState state = m_States[m_Active];
+		foreach (FsmStateAction action in state.Actions)
+			if (!action.Finished)
+				action.OnUpdate();
+		if (this != null && gameObject != null && state.AllFinished)
+			Enter(Next(m_Active, "FINISHED"));
+	}
+
+	// 상태에 들어간다: 동작들의 OnEnter (그 자리에서 끝난 상태면 다음 상태로). 마지막 상태 뒤에는 멈춘다.
+	void Enter(int index)
+	{
+		for (int entered = 0; index >= 0 && index < m_States.Length && entered <= m_States.Length; entered++)
+		{
+			m_Active = index;
+			FsmState state = m_States[index];
+			foreach (FsmStateAction action in state.Actions)
+			{
+				action.Init(Fsm);
+				action.OnEnter();
+				if (m_Active != index)		// 동작이 씬을 바꾸거나 기계를 없앴다
+					return;
+			}
+			if (!state.AllFinished)
+				return;
+			index = Next(index, "FINISHED");
+		}
+		if (index < 0 || index >= m_States.Length)
+			m_Active = m_States.Length;
+	}
+
+	void OnDestroy()
+	{
+		m_Active = -1;
 	}
 }

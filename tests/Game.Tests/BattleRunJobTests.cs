@@ -1,0 +1,120 @@
+using System;
+using UnityEngine;
+using ZenriMex;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The battles' jobs from the start, as a user taps them (Player.Find: the names the run's input names), against the
+	// game server's stand-in on the game's own data (Assets, starter.json): a new account's tutorial played once and
+	// saved; a story stage from the town's world map cleared (its rewards and the next act in the town), failed, and
+	// refused for mana with the code's own message.
+	[Collection("Engine")]
+	public class BattleRunJobTests : GameTest
+	{
+		// A new guest signed in to the server stand-in, up to the town.
+		static Account SignIn(string nick, long tutorialsDone)
+		{
+			Harness.StartServer(false, tutorialsDone);
+			Harness.ToTown(nick);
+			Harness.RunUntil(() => Harness.Server.accounts.FindByName(nick) != null);
+			return Harness.Server.accounts.FindByName(nick);
+		}
+
+		// A new account's first town entry starts the tutorial (its event's macro asks the server for the tutorial's
+		// room); the tutorial battle played over its two floors to its boss saves the tutorial's flag on the server
+		// and goes back to the town, where the tutorial's event (first of the entry's) is not played again: the
+		// entry's next one is.
+		[Fact]
+		public void TutorialPlayedOnceForANewAccount()
+		{
+			Account a = SignIn("Rookie", 0);
+			Harness.RunUntil(() => Application.loadedLevelName == BattleScenes.TutorialFloors[0]);
+			Harness.RunUntil(() => NHGameController.Instance is NHTutorialGame && NHGameController.Instance.isGameProgress);	// started: manual play
+			Auto();
+			Harness.RunUntil(() => Application.loadedLevelName == BattleScenes.TutorialFloors[1]);
+			Harness.RunUntil(() => Application.loadedLevelName == "Town_SW1");
+			Assert.Equal(1L, a.tutorialSave);
+			Assert.True(ArdorServer.MyUser.tutorialSave.isComplteTutorial(1));
+			Harness.RunUntil(() => Player.Find("Popup_NewUserEvent", false) != null);
+		}
+
+		// Opens the stage (the world map, region 1, the act), enters it and plays it in auto mode.
+		static void PlayStage(string act)
+		{
+			ClickUntil(act + "/uiBtnEnter", "uiBtnInGame");
+			Harness.Click("uiBtnInGame");
+			Harness.RunUntil(() => NHGameController.Instance is NHScenarioGame && NHGameController.Instance.isGameProgress);
+			Auto();
+		}
+
+		// The auto button steps through the modes (kept from the last battle) up to full auto.
+		static void Auto()
+		{
+			for (int i = 0; i < 3 && GlobalData.Instance.m_Auto != eAutoMode.AUTOMODE_FULL_AUTO; i++)
+			{
+				Harness.Click("uiAutoPlayButton");
+				Harness.Wait(0.5f);
+			}
+			Assert.Equal(eAutoMode.AUTOMODE_FULL_AUTO, GlobalData.Instance.m_Auto);
+		}
+
+		// Taps a button until what it opens is there (a button taken while its window still opens does nothing).
+		static void ClickUntil(string name, string opened)
+		{
+			for (int i = 0; i < 30 && Player.Find(opened, false) == null; i++)
+			{
+				Harness.Click(name);
+				Harness.Wait(1);
+			}
+			Assert.NotNull(Player.Find(opened, false));
+		}
+
+		static string Label(string name)
+		{
+			Harness.RunUntil(() => Player.Find(name, false) != null);
+			return Player.Find(name, false).GetComponent<UILabel>().text;
+		}
+
+		// From the town's world map: act 1 (two floors of monsters, the chief on the second) cleared, its gold and exp
+		// in the account and the town, act 2 opened; act 2 (its chief too strong) failed, nothing given; act 2 again
+		// with the mana left too low refused with the code's own message.
+		[Fact]
+		public void StoryStageClearedFailedAndRefusedForMana()
+		{
+			Account a = SignIn("Hero", 1);
+			Harness.Click("NHGUIItem_NewUserEvent_0/uiWidgetOnOff[0]");
+			Harness.Click("Popup_SimpleReward/uiButtonOK");
+			Harness.RunUntil(() => Player.Find("Popup_NewUserEvent", false) == null);
+			int gold = a.gold, exp = a.exp, mana = a.mana;
+
+			Harness.Wait(2);
+			Harness.Click("uiBtnWorldMap");
+			ClickUntil("Region_001/uiBtnEnter", "Popup_Region/Act1/uiBtnEnter");
+			PlayStage("Act1");
+			Harness.RunUntil(() => Application.loadedLevelName == BattleScenes.Floors[1]);
+			Harness.RunUntil(() => Player.Find("Popup_ResultScenarioGame/uiConfirmButton", false) != null);
+			DataScenarioGame act1 = TableData<TableScenarioGame, DataScenarioGame>.Instance.Find(1001);
+			Assert.Equal(gold + act1.ACT_Gold, a.gold);
+			Assert.Equal(exp + act1.ACT_EXP, a.exp);
+			Assert.Equal(mana - act1.NEED_MP, a.mana);
+			Harness.Click("Popup_ResultScenarioGame/uiConfirmButton");
+			Harness.RunUntil(() => Application.loadedLevelName == "Town_SW1");
+			Assert.Equal((gold + act1.ACT_Gold).ToString("N0"), Label("Global/CreditInfo_NowGold"));
+			Assert.Equal(1, ArdorServer.MyUser.clearedAct.ClearActNo);
+
+			// The town opens on the region again: act 2 is open now.
+			gold = a.gold;
+			PlayStage("Popup_Region/Act2");
+			Harness.RunUntil(() => Player.Find("Popup_ResultFailScenarioGame/uiConfirmButton", false) != null);
+			Assert.Equal(gold, a.gold);
+			Assert.Equal(1, ArdorServer.MyUser.clearedAct.ClearActNo);
+			Harness.Click("Popup_ResultFailScenarioGame/uiConfirmButton");
+
+			ClickUntil("Popup_Region/Act2/uiBtnEnter", "uiBtnInGame");
+			Harness.Click("uiBtnInGame");
+			Assert.Equal("Not enough mana to enter this stage.", Label("ErrPopUp/m_ErrTextLable"));
+			Assert.True(a.mana < TableData<TableScenarioGame, DataScenarioGame>.Instance.Find(1002).NEED_MP);
+		}
+	}
+}
