@@ -34,8 +34,8 @@ public class NHBaseGameHUD : NHBaseHUD
 
         NHGUIPopup<NHPopup_YesNo>.Show((PopupReply param) =>
         {
-            // Reply 0 is the town choice; the time scale is restored in both cases.
-            if ((int)param == 0 && NHMessageObjectManager.Instance != null)
+            // No (its label is the town's) is the town choice; the time scale is restored in both cases.
+            if (param == PopupReply.Cancel && NHMessageObjectManager.Instance != null)
             {
                 NHMessageObjectManager.Instance.SendGameMessageToAll(null, eGameMessage.PauseGoToTown, null, null);
             }

@@ -4,7 +4,7 @@
 // battle against one of them costs two tickets; the client plays it against the opponent's PVP deck (sent with
 // the start) with its own AI, and its result moves both scores (the winner +20, the loser -10, not below 0),
 // gives the table's friend points, and is written in the opponent's defence record. The week's ranking orders
-// the accounts that fought by score; the last week's gives its reward (PVP_RWD) once.
+// the accounts that fought or were fought by score; the last week's gives its reward (PVP_RWD) once.
 using System;
 using System.Collections.Generic;
 using ZenriMex;
@@ -229,7 +229,7 @@ public partial class GameServer
 		r.fighting = 0;
 		PvpRecord tr = Pvp(t);
 		short mine = Score(r, bWin ? PvpWinScore : PvpLossScore), theirs = Score(tr, bWin ? PvpLossScore : PvpWinScore);
-		r.played = true;
+		r.played = tr.played = true;	// 점수가 움직인 둘 다 이번 주의 순위에
 		if (bWin)
 		{
 			r.win++;
@@ -252,6 +252,7 @@ public partial class GameServer
 		a.fpoint += ProtoData.BalanceProto.PvPGiftFriendPoint;
 		Log("{0}: PVP with {1} {2}, score {3} ({4})", a.name, t.name, bWin ? "won" : "lost", r.score, mine);
 		r.lastResult = new object[] { bWin, a.fpoint, t.OID, mine };
+		s.Send(S2CMethodPacketID._S2C_UpdateMyPVPInfo, MyPvpInfo(a));
 		s.Send(S2CMethodPacketID._S2C_PVPResult, r.lastResult);
 	}
 
