@@ -916,14 +916,6 @@ namespace ZenriMex
 			Application.LoadLevel("Loading");
 		}
 
-		/// <summary>
-		/// The room's monsters are made (or there are none): the characters waiting in their init state go on.
-		/// </summary>
-		public override void S2C_MonsterGenComplete(bool bComplete)
-		{
-			DungeonMgr.MonsterGenComplete(bComplete);
-		}
-
 		public override void S2C_SetHost(Byte HostPlayerID)
 		{
 			this.HostPlayerID = HostPlayerID;

@@ -256,13 +256,6 @@ public partial class GameServer
 		s.Send(S2CMethodPacketID._S2C_PVPResult, r.lastResult);
 	}
 
-	// 아레나가 다 불러졌다: 몬스터는 없다 (캐릭터들이 기다림을 마친다).
-	void C2S_LevelLoadEnd_PVP(Session s)
-	{
-		s.Send(S2CMethodPacketID._S2C_PlayerAllReady);
-		s.Send(S2CMethodPacketID._S2C_MonsterGenComplete, true);
-	}
-
 	// 점수를 바꾸고 (0 아래로는 내려가지 않는다) 바뀐 만큼을 준다.
 	static short Score(PvpRecord r, short change)
 	{
