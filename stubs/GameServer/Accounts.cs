@@ -78,7 +78,9 @@ public class Accounts
 	readonly Dictionary<ulong, Account> m_ByVid = new Dictionary<ulong, Account>();
 	readonly Dictionary<string, Account> m_ByName = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
 	readonly string m_StarterFile;
-	ulong m_LastOID = 1;	// 1 is no account: the friend list shows a friend of OID 1 without its buttons (the game's own)
+	// 1 is no account: the friend list shows a friend of OID 1 without its buttons (the game's own). The ids lie far
+	// above the client's own (QuestMgr makes its restored quests and missions ids counting from 1).
+	ulong m_LastOID = 1000000000;
 
 	/// <summary>
 	/// Tutorial flags every new account gets on top of the starter file's (TutorialSave bits): a run about other

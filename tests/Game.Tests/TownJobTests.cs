@@ -210,6 +210,26 @@ namespace Game.Tests
 			Assert.NotNull(GameObject.Find("PopupExitGame"));
 		}
 
+		// In the town at Saturday's end on the server's clock: at midnight the week's and the day's reset coroutines give
+		// the new day's lists (the restored quests' missions take ids of the client's own).
+		[Fact]
+		public void QuestListsResetAtTheServersMidnight()
+		{
+			Harness.StartServer(false, 1);
+			Harness.ToTown("Ann");
+			Harness.RunUntil(() => Actor.ControlActor != null);
+			QuestMgr quests = ArdorServer.MyUser.questMgr;
+			DateTime day = DateTime.Today;
+			while (day.DayOfWeek != DayOfWeek.Saturday)
+				day = day.AddDays(1);
+			new ArdorServer().S2C_ServerTime(day.AddSeconds(86398).Ticks);
+			Harness.RunUntil(() => ServerTime.Now > day.AddSeconds(86404));
+			Assert.Equal(ProtoData.WQListProto.GetQuestList(), quests.WeekQuestIDs);
+			int[] days = quests.DayQuestIDs;
+			Array.Sort(days);
+			Assert.Equal(ProtoData.DQListProto.GetDayQuestList(), days);
+		}
+
 		// A name in the town chat: its menu's user view asks the server for that account's deck (C2S_RankingUserInfo)
 		// and shows its characters (NHPopup_OtherUserInfo); the menu goes.
 		[Fact]
