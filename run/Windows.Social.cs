@@ -53,13 +53,14 @@ public static partial class Windows
 		}
 	}
 
-	// A toggle for each tab, and its body (off until its toggle turns on) with the tab's component, if any.
+	// A toggle for each tab (one group), and its body (off until its toggle turns on) with the tab's component, if any.
 	static UIToggle[] Tabs(GameObject go, string[] names, Type[] bodies)
 	{
 		UIToggle[] toggles = new UIToggle[names.Length];
 		for (int i = 0; i < names.Length; i++)
 		{
 			toggles[i] = SceneObjects.Make<UIToggle>(names[i], go.transform);
+			toggles[i].group = go.GetInstanceID();	// 탭들은 한 무리: 하나를 켜면 다른 것이 꺼진다
 			GameObject body = SceneObjects.Make(names[i].Substring(3), go.transform, false);
 			if (bodies[i] != null)
 				SceneObjects.Add(body, bodies[i], true);
