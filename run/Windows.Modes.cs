@@ -19,6 +19,15 @@ public static partial class Windows
 			TabInfos(w, "uiTabs", 3);
 			SceneObjects.Add<UIPanel>(((UIScrollView)w.GetType().GetField("uiRankScrView").GetValue(w)).gameObject);
 		}
+		else if (component == typeof(NHPopup_DungeonViewBossRaid) || component == typeof(NHPopup_DungeonViewGold))
+		{
+			// 보스 레이드, 골드 던전: 혼자 / 여럿의 두 탭
+			Component w = go.GetComponent(component);
+			Objects(w, "uiGoSummonsAnchor", 5);
+			Objects(w, "uiGoChars", 3);
+			TabInfos(w, "uiTabs", 2);
+			go.transform.Find("uiTabsTab[0]").GetComponent<UIToggle>().startsActive = true;	// 프리팹이 켜 둔 혼자 탭
+		}
 		else if (component == typeof(NHPopup_OtherUserInfo))
 		{
 			// 순위의 다른 계정: 장비 일곱 칸 (eCharacterrEquipSlot 순) 과 덱의 다섯 칸.

@@ -121,6 +121,7 @@ namespace ZenriMex
 					break;
 				case S2CMethodPacketID._S2C_WeekSingleJoinComplete:
 					S2C_JoinComplete(eGameOpenType.Week, ((NHAsyncServerCaller.Params_S2C_WeekSingleJoinComplete)parameters).stateID);
+					ActNo = (short)ZenriMexMgr.StageID;	// 던전이 방의 액트 (S2C_RoomInfo 처럼: 옛 표들이 ActNo 로 읽는다)
 					break;
 				case S2CMethodPacketID._S2C_PvPJoinComplete:
 					S2C_JoinComplete(eGameOpenType.PVP, 0);
