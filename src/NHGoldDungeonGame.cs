@@ -202,6 +202,8 @@ public class NHGoldDungeonGame : NHBaseScenarioGame
 		// after props and obstacles are enabled so the graph includes them.
 		this.LoadStageSet(this.routeID);
 		this.SpawnActors();
+		// The floor's monsters are out; the hero's start state (CharInitState) waits for this.
+		ZenriMexMgr.MonsterGenComplete(true);
 		this.InitProp();
 		this.InitBackground(this.obstacleRoot);
 		AstarPath.active.Scan();
