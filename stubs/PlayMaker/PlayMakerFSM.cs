@@ -6,8 +6,8 @@ using HutongGames.PlayMaker;
 /// Component that carries one state machine. Its states come from the FSM asset, which does not exist here: a
 /// machine built without states does nothing, and an event has no transition. A machine given states (a macro the
 /// host builds in place of the asset, AddState: kept in its template, which a prefab's clones share) runs copies of
-/// them one after another, as each state's FINISHED event leads to the next: entering a state calls OnEnter on its
-/// actions, the unfinished ones get OnUpdate each frame, and when all have called Finish the next state is entered.
+/// them one after another, as each state's FINISHED event leads to the next (or to the state its transition names):
+/// entering a state calls OnEnter on its actions, the unfinished ones get OnUpdate each frame, and when all have called Finish the next state is entered.
 /// </summary>
 public class PlayMakerFSM : MonoBehaviour
 {
@@ -59,6 +59,20 @@ public class PlayMakerFSM : MonoBehaviour
 	/// <summary> Sends the named event to the machine. </summary>
 	public void SendEvent(string eventName)
 	{
+		int to = Next(m_Active, eventName);
+		if (to >= 0)
+			Enter(to);
+	}
+
+	// 상태의 그 이벤트가 이끄는 상태 (없으면 -1; FINISHED 는 전이가 없으면 다음 상태).
+	int Next(int index, string eventName)
+	{
+		if (index < 0 || index >= m_States.Length)
+			return -1;
+		string to = m_States[index].TransitionOf(eventName);
+		if (to == null)
+			return eventName == "FINISHED" ? index + 1 : -1;
+		return System.Array.FindIndex(m_States, s => s.Name == to);
 	}
 
 	void Start()
@@ -81,13 +95,13 @@ public class PlayMakerFSM : MonoBehaviour
 			if (!action.Finished)
 				action.OnUpdate();
 		if (this != null && gameObject != null && state.AllFinished)
-			Enter(m_Active + 1);
+			Enter(Next(m_Active, "FINISHED"));
 	}
 
 	// 상태에 들어간다: 동작들의 OnEnter (그 자리에서 끝난 상태면 다음 상태로). 마지막 상태 뒤에는 멈춘다.
 	void Enter(int index)
 	{
-		while (index < m_States.Length)
+		for (int entered = 0; index >= 0 && index < m_States.Length && entered <= m_States.Length; entered++)
 		{
 			m_Active = index;
 			FsmState state = m_States[index];
@@ -100,9 +114,10 @@ public class PlayMakerFSM : MonoBehaviour
 			}
 			if (!state.AllFinished)
 				return;
-			index++;
+			index = Next(index, "FINISHED");
 		}
-		m_Active = m_States.Length;
+		if (index < 0 || index >= m_States.Length)
+			m_Active = m_States.Length;
 	}
 
 	void OnDestroy()
