@@ -1,7 +1,8 @@
 // What the battle modes' dungeon windows find in their own prefabs: the tabs (a toggle each, in one group, and its
 // list's grid inside a scroll view's panel; the window's Awake sets the toggles' onChange anew, so the lists stay
 // shown, each filled when its tab is first on), the five deck slots, the three characters the window turns
-// between, the rank reward anchors; the other account's window (from a ranking) with its equipment and deck slots.
+// between, the rank reward anchors; the PVP team edit's tabs, character buttons and each character's slots; the
+// other account's window (from a ranking) with its equipment and deck slots.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -27,15 +28,42 @@ public static partial class Windows
 			for (byte i = 0; i < 5; i++)
 				SceneObjects.Make<NHGUISummonSlot>("summonSlot[" + i + "]", go.transform).slotIndex = i;
 		}
+		else if (component == typeof(NHPopup_DungeonViewPVPTeamEdit))
+		{
+			// PVP 팀 편성: 탭 둘 (소환수, 장비; 한 무리), 캐릭터마다 포커스와 버튼, 소환수 다섯 칸과 장비 칸 (eCharacterrEquipSlot 순).
+			NHPopup_DungeonViewPVPTeamEdit w = go.GetComponent<NHPopup_DungeonViewPVPTeamEdit>();
+			Objects(w, "uitoggles", 2);
+			foreach (UIToggle toggle in w.uitoggles)
+				toggle.group = go.GetInstanceID();
+			Objects(w, "uiSprFocusItemMode", 3);
+			Objects(w, "uiBtnCharacterItemMode", 3);
+			foreach (ZenriMex.eCharacterKind kind in new[] { ZenriMex.eCharacterKind.Fighter, ZenriMex.eCharacterKind.Archer, ZenriMex.eCharacterKind.Wizard })
+			{
+				Objects(w, "m_" + kind + "SummonSlot", 5);
+				Objects(w, "m_" + kind + "EquipSlot", (int)ZenriMex.eCharacterrEquipSlot.End);
+				NHGUIPVPSummonSlot[] summons = (NHGUIPVPSummonSlot[])w.GetType().GetField("m_" + kind + "SummonSlot").GetValue(w);
+				NHGUIPVPEquipIconSlot[] equips = (NHGUIPVPEquipIconSlot[])w.GetType().GetField("m_" + kind + "EquipSlot").GetValue(w);
+				for (int i = 0; i < summons.Length; i++)
+				{
+					summons[i].slotIndex = (byte)i;
+					summons[i].characterKind = kind;
+				}
+				for (int i = 0; i < equips.Length; i++)
+					equips[i].slotType = (ZenriMex.eCharacterrEquipSlot)i;
+			}
+		}
 		else if (component == typeof(NHGUIItem_PveDungeonList))
 			Objects(go.GetComponent<NHGUIItem_PveDungeonList>(), "m_RewardNodes", 5);	// 도전, 초기화, 탐색 보상 셋
 	}
 
-	// count 개의 자식 (GameObject 나 컴포넌트) 로 된 배열 필드.
+	// count 개의 자식 (GameObject 나 컴포넌트) 로 된 배열 필드 (코드가 첨자로 읽는 만큼 만든 것들 대신).
 	public static void Objects(Component owner, string field, int count)
 	{
 		FieldInfo f = owner.GetType().GetField(field);
 		Type et = f.FieldType.GetElementType();
+		foreach (object old in (Array)f.GetValue(owner) ?? new object[0])
+			if (old != null && !old.Equals(null))
+				UnityEngine.Object.DestroyImmediate(old is Component ? ((Component)old).gameObject : (GameObject)old);
 		Array arr = Array.CreateInstance(et, count);
 		for (int i = 0; i < count; i++)
 		{
