@@ -1,7 +1,7 @@
 // The host's stand-in for the scene files: makes GameObjects with their components and fills their serialized
 // fields as a scene would. A field of an engine or NGUI type that the scene does not set by hand gets a child
 // object of its own, named after the field; arrays and lists are empty, strings "", [Serializable] classes are
-// made; an array or list read at constant indices (arr[2]) gets that many children. A field that the code clones
+// made; an array or list read at constant indices (arr[2]) gets that many children (of such classes too). A field that the code clones
 // (a prefab: NGUITools.AddChild, Instantiate) gets a prefab (Prefabs.cs). In a prefab (a window's), a field of
 // the game's own component type gets a child of its own too; in a scene those are left to the scene builders
 // (Scenes.cs).
@@ -157,6 +157,13 @@ public static class SceneObjects
 			AnimationClip clip = new AnimationClip();
 			clip.name = name;
 			return clip;
+		}
+		if (IsPlainSerializable(ft))
+		{
+			// 필드 묶음의 배열 원소: 제 이름의 자식 아래에 그 필드들.
+			object inner = Activator.CreateInstance(ft);
+			Wire(inner, Make(name, owner).transform, depth + 1, prefab);
+			return inner;
 		}
 		if (ft == typeof(UITweener))
 			ft = typeof(TweenAlpha);	// 어떤 트윈이든 받는 필드: 가장 단순한 트윈

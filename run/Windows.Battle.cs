@@ -1,6 +1,7 @@
 // What the world map, its region popup and the stage view's code finds in their own prefabs: the map's entrances
 // (a town and the regions, each named as the map reads them: "Town_<eTownType>", "Region_<id>"), the region's act
-// buttons, and the stage view's slots (five summons, the two tabs, the three characters, the three difficulties).
+// buttons, the stage view's slots (five summons, the two tabs, the three characters, the three difficulties), and the
+// story popup's typing talk label.
 using System;
 using UnityEngine;
 
@@ -36,6 +37,8 @@ public static partial class Windows
 			for (int i = 0; i < w.uiActs.Length; i++)
 				w.uiActs[i] = (NHGUIItem_ActNormal)SceneObjects.Add(SceneObjects.Make("Act" + (i + 1), go.transform), typeof(NHGUIItem_ActNormal), true);
 		}
+		else if (component == typeof(NHPopup_Story))
+			go.GetComponent<NHPopup_Story>().uiLabTalk.gameObject.AddComponent<TypewriterEffect>();	// 대사가 한 글자씩 찍힌다
 		else if (component == typeof(NHPopup_DungeonViewSingle))
 		{
 			NHPopup_DungeonViewSingle w = go.GetComponent<NHPopup_DungeonViewSingle>();

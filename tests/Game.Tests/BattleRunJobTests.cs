@@ -42,11 +42,12 @@ namespace Game.Tests
 			Harness.RunUntil(() => Player.Find("Popup_NewUserEvent", false) != null);
 		}
 
-		// Opens the stage (the world map, region 1, the act), enters it and plays it in auto mode.
-		static void PlayStage(string act)
+		// Opens the stage (the world map, region 1, the act), enters it (its story first) and plays it in auto mode.
+		static void PlayStage(string act, params string[] story)
 		{
 			ClickUntil(act + "/uiBtnEnter", "uiBtnInGame");
 			Harness.Click("uiBtnInGame");
+			Talk(story);
 			Harness.RunUntil(() => NHGameController.Instance is NHScenarioGame && NHGameController.Instance.isGameProgress);
 			Auto();
 		}
@@ -73,15 +74,26 @@ namespace Game.Tests
 			Assert.NotNull(Player.Find(opened, false));
 		}
 
+		// The story popup's lines (the event table's Story[n] around a stage), each tapped on when typed.
+		static void Talk(params string[] lines)
+		{
+			foreach (string line in lines)
+			{
+				Harness.RunUntil(() => Player.Find("Popup_Story/uiLabTalk", false) != null && Label("Popup_Story/uiLabTalk") == line + "\n", FIGHT);
+				Harness.Click("Popup_Story/uiBtnNext");
+			}
+		}
+
 		static string Label(string name)
 		{
 			Harness.RunUntil(() => Player.Find(name, false) != null);
 			return Player.Find(name, false).GetComponent<UILabel>().text;
 		}
 
-		// From the town's world map: act 1 (two floors of monsters, the chief on the second) cleared, its gold and exp
-		// in the account and the town, act 2 opened; act 2 (its chief too strong) failed, nothing given; act 2 again
-		// with the mana left too low refused with the code's own message.
+		// From the town's world map: act 1 (its story before the fight and after the chief; two floors of monsters, the chief
+		// on the second) cleared, its gold and exp in the account and the town (its battle mark on), act 2 opened; act 2 (its
+		// chief too strong; no story) failed, nothing given, the battle mark off (the map seen since); act 2 again with the
+		// mana left too low refused with the code's own message.
 		[Fact]
 		public void StoryStageClearedFailedAndRefusedForMana()
 		{
@@ -94,8 +106,9 @@ namespace Game.Tests
 			Harness.Wait(2);
 			Harness.Click("uiBtnWorldMap");
 			ClickUntil("Region_001/uiBtnEnter", "Popup_Region/Act1/uiBtnEnter");
-			PlayStage("Act1");
+			PlayStage("Act1", "Goblins ahead. Stay close.", "Let them come.");
 			Harness.RunUntil(() => Application.loadedLevelName == BattleScenes.Floors[1], FIGHT);
+			Talk("The forest is quiet again.");
 			Harness.RunUntil(() => Player.Find("Popup_ResultScenarioGame/uiConfirmButton", false) != null, FIGHT);
 			DataScenarioGame act1 = TableData<TableScenarioGame, DataScenarioGame>.Instance.Find(1001);
 			Assert.Equal(gold + act1.ACT_Gold, a.gold);
@@ -105,6 +118,7 @@ namespace Game.Tests
 			Harness.RunUntil(() => Application.loadedLevelName == "Town_SW1");
 			Assert.Equal((gold + act1.ACT_Gold).ToString("N0"), Label("Global/CreditInfo_NowGold"));
 			Assert.Equal(1, ArdorServer.MyUser.clearedAct.ClearActNo);
+			Assert.NotNull(Player.Find("TopDownMenus/m_NewBattle", false));	// the town's battle mark: an act cleared since the map was seen
 
 			// The town opens on the region again: act 2 is open now.
 			gold = a.gold;
@@ -115,6 +129,7 @@ namespace Game.Tests
 			Harness.Click("Popup_ResultFailScenarioGame/uiConfirmButton");
 
 			ClickUntil("Popup_Region/Act2/uiBtnEnter", "uiBtnInGame");
+			Assert.Null(Player.Find("TopDownMenus/m_NewBattle", false));	// the map was seen at this act
 			Harness.Click("uiBtnInGame");
 			Assert.Equal("Not enough mana to enter this stage.", Label("ErrPopUp/m_ErrTextLable"));
 			Assert.True(a.mana < TableData<TableScenarioGame, DataScenarioGame>.Instance.Find(1002).NEED_MP);
