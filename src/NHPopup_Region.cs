@@ -4,7 +4,7 @@ using ZenriMex;
 
 /// <summary>
 /// 월드맵의 지역 창. 지역의 시나리오 액트(쉬움 난이도)를 순서대로 NHGUIItem_ActNormal 에 채우고,
-/// 액트를 누르면 그 액트의 던전 창(NHPopup_DungeonViewSingle)을 연다.
+/// 열린 액트를 누르면 그 액트의 던전 창(NHPopup_DungeonViewSingle)을 연다 (잠긴 액트는 아무것도 열지 않는다).
 /// </summary>
 public class NHPopup_Region : NHGUIPopup<NHPopup_Region>
 {
@@ -47,7 +47,8 @@ public class NHPopup_Region : NHGUIPopup<NHPopup_Region>
 				continue;
 
 			DataScenarioGame act = acts[i];
-			uiActs[i].SetInfo(act.GetName(), () => { NHPopup_DungeonViewSingle.ShowPopup(act); });
+			NHGUIItem_ActNormal item = uiActs[i];
+			uiActs[i].SetInfo(act.GetName(), () => { if (item.IsEnter) NHPopup_DungeonViewSingle.ShowPopup(act); });
 			NHGUIItem_ActNormal.eState state = (act.ActNo <= clearedActNo + 1) ? NHGUIItem_ActNormal.eState.Open : NHGUIItem_ActNormal.eState.Lock;
 			uiActs[i].SetState(state, eGameDifficultyType.Easy, act.ActNo == clearedActNo + 1);
 			uiActs[i].SetQuestIconActive(act.ID, eGameDifficultyType.Easy);

@@ -90,7 +90,7 @@ namespace Game.Tests
 			return Player.Find(name, false).GetComponent<UILabel>().text;
 		}
 
-		// From the town's world map: act 1 (its story before the fight and after the chief; two floors of monsters, the chief
+		// From the town's world map: act 2 locked (its tap opens nothing); act 1 (its story before the fight and after the chief; two floors of monsters, the chief
 		// on the second) cleared, its gold and exp in the account and the town (its battle mark on), act 2 opened; act 2 (its
 		// chief too strong; no story) failed, nothing given, the battle mark off (the map seen since); act 2 again with the
 		// mana left too low refused with the code's own message.
@@ -106,6 +106,9 @@ namespace Game.Tests
 			Harness.Wait(2);
 			Harness.Click("uiBtnWorldMap");
 			ClickUntil("Region_001/uiBtnEnter", "Popup_Region/Act1/uiBtnEnter");
+			for (int i = 0; i < 3; i++, Harness.Wait(1))
+				Harness.Click("Popup_Region/Act2/uiBtnEnter");
+			Assert.Null(Player.Find("uiBtnInGame", false));	// act 2 locked: its tap opens nothing
 			PlayStage("Act1", "Goblins ahead. Stay close.", "Let them come.");
 			Harness.RunUntil(() => Application.loadedLevelName == BattleScenes.Floors[1], FIGHT);
 			Talk("The forest is quiet again.");
