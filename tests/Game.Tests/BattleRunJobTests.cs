@@ -90,10 +90,10 @@ namespace Game.Tests
 			return Player.Find(name, false).GetComponent<UILabel>().text;
 		}
 
-		// From the town's world map: act 2 locked (its tap opens nothing); act 1 (its story before the fight and after the chief; two floors of monsters, the chief
-		// on the second) cleared, its gold and exp in the account and the town (its battle mark on), act 2 opened; act 2 (its
-		// chief too strong; no story) failed, nothing given, the battle mark off (the map seen since); act 2 again with the
-		// mana left too low refused with the code's own message.
+		// From the town's world map: act 2 locked (its tap opens nothing); act 1 (its story before the fight and after the
+		// chief; two floors of monsters, the chief on the second) cleared, its gold and exp in the account and the town (its
+		// battle mark on), act 2 opened; act 2 (its chief too strong; no story) failed, nothing given, the battle mark off
+		// (the map seen since); act 2 again with the mana left too low refused with the code's own message.
 		[Fact]
 		public void StoryStageClearedFailedAndRefusedForMana()
 		{
