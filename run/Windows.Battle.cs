@@ -1,7 +1,7 @@
 // What the world map, its region popup and the stage view's code finds in their own prefabs: the map's entrances
 // (a town and the regions, each named as the map reads them: "Town_<eTownType>", "Region_<id>"), the region's act
 // buttons, the stage view's slots (five summons, the two tabs, the three characters, the three difficulties), and the
-// story popup's typing talk label.
+// story popup's typing talk label and each side's name under its name tag.
 using System;
 using UnityEngine;
 
@@ -38,7 +38,12 @@ public static partial class Windows
 				w.uiActs[i] = (NHGUIItem_ActNormal)SceneObjects.Add(SceneObjects.Make("Act" + (i + 1), go.transform), typeof(NHGUIItem_ActNormal), true);
 		}
 		else if (component == typeof(NHPopup_Story))
-			go.GetComponent<NHPopup_Story>().uiLabTalk.gameObject.AddComponent<TypewriterEffect>();	// 대사가 한 글자씩 찍힌다
+		{
+			NHPopup_Story w = go.GetComponent<NHPopup_Story>();
+			w.uiLabTalk.gameObject.AddComponent<TypewriterEffect>();	// 대사가 한 글자씩 찍힌다
+			foreach (NHPopup_Story.SideInfo side in w.sideInfo)
+				side.uiLabName.transform.parent = side.uiNameAnchor.transform;	// 이름은 제 자리의 이름표와 함께 보인다
+		}
 		else if (component == typeof(NHPopup_DungeonViewSingle))
 		{
 			NHPopup_DungeonViewSingle w = go.GetComponent<NHPopup_DungeonViewSingle>();
