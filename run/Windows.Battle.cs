@@ -1,7 +1,7 @@
 // What the world map, its region popup and the stage view's code finds in their own prefabs: the map's entrances
 // (a town and the regions, each named as the map reads them: "Town_<eTownType>", "Region_<id>"), the region's act
-// buttons, the stage view's slots (five summons, the two tabs, the three characters, the three difficulties), and the
-// story popup's typing talk label and each side's name under its name tag.
+// buttons (their lock, open and next-to-play marks), the stage view's slots (five summons, the two tabs, the three
+// characters, the three difficulties), and the story popup's typing talk label and each side's name under its name tag.
 using System;
 using UnityEngine;
 
@@ -35,7 +35,11 @@ public static partial class Windows
 				UnityEngine.Object.DestroyImmediate(old.gameObject);
 			w.uiActs = new NHGUIItem_ActNormal[4];
 			for (int i = 0; i < w.uiActs.Length; i++)
+			{
 				w.uiActs[i] = (NHGUIItem_ActNormal)SceneObjects.Add(SceneObjects.Make("Act" + (i + 1), go.transform), typeof(NHGUIItem_ActNormal), true);
+				foreach (GameObject mark in new[] { w.uiActs[i].uiGoStateLock, w.uiActs[i].uiGoStateOpen, w.uiActs[i].uiGoStatePlay })
+					mark.AddComponent<UISprite>().spriteName = mark.name;	// 잠김, 열림, 할 차례의 표시: 제 이름의 스프라이트 (그림 없음)
+			}
 		}
 		else if (component == typeof(NHPopup_Story))
 		{
