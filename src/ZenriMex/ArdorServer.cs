@@ -121,6 +121,7 @@ namespace ZenriMex
 					break;
 				case S2CMethodPacketID._S2C_WeekSingleJoinComplete:
 					S2C_JoinComplete(eGameOpenType.Week, ((NHAsyncServerCaller.Params_S2C_WeekSingleJoinComplete)parameters).stateID);
+					ActNo = (short)ZenriMexMgr.StageID;	// 던전이 방의 액트 (S2C_RoomInfo 처럼: 옛 표들이 ActNo 로 읽는다)
 					break;
 				case S2CMethodPacketID._S2C_PvPJoinComplete:
 					S2C_JoinComplete(eGameOpenType.PVP, 0);
@@ -997,6 +998,8 @@ namespace ZenriMex
 		{
 			MyUser.FPoint = udpatedFpoint;
 			MyUser.pvpInfo.UpdateBaseUserinfo(targetUserOID, bWin, scoreVar);
+			if (PvpMgr.Instance != null)
+				PvpMgr.Instance.StopSendPVPResult();	// 아레나가 결과를 받을 때까지 되풀이해 보내던 것
 		}
 
 		public override void S2C_PVPDefenseHistroy(PVPBaseUserInfo[] Infos)
