@@ -152,7 +152,8 @@ public class NHPopup_PartyInvite : NHGUIPopup<NHPopup_PartyInvite>
 		}
 
 		// 몇명 참여인지 세팅
-		int partyCount = currentTeam != null ? currentTeam.teamUserList.Count : 1;
+		// Team keeps four fixed slots (null: empty), so only the members are counted.
+		int partyCount = currentTeam != null ? currentTeam.teamUserList.FindAll(x => x != null).Count : 1;
 		uiLblPartyCount.text = string.Format(TextLoader.Get(eCommon.PARTY_CURRENTUSER), partyCount, inviteMaxUser + 1);
 
 		// 팀에 속했는지 체크
@@ -168,8 +169,8 @@ public class NHPopup_PartyInvite : NHGUIPopup<NHPopup_PartyInvite>
 			{
 				TeamUserInfo teamUserInfo = currentTeam.teamUserList[i];
 
-				// 유저가 나일경우 스킵
-				if(teamUserInfo.userName.Equals(ArdorServer.MyUser.Name))
+				// 유저가 나일경우 (또는 빈 슬롯) 스킵
+				if(teamUserInfo == null || teamUserInfo.userName.Equals(ArdorServer.MyUser.Name))
 					continue;
 
 				bool isNotFound = false;

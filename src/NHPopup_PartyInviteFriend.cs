@@ -91,7 +91,7 @@ public class NHPopup_PartyInviteFriend : NHGUIPopup<NHPopup_PartyInviteFriend>
 		                 {
 			// Offline friends and friends already in the team, matched by name, are removed before
 			// the list is built.
-			return x.IsOnline == false || partyList.Exists(delegate(TeamUserInfo y) {return y.userName == x.m_Name;});
+			return x.IsOnline == false || partyList.Exists(delegate(TeamUserInfo y) {return y != null && y.userName == x.m_Name;});
 		} );
 		
 		CommFunc.MakeScrollList<NHGUIItem_PartyInviteFriend>(uiGrid, item, loadedItems, frList.Count, SetFriend);

@@ -104,7 +104,7 @@ public class NHUI_PartyInviteSlot : MonoBehaviour
 		{
 			TeamUserInfo team = myTeam.teamUserList.Find(delegate(TeamUserInfo x)
 			{
-				return x.userName.Equals(searchID);
+				return x != null && x.userName.Equals(searchID);
 			});	
 			// A name already in the team is ignored and the input is cleared without inviting.
 			if(team != null)
@@ -137,7 +137,9 @@ public class NHUI_PartyInviteSlot : MonoBehaviour
 				var list = myTeam.teamUserList;
 				for(int i = 0, max = list.Count; i < max; ++i)
 				{
-					slotInfoList.Add(list[i].slotNum);
+					// Team keeps four fixed slots; an empty one (null) holds no number.
+					if(list[i] != null)
+						slotInfoList.Add(list[i].slotNum);
 				}
 			}
 			
@@ -191,7 +193,7 @@ public class NHUI_PartyInviteSlot : MonoBehaviour
 	public void Reflash()
 	{
 		Team myTeam = ZenriMexMgr.MyTeam;
-		TeamUserInfo user = myTeam == null ? null : myTeam.teamUserList.Find(delegate(TeamUserInfo x){ return x.slotNum == slotNo; });
+		TeamUserInfo user = myTeam == null ? null : myTeam.teamUserList.Find(delegate(TeamUserInfo x){ return x != null && x.slotNum == slotNo; });
 		
 		// If no member holds this slot, its binding is dropped so a later invite picks a fresh
 		// number.

@@ -103,6 +103,8 @@ namespace ZenriMex
 				case S2CMethodPacketID._S2C_GachaItemTenResult:
 				case S2CMethodPacketID._S2C_RankingUserInfo:
 				case S2CMethodPacketID._S2C_CreateTownPlayerActor:
+				case S2CMethodPacketID._S2C_ReserveCoopDG:
+				case S2CMethodPacketID._S2C_CancelCoopDG:
 					break;
 				default:
 					return false;
@@ -186,8 +188,32 @@ namespace ZenriMex
 				case S2CMethodPacketID._S2C_CreateTownPlayerActor:
 					S2C_CreateTownPlayerActor((NHAsyncServerCaller.Params_S2C_CreateTownPlayerActor)parameters);
 					break;
+				case S2CMethodPacketID._S2C_ReserveCoopDG:
+					SetCoopReserve(((NHAsyncServerCaller.Params_S2C_ReserveCoopDG)parameters).DGID, ((NHAsyncServerCaller.Params_S2C_ReserveCoopDG)parameters).SlotNo, true);
+					break;
+				case S2CMethodPacketID._S2C_CancelCoopDG:
+					SetCoopReserve(((NHAsyncServerCaller.Params_S2C_CancelCoopDG)parameters).DGID, ((NHAsyncServerCaller.Params_S2C_CancelCoopDG)parameters).SlotNo, false);
+					break;
 			}
 			return true;
+		}
+
+		/// <summary>
+		/// 협동던전 예약 (취소): 그 슬롯의, 던전이 열리는 날의 예약 비트 (던전 ID - 1).
+		/// </summary>
+		void SetCoopReserve(int DGID, byte SlotNo, bool reserve)
+		{
+			DataCoopDGOpenTime info = TableData<TableCoopDGOpenTime, DataCoopDGOpenTime>.Instance.Find(DGID);
+			if (info == null)
+				return;
+			info.RefreshInfo();
+			byte[] bits = new byte[16];
+			if (reserve)
+				bits[(DGID - 1) / 8] |= (byte)(1 << ((DGID - 1) % 8));
+			if (info.openDate.Day == ServerTime.Now.Day)
+				MyUser.CoopDGReservation.SetTodayReserveData(SlotNo, bits);
+			else
+				MyUser.CoopDGReservation.SetTomorrowReserveData(SlotNo, bits);
 		}
 
 		void ReplaceItem(ulong OID, ItemInfo Info)
@@ -693,6 +719,7 @@ namespace ZenriMex
 		{
 			if (MyTeam != null)
 				MyTeam.JoinTeam(SlotNo, Username, Lv, CharKindID, CostumeID);
+			NHGlobalEvent.SetDirty(true);	// 파티 창 (NHPopup_PartyInvite) 이 슬롯을 다시 그린다
 		}
 
 		public override void S2C_LeaveTeam(string UserName)
@@ -704,12 +731,14 @@ namespace ZenriMex
 				MyTeam = null;
 			else
 				MyTeam.LeaveTeam(UserName);
+			NHGlobalEvent.SetDirty(true);
 		}
 
 		public override void S2C_invitedUser(string Targetname, Byte SlotNo)
 		{
 			if (MyTeam != null)
 				MyTeam.InvitedUser(Targetname, SlotNo);
+			NHGlobalEvent.SetDirty(true);
 		}
 
 		/// <summary>
@@ -727,6 +756,7 @@ namespace ZenriMex
 		{
 			if (MyTeam != null)
 				MyTeam.InviteCancle(Targetnamee);
+			NHGlobalEvent.SetDirty(true);
 		}
 
 		public override void S2C_SetTeamOwner(string OwnerName)
@@ -914,6 +944,15 @@ namespace ZenriMex
 
 			LoadLevel.loadingLveelNmae = LevelName;
 			Application.LoadLevel("Loading");
+		}
+
+		/// <summary>
+		/// 모두가 레벨을 읽었다: 멀티 게임이 기다리는 알림.
+		/// </summary>
+		public override void S2C_PlayerAllReady()
+		{
+			if (NHMessageObjectManager.Instance != null)
+				NHMessageObjectManager.Instance.SendGameMessageToAll(null, eGameMessage.MultiPlayerAllReady);
 		}
 
 		public override void S2C_SetHost(Byte HostPlayerID)

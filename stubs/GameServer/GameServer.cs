@@ -165,11 +165,13 @@ public partial class GameServer
 		{
 			r = new Route();
 			r.name = ((C2SMethodPacketID)id).ToString().TrimStart('_');
-			MethodInfo caller = typeof(ArdorServerCaller).GetMethod(r.name);
+			// An overloaded request (C2S_InviteTeam) is read by the form its answer takes (the one that sends).
+			MethodInfo answer = typeof(GameServer).GetMethod(r.name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+			MethodInfo caller = Array.Find(typeof(ArdorServerCaller).GetMethods(), m => m.Name == r.name && (answer == null || m.GetParameters().Length + 1 == answer.GetParameters().Length));
 			if (caller != null)
 			{
 				r.args = Array.ConvertAll(caller.GetParameters(), p => p.ParameterType);
-				r.answer = typeof(GameServer).GetMethod(r.name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+				r.answer = answer;
 			}
 		}
 		s_Routes[id] = r;

@@ -60,7 +60,7 @@ public partial class GameServer
 		Log("{0} logs in", a.name);
 
 		s.Send(S2CMethodPacketID._S2C_LoginAck, LoginResult.Login_Success, a.OID, a.OID);
-		s.Send(S2CMethodPacketID._S2C_ServerTime, DateTime.Now.Ticks);
+		s.Send(S2CMethodPacketID._S2C_ServerTime, Now.Ticks);
 		s.Send(S2CMethodPacketID._S2C_SetuserInfo, a.ToUserInfo(), "");
 		s.Send(S2CMethodPacketID._S2C_CharacterList, (byte)a.characters.Count, a.characters.ToArray());
 		s.Send(S2CMethodPacketID._S2C_ItemList, (ushort)a.items.Count, a.items.ToArray());

@@ -35,7 +35,9 @@ public partial class GameServer
 			m_Rooms.Remove(s.account);
 			return null;
 		}
-		return typeof(GameServer).GetMethod(request + "_" + room.type, BindingFlags.Instance | BindingFlags.NonPublic);
+		// 방의 게임 (그 종류와 난이도가 고르는 것, 예: "_GoldDungeonMulti") 의 답이 먼저, 그리고 방의 종류의 답.
+		return typeof(GameServer).GetMethod(request + "_" + NHConvert.ToBaseScenarioGameType(room.type, room.diff), BindingFlags.Instance | BindingFlags.NonPublic)
+			?? typeof(GameServer).GetMethod(request + "_" + room.type, BindingFlags.Instance | BindingFlags.NonPublic);
 	}
 
 	Room OpenRoom(Session s, eGameOpenType type, int id, eGameDifficultyType diff, string level, byte mod = 0, params Account[] members)

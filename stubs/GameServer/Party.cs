@@ -56,6 +56,7 @@ public partial class GameServer
 		}
 		if (SlotNo == 0 || SlotNo >= 4 || (p != null && (Owner(p) != a || p.slots[SlotNo] != null)))
 		{
+			Log("{0}: party invite to slot {1} refused", a.name, SlotNo);
 			Fail(s, ErrorCode.SvrErr_Invite, C2SMethodPacketID._C2S_InviteTeam);
 			return;
 		}

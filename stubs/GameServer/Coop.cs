@@ -1,0 +1,201 @@
+// Stands in for the game's servers (not rebuilt): the co-op dungeons. A row of CoopDGOpenTime opens its two
+// dungeons (GoldDungeon rows) each day at its time for three minutes, and takes reservations in the six hours
+// before (as the client's table counts them, on the server's clock: clockOffset, --clock HH:mm). The party's owner
+// (Party.cs) starts the open dungeon for the party, each member having cleared the dungeon's act: one room for
+// them all (the multi dungeon game). In the room each member's actor is made, the party filled to three with a
+// bot of the owner's; the monsters' object ids are the room's, the same for every member; the members' moves go
+// to the others; all ready when each has loaded; the dungeon's clear gives each member its reward rows
+// (CL_RWD, CL_RWD_2) once.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using ZenriMex;
+
+public partial class GameServer
+{
+	public TimeSpan clockOffset;
+	public DateTime Now { get { return DateTime.Now + clockOffset; } }
+
+	readonly Dictionary<Account, Dictionary<int, byte>> m_CoopReserves = new Dictionary<Account, Dictionary<int, byte>>();
+
+	class CoopRoom
+	{
+		public List<Account> asked = new List<Account>(), ready = new List<Account>(), rewarded = new List<Account>();
+		public List<object> actors = new List<object>();
+		public uint[] monsters;
+	}
+
+	readonly Dictionary<Room, CoopRoom> m_Coop = new Dictionary<Room, CoopRoom>();
+
+	// 그 줄이 다음에 열리는 때 (클라이언트의 RefreshInfo 처럼: 열린 뒤 3분까지는 오늘).
+	DateTime CoopOpen(DataCoopDGOpenTime row)
+	{
+		string[] t = row.BeginTime.Split(':');
+		DateTime open = Now.Date.AddHours(int.Parse(t[0])).AddMinutes(int.Parse(t[1]));
+		return Now > open.AddMinutes(DataCoopDGOpenTime.LIMIT_MINUTES) ? open.AddDays(1) : open;
+	}
+
+	void C2S_ReserveCoopDG(Session s, int DGID, byte SlotNo)
+	{
+		DataCoopDGOpenTime row = TableData<TableCoopDGOpenTime, DataCoopDGOpenTime>.Instance.Find(DGID);
+		DateTime open = row != null ? CoopOpen(row) : DateTime.MinValue;
+		if (row == null || SlotNo >= DataCoopDGOpenTime.CoopDgCount || !(Now < open && Now.AddHours(DataCoopDGOpenTime.RESERVE_HOURS) >= open))
+		{
+			Fail(s, ErrorCode.DGReserveFail, C2SMethodPacketID._C2S_ReserveCoopDG);
+			return;
+		}
+		Dictionary<int, byte> mine;
+		if (!m_CoopReserves.TryGetValue(s.account, out mine))
+			m_CoopReserves[s.account] = mine = new Dictionary<int, byte>();
+		mine[DGID] = SlotNo;
+		Log("{0}: co-op {1} reserved (dungeon {2})", s.account.name, DGID, row.DungeonIDs[SlotNo]);
+		s.Send(new NHAsyncServerCaller.Params_S2C_ReserveCoopDG { DGID = DGID, SlotNo = SlotNo });
+	}
+
+	void C2S_CancelCoopDG(Session s, int DGID, byte SlotNo)
+	{
+		Dictionary<int, byte> mine;
+		byte slot;
+		if (!m_CoopReserves.TryGetValue(s.account, out mine) || !mine.TryGetValue(DGID, out slot) || slot != SlotNo)
+		{
+			Fail(s, ErrorCode.DGReserveCancelFail, C2SMethodPacketID._C2S_CancelCoopDG);
+			return;
+		}
+		mine.Remove(DGID);
+		s.Send(new NHAsyncServerCaller.Params_S2C_CancelCoopDG { DGID = DGID, SlotNo = SlotNo });
+	}
+
+	// 파티 (없으면 혼자) 로 그 던전을: 지금 열려 있고, 모두가 던전의 액트를 깼으면.
+	void C2S_CreateWeekMulti(Session s, int DGID)
+	{
+		Account a = s.account;
+		DataGoldDungeon dg = TableData<TableGoldDungeon, DataGoldDungeon>.Instance.Find(DGID);
+		bool open = false;
+		string[] lines = System.IO.File.ReadAllLines(System.IO.Path.Combine(Engine.ContentPath, "BundleResources/GameData/CoopDGOpenTime.txt"));
+		for (int i = 1; i < lines.Length; i++)
+		{
+			DataCoopDGOpenTime row = TableData<TableCoopDGOpenTime, DataCoopDGOpenTime>.Instance.Find(int.Parse(lines[i].Split('\t')[0]));
+			if (Array.IndexOf(row.DungeonIDs, DGID) >= 0 && Now > CoopOpen(row) && Now <= CoopOpen(row).AddMinutes(DataCoopDGOpenTime.LIMIT_MINUTES))
+				open = true;
+		}
+		Party p;
+		List<Account> members = new List<Account>();
+		if (m_Parties.TryGetValue(a, out p))
+			members.AddRange(Array.FindAll(p.slots, m => m != null));
+		else
+			members.Add(a);
+		if (dg == null || dg.Multi_SW != DataGoldDungeon.EnumDGType.E_MULTI || members[0] != a)
+		{
+			Fail(s, ErrorCode.InvaildStageID, C2SMethodPacketID._C2S_CreateWeekMulti);
+			return;
+		}
+		if (!open || members.Exists(m => ClearedActNo(m, dg.Difficulty) < dg.Limit_SigleAct))
+		{
+			Log("{0}: co-op dungeon {1} {2}", a.name, DGID, open ? "not opened by every member's acts" : "not open now");
+			Fail(s, ErrorCode.NotOpenStage, C2SMethodPacketID._C2S_CreateWeekMulti);
+			return;
+		}
+		foreach (Account m in members)
+			m_Parties.Remove(m);
+		Room room = OpenRoom(s, eGameOpenType.Week, DGID, eGameDifficultyType.Normal, dg.Floors[0].SceneName, 0, members.ToArray());
+		m_Coop[room] = new CoopRoom();
+	}
+
+	CoopRoom Coop(Session s)
+	{
+		return m_Coop[m_Rooms[s.account]];
+	}
+
+	// 각자의 액터: 모두가 청하면, 모두에게 봇 (셋을 채우도록, 주인 것) 과 모두의 액터.
+	void C2S_CreatePlayerActor_GoldDungeonMulti(Session s, Vector3 Pos)
+	{
+		Room room = m_Rooms[s.account];
+		CoopRoom c = Coop(s);
+		NHAsyncServerCaller.Params_S2C_CreatePlayerActor p = new NHAsyncServerCaller.Params_S2C_CreatePlayerActor();
+		p.OwnerPlayerID = s.playerID;
+		p.AnObjectID = (uint)accounts.NewOID();
+		p.Pos = Pos + new Vector3(2f * s.playerID, 0f, 0f);
+		p.StatInfo = StatInfo(s.account);
+		c.asked.Add(s.account);
+		c.actors.Add(p);
+		if (c.asked.Count < room.members.Length)
+			return;
+		for (int i = room.members.Length; i < 3; i++)
+		{
+			NHAsyncServerCaller.Params_S2C_CreateAiPlayerActor bot = new NHAsyncServerCaller.Params_S2C_CreateAiPlayerActor();
+			bot.OwnerPlayerID = 0;
+			bot.AnObjectID = (uint)accounts.NewOID();
+			bot.Pos = Pos - new Vector3(2f * i, 0f, 0f);
+			bot.StatInfo = StatInfo(room.members[0]);
+			c.actors.Insert(0, bot);
+		}
+		foreach (Account m in room.members)
+			foreach (object actor in c.actors)
+				if (m.session != null)
+					m.session.Send(actor);
+	}
+
+	// 던전의 몬스터 줄 (모든 층) 과 방의 객체 번호.
+	void C2S_MonsterGenListReq_GoldDungeonMulti(Session s, byte floor)
+	{
+		Room room = m_Rooms[s.account];
+		CoopRoom c = Coop(s);
+		List<DataGoldDungeonStageSet> rows = TableData<TableGoldDungeonStageSet, DataGoldDungeonStageSet>.Instance.Find(room.id);
+		if (c.monsters == null)
+		{
+			c.monsters = new uint[rows.Count];
+			for (int i = 0; i < rows.Count; i++)
+				c.monsters[i] = (uint)accounts.NewOID();
+		}
+		s.Send(new NHAsyncServerCaller.Params_S2C_MonsterGenListAck { Floor = floor, StageSetIDs = rows.ConvertAll(x => x.ID).ToArray(), AnObjectIDs = c.monsters });
+	}
+
+	void C2S_LevelLoadEnd_GoldDungeonMulti(Session s)
+	{
+		Room room = m_Rooms[s.account];
+		CoopRoom c = Coop(s);
+		if (!c.ready.Contains(s.account))
+			c.ready.Add(s.account);
+		if (c.ready.Count == room.members.Length)
+			foreach (Account m in room.members)
+				if (m.session != null)
+					m.session.Send(S2CMethodPacketID._S2C_PlayerAllReady);
+	}
+
+	void C2S_ForwardPacket_GoldDungeonMulti(Session s, uint ADObjID, ushort rfcID, byte Target, object[] objs)
+	{
+		foreach (Account m in m_Rooms[s.account].members)
+			if (m != s.account && m.session != null)
+				m.session.Send(S2CMethodPacketID._S2C_ForwardPacket, ADObjID, rfcID, objs);
+	}
+
+	// 던전의 끝: 보스를 잡았으면 던전의 보상 줄들, 한 번.
+	void C2S_GameReusltReq_GoldDungeonMulti(Session s, int killedBossID, int[] DeathMobIDs, double ClearTime, int ATK, int DEF, int HP, short LUC)
+	{
+		Account a = s.account;
+		Room room = m_Rooms[a];
+		CoopRoom c = Coop(s);
+		DataGoldDungeon dg = TableData<TableGoldDungeon, DataGoldDungeon>.Instance.Find(room.id);
+		bool cleared = killedBossID != 0 && killedBossID == TableData<TableGoldDungeonStageSet, DataGoldDungeonStageSet>.Instance.GetBossID(room.id);
+		List<DataRWDList> rewards = new List<DataRWDList>();
+		if (cleared && !c.rewarded.Contains(a))
+		{
+			c.rewarded.Add(a);
+			foreach (int no in dg.Rewards)
+			{
+				DataRWDList reward = TableData<TableRWDList, DataRWDList>.Instance.Find(no);
+				if (reward == null)
+					continue;
+				rewards.Add(reward);
+				GiveReward(s, a, reward.RWD_Type, reward.ID_VL, reward.RWD_VL, false);
+			}
+		}
+		Log("{0}: co-op dungeon {1} {2}, {3} rewards", a.name, room.id, cleared ? "cleared" : "failed", rewards.Count);
+		int gold = 0;
+		foreach (DataRWDList r in rewards)
+			gold += r.RWD_Type == eRewardType.Gold ? r.RWD_VL : 0;
+		s.Send(S2CMethodPacketID._S2C_GameReward, a.gold, a.exp, a.fpoint, new int[] { 0 }, new int[] { gold },
+			new ulong[0], new int[0], rewards.ConvertAll(x => (byte)x.RWD_Type).ToArray(), rewards.ConvertAll(x => x.ID_VL).ToArray(),
+			rewards.ConvertAll(x => (short)x.RWD_VL).ToArray(), (byte)(cleared ? 1 : 0));
+	}
+}

@@ -1,0 +1,108 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using ZenriMex;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The co-op dungeon and its party from the start: Ann (this program, as a user taps it) and Bob (a second
+	// connection speaking the same packets) on the server stand-in, its clock at a co-op row's opening (12:00).
+	[Collection("Engine")]
+	public class CoopJobTests : GameTest
+	{
+		Socket m_Bob;
+		MemoryStream m_BobIn = new MemoryStream();
+
+		public override void Dispose()
+		{
+			if (m_Bob != null)
+				m_Bob.Close();
+			base.Dispose();
+		}
+
+		void Bob(C2SMethodPacketID id, params object[] args)
+		{
+			MemoryStream stream = new MemoryStream();
+			BinaryWriter bw = new BinaryWriter(stream);
+			bw.Write(0);
+			bw.Write((ushort)id);
+			Packet.Write(bw, args);
+			byte[] frame = stream.ToArray();
+			BitConverter.GetBytes(frame.Length - 4).CopyTo(frame, 0);
+			m_Bob.Send(frame);
+		}
+
+		// Frames until Bob's connection has that message: a reader at its arguments.
+		BinaryReader BobGets(S2CMethodPacketID id)
+		{
+			BinaryReader found = null;
+			Harness.RunUntil(() =>
+			{
+				byte[] buf = new byte[65536];
+				while (found == null && m_Bob.Available > 0)
+					m_BobIn.Write(buf, 0, m_Bob.Receive(buf));
+				byte[] all = m_BobIn.ToArray();
+				int at = 0;
+				while (found == null && at + 6 <= all.Length && at + 4 + BitConverter.ToInt32(all, at) <= all.Length)
+				{
+					int len = BitConverter.ToInt32(all, at);
+					if (BitConverter.ToUInt16(all, at + 4) == (ushort)id)
+						found = new BinaryReader(new MemoryStream(all, at + 6, len - 2));
+					at += 4 + len;
+				}
+				m_BobIn = new MemoryStream();
+				m_BobIn.Write(all, at, all.Length - at);
+				return found != null;
+			});
+			return found;
+		}
+
+		static bool Shows(string text)
+		{
+			return Array.Exists(UnityEngine.Object.FindObjectsOfType<UILabel>(), l => l.gameObject.activeInHierarchy && l.text == text);
+		}
+
+		// Ann makes a room for the open dungeon and invites Bob by nickname; his yes puts him in her party window.
+		// Her start is refused while the dungeon's act is not cleared (the code's own message), then opens one room
+		// for both: each loads the dungeon's floor.
+		[Fact]
+		public void TwoAccountsInOnePartyEnterTheOpenCoopDungeon()
+		{
+			Harness.StartServer(false, 1);
+			Harness.Server.clockOffset = DateTime.Today.AddHours(12).AddMinutes(1) - DateTime.Now;
+			Harness.ToTown("Ann");
+			Harness.RunUntil(() => NHUIHelper.curMainChar != null);
+			m_Bob = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+			m_Bob.Connect(IPAddress.Loopback, Harness.Port);
+			Bob(C2SMethodPacketID._C2S_vidLoginReq, 92UL, 1UL, 1UL, "pc", "key", eMarketType.GO, true, "os");
+			Bob(C2SMethodPacketID._C2S_CreateUser, "Bob");
+			BobGets(S2CMethodPacketID._S2C_LoginAck);
+			Harness.Click("uiBtnMulti");
+			Harness.Click("uiBtns[2]");
+			Harness.RunUntil(() => Shows("Party 1/3") && Shows("Ann"));
+			UIInput input = Player.Find("m_Parties[0]/m_SearchInput", false).GetComponent<UIInput>();
+			input.value = "Bob";
+			EventDelegate.Execute(input.onSubmit);
+
+			BinaryReader r = BobGets(S2CMethodPacketID._S2C_InviteTeamReq);
+			Assert.Equal("Ann", Packet.Read(r, typeof(string)));
+			short act = (short)Packet.Read(r, typeof(short));
+			byte type = r.ReadByte(), diff = r.ReadByte();
+			ushort svr = r.ReadUInt16(), team = r.ReadUInt16();
+			Bob(C2SMethodPacketID._C2S_InviteTeamReqResult, (byte)1, act, (eGameOpenType)type, (eGameDifficultyType)diff, svr, team);
+			Harness.RunUntil(() => Shows("Party 2/3") && Shows("Bob"));
+
+			Harness.Click("uiBtnPlay");
+			Harness.RunUntil(() => Shows("This stage is not open yet."));
+			foreach (string name in new[] { "Ann", "Bob" })
+				Harness.Server.accounts.FindByName(name).clearedActs.Add(new ClearedActInfo { ActNo = 1, DifficultyType = 1, GameType = (byte)eGameOpenType.ScenarioGame });
+			Harness.Click("uiBtnPlay");
+			BobGets(S2CMethodPacketID._S2C_RoomInfo);
+			Harness.RunUntil(() => Application.loadedLevelName == "Scenario_Forest_01");
+			Assert.Equal(eGameOpenType.Week, ZenriMexMgr.gameOpenType);
+		}
+	}
+}
