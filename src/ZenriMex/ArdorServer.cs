@@ -955,6 +955,15 @@ namespace ZenriMex
 				NHMessageObjectManager.Instance.SendGameMessageToAll(null, eGameMessage.MultiPlayerAllReady);
 		}
 
+		/// <summary>
+		/// 함께 싸우는 봇: 그 덱 (GameMgr 가 봇의 소환수를 그 객체 번호로 찾는다).
+		/// </summary>
+		public override void S2C_AddAIBot(UInt32 ANObjcetID, Byte kind, Int16 Lv, SummonsInfo[] Infos, string name)
+		{
+			if (GameMgr.Instance != null)
+				GameMgr.Instance.AddAIBot(ANObjcetID, kind, Lv, Infos, name);
+		}
+
 		public override void S2C_SetHost(Byte HostPlayerID)
 		{
 			this.HostPlayerID = HostPlayerID;

@@ -3,8 +3,9 @@
 // before (as the client's table counts them, on the server's clock: clockOffset, --clock HH:mm). The party's owner
 // (Party.cs) starts the open dungeon for the party, each member having cleared the dungeon's act: one room for
 // them all (the multi dungeon game). In the room each member's actor is made, the party filled to three with a
-// bot of the owner's; the monsters' object ids are the room's, the same for every member; the members' moves go
-// to the others; all ready when each has loaded; the dungeon's clear gives each member its reward rows
+// bot (the owner's character and deck); the monsters' object ids are the room's, the same for every member; an actor's calls go to
+// every member (target 0, the sender too) or to the one named; the players' attacks and skills take the monsters'
+// HP (their rows'), and a monster with none left dies for every member; all ready when each has loaded; the dungeon's clear gives each member its reward rows
 // (CL_RWD, CL_RWD_2) once.
 using System;
 using System.Collections.Generic;
@@ -23,6 +24,7 @@ public partial class GameServer
 		public List<Account> asked = new List<Account>(), ready = new List<Account>(), rewarded = new List<Account>();
 		public List<object> actors = new List<object>();
 		public uint[] monsters;
+		public Dictionary<uint, int> hp = new Dictionary<uint, int>();
 	}
 
 	readonly Dictionary<Room, CoopRoom> m_Coop = new Dictionary<Room, CoopRoom>();
@@ -115,24 +117,36 @@ public partial class GameServer
 		p.OwnerPlayerID = s.playerID;
 		p.AnObjectID = (uint)accounts.NewOID();
 		p.Pos = Pos + new Vector3(2f * s.playerID, 0f, 0f);
-		p.StatInfo = StatInfo(s.account);
+		p.StatInfo = Model(s.account).ToCharacterStatInfo(eDeckType.PVE);	// 싸우는 능력치 (게임의 규칙으로)
 		c.asked.Add(s.account);
 		c.actors.Add(p);
 		if (c.asked.Count < room.members.Length)
 			return;
+		Account owner = room.members[0];
+		SummonsInfo[] deck = owner.deck.FindAll(d => d.m_CharOID == owner.mainCharOID && d.m_DeckType == (byte)eDeckType.PVE)
+			.ConvertAll(d => owner.summons.Find(x => x.m_OID == d.m_SummonsOID)).ToArray();
+		List<NHAsyncServerCaller.Params_S2C_CreateAiPlayerActor> bots = new List<NHAsyncServerCaller.Params_S2C_CreateAiPlayerActor>();
 		for (int i = room.members.Length; i < 3; i++)
 		{
 			NHAsyncServerCaller.Params_S2C_CreateAiPlayerActor bot = new NHAsyncServerCaller.Params_S2C_CreateAiPlayerActor();
 			bot.OwnerPlayerID = 0;
 			bot.AnObjectID = (uint)accounts.NewOID();
 			bot.Pos = Pos - new Vector3(2f * i, 0f, 0f);
-			bot.StatInfo = StatInfo(room.members[0]);
-			c.actors.Insert(0, bot);
+			bot.StatInfo = Model(owner).ToCharacterStatInfo(eDeckType.PVE);
+			bots.Add(bot);
 		}
 		foreach (Account m in room.members)
+		{
+			if (m.session == null)
+				continue;
+			foreach (NHAsyncServerCaller.Params_S2C_CreateAiPlayerActor bot in bots)
+			{
+				m.session.Send(S2CMethodPacketID._S2C_AddAIBot, bot.AnObjectID, bot.StatInfo.m_KindID, bot.StatInfo.m_Level, deck, owner.name);
+				m.session.Send(bot);
+			}
 			foreach (object actor in c.actors)
-				if (m.session != null)
-					m.session.Send(actor);
+				m.session.Send(actor);
+		}
 	}
 
 	// 던전의 몬스터 줄 (모든 층) 과 방의 객체 번호.
@@ -145,7 +159,10 @@ public partial class GameServer
 		{
 			c.monsters = new uint[rows.Count];
 			for (int i = 0; i < rows.Count; i++)
+			{
 				c.monsters[i] = (uint)accounts.NewOID();
+				c.hp[c.monsters[i]] = rows[i].HP;
+			}
 		}
 		s.Send(new NHAsyncServerCaller.Params_S2C_MonsterGenListAck { Floor = floor, StageSetIDs = rows.ConvertAll(x => x.ID).ToArray(), AnObjectIDs = c.monsters });
 	}
@@ -162,11 +179,34 @@ public partial class GameServer
 					m.session.Send(S2CMethodPacketID._S2C_PlayerAllReady);
 	}
 
+	// 방 안의 전달: 대상 0 (Target.All 과 그 별명들) 은 보낸 이를 포함한 모두, 아니면 그 번호의 플레이어.
 	void C2S_ForwardPacket_GoldDungeonMulti(Session s, uint ADObjID, ushort rfcID, byte Target, object[] objs)
 	{
 		foreach (Account m in m_Rooms[s.account].members)
-			if (m != s.account && m.session != null)
+			if (m.session != null && (Target == 0 || m.session.playerID == Target))
 				m.session.Send(S2CMethodPacketID._S2C_ForwardPacket, ADObjID, rfcID, objs);
+		// 플레이어의 공격과 스킬의 피해를 방의 몬스터의 HP (줄의 HP) 에서 덜어, 다한 몬스터는 모두에게 죽는다.
+		CoopRoom c = Coop(s);
+		uint[] ids = rfcID == (ushort)eActorSRFC.PlayerAttack ? objs[0] as uint[] : rfcID == (ushort)eActorSRFC.SkillAttack ? objs[1] as uint[] : null;
+		int[] damages = rfcID == (ushort)eActorSRFC.PlayerAttack ? objs[1] as int[] : rfcID == (ushort)eActorSRFC.SkillAttack ? objs[2] as int[] : null;
+		for (int i = 0; ids != null && damages != null && i < ids.Length && i < damages.Length; i++)
+		{
+			int left;
+			if (!c.hp.TryGetValue(ids[i], out left) || left <= 0)
+				continue;
+			c.hp[ids[i]] = left - damages[i];
+			if (left - damages[i] <= 0)
+				foreach (Account m in m_Rooms[s.account].members)
+					if (m.session != null)
+						m.session.Send(S2CMethodPacketID._S2C_ForwardPacket, ids[i], (ushort)eActorSRFC.Death, new object[0]);
+		}
+	}
+
+	void C2S_DestroyANObject_GoldDungeonMulti(Session s, uint ADObjID)
+	{
+		foreach (Account m in m_Rooms[s.account].members)
+			if (m.session != null)
+				m.session.Send(S2CMethodPacketID._S2C_DestroyANObject, ADObjID);
 	}
 
 	// 던전의 끝: 보스를 잡았으면 던전의 보상 줄들, 한 번.

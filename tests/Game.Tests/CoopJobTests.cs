@@ -67,9 +67,10 @@ namespace Game.Tests
 
 		// Ann makes a room for the open dungeon and invites Bob by nickname; his yes puts him in her party window.
 		// Her start is refused while the dungeon's act is not cleared (the code's own message), then opens one room
-		// for both: each loads the dungeon's floor.
+		// for both; Bob's actor is made and he has loaded; Ann plays the floor in auto mode to its boss: the result
+		// popup, the dungeon's gold in her account.
 		[Fact]
-		public void TwoAccountsInOnePartyEnterTheOpenCoopDungeon()
+		public void TwoAccountsInOnePartyPlayTheOpenCoopDungeon()
 		{
 			Harness.StartServer(false, 1);
 			Harness.Server.clockOffset = DateTime.Today.AddHours(12).AddMinutes(1) - DateTime.Now;
@@ -103,6 +104,22 @@ namespace Game.Tests
 			BobGets(S2CMethodPacketID._S2C_RoomInfo);
 			Harness.RunUntil(() => Application.loadedLevelName == "Scenario_Forest_01");
 			Assert.Equal(eGameOpenType.Week, ZenriMexMgr.gameOpenType);
+
+			// Bob's program makes his actor and has loaded; Ann plays the dungeon in auto mode to its boss.
+			Bob(C2SMethodPacketID._C2S_CreatePlayerActor, Vector3.zero);
+			Bob(C2SMethodPacketID._C2S_LevelLoadEnd);
+			Account ann = Harness.Server.accounts.FindByName("Ann");
+			int gold = ann.gold;
+			Harness.RunUntil(() => NHGameController.Instance is NHBaseScenarioGame && NHGameController.Instance.isGameProgress);
+			for (int i = 0; i < 3 && GlobalData.Instance.m_Auto != eAutoMode.AUTOMODE_FULL_AUTO; i++)
+			{
+				Harness.Click("uiAutoPlayButton");
+				Harness.Wait(0.5f);
+			}
+			Harness.RunUntil(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<Npc>(), n => n.CurStateID == eActorStateID.Die));
+			Harness.RunUntil(() => Player.Find("Popup_ResultGoldDungeonGame", false) != null);
+			Assert.Equal(gold + 500, ann.gold);
+			Assert.Equal(gold + 500, ArdorServer.MyUser.Gold);
 		}
 	}
 }
