@@ -33,11 +33,12 @@ namespace HutongGames.PlayMaker
 		}
 	}
 
-	/// <summary> One state of a machine and the actions it runs. </summary>
+	/// <summary> One state of a machine, the actions it runs and its transitions (event name: next state's name). </summary>
 	public class FsmState
 	{
 		private string m_Name = "";
 		private FsmStateAction[] m_Actions = new FsmStateAction[0];
+		private System.Collections.Generic.Dictionary<string, string> m_Transitions = new System.Collections.Generic.Dictionary<string, string>();
 
 		public FsmState()
 		{
@@ -64,7 +65,21 @@ namespace HutongGames.PlayMaker
 			FsmStateAction[] actions = new FsmStateAction[m_Actions.Length];
 			for (int i = 0; i < actions.Length; i++)
 				actions[i] = m_Actions[i].Copy();
-			return new FsmState(m_Name, actions);
+			FsmState copy = new FsmState(m_Name, actions);
+			copy.m_Transitions = m_Transitions;
+			return copy;
+		}
+
+		/// <summary> The state the event leads to (FINISHED with none: the next one added). </summary>
+		public void AddTransition(string eventName, string toState)
+		{
+			m_Transitions[eventName] = toState;
+		}
+
+		internal string TransitionOf(string eventName)
+		{
+			string to;
+			return m_Transitions.TryGetValue(eventName, out to) ? to : null;
 		}
 
 		internal bool AllFinished
