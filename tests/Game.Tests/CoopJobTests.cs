@@ -65,7 +65,8 @@ namespace Game.Tests
 			return Array.Exists(UnityEngine.Object.FindObjectsOfType<UILabel>(), l => l.gameObject.activeInHierarchy && l.text == text);
 		}
 
-		// Ann makes a room for the open dungeon and invites Bob by nickname; his yes puts him in her party window.
+		// Ann makes a room for the open dungeon and invites Bob by nickname; his no frees the slot, his yes (to a second
+		// invite) puts him in her party window.
 		// Her start is refused while the dungeon's act is not cleared (the code's own message), then opens one room
 		// for both; Bob's actor is made and he has loaded; Ann plays the floor in auto mode to its boss: the result
 		// popup, the dungeon's gold in her account.
@@ -85,15 +86,21 @@ namespace Game.Tests
 			Harness.Click("uiBtns[2]");
 			Harness.RunUntil(() => Shows("Party 1/3") && Shows("Ann"));
 			UIInput input = Player.Find("m_Parties[0]/m_SearchInput", false).GetComponent<UIInput>();
-			input.value = "Bob";
-			EventDelegate.Execute(input.onSubmit);
-
-			BinaryReader r = BobGets(S2CMethodPacketID._S2C_InviteTeamReq);
-			Assert.Equal("Ann", Packet.Read(r, typeof(string)));
-			short act = (short)Packet.Read(r, typeof(short));
-			byte type = r.ReadByte(), diff = r.ReadByte();
-			ushort svr = r.ReadUInt16(), team = r.ReadUInt16();
-			Bob(C2SMethodPacketID._C2S_InviteTeamReqResult, (byte)1, act, (eGameOpenType)type, (eGameDifficultyType)diff, svr, team);
+			GameObject waiting = input.GetComponentInParent<NHUI_PartyInviteSlot>().m_Loading;
+			// Bob says no to the first invite (the slot waits, then is free again) and yes to the second.
+			for (byte yes = 0; yes < 2; yes++)
+			{
+				input.value = "Bob";
+				EventDelegate.Execute(input.onSubmit);
+				BinaryReader r = BobGets(S2CMethodPacketID._S2C_InviteTeamReq);
+				Assert.Equal("Ann", Packet.Read(r, typeof(string)));
+				short act = (short)Packet.Read(r, typeof(short));
+				byte type = r.ReadByte(), diff = r.ReadByte();
+				ushort svr = r.ReadUInt16(), team = r.ReadUInt16();
+				Harness.RunUntil(() => waiting.activeSelf);
+				Bob(C2SMethodPacketID._C2S_InviteTeamReqResult, yes, act, (eGameOpenType)type, (eGameDifficultyType)diff, svr, team);
+				Harness.RunUntil(() => !waiting.activeSelf);
+			}
 			Harness.RunUntil(() => Shows("Party 2/3") && Shows("Bob"));
 
 			Harness.Click("uiBtnPlay");
