@@ -3,7 +3,7 @@
 // multi game, ...), each built as the story game is (BattleScenes.cs); the PVP arena (PVP_Arena): the ground, the
 // arena camera, the PVP game with its HUD (a button for each character of each team) and six spawn points, the
 // player's three characters facing the opponent's three; the boss raid's own scene, a floor with NHBossGameManager
-// and its game.
+// and its games (single, multi).
 using System.Linq;
 using UnityEngine;
 using ZenriMex;
@@ -36,7 +36,8 @@ public static partial class BattleScenes
 		BuildFloorLayout();
 		GameObject.Find("StageSet").transform.Find("Route01/NPC01/Spawner01").gameObject.AddComponent<NHBossGameSpawner>();
 		NHBossGameManager manager = Make<NHBossGameManager>("BossGameManager");
-		manager.gamePrefabs = new GameObject[] { Prefab("BossRaidGame", go => BuildModeGame<NHBossRaidGame, NHGameHUD>(go)) };
+		manager.gamePrefabs = new GameObject[] { Prefab("BossRaidGame", go => BuildModeGame<NHBossRaidGame, NHGameHUD>(go)),
+			Prefab("BossMultiRaidGame", go => BuildModeGame<NHBossMultiRaidGame, NHScenarioHUD>(go)) };
 	}
 
 	static void BuildPVEGame(GameObject go)

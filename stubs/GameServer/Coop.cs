@@ -1,8 +1,8 @@
 // Stands in for the game's servers (not rebuilt): the co-op dungeons. A row of CoopDGOpenTime opens its two
-// dungeons (GoldDungeon rows) each day at its time for three minutes, and takes reservations in the six hours
+// dungeons (GoldDungeon rows; BossBTL rows for a raid row) each day at its time for three minutes, and takes reservations in the six hours
 // before (as the client's table counts them, on the server's clock: clockOffset, --clock HH:mm). The party's owner
 // (Party.cs) starts the open dungeon for the party, each member having cleared the dungeon's act: one room for
-// them all (the multi dungeon game). In the room each member's actor is made, the party filled to three with a
+// them all (the multi dungeon game; a multi boss raid (BossBTL row) likewise, filled to four). In the room each member's actor is made, the party filled to three with a
 // bot (the owner's character and deck); the monsters' object ids are the room's, the same for every member; an actor's calls go to
 // every member (target 0, the sender too) or to the one named; the players' attacks and skills take the monsters'
 // HP (their rows'), and a monster with none left dies for every member; all ready when each has loaded; the dungeon's clear gives each member its reward rows
@@ -70,14 +70,32 @@ public partial class GameServer
 	// 파티 (없으면 혼자) 로 그 던전을: 지금 열려 있고, 모두가 던전의 액트를 깼으면.
 	void C2S_CreateWeekMulti(Session s, int DGID)
 	{
-		Account a = s.account;
 		DataGoldDungeon dg = TableData<TableGoldDungeon, DataGoldDungeon>.Instance.Find(DGID);
+		if (dg == null || dg.Multi_SW != DataGoldDungeon.EnumDGType.E_MULTI)
+			Fail(s, ErrorCode.InvaildStageID, C2SMethodPacketID._C2S_CreateWeekMulti);
+		else
+			OpenCoop(s, eGameOpenType.Week, DGID, dg.Floors[0].SceneName, dg.Limit_SigleAct, dg.Difficulty, C2SMethodPacketID._C2S_CreateWeekMulti);
+	}
+
+	// 파티의 보스 레이드 (BossBTL 의 멀티 줄): 공투 던전처럼, 같은 방.
+	void C2S_CreateBossRaid(Session s, int BossID)
+	{
+		DataBossBTL row = TableData<TableBossBTL, DataBossBTL>.Instance.Find(BossID);
+		if (row == null || row.BSS_TYPE != DataBossBTL.EnumRaidType.E_RAID_MULTI)
+			Fail(s, ErrorCode.InvaildBossID, C2SMethodPacketID._C2S_CreateBossRaid);
+		else
+			OpenCoop(s, eGameOpenType.BossGame, BossID, row.SceanName, row.Limit_SingleACT, row.Boss_ACT_Diff_Info, C2SMethodPacketID._C2S_CreateBossRaid);
+	}
+
+	void OpenCoop(Session s, eGameOpenType type, int id, string level, int limitAct, eGameDifficultyType actDiff, C2SMethodPacketID request)
+	{
+		Account a = s.account;
 		bool open = false;
 		string[] lines = System.IO.File.ReadAllLines(System.IO.Path.Combine(Engine.ContentPath, "BundleResources/GameData/CoopDGOpenTime.txt"));
 		for (int i = 1; i < lines.Length; i++)
 		{
 			DataCoopDGOpenTime row = TableData<TableCoopDGOpenTime, DataCoopDGOpenTime>.Instance.Find(int.Parse(lines[i].Split('\t')[0]));
-			if (Array.IndexOf(row.DungeonIDs, DGID) >= 0 && Now > CoopOpen(row) && Now <= CoopOpen(row).AddMinutes(DataCoopDGOpenTime.LIMIT_MINUTES))
+			if (NHConvert.ToMultiGameOpenType(row.DgType) == type && Array.IndexOf(row.DungeonIDs, id) >= 0 && Now > CoopOpen(row) && Now <= CoopOpen(row).AddMinutes(DataCoopDGOpenTime.LIMIT_MINUTES))
 				open = true;
 		}
 		Party p;
@@ -86,20 +104,20 @@ public partial class GameServer
 			members.AddRange(Array.FindAll(p.slots, m => m != null));
 		else
 			members.Add(a);
-		if (dg == null || dg.Multi_SW != DataGoldDungeon.EnumDGType.E_MULTI || members[0] != a)
+		if (members[0] != a)
 		{
-			Fail(s, ErrorCode.InvaildStageID, C2SMethodPacketID._C2S_CreateWeekMulti);
+			Fail(s, ErrorCode.InvaildStageID, request);
 			return;
 		}
-		if (!open || members.Exists(m => ClearedActNo(m, dg.Difficulty) < dg.Limit_SigleAct))
+		if (!open || members.Exists(m => ClearedActNo(m, actDiff) < limitAct))
 		{
-			Log("{0}: co-op dungeon {1} {2}", a.name, DGID, open ? "not opened by every member's acts" : "not open now");
-			Fail(s, ErrorCode.NotOpenStage, C2SMethodPacketID._C2S_CreateWeekMulti);
+			Log("{0}: co-op {1} {2} {3}", a.name, type, id, open ? "not opened by every member's acts" : "not open now");
+			Fail(s, ErrorCode.NotOpenStage, request);
 			return;
 		}
 		foreach (Account m in members)
 			m_Parties.Remove(m);
-		Room room = OpenRoom(s, eGameOpenType.Week, DGID, eGameDifficultyType.Normal, dg.Floors[0].SceneName, 0, members.ToArray());
+		Room room = OpenRoom(s, type, id, eGameDifficultyType.Normal, level, 0, members.ToArray());
 		m_Coop[room] = new CoopRoom();
 	}
 
@@ -108,8 +126,8 @@ public partial class GameServer
 		return m_Coop[m_Rooms[s.account]];
 	}
 
-	// 각자의 액터: 모두가 청하면, 모두에게 봇 (셋을 채우도록, 주인 것) 과 모두의 액터.
-	void C2S_CreatePlayerActor_GoldDungeonMulti(Session s, Vector3 Pos)
+	// 각자의 액터: 모두가 청하면, 모두에게 봇 (셋을, 보스 레이드는 넷을 채우도록, 주인 것) 과 모두의 액터.
+	void C2S_CreatePlayerActor_Coop(Session s, Vector3 Pos)
 	{
 		Room room = m_Rooms[s.account];
 		CoopRoom c = Coop(s);
@@ -126,7 +144,7 @@ public partial class GameServer
 		SummonsInfo[] deck = owner.deck.FindAll(d => d.m_CharOID == owner.mainCharOID && d.m_DeckType == (byte)eDeckType.PVE)
 			.ConvertAll(d => owner.summons.Find(x => x.m_OID == d.m_SummonsOID)).ToArray();
 		List<NHAsyncServerCaller.Params_S2C_CreateAiPlayerActor> bots = new List<NHAsyncServerCaller.Params_S2C_CreateAiPlayerActor>();
-		for (int i = room.members.Length; i < 3; i++)
+		for (int i = room.members.Length; i < (room.type == eGameOpenType.BossGame ? 4 : 3); i++)
 		{
 			NHAsyncServerCaller.Params_S2C_CreateAiPlayerActor bot = new NHAsyncServerCaller.Params_S2C_CreateAiPlayerActor();
 			bot.OwnerPlayerID = 0;
@@ -149,25 +167,51 @@ public partial class GameServer
 		}
 	}
 
-	// 던전의 몬스터 줄 (모든 층) 과 방의 객체 번호.
-	void C2S_MonsterGenListReq_GoldDungeonMulti(Session s, byte floor)
+	// 던전의 몬스터 줄 (모든 층; 레이드는 그 보스의 줄) 과 방의 객체 번호.
+	void C2S_MonsterGenListReq_Coop(Session s, byte floor)
 	{
 		Room room = m_Rooms[s.account];
 		CoopRoom c = Coop(s);
-		List<DataGoldDungeonStageSet> rows = TableData<TableGoldDungeonStageSet, DataGoldDungeonStageSet>.Instance.Find(room.id);
+		List<int> sets = new List<int>(), hps = new List<int>();
+		if (room.type == eGameOpenType.BossGame)
+		{
+			DataBossStageSet boss = RaidBoss(room.id);
+			sets.Add(boss.ID);
+			hps.Add(boss.HP);
+		}
+		else
+			foreach (DataGoldDungeonStageSet row in TableData<TableGoldDungeonStageSet, DataGoldDungeonStageSet>.Instance.Find(room.id))
+			{
+				sets.Add(row.ID);
+				hps.Add(row.HP);
+			}
 		if (c.monsters == null)
 		{
-			c.monsters = new uint[rows.Count];
-			for (int i = 0; i < rows.Count; i++)
+			c.monsters = new uint[sets.Count];
+			for (int i = 0; i < sets.Count; i++)
 			{
 				c.monsters[i] = (uint)accounts.NewOID();
-				c.hp[c.monsters[i]] = rows[i].HP;
+				c.hp[c.monsters[i]] = hps[i];
 			}
 		}
-		s.Send(new NHAsyncServerCaller.Params_S2C_MonsterGenListAck { Floor = floor, StageSetIDs = rows.ConvertAll(x => x.ID).ToArray(), AnObjectIDs = c.monsters });
+		s.Send(new NHAsyncServerCaller.Params_S2C_MonsterGenListAck { Floor = floor, StageSetIDs = sets.ToArray(), AnObjectIDs = c.monsters });
 	}
 
-	void C2S_LevelLoadEnd_GoldDungeonMulti(Session s)
+	// 레이드의 보스 줄 (클라이언트처럼 레이드 줄의 No 로).
+	static DataBossStageSet RaidBoss(int id)
+	{
+		return TableData<TableBossStageSet, DataBossStageSet>.Instance.Find(TableData<TableBossBTL, DataBossBTL>.Instance.Find(id).No);
+	}
+
+	// 몬스터를 다 만든 알림: 방의 모두에게.
+	void C2S_MonsterGenComplete_Coop(Session s, bool bComplete, byte Floor)
+	{
+		foreach (Account m in m_Rooms[s.account].members)
+			if (m.session != null)
+				m.session.Send(S2CMethodPacketID._S2C_MonsterGenComplete, bComplete);
+	}
+
+	void C2S_LevelLoadEnd_Coop(Session s)
 	{
 		Room room = m_Rooms[s.account];
 		CoopRoom c = Coop(s);
@@ -180,7 +224,7 @@ public partial class GameServer
 	}
 
 	// 방 안의 전달: 대상 0 (Target.All 과 그 별명들) 은 보낸 이를 포함한 모두, 아니면 그 번호의 플레이어.
-	void C2S_ForwardPacket_GoldDungeonMulti(Session s, uint ADObjID, ushort rfcID, byte Target, object[] objs)
+	void C2S_ForwardPacket_Coop(Session s, uint ADObjID, ushort rfcID, byte Target, object[] objs)
 	{
 		foreach (Account m in m_Rooms[s.account].members)
 			if (m.session != null && (Target == 0 || m.session.playerID == Target))
@@ -202,26 +246,27 @@ public partial class GameServer
 		}
 	}
 
-	void C2S_DestroyANObject_GoldDungeonMulti(Session s, uint ADObjID)
+	void C2S_DestroyANObject_Coop(Session s, uint ADObjID)
 	{
 		foreach (Account m in m_Rooms[s.account].members)
 			if (m.session != null)
 				m.session.Send(S2CMethodPacketID._S2C_DestroyANObject, ADObjID);
 	}
 
-	// 던전의 끝: 보스를 잡았으면 던전의 보상 줄들, 한 번.
-	void C2S_GameReusltReq_GoldDungeonMulti(Session s, int killedBossID, int[] DeathMobIDs, double ClearTime, int ATK, int DEF, int HP, short LUC)
+	// 던전 (레이드) 의 끝: 보스를 잡았으면 그 보상 줄들, 한 번.
+	void C2S_GameReusltReq_Coop(Session s, int killedBossID, int[] DeathMobIDs, double ClearTime, int ATK, int DEF, int HP, short LUC)
 	{
 		Account a = s.account;
 		Room room = m_Rooms[a];
 		CoopRoom c = Coop(s);
-		DataGoldDungeon dg = TableData<TableGoldDungeon, DataGoldDungeon>.Instance.Find(room.id);
-		bool cleared = killedBossID != 0 && killedBossID == TableData<TableGoldDungeonStageSet, DataGoldDungeonStageSet>.Instance.GetBossID(room.id);
+		bool raid = room.type == eGameOpenType.BossGame;
+		int[] rows = raid ? TableData<TableBossBTL, DataBossBTL>.Instance.Find(room.id).Rewards : TableData<TableGoldDungeon, DataGoldDungeon>.Instance.Find(room.id).Rewards;
+		bool cleared = killedBossID != 0 && killedBossID == (raid ? RaidBoss(room.id).CharacterID : TableData<TableGoldDungeonStageSet, DataGoldDungeonStageSet>.Instance.GetBossID(room.id));
 		List<DataRWDList> rewards = new List<DataRWDList>();
 		if (cleared && !c.rewarded.Contains(a))
 		{
 			c.rewarded.Add(a);
-			foreach (int no in dg.Rewards)
+			foreach (int no in rows)
 			{
 				DataRWDList reward = TableData<TableRWDList, DataRWDList>.Instance.Find(no);
 				if (reward == null)
@@ -230,7 +275,7 @@ public partial class GameServer
 				GiveReward(s, a, reward.RWD_Type, reward.ID_VL, reward.RWD_VL, false);
 			}
 		}
-		Log("{0}: co-op dungeon {1} {2}, {3} rewards", a.name, room.id, cleared ? "cleared" : "failed", rewards.Count);
+		Log("{0}: co-op {1} {2} {3}, {4} rewards", a.name, room.type, room.id, cleared ? "cleared" : "failed", rewards.Count);
 		int gold = 0;
 		foreach (DataRWDList r in rewards)
 			gold += r.RWD_Type == eRewardType.Gold ? r.RWD_VL : 0;

@@ -35,8 +35,9 @@ public partial class GameServer
 			m_Rooms.Remove(s.account);
 			return null;
 		}
-		// 방의 게임 (그 종류와 난이도가 고르는 것, 예: "_GoldDungeonMulti") 의 답이 먼저, 그리고 방의 종류의 답.
-		return typeof(GameServer).GetMethod(request + "_" + NHConvert.ToBaseScenarioGameType(room.type, room.diff), BindingFlags.Instance | BindingFlags.NonPublic)
+		// 방의 게임 (공투 방이면 "_Coop", 아니면 그 종류와 난이도가 고르는 것, 예: "_GoldDungeon") 의 답이 먼저, 그리고 방의 종류의 답.
+		string game = m_Coop.ContainsKey(room) ? "Coop" : NHConvert.ToBaseScenarioGameType(room.type, room.diff).ToString();
+		return typeof(GameServer).GetMethod(request + "_" + game, BindingFlags.Instance | BindingFlags.NonPublic)
 			?? typeof(GameServer).GetMethod(request + "_" + room.type, BindingFlags.Instance | BindingFlags.NonPublic);
 	}
 

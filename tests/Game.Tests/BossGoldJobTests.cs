@@ -114,5 +114,24 @@ namespace Game.Tests
 			Assert.Equal("No entries left for today.", Label("ErrPopUp/m_ErrTextLable"));
 			Assert.Equal(gold + Reward(dungeon.Rewards, eRewardType.Gold), a.gold);
 		}
+
+		// The multi raid open now (the co-op list's 09:00 row), alone: its room filled with the code's bots, cleared
+		// in auto, its rewards given.
+		[Fact]
+		public void MultiBossRaidFromTheCoopListClearedWithBots()
+		{
+			Harness.StartServer(false, 1);
+			Harness.Server.clockOffset = System.DateTime.Today.AddHours(9).AddMinutes(1) - System.DateTime.Now;
+			Harness.ToTown("Raiders");
+			Harness.RunUntil(() => NHUIHelper.curMainChar != null);
+			Account a = Harness.Server.accounts.FindByName("Raiders");
+			a.clearedActs.Add(new ClearedActInfo { ActNo = 1, DifficultyType = 1, GameType = (byte)eGameOpenType.ScenarioGame });
+			DataBossBTL raid = TableData<TableBossBTL, DataBossBTL>.Instance.Find(2);
+			int gold = a.gold;
+			Harness.Click("uiBtnMulti");
+			Enter("uiBtns[2]", "Popup_PartyInvite/uiBtnPlay");
+			Assert.Equal(Reward(raid.Rewards, eRewardType.Gold).ToString("N0"), Result<NHBossMultiRaidGame>("Popup_ResultBossGame"));
+			Assert.Equal(gold + Reward(raid.Rewards, eRewardType.Gold), a.gold);
+		}
 	}
 }
