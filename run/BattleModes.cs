@@ -10,6 +10,7 @@ public static partial class BattleScenes
 		GameObject[] games = new GameObject[(int)eBaseScenarioGame.GuerrillaGame + 1];
 		games[(int)eBaseScenarioGame.ScenarioGame] = manager.gamePrefabs[0];
 		games[(int)eBaseScenarioGame.PVE] = Prefab("PVEGame", BuildPVEGame);
+		games[(int)eBaseScenarioGame.GuerrillaGame] = Prefab("GuerrillaGame", BuildGuerrillaGame);
 		manager.gamePrefabs = games;
 	}
 
@@ -19,5 +20,14 @@ public static partial class BattleScenes
 		game.carrotPickPrefab = Prefab("CarrotPick", BuildCarrotPick);
 		game.pathArrowPrefab = Prefab("PathArrow", BuildPathArrow);
 		BuildBattleUI<NHPveHUD>(go.transform);
+	}
+
+	// 게릴라 던전: 멀티 게임의 층 (서버가 만드는 액터들), 이야기의 HUD.
+	static void BuildGuerrillaGame(GameObject go)
+	{
+		NHGameControllerEx game = (NHGameControllerEx)SceneObjects.Add(go, typeof(NHGameControllerEx).Assembly.GetType("NHGuerrillaGame"));	// internal
+		game.carrotPickPrefab = Prefab("CarrotPick", BuildCarrotPick);
+		game.pathArrowPrefab = Prefab("PathArrow", BuildPathArrow);
+		BuildBattleUI<NHScenarioHUD>(go.transform);
 	}
 }

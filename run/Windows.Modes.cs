@@ -19,6 +19,11 @@ public static partial class Windows
 			TabInfos(w, "uiTabs", 3);
 			SceneObjects.Add<UIPanel>(((UIScrollView)w.GetType().GetField("uiRankScrView").GetValue(w)).gameObject);
 		}
+		else if (component == typeof(NHPopup_DungeonViewGuerilla))
+		{
+			Objects(go.GetComponent(component), "uiGoSummonsAnchor", 5);	// 덱의 다섯 칸, 돌려 보는 캐릭터 셋
+			Objects(go.GetComponent(component), "uiGoChars", 3);
+		}
 		else if (component == typeof(NHPopup_OtherUserInfo))
 		{
 			// 순위의 다른 계정: 장비 일곱 칸 (eCharacterrEquipSlot 순) 과 덱의 다섯 칸.

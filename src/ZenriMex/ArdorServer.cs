@@ -1021,6 +1021,31 @@ namespace ZenriMex
 			MyUser.SetExp(updatedExp);
 		}
 
+		// 웨이브: 창의 기록과 보상, 전투의 결과 (옛 세대 UI 의 창과 GameUI).
+		public override void S2C_WaveInfo(Byte ClearWaveNo, Byte LastClearWaveNo, Byte CanReward)
+		{
+			InAdventureWave wave = UIStateMachine.StaticUIMachine != null ? UIStateMachine.FindPopup("InAdventureWave") as InAdventureWave : null;
+			if (wave != null)
+				wave.SetWaveInfo(ClearWaveNo, LastClearWaveNo, CanReward);
+		}
+
+		public override void S2C_WaveReward(Byte WaveNo, Int32 RwdNo)
+		{
+			InAdventureWave wave = UIStateMachine.FindPopup("InAdventureWave") as InAdventureWave;
+			InAdventureWaveRewardView view = UIStateMachine.FindPopup("InAdventureWaveRewardView") as InAdventureWaveRewardView;
+			if (wave != null)
+				wave.SetReceiveReward();
+			if (view != null)
+				view.SetReceiveReward();
+			NGUITools.SetActive(UIStateMachine.StaticUIMachine.Loading.gameObject, false);
+		}
+
+		public override void S2C_WaveGameResult(GemstoneInfo Gem, Byte[] RewardTypes, Int32[] RewardVlus, Int16[] RewardCounts,
+				Byte bCleard, Byte ClearWaveNo, Byte highClearWaveNo, Byte IsNewRecord)
+		{
+			UIStateMachine.StaticUIMachine.GameUI.RewardValueWAVE(RewardTypes, RewardVlus, RewardCounts, Gem, bCleard, ClearWaveNo, highClearWaveNo, IsNewRecord);
+		}
+
 		public override void S2C_SetMainSummons(UInt64 summonsOID)
 		{
 			MyUser.SetMainSummonsOID(summonsOID);

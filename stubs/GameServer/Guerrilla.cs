@@ -1,0 +1,154 @@
+// Stands in for the game's servers (not rebuilt): the guerrilla dungeons. The operator's schedule is guerrilla.json
+// beside the server: each guerrilla's id, type (GuerillaMulti, GuerillaBoss), easy and hard stage (GuerrillaStage
+// rows), ticket cost, clear rewards (RWDList rows: four easy, two hard) and the time of day it opens ("open":
+// "HH:mm") for how many minutes. Its window is read on the server's clock: today's, or the next day's once today's
+// has ended. At login the guerrilla open now is told (S2C_GuerillaDGOpen); C2S_GuerillaDG answers the asked one's
+// window; a stage is opened only inside its window (else GuerrillaDungeonIsClosed) with its tickets
+// (NotEnoughTickets); a clear (the stage's boss killed) gives the stage's rewards.
+using System;
+using System.Collections.Generic;
+using MiniJSON;
+using ZenriMex;
+
+public partial class GameServer
+{
+	public class GuerrillaDG
+	{
+		public int id, easy, hard;
+		public eGameOpenType type;
+		public byte ticket;
+		public TimeSpan open;
+		public int minutes;
+		public int[] easyRewards = new int[4], hardRewards = new int[2];
+
+		// 지금 (또는 다음) 열린 때.
+		public DateTime Begin(DateTime now)
+		{
+			DateTime begin = now.Date + open;
+			return now < begin.AddMinutes(minutes) ? begin : begin.AddDays(1);
+		}
+	}
+
+	List<GuerrillaDG> m_Guerrillas;
+
+	/// <summary>The operator's schedule (guerrilla.json beside the server), read once.</summary>
+	public List<GuerrillaDG> guerrillas
+	{
+		get
+		{
+			if (m_Guerrillas != null)
+				return m_Guerrillas;
+			m_Guerrillas = new List<GuerrillaDG>();
+			string file = System.IO.Path.Combine(AppContext.BaseDirectory, "guerrilla.json");
+			if (!System.IO.File.Exists(file))
+				return m_Guerrillas;
+			foreach (object o in (List<object>)Json.Deserialize(System.IO.File.ReadAllText(file)))
+			{
+				Dictionary<string, object> d = (Dictionary<string, object>)o;
+				GuerrillaDG g = new GuerrillaDG();
+				g.id = Convert.ToInt32(d["id"]);
+				g.type = (eGameOpenType)Enum.Parse(typeof(eGameOpenType), (string)d["type"]);
+				g.easy = Convert.ToInt32(d["easy"]);
+				g.hard = Convert.ToInt32(d["hard"]);
+				g.ticket = Convert.ToByte(d["ticket"]);
+				g.open = TimeSpan.Parse((string)d["open"]);
+				g.minutes = Convert.ToInt32(d["minutes"]);
+				((List<object>)d["easyRewards"]).ConvertAll(Convert.ToInt32).CopyTo(g.easyRewards);
+				((List<object>)d["hardRewards"]).ConvertAll(Convert.ToInt32).CopyTo(g.hardRewards);
+				m_Guerrillas.Add(g);
+			}
+			return m_Guerrillas;
+		}
+	}
+
+	// 로그인 때: 지금 열린 게릴라 던전.
+	void SendGuerrillaOpen(Session s)
+	{
+		DateTime now = DateTime.Now;
+		GuerrillaDG g = guerrillas.Find(x => x.Begin(now) <= now);
+		if (g != null)
+			s.Send(S2CMethodPacketID._S2C_GuerillaDGOpen, g.id, g.Begin(now).AddMinutes(g.minutes).Ticks);
+	}
+
+	void C2S_GuerillaDG(Session s, int ID)
+	{
+		GuerrillaDG g = guerrillas.Find(x => x.id == ID);
+		if (g == null)
+		{
+			Fail(s, ErrorCode.GuerrillaDungeonIsClosed, C2SMethodPacketID._C2S_GuerillaDG);
+			return;
+		}
+		DateTime begin = g.Begin(DateTime.Now);
+		GuerillaDGInfo info = new GuerillaDGInfo();
+		info.ID = g.id;
+		info.Type = g.type;
+		info.EasyID = g.easy;
+		info.HardID = g.hard;
+		info.UseTicket = g.ticket;
+		info.BeginDateTick = begin.Ticks;
+		info.EndDateTick = begin.AddMinutes(g.minutes).Ticks;
+		info.EasyRWDs = g.easyRewards;
+		info.HardRWDs = g.hardRewards;
+		s.Send(S2CMethodPacketID._S2C_GuerillaDGInfo, info);
+	}
+
+	void C2S_CreateGuerrillaMulti(Session s, int GuerrillaID)
+	{
+		CreateGuerrilla(s, GuerrillaID, eGameOpenType.GuerillaMulti, C2SMethodPacketID._C2S_CreateGuerrillaMulti);
+	}
+
+	void C2S_CreateGuerrillaBoss(Session s, int GuerrillaID)
+	{
+		CreateGuerrilla(s, GuerrillaID, eGameOpenType.GuerillaBoss, C2SMethodPacketID._C2S_CreateGuerrillaBoss);
+	}
+
+	void CreateGuerrilla(Session s, int stageID, eGameOpenType type, C2SMethodPacketID request)
+	{
+		Account a = s.account;
+		DateTime now = DateTime.Now;
+		GuerrillaDG g = guerrillas.Find(x => x.type == type && (x.easy == stageID || x.hard == stageID));
+		DataGuerrillaStage stage = TableData<TableGuerrillaStage, DataGuerrillaStage>.Instance.Find(stageID);
+		if (g == null || stage == null || g.Begin(now) > now || a.ticket < g.ticket)
+		{
+			Log("{0}: guerrilla stage {1} refused ({2})", a.name, stageID, g == null || stage == null ? "none" : a.ticket < g.ticket ? "tickets" : "closed");
+			Fail(s, g != null && stage != null && g.Begin(now) <= now ? ErrorCode.NotEnoughTickets : ErrorCode.GuerrillaDungeonIsClosed, request);
+			return;
+		}
+		a.ticket -= g.ticket;
+		s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, RegenRemain(a, now));
+		OpenRoom(s, type, stageID, stageID == g.easy ? eGameDifficultyType.Easy : eGameDifficultyType.Hard, stage.GetDataFloor(1).SceneName);
+	}
+
+	// 끝: 단계의 보스를 쓰러뜨렸으면 그 단계의 보상.
+	void GuerrillaResult(Session s, int killedBossID)
+	{
+		Account a = s.account;
+		Room room = m_Rooms[a];
+		m_Rooms.Remove(a);
+		GuerrillaDG g = guerrillas.Find(x => x.easy == room.id || x.hard == room.id);
+		bool cleared = killedBossID != 0 && killedBossID == TableData<TableGuerrillaStageSet, DataGuerrillaStageSet>.Instance.FindBoss(room.id);
+		List<DataRWDList> rewards = new List<DataRWDList>();
+		if (cleared && g != null)
+			foreach (int no in room.id == g.easy ? g.easyRewards : g.hardRewards)
+			{
+				DataRWDList reward = TableData<TableRWDList, DataRWDList>.Instance.Find(no);
+				if (reward == null)
+					continue;
+				rewards.Add(reward);
+				GiveReward(s, a, reward.RWD_Type, reward.ID_VL, reward.RWD_VL, false);
+			}
+		Log("{0}: guerrilla stage {1} {2}, {3} rewards", a.name, room.id, cleared ? "cleared" : "failed", rewards.Count);
+		s.Send(S2CMethodPacketID._S2C_GameReward, a.gold, a.exp, a.fpoint, new int[] { 0 }, new int[] { 0 }, new ulong[0], new int[0],
+			rewards.ConvertAll(x => (byte)x.RWD_Type).ToArray(), rewards.ConvertAll(x => x.ID_VL).ToArray(), rewards.ConvertAll(x => (short)x.RWD_VL).ToArray(), (byte)(cleared ? 1 : 0));
+	}
+
+	void C2S_GameReusltReq_GuerillaMulti(Session s, int killedBossID, int[] DeathMobIDs, double ClearTime, int ATK, int DEF, int HP, short LUC)
+	{
+		GuerrillaResult(s, killedBossID);
+	}
+
+	void C2S_GameReusltReq_GuerillaBoss(Session s, int killedBossID, int[] DeathMobIDs, double ClearTime, int ATK, int DEF, int HP, short LUC)
+	{
+		GuerrillaResult(s, killedBossID);
+	}
+}
