@@ -27,6 +27,7 @@ public static partial class BattleScenes
 		foreach (string floor in Floors)
 			register(floor, BuildFloor);
 		RegisterTutorial(register);	// 튜토리얼의 층과 매크로 (BattleTutorial.cs)
+		register(WaveScene, BuildWave);	// 웨이브의 씬 (BattleWave.cs)
 		Func<string, Type, UnityEngine.Object> windows = Engine.AssetSource;	// Prefabs: 창과 이름의 컴포넌트
 		Engine.AssetSource = (path, type) => FindPrefab(path, type) ?? (windows != null ? windows(path, type) : null);
 	}

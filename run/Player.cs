@@ -4,6 +4,7 @@
 //                                     suffix (Grid/Slot1/Button) exists (at most 30 s)
 //   click <name>                      NGUI's tap: OnClick sent to that active object (its collider must be on);
 //                                     <name>#n is the n-th of that name (list items cloned from one prefab)
+//   press <name>                      the whole tap as NGUI sends it: OnPress(true), OnPress(false), OnClick
 //   type <name> <text> | submit <name>  its UIInput's value set as a keyboard would (onChange runs) | its onSubmit
 //   key <key>                         a key pressed and let go (Escape: Android's back key)
 //   tap <x> <z>                       a tap on the ground at that point of the world, as the main camera sees it
@@ -118,11 +119,16 @@ public class Player
 			GameObject go = Find(name, true);
 			if (go == null)
 				return Fail(null);
-			if (command == "click")
+			if (command == "click" || command == "press")
 			{
 				Collider collider = go.GetComponent<Collider>();
 				if (collider != null && !collider.enabled)
 					return Fail("\"" + name + "\" takes no tap now (its collider is off)");
+				if (command == "press")
+				{
+					go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+					go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+				}
 				go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			}
 			else if (command == "type" || command == "submit")

@@ -314,10 +314,13 @@ public static class Scenes
 		return popup;
 	}
 
-	// 옛 세대 전투 UI.
+	// 옛 세대 전투 UI: 팝업 (채팅...) 은 마을 UI 처럼 감싼 것 안에 (Awake 에서 팝업 뿌리로 옮기고 감싼 것을 지운다).
 	static void BuildGameUI<T>() where T : UIStateMachine
 	{
-		MakeUIStateMachine<T>(Make("GameUI"));
+		GameObject go = Make("GameUI");
+		MakeUIStateMachine<T>(go);
+		foreach (GUIPopupWindow popup in go.GetComponentsInChildren<GUIPopupWindow>(true))
+			popup.transform.parent = Make(popup.name, popup.transform.parent).transform;
 	}
 
 	// PVP 아레나: NHPVPGame 과 그 HUD, A*.

@@ -8,12 +8,13 @@ using UnityEngine;
 public static partial class Windows
 {
 	// 옛 마을 UI 의 프리팹 이름 가운데 제 클래스와 이름이 다른 것.
-	public static readonly Dictionary<string, Type> OldNames = new Dictionary<string, Type> { { "Container_Character", typeof(Container_CharMgr) } };
+	public static readonly Dictionary<string, Type> OldNames = new Dictionary<string, Type> { { "Container_Character", typeof(Container_CharMgr) }, { "Container_WorldMap", typeof(Container_InWorld) } };
 
 	// 프리팹마다 저장된 상태 키 (TownUI.CheageMenuState 가 그 이름으로 여는 상태).
 	static readonly Dictionary<string, eUIState> s_Keys = new Dictionary<string, eUIState>
 	{
 		{ "Container_Character", eUIState.TW_Character }, { "Container_JewelManagement", eUIState.TW_Jewel }, { "Container_JewelEquip", eUIState.TW_JewelEquip },
+		{ "Container_WorldMap", eUIState.TW_World },
 	};
 
 	static void Gems(GameObject go, Type component)

@@ -53,6 +53,8 @@ public static partial class Windows
 		EventDelegate.Set(menu.m_OpenBtn.onClick, menu.OpenMenuFunc);
 		EventDelegate.Set(menu.m_CloseBtn.onClick, menu.CloseMenuFunc);
 		EventDelegate.Set(SceneObjects.Make<UIButton>("CharMgrBtn", menu.transform).onClick, menu.GoToCharMgr);	// 캐릭터 관리 (옛 캐릭터 화면)
+		InTownBtnMgr btns = go.GetComponent<TownUI>().TownBtnMgr;
+		EventDelegate.Set(SceneObjects.Make<UIButton>("AdventureBtn", btns.transform).onClick, btns.GotoAdvence);	// 월드 진출 (옛 월드 화면)
 		foreach (UISprite mark in new[] { menu.m_NewEquip, menu.m_NewAll, menu.m_NewQuest, menu.m_NewChallenge, menu.m_NewSumDic, menu.m_NewEvent,
 			menu.m_NewPost, menu.m_NewFriend, menu.m_NewMission, menu.m_NewBattle, menu.m_StoreEvent })
 			mark.spriteName = mark.name;

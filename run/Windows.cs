@@ -64,6 +64,7 @@ public static partial class Windows
 		Town(go, component);
 		Modes(go, component);
 		Gems(go, component);
+		Wave(go, component);
 		// 줄을 돌려 쓰는 목록 (NHWarpContent): 스크롤 뷰 (그 패널) 안에, 한 줄에 하나, 칸 높이 100.
 		foreach (NHWarpContent wrap in go.GetComponentsInChildren<NHWarpContent>(true))
 		{

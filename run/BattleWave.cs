@@ -1,0 +1,52 @@
+// The host's stand-in for the wave mode's scene (the scene file is not in the tree): the orb's ground with the
+// four gates the waves come through, the places of the main character and its two companions, the orb (an actor),
+// the old-generation game manager (GameMgr) and the wave manager (WaveMgr) that the scene holds, the camera, A*.
+// The old battle UI ("IngameUI") is loaded with it by the Loading scene.
+using System;
+using Pathfinding;
+using UnityEngine;
+
+public static partial class BattleScenes
+{
+	public const string WaveScene = "Wave_Orb";
+
+	static void BuildWave()
+	{
+		GameObject ground = Make("Ground");
+		ground.tag = "Ground";
+		BoxCollider groundBox = ground.AddComponent<BoxCollider>();
+		groundBox.size = new Vector3(200f, 1f, 200f);
+		groundBox.center = new Vector3(0f, -0.5f, 0f);
+
+		GameObject cam = Make("Main Camera");
+		cam.tag = "MainCamera";
+		cam.transform.position = new Vector3(0f, 20f, -15f);
+		Add<Camera>(cam);
+
+		AstarPath astar = Make<AstarPath>("A*");
+		astar.graphs = new NavGraph[] { new GridGraph() };
+
+		GameObject mgr = Make("GameMgr");
+		mgr.tag = "GameMgr";
+		Add<GameMgr>(mgr).readyEffectMgr = Make<ReadyEffectMgr>("ReadyEffectMgr", mgr.transform);
+
+		GameObject orb = Make("Orb");
+		orb.tag = "Actor";
+		orb.AddComponent<Pathfinding.RVO.RVOController>();
+		orb.AddComponent<ArdorRVOController>();
+		orb.AddComponent<ZenriMex.ADObject>();
+		orb.AddComponent<SphereCollider>().radius = 1f;
+		AddClips(orb, new[] { "Idle" }, new[] { "Die", "Hit01" }, new string[0]);
+
+		WaveMgr wave = Make<WaveMgr>("WaveMgr", null, false);
+		wave.m_Orb = Add<Orb>(orb);
+		wave.m_NorthGenPoint = At(Make("North", wave.transform), 0f, 12f).transform;
+		wave.m_SouthGenPoint = At(Make("South", wave.transform), 0f, -12f).transform;
+		wave.m_EastGenPoint = At(Make("East", wave.transform), 12f, 0f).transform;
+		wave.m_WestGenPoint = At(Make("West", wave.transform), -12f, 0f).transform;
+		wave.m_MainChaGenPoint = At(Make("Main", wave.transform), 0f, -2f).transform;
+		wave.m_SecondChaGenPoint = At(Make("Second", wave.transform), -2f, -2f).transform;
+		wave.m_ThirdChaGenPoint = At(Make("Third", wave.transform), 2f, -2f).transform;
+		wave.gameObject.SetActive(true);
+	}
+}

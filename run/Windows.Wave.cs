@@ -1,0 +1,28 @@
+// What the wave mode's old-generation windows find in their own prefabs: the old world map (Container_InWorld) in its
+// scroll view (its act buttons dragged with it) and its adventure button, the adventure menu (InAdventure) with an
+// item per mode.
+using System;
+using UnityEngine;
+
+public static partial class Windows
+{
+	static void Wave(GameObject go, Type component)
+	{
+		if (component == typeof(Container_InWorld))
+		{
+			Container_InWorld world = go.GetComponent<Container_InWorld>();
+			UIScrollView map = SceneObjects.Make<UIScrollView>("MapScroll", go.transform);
+			SceneObjects.Add<UIPanel>(map.gameObject);
+			foreach (InWorldActEnter act in world.m_Enter)
+				SceneObjects.Add<UIDragScrollView>(act.gameObject).scrollView = map;
+			OnClick(SceneObjects.Make<UIButton>("AdventureBtn", go.transform), world, "OpenAdventureMenu");	// 모험 메뉴
+		}
+		else if (component == typeof(InAdventureWave))
+		{
+			// 들어가기, 보상 목록
+			InAdventureWave wave = go.GetComponent<InAdventureWave>();
+			OnClick(SceneObjects.Make<UIButton>("BtnStart", go.transform), wave, "OnCreateGame");
+			OnClick(SceneObjects.Make<UIButton>("BtnReward", go.transform), wave, "RewardView");
+		}
+	}
+}
