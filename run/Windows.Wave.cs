@@ -24,5 +24,18 @@ public static partial class Windows
 			OnClick(SceneObjects.Make<UIButton>("BtnStart", go.transform), wave, "OnCreateGame");
 			OnClick(SceneObjects.Make<UIButton>("BtnReward", go.transform), wave, "RewardView");
 		}
+		else if (component == typeof(InAdventureWaveRewardView))
+		{
+			// 보상 목록: 일일 보상의 줄마다 한 줄 (칸 높이 100).
+			InAdventureWaveRewardView view = go.GetComponent<InAdventureWaveRewardView>();
+			view.m_CreateCnt = 5;
+			view.m_CellH = view.m_CellW = 100f;
+			view.m_ItemObject = Prefabs.Get(typeof(InAdventureWaveRewardItem), "InAdventureWaveRewardItem");
+		}
+		else if (component == typeof(InAdventureWaveRewardItem))
+		{
+			InAdventureWaveRewardItem item = go.GetComponent<InAdventureWaveRewardItem>();
+			OnClick(SceneObjects.Add<UIButton>(item.m_BtnGetReward), item, "OnClickBtn");	// 보상 받기
+		}
 	}
 }

@@ -1043,7 +1043,8 @@ namespace ZenriMex
 		public override void S2C_WaveGameResult(GemstoneInfo Gem, Byte[] RewardTypes, Int32[] RewardVlus, Int16[] RewardCounts,
 				Byte bCleard, Byte ClearWaveNo, Byte highClearWaveNo, Byte IsNewRecord)
 		{
-			UIStateMachine.StaticUIMachine.GameUI.RewardValueWAVE(RewardTypes, RewardVlus, RewardCounts, Gem, bCleard, ClearWaveNo, highClearWaveNo, IsNewRecord);
+			if (UIStateMachine.StaticUIMachine != null && UIStateMachine.StaticUIMachine.GameUI != null)
+				UIStateMachine.StaticUIMachine.GameUI.RewardValueWAVE(RewardTypes, RewardVlus, RewardCounts, Gem, bCleard, ClearWaveNo, highClearWaveNo, IsNewRecord);
 		}
 
 		public override void S2C_SetMainSummons(UInt64 summonsOID)

@@ -10,20 +10,21 @@ using ZenriMex;
 
 public partial class GameServer
 {
-	class WaveRecord
+	public class WaveRecord
 	{
 		public DateTime day;
 		public byte best, lastBest;
 		public bool rewarded;
 	}
 
-	readonly Dictionary<Account, WaveRecord> m_Wave = new Dictionary<Account, WaveRecord>();
+	/// <summary>Each account's wave record (the day it is of, that day's best, the day before's).</summary>
+	public readonly Dictionary<Account, WaveRecord> waves = new Dictionary<Account, WaveRecord>();
 
 	WaveRecord Wave(Account a)
 	{
 		WaveRecord r;
-		if (!m_Wave.TryGetValue(a, out r))
-			m_Wave[a] = r = new WaveRecord { day = DateTime.Today, rewarded = true };
+		if (!waves.TryGetValue(a, out r))
+			waves[a] = r = new WaveRecord { day = DateTime.Today, rewarded = true };
 		if (r.day != DateTime.Today)
 		{
 			r.lastBest = r.day == DateTime.Today.AddDays(-1) ? r.best : (byte)0;
@@ -51,11 +52,11 @@ public partial class GameServer
 	}
 
 	// 어제의 기록이 닿은 일일 보상 (가장 높은 줄의 RWDList 번호), 없으면 0.
-	int WaveDayReward(byte waves)
+	int WaveDayReward(byte count)
 	{
 		int reward = 0;
 		foreach (string[] row in XmlRows("Wave_Day_RWD"))
-			if (waves >= int.Parse(row[1]))
+			if (count >= int.Parse(row[1]))
 				reward = int.Parse(row[2]);
 		return reward;
 	}

@@ -1,0 +1,150 @@
+using System;
+using System.IO;
+using UnityEngine;
+using ZenriMex;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The wave mode and the guerrilla dungeons from the town, as a user taps them (Player.Find: the names the run's input
+	// names), against the game server's stand-in on the game's own data; their rooms and results as the battle sends them.
+	[Collection("Engine")]
+	public class WaveGuerrillaJobTests : GameTest
+	{
+		// A new guest past the tutorial, in the town, its new-user reward taken.
+		static Account SignIn(string nick, string starter = null)
+		{
+			Harness.StartServer(false, 1, starter);
+			Harness.ToTown(nick);
+			Harness.RunUntil(() => Harness.Server.accounts.FindByName(nick) != null);
+			Harness.Click("NHGUIItem_NewUserEvent_0/uiWidgetOnOff[0]");
+			Harness.Click("Popup_SimpleReward/uiButtonOK");
+			Harness.RunUntil(() => Player.Find("Popup_NewUserEvent", false) == null);
+			Harness.Wait(2);
+			return Harness.Server.accounts.FindByName(nick);
+		}
+
+		// A new account signed in by the client's network code alone (the language files the download leaves): the
+		// requests as the windows send them.
+		static User SignInToRequest(ulong vid, string name)
+		{
+			foreach (string file in Directory.GetFiles(Path.Combine(Harness.Assets, "CDN/Language/US")))
+				Harness.Sheet(Path.GetFileNameWithoutExtension(file));
+			Harness.StartServer();
+			ArdorServer.showServerErrorPopup = false;
+			return Harness.SignIn(vid, name);
+		}
+
+		// The label's text once its window has filled it.
+		static string Label(string name)
+		{
+			Harness.RunUntil(() => Player.Find(name, false) != null && Player.Find(name, false).GetComponent<UILabel>().text != "");
+			return Player.Find(name, false).GetComponent<UILabel>().text;
+		}
+
+		// From the old menu: the world map, its adventure menu, the wave (its item acts on the tap's release). The window
+		// shows the day's record and the wave's mana; yesterday's 12 waves earn the 10 waves' row (1,000 gold), taken once
+		// from the reward list; with 5 mana the start is refused with the code's own message.
+		[Fact]
+		public void WaveWindowRewardAndManaFromTheTown()
+		{
+			Directory.CreateDirectory(Harness.Data);
+			string starter = Path.Combine(Harness.Data, "starter.json");
+			File.WriteAllText(starter, File.ReadAllText(Harness.Starter).Replace("\"mana\": 30", "\"mana\": 5"));
+			Account a = SignIn("Waver", starter);
+			Harness.Server.waves[a] = new GameServer.WaveRecord { day = DateTime.Today.AddDays(-1), best = 12 };
+			int gold = a.gold;
+
+			Harness.Click("AdventureBtn");
+			Harness.Click("Container_WorldMap(Clone)/AdventureBtn");
+			Assert.Equal("Wave", Label("m_Item[0]/m_Title"));
+			Player.Find("m_Item[0]", false).SendMessage("OnPress", true);
+			Player.Find("m_Item[0]", false).SendMessage("OnPress", false);
+			Assert.Equal("Today's record: 0 waves", Label("m_LabelDailyRwdTitle"));
+			Assert.Equal("10", Label("m_LabelNeedMana"));
+			Assert.Equal("5", Label("m_LabelCurrMana"));
+
+			Harness.Click("BtnReward");
+			Harness.Click("m_BtnGetReward");
+			Harness.RunUntil(() => Player.Find("m_Complete", false) != null);
+			Assert.Equal(gold + 1000, a.gold);
+			Assert.True(Harness.Server.waves[a].rewarded);
+
+			Harness.Click("BtnStart");
+			Assert.Equal("Not enough mana to enter.", Label("NormalSet/Info"));
+			Assert.Equal(5, a.mana);
+		}
+
+		// The wave's room for its mana, and its result as the battle sends it (the wave reached): 11 reached is 10 cleared,
+		// two rounds, each giving the sure clear rewards (500 gold, 20 crowns) and a grade of the gem; the day's record.
+		[Fact]
+		public void WaveResultGivesItsRoundsRewards()
+		{
+			User me = SignInToRequest(85, "Orbit");
+			Account a = Harness.Server.accounts.FindByName("Orbit");
+			int gold = a.gold, cash = a.cash, gems = a.gemstones.Count;
+			Assert.Equal(S2CMethodPacketID._S2C_RoomInfo, Harness.Request(S2CMethodPacketID._S2C_RoomInfo, "C2S_CreateGame", (short)0, eGameOpenType.WAVE, eGameDifficultyType.None, 0UL, (byte)0));
+			Assert.Equal(20, me.mana.CurMana);
+			Assert.Equal(S2CMethodPacketID._S2C_WaveGameResult, Harness.Request(S2CMethodPacketID._S2C_WaveGameResult, "C2S_GameReusltReq",
+				11, new int[0], 60000.0, 10, 10, 100, (short)0));
+			Assert.Equal(gold + 1000, a.gold);
+			Assert.Equal(cash + 40, a.cash);
+			Assert.Equal(2, a.gemstones[gems].m_Grade);
+			Assert.NotNull(me.gemstoneInven.FindGemstone(a.gemstones[gems].m_OID));
+			Assert.Equal(10, Harness.Server.waves[a].best);
+		}
+
+		// From the world map: the guerrilla the server's schedule has open now; its popup lists the schedule's two stages;
+		// asking more tickets than held, the play is refused with the code's message; once its time is over (the window
+		// asked again, ending in seconds), with the code's "ended" message.
+		[Fact]
+		public void GuerrillaRefusedForTicketsAndTime()
+		{
+			SignIn("Raider");
+			GameServer.GuerrillaDG g = Harness.Server.guerrillas[0];
+			g.ticket = 9;
+			Harness.Click("uiBtnWorldMap");
+			Harness.Click("uiBtnGueriilaDungeon");
+			Assert.Equal("9", Label("Popup_DungeonViewGuerilla/uiLblCurrPlayCount"));
+			Assert.Equal("x 500", Label("NHGUIItem_GuerillaDungeonList(Clone)/uiGriRewards/icon/uiGoIconAnchor/NHGUIItem_RewardCommon(Clone)/uiLabCount"));
+			Harness.Click("Popup_DungeonViewGuerilla/uiBtnPlay");
+			Assert.Equal("Not enough tickets.", Label("uiLabDescription"));
+
+			g.ticket = 2;
+			g.open = DateTime.Now.TimeOfDay - TimeSpan.FromSeconds(56);
+			g.minutes = 1;
+			Harness.Click("Popup_DungeonViewGuerilla/uiBtnClose");
+			Harness.RunUntil(() => Player.Find("Popup_DungeonViewGuerilla", false) == null);
+			Harness.Click("uiBtnGueriilaDungeon");
+			EventList.GuerillaDungeon info = ArdorServer.MyUser.evnetList.guerillaDg;
+			Harness.RunUntil(() => info.NeedTicket == 2 && ServerTime.Now.Ticks > info.EndGdTimeTick);
+			Harness.Click("Popup_DungeonViewGuerilla/uiBtnPlay");
+			Harness.RunUntil(() => Label("uiLabDescription") == "The guerrilla dungeon has ended.");	// the message popup, told anew
+		}
+
+		// A stage opens only in the guerrilla's window (the server's clock), for its tickets; the clear (the stage's boss,
+		// 102, killed) gives the easy stage's rewards (500 gold, 20 crowns).
+		[Fact]
+		public void GuerrillaStageOpensInItsWindowAndItsClearRewards()
+		{
+			User me = SignInToRequest(86, "Gueril");
+			Account a = Harness.Server.accounts.FindByName("Gueril");
+			GameServer.GuerrillaDG g = Harness.Server.guerrillas[0];
+			g.open = DateTime.Now.TimeOfDay + TimeSpan.FromHours(1);
+			g.minutes = 60;
+			Assert.Equal(S2CMethodPacketID._S2C_ErrCode, Harness.Request(S2CMethodPacketID._S2C_RoomInfo, "C2S_CreateGuerrillaMulti", 1));
+			Assert.Equal(ErrorCode.GuerrillaDungeonIsClosed, NHNet.lastErrorCodeType);
+
+			g.open = TimeSpan.Zero;
+			g.minutes = 1440;
+			int gold = a.gold, cash = a.cash;
+			Assert.Equal(S2CMethodPacketID._S2C_RoomInfo, Harness.Request(S2CMethodPacketID._S2C_RoomInfo, "C2S_CreateGuerrillaMulti", 1));
+			Assert.Equal(eGameOpenType.GuerillaMulti, ZenriMexMgr.gameOpenType);
+			Assert.Equal(3, me.mana.CurTicket);
+			Assert.Equal(S2CMethodPacketID._S2C_GameReward, Harness.Request(S2CMethodPacketID._S2C_GameReward, "C2S_GameReusltReq",
+				102, new int[0], 0.0, 10, 10, 100, (short)0));
+			Assert.Equal(gold + 500, a.gold);
+			Assert.Equal(cash + 20, a.cash);
+		}
+	}
+}
