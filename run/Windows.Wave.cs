@@ -24,6 +24,9 @@ public static partial class Windows
 			OnClick(SceneObjects.Make<UIButton>("BtnStart", go.transform), wave, "OnCreateGame");
 			OnClick(SceneObjects.Make<UIButton>("BtnReward", go.transform), wave, "RewardView");
 		}
+		else if (component == typeof(NHPopup_PartyInvite))
+			foreach (NHUI_PartyInviteSlot slot in go.GetComponentsInChildren<NHUI_PartyInviteSlot>(true))
+				slot.ui3DPrefab = Prefabs.Get(typeof(NHCharacterAloneRT), "CharacterAloneRT");	// 칸의 캐릭터 모습 (제 카메라)
 		else if (component == typeof(InAdventureWaveRewardView))
 		{
 			// 보상 목록: 일일 보상의 줄마다 한 줄 (칸 높이 100).

@@ -916,6 +916,13 @@ namespace ZenriMex
 			Application.LoadLevel("Loading");
 		}
 
+		// 방의 모두가 레벨을 읽었다: 멀티 게임이 시작한다.
+		public override void S2C_PlayerAllReady()
+		{
+			if (NHMessageObjectManager.Instance != null)
+				NHMessageObjectManager.Instance.SendGameMessageToAll(null, eGameMessage.MultiPlayerAllReady);
+		}
+
 		public override void S2C_SetHost(Byte HostPlayerID)
 		{
 			this.HostPlayerID = HostPlayerID;

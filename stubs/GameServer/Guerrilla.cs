@@ -4,7 +4,9 @@
 // "HH:mm") for how many minutes. Its window is read on the server's clock: today's, or the next day's once today's
 // has ended. At login the guerrilla open now is told (S2C_GuerillaDGOpen); C2S_GuerillaDG answers the asked one's
 // window; a stage is opened only inside its window (else GuerrillaDungeonIsClosed) with its tickets
-// (NotEnoughTickets); a clear (the stage's boss killed) gives the stage's rewards.
+// (NotEnoughTickets); a clear (the stage's boss killed) gives the stage's rewards. In its room (a multi game of one
+// account): the floor's monsters (the stage set's rows, an object id each), the account's character with its other two
+// as AI beside it (their stats by the game's own model), and the actors' packets forwarded to the room.
 using System;
 using System.Collections.Generic;
 using MiniJSON;
@@ -140,6 +142,64 @@ public partial class GameServer
 		Log("{0}: guerrilla stage {1} {2}, {3} rewards", a.name, room.id, cleared ? "cleared" : "failed", rewards.Count);
 		s.Send(S2CMethodPacketID._S2C_GameReward, a.gold, a.exp, a.fpoint, new int[] { 0 }, new int[] { 0 }, new ulong[0], new int[0],
 			rewards.ConvertAll(x => (byte)x.RWD_Type).ToArray(), rewards.ConvertAll(x => x.ID_VL).ToArray(), rewards.ConvertAll(x => (short)x.RWD_VL).ToArray(), (byte)(cleared ? 1 : 0));
+	}
+
+	// 게릴라 던전의 방 (멀티 게임): 층의 몬스터 (단계 세트의 그 층의 줄마다 새 오브젝트 번호).
+	void C2S_MonsterGenListReq_GuerillaMulti(Session s, byte Floor)
+	{
+		List<DataGuerrillaStageSet> rows = TableData<TableGuerrillaStageSet, DataGuerrillaStageSet>.Instance.Finds(m_Rooms[s.account].id) ?? new List<DataGuerrillaStageSet>();
+		rows = rows.FindAll(r => r.Floor == Floor);
+		NHAsyncServerCaller.Params_S2C_MonsterGenListAck p = new NHAsyncServerCaller.Params_S2C_MonsterGenListAck();
+		p.Floor = Floor;
+		p.StageSetIDs = rows.ConvertAll(r => r.ID).ToArray();
+		p.AnObjectIDs = rows.ConvertAll(r => (uint)accounts.NewOID()).ToArray();
+		s.Send(p);
+	}
+
+	// 혼자 든 방: 계정의 다른 두 캐릭터가 AI 로 함께 싸운다, 그 다음 계정의 캐릭터.
+	void C2S_CreatePlayerActor_GuerillaMulti(Session s, UnityEngine.Vector3 Pos)
+	{
+		Account a = s.account;
+		User model = Model(a);
+		foreach (CharacterInfo c in a.characters)
+		{
+			if (c.m_OID == a.mainCharOID)
+				continue;
+			NHAsyncServerCaller.Params_S2C_CreateAiPlayerActor ai = new NHAsyncServerCaller.Params_S2C_CreateAiPlayerActor();
+			ai.OwnerPlayerID = s.playerID;
+			ai.AnObjectID = (uint)accounts.NewOID();
+			ai.Pos = Pos;
+			ai.StatInfo = BattleStat(a, model, c.m_OID);
+			s.Send(ai);
+		}
+		NHAsyncServerCaller.Params_S2C_CreatePlayerActor p = new NHAsyncServerCaller.Params_S2C_CreatePlayerActor();
+		p.OwnerPlayerID = s.playerID;
+		p.AnObjectID = (uint)accounts.NewOID();
+		p.Pos = Pos;
+		p.StatInfo = BattleStat(a, model, a.mainCharOID);
+		s.Send(p);
+	}
+
+	// 싸우는 캐릭터의 능력치: 게임의 모델 (ZenriMex.User) 이 계정의 그 캐릭터, 장비, 덱으로 셈한 것; 주 캐릭터는 그 장비와 덱도.
+	static UserStatInfo BattleStat(Account a, User model, ulong charOID)
+	{
+		UserStatInfo info = model.GetCharacterStateInfo(charOID);
+		info.m_NickName = a.name;
+		if (charOID == a.mainCharOID)
+		{
+			UserStatInfo town = StatInfo(a);
+			info.m_EquipItem = town.m_EquipItem;
+			info.m_SummonsID = town.m_SummonsID;
+		}
+		return info;
+	}
+
+	// 방 안의 액터 동기화: 받을 이 (0: 모두, 보낸 이도) 에게.
+	void C2S_ForwardPacket_GuerillaMulti(Session s, uint ADObjID, ushort rfcID, byte Target, object[] objs)
+	{
+		foreach (Account m in m_Rooms[s.account].members)
+			if (m.session != null && (Target == 0 || m.session.playerID == Target))
+				m.session.Send(S2CMethodPacketID._S2C_ForwardPacket, ADObjID, rfcID, objs);
 	}
 
 	void C2S_GameReusltReq_GuerillaMulti(Session s, int killedBossID, int[] DeathMobIDs, double ClearTime, int ATK, int DEF, int HP, short LUC)
