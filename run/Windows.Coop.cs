@@ -35,8 +35,6 @@ public static partial class Windows
 			while (slots.Count < 3)
 				slots.Add(SceneObjects.Make<NHUI_PartyInviteSlot>("m_Parties[" + slots.Count + "]", go.transform));
 			w.m_Parties = slots.ToArray();
-			foreach (NHUI_PartyInviteSlot slot in go.GetComponentsInChildren<NHUI_PartyInviteSlot>(true))
-				slot.ui3DPrefab = null;		// 캐릭터의 3D 미리보기 (아트): 없다
 		}
 	}
 }

@@ -20,6 +20,11 @@ public static partial class Windows
 			TabInfos(w, "uiTabs", 3);
 			SceneObjects.Add<UIPanel>(((UIScrollView)w.GetType().GetField("uiRankScrView").GetValue(w)).gameObject);
 		}
+		else if (component == typeof(NHPopup_DungeonViewGuerilla))
+		{
+			Objects(go.GetComponent(component), "uiGoSummonsAnchor", 5);	// 덱의 다섯 칸, 돌려 보는 캐릭터 셋
+			Objects(go.GetComponent(component), "uiGoChars", 3);
+		}
 		else if (component == typeof(NHPopup_DungeonViewBossRaid) || component == typeof(NHPopup_DungeonViewGold))
 		{
 			// 보스 레이드, 골드 던전: 혼자 / 여럿의 두 탭
