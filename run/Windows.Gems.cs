@@ -83,6 +83,8 @@ public static partial class Windows
 		create.m_uiJSlot = Slots<UISprite>(create, "m_uiJSlot", JewelContainer_Create.MaxSlotCnt);
 		create.m_ulJChance = Slots<UILabel>(create, "m_ulJChance", JewelContainer_Create.MaxSlotCnt);
 		create.m_goIocnParent = Array.ConvertAll(Slots<Transform>(create, "m_goIocnParent", JewelContainer_Create.MaxSlotCnt), t => t.gameObject);
+		AnimKey(m.m_JewelContainer_STR, JewelContainer_STR.MaxSlotCnt + 1);
+		AnimKey(m.m_JewelContainer_Evol, JewelContainer_Evol.MaxSlotCnt + 1);
 		JewelAnim(m.m_aniSTR, JewelContainer_STR.MaxSlotCnt, "JewelStrAni");
 		JewelAnim(m.m_aniEvol, JewelContainer_Evol.MaxSlotCnt, "JewelEvolAni");
 		JewelAnim(m.m_aniCreate, JewelContainer_Create.MaxSlotCnt, "JewelCreateAni");
@@ -97,11 +99,22 @@ public static partial class Windows
 		}
 	}
 
-	// 연출: 칸 count 개, 결과 칸, 한 번 도는 제 클립 (1 초).
+	// 칸에 보석을 넣을 때의 입자 (JewelAnimKey): 목표 칸과 재료 칸마다 자리 하나, 빈 입자 프리팹 하나.
+	static void AnimKey(Component container, int count)
+	{
+		JewelAnimKey key = container.gameObject.AddComponent<JewelAnimKey>();
+		key.Targets = Slots<Transform>(container, "Targets", count);
+		key.FX_Particle = new GameObject[] { Prefabs.Get(typeof(GameObject), "FX_JewelEquip") };
+	}
+
+	// 연출: 칸 count 개 (별 없이), 결과 칸, 한 번 도는 제 클립 (1 초).
 	static void JewelAnim(JewelAnimCtrl anim, int count, string clip)
 	{
 		anim.m_iMaxSlotCnt = count;
 		anim.m_JewelSlot = Slots<JewelSlot>(anim, "m_JewelSlot", count);
+		// 재료 칸은 등급 별이 없다 (빈 재료 칸도 옮겨 받는다: JewelSlot.ItemIconSet).
+		foreach (JewelSlot slot in anim.m_JewelSlot)
+			UnityEngine.Object.DestroyImmediate(slot.m_Star.gameObject);
 		anim.m_RunAnim.clip = new AnimationClip { name = clip, length = 1f };
 	}
 
