@@ -1,0 +1,62 @@
+using UnityEngine;
+using ZenriMex;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The gem screen from the start (run/'s windows, the server in its own process): the town's old menu,
+	// the character screen's inventory, its gem button; a gem made from an item, then the starter's gem
+	// reinforced with it, each paid in gold and shown on the screen.
+	[Collection("Engine")]
+	public class GemJobTests : GameTest
+	{
+		static void Taps(params string[] names)
+		{
+			foreach (string name in names)
+			{
+				Harness.Click(name);
+				Harness.Wait(0.5f);	// the screen's animations
+			}
+		}
+
+		static string Text(string path)
+		{
+			return Player.Find(path, false).GetComponent<UILabel>().text;
+		}
+
+		[Fact]
+		public void GemMadeFromAnItemReinforcesTheStartersGem()
+		{
+			Harness.StartServer(true, 1);
+			Harness.ToTown("Jeweler");
+			Harness.RunUntil(() => Player.Find("uiBtnSubMenu", false) != null);
+			Harness.Wait(3f);
+			Taps("uiButtonBack", "m_OpenBtn", "CharMgrBtn", "m_Tap[1]", "BtnJewel");
+			User user = ArdorServer.MyUser;
+			int gold = user.Gold, items = user.ItemInven.ItemCnt;
+
+			// The make tab: one item in, the make confirmed; the item is used up and the likeliest gem comes.
+			Taps("Container_JewelManagement(Clone)/m_Toggle[2]", "m_InJewelInvenItem/m_Grid/TownInvenItemIcon(Clone)#1", "m_goBtnComplete", "RightBtn");
+			Harness.RunUntil(() => user.gemstoneInven.gemStoneList.Count == 2);
+			Gemstone made = user.gemstoneInven.gemStoneList[1];
+			Assert.Equal(items - 1, user.ItemInven.ItemCnt);
+			int makeGold = gold - user.Gold;
+			Assert.True(makeGold > 0);
+			Harness.RunUntil(() => Player.Find("m_goBtnOK", false) != null);
+			Assert.Equal(cJewelManager.Instance.GetSpriteName((byte)made.gemType, made.Grade), Player.Find("m_goIocnParent[0]/InJewelIcon(Clone)/m_icon", false).GetComponent<UISprite>().spriteName);
+			Taps("m_goBtnOK");
+
+			// The reinforce tab: the starter's gem the goal, the made one its material, for the table's gold.
+			Taps("Container_JewelManagement(Clone)/m_Toggle[0]", "m_InJewelInven/m_Grid/InJewelIcon(Clone)#1", "m_InJewelInven/m_Grid/InJewelIcon(Clone)#1");
+			Gemstone goal = ((JewelContainer_STR)UnityEngine.Object.FindObjectOfType(typeof(JewelContainer_STR))).m_GoalSlot.m_myGemstone;
+			int cost = int.Parse(Text("m_ulBtnCost"));
+			Assert.True(cost > 0);
+			Taps("m_goBtnComplete", "RightBtn");
+			Harness.RunUntil(() => Player.Find("m_goBtnOK", false) != null);
+			Assert.Equal("Reinforce Success", Text("m_JewelContainer_STR/m_ulRes"));
+			Assert.Equal(1, goal.Reinforce);
+			Assert.Equal(new[] { goal }, user.gemstoneInven.gemStoneList.ToArray());
+			Assert.Equal(gold - makeGold - cost, user.Gold);
+		}
+	}
+}
