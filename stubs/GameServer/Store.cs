@@ -58,15 +58,16 @@ public partial class GameServer
 	}
 
 	// The row's price from the balance it names; false if the row is missing or the balance short.
-	static bool Pay(Account a, DataINAPTable row)
+	// times: an inventory's next expansion costs the row's price that many times (GetInvenBuyCount, as NHGUIItem_InvenPlus shows it).
+	static bool Pay(Account a, DataINAPTable row, int times = 1)
 	{
 		if (row == null)
 			return false;
 		switch (row.CD_TYPE)
 		{
 			case DataINAPTable.eCDType.Cash:
-				if (a.cash < row.CD_Pay) return false;
-				a.cash -= row.CD_Pay;
+				if (a.cash < row.CD_Pay * times) return false;
+				a.cash -= row.CD_Pay * times;
 				return true;
 			case DataINAPTable.eCDType.Gold:
 				if (a.gold < row.CD_Pay) return false;
@@ -132,7 +133,10 @@ public partial class GameServer
 	{
 		Account a = s.account;
 		DataINAPTable row = GameTable<TableINAPTable, DataINAPTable>("INAPTable.txt").GetInfo(CDCode);
-		if (!Pay(a, row))
+		User u = Model(a);
+		int times = row == null ? 1 : row.CD_GROUP == eCDGroup.BuySummonInven ? u.SummonInven.GetInvenBuyCount(u.clearedAct.ClearActNo)
+			: row.CD_GROUP == eCDGroup.BuyItemInven ? u.ItemInven.GetInvenBuyCount(u.clearedAct.ClearActNo) : 1;
+		if (!Pay(a, row, times))
 		{
 			Refuse(s, C2SMethodPacketID._C2S_BuyStackItem, ErrorCode.PurchaseFail);
 			return;

@@ -46,7 +46,7 @@ namespace Game.Tests
 			Assert.Equal(cJewelManager.Instance.GetSpriteName((byte)made.gemType, made.Grade), Player.Find("m_goIocnParent[0]/InJewelIcon(Clone)/m_icon", false).GetComponent<UISprite>().spriteName);
 			Taps("m_goBtnOK");
 
-			// The reinforce tab: the starter's gem the goal, the made one its material, for the table's gold.
+			// The reinforce tab: one gem the goal, the other its material, for the table's gold.
 			Taps("Container_JewelManagement(Clone)/m_Toggle[0]", "m_InJewelInven/m_Grid/InJewelIcon(Clone)#1", "m_InJewelInven/m_Grid/InJewelIcon(Clone)#1");
 			Gemstone goal = ((JewelContainer_STR)UnityEngine.Object.FindObjectOfType(typeof(JewelContainer_STR))).m_GoalSlot.m_myGemstone;
 			int cost = int.Parse(Text("m_ulBtnCost"));
