@@ -25,6 +25,17 @@ public static partial class Windows
 			ui.UIScene_BackIntro.gameObject.AddComponent<Animation>().clip = new AnimationClip { name = "BackIntro" };
 			ui.CommonCredit.goNaviAnim.AddComponent<Animation>().clip = new AnimationClip { name = "NaviIntro1" };
 			ui.rootCamera.gameObject.AddComponent<Camera>();	// UI 의 카메라
+			// 팝업이 붙는 뿌리는 씬의 것 (코드가 거기에 복제해 붙이는 필드라 프리팹으로 채워졌다), 첫 자식 패널과 함께.
+			foreach (string root in new[] { "rootEvent", "rootPopupCommon" })
+			{
+				System.Reflection.FieldInfo f = typeof(UIStateMachine).GetField(root);
+				if (!Prefabs.IsPrefab(((UIPanel)f.GetValue(ui)).gameObject))
+					continue;
+				f.SetValue(ui, SceneObjects.Make<UIPanel>(root, go.transform));
+				SceneObjects.Make<UIPanel>("Panel", ((UIPanel)f.GetValue(ui)).transform);
+			}
+			// 이름으로 띄우는 팝업의 프리팹 (UIStateMachine.ShowPopup): 소환수의 자세히 보기 (장비, 보석 장착으로 간다).
+			ui.PrefabPopups = new GameObject[] { Prefabs.Get(typeof(InDetailSummon), "InDetailSummon") };
 			ui.UI3DGroupObj = Prefabs.Get(typeof(CommonUI3DGroup), "UI3DGroup");	// 창 안의 3D 모습의 무리: 제 카메라와 그 뷰포트
 			if (ui.UI3DGroupObj.transform.Find("Camera") == null)
 				SceneObjects.Make<Camera>("Camera", ui.UI3DGroupObj.transform).gameObject.AddComponent<UIViewport>();
@@ -41,6 +52,15 @@ public static partial class Windows
 			foreach (UIToggle tab in inven.m_Tap)
 				tab.group = go.GetInstanceID();	// 탭 넷은 한 무리
 			EventDelegate.Set(inven.BtnJewel.onClick, inven.OnClickJewelManagement);	// 보석 관리
+		}
+		else if (component == typeof(Container_JewelEquip))
+			Grid(go.GetComponent<Container_JewelEquip>().m_jewelInvCtrl);	// 소환수에 장착할 보석의 목록
+		else if (component == typeof(InDetailSummon))
+		{
+			// 직업 아이콘들은 제 묶음 아래에 있다 (Init 이 아이콘의 부모를 끈다).
+			Transform icons = SceneObjects.Make("ClassIcons", go.transform).transform;
+			foreach (UISprite icon in go.GetComponent<InDetailSummon>().m_Classicon)
+				icon.transform.parent = icons;
 		}
 		else if (component == typeof(TownInvenItemIcon))
 			SceneObjects.Add<UISprite>(go.GetComponent<TownInvenItemIcon>().m_LimitMark);	// 기간 표시 그림
