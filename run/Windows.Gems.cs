@@ -54,7 +54,16 @@ public static partial class Windows
 			EventDelegate.Set(inven.BtnJewel.onClick, inven.OnClickJewelManagement);	// 보석 관리
 		}
 		else if (component == typeof(Container_JewelEquip))
-			Grid(go.GetComponent<Container_JewelEquip>().m_jewelInvCtrl);	// 소환수에 장착할 보석의 목록
+		{
+			// 소환수에 장착할 보석의 목록 (제 패널 안에서 스크롤한다), 칸의 연출 둘 (장착, 잠금 풀기: 빈 프리팹).
+			Container_JewelEquip equip = go.GetComponent<Container_JewelEquip>();
+			Grid(equip.m_jewelInvCtrl);
+			SceneObjects.Add<UIPanel>(equip.m_jewelInvCtrl.m_InJewelInven.gameObject);
+			equip.m_Particles = new GameObject[] { Prefabs.Get(typeof(GameObject), "FX_JewelEquip"), Prefabs.Get(typeof(GameObject), "FX_JewelUnlock") };
+			// 고른 보석을 넣는 판의 버튼 둘: 넣기, 닫기.
+			OnClick(SceneObjects.Make<UIButton>("EquipBtn", equip.m_equipMgr.transform), equip.m_equipMgr, "EquipGemFunc");
+			OnClick(SceneObjects.Make<UIButton>("CancelBtn", equip.m_equipMgr.transform), equip.m_equipMgr, "CancelFunc");
+		}
 		else if (component == typeof(InDetailSummon))
 		{
 			// 직업 아이콘들은 제 묶음 아래에 있다 (Init 이 아이콘의 부모를 끈다).

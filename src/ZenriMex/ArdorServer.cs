@@ -1165,18 +1165,30 @@ namespace ZenriMex
 		public override void S2C_GemstoneEquip(UInt64 SummonsOID, Byte SlotNo, UInt64 GemstoneOID)
 		{
 			MyUser.EquipGemstone(SummonsOID, SlotNo, GemstoneOID);
+			GemEquipScreen();
+		}
+
+		/// <summary>
+		/// The gem equip screen (Container_JewelEquip) while it is up: it redraws its slots after each reply.
+		/// </summary>
+		static void GemEquipScreen()
+		{
+			if (cPersistData.Instance.m_GemCallFunc != null)
+				cPersistData.Instance.m_GemCallFunc();
 		}
 
 		public override void S2C_GemstoneUnEquip(UInt64 GemstoneOID, Int32 UpdateGold)
 		{
 			MyUser.UnEquipGemstone(GemstoneOID);
 			MyUser.Gold = UpdateGold;
+			GemEquipScreen();
 		}
 
 		public override void S2C_GemstoneSwap(UInt64 EquipGemOID, UInt64 UnEquipGemOID, UInt64 SummonsOID, Byte SlotNo)
 		{
 			MyUser.UnEquipGemstone(UnEquipGemOID);
 			MyUser.EquipGemstone(SummonsOID, SlotNo, EquipGemOID);
+			GemEquipScreen();
 		}
 
 		public override void S2C_OpenGemstoneSlot(UInt64 SummonsOID, Byte GemSlotBit, Int32 UpdateCash)
@@ -1185,6 +1197,7 @@ namespace ZenriMex
 			if (s != null)
 				s.SetGemSlotBit(GemSlotBit);
 			MyUser.Cash = UpdateCash;
+			GemEquipScreen();
 		}
 		#endregion
 	}
