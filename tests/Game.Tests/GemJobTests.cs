@@ -24,14 +24,22 @@ namespace Game.Tests
 			return Player.Find(path, false).GetComponent<UILabel>().text;
 		}
 
-		[Fact]
-		public void GemMadeFromAnItemReinforcesTheStartersGem()
+		// From the start to the character screen (the old menu's character button), its summon tab up.
+		static User ToCharacterScreen()
 		{
 			Harness.StartServer(true, 1);
 			Harness.ToTown("Jeweler");
 			Harness.RunUntil(() => Player.Find("uiBtnSubMenu", false) != null);
 			Harness.Wait(3f);
-			Taps("uiButtonBack", "m_OpenBtn", "CharMgrBtn", "m_Tap[1]", "BtnJewel");
+			Taps("uiButtonBack", "m_OpenBtn", "CharMgrBtn");
+			return ArdorServer.MyUser;
+		}
+
+		[Fact]
+		public void GemMadeFromAnItemReinforcesTheStartersGem()
+		{
+			ToCharacterScreen();
+			Taps("m_Tap[1]", "BtnJewel");
 			User user = ArdorServer.MyUser;
 			int gold = user.Gold, items = user.ItemInven.ItemCnt;
 
@@ -57,6 +65,28 @@ namespace Game.Tests
 			Assert.Equal(1, goal.Reinforce);
 			Assert.Equal(new[] { goal }, user.gemstoneInven.gemStoneList.ToArray());
 			Assert.Equal(gold - makeGold - cost, user.Gold);
+		}
+
+		// A summon's detail, its first button the gem equip screen: its first slot opened for crowns, the
+		// starter's gem put in it (the screen redraws the slot), then taken out for gold.
+		[Fact]
+		public void GemGoesIntoASummonsOpenedSlotFromTheEquipScreen()
+		{
+			User user = ToCharacterScreen();
+			int cash = user.Cash, gold = user.Gold;
+			Gemstone gem = user.gemstoneInven.gemStoneList[0];
+			Taps("TownInvenSummonIcon(Clone)#2", "m_BuyBtn", "m_viewMgr/m_Jewel_Slot[0]/m_ubLock", "RightBtn");
+			Summons summon = ((Container_JewelEquip)UnityEngine.Object.FindObjectOfType(typeof(Container_JewelEquip))).m_target;
+			Harness.RunUntil(() => summon.isOpenGemSlot(0));
+			Assert.True(user.Cash < cash);
+			Taps("m_jewelInvCtrl/m_InJewelInven/m_Grid/InJewelIcon(Clone)#1", "m_equipMgr/m_Jewel_Slot[0]", "m_equipMgr/EquipBtn");
+			Harness.RunUntil(() => summon.GemStoneSlot[0] != null);
+			Assert.Same(gem, summon.GemStoneSlot[0]);
+			Assert.Equal(cJewelManager.Instance.GetSpriteName((byte)gem.gemType, gem.Grade), Player.Find("m_viewMgr/m_Jewel_Slot[0]/m_usIcon", false).GetComponent<UISprite>().spriteName);
+			Taps("m_viewMgr/m_Jewel_Slot[0]/m_ubPull", "RightBtn");
+			Harness.RunUntil(() => summon.GemStoneSlot[0] == null);
+			Assert.True(user.Gold < gold);
+			Assert.Null(Player.Find("m_viewMgr/m_Jewel_Slot[0]/m_ubPull", false));
 		}
 	}
 }
