@@ -35,7 +35,7 @@ public static partial class Windows
 				SceneObjects.Make<UIPanel>("Panel", ((UIPanel)f.GetValue(ui)).transform);
 			}
 			// 이름으로 띄우는 팝업의 프리팹 (UIStateMachine.ShowPopup): 소환수의 자세히 보기 (장비, 보석 장착으로 간다).
-			ui.PrefabPopups = new GameObject[] { Prefabs.Get(typeof(InDetailSummon), "InDetailSummon") };
+			ui.PrefabPopups = new GameObject[] { Prefabs.Get(typeof(InDetailSummon), "InDetailSummon"), Prefabs.Get(typeof(InCharMgrSumEquip), "InCharSummonEquipView") };
 			ui.UI3DGroupObj = Prefabs.Get(typeof(CommonUI3DGroup), "UI3DGroup");	// 창 안의 3D 모습의 무리: 제 카메라와 그 뷰포트
 			if (ui.UI3DGroupObj.transform.Find("Camera") == null)
 				SceneObjects.Make<Camera>("Camera", ui.UI3DGroupObj.transform).gameObject.AddComponent<UIViewport>();
@@ -63,6 +63,17 @@ public static partial class Windows
 			// 고른 보석을 넣는 판의 버튼 둘: 넣기, 닫기.
 			OnClick(SceneObjects.Make<UIButton>("EquipBtn", equip.m_equipMgr.transform), equip.m_equipMgr, "EquipGemFunc");
 			OnClick(SceneObjects.Make<UIButton>("CancelBtn", equip.m_equipMgr.transform), equip.m_equipMgr, "CancelFunc");
+		}
+		else if (component == typeof(InCharMgrSumEquip))
+		{
+			// 덱의 다섯 칸과 지금 칸의 다섯: 고른 칸의 연출 (제 클립).
+			InCharMgrSumEquip equip = go.GetComponent<InCharMgrSumEquip>();
+			equip.SummonIcons = Slots<TownInvenSummonIcon>(equip, "SummonIcons", 5);
+			equip.CurSummonIcons = Slots<TownInvenSummonIcon>(equip, "CurSummonIcons", 5);
+			foreach (TownInvenSummonIcon icon in equip.SummonIcons)
+				icon.gameObject.AddComponent<Animation>().AddClip(new AnimationClip { name = "SelectPositionNavi" }, "SelectPositionNavi");
+			equip.CurSummonInfo = Icons(equip, equip.CurSummonInfo, "Cur");
+			equip.NowSummonInfo = Icons(equip, equip.NowSummonInfo, "Now");
 		}
 		else if (component == typeof(InDetailSummon))
 		{
@@ -126,6 +137,15 @@ public static partial class Windows
 			SceneObjects.Make<UILabel>("Label_Str", slot.transform);
 			SceneObjects.Make<UISprite>("Sprite_Sel", slot.transform);
 		}
+	}
+
+	// 소환수 정보의 아이콘들: 직업과 스타일 (종류 - 1 로 읽는다, 여섯까지), 보석 칸 셋 (소환수의 장착 칸만큼).
+	static InCharMgrSumEquip.SkillInfo Icons(InCharMgrSumEquip equip, InCharMgrSumEquip.SkillInfo info, string name)
+	{
+		info.m_ClassIcon = Slots<UISprite>(equip, name + "ClassIcon", 6);
+		info.m_StyleIcon = Slots<UISprite>(equip, name + "StyleIcon", 6);
+		info.m_JewelIcon = Slots<InJeewlShortIcon>(equip, name + "JewelIcon", 3);
+		return info;
 	}
 
 	// 칸에 보석을 넣을 때의 입자 (JewelAnimKey): 목표 칸과 재료 칸마다 자리 하나, 빈 입자 프리팹 하나.

@@ -402,16 +402,19 @@ namespace ZenriMex
 		public override void S2C_EquipSummons(UInt64 OID, UInt64 CharOID, Byte SlotNm, eDeckType DeckType)
 		{
 			MyUser.EquipSummons(OID, CharOID, SlotNm, DeckType);
+			GlobalData.Instance.bTownUIUpdate = true;	// the old screens' decks redraw (and take their loading screen down)
 		}
 
 		public override void S2C_UnEquipSummons(UInt64 OID, UInt64 CharOID, Byte SlotNm, eDeckType DeckType)
 		{
 			MyUser.UnEquipSummons(OID, CharOID, SlotNm, DeckType);
+			GlobalData.Instance.bTownUIUpdate = true;	// the old screens' decks redraw (and take their loading screen down)
 		}
 
 		public override void S2C_SwapSummons(UInt64 SrcOID, UInt64 DstOID, UInt64 CharOID, Byte SlotNm, eDeckType DeckType)
 		{
 			MyUser.SwapSummmons(SrcOID, DstOID, CharOID, SlotNm, DeckType);
+			GlobalData.Instance.bTownUIUpdate = true;	// the old screens' decks redraw (and take their loading screen down)
 		}
 
 		public override void S2C_DelSummons(UInt64 OID, Int32 SellGold)
