@@ -1000,6 +1000,8 @@ namespace ZenriMex
 		{
 			MyUser.FPoint = udpatedFpoint;
 			MyUser.pvpInfo.UpdateBaseUserinfo(targetUserOID, bWin, scoreVar);
+			if (PvpMgr.Instance != null)
+				PvpMgr.Instance.StopSendPVPResult();	// 아레나가 결과를 받을 때까지 되풀이해 보내던 것
 		}
 
 		public override void S2C_PVPDefenseHistroy(PVPBaseUserInfo[] Infos)
