@@ -402,19 +402,30 @@ namespace ZenriMex
 		public override void S2C_EquipSummons(UInt64 OID, UInt64 CharOID, Byte SlotNm, eDeckType DeckType)
 		{
 			MyUser.EquipSummons(OID, CharOID, SlotNm, DeckType);
-			GlobalData.Instance.bTownUIUpdate = true;	// the old screens' decks redraw (and take their loading screen down)
+			DeckChanged();
+		}
+
+		/// <summary>
+		/// A deck reply: the old screens redraw their decks (GlobalData.bTownUIUpdate) and the loading screen the
+		/// old UI put up for the request comes down (InCharMgrSummon, InCharMgrSumEquip: covered until the reply).
+		/// </summary>
+		static void DeckChanged()
+		{
+			GlobalData.Instance.bTownUIUpdate = true;
+			if (UIStateMachine.StaticUIMachine != null && UIStateMachine.StaticUIMachine.Loading != null)
+				NGUITools.SetActive(UIStateMachine.StaticUIMachine.Loading.gameObject, false);
 		}
 
 		public override void S2C_UnEquipSummons(UInt64 OID, UInt64 CharOID, Byte SlotNm, eDeckType DeckType)
 		{
 			MyUser.UnEquipSummons(OID, CharOID, SlotNm, DeckType);
-			GlobalData.Instance.bTownUIUpdate = true;	// the old screens' decks redraw (and take their loading screen down)
+			DeckChanged();
 		}
 
 		public override void S2C_SwapSummons(UInt64 SrcOID, UInt64 DstOID, UInt64 CharOID, Byte SlotNm, eDeckType DeckType)
 		{
 			MyUser.SwapSummmons(SrcOID, DstOID, CharOID, SlotNm, DeckType);
-			GlobalData.Instance.bTownUIUpdate = true;	// the old screens' decks redraw (and take their loading screen down)
+			DeckChanged();
 		}
 
 		public override void S2C_DelSummons(UInt64 OID, Int32 SellGold)

@@ -4,9 +4,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// The gem screen from the start (run/'s windows, the server in its own process): the town's old menu,
-	// the character screen's inventory, its gem button; a gem made from an item, then the starter's gem
-	// reinforced with it, each paid in gold and shown on the screen.
+	// The old character screen's jobs from the start (run/'s windows, the server in its own process): the
+	// gem screens (make, reinforce, equip) and the deck (equip, swap, unequip).
 	[Collection("Engine")]
 	public class GemJobTests : GameTest
 	{
@@ -87,6 +86,33 @@ namespace Game.Tests
 			Harness.RunUntil(() => summon.GemStoneSlot[0] == null);
 			Assert.True(user.Gold < gold);
 			Assert.Null(Player.Find("m_viewMgr/m_Jewel_Slot[0]/m_ubPull", false));
+		}
+
+		// A summon's detail, its equip button the deck popup on the first free slot: one of the main summon's
+		// kind refused with the code's message; one of another kind equipped, swapped for its twin, then
+		// taken out by a tap on its deck slot; the screen redraws the deck and takes its loading screen down.
+		[Fact]
+		public void DeckTakesASummonFromTheCharacterScreenSwapsAndLetsItGo()
+		{
+			SummonsDeck deck = ToCharacterScreen().MainDeck;
+			Taps("TownInvenSummonIcon(Clone)#2", "m_EquipBtn", "OkBtn");
+			Assert.Equal("A summon of that kind is already in the deck.", Text("Popup/NormalSet/Info"));
+			Taps("SingleBtn", "CancelBtn", "TownInvenSummonIcon(Clone)#4", "m_EquipBtn", "OkBtn");
+			Harness.RunUntil(() => deck.GetSummons(1) != null);
+			Summons first = deck.GetSummons(1);
+			Harness.RunUntil(() => DeckIcon() == "Summon_" + first.KindID);
+			Taps("TownInvenSummonIcon(Clone)#6", "m_EquipBtn", "SummonIcons[1]", "OkBtn");
+			Harness.RunUntil(() => deck.GetSummons(1) != first);
+			Assert.Equal(first.KindID, deck.GetSummons(1).KindID);
+			Harness.RunUntil(() => !GlobalData.Instance.bTownUIUpdate && !UIStateMachine.StaticUIMachine.Loading.gameObject.activeSelf);	// the deck redrawn
+			Taps("SummonMgr/SummonSlots[1]");
+			Harness.RunUntil(() => deck.GetSummons(1) == null);
+			Assert.False(UIStateMachine.StaticUIMachine.Loading.gameObject.activeSelf);
+		}
+
+		static string DeckIcon()
+		{
+			return Player.Find("SummonMgr/SummonSlots[1]/Icon", false).GetComponent<UISprite>().spriteName;
 		}
 	}
 }
