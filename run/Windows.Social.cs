@@ -44,15 +44,23 @@ public static partial class Windows
 			for (int i = 1; i <= 3; i++)
 				SceneObjects.Make<UIButton>("Emoticon" + i, w.uiChatEmoticon.uiEmoticonGrid.transform);
 		}
+		else if (component == typeof(NHGUIItem_ChatPick))
+		{
+			// 이름을 고른 메뉴의 모습 (이름, 두 버튼, 바탕) 은 targetObject 안: 코드는 그것을 켜고 끈다.
+			NHGUIItem_ChatPick pick = go.GetComponent<NHGUIItem_ChatPick>();
+			foreach (Component part in new Component[] { pick.uiLabUserName, pick.uiButtonUserInfo, pick.uiButtonFriendAdd, pick.backGround.transform })
+				part.transform.parent = pick.targetObject.transform;
+		}
 	}
 
-	// A toggle for each tab, and its body (off until its toggle turns on) with the tab's component, if any.
+	// A toggle for each tab (one group), and its body (off until its toggle turns on) with the tab's component, if any.
 	static UIToggle[] Tabs(GameObject go, string[] names, Type[] bodies)
 	{
 		UIToggle[] toggles = new UIToggle[names.Length];
 		for (int i = 0; i < names.Length; i++)
 		{
 			toggles[i] = SceneObjects.Make<UIToggle>(names[i], go.transform);
+			toggles[i].group = go.GetInstanceID();	// 탭들은 한 무리: 하나를 켜면 다른 것이 꺼진다
 			GameObject body = SceneObjects.Make(names[i].Substring(3), go.transform, false);
 			if (bodies[i] != null)
 				SceneObjects.Add(body, bodies[i], true);
