@@ -429,16 +429,30 @@ namespace ZenriMex
 		public override void S2C_EquipSummons(UInt64 OID, UInt64 CharOID, Byte SlotNm, eDeckType DeckType)
 		{
 			MyUser.EquipSummons(OID, CharOID, SlotNm, DeckType);
+			DeckChanged();
+		}
+
+		/// <summary>
+		/// A deck reply: the old screens redraw their decks (GlobalData.bTownUIUpdate) and the loading screen the
+		/// old UI put up for the request comes down (InCharMgrSummon, InCharMgrSumEquip: covered until the reply).
+		/// </summary>
+		static void DeckChanged()
+		{
+			GlobalData.Instance.bTownUIUpdate = true;
+			if (UIStateMachine.StaticUIMachine != null && UIStateMachine.StaticUIMachine.Loading != null)
+				NGUITools.SetActive(UIStateMachine.StaticUIMachine.Loading.gameObject, false);
 		}
 
 		public override void S2C_UnEquipSummons(UInt64 OID, UInt64 CharOID, Byte SlotNm, eDeckType DeckType)
 		{
 			MyUser.UnEquipSummons(OID, CharOID, SlotNm, DeckType);
+			DeckChanged();
 		}
 
 		public override void S2C_SwapSummons(UInt64 SrcOID, UInt64 DstOID, UInt64 CharOID, Byte SlotNm, eDeckType DeckType)
 		{
 			MyUser.SwapSummmons(SrcOID, DstOID, CharOID, SlotNm, DeckType);
+			DeckChanged();
 		}
 
 		public override void S2C_DelSummons(UInt64 OID, Int32 SellGold)
@@ -1242,18 +1256,30 @@ namespace ZenriMex
 		public override void S2C_GemstoneEquip(UInt64 SummonsOID, Byte SlotNo, UInt64 GemstoneOID)
 		{
 			MyUser.EquipGemstone(SummonsOID, SlotNo, GemstoneOID);
+			GemEquipScreen();
+		}
+
+		/// <summary>
+		/// The gem equip screen (Container_JewelEquip) while it is up: it redraws its slots after each reply.
+		/// </summary>
+		static void GemEquipScreen()
+		{
+			if (cPersistData.Instance.m_GemCallFunc != null)
+				cPersistData.Instance.m_GemCallFunc();
 		}
 
 		public override void S2C_GemstoneUnEquip(UInt64 GemstoneOID, Int32 UpdateGold)
 		{
 			MyUser.UnEquipGemstone(GemstoneOID);
 			MyUser.Gold = UpdateGold;
+			GemEquipScreen();
 		}
 
 		public override void S2C_GemstoneSwap(UInt64 EquipGemOID, UInt64 UnEquipGemOID, UInt64 SummonsOID, Byte SlotNo)
 		{
 			MyUser.UnEquipGemstone(UnEquipGemOID);
 			MyUser.EquipGemstone(SummonsOID, SlotNo, EquipGemOID);
+			GemEquipScreen();
 		}
 
 		public override void S2C_OpenGemstoneSlot(UInt64 SummonsOID, Byte GemSlotBit, Int32 UpdateCash)
@@ -1262,6 +1288,7 @@ namespace ZenriMex
 			if (s != null)
 				s.SetGemSlotBit(GemSlotBit);
 			MyUser.Cash = UpdateCash;
+			GemEquipScreen();
 		}
 		#endregion
 	}
