@@ -277,8 +277,8 @@ public static class Scenes
 	static void BuildInven()
 	{
 		GameObject go = Make("TownInven", Make("Inven").transform);
-		Add<UIWidget>(go);
 		SceneObjects.Add(go, typeof(TownInven), true);
+		Add<UIWidget>(go);	// 필드를 이은 뒤에: 안의 UIWidget 필드들은 제 자식 (이 틀이 아니라)
 		Windows.Fill(go, typeof(TownInven));
 	}
 

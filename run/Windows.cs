@@ -66,6 +66,7 @@ public static partial class Windows
 		Store(go, component);
 		Town(go, component);
 		Modes(go, component);
+		Items(go, component);
 		Gems(go, component);
 		// 줄을 돌려 쓰는 목록 (NHWarpContent): 스크롤 뷰 (그 패널) 안에, 한 줄에 하나, 칸 높이 100.
 		foreach (NHWarpContent wrap in go.GetComponentsInChildren<NHWarpContent>(true))

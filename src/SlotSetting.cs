@@ -1,12 +1,14 @@
 /// <summary>
-/// Equipment slot index of the town inventory.
+/// Equipment slot index of the town inventory: the character's equip slot numbers
+/// (eCharacterrEquipSlot), as TownInvenItemEquip sends them with C2S_ItemEquip and compares
+/// Maxcount with ItemProto.GetEquipSlot's End.
 /// </summary>
 public enum SlotSetting
 {
-	Weapon = 0,
+	Costume = 0,
+	Weapon,
 	Armor,
 	Assist,
-	Costume,
 	RingSlot,
 	ErringSlot,
 	NecklaceSlot,

@@ -507,6 +507,17 @@ namespace ZenriMex
 		{
 			MyUser.DelItem(ItemOID);
 			MyUser.Gold = UpdateGold;
+			TownUIUpdate();
+		}
+
+		/// <summary>
+		/// The old town screens (UIStateMachine: the character screen's item tab) redraw from the
+		/// user when the town UI's update flag is up.
+		/// </summary>
+		static void TownUIUpdate()
+		{
+			if (UIStateMachine.StaticUIMachine != null)
+				GlobalData.Instance.bTownUIUpdate = true;
 		}
 
 		public override void S2C_AddItem(ItemInfo info)
@@ -522,11 +533,13 @@ namespace ZenriMex
 		public override void S2C_ItemEquip(UInt64 ItemOID, UInt64 ChaOID, Byte SlotNo, eDeckType DeckType)
 		{
 			MyUser.EuqipItem(ItemOID, ChaOID, SlotNo, DeckType);
+			TownUIUpdate();
 		}
 
 		public override void S2C_ItemUnEquip(UInt64 ItemOID, UInt64 ChaOID, Byte SlotNo, eDeckType DeckType)
 		{
 			MyUser.UnEuqipItem(ItemOID, ChaOID, SlotNo, DeckType);
+			TownUIUpdate();
 		}
 
 		public override void S2C_RewardItem(ItemInfo Info)
