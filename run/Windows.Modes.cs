@@ -19,6 +19,15 @@ public static partial class Windows
 			TabInfos(w, "uiTabs", 3);
 			SceneObjects.Add<UIPanel>(((UIScrollView)w.GetType().GetField("uiRankScrView").GetValue(w)).gameObject);
 		}
+		else if (component == typeof(NHPopup_DungeonViewBossRaid) || component == typeof(NHPopup_DungeonViewGold))
+		{
+			// 보스 레이드, 골드 던전: 혼자 / 여럿의 두 탭
+			Component w = go.GetComponent(component);
+			Objects(w, "uiGoSummonsAnchor", 5);
+			Objects(w, "uiGoChars", 3);
+			TabInfos(w, "uiTabs", 2);
+			go.transform.Find("uiTabsTab[0]").GetComponent<UIToggle>().startsActive = true;	// 프리팹이 켜 둔 혼자 탭
+		}
 		else if (component == typeof(NHPopup_OtherUserInfo))
 		{
 			// 순위의 다른 계정: 장비 일곱 칸 (eCharacterrEquipSlot 순) 과 덱의 다섯 칸.
@@ -32,7 +41,7 @@ public static partial class Windows
 	}
 
 	// count 개의 자식 (GameObject 나 컴포넌트) 로 된 배열 필드.
-	static void Objects(Component owner, string field, int count)
+	public static void Objects(Component owner, string field, int count)
 	{
 		FieldInfo f = owner.GetType().GetField(field);
 		Type et = f.FieldType.GetElementType();
@@ -40,7 +49,7 @@ public static partial class Windows
 		for (int i = 0; i < count; i++)
 		{
 			GameObject child = SceneObjects.Make(field + "[" + i + "]", owner.transform);
-			arr.SetValue(et == typeof(GameObject) ? (object)child : SceneObjects.Add(child, et), i);
+			arr.SetValue(et == typeof(GameObject) ? (object)child : SceneObjects.Add(child, et, true), i);
 		}
 		f.SetValue(owner, arr);
 	}
