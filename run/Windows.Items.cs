@@ -1,7 +1,7 @@
 // What the old character screen's item tab finds in its prefabs (Windows.cs): the six equip slots beside the costume
-// (InCharMgrItemSlot.ItemSlots, ItemEquipSlots 1-6, each with its own animation), the costume slot's limit mark, and
-// the equip compare panel (TownInvenItemEquip): its two item icons and its buttons (equip, sell, close: its own
-// functions, as the prefab binds them).
+// (InCharMgrItemSlot.ItemSlots, ItemEquipSlots 1-6, each with its own animation), the costume slot's limit mark, the
+// character tabs (InCharMgrSelect: one group, a change chooses that character), and the equip compare panel
+// (TownInvenItemEquip): its two item icons and its buttons (equip, sell, close: its own functions, as the prefab binds them).
 using System;
 using UnityEngine;
 
@@ -20,6 +20,17 @@ public static partial class Windows
 			{
 				slots.ItemSlots[i] = Part<TownInvenItemIcon>(slots, "ItemSlots[" + i + "]");
 				slots.ItemSlots[i].gameObject.AddComponent<Animation>().clip = new AnimationClip { name = "ItemInput" };
+			}
+			// 캐릭터 고르기: 탭 셋 (전사, 마법사, 궁수; 한 무리), 바뀌면 그 캐릭터를 고른다.
+			InCharMgrSelect select = go.GetComponent<Container_CharMgr>().SelectMgr;
+			foreach (UIToggle old in select.SelectTaps)
+				UnityEngine.Object.DestroyImmediate(old.gameObject);
+			select.SelectTaps = Group(select.gameObject, "SelectTaps", 3);
+			foreach (UIToggle tab in select.SelectTaps)
+			{
+				EventDelegate call = new EventDelegate();
+				call.Set(select, "CharacterTapFunc");	// 복제본의 것으로 (프리팹의 이름 부르기)
+				tab.onChange.Add(call);
 			}
 		}
 		else if (component == typeof(TownInven))

@@ -383,6 +383,7 @@ namespace ZenriMex
 		public override void S2C_SelectCharacter(UInt64 OID)
 		{
 			MyUser.SelectMainCharater(OID);
+			TownUIUpdate();
 		}
 
 		public override void S2C_ItemList(UInt16 TotalItemCnt, ItemInfo[] ItemList)
