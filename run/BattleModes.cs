@@ -1,8 +1,9 @@
 // The host's stand-in for the games of the other battle modes (the scene files are not in the tree): in a floor
-// scene, NHScenarioGameManager's game prefabs by eBaseScenarioGame (the PVE game with its HUD, ...), each built as
-// the story game is (BattleScenes.cs); the PVP arena (PVP_Arena): the ground, the arena camera, the PVP game with
-// its HUD (a button for each character of each team) and six spawn points, the player's three characters facing
-// the opponent's three; the boss raid's own scene, a floor with NHBossGameManager and its game.
+// scene, NHScenarioGameManager's game prefabs by eBaseScenarioGame (the PVE game with its HUD, the co-op dungeon's
+// multi game, ...), each built as the story game is (BattleScenes.cs); the PVP arena (PVP_Arena): the ground, the
+// arena camera, the PVP game with its HUD (a button for each character of each team) and six spawn points, the
+// player's three characters facing the opponent's three; the boss raid's own scene, a floor with NHBossGameManager
+// and its game.
 using System.Linq;
 using UnityEngine;
 using ZenriMex;
@@ -14,6 +15,7 @@ public static partial class BattleScenes
 		GameObject[] games = new GameObject[(int)eBaseScenarioGame.GuerrillaGame + 1];
 		games[(int)eBaseScenarioGame.ScenarioGame] = manager.gamePrefabs[0];
 		games[(int)eBaseScenarioGame.PVE] = Prefab("PVEGame", BuildPVEGame);
+		games[(int)eBaseScenarioGame.GoldDungeonMulti] = Prefab("MultiDungeonGame", BuildMultiDungeonGame);
 		games[(int)eBaseScenarioGame.GoldDungeon] = Prefab("GoldDungeonGame", go => BuildModeGame<NHGoldDungeonGame, NHScenarioHUD>(go));
 		manager.gamePrefabs = games;
 	}
@@ -43,6 +45,15 @@ public static partial class BattleScenes
 		game.carrotPickPrefab = Prefab("CarrotPick", BuildCarrotPick);
 		game.pathArrowPrefab = Prefab("PathArrow", BuildPathArrow);
 		BuildBattleUI<NHPveHUD>(go.transform);
+	}
+
+	// 협동 (멀티) 던전의 게임: 그 형식은 어셈블리 안의 것 (internal).
+	static void BuildMultiDungeonGame(GameObject go)
+	{
+		NHBaseScenarioGame game = (NHBaseScenarioGame)SceneObjects.Add(go, typeof(NHBaseScenarioGame).Assembly.GetType("NHMultiDungeonGame"));
+		game.carrotPickPrefab = Prefab("CarrotPick", BuildCarrotPick);
+		game.pathArrowPrefab = Prefab("PathArrow", BuildPathArrow);
+		BuildBattleUI<NHScenarioHUD>(go.transform);
 	}
 
 	// 사용자 AI (PVP 의 상대, 함께 싸우는 AI): 캐릭터 아래의 PlayMaker 상태 기계, 코드의 AI 동작으로: 적을 고르고 (FSMIdle),
