@@ -66,6 +66,7 @@ public static partial class Windows
 		Store(go, component);
 		Town(go, component);
 		Modes(go, component);
+		Items(go, component);
 		Gems(go, component);
 		Coop(go, component);
 		Wave(go, component);

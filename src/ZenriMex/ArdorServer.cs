@@ -409,6 +409,7 @@ namespace ZenriMex
 		public override void S2C_SelectCharacter(UInt64 OID)
 		{
 			MyUser.SelectMainCharater(OID);
+			TownUIUpdate();
 		}
 
 		public override void S2C_ItemList(UInt16 TotalItemCnt, ItemInfo[] ItemList)
@@ -548,6 +549,17 @@ namespace ZenriMex
 		{
 			MyUser.DelItem(ItemOID);
 			MyUser.Gold = UpdateGold;
+			TownUIUpdate();
+		}
+
+		/// <summary>
+		/// The old town screens (UIStateMachine: the character screen's item tab) redraw from the
+		/// user when the town UI's update flag is up.
+		/// </summary>
+		static void TownUIUpdate()
+		{
+			if (UIStateMachine.StaticUIMachine != null)
+				GlobalData.Instance.bTownUIUpdate = true;
 		}
 
 		public override void S2C_AddItem(ItemInfo info)
@@ -563,11 +575,13 @@ namespace ZenriMex
 		public override void S2C_ItemEquip(UInt64 ItemOID, UInt64 ChaOID, Byte SlotNo, eDeckType DeckType)
 		{
 			MyUser.EuqipItem(ItemOID, ChaOID, SlotNo, DeckType);
+			TownUIUpdate();
 		}
 
 		public override void S2C_ItemUnEquip(UInt64 ItemOID, UInt64 ChaOID, Byte SlotNo, eDeckType DeckType)
 		{
 			MyUser.UnEuqipItem(ItemOID, ChaOID, SlotNo, DeckType);
+			TownUIUpdate();
 		}
 
 		public override void S2C_RewardItem(ItemInfo Info)
