@@ -16,6 +16,7 @@ public static partial class BattleScenes
 		games[(int)eBaseScenarioGame.ScenarioGame] = manager.gamePrefabs[0];
 		games[(int)eBaseScenarioGame.PVE] = Prefab("PVEGame", BuildPVEGame);
 		games[(int)eBaseScenarioGame.GoldDungeonMulti] = Prefab("MultiDungeonGame", BuildMultiDungeonGame);
+		games[(int)eBaseScenarioGame.GuerrillaGame] = Prefab("GuerrillaGame", BuildGuerrillaGame);
 		games[(int)eBaseScenarioGame.GoldDungeon] = Prefab("GoldDungeonGame", go => BuildModeGame<NHGoldDungeonGame, NHScenarioHUD>(go));
 		manager.gamePrefabs = games;
 	}
@@ -52,6 +53,15 @@ public static partial class BattleScenes
 	static void BuildMultiDungeonGame(GameObject go)
 	{
 		NHBaseScenarioGame game = (NHBaseScenarioGame)SceneObjects.Add(go, typeof(NHBaseScenarioGame).Assembly.GetType("NHMultiDungeonGame"));
+		game.carrotPickPrefab = Prefab("CarrotPick", BuildCarrotPick);
+		game.pathArrowPrefab = Prefab("PathArrow", BuildPathArrow);
+		BuildBattleUI<NHScenarioHUD>(go.transform);
+	}
+
+	// 게릴라 던전: 멀티 게임의 층 (서버가 만드는 액터들), 이야기의 HUD.
+	static void BuildGuerrillaGame(GameObject go)
+	{
+		NHGameControllerEx game = (NHGameControllerEx)SceneObjects.Add(go, typeof(NHGameControllerEx).Assembly.GetType("NHGuerrillaGame"));	// internal
 		game.carrotPickPrefab = Prefab("CarrotPick", BuildCarrotPick);
 		game.pathArrowPrefab = Prefab("PathArrow", BuildPathArrow);
 		BuildBattleUI<NHScenarioHUD>(go.transform);

@@ -8,12 +8,13 @@ using UnityEngine;
 public static partial class Windows
 {
 	// 옛 마을 UI 의 프리팹 이름 가운데 제 클래스와 이름이 다른 것.
-	public static readonly Dictionary<string, Type> OldNames = new Dictionary<string, Type> { { "Container_Character", typeof(Container_CharMgr) } };
+	public static readonly Dictionary<string, Type> OldNames = new Dictionary<string, Type> { { "Container_Character", typeof(Container_CharMgr) }, { "Container_WorldMap", typeof(Container_InWorld) } };
 
 	// 프리팹마다 저장된 상태 키 (TownUI.CheageMenuState 가 그 이름으로 여는 상태).
 	static readonly Dictionary<string, eUIState> s_Keys = new Dictionary<string, eUIState>
 	{
 		{ "Container_Character", eUIState.TW_Character }, { "Container_JewelManagement", eUIState.TW_Jewel }, { "Container_JewelEquip", eUIState.TW_JewelEquip },
+		{ "Container_WorldMap", eUIState.TW_World },
 	};
 
 	static void Gems(GameObject go, Type component)
@@ -25,6 +26,17 @@ public static partial class Windows
 			ui.UIScene_BackIntro.gameObject.AddComponent<Animation>().clip = new AnimationClip { name = "BackIntro" };
 			ui.CommonCredit.goNaviAnim.AddComponent<Animation>().clip = new AnimationClip { name = "NaviIntro1" };
 			ui.rootCamera.gameObject.AddComponent<Camera>();	// UI 의 카메라
+			// 팝업이 붙는 뿌리는 씬의 것 (코드가 거기에 복제해 붙이는 필드라 프리팹으로 채워졌다), 첫 자식 패널과 함께.
+			foreach (string root in new[] { "rootEvent", "rootPopupCommon" })
+			{
+				System.Reflection.FieldInfo f = typeof(UIStateMachine).GetField(root);
+				if (!Prefabs.IsPrefab(((UIPanel)f.GetValue(ui)).gameObject))
+					continue;
+				f.SetValue(ui, SceneObjects.Make<UIPanel>(root, go.transform));
+				SceneObjects.Make<UIPanel>("Panel", ((UIPanel)f.GetValue(ui)).transform);
+			}
+			// 이름으로 띄우는 팝업의 프리팹 (UIStateMachine.ShowPopup): 소환수의 자세히 보기 (장비, 보석 장착으로 간다).
+			ui.PrefabPopups = new GameObject[] { Prefabs.Get(typeof(InDetailSummon), "InDetailSummon"), Prefabs.Get(typeof(InCharMgrSumEquip), "InCharSummonEquipView") };
 			ui.UI3DGroupObj = Prefabs.Get(typeof(CommonUI3DGroup), "UI3DGroup");	// 창 안의 3D 모습의 무리: 제 카메라와 그 뷰포트
 			if (ui.UI3DGroupObj.transform.Find("Camera") == null)
 				SceneObjects.Make<Camera>("Camera", ui.UI3DGroupObj.transform).gameObject.AddComponent<UIViewport>();
@@ -41,6 +53,35 @@ public static partial class Windows
 			foreach (UIToggle tab in inven.m_Tap)
 				tab.group = go.GetInstanceID();	// 탭 넷은 한 무리
 			EventDelegate.Set(inven.BtnJewel.onClick, inven.OnClickJewelManagement);	// 보석 관리
+		}
+		else if (component == typeof(Container_JewelEquip))
+		{
+			// 소환수에 장착할 보석의 목록 (제 패널 안에서 스크롤한다), 칸의 연출 둘 (장착, 잠금 풀기: 빈 프리팹).
+			Container_JewelEquip equip = go.GetComponent<Container_JewelEquip>();
+			Grid(equip.m_jewelInvCtrl);
+			SceneObjects.Add<UIPanel>(equip.m_jewelInvCtrl.m_InJewelInven.gameObject);
+			equip.m_Particles = new GameObject[] { Prefabs.Get(typeof(GameObject), "FX_JewelEquip"), Prefabs.Get(typeof(GameObject), "FX_JewelUnlock") };
+			// 고른 보석을 넣는 판의 버튼 둘: 넣기, 닫기.
+			OnClick(SceneObjects.Make<UIButton>("EquipBtn", equip.m_equipMgr.transform), equip.m_equipMgr, "EquipGemFunc");
+			OnClick(SceneObjects.Make<UIButton>("CancelBtn", equip.m_equipMgr.transform), equip.m_equipMgr, "CancelFunc");
+		}
+		else if (component == typeof(InCharMgrSumEquip))
+		{
+			// 덱의 다섯 칸과 지금 칸의 다섯: 고른 칸의 연출 (제 클립).
+			InCharMgrSumEquip equip = go.GetComponent<InCharMgrSumEquip>();
+			equip.SummonIcons = Slots<TownInvenSummonIcon>(equip, "SummonIcons", 5);
+			equip.CurSummonIcons = Slots<TownInvenSummonIcon>(equip, "CurSummonIcons", 5);
+			foreach (TownInvenSummonIcon icon in equip.SummonIcons)
+				icon.gameObject.AddComponent<Animation>().AddClip(new AnimationClip { name = "SelectPositionNavi" }, "SelectPositionNavi");
+			equip.CurSummonInfo = Icons(equip, equip.CurSummonInfo, "Cur");
+			equip.NowSummonInfo = Icons(equip, equip.NowSummonInfo, "Now");
+		}
+		else if (component == typeof(InDetailSummon))
+		{
+			// 직업 아이콘들은 제 묶음 아래에 있다 (Init 이 아이콘의 부모를 끈다).
+			Transform icons = SceneObjects.Make("ClassIcons", go.transform).transform;
+			foreach (UISprite icon in go.GetComponent<InDetailSummon>().m_Classicon)
+				icon.transform.parent = icons;
 		}
 		else if (component == typeof(TownInvenItemIcon))
 			SceneObjects.Add<UISprite>(go.GetComponent<TownInvenItemIcon>().m_LimitMark);	// 기간 표시 그림
@@ -83,6 +124,8 @@ public static partial class Windows
 		create.m_uiJSlot = Slots<UISprite>(create, "m_uiJSlot", JewelContainer_Create.MaxSlotCnt);
 		create.m_ulJChance = Slots<UILabel>(create, "m_ulJChance", JewelContainer_Create.MaxSlotCnt);
 		create.m_goIocnParent = Array.ConvertAll(Slots<Transform>(create, "m_goIocnParent", JewelContainer_Create.MaxSlotCnt), t => t.gameObject);
+		AnimKey(m.m_JewelContainer_STR, JewelContainer_STR.MaxSlotCnt + 1);
+		AnimKey(m.m_JewelContainer_Evol, JewelContainer_Evol.MaxSlotCnt + 1);
 		JewelAnim(m.m_aniSTR, JewelContainer_STR.MaxSlotCnt, "JewelStrAni");
 		JewelAnim(m.m_aniEvol, JewelContainer_Evol.MaxSlotCnt, "JewelEvolAni");
 		JewelAnim(m.m_aniCreate, JewelContainer_Create.MaxSlotCnt, "JewelCreateAni");
@@ -97,11 +140,31 @@ public static partial class Windows
 		}
 	}
 
-	// 연출: 칸 count 개, 결과 칸, 한 번 도는 제 클립 (1 초).
+	// 소환수 정보의 아이콘들: 직업과 스타일 (종류 - 1 로 읽는다, 여섯까지), 보석 칸 셋 (소환수의 장착 칸만큼).
+	static InCharMgrSumEquip.SkillInfo Icons(InCharMgrSumEquip equip, InCharMgrSumEquip.SkillInfo info, string name)
+	{
+		info.m_ClassIcon = Slots<UISprite>(equip, name + "ClassIcon", 6);
+		info.m_StyleIcon = Slots<UISprite>(equip, name + "StyleIcon", 6);
+		info.m_JewelIcon = Slots<InJeewlShortIcon>(equip, name + "JewelIcon", 3);
+		return info;
+	}
+
+	// 칸에 보석을 넣을 때의 입자 (JewelAnimKey): 목표 칸과 재료 칸마다 자리 하나, 빈 입자 프리팹 하나.
+	static void AnimKey(Component container, int count)
+	{
+		JewelAnimKey key = container.gameObject.AddComponent<JewelAnimKey>();
+		key.Targets = Slots<Transform>(container, "Targets", count);
+		key.FX_Particle = new GameObject[] { Prefabs.Get(typeof(GameObject), "FX_JewelEquip") };
+	}
+
+	// 연출: 칸 count 개 (별 없이), 결과 칸, 한 번 도는 제 클립 (1 초).
 	static void JewelAnim(JewelAnimCtrl anim, int count, string clip)
 	{
 		anim.m_iMaxSlotCnt = count;
 		anim.m_JewelSlot = Slots<JewelSlot>(anim, "m_JewelSlot", count);
+		// 재료 칸은 등급 별이 없다 (빈 재료 칸도 옮겨 받는다: JewelSlot.ItemIconSet).
+		foreach (JewelSlot slot in anim.m_JewelSlot)
+			UnityEngine.Object.DestroyImmediate(slot.m_Star.gameObject);
 		anim.m_RunAnim.clip = new AnimationClip { name = clip, length = 1f };
 	}
 

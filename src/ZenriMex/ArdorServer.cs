@@ -409,6 +409,7 @@ namespace ZenriMex
 		public override void S2C_SelectCharacter(UInt64 OID)
 		{
 			MyUser.SelectMainCharater(OID);
+			TownUIUpdate();
 		}
 
 		public override void S2C_ItemList(UInt16 TotalItemCnt, ItemInfo[] ItemList)
@@ -429,16 +430,30 @@ namespace ZenriMex
 		public override void S2C_EquipSummons(UInt64 OID, UInt64 CharOID, Byte SlotNm, eDeckType DeckType)
 		{
 			MyUser.EquipSummons(OID, CharOID, SlotNm, DeckType);
+			DeckChanged();
+		}
+
+		/// <summary>
+		/// A deck reply: the old screens redraw their decks (GlobalData.bTownUIUpdate) and the loading screen the
+		/// old UI put up for the request comes down (InCharMgrSummon, InCharMgrSumEquip: covered until the reply).
+		/// </summary>
+		static void DeckChanged()
+		{
+			GlobalData.Instance.bTownUIUpdate = true;
+			if (UIStateMachine.StaticUIMachine != null && UIStateMachine.StaticUIMachine.Loading != null)
+				NGUITools.SetActive(UIStateMachine.StaticUIMachine.Loading.gameObject, false);
 		}
 
 		public override void S2C_UnEquipSummons(UInt64 OID, UInt64 CharOID, Byte SlotNm, eDeckType DeckType)
 		{
 			MyUser.UnEquipSummons(OID, CharOID, SlotNm, DeckType);
+			DeckChanged();
 		}
 
 		public override void S2C_SwapSummons(UInt64 SrcOID, UInt64 DstOID, UInt64 CharOID, Byte SlotNm, eDeckType DeckType)
 		{
 			MyUser.SwapSummmons(SrcOID, DstOID, CharOID, SlotNm, DeckType);
+			DeckChanged();
 		}
 
 		public override void S2C_DelSummons(UInt64 OID, Int32 SellGold)
@@ -534,6 +549,17 @@ namespace ZenriMex
 		{
 			MyUser.DelItem(ItemOID);
 			MyUser.Gold = UpdateGold;
+			TownUIUpdate();
+		}
+
+		/// <summary>
+		/// The old town screens (UIStateMachine: the character screen's item tab) redraw from the
+		/// user when the town UI's update flag is up.
+		/// </summary>
+		static void TownUIUpdate()
+		{
+			if (UIStateMachine.StaticUIMachine != null)
+				GlobalData.Instance.bTownUIUpdate = true;
 		}
 
 		public override void S2C_AddItem(ItemInfo info)
@@ -549,11 +575,13 @@ namespace ZenriMex
 		public override void S2C_ItemEquip(UInt64 ItemOID, UInt64 ChaOID, Byte SlotNo, eDeckType DeckType)
 		{
 			MyUser.EuqipItem(ItemOID, ChaOID, SlotNo, DeckType);
+			TownUIUpdate();
 		}
 
 		public override void S2C_ItemUnEquip(UInt64 ItemOID, UInt64 ChaOID, Byte SlotNo, eDeckType DeckType)
 		{
 			MyUser.UnEuqipItem(ItemOID, ChaOID, SlotNo, DeckType);
+			TownUIUpdate();
 		}
 
 		public override void S2C_RewardItem(ItemInfo Info)
@@ -1072,6 +1100,32 @@ namespace ZenriMex
 			MyUser.SetExp(updatedExp);
 		}
 
+		// 웨이브: 창의 기록과 보상, 전투의 결과 (옛 세대 UI 의 창과 GameUI).
+		public override void S2C_WaveInfo(Byte ClearWaveNo, Byte LastClearWaveNo, Byte CanReward)
+		{
+			InAdventureWave wave = UIStateMachine.StaticUIMachine != null ? UIStateMachine.FindPopup("InAdventureWave") as InAdventureWave : null;
+			if (wave != null)
+				wave.SetWaveInfo(ClearWaveNo, LastClearWaveNo, CanReward);
+		}
+
+		public override void S2C_WaveReward(Byte WaveNo, Int32 RwdNo)
+		{
+			InAdventureWave wave = UIStateMachine.FindPopup("InAdventureWave") as InAdventureWave;
+			InAdventureWaveRewardView view = UIStateMachine.FindPopup("InAdventureWaveRewardView") as InAdventureWaveRewardView;
+			if (wave != null)
+				wave.SetReceiveReward();
+			if (view != null)
+				view.SetReceiveReward();
+			NGUITools.SetActive(UIStateMachine.StaticUIMachine.Loading.gameObject, false);
+		}
+
+		public override void S2C_WaveGameResult(GemstoneInfo Gem, Byte[] RewardTypes, Int32[] RewardVlus, Int16[] RewardCounts,
+				Byte bCleard, Byte ClearWaveNo, Byte highClearWaveNo, Byte IsNewRecord)
+		{
+			if (UIStateMachine.StaticUIMachine != null && UIStateMachine.StaticUIMachine.GameUI != null)
+				UIStateMachine.StaticUIMachine.GameUI.RewardValueWAVE(RewardTypes, RewardVlus, RewardCounts, Gem, bCleard, ClearWaveNo, highClearWaveNo, IsNewRecord);
+		}
+
 		public override void S2C_SetMainSummons(UInt64 summonsOID)
 		{
 			MyUser.SetMainSummonsOID(summonsOID);
@@ -1216,18 +1270,30 @@ namespace ZenriMex
 		public override void S2C_GemstoneEquip(UInt64 SummonsOID, Byte SlotNo, UInt64 GemstoneOID)
 		{
 			MyUser.EquipGemstone(SummonsOID, SlotNo, GemstoneOID);
+			GemEquipScreen();
+		}
+
+		/// <summary>
+		/// The gem equip screen (Container_JewelEquip) while it is up: it redraws its slots after each reply.
+		/// </summary>
+		static void GemEquipScreen()
+		{
+			if (cPersistData.Instance.m_GemCallFunc != null)
+				cPersistData.Instance.m_GemCallFunc();
 		}
 
 		public override void S2C_GemstoneUnEquip(UInt64 GemstoneOID, Int32 UpdateGold)
 		{
 			MyUser.UnEquipGemstone(GemstoneOID);
 			MyUser.Gold = UpdateGold;
+			GemEquipScreen();
 		}
 
 		public override void S2C_GemstoneSwap(UInt64 EquipGemOID, UInt64 UnEquipGemOID, UInt64 SummonsOID, Byte SlotNo)
 		{
 			MyUser.UnEquipGemstone(UnEquipGemOID);
 			MyUser.EquipGemstone(SummonsOID, SlotNo, EquipGemOID);
+			GemEquipScreen();
 		}
 
 		public override void S2C_OpenGemstoneSlot(UInt64 SummonsOID, Byte GemSlotBit, Int32 UpdateCash)
@@ -1236,6 +1302,7 @@ namespace ZenriMex
 			if (s != null)
 				s.SetGemSlotBit(GemSlotBit);
 			MyUser.Cash = UpdateCash;
+			GemEquipScreen();
 		}
 		#endregion
 	}
