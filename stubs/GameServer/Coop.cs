@@ -123,8 +123,7 @@ public partial class GameServer
 		if (c.asked.Count < room.members.Length)
 			return;
 		Account owner = room.members[0];
-		SummonsInfo[] deck = owner.deck.FindAll(d => d.m_CharOID == owner.mainCharOID && d.m_DeckType == (byte)eDeckType.PVE)
-			.ConvertAll(d => owner.summons.Find(x => x.m_OID == d.m_SummonsOID)).ToArray();
+		SummonsInfo[] deck = PveDeck(owner, owner.mainCharOID);
 		List<NHAsyncServerCaller.Params_S2C_CreateAiPlayerActor> bots = new List<NHAsyncServerCaller.Params_S2C_CreateAiPlayerActor>();
 		for (int i = room.members.Length; i < 3; i++)
 		{
@@ -147,6 +146,13 @@ public partial class GameServer
 			foreach (object actor in c.actors)
 				m.session.Send(actor);
 		}
+	}
+
+	// 그 캐릭터의 PVE 덱 (봇의 소환수).
+	static SummonsInfo[] PveDeck(Account a, ulong charOID)
+	{
+		return a.deck.FindAll(d => d.m_CharOID == charOID && d.m_DeckType == (byte)eDeckType.PVE)
+			.ConvertAll(d => a.summons.Find(x => x.m_OID == d.m_SummonsOID)).ToArray();
 	}
 
 	// 던전의 몬스터 줄 (모든 층) 과 방의 객체 번호.

@@ -5,8 +5,9 @@
 // has ended. At login the guerrilla open now is told (S2C_GuerillaDGOpen); C2S_GuerillaDG answers the asked one's
 // window; a stage is opened only inside its window (else GuerrillaDungeonIsClosed) with its tickets
 // (NotEnoughTickets); a clear (the stage's boss killed) gives the stage's rewards. In its room (a multi game of one
-// account): the floor's monsters (the stage set's rows, an object id each), the account's character with its other two
-// as AI beside it (their stats by the game's own model), and the actors' packets forwarded to the room.
+// account, kept as the co-op room, Coop.cs): the floor's monsters (the stage set's rows, an object id and HP each), the
+// account's character with its other two as AI bots beside it (their stats by the game's own model, their PVE decks),
+// and the actors' packets relayed and the monsters' HP taken as in the co-op room.
 using System;
 using System.Collections.Generic;
 using MiniJSON;
@@ -118,7 +119,7 @@ public partial class GameServer
 		}
 		a.ticket -= g.ticket;
 		s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, RegenRemain(a, now));
-		OpenRoom(s, type, stageID, stageID == g.easy ? eGameDifficultyType.Easy : eGameDifficultyType.Hard, stage.GetDataFloor(1).SceneName);
+		m_Coop[OpenRoom(s, type, stageID, stageID == g.easy ? eGameDifficultyType.Easy : eGameDifficultyType.Hard, stage.GetDataFloor(1).SceneName)] = new CoopRoom();
 	}
 
 	// 끝: 단계의 보스를 쓰러뜨렸으면 그 단계의 보상.
@@ -127,6 +128,7 @@ public partial class GameServer
 		Account a = s.account;
 		Room room = m_Rooms[a];
 		m_Rooms.Remove(a);
+		m_Coop.Remove(room);
 		GuerrillaDG g = guerrillas.Find(x => x.easy == room.id || x.hard == room.id);
 		bool cleared = killedBossID != 0 && killedBossID == TableData<TableGuerrillaStageSet, DataGuerrillaStageSet>.Instance.FindBoss(room.id);
 		List<DataRWDList> rewards = new List<DataRWDList>();
@@ -153,6 +155,8 @@ public partial class GameServer
 		p.Floor = Floor;
 		p.StageSetIDs = rows.ConvertAll(r => r.ID).ToArray();
 		p.AnObjectIDs = rows.ConvertAll(r => (uint)accounts.NewOID()).ToArray();
+		for (int i = 0; i < rows.Count; i++)
+			Coop(s).hp[p.AnObjectIDs[i]] = rows[i].HP;
 		s.Send(p);
 	}
 
@@ -170,6 +174,7 @@ public partial class GameServer
 			ai.AnObjectID = (uint)accounts.NewOID();
 			ai.Pos = Pos;
 			ai.StatInfo = BattleStat(a, model, c.m_OID);
+			s.Send(S2CMethodPacketID._S2C_AddAIBot, ai.AnObjectID, ai.StatInfo.m_KindID, ai.StatInfo.m_Level, PveDeck(a, c.m_OID), a.name);
 			s.Send(ai);
 		}
 		NHAsyncServerCaller.Params_S2C_CreatePlayerActor p = new NHAsyncServerCaller.Params_S2C_CreatePlayerActor();
@@ -194,12 +199,15 @@ public partial class GameServer
 		return info;
 	}
 
-	// 방 안의 액터 동기화: 받을 이 (0: 모두, 보낸 이도) 에게.
+	// 방 안의 액터 동기화와 몬스터의 HP: 협동 던전의 방처럼.
 	void C2S_ForwardPacket_GuerillaMulti(Session s, uint ADObjID, ushort rfcID, byte Target, object[] objs)
 	{
-		foreach (Account m in m_Rooms[s.account].members)
-			if (m.session != null && (Target == 0 || m.session.playerID == Target))
-				m.session.Send(S2CMethodPacketID._S2C_ForwardPacket, ADObjID, rfcID, objs);
+		C2S_ForwardPacket_GoldDungeonMulti(s, ADObjID, rfcID, Target, objs);
+	}
+
+	void C2S_DestroyANObject_GuerillaMulti(Session s, uint ADObjID)
+	{
+		C2S_DestroyANObject_GoldDungeonMulti(s, ADObjID);
 	}
 
 	void C2S_GameReusltReq_GuerillaMulti(Session s, int killedBossID, int[] DeathMobIDs, double ClearTime, int ATK, int DEF, int HP, short LUC)

@@ -122,6 +122,30 @@ namespace Game.Tests
 			Harness.RunUntil(() => Label("uiLabDescription") == "The guerrilla dungeon has ended.");	// the message popup, told anew
 		}
 
+		// The open guerrilla's easy stage from the world map, played in auto mode with the account's two other characters
+		// as AI bots: the monsters lose their HP (the room's), the boss dies, the result popup; the stage's rewards.
+		[Fact]
+		public void GuerrillaPlayedInAutoToItsResult()
+		{
+			Account a = SignIn("Raider");
+			int gold = a.gold;
+			Harness.Click("uiBtnWorldMap");
+			Harness.Click("uiBtnGueriilaDungeon");
+			Label("Popup_DungeonViewGuerilla/uiLblCurrPlayCount");
+			Harness.Click("Popup_DungeonViewGuerilla/uiBtnPlay");
+			Label("Popup_MultiReserve/uiLblTitle");
+			Harness.Click("Popup_MultiReserve/uiBtnPlay");
+			Harness.RunUntil(() => NHGameController.Instance != null && NHGameController.Instance.isGameProgress);
+			Assert.Equal(eGameOpenType.GuerillaMulti, ZenriMexMgr.gameOpenType);
+			for (int i = 0; i < 3 && GlobalData.Instance.m_Auto != eAutoMode.AUTOMODE_FULL_AUTO; i++)
+			{
+				Harness.Click("uiAutoPlayButton");
+				Harness.Wait(0.5f);
+			}
+			Harness.RunUntil(() => Player.Find("Popup_ResultGoldDungeonGame", false) != null);
+			Assert.Equal(gold + 500, a.gold);
+		}
+
 		// A stage opens only in the guerrilla's window (the server's clock), for its tickets; the clear (the stage's boss,
 		// 102, killed) gives the easy stage's rewards (500 gold, 20 crowns).
 		[Fact]
