@@ -36,7 +36,9 @@ public partial class GameServer
 			return null;
 		}
 		// 방의 게임 (공투 방이면 "_Coop", 아니면 그 종류와 난이도가 고르는 것, 예: "_GoldDungeon") 의 답이 먼저, 그리고 방의 종류의 답.
-		string game = m_Coop.ContainsKey(room) ? "Coop" : NHConvert.ToBaseScenarioGameType(room.type, room.diff).ToString();
+		// 게릴라 방은 공투 방의 몬스터와 중계를 쓰지만 제 답 ("_GuerillaMulti") 이 먼저다.
+		bool guerrilla = room.type == eGameOpenType.GuerillaMulti || room.type == eGameOpenType.GuerillaBoss;
+		string game = m_Coop.ContainsKey(room) && !guerrilla ? "Coop" : NHConvert.ToBaseScenarioGameType(room.type, room.diff).ToString();
 		return typeof(GameServer).GetMethod(request + "_" + game, BindingFlags.Instance | BindingFlags.NonPublic)
 			?? typeof(GameServer).GetMethod(request + "_" + room.type, BindingFlags.Instance | BindingFlags.NonPublic);
 	}
