@@ -223,7 +223,8 @@ namespace Game.Tests
 			while (day.DayOfWeek != DayOfWeek.Saturday)
 				day = day.AddDays(1);
 			new ArdorServer().S2C_ServerTime(day.AddSeconds(86398).Ticks);
-			Harness.RunUntil(() => ServerTime.Now > day.AddSeconds(86404));
+			float start = Time.time;	// the day's rebuild waits on the game's clock, which frames under load run behind
+			Harness.RunUntil(() => ServerTime.Now > day.AddSeconds(86404) && Time.time > start + 6f);
 			Assert.Equal(ProtoData.WQListProto.GetQuestList(), quests.WeekQuestIDs);
 			int[] days = quests.DayQuestIDs;
 			Array.Sort(days);
