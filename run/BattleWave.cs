@@ -1,7 +1,8 @@
 // The host's stand-in for the wave mode's scene (the scene file is not in the tree): the orb's ground with the
 // four gates the waves come through, the places of the main character and its two companions, the orb (an actor),
 // the old-generation game manager (GameMgr) and the wave manager (WaveMgr) that the scene holds, the camera, A*.
-// The old battle UI ("IngameUI") is loaded with it by the Loading scene.
+// The scene holds the old battle UI (GameUI) itself, its popups each in a holder as in the PVP scene (the "IngameUI"
+// scene the Loading scene adds loses its GameUI when its chat popup moves to the popup root and removes its parent).
 using System;
 using Pathfinding;
 using UnityEngine;
@@ -25,6 +26,10 @@ public static partial class BattleScenes
 
 		AstarPath astar = Make<AstarPath>("A*");
 		astar.graphs = new NavGraph[] { new GridGraph() };
+
+		GameUI ui = Scenes.MakeUIStateMachine<GameUI>(Make("GameUI"));	// 옛 세대 전투 UI (웨이브의 창: waveView)
+		foreach (GUIPopupWindow popup in ui.GetComponentsInChildren<GUIPopupWindow>(true))
+			popup.transform.parent = Make(popup.name, popup.transform.parent).transform;	// 팝업은 제 것 안에 (팝업 뿌리로 옮기며 감싼 것을 지운다)
 
 		GameObject mgr = Make("GameMgr");
 		mgr.tag = "GameMgr";
