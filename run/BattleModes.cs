@@ -80,16 +80,7 @@ public static partial class BattleScenes
 	// ---------------------------------------------------------------- PVP arena
 	public static void BuildPVPArena()
 	{
-		GameObject ground = Make("Ground");
-		ground.tag = "Ground";
-		BoxCollider groundBox = ground.AddComponent<BoxCollider>();
-		groundBox.size = new Vector3(200f, 1f, 200f);
-		groundBox.center = new Vector3(0f, -0.5f, 0f);
-		GameObject cam = Make("Main Camera");
-		cam.tag = "MainCamera";
-		cam.transform.position = new Vector3(0f, 12f, -10f);
-		Add<Camera>(cam);
-		Add<PvpCamera>(cam);
+		Add<PvpCamera>(MakeGroundAndCamera(new Vector3(0f, 12f, -10f)));
 		AstarPath astar = Make<AstarPath>("A*");
 		astar.graphs = new Pathfinding.NavGraph[] { new Pathfinding.GridGraph() };
 

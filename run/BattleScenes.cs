@@ -78,17 +78,7 @@ public static partial class BattleScenes
 		}
 		Make("Obstacle", route.transform);
 
-		GameObject ground = Make("Ground");
-		ground.tag = "Ground";
-		BoxCollider groundBox = ground.AddComponent<BoxCollider>();
-		groundBox.size = new Vector3(200f, 1f, 200f);
-		groundBox.center = new Vector3(0f, -0.5f, 0f);
-
-		GameObject cam = Make("Main Camera");
-		cam.tag = "MainCamera";
-		cam.transform.position = new Vector3(0f, 12f, -10f);
-		Add<Camera>(cam);
-		Add<CameraControl>(cam);
+		Add<CameraControl>(MakeGroundAndCamera(new Vector3(0f, 12f, -10f)));
 
 		GameObject bgm = Make("BGMPlayer");		// 씬의 배경 음악 (처음 것이 씬을 넘어 남는다)
 		bgm.AddComponent<AudioSource>();
@@ -363,5 +353,20 @@ public static partial class BattleScenes
 		BuildActor(go, 0.5f);
 		AddClips(go, new[] { "Idle" }, new[] { "Die", "Open" }, new string[0]);
 		Add<TreasureBox>(go);
+	}
+
+	// 땅 (탭과 길 찾기의 충돌체) 과 그 위의 주 카메라.
+	static GameObject MakeGroundAndCamera(Vector3 cameraPosition)
+	{
+		GameObject ground = Make("Ground");
+		ground.tag = "Ground";
+		BoxCollider groundBox = ground.AddComponent<BoxCollider>();
+		groundBox.size = new Vector3(200f, 1f, 200f);
+		groundBox.center = new Vector3(0f, -0.5f, 0f);
+		GameObject cam = Make("Main Camera");
+		cam.tag = "MainCamera";
+		cam.transform.position = cameraPosition;
+		Add<Camera>(cam);
+		return cam;
 	}
 }

@@ -13,16 +13,7 @@ public static partial class BattleScenes
 
 	static void BuildWave()
 	{
-		GameObject ground = Make("Ground");
-		ground.tag = "Ground";
-		BoxCollider groundBox = ground.AddComponent<BoxCollider>();
-		groundBox.size = new Vector3(200f, 1f, 200f);
-		groundBox.center = new Vector3(0f, -0.5f, 0f);
-
-		GameObject cam = Make("Main Camera");
-		cam.tag = "MainCamera";
-		cam.transform.position = new Vector3(0f, 20f, -15f);
-		Add<Camera>(cam);
+		MakeGroundAndCamera(new Vector3(0f, 20f, -15f));
 
 		AstarPath astar = Make<AstarPath>("A*");
 		astar.graphs = new NavGraph[] { new GridGraph() };
