@@ -26,16 +26,21 @@ public static partial class Windows
 		}
 		else if (component == typeof(NHWindow_Item))
 			go.GetComponent<NHWindow_Item>().uitoggle = Tabs(go, typeof(NHWindow_Item_Reinforce), typeof(NHWindow_Item_Evolution));
-		else if (component == typeof(NHPopup_ItemFusionAnim))
+		else if (component == typeof(NHPopup_ItemFusionAnim) || component == typeof(NHPopup_SummonReinforceAnim))
 		{
-			// 강화/진화 연출: 팝업 자신의 애니메이션, 그 클립이 끝에 팝업을 닫는다 (아트의 클립처럼)
-			NHPopup_ItemFusionAnim anim = go.GetComponent<NHPopup_ItemFusionAnim>();
-			UnityEngine.Object.DestroyImmediate(anim.uiAnimFusion.gameObject);
-			anim.uiAnimFusion = go.AddComponent<Animation>();
+			// 강화/진화 연출 (아이템, 소환수): 팝업 자신의 애니메이션, 그 클립이 끝에 팝업을 닫는다 (아트의 클립처럼)
+			NHPopup_ItemFusionAnim item = go.GetComponent<NHPopup_ItemFusionAnim>();
+			NHPopup_SummonReinforceAnim summon = go.GetComponent<NHPopup_SummonReinforceAnim>();
+			UnityEngine.Object.DestroyImmediate(item != null ? item.uiAnimFusion.gameObject : summon.uiReinforceAnim.gameObject);
+			Animation anim = go.AddComponent<Animation>();
 			AnimationClip clip = new AnimationClip { name = "Fusion", length = 1f };
 			clip.AddEvent(new AnimationEvent { functionName = "SetResultFunc", time = 0.5f });
 			clip.AddEvent(new AnimationEvent { functionName = "SetPopupEndFunc", time = 0.9f });
-			anim.uiAnimFusion.clip = clip;
+			anim.clip = clip;
+			if (item != null)
+				item.uiAnimFusion = anim;
+			else
+				summon.uiReinforceAnim = anim;
 		}
 		else if (component == typeof(NHPopup_EquipItemInvenSort))
 			Grow(go.GetComponent<NHPopup_EquipItemInvenSort>(), "uiBtnMainTypes", (int)NHGUIItem_EquipIcon.eSortMainType.END);	// 정렬마다 버튼 하나 (순서대로)
