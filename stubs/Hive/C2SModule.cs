@@ -249,14 +249,12 @@ namespace C2SModule
 			return Answer(Api.INAPP_RESTORE, out error);
 		}
 
+		// The request is taken; its result comes to the common result delegate, as the store's: unpaid (an error), or a test's paid one.
 		static bool Answer(Api api, out Error error)
 		{
-			if (testPaidResult == null)
-				return Refuse.Fail(out error, "not paid");
-
 			error = null;
 			if (Social.s_CommonResultDelegate != null)
-				Social.s_CommonResultDelegate(api, testPaidResult, null);
+				Social.s_CommonResultDelegate(api, testPaidResult ?? new Parameter(), testPaidResult == null ? new Error(Refuse.CODE, "not paid") : null);
 			return true;
 		}
 	}

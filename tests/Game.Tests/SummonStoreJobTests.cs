@@ -117,8 +117,8 @@ namespace Game.Tests
 		{
 			Engine.Reset();
 			WriteTexts();
-			List<C2SModule.Api> answers = new List<C2SModule.Api>();
-			C2SModule.Social.SetCommonResultDelegate((api, arg, error) => answers.Add(api));
+			List<string> answers = new List<string>();
+			C2SModule.Social.SetCommonResultDelegate((api, arg, error) => answers.Add(api + (error != null ? " unpaid" : " paid")));
 			NHPopup_YesNo popup = MakeYesNoPopup();
 
 			DataVC pack = new DataVC();
@@ -159,9 +159,8 @@ namespace Game.Tests
 			}
 
 			Assert.False(popup.gameObject.activeSelf);
-			// The SDK refused the purchase (the game logs its error) and no paid result came back.
-			Assert.True(log.ToString().Contains("error log( -1 )"), log.ToString());
-			Assert.Empty(answers);
+			// The purchase's result came to the game's result delegate as the store's: unpaid (an error), nothing paid.
+			Assert.Equal(new[] { "INAPP_PURCHASE unpaid" }, answers);
 		}
 
 		// ---- summons: kinds of each rank put in the Summons.xml cache (ProtoData.SummonsProto,
