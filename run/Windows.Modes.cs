@@ -32,6 +32,7 @@ public static partial class Windows
 			Objects(w, "uiGoSummonsAnchor", 5);
 			Objects(w, "uiGoChars", 3);
 			TabInfos(w, "uiTabs", 2);
+			Objects(w, "uiBtnMulti", 3);	// 여럿 탭의 버튼: 예약, 시작, 예약 취소 (CoopDGReserveState 1-3 순)
 			go.transform.Find("uiTabsTab[0]").GetComponent<UIToggle>().startsActive = true;	// 프리팹이 켜 둔 혼자 탭
 		}
 		else if (component == typeof(NHPopup_OtherUserInfo))

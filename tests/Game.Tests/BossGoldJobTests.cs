@@ -13,10 +13,12 @@ namespace Game.Tests
 	{
 		const double FIGHT = 90;
 
-		// A new guest in the town, its entry reward taken, the world map open.
-		static Account ToWorldMap(string nick)
+		// A new guest in the town (at that hour of the server's clock, if given), its entry reward taken, the world map open.
+		static Account ToWorldMap(string nick, int hour = -1)
 		{
 			Harness.StartServer(false, 1);
+			if (hour >= 0)
+				Harness.Server.clockOffset = System.DateTime.Today.AddHours(hour).AddMinutes(1) - System.DateTime.Now;
 			Harness.ToTown(nick);
 			Harness.RunUntil(() => Player.Find("NHGUIItem_NewUserEvent_0/uiWidgetOnOff[0]", false) != null);
 			Harness.Click("NHGUIItem_NewUserEvent_0/uiWidgetOnOff[0]");
@@ -115,23 +117,36 @@ namespace Game.Tests
 			Assert.Equal(gold + Reward(dungeon.Rewards, eRewardType.Gold), a.gold);
 		}
 
-		// The multi raid open now (the co-op list's 09:00 row), alone: its room filled with the code's bots, cleared
-		// in auto, its rewards given.
-		[Fact]
-		public void MultiBossRaidFromTheCoopListClearedWithBots()
+		// The multi raid (the co-op row open at 09:00) and the multi gold dungeon (12:00), each from its popup's own multi
+		// tab: its act cleared, the open row's play button, quick start; alone, the room filled with the code's bots,
+		// cleared in auto, its rewards given.
+		static void MultiFromItsTab<TGame>(int hour, string dungeon, string popup, string result, System.Func<int[]> rows) where TGame : NHGameController
 		{
-			Harness.StartServer(false, 1);
-			Harness.Server.clockOffset = System.DateTime.Today.AddHours(9).AddMinutes(1) - System.DateTime.Now;
-			Harness.ToTown("Raiders");
-			Harness.RunUntil(() => NHUIHelper.curMainChar != null);
-			Account a = Harness.Server.accounts.FindByName("Raiders");
+			Account a = ToWorldMap("Party" + hour, hour);
 			a.clearedActs.Add(new ClearedActInfo { ActNo = 1, DifficultyType = 1, GameType = (byte)eGameOpenType.ScenarioGame });
-			DataBossBTL raid = TableData<TableBossBTL, DataBossBTL>.Instance.Find(2);
+			a.session.Send(S2CMethodPacketID._S2C_UpdateClearedAct, eGameOpenType.ScenarioGame, (short)1, eGameDifficultyType.Easy);
 			int gold = a.gold;
-			Harness.Click("uiBtnMulti");
-			Enter("uiBtns[2]", "Popup_PartyInvite/uiBtnPlay");
-			Assert.Equal(Reward(raid.Rewards, eRewardType.Gold).ToString("N0"), Result<NHBossMultiRaidGame>("Popup_ResultBossGame"));
-			Assert.Equal(gold + Reward(raid.Rewards, eRewardType.Gold), a.gold);
+			int[] rewards = rows();
+			Enter(dungeon, popup + "/uiTabsTab[1]");
+			Harness.RunUntil(() => Player.Find("NHGUIItem_GoldBossMultiList(Clone)", false) != null);
+			Harness.Click(popup + "/uiBtnMulti[1]");
+			Label("Popup_MultiReserve/uiLblTitle");
+			Harness.Wait(0.5f);
+			Harness.Click("Popup_MultiReserve/uiBtnPlay");
+			Assert.Equal(Reward(rewards, eRewardType.Gold).ToString("N0"), Result<TGame>(result));
+			Assert.Equal(gold + Reward(rewards, eRewardType.Gold), a.gold);
+		}
+
+		[Fact]
+		public void MultiBossRaidFromItsTabClearedWithBots()
+		{
+			MultiFromItsTab<NHBossMultiRaidGame>(9, "uiBtnBossDungeon", "Popup_DungeonViewBossRaid", "Popup_ResultBossGame", () => TableData<TableBossBTL, DataBossBTL>.Instance.Find(2).Rewards);
+		}
+
+		[Fact]
+		public void MultiGoldDungeonFromItsTabClearedWithBots()
+		{
+			MultiFromItsTab<NHBaseScenarioGame>(12, "uiBtnGoldDungeon", "Popup_DungeonViewGold", "Popup_ResultGoldDungeonGame", () => TableData<TableGoldDungeon, DataGoldDungeon>.Instance.Find(2001).Rewards);
 		}
 	}
 }
