@@ -3,7 +3,7 @@
 // multi game, ...), each built as the story game is (BattleScenes.cs); the PVP arena (PVP_Arena): the ground, the
 // arena camera, the PVP game with its HUD (a button for each character of each team) and six spawn points, the
 // player's three characters facing the opponent's three; the boss raid's own scene, a floor with NHBossGameManager
-// and its games (single, multi).
+// and its games (single, multi, guerrilla).
 using System.Linq;
 using UnityEngine;
 using ZenriMex;
@@ -29,7 +29,7 @@ public static partial class BattleScenes
 		BuildBattleUI<THUD>(go.transform);
 	}
 
-	// 보스 레이드의 씬 (DataBossBTL.SceanName): 층의 땅과 길 (첫 무리의 첫 자리가 보스의 스포너), 보스 게임의 부트스트랩.
+	// 보스 레이드 (와 게릴라 보스) 의 씬 (DataBossBTL.SceanName): 층의 땅과 길 (첫 무리의 첫 자리가 보스의 스포너), 보스 게임의 부트스트랩.
 	public static readonly string[] BossScenes = { "Boss_Den_01" };
 
 	static void BuildBossScene()
@@ -38,7 +38,8 @@ public static partial class BattleScenes
 		GameObject.Find("StageSet").transform.Find("Route01/NPC01/Spawner01").gameObject.AddComponent<NHBossGameSpawner>();
 		NHBossGameManager manager = Make<NHBossGameManager>("BossGameManager");
 		manager.gamePrefabs = new GameObject[] { Prefab("BossRaidGame", go => BuildModeGame<NHBossRaidGame, NHGameHUD>(go)),
-			Prefab("BossMultiRaidGame", go => BuildModeGame<NHBossMultiRaidGame, NHScenarioHUD>(go)) };
+			Prefab("BossMultiRaidGame", go => BuildModeGame<NHBossMultiRaidGame, NHScenarioHUD>(go)),
+			Prefab("BossGuerrillaGame", go => BuildModeGame<NHBossGuerrillaGame, NHScenarioHUD>(go)) };
 	}
 
 	static void BuildPVEGame(GameObject go)

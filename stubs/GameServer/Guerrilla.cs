@@ -7,7 +7,8 @@
 // (NotEnoughTickets); a clear (the stage's boss killed) gives the stage's rewards. In its room (a multi game of one
 // account, kept as the co-op room, Coop.cs): the floor's monsters (the stage set's rows, an object id and HP each), the
 // account's character with its other two as AI bots beside it (their stats by the game's own model, their PVE decks),
-// and the actors' packets relayed and the monsters' HP taken as in the co-op room.
+// and the actors' packets relayed and the monsters' HP taken as in the co-op room. A guerrilla boss's room is the
+// multi raid's: the stage's boss row, the account's character with bots to make four.
 using System;
 using System.Collections.Generic;
 using MiniJSON;
@@ -214,6 +215,22 @@ public partial class GameServer
 	{
 		GuerrillaResult(s, killedBossID);
 	}
+
+	// 게릴라 보스의 방: 단계의 보스 줄 하나, 그리고 멀티 보스 레이드처럼 (넷이 되도록 봇, 모두 준비, 중계, HP).
+	void C2S_MonsterGenListReq_GuerillaBoss(Session s, byte Floor)
+	{
+		DataGuerrillaStageSet boss = TableData<TableGuerrillaStageSet, DataGuerrillaStageSet>.Instance.Finds(m_Rooms[s.account].id).Find(r => r.Boss != 0);
+		NHAsyncServerCaller.Params_S2C_MonsterGenListAck p = new NHAsyncServerCaller.Params_S2C_MonsterGenListAck { Floor = Floor, StageSetIDs = new int[] { boss.ID } };
+		p.AnObjectIDs = new uint[] { (uint)accounts.NewOID() };
+		Coop(s).hp[p.AnObjectIDs[0]] = boss.HP;
+		s.Send(p);
+	}
+
+	void C2S_CreatePlayerActor_GuerillaBoss(Session s, UnityEngine.Vector3 Pos) { C2S_CreatePlayerActor_Coop(s, Pos); }
+	void C2S_MonsterGenComplete_GuerillaBoss(Session s, bool bComplete, byte Floor) { C2S_MonsterGenComplete_Coop(s, bComplete, Floor); }
+	void C2S_LevelLoadEnd_GuerillaBoss(Session s) { C2S_LevelLoadEnd_Coop(s); }
+	void C2S_ForwardPacket_GuerillaBoss(Session s, uint ADObjID, ushort rfcID, byte Target, object[] objs) { C2S_ForwardPacket_Coop(s, ADObjID, rfcID, Target, objs); }
+	void C2S_DestroyANObject_GuerillaBoss(Session s, uint ADObjID) { C2S_DestroyANObject_Coop(s, ADObjID); }
 
 	void C2S_GameReusltReq_GuerillaBoss(Session s, int killedBossID, int[] DeathMobIDs, double ClearTime, int ATK, int DEF, int HP, short LUC)
 	{

@@ -123,11 +123,18 @@ namespace Game.Tests
 		}
 
 		// The open guerrilla's easy stage from the world map, played in auto mode with the account's two other characters
-		// as AI bots: the monsters lose their HP (the room's), the boss dies, the result popup; the stage's rewards.
-		[Fact]
-		public void GuerrillaPlayedInAutoToItsResult()
+		// as AI bots (the guerrilla boss: bots to make four, as the multi raid): the monsters lose their HP (the room's), the
+		// boss dies, the result popup; the stage's rewards.
+		[Theory]
+		[InlineData(eGameOpenType.GuerillaMulti, 1, "Popup_ResultGoldDungeonGame")]
+		[InlineData(eGameOpenType.GuerillaBoss, 3, "Popup_ResultBossGame")]
+		public void GuerrillaPlayedInAutoToItsResult(eGameOpenType type, int easy, string result)
 		{
 			Account a = SignIn("Raider");
+			GameServer.GuerrillaDG g = Harness.Server.guerrillas[0];
+			g.type = type;
+			g.easy = easy;
+			g.hard = easy + 1;
 			int gold = a.gold;
 			Harness.Click("uiBtnWorldMap");
 			Harness.Click("uiBtnGueriilaDungeon");
@@ -136,13 +143,13 @@ namespace Game.Tests
 			Label("Popup_MultiReserve/uiLblTitle");
 			Harness.Click("Popup_MultiReserve/uiBtnPlay");
 			Harness.RunUntil(() => NHGameController.Instance != null && NHGameController.Instance.isGameProgress);
-			Assert.Equal(eGameOpenType.GuerillaMulti, ZenriMexMgr.gameOpenType);
+			Assert.Equal(type, ZenriMexMgr.gameOpenType);
 			for (int i = 0; i < 3 && GlobalData.Instance.m_Auto != eAutoMode.AUTOMODE_FULL_AUTO; i++)
 			{
 				Harness.Click("uiAutoPlayButton");
 				Harness.Wait(0.5f);
 			}
-			Harness.RunUntil(() => Player.Find("Popup_ResultGoldDungeonGame", false) != null);
+			Harness.RunUntil(() => Player.Find(result, false) != null, 60);
 			Assert.Equal(gold + 500, a.gold);
 		}
 
