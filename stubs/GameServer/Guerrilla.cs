@@ -226,11 +226,30 @@ public partial class GameServer
 		s.Send(p);
 	}
 
-	void C2S_CreatePlayerActor_GuerillaBoss(Session s, UnityEngine.Vector3 Pos) { C2S_CreatePlayerActor_Coop(s, Pos); }
-	void C2S_MonsterGenComplete_GuerillaBoss(Session s, bool bComplete, byte Floor) { C2S_MonsterGenComplete_Coop(s, bComplete, Floor); }
-	void C2S_LevelLoadEnd_GuerillaBoss(Session s) { C2S_LevelLoadEnd_Coop(s); }
-	void C2S_ForwardPacket_GuerillaBoss(Session s, uint ADObjID, ushort rfcID, byte Target, object[] objs) { C2S_ForwardPacket_Coop(s, ADObjID, rfcID, Target, objs); }
-	void C2S_DestroyANObject_GuerillaBoss(Session s, uint ADObjID) { C2S_DestroyANObject_Coop(s, ADObjID); }
+	void C2S_CreatePlayerActor_GuerillaBoss(Session s, UnityEngine.Vector3 Pos)
+	{
+		C2S_CreatePlayerActor_Coop(s, Pos);
+	}
+
+	void C2S_MonsterGenComplete_GuerillaBoss(Session s, bool bComplete, byte Floor)
+	{
+		C2S_MonsterGenComplete_Coop(s, bComplete, Floor);
+	}
+
+	void C2S_LevelLoadEnd_GuerillaBoss(Session s)
+	{
+		C2S_LevelLoadEnd_Coop(s);
+	}
+
+	void C2S_ForwardPacket_GuerillaBoss(Session s, uint ADObjID, ushort rfcID, byte Target, object[] objs)
+	{
+		C2S_ForwardPacket_Coop(s, ADObjID, rfcID, Target, objs);
+	}
+
+	void C2S_DestroyANObject_GuerillaBoss(Session s, uint ADObjID)
+	{
+		C2S_DestroyANObject_Coop(s, ADObjID);
+	}
 
 	void C2S_GameReusltReq_GuerillaBoss(Session s, int killedBossID, int[] DeathMobIDs, double ClearTime, int ATK, int DEF, int HP, short LUC)
 	{
