@@ -22,13 +22,13 @@ public partial class GameServer
 
 	readonly Dictionary<Account, PveRecord> m_Pve = new Dictionary<Account, PveRecord>();
 
-	// 주는 월요일에 시작한다 (2001-01-01 이 월요일).
-	static int WeekNo()
+	// 주는 월요일에 시작한다 (2001-01-01 이 월요일), 서버의 시계로.
+	int WeekNo()
 	{
-		return (int)((DateTime.Now.Date - new DateTime(2001, 1, 1)).TotalDays / 7) + 1;
+		return (int)((Now.Date - new DateTime(2001, 1, 1)).TotalDays / 7) + 1;
 	}
 
-	static DateTime WeekEnd()
+	DateTime WeekEnd()
 	{
 		return new DateTime(2001, 1, 1).AddDays(WeekNo() * 7);
 	}
@@ -96,7 +96,7 @@ public partial class GameServer
 		if (!isRanking)
 		{
 			PveRecord r = Pve(a);
-			s.Send(S2CMethodPacketID._S2C_PVEMyRanking, GameServer.WeekNo(), r.prevStage > 0 && !r.rewarded, myPage,
+			s.Send(S2CMethodPacketID._S2C_PVEMyRanking, r.week, r.prevStage > 0 && !r.rewarded, myPage,
 				PveInfo(prev, a, false), PveInfo(now, a, true), now.Count, prev.Count, WeekEnd().Ticks);
 			return;
 		}

@@ -88,5 +88,47 @@ namespace Game.Tests
 			Assert.Equal(pvp.RankInfos.Select(x => x.Score).OrderByDescending(x => x), pvp.RankInfos.Select(x => x.Score));
 			Assert.Equal(pvp.score, pvp.RankInfos.Single(x => x.Name == "Hero").Score);
 		}
+	
+		// Last week's reward: a battle given up moves Hero's score and its opponent's (last week's ranking, Hero second),
+		// the server's clock turns a week, and the PVP window opened again asks for it as its info says it is due: the
+		// table's rows arrive with the code's reward popup. Opened once more it asks no more; asked again, the server
+		// refuses with the code's own message.
+		[Fact]
+		public void LastWeeksRewardTakenOnce()
+		{
+			Harness.StartServer(false, 1);
+			for (int i = 1; i <= 3; i++)
+				Harness.Server.accounts.Create((ulong)(900 + i), "Rival" + i);
+			Harness.ToTown("Hero");
+			Harness.RunUntil(() => Harness.Server.accounts.FindByName("Hero") != null);
+			Account a = Harness.Server.accounts.FindByName("Hero");
+			Harness.Wait(2);
+			Harness.Click("uiBtnWorldMap");
+			Harness.Click("uiBtnPVPDungeon");
+			Fight(1);
+			Harness.Wait(2);
+			Harness.Click("uiPauseButton");
+			Harness.Wait(1);
+			Harness.Click("Popup_YesNo/uiBtnNo");
+			Harness.Click("Popup_ResultFailPVPGame/uiConfirmButton");
+			Harness.RunUntil(() => Application.loadedLevelName == "Town_SW1");
+
+			Harness.Server.clockOffset += System.TimeSpan.FromDays(7);
+			int gold = a.gold;
+			Harness.Click("Popup_DungeonViewPVP/uiBtnClose");
+			Harness.Click("uiBtnPVPDungeon");
+			Assert.Equal("Reward for [#2]", Label("Popup_RewardPVP/uiLblRewardDesc"));
+			Assert.Equal(gold + 1500, a.gold);
+			Assert.Equal(a.gold, ArdorServer.MyUser.Gold);
+
+			Harness.Click("Popup_RewardPVP/uiButtonOK");
+			Harness.Click("Popup_DungeonViewPVP/uiBtnClose");
+			Harness.Click("uiBtnPVPDungeon");
+			Harness.Wait(2);
+			Assert.Null(Player.Find("Popup_RewardPVP", false));
+			Assert.Equal(S2CMethodPacketID._S2C_ErrCode, Harness.Request("C2S_PVPReward", ePVPLeagueType.Beginner));
+			Assert.Equal("The ranking reward has already been received.", Label("ErrPopUp/m_ErrTextLable"));
+			Assert.Equal(gold + 1500, a.gold);
+		}
 	}
 }
