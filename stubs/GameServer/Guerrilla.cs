@@ -68,7 +68,7 @@ public partial class GameServer
 	// 로그인 때: 지금 열린 게릴라 던전.
 	void SendGuerrillaOpen(Session s)
 	{
-		DateTime now = DateTime.Now;
+		DateTime now = Now;
 		GuerrillaDG g = guerrillas.Find(x => x.Begin(now) <= now);
 		if (g != null)
 			s.Send(S2CMethodPacketID._S2C_GuerillaDGOpen, g.id, g.Begin(now).AddMinutes(g.minutes).Ticks);
@@ -82,7 +82,7 @@ public partial class GameServer
 			Fail(s, ErrorCode.GuerrillaDungeonIsClosed, C2SMethodPacketID._C2S_GuerillaDG);
 			return;
 		}
-		DateTime begin = g.Begin(DateTime.Now);
+		DateTime begin = g.Begin(Now);
 		GuerillaDGInfo info = new GuerillaDGInfo();
 		info.ID = g.id;
 		info.Type = g.type;
@@ -109,7 +109,7 @@ public partial class GameServer
 	void CreateGuerrilla(Session s, int stageID, eGameOpenType type, C2SMethodPacketID request)
 	{
 		Account a = s.account;
-		DateTime now = DateTime.Now;
+		DateTime now = Now;
 		GuerrillaDG g = guerrillas.Find(x => x.type == type && (x.easy == stageID || x.hard == stageID));
 		DataGuerrillaStage stage = TableData<TableGuerrillaStage, DataGuerrillaStage>.Instance.Find(stageID);
 		if (g == null || stage == null || g.Begin(now) > now || a.ticket < g.ticket)
