@@ -314,8 +314,8 @@ public static partial class BattleScenes
 	{
 		BuildActor(go, 0.5f);
 		string[] attacks = { "Attack_A", "Attack_B_01", "Attack_B_02", "Attack_C", "Attack_D_01", "Attack_D_02", "Skill" };
-		if (kind == "Archer")	// 궁수는 멀리서 쏘는 것도 (Arrow_)
-			attacks = attacks.Concat(new[] { "Arrow_Attack_A", "Arrow_Attack_B", "Arrow_Attack_C", "Arrow_Attack_D" }).ToArray();
+		if (kind == "Archer")	// 궁수는 가까이서 B, D 도 (이름에 번호 없이), 멀리서 쏘는 것도 (Arrow_)
+			attacks = attacks.Concat(new[] { "Attack_B", "Attack_D", "Arrow_Attack_A", "Arrow_Attack_B", "Arrow_Attack_C", "Arrow_Attack_D" }).ToArray();
 		AddClips(go, new[] { "Idle", "Run" }, new[] { "Die", "Hit01", "Victory01", "Victory02" }, attacks);
 		go.AddComponent<HeadHud>();
 		go.AddComponent<DynamicDpad>();		// 손으로 움직이는 캐릭터 (마을) 의 방향 패드
