@@ -175,12 +175,7 @@ public static partial class BattleScenes
 		GameUI ui = uiRoot.AddComponent<GameUI>();
 		ui.Popup = Make<CommonPopUp>("Popup", uiRoot.transform, false);
 		ui.Skills = Make<InGameSummonSkill>("Skills", uiRoot.transform);
-		ui.Skills.skillInfos = new SummonSkillInfo[6];
-		for (int i = 0; i < ui.Skills.skillInfos.Length; i++)
-		{
-			ui.Skills.skillInfos[i] = Fill(Make<SummonSkillInfo>("Skill" + i, ui.Skills.transform), 1);
-			ui.Skills.skillInfos[i].Icon.AttriIconSet = Many<UISprite>(ui.Skills.skillInfos[i].Icon.transform, "Attri", 6);	// 바람 불 물 땅 어둠 빛
-		}
+		SkillButtons(ui.Skills);
 		ui.PlayerSkillIcon = new UISprite[] { Make<UISprite>("Fighter", uiRoot.transform), Make<UISprite>("Archer", uiRoot.transform), Make<UISprite>("Wizard", uiRoot.transform) };
 		ui.AutoButtons = new GameObject[] { Make("AutoOff", uiRoot.transform), Make("AutoSemi", uiRoot.transform), Make("AutoFull", uiRoot.transform) };
 		ui.HpItem = Fill(Make<InGameBtn>("HpItem", uiRoot.transform), 1);
@@ -191,13 +186,8 @@ public static partial class BattleScenes
 		ui.CamText = Fill(Make<InGameCamText>("CamText", uiRoot.transform), 1);
 		ui.SumVisual = Fill(Make<InGameSumVisual>("SumVisual", uiRoot.transform), 1);
 		ui.DungeonIntro = Fill(Make<InGameDungeonIntro>("DungeonIntro", uiRoot.transform), 1);
-		AddClip(ui.DungeonIntro.IntroAnim, "DungeonTitle", 1.5f, WrapMode.Once, null);
-		Animation deco = Make<Animation>("Deco", ui.DungeonIntro.transform);
-		AddClip(deco, "Deco", 0.5f, WrapMode.Once, null);
-		deco.clip = deco.GetClip("Deco");
-		ui.DungeonIntro.DecoAnim = new Animation[] { deco };
 		SceneObjects.Add<GameUI>(uiRoot);
-		ui.FadeWidget.gameObject.AddComponent<BoxCollider>();
+		IntroAndFade(ui);
 		Make<UIPanel>("Panel", ui.rootPopup.transform);
 		Make<UIPanel>("Panel", ui.rootEvent.transform);
 
@@ -209,6 +199,30 @@ public static partial class BattleScenes
 		GameObject guiRoot = Make("GUI Root", parent);
 		Add<NHGUIManager>(guiRoot);
 		Make<PathologicalGames.SpawnPool>("GUI", guiRoot.transform);
+	}
+
+	// 소환수 스킬 버튼 여섯 (소환수 다섯과 친구의 것), 각각 속성 아이콘 여섯.
+	static void SkillButtons(InGameSummonSkill skills)
+	{
+		foreach (SummonSkillInfo old in skills.skillInfos ?? new SummonSkillInfo[0])
+			UnityEngine.Object.DestroyImmediate(old.gameObject);
+		skills.skillInfos = new SummonSkillInfo[6];
+		for (int i = 0; i < skills.skillInfos.Length; i++)
+		{
+			skills.skillInfos[i] = Fill(Make<SummonSkillInfo>("Skill" + i, skills.transform), 1);
+			skills.skillInfos[i].Icon.AttriIconSet = Many<UISprite>(skills.skillInfos[i].Icon.transform, "Attri", 6);	// 바람 불 물 땅 어둠 빛
+		}
+	}
+
+	// 던전 소개의 제목과 장식 (그 길이만큼 보인다), 페이드가 막는 입력의 충돌체.
+	static void IntroAndFade(GameUI ui)
+	{
+		AddClip(ui.DungeonIntro.IntroAnim, "DungeonTitle", 1.5f, WrapMode.Once, null);
+		Animation deco = Make<Animation>("Deco", ui.DungeonIntro.transform);
+		AddClip(deco, "Deco", 0.5f, WrapMode.Once, null);
+		deco.clip = deco.GetClip("Deco");
+		ui.DungeonIntro.DecoAnim = new Animation[] { deco };
+		ui.FadeWidget.gameObject.AddComponent<BoxCollider>();
 	}
 
 	// 씬이 채워 두는 게임 쪽 컴포넌트 필드 (UIStateMachine 의 패널들): 필드 이름의 자식에 그 컴포넌트를 만든다.
@@ -315,8 +329,8 @@ public static partial class BattleScenes
 		BuildActor(go, 0.5f);
 		string[] attacks = { "Attack_A", "Attack_B_01", "Attack_B_02", "Attack_C", "Attack_D_01", "Attack_D_02", "Skill" };
 		if (kind == "Archer")	// 궁수는 멀리서 쏘는 것도 (Arrow_)
-			attacks = attacks.Concat(new[] { "Arrow_Attack_A", "Arrow_Attack_B", "Arrow_Attack_C", "Arrow_Attack_D" }).ToArray();
-		AddClips(go, new[] { "Idle", "Run" }, new[] { "Die", "Hit01", "Victory01", "Victory02" }, attacks);
+			attacks = attacks.Concat(new[] { "Attack_B", "Attack_D", "Arrow_Attack_A", "Arrow_Attack_B", "Arrow_Attack_C", "Arrow_Attack_D" }).ToArray();
+		AddClips(go, new[] { "Idle", "Run" }, new[] { "Die", "Hit01", "Victory01", "Victory02", "Vic02" }, attacks);
 		go.AddComponent<HeadHud>();
 		go.AddComponent<DynamicDpad>();		// 손으로 움직이는 캐릭터 (마을) 의 방향 패드
 		CharacterControl control = kind == "Archer" ? (CharacterControl)Add<Archer3D>(go) : Add<PC3D>(go);

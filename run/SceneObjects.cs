@@ -145,6 +145,12 @@ public static class SceneObjects
 		}
 	}
 
+	/// <summary>An array's element of that type in a prefab (a child of that name), as the prefab holds it.</summary>
+	public static object Element(Type type, string name, Transform owner)
+	{
+		return Child(type, name, owner, 0, true);
+	}
+
 	// 필드 하나의 자식: GameObject, Transform, 클립, 엔진과 NGUI 의 컴포넌트 (프리팹 안이면 게임의 컴포넌트도). 아니면 null.
 	static object Child(Type ft, string name, Transform owner, int depth, bool prefab)
 	{
@@ -167,8 +173,8 @@ public static class SceneObjects
 		}
 		if (ft == typeof(UITweener))
 			ft = typeof(TweenAlpha);	// 어떤 트윈이든 받는 필드: 가장 단순한 트윈
-		if (!IsMadeByScene(ft) && !(prefab && IsGameComponent(ft)))
-			return null;
+		if (!IsMadeByScene(ft) && !(prefab && IsGameComponent(ft) && !typeof(Actor).IsAssignableFrom(ft)))
+			return null;	// 액터는 프리팹에 없다 (창의 액터 필드는 코드가 채운다)
 		// 프리팹 안에서 제 위의 컴포넌트를 가리키는 필드 (창의 부분이 창을): 그 컴포넌트.
 		for (Transform t = owner; prefab && IsGameComponent(ft) && t != null; t = t.parent)
 			if (t.GetComponent(ft) != null)

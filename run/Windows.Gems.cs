@@ -37,9 +37,7 @@ public static partial class Windows
 			}
 			// 이름으로 띄우는 팝업의 프리팹 (UIStateMachine.ShowPopup): 소환수의 자세히 보기 (장비, 보석 장착으로 간다).
 			ui.PrefabPopups = new GameObject[] { Prefabs.Get(typeof(InDetailSummon), "InDetailSummon"), Prefabs.Get(typeof(InCharMgrSumEquip), "InCharSummonEquipView") };
-			ui.UI3DGroupObj = Prefabs.Get(typeof(CommonUI3DGroup), "UI3DGroup");	// 창 안의 3D 모습의 무리: 제 카메라와 그 뷰포트
-			if (ui.UI3DGroupObj.transform.Find("Camera") == null)
-				SceneObjects.Make<Camera>("Camera", ui.UI3DGroupObj.transform).gameObject.AddComponent<UIViewport>();
+			ui.UI3DGroupObj = UI3DGroup();
 		}
 		else if (component == typeof(TownInven))
 		{
@@ -174,5 +172,14 @@ public static partial class Windows
 		ctrl.m_InJewelInven.m_widthCnt = ctrl.m_InJewelInvenItem.m_widthCnt = 5;
 		ctrl.m_InJewelInven.m_createCnt = ctrl.m_InJewelInvenItem.m_createCnt = 25;
 		ctrl.m_InJewelInven.m_cellW = ctrl.m_InJewelInven.m_cellH = ctrl.m_InJewelInvenItem.m_cellW = ctrl.m_InJewelInvenItem.m_cellH = 100f;
+	}
+
+	// 창 안의 3D 모습의 무리 (CommonUI3DMgr 가 복제한다): 제 카메라와 그 뷰포트.
+	public static GameObject UI3DGroup()
+	{
+		GameObject group = Prefabs.Get(typeof(CommonUI3DGroup), "UI3DGroup");
+		if (group.transform.Find("Camera") == null)
+			SceneObjects.Make<Camera>("Camera", group.transform).gameObject.AddComponent<UIViewport>();
+		return group;
 	}
 }

@@ -479,6 +479,6 @@ public class WaveMgr : MonoBehaviour {
         
         double playTime = (ServerTime.Now - m_InitTime).TotalMilliseconds;        
         // m_NowWaveIdx is the progress sent as the result.
-        GameMgr.Instance.SendGameResult(m_NowWaveIdx, null, playTime);
+        GameMgr.Instance.SendGameResult(m_NowWaveIdx, new int[0], playTime);
     }
 }

@@ -43,6 +43,19 @@ public partial class GameServer
 			?? typeof(GameServer).GetMethod(request + "_" + room.type, BindingFlags.Instance | BindingFlags.NonPublic);
 	}
 
+	// 옛 세대의 결과 화면에서 마을로 (IsContinue: 다시 하기는 답이 없다): 방을 떠나 그 마을에 든다.
+	void C2S_ExitRewardMode(Session s, bool IsContinue)
+	{
+		if (IsContinue)
+		{
+			Fail(s, ErrorCode.SvrErr, C2SMethodPacketID._C2S_ExitRewardMode);
+			return;
+		}
+		m_Rooms.Remove(s.account);
+		s.Send(S2CMethodPacketID._S2C_SetClientMode, ClientMode.InTown);
+		C2S_EnterTown(s, s.account.town);
+	}
+
 	Room OpenRoom(Session s, eGameOpenType type, int id, eGameDifficultyType diff, string level, byte mod = 0, params Account[] members)
 	{
 		Room room = new Room { id16 = ++m_LastRoomID, type = type, id = id, mod = mod, diff = diff };

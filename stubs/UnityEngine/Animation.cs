@@ -35,6 +35,17 @@ namespace UnityEngine
 		public int layer;
 		public float length { get { return clip != null ? clip.length : 0f; } }
 		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
+		[System.NonSerialized] internal Animation m_QueuedOn;	// PlayQueued 가 준 복제본의 애니메이션 (Unity 는 다 돈 복제본을 지운다)
+
+		// TrackedReference 처럼: 다 돈 (줄에도 없고 돌지도 않는) 복제본은 null 과 같다.
+		static bool Gone(AnimationState s)
+		{
+			return ReferenceEquals(s, null) || (s.m_QueuedOn != null && !s.m_QueuedOn.m_Queue.Contains(s.name) && !s.m_QueuedOn[s.name].enabled);
+		}
+		public static bool operator ==(AnimationState a, AnimationState b) { return Gone(a) || Gone(b) ? Gone(a) && Gone(b) : ReferenceEquals(a, b); }
+		public static bool operator !=(AnimationState a, AnimationState b) { return !(a == b); }
+		public override bool Equals(object o) { return ReferenceEquals(this, o); }
+		public override int GetHashCode() { return base.GetHashCode(); }
 	}
 
 	public class Animation : Behaviour
@@ -42,7 +53,7 @@ namespace UnityEngine
 		static readonly List<Animation> s_Playing = new List<Animation>();
 
 		List<AnimationState> m_States = new List<AnimationState>();
-		List<string> m_Queue = new List<string>();
+		internal List<string> m_Queue = new List<string>();
 		AnimationClip m_Clip;
 		int m_Plays;
 
@@ -108,11 +119,12 @@ namespace UnityEngine
 		public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers); }
 		public AnimationState PlayQueued(string animation, QueueMode queue)
 		{
+			AnimationState state = this[animation];
 			if (queue == QueueMode.PlayNow || !isPlaying)
 				Play(animation);
 			else
 				m_Queue.Add(animation);
-			return this[animation];
+			return state != null ? new AnimationState { clip = state.clip, name = animation, wrapMode = state.wrapMode, m_QueuedOn = this } : null;
 		}
 
 		public void Stop() { foreach (AnimationState s in m_States) { s.enabled = false; s.time = 0f; } m_Queue.Clear(); }

@@ -75,22 +75,51 @@ namespace Game.Tests
 			Assert.Equal(5, a.mana);
 		}
 
-		// The wave's room for its mana, and its result as the battle sends it (the wave reached): 11 reached is 10 cleared,
-		// two rounds, each giving the sure clear rewards (500 gold, 20 crowns) and a grade of the gem; the day's record.
+		// From the town, the wave entered for its mana and played in full auto (the old battle UI's auto button): the five
+		// rounds' 25 waves cleared, the result (S2C_WaveGameResult) in the code's result window, its rewards flown in one by
+		// one; each round's sure rewards (500 gold, 20 crowns) and the grade 5 gem in the account and the client; back to
+		// the town from the result.
+		[Fact]
+		public void WavePlayedInAutoToItsResultAndBackToTown()
+		{
+			Account a = SignIn("Waver");
+			int gold = a.gold, cash = a.cash, gems = a.gemstones.Count;
+			Harness.Click("AdventureBtn");
+			Harness.Click("Container_WorldMap(Clone)/AdventureBtn");
+			Label("m_Item[0]/m_Title");
+			Player.Find("m_Item[0]", false).SendMessage("OnPress", true);
+			Player.Find("m_Item[0]", false).SendMessage("OnPress", false);
+			Label("m_LabelNeedMana");
+			Harness.Click("BtnStart");
+			Assert.Equal("1 / 25 Wave", Label("GameUI/ActInfoName"));
+			Assert.Equal(20, a.mana);
+			Harness.Click("AutoOff");
+			Harness.RunUntil(() => Player.Find("m_LabelTitle", false) != null, 60);	// 다섯 판 (판 사이의 페이드 3 초)
+			Assert.Equal("25 waves cleared", Label("Container_WaveResult(Clone)/m_LabelTitle"));
+			Assert.Equal(gold + 2500, a.gold);
+			Assert.Equal(cash + 100, a.cash);
+			Assert.Equal(5, a.gemstones[gems].m_Grade);
+			Assert.NotNull(ArdorServer.MyUser.gemstoneInven.FindGemstone(a.gemstones[gems].m_OID));
+			Assert.Equal(25, Harness.Server.waves[a].best);
+
+			Harness.Click("m_BtnPopupConfirm");	// 보상이 다 날아온 뒤에 보인다
+			Harness.Click("BtnGoTown");
+			Harness.RunUntil(() => Application.loadedLevelName == "Town_SW1");
+			Assert.Equal(a.gold.ToString("N0"), Label("Global/CreditInfo_NowGold"));
+		}
+
+		// A result short of the end (the wave reached: 11 is 10 cleared) gives its whole rounds' rewards (two).
 		[Fact]
 		public void WaveResultGivesItsRoundsRewards()
 		{
-			User me = SignInToRequest(85, "Orbit");
+			SignInToRequest(85, "Orbit");
 			Account a = Harness.Server.accounts.FindByName("Orbit");
-			int gold = a.gold, cash = a.cash, gems = a.gemstones.Count;
-			Assert.Equal(S2CMethodPacketID._S2C_RoomInfo, Harness.Request(S2CMethodPacketID._S2C_RoomInfo, "C2S_CreateGame", (short)0, eGameOpenType.WAVE, eGameDifficultyType.None, 0UL, (byte)0));
-			Assert.Equal(20, me.mana.CurMana);
+			int gold = a.gold, gems = a.gemstones.Count;
+			Harness.Request(S2CMethodPacketID._S2C_RoomInfo, "C2S_CreateGame", (short)0, eGameOpenType.WAVE, eGameDifficultyType.None, 0UL, (byte)0);
 			Assert.Equal(S2CMethodPacketID._S2C_WaveGameResult, Harness.Request(S2CMethodPacketID._S2C_WaveGameResult, "C2S_GameReusltReq",
 				11, new int[0], 60000.0, 10, 10, 100, (short)0));
 			Assert.Equal(gold + 1000, a.gold);
-			Assert.Equal(cash + 40, a.cash);
 			Assert.Equal(2, a.gemstones[gems].m_Grade);
-			Assert.NotNull(me.gemstoneInven.FindGemstone(a.gemstones[gems].m_OID));
 			Assert.Equal(10, Harness.Server.waves[a].best);
 		}
 
