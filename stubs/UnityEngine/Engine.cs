@@ -117,9 +117,11 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			foreach (GameObject go in s_GameObjects.ToArray())
-				if ((object)go.m_Transform.m_Parent == null)
-					DestroyNow(go);
+			// 지우는 동안 (OnDisable, OnDestroy) 새로 생긴 것 (다시 불린 싱글턴) 도 지운다: 남으면 다음 실행이 그것을 쓴다.
+			for (int pass = 0; pass < 3 && s_GameObjects.Count > 0; pass++)
+				foreach (GameObject go in s_GameObjects.ToArray())
+					if ((object)go.m_Transform.m_Parent == null)
+						DestroyNow(go);
 			s_GameObjects.Clear();
 			s_Behaviours.Clear();
 			s_Coroutines.Clear();
