@@ -54,6 +54,7 @@ public static partial class BattleScenes
 
 		WaveMgr wave = Make<WaveMgr>("WaveMgr", null, false);
 		wave.m_Orb = Add<Orb>(orb);
+		wave.m_Orb.myRenderer = new[] { orb.AddComponent<Renderer>() };	// 보주의 그림 (씬에 저장된 필드, HideInInspector)
 		wave.m_NorthGenPoint = At(Make("North", wave.transform), 0f, 6f).transform;
 		wave.m_SouthGenPoint = At(Make("South", wave.transform), 0f, -6f).transform;
 		wave.m_EastGenPoint = At(Make("East", wave.transform), 6f, 0f).transform;
