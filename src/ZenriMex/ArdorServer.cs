@@ -519,6 +519,8 @@ namespace ZenriMex
 		public override void S2C_GameReward(Int32 updatedGold, Int32 updatedExp, Int32 updateFPoint, Int32[] AddExps, Int32[] AddGolds,
 				UInt64[] SummonsOIDs, Int32[] Exps, Byte[] RewardTypes, Int32[] RewardVlus, Int16[] RewardCousnts, byte bCleard)
 		{
+			if (GameMgr.Instance != null)
+				GameMgr.Instance.StopDoSendGameResult();	// the result came: GameMgr's resend stops
 			MyUser.SetCoins(updatedGold, MyUser.Cash, updateFPoint);
 			MyUser.SetExp(updatedExp);
 		}
@@ -1122,6 +1124,8 @@ namespace ZenriMex
 		public override void S2C_WaveGameResult(GemstoneInfo Gem, Byte[] RewardTypes, Int32[] RewardVlus, Int16[] RewardCounts,
 				Byte bCleard, Byte ClearWaveNo, Byte highClearWaveNo, Byte IsNewRecord)
 		{
+			if (GameMgr.Instance != null)
+				GameMgr.Instance.StopDoSendGameResult();
 			if (UIStateMachine.StaticUIMachine != null && UIStateMachine.StaticUIMachine.GameUI != null)
 				UIStateMachine.StaticUIMachine.GameUI.RewardValueWAVE(RewardTypes, RewardVlus, RewardCounts, Gem, bCleard, ClearWaveNo, highClearWaveNo, IsNewRecord);
 		}
