@@ -244,6 +244,7 @@ namespace Game.Tests
 				GameObject net = new GameObject("ZenriMexMgr");
 				net.AddComponent<ZenriMexMgrComponent>();
 				net.AddComponent<NHNet>();
+				SceneObjects.Make<NHActivityIndicator>("_ActivityIndicator");	// NHNet stops it after each wait; run/'s boot scene holds it with its parts
 			}
 			NHNet.showIndicator = false;
 			ZenriMexMgr.Disconnect();
