@@ -65,10 +65,12 @@ public static class Prefabs
 		if (component == null && type != null && type.Assembly == typeof(NHGUIWindow).Assembly)
 			component = type;
 		// 그림 자리: 아이콘 아틀라스 (UIDataMgr 가 이름으로 불러 UIAtlas 를 꺼낸다: NPCFace, ItemIcon, Icon_Quest...) 는 빈
-		// 아틀라스, 메뉴의 배지 (NHBadge: GUIPrefabs/Badges/Badge_New) 는 제 이름의 스프라이트.
-		if (component == null && (name.Contains("Icon") || name.EndsWith("Face")))
+		// 아틀라스, 메뉴의 배지 (NHBadge: GUIPrefabs/Badges/Badge_New) 와 아이콘 폴더 (SummonIcon, ItemIcon: IconPackage 가 붙인다)
+		// 의 아이콘은 제 이름의 스프라이트.
+		bool sprite = path.Contains("GUIPrefabs/Badges/") || ("" + Path.GetDirectoryName(path)).EndsWith("Icon");
+		if (component == null && !sprite && (name.Contains("Icon") || name.EndsWith("Face")))
 			component = typeof(UIAtlas);
-		if (component == null && path.Contains("GUIPrefabs/Badges/"))
+		if (component == null && sprite)
 		{
 			GameObject badge = Get(typeof(UISprite), name);
 			badge.GetComponent<UISprite>().spriteName = name;

@@ -2,7 +2,7 @@
 // list's grid inside a scroll view's panel; the window's Awake sets the toggles' onChange anew, so the lists stay
 // shown, each filled when its tab is first on), the five deck slots, the three characters the window turns
 // between, the rank reward anchors; the PVP team edit's tabs, character buttons and each character's slots; the
-// other account's window (from a ranking) with its equipment and deck slots.
+// other account's window (from a ranking, a chat name, a friend) with its equipment and deck slots and its labels.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -37,11 +37,18 @@ public static partial class Windows
 		}
 		else if (component == typeof(NHPopup_OtherUserInfo))
 		{
-			// 순위의 다른 계정: 장비 일곱 칸 (eCharacterrEquipSlot 순) 과 덱의 다섯 칸.
-			for (int i = 0; i < (int)ZenriMex.eCharacterrEquipSlot.End; i++)
-				SceneObjects.Make<NHGUIEquipIconSlot>("equipSlot[" + (ZenriMex.eCharacterrEquipSlot)i + "]", go.transform).slotType = (ZenriMex.eCharacterrEquipSlot)i;
+			// 다른 계정 (순위, 채팅, 친구): 장비 일곱 칸 (eCharacterrEquipSlot 순) 과 덱의 다섯 칸 (창의 배열), UI 헬퍼가 채우는 그
+			// 계정의 라벨 (이름, 레벨, 캐릭터, 능력치).
+			NHPopup_OtherUserInfo info = go.GetComponent<NHPopup_OtherUserInfo>();
+			Objects(info, "m_uiEquipSlot", (int)ZenriMex.eCharacterrEquipSlot.End);
+			Objects(info, "m_uiSummonSlot", 5);
+			for (int i = 0; i < info.m_uiEquipSlot.Length; i++)
+				info.m_uiEquipSlot[i].slotType = (ZenriMex.eCharacterrEquipSlot)i;
 			for (byte i = 0; i < 5; i++)
-				SceneObjects.Make<NHGUISummonSlot>("summonSlot[" + i + "]", go.transform).slotIndex = i;
+				info.m_uiSummonSlot[i].slotIndex = i;
+			foreach (NHUIHelperType type in Enum.GetValues(typeof(NHUIHelperType)))
+				if (type.ToString().StartsWith("UILabel_OtherUser_"))
+					SceneObjects.Make<HelperLabel>(type.ToString().Substring("UILabel_OtherUser_".Length), go.transform).type = type;
 		}
 		else if (component == typeof(NHPopup_DungeonViewPVPTeamEdit))
 		{

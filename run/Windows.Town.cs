@@ -37,18 +37,27 @@ public static partial class Windows
 	// 옛 세대 마을 메뉴 (InTownTopDownMenu): 여닫는 버튼, 새 표시는 제 이름의 스프라이트 (그림 없음).
 	static void Town(GameObject go, Type component)
 	{
-		// 옵션 팝업: 알림 토글은 줄마다 제 줄 안에 있다 (야간 알림 줄은 한국어에서만 보인다). 소리, 진동, 도움말 토글은 옵션의
-		// 기본값처럼 켜진 채 시작한다.
+		// 옵션 팝업: 알림 토글은 줄마다 제 줄 안에 있다 (야간 알림 줄은 한국어에서만 보인다). 탭 넷 (OptionType 순) 이 제 판을
+		// 켠다: 소리, 진동, 도움말 토글은 설정 판 (1) 의 칸 안에 있어, 창이 옵션의 값을 넣은 뒤에야 깨어난다. 효과음 토글은 제 소리를 낸다.
 		if (component == typeof(NHPopup_Option))
 		{
 			NHPopup_Option option = go.GetComponent<NHPopup_Option>();
 			foreach (UIToggle toggle in option.uiTogglesNotification)
 				toggle.transform.parent = SceneObjects.Make(toggle.name.Replace("uiToggles", "uiRow"), go.transform).transform;
-			foreach (UIToggle toggle in new[] { option.uiToggleBGM, option.uiToggleEffect, option.uiToggleVibration, option.uiToggleHelpMsg })
-				toggle.startsActive = true;
+			option.objTabContents = new GameObject[option.uiToggles.Length];
+			for (int i = 0; i < option.objTabContents.Length; i++)
+				option.objTabContents[i] = SceneObjects.Make("objTabContents[" + i + "]", go.transform, false);
+			option.uiToggles = Tabs(go.transform, "uiToggles", option.objTabContents);
+			option.uiGridGameSet.transform.parent = option.objTabContents[1].transform;
+			foreach (Component part in new Component[] { option.uiToggleBGM, option.uiToggleEffect, option.uiGoVibration.transform, option.uiToggleHelpMsg })
+				part.transform.parent = option.uiGridGameSet.transform;
+			option.uiToggleVibration.transform.parent = option.uiGoVibration.transform;
+			option.uiToggleEffect.gameObject.AddComponent<UIPlaySound>();
 		}
 		if (component != typeof(TownUI))
 			return;
+		// 액터 머리 위의 마을 HUD (HeadHud 가 복제한다) 는 이름표 곁에 이모티콘 (ChattingMgr 가 띄운다) 을 둔다.
+		SceneObjects.Make<NHGUIEmoticonHeadUpInfo>("Emoticon", go.GetComponent<TownUI>().TownHUD.transform);
 		InTownTopDownMenu menu = go.GetComponent<TownUI>().TownBtnMgr.TopDownMenus;
 		EventDelegate.Set(menu.m_OpenBtn.onClick, menu.OpenMenuFunc);
 		EventDelegate.Set(menu.m_CloseBtn.onClick, menu.CloseMenuFunc);

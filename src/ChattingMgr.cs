@@ -87,10 +87,10 @@ public class ChattingMgr : SingletonUtil<ChattingMgr>
 	#region Receive
 	public void SetChatInTown(string id, string msg)
 	{
-		int emoticonChatID;
-		if (TryParseEmoticonChat(msg, out emoticonChatID))
+		int emoticonID;
+		if (TryParseEmoticonChat(msg, out emoticonID))
 		{
-			ShowEmoticon(FindCharacterByName(id), emoticonChatID);
+			ShowEmoticon(FindCharacterByName(id), emoticonID);
 			return;
 		}
 
@@ -196,21 +196,23 @@ public class ChattingMgr : SingletonUtil<ChattingMgr>
 
 	#region Emoticon
 	/// <summary>
-	/// 내 캐릭터 머리 위에 이모티콘을 띄우고 마을 채팅으로 알립니다.
+	/// 내 캐릭터 머리 위에 이모티콘을 띄우고 마을 채팅으로 알립니다. 채팅에는 이모티콘 번호가 갑니다 (채팅 창의
+	/// 이모티콘 순번은 그 창이 있는 쪽에서만 바꿀 수 있습니다).
 	/// </summary>
 	public void InputCharacterEmoticonInTown(int emoticonChatID)
 	{
-		ShowEmoticon(Actor.ControlActor, emoticonChatID);
-		ArdorServerCaller.Instance.C2S_Chat(EMOTICON_CHAT_PREFIX + emoticonChatID);
+		int emoticonID = NHPopup_Chat.ToEmoticonID(emoticonChatID);
+		ShowEmoticon(Actor.ControlActor, emoticonID);
+		ArdorServerCaller.Instance.C2S_Chat(EMOTICON_CHAT_PREFIX + emoticonID);
 	}
 
-	static bool TryParseEmoticonChat(string msg, out int emoticonChatID)
+	static bool TryParseEmoticonChat(string msg, out int emoticonID)
 	{
-		emoticonChatID = 0;
+		emoticonID = 0;
 		if (msg == null || !msg.StartsWith(EMOTICON_CHAT_PREFIX))
 			return false;
 
-		return int.TryParse(msg.Substring(EMOTICON_CHAT_PREFIX.Length), out emoticonChatID);
+		return int.TryParse(msg.Substring(EMOTICON_CHAT_PREFIX.Length), out emoticonID);
 	}
 
 	static Actor FindCharacterByName(string name)
@@ -224,14 +226,20 @@ public class ChattingMgr : SingletonUtil<ChattingMgr>
 		return null;
 	}
 
-	static void ShowEmoticon(Actor actor, int emoticonChatID)
+	/// <summary>
+	/// 캐릭터 머리 위 글 (HeadHud 의 마을 HUD) 안의 이모티콘을 EMOTICON_DURATION 동안 띄웁니다.
+	/// </summary>
+	static void ShowEmoticon(Actor actor, int emoticonID)
 	{
-		if (actor == null || !NHPopup_Chat.ContainsEmoticonChatID(emoticonChatID))
+		if (actor == null || actor.HeadHud == null || actor.HeadHud.Hud == null)
 			return;
 
-		NHHeadUpInfo headUpInfo = actor.GetComponent<NHHeadUpInfo>();
-		if (headUpInfo != null)
-			headUpInfo.ShowEmoticon(NHPopup_Chat.ToEmoticonID(emoticonChatID), EMOTICON_DURATION);
+		foreach (NHGUIEmoticonHeadUpInfo emoticon in actor.HeadHud.Hud.GetComponentsInChildren<NHGUIEmoticonHeadUpInfo>(true))
+		{
+			emoticon.ShowEmoticon(emoticonID);
+			emoticon.CancelInvoke("HideEmoticon");
+			emoticon.Invoke("HideEmoticon", EMOTICON_DURATION);
+		}
 	}
 	#endregion Emoticon
 }

@@ -882,7 +882,7 @@ namespace ZenriMex
 
 		public override void S2C_Chat(Byte PlayerID, String Name, String Chat)
 		{
-			if (UIStateMachine.StaticUIMachine != null)
+			if (UIStateMachine.StaticUIMachine != null && !Chat.StartsWith(ChattingMgr.EMOTICON_CHAT_PREFIX))	// 이모티콘은 머리 위에만 (ChattingMgr)
 				SingletonUtil<ChatMgr>.Instance.SetChatInTown(Name, Chat);
 			ChattingMgr.Instance.SetChatInTown(Name, Chat);
 		}

@@ -109,6 +109,7 @@ public partial class GameServer
 		lock (m_Lock)
 		{
 			m_Sessions.Remove(s);
+			LeaveTown(s);
 			if (s.account != null)
 				s.account.session = null;
 		}
@@ -203,6 +204,8 @@ public partial class GameServer
 		try
 		{
 			answer.Invoke(this, args);
+			if (s.account != null && m_Rooms.ContainsKey(s.account))
+				LeaveTown(s);	// 방에 든 플레이어는 마을을 떠났다 (Town.cs)
 		}
 		catch (TargetInvocationException e)
 		{
@@ -222,6 +225,8 @@ public class Session
 	public ulong vid;			// the sign-in id of a login waiting for its nickname
 	public byte playerID;		// the player's id in the town or room (the client's own is 0 until a room says)
 	public DateTime stepStart;	// when the stay-online step under way began (Events.cs)
+	public NHAsyncServerCaller.Params_S2C_CreateTownPlayerActor townActor;	// its actor in the town, while it stands there (Town.cs)
+	public byte townNo;			// the number others see it under in the town
 
 	public Session(Socket socket)
 	{

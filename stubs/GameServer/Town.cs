@@ -1,6 +1,8 @@
-// Stands in for the game's servers (not rebuilt): the town's own requests. The player is alone in
-// the town: its actor is made at the place the client asks for, with the account's name, level,
-// main character and deck; the load end has every player (the one) ready. Mana and tickets come
+// Stands in for the game's servers (not rebuilt): the town's own requests. The player's actor is made
+// at the place the client asks for, with the account's name, level, main character and deck; the
+// other players in the same town see it (each under a number of its own, from 100: a client's own is
+// its room number), and it sees theirs, until it makes another, opens a room or drops; the load end
+// has the player ready. Mana and tickets come
 // back one each regen period (the Balance table's MANA_RE_TIME) up to the level's most (the level
 // table's MP), counted at the login and at each keep-alive; the operator's notices (notices.json
 // beside the server) go out at the login; a user's name gives that user's characters, decks and
@@ -27,6 +29,35 @@ public partial class GameServer
 		p.Pos = Pos;
 		p.PlayerInfo = StatInfo(s.account);
 		s.Send(p);
+		LeaveTown(s);
+		s.townActor = p;
+		if (s.townNo == 0)
+			s.townNo = (byte)(100 + m_TownNo++ % 150);
+		foreach (Session other in LoggedIn())
+			if (other != s && other.townActor != null && other.account.town == s.account.town && !m_Rooms.ContainsKey(other.account))
+			{
+				other.Send(Seen(p, s.townNo));
+				s.Send(Seen(other.townActor, other.townNo));
+			}
+	}
+
+	int m_TownNo;
+
+	// 남이 보는 액터: 그 플레이어의 마을 번호로.
+	static NHAsyncServerCaller.Params_S2C_CreateTownPlayerActor Seen(NHAsyncServerCaller.Params_S2C_CreateTownPlayerActor p, byte townNo)
+	{
+		return new NHAsyncServerCaller.Params_S2C_CreateTownPlayerActor { OwnerPlayerID = townNo, AnObjectID = p.AnObjectID, Pos = p.Pos, PlayerInfo = p.PlayerInfo };
+	}
+
+	// 마을의 액터가 사라진다 (새 액터, 방, 끊김): 다른 플레이어들에게서도.
+	void LeaveTown(Session s)
+	{
+		if (s.townActor == null)
+			return;
+		foreach (Session other in LoggedIn())
+			if (other != s)
+				other.Send(S2CMethodPacketID._S2C_DestroyANObject, s.townActor.AnObjectID);
+		s.townActor = null;
 	}
 
 	void C2S_LevelLoadEnd(Session s)

@@ -36,6 +36,40 @@ namespace Game.Tests
 			m_Bob.Send(frame);
 		}
 
+		// The emoticon over an actor's head in this program's town (its town HUD), while it shows.
+		static string Emoticon(string name)
+		{
+			Actor actor = Array.Find(UnityEngine.Object.FindObjectsOfType<Actor>(), a => a.actorName == name);
+			UISprite sprite = actor != null && actor.HeadHud.Hud != null ? actor.HeadHud.Hud.GetComponentInChildren<UISprite>() : null;
+			return sprite != null ? sprite.spriteName : null;
+		}
+
+		// Ann (this program, from the start) and Bob stand in one town: Bob's emoticon shows over Bob in Ann's town, and
+		// one that Ann taps in the chat's emoticon tab shows over Ann; no chat line or label shows the emoticon's code.
+		[Fact]
+		public void EmoticonsShowOverTheSenderInTheTown()
+		{
+			Harness.StartServer(false, 1);
+			Harness.ToTown("Ann");
+			Harness.RunUntil(() => Actor.ControlActor != null);
+			m_Bob = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+			m_Bob.Connect(IPAddress.Loopback, Harness.Port);
+			Bob(C2SMethodPacketID._C2S_vidLoginReq, 78UL, 1UL, 1UL, "pc", "key", eMarketType.GO, true, "os");
+			Bob(C2SMethodPacketID._C2S_CreateUser, "Bob");
+			Bob(C2SMethodPacketID._C2S_CreateTownPlayerActor, new Vector3(2f, 0f, 2f));
+			Harness.RunUntil(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<Actor>(), a => a.actorName == "Bob"));
+			Bob(C2SMethodPacketID._C2S_Chat, ChattingMgr.EMOTICON_CHAT_PREFIX + "2");
+			Harness.RunUntil(() => Emoticon("Bob") != null);
+			Assert.Equal("Emoticon2", Emoticon("Bob"));
+
+			Harness.Click("uiBtnChat");
+			Harness.Click("Emoticon1");
+			Assert.Equal("Emoticon1", Emoticon("Ann"));
+			Harness.Wait(1f);
+			Assert.DoesNotContain(ChattingMgr.Instance.TownChatTxt, c => c.msg.Contains(ChattingMgr.EMOTICON_CHAT_PREFIX));
+			Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<UILabel>(), l => l.text != null && l.text.Contains(ChattingMgr.EMOTICON_CHAT_PREFIX));
+		}
+
 		[Fact]
 		public void FriendsChatAndMailBetweenTwoAccounts()
 		{

@@ -231,8 +231,25 @@ namespace Game.Tests
 			Assert.Equal(ProtoData.DQListProto.GetDayQuestList(), days);
 		}
 
+		// The sound options kept from a start before (off): the Options popup from the town shows them off on its settings
+		// tab, and keeps them off.
+		[Fact]
+		public void OptionsShowTheSoundTogglesKept()
+		{
+			Harness.StartServer(false, 1);
+			Harness.ToTown("Ann");
+			Harness.RunUntil(() => Actor.ControlActor != null);
+			OptionMgr.OptionBGM = false;
+			OptionMgr.OptionEffect = false;
+			Harness.Click("uiBtnOption");
+			Harness.Click("uiToggles[1]");
+			Harness.Wait(0.5f);
+			Assert.Equal(new[] { false, false }, new[] { Player.Find("uiToggleBGM", false).GetComponent<UIToggle>().value, Player.Find("uiToggleEffect", false).GetComponent<UIToggle>().value });
+			Assert.Equal(new[] { false, false }, new[] { OptionMgr.OptionBGM, OptionMgr.OptionEffect });
+		}
+
 		// A name in the town chat: its menu's user view asks the server for that account's deck (C2S_RankingUserInfo)
-		// and shows its characters (NHPopup_OtherUserInfo); the menu goes.
+		// and shows its characters (NHPopup_OtherUserInfo): its name, level, deck and equipment; the menu goes.
 		[Fact]
 		public void ChatNameShowsThatUsersCharacters()
 		{
@@ -240,6 +257,7 @@ namespace Game.Tests
 			Harness.ToTown("Ann");
 			Harness.RunUntil(() => Actor.ControlActor != null);
 			Account bob = Harness.Server.accounts.Create(99, "Bob");
+			bob.itemEquips.Add(new ItemEquipInfo { m_ChaOID = bob.mainCharOID, m_ItemOID = bob.items[0].m_OID, m_SlotNo = (byte)eCharacterrEquipSlot.Weapon });
 			new ArdorServer().S2C_Chat(2, "Bob", "hello");	// Bob's line, as the server's message gives it
 			Harness.Click("uiBtnChat");
 			Harness.Click("uiLabName");
@@ -251,6 +269,16 @@ namespace Game.Tests
 			Assert.Null(Player.Find("targetObject", false));
 			Assert.Equal("Bob", NHUIHelper.OtherUserChar.GetUserName());
 			Assert.Equal(bob.summons[0].m_KindID, NHUIHelper.OtherUserChar.summonsDeck.GetSummons(0).KindID);
+			Harness.Wait(0.5f);
+			Assert.Equal(new[] { "Bob", ProtoData.UserLevelProto.CaclLevel(bob.exp).ToString() }, new[] { Text("Popup_OtherUserInfo/name"), Text("Popup_OtherUserInfo/level") });
+			Assert.Equal(TableData<TableSummons, DataSummons>.Instance.Find(bob.summons[0].m_KindID).IconPrefab, Sprite("m_uiSummonSlot[0]"));
+			Assert.Equal(TableData<TableItem, DataItem>.Instance.Find(bob.items[0].m_KindID).IconPrefab, Sprite("m_uiEquipSlot[1]"));
+		}
+
+		// The icon a slot of the user view shows.
+		static string Sprite(string slot)
+		{
+			return Player.Find("Popup_OtherUserInfo/" + slot, false).GetComponentInChildren<UISprite>().spriteName;
 		}
 	}
 }
