@@ -1726,11 +1726,14 @@ namespace ZenriMex
 			foreach(ulong itemOID in SrcItemsOIDs)
 			{
 				Item srcItem = m_Inventory.FindItem(itemOID);
-				if(srcItem == null)
+				// 소환수 창은 소환수를 재료로 준다: 그 등급이 아이템의 grade 자리 (가격표의 materialRank)
+				Summons srcSun = m_SummonInven.FindSummons(itemOID);
+				if(srcItem == null && srcSun == null)
 					return 3;
+				byte grade = srcItem != null ? srcItem.grade : srcSun.Rank;
 				
 				short skillLevelPoint = 0;
-				switch(srcItem.grade)
+				switch(grade)
 				{
 					case 1 :
 						skillLevelPoint = (short)ProtoData.BalanceProto.SkillUPPoint_1;
@@ -1761,7 +1764,7 @@ namespace ZenriMex
 						break;
 				}
 				
-				if(srcItem.ItemType == eItemType.SkillOrb)
+				if(srcItem != null && srcItem.ItemType == eItemType.SkillOrb)
 				{
 					ProtoData.ItemProtoInfo itemInfo = ProtoData.ItemProto.GetItemInfo(srcItem.KindID);
 					if(itemInfo != null)
@@ -1773,7 +1776,7 @@ namespace ZenriMex
 				}
 				
 				//스킬 업
-				int price = ProtoData.InGamePriceProto.GetPrice(eInGamePriceType.Skillup, TargetSun.Rank, srcItem.grade);
+				int price = ProtoData.InGamePriceProto.GetPrice(eInGamePriceType.Skillup, TargetSun.Rank, grade);
 				if(price == 0)
 				{
 					return 4;
@@ -1836,6 +1839,7 @@ namespace ZenriMex
 			for (int i = 0, cnt = SrcItemOIDs.Length; i < cnt; i++)
 			{
 				DelItem(SrcItemOIDs[i]);
+				DelSummons(SrcItemOIDs[i]);
 			}
 		}
 		

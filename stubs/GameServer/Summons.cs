@@ -212,6 +212,7 @@ public partial class GameServer
 		if (Refused(s, Model(s.account).IsEnableSkillUp(TargetSummonsOID, SrcItemsOID, out point, out gold, IsUsePotion != 0), ErrorCode.SummonSkillupFail, C2SMethodPacketID._C2S_SkillUp))
 			return;
 		s.account.items.RemoveAll(x => Array.IndexOf(SrcItemsOID, x.m_OID) >= 0);
+		RemoveSummons(s.account, SrcItemsOID);	// the summon window's materials are summons (User.IsEnableSkillUp takes either)
 		int i = SummonAt(s.account, TargetSummonsOID);
 		SummonsInfo info = s.account.summons[i];
 		info.m_SkillUpPoint = point;
