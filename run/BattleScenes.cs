@@ -88,6 +88,26 @@ public static partial class BattleScenes
 		astar.graphs = new NavGraph[] { new GridGraph() };
 	}
 
+	// ---------------------------------------------------------------- skill preview (loaded into the town)
+	// All under Sc_SkillPreview (its End destroys that): the places of the attacker and the dummy in the preview's
+	// corner of the town's A* (graph 1, centred at x -200), its camera (the main camera while it shows), and the
+	// GameMgr whose projectile pools SkillPreviewMgr fills (the battle's own Start does not run here). The fighter
+	// counts as the player's (its owner 0 is the town's player id here), so its Start also takes the camera's
+	// CameraControl and a CarrotPick.
+	public static void BuildSkillPreview()
+	{
+		SkillPreviewMgr mgr = Make<SkillPreviewMgr>("Sc_SkillPreview");
+		At(mgr.m_AttackerObj, -203f, 0f);
+		At(mgr.m_DefenderObj, -197f, 0f);
+		mgr.m_Camera.transform.position = new Vector3(-200f, 8f, -10f);
+		Add<Camera>(mgr.m_Camera);
+		Add<CameraControl>(mgr.m_Camera);
+		BuildCarrotPick(Make("CarrotPick", mgr.transform));	// the town's is off while the preview shows
+		GameObject game = Make("GameMgr", mgr.transform);
+		game.tag = "GameMgr";
+		Add<GameMgr>(game).enabled = false;
+	}
+
 	// ---------------------------------------------------------------- prefabs
 	static Transform Holder
 	{

@@ -55,7 +55,7 @@ public static class Scenes
 		Register("IngameUIPvp", () => BuildGameUI<GameUI_Pvp>());
 		Register("PVP_Arena", BattleScenes.BuildPVPArena);
 		Register("Scenario_IntroBase", () => Make<ScenarioSceneMgr>("Scenario"));
-		Register("Scenario_SkillPreview", () => Make<SkillPreviewMgr>("Sc_SkillPreview"));
+		Register("Scenario_SkillPreview", BattleScenes.BuildSkillPreview);
 		BattleScenes.Register(Register);
 	}
 

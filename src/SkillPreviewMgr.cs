@@ -134,6 +134,10 @@ public class SkillPreviewMgr : MonoBehaviour
         // Keeps the dummy in Idle so skill hits do not move it out of place.
         m_Defender.m_bIgnoreChangeState = true;
 
+        // 새 세대의 창 (NHWindow_SkillPreview) 이 보여 줄 소환수: 옛 창이 씬을 올린 뒤 (아래 팝업) 정하듯이
+        if (preViewSummon != null)
+            SetSummon(preViewSummon.KindID, preViewSummon.skillLevel);
+
         //액션버튼
         UIStateMachine.ShowPopup("InDetailSkillInfo", UIStateMachine.StaticUIMachine.rootPopup.transform, 10, null);
 
@@ -213,7 +217,7 @@ public class SkillPreviewMgr : MonoBehaviour
 		{
             if (BundleDownLoader.isUseBundle)
             {
-                AssetBundle www = DownloadManager.Instance.GetWWW("Actor_Summons.assetBundle").assetBundle;
+                AssetBundle www = BundleDownLoader.GetBundleFromFile("Actor_Summons.assetBundle");
                 prefab = www.Load(info.File4, typeof(GameObject)) as GameObject;
             }
             else

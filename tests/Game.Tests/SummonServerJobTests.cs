@@ -79,6 +79,28 @@ namespace Game.Tests
 			Assert.Equal(gold - 100, user.Gold);
 		}
 
+		// The summon window's skill reinforce: two summons as materials (their rank where an item's grade stands)
+		// raise the skill for the price table's gold, no further than the rank's most; they are used up, so
+		// feeding one of them again is refused.
+		[Fact]
+		public void SkillUpFeedsTwoSummonsAndUsesThemUp()
+		{
+			User user = ArdorServer.MyUser;
+			Summons target = Find(326, 200);
+			ulong[] materials = user.SummonInven.summonsList.FindAll(s => s.ReinforcePoint == 75).ConvertAll(s => s.OID).ToArray();
+			int gold = user.Gold;
+			ArdorServerCaller.Instance.C2S_SkillUp(target.OID, materials, 0, false);
+			Harness.Reply(S2CMethodPacketID._S2C_SkillUp);
+			Assert.Equal(target.maxSkillLVPoint, target.skillLevelPoint);
+			Assert.True(target.skillLevel > 1);
+			Assert.Null(user.SummonInven.FindSummons(materials[0]));
+			Assert.Null(user.SummonInven.FindSummons(materials[1]));
+			Assert.Equal(gold - 2 * ProtoData.InGamePriceProto.GetPrice(eInGamePriceType.Skillup, target.Rank, target.Rank), user.Gold);
+
+			ArdorServerCaller.Instance.C2S_SkillUp(Find(327, 120).OID, new ulong[] { materials[0] }, 0, false);
+			Harness.Reply(S2CMethodPacketID._S2C_ErrCode);
+		}
+
 		[Fact]
 		public void OwnReviewComesFirstAndGoesWhenDeleted()
 		{
@@ -90,6 +112,34 @@ namespace Game.Tests
 			ArdorServerCaller.Instance.C2S_DeleteEvaluate(327);
 			Harness.Reply(S2CMethodPacketID._S2C_EvaluateList);
 			Assert.Empty(reviews.GetEavluate(327, 1));
+		}
+	}
+
+	// The summon window from the start (run/'s windows and scenes, the server in its own process).
+	[Collection("Engine")]
+	public class SummonWindowJobTests : GameTest
+	{
+		// A summon's detail, its big view, its skill preview: in the preview's scene (its GameMgr's projectile
+		// pools filled) the fighter casts that summon's skill on the dummy; closed, the scene goes.
+		[Fact]
+		public void SkillPreviewCastsTheSummonsSkillOnTheDummy()
+		{
+			Harness.StartServer(true, 1);
+			Harness.ToTown("Previewer");
+			Harness.RunUntil(() => Player.Find("uiBtnSubMenu", false) != null);
+			Harness.Wait(3f);
+			foreach (string tap in new[] { "uiButtonOK", "uiBtnSubMenu", "uiBtnSummon", "SkillReinforceTab", "Summon326_1/uiBtn", "uiButtonBigView", "uiButtonSkillPreview" })
+			{
+				Harness.Click(tap);
+				Harness.Wait(1f);
+			}
+			Harness.RunUntil(() => SkillPreviewMgr.Instance != null && SkillPreviewMgr.Instance.m_Defender != null);
+			NpcControl3D dummy = SkillPreviewMgr.Instance.m_Defender;
+			Harness.RunUntil(() => dummy.NowHP < dummy.HP);
+			Assert.Equal(326, SkillPreviewMgr.Instance.m_Attacker.bookedSummonID);
+			Assert.NotNull(GameMgr.Instance.projectileSkillPool);
+			Harness.Click("uiBtnClose");
+			Harness.RunUntil(() => SkillPreviewMgr.Instance == null && GameMgr.Instance == null);
 		}
 	}
 }
