@@ -29,10 +29,12 @@ public class NHPopup_EquipItemDetailCurrent : NHGUIPopup<NHPopup_EquipItemDetail
         {
             EventDelegate.Set(uiButtonReinforce.onClick, () => 
                 {
-                    // 강화창으로 이동.
+                    // 강화창으로 이동. The popups close first (which clears currentItem).
+                    Item item = NHUIHelper.currentItem;
+                    NHMonoSingleton<NHGUIManager>.Instance.HideAdditiveWindows();
                     NHLevelTransaction.FadeOut(() => 
                         {
-                            NHMonoSingleton<NHGUIManager>.Instance.ShowWindow("Item", NHUIHelper.currentItem);
+                            NHMonoSingleton<NHGUIManager>.Instance.ShowWindow("Item", item);
                         });
                 });
         }

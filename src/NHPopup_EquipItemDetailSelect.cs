@@ -55,7 +55,10 @@ public class NHPopup_EquipItemDetailSelect : NHGUIPopup<NHPopup_EquipItemDetailS
 
 		if (null != uiButtonReinforce)
 			EventDelegate.Set(uiButtonReinforce.onClick, () => {
-				NHLevelTransaction.FadeOut(() => NHGUIManager.Instance.ShowWindow("Item", NHUIHelper.choiceItem));
+				// The popups close first (which clears choiceItem), as the summon popups do before their window.
+				Item item = NHUIHelper.choiceItem;
+				NHGUIManager.Instance.HideAdditiveWindows();
+				NHLevelTransaction.FadeOut(() => NHGUIManager.Instance.ShowWindow("Item", item));
 			});
 
 		if (null != uiButtonEquip)

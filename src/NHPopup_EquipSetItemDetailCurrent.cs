@@ -82,7 +82,12 @@ public class NHPopup_EquipSetItemDetailCurrent : NHGUIPopup<NHPopup_EquipSetItem
 		}
 
 		if (null != uiButtonReinforce)
-			EventDelegate.Set(uiButtonReinforce.onClick, () => NHLevelTransaction.FadeOut(() => NHMonoSingleton<NHGUIManager>.Instance.ShowWindow("Item", NHUIHelper.currentItem)));
+			EventDelegate.Set(uiButtonReinforce.onClick, () => {
+				// The popups close first (which clears currentItem).
+				Item item = NHUIHelper.currentItem;
+				NHMonoSingleton<NHGUIManager>.Instance.HideAdditiveWindows();
+				NHLevelTransaction.FadeOut(() => NHMonoSingleton<NHGUIManager>.Instance.ShowWindow("Item", item));
+			});
 		if (null != uiButtonUnEquip)
 			EventDelegate.Set(uiButtonUnEquip.onClick, OnClickEquip);
 	}

@@ -86,9 +86,11 @@ public class NHPopup_EquipSetItemDetailSelect : NHGUIPopup<NHPopup_EquipSetItemD
 		//장비 버튼들.
 		if( uiButtonReinforce != null ) {
 			EventDelegate.Set( uiButtonReinforce.onClick, () => {
-				//강화
+				//강화: the popups close first (which clears choiceItem).
+				Item item = NHUIHelper.choiceItem;
+				NHMonoSingleton<NHGUIManager>.Instance.HideAdditiveWindows();
 				NHLevelTransaction.FadeOut ( 
-					delegate { NHMonoSingleton<NHGUIManager>.Instance.ShowWindow("Item", new object[]{ NHUIHelper.choiceItem }); } 
+					delegate { NHMonoSingleton<NHGUIManager>.Instance.ShowWindow("Item", new object[]{ item }); } 
 				); 
 			});
 		}
