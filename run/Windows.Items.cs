@@ -1,7 +1,8 @@
 // What the old character screen's item tab finds in its prefabs (Windows.cs): the six equip slots beside the costume
 // (InCharMgrItemSlot.ItemSlots, ItemEquipSlots 1-6, each with its own animation), the costume slot's limit mark, the
 // character tabs (InCharMgrSelect: one group, a change chooses that character), and the equip compare panel
-// (TownInvenItemEquip): its two item icons and its buttons (equip, sell, close: its own functions, as the prefab binds them).
+// (TownInvenItemEquip): its two item icons and its buttons (equip, sell, close: its own functions, as the prefab binds them);
+// the plus slot that buys room at the end of the item and summon inventories (NHGUIItem_InvenPlus).
 using System;
 using UnityEngine;
 
@@ -62,6 +63,14 @@ public static partial class Windows
 			form.SummonIcon = Part<TownInvenSummonIcon>(form.Parent.transform, "SummonIcon");
 			go.GetComponent<TownUI>().Popup.ItemSet = form;
 		}
+		// 인벤토리 끝의 더하기 칸 (NHGUIItem_InvenPlus: 사기 버튼, 값과 칸 수의 글, 값 아이콘 자리), 인벤토리가 찾는 스크롤 뷰 안에.
+		foreach (MonoBehaviour inv in go.GetComponentsInChildren<MonoBehaviour>(true))
+			if (inv is NHWindow_ItemInv || inv is NHWindow_Character_EquipItemInv || inv is NHWindow_Character_SummonInv)
+			{
+				Transform view = ((Component)inv.GetType().GetField("uiScvIdentified").GetValue(inv)).transform;
+				if (view.GetComponentsInChildren<NHGUIItem_InvenPlus>(true).Length == 0)
+					SceneObjects.Make<NHGUIItem_InvenPlus>("InvenPlus", view);
+			}
 	}
 
 	// 아이템 아이콘 한 칸: 따로 지어 (제 부분들은 제 자식: 위의 창의 틀을 제 것으로 잡지 않게) 채운 뒤 owner 아래에 둔다.
