@@ -142,6 +142,7 @@ namespace ZenriMex
 						for (int i = 0; i < p.ItemOIDs.Length; i++)
 							MyUser.DelItem(p.ItemOIDs[i]);
 						MyUser.Gold = p.UpdateGold;
+						TownUIUpdate();	// the old town bar's gold (TownCredit), as S2C_SellItem
 					}
 					break;
 				case S2CMethodPacketID._S2C_ReinforceItem:
@@ -150,6 +151,7 @@ namespace ZenriMex
 						MyUser.DelItem(p.SrcItemOID);
 						ReplaceItem(p.TargetItemOID, p.Info);
 						MyUser.Gold = p.UpdateGold;
+						TownUIUpdate();
 					}
 					break;
 				case S2CMethodPacketID._S2C_FusionItem:
@@ -159,6 +161,7 @@ namespace ZenriMex
 						MyUser.DelItem(p.TargetItemOID);
 						MyUser.ItemInven.AddItem(new Item(p.Info));
 						MyUser.Gold = p.UpdateGold;
+						TownUIUpdate();
 					}
 					break;
 				case S2CMethodPacketID._S2C_LevelUp:
@@ -410,6 +413,9 @@ namespace ZenriMex
 		{
 			MyUser.SelectMainCharater(OID);
 			TownUIUpdate();
+			// The old town bar's face, as the old screens redraw it on their way back to the town (TownUI.TownMainUIEnter).
+			if (UIStateMachine.StaticUIMachine != null && UIStateMachine.StaticUIMachine.TownUI != null)
+				UIStateMachine.StaticUIMachine.TownUI.UserInfo.UserInfoUpdate();
 		}
 
 		public override void S2C_ItemList(UInt16 TotalItemCnt, ItemInfo[] ItemList)

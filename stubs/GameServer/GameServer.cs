@@ -222,6 +222,7 @@ public class Session
 	public ulong vid;			// the sign-in id of a login waiting for its nickname
 	public byte playerID;		// the player's id in the town or room (the client's own is 0 until a room says)
 	public DateTime stepStart;	// when the stay-online step under way began (Events.cs)
+	public NHAsyncServerCaller.Params_S2C_CreateTownPlayerActor townActor;	// the player's actor in the town, where it last moved (Town.cs)
 
 	public Session(Socket socket)
 	{

@@ -106,6 +106,12 @@ public partial class GameServer
 		}
 		a.mainCharOID = OID;
 		s.Send(S2CMethodPacketID._S2C_SelectCharacter, OID);
+		// The town's actor becomes the new main character: the old one goes, the new one comes where it stood.
+		if (s.townActor != null)
+		{
+			s.Send(S2CMethodPacketID._S2C_DestroyANObject, s.townActor.AnObjectID);
+			C2S_CreateTownPlayerActor(s, s.townActor.Pos);
+		}
 	}
 
 	// Whether the item fits the character's slot (its kind's type for that slot).

@@ -1,6 +1,6 @@
 // Stands in for the game's servers (not rebuilt): the town's own requests. The player is alone in
 // the town: its actor is made at the place the client asks for, with the account's name, level,
-// main character and deck; the load end has every player (the one) ready. Mana and tickets come
+// main character and deck (a new main character's actor replaces it where it last went); the load end has every player (the one) ready. Mana and tickets come
 // back one each regen period (the Balance table's MANA_RE_TIME) up to the level's most (the level
 // table's MP), counted at the login and at each keep-alive; the operator's notices (notices.json
 // beside the server) go out at the login; a user's name gives that user's characters, decks and
@@ -26,6 +26,7 @@ public partial class GameServer
 		p.AnObjectID = (uint)accounts.NewOID();
 		p.Pos = Pos;
 		p.PlayerInfo = StatInfo(s.account);
+		s.townActor = p;
 		s.Send(p);
 	}
 
@@ -56,6 +57,8 @@ public partial class GameServer
 	// 액터의 동기화 (이동, 상태): 같은 마을의 다른 플레이어에게 넘긴다. 보낸 이에게는 답이 없다.
 	void C2S_ForwardPacket(Session s, uint ADObjID, ushort rfcID, byte Target, object[] objs)
 	{
+		if (s.townActor != null && s.townActor.AnObjectID == ADObjID && rfcID == (ushort)eActorSRFC.MoveTo)
+			s.townActor.Pos = (Vector3)objs[1];	// 제 액터가 가는 곳 (MoveTo: 지금 자리, 갈 곳)
 		foreach (Session other in LoggedIn())
 			if (other != s && other.account.town == s.account.town)
 				other.Send(S2CMethodPacketID._S2C_ForwardPacket, ADObjID, rfcID, objs);
