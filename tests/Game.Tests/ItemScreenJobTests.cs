@@ -59,5 +59,118 @@ namespace Game.Tests
 			Assert.Same(armor, Player.Find("ItemMgr/ItemSlots[1]", false).GetComponent<TownInvenItemIcon>().item);
 			Assert.Equal(def + armor.DefValue, int.Parse(Text("m_DEF_T")));
 		}
+
+		// From the start to the new town's character window, its item tab up (the starter's account: 5000 gold).
+		static User ToCharacterWindow(string name, string starter = null)
+		{
+			Harness.StartServer(false, 1, starter);
+			Harness.ToTown(name);
+			Harness.RunUntil(() => Player.Find("uiBtnSubMenu", false) != null);
+			Harness.Wait(3f);
+			Taps("uiButtonBack", "uiBtnCharacter", "uitoggles[1]");
+			return ArdorServer.MyUser;
+		}
+
+		static void Taps(params string[] names)
+		{
+			foreach (string name in names)
+			{
+				Harness.Click(name);
+				Harness.Wait(1f);	// the windows' fades
+			}
+		}
+
+		// The self-closing message shows the code's text for it (once shown: it opens with its last text); frames until it has gone.
+		static void Message(eCommon id)
+		{
+			Harness.RunUntil(() => NHPopup_SimpleMessage.self != null && NHPopup_SimpleMessage.self.isAfterShow);
+			Assert.False(string.IsNullOrEmpty(TextLoader.Get(id)));
+			Assert.Equal(TextLoader.Get(id), NHPopup_SimpleMessage.self.uiLabDescription.text);
+			Harness.RunUntil(() => !NHPopup_SimpleMessage.isVisible);
+		}
+
+		// The sword's popup's Reinforce opens the item window on it (the popup closed, so a material's popup shows
+		// again): the staff as material, success shown, the step's gold taken (both town bars); evolved with the other
+		// sword into the next grade's; then the armor with the ring, refused for gold.
+		[Fact]
+		public void ReinforceAndEvolveFromTheCharacterWindowsItemPopup()
+		{
+			User user = ToCharacterWindow("Forger");
+			Taps("Icon_TrainingSword_1/uiBtn", "uiButtonReinforce", "Icon_TrainingStaff_1/uiBtn", "uiButtonRegistor", "Reinforce/uiButtonReinforce", "uiBtnYes");
+			Harness.RunUntil(() => Player.Find("Popup_ItemPreview/uiLabDesc", false) != null);
+			Assert.Equal(TextLoader.Get(eCommon.ITEM_REINFORCE_SUCCESS), Text("Popup_ItemPreview/uiLabDesc"));
+			Assert.Equal(2000, user.Gold);
+			Assert.Equal("2,000", Text("CommonCredit/GoldValue"));
+			Taps("Popup_ItemPreview/uiButtonOK", "EvolutionTab", "Evolution/m_uiEquipIconInv/uiGridIdentified/Icon_TrainingSword_1/uiBtn", "uiButtonRegistor",
+				"Evolution/m_uiEquipIconInv/uiGridIdentified/Icon_TrainingSword_1/uiBtn", "uiButtonRegistor", "Evolution/uiButtonEvolution", "uiBtnYes");
+			Harness.RunUntil(() => Player.Find("Popup_ItemPreview/uiLabDesc", false) != null);
+			Assert.Equal(TextLoader.Get(Files.ItemName, 201), Text("Popup_ItemPreview/uiLabName"));
+			Assert.Single(user.ItemInven.itemList.FindAll(i => i.KindID == 201));
+			Taps("Popup_ItemPreview/uiButtonOK", "ReinforceTab", "Reinforce/m_uiEquipIconInv/uiGridIdentified/Icon_TrainingArmor_1/uiBtn", "uiButtonRegistor",
+				"Reinforce/m_uiEquipIconInv/uiGridIdentified/Icon_CopperRing_1/uiBtn", "uiButtonRegistor");
+			Harness.Click("Reinforce/uiButtonReinforce");
+			Message(eCommon.GLOBAL_NOTENOUGHT_GOLD);
+			Assert.Equal(2000, Harness.Server.accounts.FindByName("Forger").gold);
+		}
+
+		// The plus slot at the end of the item and the summon inventory buys one step of room for crowns (its
+		// count and price shown, the next step's price after); the item one's next step is refused for crowns.
+		[Fact]
+		public void InventoryRoomIsBoughtForCrownsFromThePlusSlot()
+		{
+			string starter = System.IO.Path.Combine(Harness.Data, "starter.json");
+			System.IO.Directory.CreateDirectory(Harness.Data);
+			System.IO.File.WriteAllText(starter, System.IO.File.ReadAllText(Harness.Starter).Replace("\"cash\": 100", "\"cash\": 160"));
+			User user = ToCharacterWindow("Hoarder", starter);
+			int items = user.ItemInven.invenCount, summons = user.SummonInven.InvenCnt;
+			Assert.Equal(TextLoader.Get(eCommon.CHARACTER_INVENTORY_BUYSLOT, 5), Text("equipItemInv/uiScvIdentified/InvenPlus/uiLabCount"));
+			Assert.Equal("70", Text("equipItemInv/uiScvIdentified/InvenPlus/uiLabPrice"));
+			Harness.Click("equipItemInv/uiScvIdentified/InvenPlus/uiButtonBuy");
+			Message(eCommon.CHARACTER_INVENTORY_BUYSUCCESS);
+			Assert.Equal(items + 4, user.ItemInven.invenCount);
+			Assert.Equal("80", Text("equipItemInv/uiScvIdentified/InvenPlus/uiLabPrice"));
+			Taps("uitoggles[0]");
+			Harness.Click("summonInven/uiScvIdentified/InvenPlus/uiButtonBuy");
+			Message(eCommon.CHARACTER_INVENTORY_BUYSUCCESS);
+			Assert.Equal(summons + 4, user.SummonInven.InvenCnt);
+			Assert.Equal(0, user.Cash);
+			Taps("uitoggles[1]");
+			Harness.Click("equipItemInv/uiScvIdentified/InvenPlus/uiButtonBuy");
+			Message(eCommon.GLOBAL_CASHSHORTAGE);
+			Assert.Equal(items + 4, Harness.Server.accounts.FindByName("Hoarder").invenCount);
+		}
+
+		// The item tabs' refusals show the code's texts: a staff for the warrior, a sale of nothing, a worn sword, nothing
+		// left to wear automatically; a sale of the ring redraws the old town bar's gold too.
+		[Fact]
+		public void ItemTabsRefusalsShowTheirTexts()
+		{
+			User user = ToCharacterWindow("Picky");
+			Harness.Click("Icon_TrainingStaff_1/uiBtn");
+			Message(eCommon.CHARACTER_ITEM_NOTEQUIPCLASS);
+			Taps("Icon_TrainingSword_1/uiBtn", "uiButtonReinforce", "Reinforce/m_uiEquipIconInv/uiButtonSell");
+			Harness.Click("uiBittonSell");
+			Message(eCommon.ITEM_SELL_UNUSUALITEM);
+			Taps("Reinforce/m_uiEquipIconInv/uiGridIdentified/Icon_CopperRing_1/uiBtn", "uiBittonSell", "uiBtnYes");
+			Harness.RunUntil(() => user.Gold == 5050);
+			Assert.Equal("5,050", Text("CommonCredit/GoldValue"));
+			Taps("Item/uiBtnClose", "uiBtnAutoEquip", "uiButtonFighter", "uiBtnAutoEquip", "uiButtonWizard", "uiBtnAutoEquip", "uiButtonArcher");
+			Harness.Click("Icon_TrainingSword_1/uiBtn");
+			Message(eCommon.CHARACTER_ITEM_AREADYEQUIP);
+			Harness.Click("uiBtnAutoEquip");
+			Message(eCommon.CHARACTER_ITEM_NOTAUTOTARGET);
+		}
+
+		// The wizard chosen in the character window: on its close the town's actor and the old bar's face are the wizard's.
+		[Fact]
+		public void NewMainCharacterShowsInTheTownAtOnce()
+		{
+			User user = ToCharacterWindow("Shifter");
+			Taps("uiButtonNextCharacter", "uiBtnClose");
+			Harness.RunUntil(() => Actor.ControlActor != null && Actor.ControlActor.name == "Wizard(Clone)");
+			Assert.Equal(eCharacterKind.Wizard, user.MainCharacter.KindID);
+			Assert.Single(UnityEngine.Object.FindObjectsOfType<CharacterControl>());
+			Assert.Equal("face_01", Player.Find("UserInfo/CharSprite", false).GetComponent<UISprite>().spriteName);
+		}
 	}
 }
