@@ -1,5 +1,6 @@
 // Stands in for the game's servers (not rebuilt): the town's own requests. The player's actor is made
-// at the place the client asks for, with the account's name, level, main character and deck; the
+// at the place the client asks for, with the account's name, level, main character and deck (a new
+// main character's actor replaces it where it last went); the
 // other players in the same town see it (each under a number of its own, from 100: a client's own is
 // its room number), and it sees theirs, until it makes another, opens a room or drops; the load end
 // has the player ready. Mana and tickets come
@@ -87,6 +88,8 @@ public partial class GameServer
 	// 액터의 동기화 (이동, 상태): 같은 마을의 다른 플레이어에게 넘긴다. 보낸 이에게는 답이 없다.
 	void C2S_ForwardPacket(Session s, uint ADObjID, ushort rfcID, byte Target, object[] objs)
 	{
+		if (s.townActor != null && s.townActor.AnObjectID == ADObjID && rfcID == (ushort)eActorSRFC.MoveTo)
+			s.townActor.Pos = (Vector3)objs[1];	// 제 액터가 가는 곳 (MoveTo: 지금 자리, 갈 곳)
 		foreach (Session other in LoggedIn())
 			if (other != s && other.account.town == s.account.town)
 				other.Send(S2CMethodPacketID._S2C_ForwardPacket, ADObjID, rfcID, objs);
