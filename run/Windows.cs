@@ -26,21 +26,20 @@ public static partial class Windows
 		}
 		else if (component == typeof(NHWindow_Item))
 			go.GetComponent<NHWindow_Item>().uitoggle = Tabs(go, typeof(NHWindow_Item_Reinforce), typeof(NHWindow_Item_Evolution));
-		else if (component == typeof(NHPopup_ItemFusionAnim) || component == typeof(NHPopup_SummonReinforceAnim))
+		else if (component == typeof(NHPopup_ItemFusionAnim) || component == typeof(NHPopup_SummonReinforceAnim) || component == typeof(NHPopup_SummonFusionAnim)
+			|| component == typeof(NHPopup_SummonOverReinforceAnim))
 		{
-			// 강화/진화 연출 (아이템, 소환수): 팝업 자신의 애니메이션, 그 클립이 끝에 팝업을 닫는다 (아트의 클립처럼)
-			NHPopup_ItemFusionAnim item = go.GetComponent<NHPopup_ItemFusionAnim>();
-			NHPopup_SummonReinforceAnim summon = go.GetComponent<NHPopup_SummonReinforceAnim>();
-			UnityEngine.Object.DestroyImmediate(item != null ? item.uiAnimFusion.gameObject : summon.uiReinforceAnim.gameObject);
+			// 강화/진화 연출 (아이템, 소환수의 강화/진화/합성/초월): 팝업 자신의 애니메이션 (그 하나의 Animation 필드), 그 클립이
+			// 결과 창을 열고 끝에 팝업을 닫는다 (아트의 클립처럼)
+			FieldInfo field = Array.Find(component.GetFields(), f => f.FieldType == typeof(Animation));
+			Component popup = go.GetComponent(component);
+			UnityEngine.Object.DestroyImmediate(((Animation)field.GetValue(popup)).gameObject);
 			Animation anim = go.AddComponent<Animation>();
 			AnimationClip clip = new AnimationClip { name = "Fusion", length = 1f };
 			clip.AddEvent(new AnimationEvent { functionName = "SetResultFunc", time = 0.5f });
 			clip.AddEvent(new AnimationEvent { functionName = "SetPopupEndFunc", time = 0.9f });
 			anim.clip = clip;
-			if (item != null)
-				item.uiAnimFusion = anim;
-			else
-				summon.uiReinforceAnim = anim;
+			field.SetValue(popup, anim);
 		}
 		else if (component == typeof(NHPopup_EquipItemInvenSort))
 			Grow(go.GetComponent<NHPopup_EquipItemInvenSort>(), "uiBtnMainTypes", (int)NHGUIItem_EquipIcon.eSortMainType.END);	// 정렬마다 버튼 하나 (순서대로)
