@@ -1,5 +1,5 @@
 // What the summons' windows find in their prefabs (Windows.cs): the summon and library windows' tabs, the
-// library's rank and element toggles, the review popup's score toggles and list, the sort popup's buttons, the summon icon's frame
+// library's rank and element toggles and its evolution rows, the review popup's score toggles and list, the sort popup's buttons, the summon icon's frame
 // colours, the self-closing message's tween.
 using System;
 using UnityEngine;
@@ -25,6 +25,22 @@ public static partial class Windows
 			rank.GetComponent<NHWindow_Library_Rank>().uitoggleGrade = Group(rank, "uitoggleGrade", 7);
 			GameObject evolve = tabs[1].GetComponent<UIToggledObjects>().activate[0];
 			evolve.GetComponent<NHWindow_Library_Evolution>().uitoggle = Group(evolve, "uitoggle", 7);
+			evolve.GetComponent<NHWindow_Library_Evolution>().uiGoPrefab = Prefabs.Get(typeof(NHGUIItem_Library_Evolve), "NHGUIItem_Library_Evolve");
+		}
+		else if (component == typeof(NHGUIItem_Library_Evolve))
+		{
+			// 진화 도표의 줄: 등급 (1-7) 마다 아이콘 자리 하나, 이웃한 등급 사이에 화살표 하나.
+			NHGUIItem_Library_Evolve row = go.GetComponent<NHGUIItem_Library_Evolve>();
+			Drop(go, "uiGoAnchor[0]");
+			Drop(go, "uiSprArrowArr[0]");
+			row.uiGoAnchor = new GameObject[7];
+			row.uiSprArrowArr = new UISprite[6];
+			for (int i = 0; i < 7; i++)
+			{
+				row.uiGoAnchor[i] = SceneObjects.Make("uiGoAnchor[" + i + "]", go.transform);
+				if (i < 6)
+					row.uiSprArrowArr[i] = SceneObjects.Make<UISprite>("uiSprArrowArr[" + i + "]", go.transform);
+			}
 		}
 		else if (component == typeof(NHPopup_EvaluationView))
 		{
