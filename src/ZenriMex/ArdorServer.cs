@@ -1225,6 +1225,7 @@ namespace ZenriMex
 				MyUser.DelItem(UsedItemOID[i]);
 			MyUser.gemstoneInven.AddGemstones(Infos);
 			MyUser.Gold = UpdatedGold;
+			TownUIUpdate();
 			Container_JewelManagement jewel = JewelScreen();
 			if (jewel != null)
 				jewel.ReceivedDataJewelCreateProcess(Infos, UsedItemOID, UpdatedGold);
@@ -1252,6 +1253,7 @@ namespace ZenriMex
 			if (target != null)
 				target.SetReinforce(ReinforcePoint);
 			MyUser.Gold = UpdatedGold;
+			TownUIUpdate();
 			Container_JewelManagement jewel = JewelScreen();
 			if (jewel != null)
 				jewel.ReceivedDataJewelReinforceProcess(TargetOID, SrcGemstoneOIDs, ReinforcePoint, UpdatedGold);
@@ -1266,6 +1268,7 @@ namespace ZenriMex
 		{
 			MyUser.GemstoneFusionRet(TargetOID, SrcOID, UpdateGrade);
 			MyUser.Gold = UpdateGold;
+			TownUIUpdate();
 			Container_JewelManagement jewel = JewelScreen();
 			if (jewel != null)
 				jewel.ReceivedDataJewelEvolutionProcess(TargetOID, SrcOID, UpdateGrade, UpdateGold);
@@ -1290,6 +1293,7 @@ namespace ZenriMex
 		{
 			MyUser.UnEquipGemstone(GemstoneOID);
 			MyUser.Gold = UpdateGold;
+			TownUIUpdate();
 			GemEquipScreen();
 		}
 
@@ -1306,6 +1310,7 @@ namespace ZenriMex
 			if (s != null)
 				s.SetGemSlotBit(GemSlotBit);
 			MyUser.Cash = UpdateCash;
+			TownUIUpdate();
 			GemEquipScreen();
 		}
 		#endregion
