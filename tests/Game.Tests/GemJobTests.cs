@@ -42,13 +42,14 @@ namespace Game.Tests
 			User user = ArdorServer.MyUser;
 			int gold = user.Gold, items = user.ItemInven.ItemCnt;
 
-			// The make tab: one item in, the make confirmed; the item is used up and the likeliest gem comes.
+			// The make tab: one item in, the make confirmed; the item is used up, its gold off the coins, and the likeliest gem comes.
 			Taps("Container_JewelManagement(Clone)/m_Toggle[2]", "m_InJewelInvenItem/m_Grid/TownInvenItemIcon(Clone)#1", "m_goBtnComplete", "RightBtn");
 			Harness.RunUntil(() => user.gemstoneInven.gemStoneList.Count == 2);
 			Gemstone made = user.gemstoneInven.gemStoneList[1];
 			Assert.Equal(items - 1, user.ItemInven.ItemCnt);
 			int makeGold = gold - user.Gold;
 			Assert.True(makeGold > 0);
+			Harness.RunUntil(() => Text("CommonCredit/GoldValue") == string.Format("{0:n0}", user.Gold));	// the screen's coins follow
 			Harness.RunUntil(() => Player.Find("m_goBtnOK", false) != null);
 			Assert.Equal(cJewelManager.Instance.GetSpriteName((byte)made.gemType, made.Grade), Player.Find("m_goIocnParent[0]/InJewelIcon(Clone)/m_icon", false).GetComponent<UISprite>().spriteName);
 			Taps("m_goBtnOK");

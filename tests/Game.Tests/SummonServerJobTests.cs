@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ZenriMex;
 using Xunit;
 
@@ -90,6 +91,85 @@ namespace Game.Tests
 			ArdorServerCaller.Instance.C2S_DeleteEvaluate(327);
 			Harness.Reply(S2CMethodPacketID._S2C_EvaluateList);
 			Assert.Empty(reviews.GetEavluate(327, 1));
+		}
+	}
+
+	// The summon window's tabs and the library from the start (run/'s windows, the server in its own process).
+	[Collection("Engine")]
+	public class SummonWindowJobTests : GameTest
+	{
+		static void Taps(params string[] names)
+		{
+			foreach (string name in names)
+			{
+				Harness.Click(name);
+				Harness.Wait(0.5f);	// the window's animations
+			}
+		}
+
+		static string Text(string path)
+		{
+			return Player.Find(path, false).GetComponent<UILabel>().text;
+		}
+
+		// From the start to the town, then the sub-menu's window of that name.
+		static User ToWindow(string window)
+		{
+			Harness.StartServer(true, 1);
+			Harness.ToTown("Tamer");
+			Harness.RunUntil(() => Player.Find("uiBtnSubMenu", false) != null);
+			Harness.Wait(3f);
+			Taps("uiButtonBack", "uiBtnSubMenu", window);
+			Harness.Wait(2f);	// the window's fade
+			return ArdorServer.MyUser;
+		}
+
+		// The result screen of an evolve or compose: the preview of the summon the two made (the one not held before),
+		// once the fusion has played.
+		static Summons ResultShows(User user, List<Summons> before)
+		{
+			Harness.RunUntil(() => user.SummonInven.summonsCount == before.Count - 1);
+			Summons made = user.SummonInven.summonsList.Find(s => !before.Contains(s));
+			string name = TableSummons.Instance.Find(made.KindID).GetStrName();
+			Harness.RunUntil(() => Player.Find("Popup_SummonPreview/uiLabName", false) != null && Text("Popup_SummonPreview/uiLabName") == name);
+			return made;
+		}
+
+		// Evolve: the two fully reinforced Flame Drakes make the kind their row names next; the town bar's gold follows.
+		[Fact]
+		public void EvolveEndsInItsResultWithTheGoldRedrawn()
+		{
+			User user = ToWindow("uiBtnSummon");
+			int gold = user.Gold;
+			List<Summons> before = new List<Summons>(user.SummonInven.summonsList);
+			Taps("EvoluationTab", "Evoluation/m_uiSummonInv/uiGridIdentified/Summon326_2/uiBtn", "uiButtonOK",
+				"Evoluation/m_uiSummonInv/uiGridIdentified/Summon326_2/uiBtn", "uiButtonOK", "uiButtonEvolve", "uiBtnYes");
+			Assert.Equal(TableSummons.Instance.Find(326).NextSummonsID, ResultShows(user, before).KindID);
+			Assert.True(user.Gold < gold);
+			Assert.Equal(string.Format("{0:n0}", user.Gold), Text("Global/CreditInfo_NowGold"));
+		}
+
+		// Compose: a summon not fully reinforced is refused with the code's message; the Flame Drakes make one of the next rank.
+		[Fact]
+		public void ComposeRefusesWithItsTextThenEndsInItsResult()
+		{
+			User user = ToWindow("uiBtnSummon");
+			List<Summons> before = new List<Summons>(user.SummonInven.summonsList);
+			Taps("ComposeTab", "Compose/m_uiSummonInv/uiGridIdentified/Summon327_1/uiBtn");
+			Assert.Equal("Reinforce the summon fully before composing it.", Text("Popup_SimpleMessage/uiLabDescription"));
+			Taps("Compose/m_uiSummonInv/uiGridIdentified/Summon326_2/uiBtn", "uiButtonOK",
+				"Compose/m_uiSummonInv/uiGridIdentified/Summon326_2/uiBtn", "uiButtonOK", "uiButtonCompose", "uiBtnYes");
+			Assert.Equal(TableSummons.Instance.Find(326).Rank + 1, ResultShows(user, before).Rank);
+		}
+
+		// The library's evolution tab: its first element (fire) lists the Flame Drake's row, each kind at its rank.
+		[Fact]
+		public void LibraryEvolutionTabListsItsRows()
+		{
+			ToWindow("uiBtnLibrary");
+			Taps("EvolutionTab");
+			foreach (int kind in TableSummons.Instance.GetEvolveList(eElement.Fire)[0])
+				Assert.NotNull(Player.Find("NHGUIItem_Library_Evolve(Clone)/uiGoAnchor[" + (TableSummons.Instance.Find(kind).Rank - 1) + "]/Summon" + kind, false));
 		}
 	}
 }
