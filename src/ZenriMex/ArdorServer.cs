@@ -1231,6 +1231,7 @@ namespace ZenriMex
 				MyUser.DelItem(UsedItemOID[i]);
 			MyUser.gemstoneInven.AddGemstones(Infos);
 			MyUser.Gold = UpdatedGold;
+			TownUIUpdate();
 			Container_JewelManagement jewel = JewelScreen();
 			if (jewel != null)
 				jewel.ReceivedDataJewelCreateProcess(Infos, UsedItemOID, UpdatedGold);
@@ -1258,6 +1259,7 @@ namespace ZenriMex
 			if (target != null)
 				target.SetReinforce(ReinforcePoint);
 			MyUser.Gold = UpdatedGold;
+			TownUIUpdate();
 			Container_JewelManagement jewel = JewelScreen();
 			if (jewel != null)
 				jewel.ReceivedDataJewelReinforceProcess(TargetOID, SrcGemstoneOIDs, ReinforcePoint, UpdatedGold);
@@ -1272,6 +1274,7 @@ namespace ZenriMex
 		{
 			MyUser.GemstoneFusionRet(TargetOID, SrcOID, UpdateGrade);
 			MyUser.Gold = UpdateGold;
+			TownUIUpdate();
 			Container_JewelManagement jewel = JewelScreen();
 			if (jewel != null)
 				jewel.ReceivedDataJewelEvolutionProcess(TargetOID, SrcOID, UpdateGrade, UpdateGold);
@@ -1296,6 +1299,7 @@ namespace ZenriMex
 		{
 			MyUser.UnEquipGemstone(GemstoneOID);
 			MyUser.Gold = UpdateGold;
+			TownUIUpdate();
 			GemEquipScreen();
 		}
 
@@ -1312,6 +1316,7 @@ namespace ZenriMex
 			if (s != null)
 				s.SetGemSlotBit(GemSlotBit);
 			MyUser.Cash = UpdateCash;
+			TownUIUpdate();
 			GemEquipScreen();
 		}
 		#endregion
