@@ -1200,9 +1200,9 @@ public class Container_Store : UIStateActor
             // m_bCashDraw is set only for code 1 and code 18, and SetResultViewSummon reads it to
             // choose the result popup. Codes 2 to 5 leave the last value in place.
             case 1:     ArdorServerCaller.Instance.C2S_GachaSummons(GachaType.Cash, MyQuestMgr.Instance.NowTutorialPlaying); m_bCashDraw = true;          break;
-            case 2:     ArdorServerCaller.Instance.C2S_GachaTenSummons(false);                                              break;
+            case 2:     ArdorServerCaller.Instance.C2S_GachaTenSummons(info.m_CDCode);                                      break;
             case 3:     ArdorServerCaller.Instance.C2S_GachaSummons(GachaType.ConDisCash, MyQuestMgr.Instance.NowTutorialPlaying);    break;
-            case 4:     ArdorServerCaller.Instance.C2S_GachaTenSummons(true);                                               break;
+            case 4:     ArdorServerCaller.Instance.C2S_GachaTenSummons(info.m_CDCode);                                      break;
             case 5:     ArdorServerCaller.Instance.C2S_ItemGacha(GachaType.Cash);                                           break;
             case 18:    
                 {

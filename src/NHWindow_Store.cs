@@ -416,7 +416,7 @@ public class NHWindow_Store : NHGUIWindow
 			case eCDGroup.Gacha10Summon:
 			case eCDGroup.Gacha10SummonCon:
 
-				yield return NHNet.RequestOneToOne("C2S_GachaTenSummons", gachaTypeTable[idx] == eCDGroup.Gacha10SummonCon)(
+				yield return NHNet.RequestOneToOne("C2S_GachaTenSummons", data.cdCode)(
 					delegate(System.Object parameters, ErrorCode error)
 					{
 						gachaResult = parameters;

@@ -205,9 +205,9 @@ namespace ZenriMex
 		}
 
 		[SRFC((UInt16)S2CMethodPacketID._S2C_GachaTenResult)]
-		public void C2S_GachaTenSummons(bool bContinue)
+		public void C2S_GachaTenSummons(byte CDCode)
 		{
-			ZenriMexMgr.SendSRFC((UInt16)C2SMethodPacketID._C2S_GachaTenSummons, bContinue);
+			ZenriMexMgr.SendSRFC((UInt16)C2SMethodPacketID._C2S_GachaTenSummons, CDCode);
 		}
 
 		[SRFC((UInt16)S2CMethodPacketID._S2C_ReinforceSummons)]

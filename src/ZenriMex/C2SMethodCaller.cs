@@ -163,9 +163,9 @@ namespace ZenriMex
 			ZenriMexMgr.SendSRFC((UInt16)C2SMethodPacketID._C2S_GachaSummons, type, IsTutorial);
 		}
 
-		public void C2S_GachaTenSummons(bool bContinue)
+		public void C2S_GachaTenSummons(byte CDCode)
 		{
-			ZenriMexMgr.SendSRFC((UInt16)C2SMethodPacketID._C2S_GachaTenSummons, bContinue);
+			ZenriMexMgr.SendSRFC((UInt16)C2SMethodPacketID._C2S_GachaTenSummons, CDCode);
 		}
 
 		public void C2S_ReinforceSummons(UInt64 TargetSummonsOID, UInt64[] SrcSummonsOIDs, byte IsUsePotion, bool IsTutorial)

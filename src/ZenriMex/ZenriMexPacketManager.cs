@@ -223,7 +223,7 @@ namespace ZenriMex
 
 		void C2S_GachaSummons(GachaType type,bool IsTutorial);
 
-        void C2S_GachaTenSummons(bool bContinue);
+        void C2S_GachaTenSummons(byte CDCode);
 
         /// <summary>
         /// SrcSummonsOIDs lists the summons used up as material to reinforce the target.

@@ -31,7 +31,7 @@ public partial class GameServer
 			return;
 		}
 		a.ticket -= (short)row.NEED_TIKT;
-		s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, 0L);
+		s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, RegenRemain(a, DateTime.Now));
 		OpenRoom(s, eGameOpenType.BossGame, BossID, eGameDifficultyType.Easy, row.SceanName);
 	}
 

@@ -119,7 +119,7 @@ public partial class GameServer
 			return;
 		}
 		a.ticket -= g.ticket;
-		s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, RegenRemain(a, now));
+		s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, RegenRemain(a, DateTime.Now));
 		m_Coop[OpenRoom(s, type, stageID, stageID == g.easy ? eGameDifficultyType.Easy : eGameDifficultyType.Hard, stage.GetDataFloor(1).SceneName)] = new CoopRoom();
 	}
 

@@ -142,7 +142,7 @@ public partial class GameServer
 			return;
 		}
 		a.ticket -= (short)row.Ticket;
-		s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, 0L);
+		s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, RegenRemain(a, DateTime.Now));
 		OpenRoom(s, eGameOpenType.PVE, PveID, eGameDifficultyType.Easy, row.GetDataFloor(1).SceneName, (byte)mod);
 	}
 

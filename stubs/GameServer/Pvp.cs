@@ -204,7 +204,7 @@ public partial class GameServer
 		a.ticket -= PvpTickets;
 		r.fighting = targetUserOID;
 		m_Rooms[a] = new Room { type = eGameOpenType.PVP, id16 = ++m_LastRoomID, members = new Account[] { a } };
-		s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, 0L);
+		s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, RegenRemain(a, DateTime.Now));
 		C2S_PVPTargetUserInfo(s, targetUserOID);
 		NHAsyncServerCaller.Params_S2C_PvPJoinComplete p = new NHAsyncServerCaller.Params_S2C_PvPJoinComplete();
 		p.TargetUserOID = targetUserOID;

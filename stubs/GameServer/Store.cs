@@ -119,11 +119,15 @@ public partial class GameServer
 			s.Send(S2CMethodPacketID._S2C_GachaResult, drawn[0], s.account.summonMileage);
 	}
 
-	void C2S_GachaTenSummons(Session s, bool bContinue)
+	// The draw's INAPTable row by its code: a crown ten (Gacha10Summon, Gacha10SummonCon) or the friend-point ten.
+	void C2S_GachaTenSummons(Session s, byte CDCode)
 	{
+		DataINAPTable row = GameTable<TableINAPTable, DataINAPTable>("INAPTable.txt").GetInfo(CDCode);
+		eCDGroup group = row != null && (row.CD_GROUP == eCDGroup.Gacha10Summon || row.CD_GROUP == eCDGroup.Gacha10SummonCon
+			|| row.CD_GROUP == eCDGroup.Gacha10SummonsFpoint) ? row.CD_GROUP : eCDGroup.None;
 		// Ten and one more: the client keeps 11 free places for it and reveals 11 (InGacha10Effect).
-		SummonsInfo[] drawn = Draw(s, C2SMethodPacketID._C2S_GachaTenSummons, bContinue ? eCDGroup.Gacha10SummonCon : eCDGroup.Gacha10Summon,
-			eGachaDisplaySummonType.Crown, 11);
+		SummonsInfo[] drawn = Draw(s, C2SMethodPacketID._C2S_GachaTenSummons, group,
+			group == eCDGroup.Gacha10SummonsFpoint ? eGachaDisplaySummonType.Friend : eGachaDisplaySummonType.Crown, 11);
 		if (drawn != null)
 			s.Send(S2CMethodPacketID._S2C_GachaTenResult, drawn);
 	}

@@ -9,9 +9,9 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// The store's jobs through the client's network code and handlers against the game server's
-	/// stand-in (in this process, over TCP) with the tree's Assets: the summon gacha, the black market
-	/// and its stack items, and an in-app purchase that the store says is paid. A new account of 100
-	/// crowns each time.
+	/// stand-in (in this process, over TCP) with the tree's Assets: the summon gacha (crowns and friend
+	/// points), the black market and its stack items, an in-app purchase that the store says is paid, and
+	/// a stage entry's regen countdown. A new account of 100 crowns each time.
 	/// </summary>
 	[Collection("Engine")]
 	public class StoreJobTests : GameTest
@@ -23,7 +23,7 @@ namespace Game.Tests
 		{
 			// The summons' text sheet as the language download leaves it (the user's summons read it).
 			Harness.Sheet("Summon_ST", "<root></root>");
-			File.WriteAllText(Path.Combine(Harness.Data, "starter.json"), "{ \"cash\": " + CROWNS + ", \"summonsInvenCount\": 50 }");
+			File.WriteAllText(Path.Combine(Harness.Data, "starter.json"), "{ \"cash\": " + CROWNS + ", \"fpoint\": 500, \"mana\": 30, \"summonsInvenCount\": 50 }");
 			Harness.StartServer(starter: Path.Combine(Harness.Data, "starter.json"));
 			ArdorServer.showServerErrorPopup = false;
 			cStoreManager.Instance.Init();
@@ -42,6 +42,11 @@ namespace Game.Tests
 			return TableData<TableINAPTable, DataINAPTable>.Instance.GetInAppGroup(group)[0].CD_Pay;
 		}
 
+		static byte Code(eCDGroup group)
+		{
+			return TableData<TableINAPTable, DataINAPTable>.Instance.GetInAppGroup(group)[0].cdCode;
+		}
+
 		// One crown summon, then ten and one, from the crown list, each paying the table's price; the
 		// next ten finds too few crowns and changes nothing.
 		[Fact]
@@ -53,7 +58,7 @@ namespace Game.Tests
 			// The tables as the server read them (in this process) from the tree's Assets.
 			int[] crownList = TableData<TableGachaDisplaySummon, DataGachaDisplaySummon>.Instance.Find(eGachaDisplaySummonType.Crown).SummonID;
 			Assert.Equal(CROWNS - Price(eCDGroup.GachaSummon), m_Me.Cash);
-			ArdorServerCaller.Instance.C2S_GachaTenSummons(false);
+			ArdorServerCaller.Instance.C2S_GachaTenSummons(Code(eCDGroup.Gacha10Summon));
 			Harness.RunUntil(() => m_Me.SummonInven.summonsCount == summons + 12);
 			int left = CROWNS - Price(eCDGroup.GachaSummon) - Price(eCDGroup.Gacha10Summon);
 			Assert.Equal(left, m_Me.Cash);
@@ -61,10 +66,35 @@ namespace Game.Tests
 				Assert.Contains(s.KindID, crownList);
 
 			Assert.True(left < Price(eCDGroup.Gacha10Summon));
-			ArdorServerCaller.Instance.C2S_GachaTenSummons(false);
+			ArdorServerCaller.Instance.C2S_GachaTenSummons(Code(eCDGroup.Gacha10Summon));
 			Assert.Equal(ErrorCode.SummonGachaFail, Refused());
 			Assert.Equal(left, m_Me.Cash);
 			Assert.Equal(summons + 12, m_Me.SummonInven.summonsCount);
+		}
+
+		// The friend-point ten draw as the store's friend tab asks it (by name, with its row's code): ten and one for the
+		// row's points; the next finds too few points and changes nothing.
+		[Fact]
+		public void FriendTenDrawPaysItsPointsUntilTheyRunShort()
+		{
+			int summons = m_Me.SummonInven.summonsCount, points = m_Me.FPoint, price = Price(eCDGroup.Gacha10SummonsFpoint);
+			byte ten = Code(eCDGroup.Gacha10SummonsFpoint);
+			Assert.Equal(S2CMethodPacketID._S2C_GachaTenResult, Harness.Request(S2CMethodPacketID._S2C_GachaTenResult, "C2S_GachaTenSummons", ten));
+			Harness.RunUntil(() => m_Me.SummonInven.summonsCount == summons + 11);
+			Assert.Equal(points - price, m_Me.FPoint);
+			Assert.Equal(CROWNS, m_Me.Cash);
+
+			Assert.True(m_Me.FPoint < price);
+			Assert.Equal(S2CMethodPacketID._S2C_ErrCode, Harness.Request(S2CMethodPacketID._S2C_GachaTenResult, "C2S_GachaTenSummons", ten));
+			Assert.Equal(summons + 11, m_Me.SummonInven.summonsCount);
+		}
+
+		// A stage's entry takes its mana and tells the time to the next regen, which the town's timers count down from.
+		[Fact]
+		public void StageEntryKeepsTheRegenCountdown()
+		{
+			Assert.Equal(S2CMethodPacketID._S2C_ScenarioJoinComplete, Harness.Request(S2CMethodPacketID._S2C_ScenarioJoinComplete, "C2S_CreateScenarioGame", 1001, 0UL, (byte)0));
+			Assert.True(m_Me.mana.RemainRegenTime > TimeSpan.Zero, m_Me.mana.RemainRegenTime.ToString());
 		}
 
 		// The black market's goods (Event_LStore) each as many times as its limit allows, for its price;
