@@ -1,6 +1,8 @@
-// What the store's popups' code finds in their own prefabs: a package row's seven item places, the gacha result popups' reveal (the old UI's effect on
+// What the store's popups' code finds in their own prefabs: the old store's widget, its black market's bonus icons and its
+// goods' buy taps, a package row's seven item places, the gacha result popups' reveal (the old UI's effect on
 // the same object, InGachaEffect for one, InGacha10Effect for ten and one), its rank clips (blank: no art), the eleven
-// icons with the animation each opens with, the rank sprites, and the buttons' calls as the prefab stores them.
+// icons with the animation each opens with, the rank sprites, and the buttons' calls as the prefab stores them (the NH
+// popup's OK and Cancel are the ten-draw's draw-again and close buttons).
 using System;
 using UnityEngine;
 
@@ -15,6 +17,20 @@ public static partial class Windows
 		if (component == typeof(NHGUIItem_StorePackage))
 			for (int i = 0; i < 7; i++)
 				SceneObjects.Make<UILabel>("label", SceneObjects.Make("item[" + i + "]", go.GetComponent<NHGUIItem_StorePackage>().uiGoItem.transform).transform);
+		// 옛 상점: 제 위젯 (창이 뿌리에 붙여 나타나게 한다), 블랙 마켓 보너스 목록의 아이콘 열다섯 (Icon/Icon01.., 각각 제 글).
+		if (component == typeof(Container_Store))
+		{
+			go.AddComponent<UIWidget>();
+			foreach (LimitStoreBonusList list in go.GetComponentsInChildren<LimitStoreBonusList>(true))
+			{
+				Transform icons = SceneObjects.Make("Icon", list.transform).transform;
+				for (int i = 1; i <= LimitStoreBonusList.MAX_ICON_CNT; i++)
+					SceneObjects.Make<UILabel>("Label", SceneObjects.Make<UISprite>("Icon" + i.ToString("00"), icons).transform);
+			}
+		}
+		// 옛 상점의 작은 상품 칸: 누르면 제 상품을 산다 (OnDrawFunc).
+		if (component == typeof(InStoreSmallItem))
+			OnClick(go.AddComponent<UIButton>(), go.GetComponent<InStoreSmallItem>(), "OnDrawFunc");
 		if (component != typeof(NHPopup_GachaEffect))
 			return;
 		// 연출이 창보다 먼저 깬다: 옛 UI 가 있으면 연출의 Awake 가 (아직 부모 없는) 팝업을 옛 UI 의 뿌리로 옮기고, 창의
@@ -57,6 +73,10 @@ public static partial class Windows
 		OnClick(effect.AllOpenBtn, effect, "AllOpenFunc");
 		OnClick(effect.PriceBtn, effect, "ReDrawFunc");
 		OnClick(effect.CloseBtn, effect, "CloseFunc");
+		// NH 상점의 팝업: 다시 뽑기가 창의 OK, 닫기가 창의 Cancel (창이 깨며 두 버튼의 부름을 제 것으로 바꾼다).
+		NHPopup_GachaEffect popup = effect.gameObject.AddComponent<NHPopup_GachaEffect>();
+		popup.uiButtonOK = effect.PriceBtn;
+		popup.uiButtonCancel = effect.CloseBtn;
 	}
 
 	// 버튼이 누르면 부르는 것, 프리팹에 저장된 대로 (대상과 메서드 이름: 복제본에서는 복제본의 것).

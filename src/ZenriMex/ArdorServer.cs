@@ -481,6 +481,7 @@ namespace ZenriMex
 		{
 			MyUser.AddSummons(Info);
 			MyUser.SetSummonMileage(SummonMileage);
+			NHGlobalEvent.SetDirty(true);	// 윗줄 (NHUIHelper) 이 뽑기에 쓴 크라운을 다시 그린다
 
 			if (gachaCallback != null)
 				gachaCallback(Info.m_KindID);
@@ -489,6 +490,7 @@ namespace ZenriMex
 		public override void S2C_GachaTenResult(SummonsInfo[] Infos)
 		{
 			MyUser.AddSummons(Infos);
+			NHGlobalEvent.SetDirty(true);
 		}
 
 		public override void S2C_ReinforceSummons(UInt64 TargetSummonsOID, UInt64[] SrcSummonsOID, Int16 ReinforcePoint)
@@ -595,6 +597,8 @@ namespace ZenriMex
 		{
 			MyUser.Gold = UpdateGold;
 			MyUser.Cash = UpdateCash;
+			TownUIUpdate();	// 옛 상점이 옛 윗줄을 다시 그리고 로딩을 내린다 (Container_Store.UpdateState)
+			NHGlobalEvent.SetDirty(true);
 		}
 
 		public override void S2C_UseStackItem(eStackItemType type, Int16 UpdatedCnt)
@@ -617,6 +621,8 @@ namespace ZenriMex
 			MyUser.mana.CurMana = mana;
 			MyUser.mana.CurTicket = ticket;
 			MyUser.mana.SetRemainGenTick(RemianAddTicks);
+			TownUIUpdate();	// 옛 윗줄 (TownCredit) 과 새 윗줄 (NHUIHelper) 이 마나와 티켓을 다시 그린다
+			NHGlobalEvent.SetDirty(true);
 		}
 		#endregion
 
@@ -1192,6 +1198,11 @@ namespace ZenriMex
 			for (int i = 0; i < info.Length; i++)
 				cStoreManager.Instance.SetDicLimitShopGood(info[i]);
 			cStoreManager.Instance.RcvLimitStoreDataFromSvr = true;
+		}
+
+		public override void S2C_LShopBuyResult(Int32 goodID, Byte remainCount, Int32 DItemProtoID)
+		{
+			NHGlobalEvent.SetDirty(true);	// 블랙 마켓에 쓴 크라운
 		}
 
 		public override void S2C_PShopGoods(Byte TotalCnt, PackageShopGood[] info)

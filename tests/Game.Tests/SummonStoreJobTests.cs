@@ -16,7 +16,8 @@ namespace Game.Tests
 	/// Job tests of summon management (level-up, sell, reinforce limit, skill text), the store
 	/// (crown packs, crown-priced items), summon reviews and the ranking pages, driven through the
 	/// classes the UI and the server handlers call. Text tables and the small XML files are written
-	/// in a temp folder that stands for Assets/.
+	/// in a temp folder that stands for Assets/. From the start through run/ (the tree's Assets): the
+	/// old town bar's refills and the ten draw's popup.
 	/// </summary>
 	[Collection("Engine")]
 	public class SummonStoreJobTests : GameTest
@@ -718,6 +719,72 @@ namespace Game.Tests
 			}
 			Assert.False(yesNo.gameObject.activeSelf);
 			Assert.True(log.ToString().Length == 0, log.ToString());
+		}
+
+		// ---- from the start, as run/'s input taps it (Player.Find), against the server stand-in ----
+
+		static Account ToTown(string nick)
+		{
+			Harness.StartServer(false, 1);
+			Harness.ToTown(nick);
+			Harness.RunUntil(() => Harness.Server.accounts.FindByName(nick) != null);
+			Harness.Click("Popup_NewUserEvent/uiButtonCancel");
+			return Harness.Server.accounts.FindByName(nick);
+		}
+
+		static string Label(string name)
+		{
+			return Player.Find(name, false).GetComponent<UILabel>().text;
+		}
+
+		// The old town bar's mana, ticket and gold buttons open the old store on their goods; each bought once for its
+		// row's crowns, both town bars show the new values at once; with too few crowns the store refuses it itself.
+		[Fact]
+		public void TownBarRefillsManaTicketsAndGoldForCrowns()
+		{
+			Account a = ToTown("Refill");
+			string[][] buys = { new[] { "ManaShopBtn", "1", "ManaValue", "CreditInfo_NowToken" }, new[] { "TicketShopBtn", "2", "TicketValue", "CreditInfo_NowTicket" },
+				new[] { "GoldShopBtn", "1", "GoldValue", "CreditInfo_NowGold" } };
+			foreach (string[] buy in buys)
+			{
+				int cash = a.cash;
+				Harness.Click("CommonCredit/" + buy[0]);
+				Harness.Wait(1);
+				Harness.Click("InStoreSmallItem(Clone)#" + buy[1]);
+				Harness.Click("RightBtn");
+				Harness.RunUntil(() => a.cash < cash);
+				Harness.Wait(0.5f);
+				string value = buy[0] == "GoldShopBtn" ? a.gold.ToString("N0") : (buy[0] == "ManaShopBtn" ? a.mana : a.ticket).ToString();
+				Assert.Equal(value, Label("CommonCredit/" + buy[2]));
+				Assert.Equal(value, Label("Global/" + buy[3]));
+				Assert.Equal(a.cash.ToString("N0"), Label("Global/CreditInfo_NowCrown"));
+			}
+
+			int left = a.cash;
+			Harness.Click("InStoreSmallItem(Clone)#1");
+			Harness.Wait(1);
+			Assert.Equal(LocalizeArdor.GetUIString("BUY_WANT_CASH_TITLE", "UI_ST"), Label("Popup/TitleText"));
+			Assert.Equal(left, a.cash);
+		}
+
+		// A ten draw's popup (the NH store's: its close is the popup's Cancel) closes, the store's draw buttons work again
+		// and the next draw is made; the top bar shows the crowns each draw spent.
+		[Fact]
+		public void TenDrawPopupClosesAndTheNextDrawIsMade()
+		{
+			Account a = ToTown("Drawer");
+			Harness.Click("uiBtnStore");
+			Harness.Click("uiButtonCrownPackages[1]");
+			Harness.RunUntil(() => Player.Find("Popup_Gacha10Effect/CloseBtn", false) != null);
+			Assert.Equal(a.cash.ToString("N0"), Label("Global/CreditInfo_NowCrown"));
+			int summons = a.summons.Count;
+			Harness.Click("Popup_Gacha10Effect/CloseBtn");
+			Harness.RunUntil(() => Player.Find("Popup_Gacha10Effect", false) == null);
+			Assert.True(Player.Find("uiButtonCrownPackages[0]", false).GetComponent<UIButton>().isEnabled);
+			Harness.Click("uiButtonCrownPackages[0]");
+			Harness.RunUntil(() => a.summons.Count == summons + 1);
+			Harness.Wait(0.5f);
+			Assert.Equal(a.cash.ToString("N0"), Label("Global/CreditInfo_NowCrown"));
 		}
 	}
 }
