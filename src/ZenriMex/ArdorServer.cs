@@ -634,16 +634,19 @@ namespace ZenriMex
 		public override void S2C_AddFriend(BaseFriendInfo Info)
 		{
 			MyUser.friendlist.AddFrined(Info);
+			NHGlobalEvent.SetDirty(true);	// 열린 친구 창 (NHWindow_Friend_*) 이 목록을 다시 그린다
 		}
 
 		public override void S2C_RemoveFriend(UInt64 FriendOID)
 		{
 			MyUser.friendlist.RemoveFriend(FriendOID);
+			NHGlobalEvent.SetDirty(true);
 		}
 
 		public override void S2C_InvitedOK(UInt64 FriendOID)
 		{
 			MyUser.friendlist.InviteOK(FriendOID);
+			NHGlobalEvent.SetDirty(true);
 		}
 
 		public override void S2C_SetSendFPointTime(UInt64 FriendOID, Int64 UpdateTimeTick)

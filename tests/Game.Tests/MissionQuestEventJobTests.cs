@@ -82,7 +82,7 @@ namespace Game.Tests
 			Harness.Wait(2);
 			Harness.Click("Popup_RewardLogin/uiButtonOK");
 			Harness.RunUntil(() => Player.Find("ErrPopUp/m_ErrTextLable", false) != null);
-			Assert.Equal("EventRewardFail", Player.Find("ErrPopUp/m_ErrTextLable", false).GetComponent<UILabel>().text);
+			Assert.Equal(ProtoData.ErrPopupMsgProto.GetPopupMsg((int)ErrorCode.EventRewardFail), Player.Find("ErrPopUp/m_ErrTextLable", false).GetComponent<UILabel>().text);
 			Harness.Click("ErrPopUp/OkBtn");
 
 			// The maid gives the first main quest; done at once, its reward takes the next one.

@@ -84,5 +84,44 @@ namespace Game.Tests
 			Harness.RunUntil(() => mails.Count == 0);
 			Harness.RunUntil(() => ArdorServer.MyUser.FPoint == points + 10);
 		}
+
+		static string Label(string name)
+		{
+			Harness.RunUntil(() => Player.Find(name, false) != null);
+			return Player.Find(name, false).GetComponent<UILabel>().text;
+		}
+
+		// Ann's friend window, open from the town, is redrawn as Bob's request comes and goes and as he says yes to hers; its
+		// invite tab shows the first invite reward, and an unknown name the refusal's text.
+		[Fact]
+		public void OpenFriendWindowRedrawsOnTheOthersAnswers()
+		{
+			Harness.StartServer(false, 1);
+			Harness.ToTown("Ann");
+			Harness.Click("uiBtnSubMenu");
+			Harness.Click("uiBtnFriend");
+			Harness.RunUntil(() => Player.Find("List/uiBtnSendAll", false) != null);	// up, on its first tab
+			Harness.Click("TabInvite");
+			DataRWDList reward = TableData<TableRWDList, DataRWDList>.Instance.Find(TableData<TableInviteRWD, DataInviteRWD>.Instance.Find(1).Invite_RWD);
+			Assert.Equal(reward.RWD_VL.ToString(), Label("Invite/rewardSets[0]/uiLabCount"));
+			ArdorServerCaller.Instance.C2S_InviteFriend("Nobody");
+			Assert.Equal(ProtoData.ErrPopupMsgProto.GetPopupMsg((int)ErrorCode.CannotFindPlayer), Label("ErrPopUp/m_ErrTextLable"));
+
+			m_Bob = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+			m_Bob.Connect(IPAddress.Loopback, Harness.Port);
+			Bob(C2SMethodPacketID._C2S_vidLoginReq, 78UL, 1UL, 1UL, "pc", "key", eMarketType.GO, true, "os");
+			Bob(C2SMethodPacketID._C2S_CreateUser, "Bob");
+			Harness.Click("TabRequest");
+			Bob(C2SMethodPacketID._C2S_InviteFriend, "Ann");
+			Assert.Equal("Bob", Label("Request/uiGridFriend/NHGUIItem_FriendRequest(Clone)/uiLabName"));
+			Bob(C2SMethodPacketID._C2S_RemoveFriend, ArdorServer.MyUser.UserOID);
+			Harness.RunUntil(() => Player.Find("NHGUIItem_FriendRequest(Clone)", false) == null);
+
+			Harness.Click("TabList");
+			ArdorServerCaller.Instance.C2S_InviteFriend("Bob");
+			Harness.RunUntil(() => ArdorServer.MyUser.friendlist.InviteToFriends.Count == 1);
+			Bob(C2SMethodPacketID._C2S_InviteAck, ArdorServer.MyUser.UserOID, (byte)1);
+			Assert.Equal("Bob", Label("List/uiGridFriend/NHGUIItem_FriendList(Clone)/uiLabName"));
+		}
 	}
 }
