@@ -716,6 +716,13 @@ namespace ZenriMex
 
 		public override void S2C_RecvQueset(QuestInfo Info, MissionInfo[] MissionInfos)
 		{
+			// 자정에 스스로 되살린 오늘의 퀘스트는 서버의 것 (id, 미션의 수) 으로 바뀐다
+			if (Info.m_QuestType == (byte)eQuestType.Day && MyUser.questMgr.GetDayQuest(Info.m_QuestID) != null)
+			{
+				MyUser.questMgr.SetDayQuestDBLoaded(Info, MissionInfos);
+				NHGlobalEvent.SetDirty(true);
+				return;
+			}
 			MyUser.questMgr.AddQuest(Info, true);
 			for (int i = 0; i < MissionInfos.Length; i++)
 				LinkMission(MissionInfos[i]);

@@ -99,5 +99,7 @@ public partial class GameServer
 	{
 		s.Send(S2CMethodPacketID._S2C_SendPing, Tick);
 		TownTick(s);
+		if (s.account != null)
+			SendNewDayQuests(s, s.account);	// past midnight on the server's clock (Quests.cs)
 	}
 }

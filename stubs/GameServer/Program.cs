@@ -39,6 +39,7 @@ public static class Program
 		GameServer server = new GameServer(port, httpPort, content, starter);
 		server.accounts.tutorialsDone = tutorialsDone;
 		server.clockOffset = clock;
+		ZenriMex.ServerTime.Init(server.Now.Ticks);	// the game's tables (the day's quests, the week's) read the server's clock
 		server.Start();
 		Thread.Sleep(Timeout.Infinite);
 		return 0;

@@ -2,8 +2,8 @@
 // quests are QuestInfo records with their missions (MissionInfo), of the game's own tables
 // (GameData: MainQuest, SubQuest, DailyQuest, WeeklyQuest, AchievementQuest, Mission, RWDList,
 // Balance). At login the day's daily quests (by weekday) and the week's weekly quests (by the tables'
-// week of the month) are made anew once the day or the week has turned, with the head of each
-// challenge chain not yet done. A mission whose kind the account's state tells (gold, crowns,
+// week of the month) are made anew once the day or the week has turned on the server's clock, with the
+// head of each challenge chain not yet done; in town the day's go to the client past its midnight. A mission whose kind the account's state tells (gold, crowns,
 // summons, items, gems, friends, level) counts from that state; others keep the count they have.
 // A reward is given once, when its missions are done: else RewardReceiveFail.
 using System;
@@ -16,18 +16,9 @@ public partial class GameServer
 	// done flags and all-clear rewards as ArdorServer takes them.
 	void SendQuestState(Session s, Account a)
 	{
-		DateTime today = DateTime.Today;
+		DateTime today = Now.Date;
 		DateTime sunday = today.AddDays(-(int)today.DayOfWeek);
-		if (a.questDay != today && Has(DataDailyQuest.DATA_PATH))
-		{
-			DropQuests(a, eQuestType.Day);
-			List<int> ids = TableData<TableDailyQuest, DataDailyQuest>.Instance.GetDayQuestList();
-			if (ids != null)
-				foreach (int id in ids)
-					AddQuest(a, id, eQuestType.Day, TableData<TableDailyQuest, DataDailyQuest>.Instance.Find(id).m_MissionList);
-			a.questDay = today;
-			a.dayAllClear = false;
-		}
+		MakeDayQuests(a);
 		if (a.questWeek != sunday && Has(DataWeeklyQuest.DATA_PATH))
 		{
 			DropQuests(a, eQuestType.Week);
@@ -48,6 +39,34 @@ public partial class GameServer
 		s.Send(S2CMethodPacketID._S2C_AchievementsDoneBit, DoneBits(a, eQuestType.Achievements));
 		s.Send(S2CMethodPacketID._S2C_DayQuestDoneBit, DoneBits(a, eQuestType.Day));
 		s.Send(S2CMethodPacketID._S2C_WeekQuestDonBit, DoneBits(a, eQuestType.Week));
+		s.Send(S2CMethodPacketID._S2C_UpdateDayQuestRewrad, a.dayAllClear, a.weekAllClear);
+	}
+
+	// The day's daily quests (by the server's clock, as the client's table takes the weekday) made anew once its
+	// day has turned; false if they are the day's already.
+	bool MakeDayQuests(Account a)
+	{
+		if (a.questDay == Now.Date || !Has(DataDailyQuest.DATA_PATH))
+			return false;
+		DropQuests(a, eQuestType.Day);
+		List<int> ids = TableData<TableDailyQuest, DataDailyQuest>.Instance.GetDayQuestList();
+		if (ids != null)
+			foreach (int id in ids)
+				AddQuest(a, id, eQuestType.Day, TableData<TableDailyQuest, DataDailyQuest>.Instance.Find(id).m_MissionList);
+		a.questDay = Now.Date;
+		a.dayAllClear = false;
+		CountMissions(null, a);
+		return true;
+	}
+
+	// In town past midnight: the client has restored the new day's quests itself (at its midnight + 3 s, counts of
+	// none, ids of its own); the day's quests made anew go to it, each taking the place of its own.
+	void SendNewDayQuests(Session s, Account a)
+	{
+		if (Now.TimeOfDay < TimeSpan.FromSeconds(5) || !MakeDayQuests(a))
+			return;
+		foreach (QuestInfo q in a.quests.FindAll(x => x.m_QuestType == (byte)eQuestType.Day))
+			s.Send(S2CMethodPacketID._S2C_RecvQueset, q, a.missions.FindAll(m => m.m_QuestOID == q.m_OID).ToArray());
 		s.Send(S2CMethodPacketID._S2C_UpdateDayQuestRewrad, a.dayAllClear, a.weekAllClear);
 	}
 
