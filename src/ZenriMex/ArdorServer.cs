@@ -646,16 +646,19 @@ namespace ZenriMex
 		public override void S2C_AddFriend(BaseFriendInfo Info)
 		{
 			MyUser.friendlist.AddFrined(Info);
+			NHGlobalEvent.SetDirty(true);	// 열린 친구 창 (NHWindow_Friend_*) 이 목록을 다시 그린다
 		}
 
 		public override void S2C_RemoveFriend(UInt64 FriendOID)
 		{
 			MyUser.friendlist.RemoveFriend(FriendOID);
+			NHGlobalEvent.SetDirty(true);
 		}
 
 		public override void S2C_InvitedOK(UInt64 FriendOID)
 		{
 			MyUser.friendlist.InviteOK(FriendOID);
+			NHGlobalEvent.SetDirty(true);
 		}
 
 		public override void S2C_SetSendFPointTime(UInt64 FriendOID, Int64 UpdateTimeTick)
@@ -725,6 +728,13 @@ namespace ZenriMex
 
 		public override void S2C_RecvQueset(QuestInfo Info, MissionInfo[] MissionInfos)
 		{
+			// 자정에 스스로 되살린 오늘의 퀘스트는 서버의 것 (id, 미션의 수) 으로 바뀐다
+			if (Info.m_QuestType == (byte)eQuestType.Day && MyUser.questMgr.GetDayQuest(Info.m_QuestID) != null)
+			{
+				MyUser.questMgr.SetDayQuestDBLoaded(Info, MissionInfos);
+				NHGlobalEvent.SetDirty(true);
+				return;
+			}
 			MyUser.questMgr.AddQuest(Info, true);
 			for (int i = 0; i < MissionInfos.Length; i++)
 				LinkMission(MissionInfos[i]);
