@@ -222,8 +222,9 @@ public class ArdorRVOController : MonoBehaviour
 		Vector3 curPos = m_MyTransform.position;
 		
 		// Arrival is either running out of waypoints or being within 0.5 of the final path point;
-		// both stop movement and fire the callback.
-		if ((vectorPath != null && currentWaypoint >= vectorPath.Count) || Vector3.Distance(m_MyTransform.position, m_LastVectorPos) <= 0.5f )
+		// both stop movement and fire the callback. With no path yet (asked, not answered) the last
+		// point is StopMoving's zero, no point to arrive at.
+		if (vectorPath != null && (currentWaypoint >= vectorPath.Count || Vector3.Distance(m_MyTransform.position, m_LastVectorPos) <= 0.5f ))
 		{
 			StopMoving();
 			if (fnTargetReached != null )
@@ -288,6 +289,9 @@ public class ArdorRVOController : MonoBehaviour
 	private void OnPathComplete (Path _p)
 	{
 		bMakePath = false;
+		// A path asked for before the controller was stopped (locked) is not taken up.
+		if( controller.locked )
+			return;
 		m_OldTargetPos = m_FindingTargetPos;
 		ABPath p = _p as ABPath;
 		

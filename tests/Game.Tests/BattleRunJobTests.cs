@@ -31,6 +31,7 @@ namespace Game.Tests
 		[Fact]
 		public void TutorialPlayedOnceForANewAccount()
 		{
+			Harness.FrameSleep = 16;	// at run/'s frame pace: a fixed step in most frames, as the program has them
 			Account a = SignIn("Rookie", 0);
 			Harness.RunUntil(() => Application.loadedLevelName == BattleScenes.TutorialFloors[0]);
 			Harness.RunUntil(() => NHGameController.Instance is NHTutorialGame && NHGameController.Instance.isGameProgress);	// started: manual play

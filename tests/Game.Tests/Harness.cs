@@ -60,6 +60,9 @@ namespace Game.Tests
 		public static GameServer Server;
 		public static int Port, HttpPort;
 
+		/// <summary>The sleep after each frame (ms): 1, or run/'s 16 for a test at the program's own frame pace.</summary>
+		public static int FrameSleep = 1;
+
 		/// <summary>This test's data folder (Engine.PersistentDataPath), new and empty.</summary>
 		public static string Data { get; private set; }
 
@@ -92,6 +95,7 @@ namespace Game.Tests
 			ZenriMexMgr.Disconnect();
 			Set(typeof(ZenriMexMgr), "m_Instance", new ZenriMexMgr());
 			StopServer();
+			FrameSleep = 1;
 			Engine.Reset();
 			Engine.ContentPath = Assets;
 			Engine.PersistentDataPath = Data = Path.Combine(s_Temp, (++s_Tests).ToString());
@@ -184,7 +188,7 @@ namespace Game.Tests
 			if (Server != null)
 				Server.Pump();
 			Engine.Frame();
-			Thread.Sleep(1);
+			Thread.Sleep(FrameSleep);
 		}
 
 		/// <summary>Frames until done, at most that many seconds (a battle's wait: its fights' time on the game's clock).</summary>
