@@ -54,6 +54,7 @@ public class NHPVPGame : NHGameController
 			case eGameMessage.PauseGoToTown:
 			{
 				m_bWin = false;
+				EndGame( eGameEnd.Abort );
 				ActiveAI(false);
 				StartCoroutine( "DelayResult" );
 				
@@ -277,7 +278,8 @@ public class NHPVPGame : NHGameController
 		int RedTeamCount = m_RedTeamList.Count;
 		int BlueTeamCount = m_BlueTeamList.Count;
 		
-		if( RedTeamCount == 0 || BlueTeamCount == 0 )
+		// A given-up game (PauseGoToTown) has its result, the loss, on its way.
+		if( ( RedTeamCount == 0 || BlueTeamCount == 0 ) && !isGameEnd )
 		{
 			//Result Scene start
 			if( RedTeamCount == 0 )
@@ -341,7 +343,8 @@ public class NHPVPGame : NHGameController
 	{
 		yield return new WaitForSeconds( 1.0f );
 		
-		ActiveAI(true);
+		if ( !isGameEnd )
+			ActiveAI(true);
 	}
 	
 	private void	ActiveAI(bool bActive)

@@ -62,10 +62,9 @@ namespace Game.Tests
 			Harness.Click("uiConfirmButton");
 			Harness.RunUntil(() => Application.loadedLevelName == "Town_SW1");
 
-			// The second, given up from the pause popup (its town choice): a loss.
+			// The second, given up from the pause popup (its town choice) in its first second: a loss.
 			int lost = pvp.BattleLose;
 			Fight(2);
-			Harness.Wait(2);
 			Harness.Click("uiPauseButton");
 			Harness.Wait(1);
 			Harness.Click("Popup_YesNo/uiBtnNo");
