@@ -133,6 +133,7 @@ public partial class GameServer
 		GuerrillaDG g = guerrillas.Find(x => x.easy == room.id || x.hard == room.id);
 		bool cleared = killedBossID != 0 && killedBossID == TableData<TableGuerrillaStageSet, DataGuerrillaStageSet>.Instance.FindBoss(room.id);
 		List<DataRWDList> rewards = new List<DataRWDList>();
+		int gold = 0;
 		if (cleared && g != null)
 			foreach (int no in room.id == g.easy ? g.easyRewards : g.hardRewards)
 			{
@@ -141,9 +142,10 @@ public partial class GameServer
 					continue;
 				rewards.Add(reward);
 				GiveReward(s, a, reward.RWD_Type, reward.ID_VL, reward.RWD_VL, false);
+				gold += reward.RWD_Type == eRewardType.Gold ? reward.RWD_VL : 0;
 			}
-		Log("{0}: guerrilla stage {1} {2}, {3} rewards", a.name, room.id, cleared ? "cleared" : "failed", rewards.Count);
-		s.Send(S2CMethodPacketID._S2C_GameReward, a.gold, a.exp, a.fpoint, new int[] { 0 }, new int[] { 0 }, new ulong[0], new int[0],
+		Log("{0}: guerrilla stage {1} {2}, +{3} gold, {4} rewards", a.name, room.id, cleared ? "cleared" : "failed", gold, rewards.Count);
+		s.Send(S2CMethodPacketID._S2C_GameReward, a.gold, a.exp, a.fpoint, new int[] { 0 }, new int[] { gold }, new ulong[0], new int[0],
 			rewards.ConvertAll(x => (byte)x.RWD_Type).ToArray(), rewards.ConvertAll(x => x.ID_VL).ToArray(), rewards.ConvertAll(x => (short)x.RWD_VL).ToArray(), (byte)(cleared ? 1 : 0));
 	}
 

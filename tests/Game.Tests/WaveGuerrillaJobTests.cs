@@ -153,7 +153,7 @@ namespace Game.Tests
 
 		// The open guerrilla's easy stage from the world map, played in auto mode with the account's two other characters
 		// as AI bots (the guerrilla boss: bots to make four, as the multi raid): the monsters lose their HP (the room's), the
-		// boss dies, the result popup; the stage's rewards.
+		// boss dies, the result popup with the gold given; the stage's rewards.
 		[Theory]
 		[InlineData(eGameOpenType.GuerillaMulti, 1, "Popup_ResultGoldDungeonGame")]
 		[InlineData(eGameOpenType.GuerillaBoss, 3, "Popup_ResultBossGame")]
@@ -180,6 +180,7 @@ namespace Game.Tests
 			}
 			Harness.RunUntil(() => Player.Find(result, false) != null, 60);
 			Assert.Equal(gold + 500, a.gold);
+			Assert.Equal("500", Label(result + "/uiAcquiredGold"));
 		}
 
 		// A stage opens only in the guerrilla's window (the server's clock), for its tickets; the clear (the stage's boss,
