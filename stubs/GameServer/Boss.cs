@@ -40,12 +40,13 @@ public partial class GameServer
 		Account a = s.account;
 		DataGoldDungeon row = TableData<TableGoldDungeon, DataGoldDungeon>.Instance.Find(DGID);
 		KeyValuePair<DateTime, int> plays;
-		if (!m_WeekPlays.TryGetValue(a, out plays) || plays.Key != DateTime.Today)
-			plays = new KeyValuePair<DateTime, int>(DateTime.Today, 0);
+		DateTime today = Now.Date;
+		if (!m_WeekPlays.TryGetValue(a, out plays) || plays.Key != today)
+			plays = new KeyValuePair<DateTime, int>(today, 0);
 		ErrorCode err = ErrorCode.None;
 		if (row == null || row.Multi_SW != DataGoldDungeon.EnumDGType.E_SINGLE)
 			err = ErrorCode.InvaildStageID;
-		else if (row.WEEK_No != DateTime.Today.DayOfWeek || row.Limit_SigleAct > ClearedActNo(a, row.Difficulty))
+		else if (row.WEEK_No != today.DayOfWeek || row.Limit_SigleAct > ClearedActNo(a, row.Difficulty))
 			err = ErrorCode.NotOpenStage;
 		else if (plays.Value >= TableBalance.LimitEnterSingleWeekDG)
 			err = ErrorCode.Unavailable;

@@ -1,11 +1,11 @@
 // Stands in for the game's servers (not rebuilt): a console program that plays the CDS and CDN (HTTP)
 // and the game server (TCP) on 127.0.0.1, so that the program's code can run past its login.
 //   dotnet run --project stubs/GameServer -- [--port 8000] [--http-port 8080] [--content DIR] [--starter FILE]
-//                                            [--tutorials-done FLAGS] [--clock HH:mm]
+//                                            [--tutorials-done FLAGS] [--clock HH:mm | yyyy-MM-ddTHH:mm]
 // --content is the folder that stands for Assets/ (default ./Assets); --starter is the starter
 // account file (default: starter.json beside the server); --tutorials-done gives every new account
 // these tutorial flags (1: past the tutorial a new account plays on entering the town); --clock sets the
-// server's time of day (its clock runs on from there).
+// server's time of day, or its day and time (its clock runs on from there).
 using System;
 using System.Globalization;
 using System.IO;
@@ -33,7 +33,7 @@ public static class Program
 			else if (args[i] == "--tutorials-done")
 				tutorialsDone = long.Parse(args[i + 1], CultureInfo.InvariantCulture);
 			else if (args[i] == "--clock")
-				clock = TimeSpan.Parse(args[i + 1], CultureInfo.InvariantCulture) - DateTime.Now.TimeOfDay;
+				clock = DateTime.Parse(args[i + 1], CultureInfo.InvariantCulture) - DateTime.Now;	// a time alone: today's
 		}
 
 		GameServer server = new GameServer(port, httpPort, content, starter);

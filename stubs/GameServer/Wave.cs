@@ -23,14 +23,15 @@ public partial class GameServer
 	WaveRecord Wave(Account a)
 	{
 		WaveRecord r;
+		DateTime today = Now.Date;
 		if (!waves.TryGetValue(a, out r))
-			waves[a] = r = new WaveRecord { day = DateTime.Today, rewarded = true };
-		if (r.day != DateTime.Today)
+			waves[a] = r = new WaveRecord { day = today, rewarded = true };
+		if (r.day != today)
 		{
-			r.lastBest = r.day == DateTime.Today.AddDays(-1) ? r.best : (byte)0;
+			r.lastBest = r.day == today.AddDays(-1) ? r.best : (byte)0;
 			r.rewarded = false;
 			r.best = 0;
-			r.day = DateTime.Today;
+			r.day = today;
 		}
 		return r;
 	}

@@ -99,12 +99,13 @@ namespace Game.Tests
 			Assert.Equal("Not enough tickets to enter this dungeon.", Label("ErrPopUp/m_ErrTextLable"));
 		}
 
-		// Today's gold dungeon cleared: its rewards given; entered again past the day's entries, refused.
+		// The day's gold dungeon (the server's clock at tomorrow's, another weekday) cleared: its rewards given; entered
+		// again past the day's entries, refused.
 		[Fact]
 		public void GoldDungeonClearedThenRefusedForTheDaysEntries()
 		{
-			Account a = ToWorldMap("Miner");
-			DataGoldDungeon dungeon = TableData<TableGoldDungeon, DataGoldDungeon>.Instance.GetDGList(DataGoldDungeon.EnumDGType.E_SINGLE, System.DateTime.Today.DayOfWeek)[0];
+			Account a = ToWorldMap("Miner", 24);
+			DataGoldDungeon dungeon = TableData<TableGoldDungeon, DataGoldDungeon>.Instance.GetDGList(DataGoldDungeon.EnumDGType.E_SINGLE, Harness.Server.Now.DayOfWeek)[0];
 			int gold = a.gold;
 			Enter("uiBtnGoldDungeon", "Popup_DungeonViewGold/uiBtnPlay");
 			Assert.Equal(Reward(dungeon.Rewards, eRewardType.Gold).ToString("N0"), Result<NHGoldDungeonGame>("Popup_ResultGoldDungeonGame"));

@@ -43,8 +43,9 @@ namespace Game.Tests
 		}
 
 		// From the old menu: the world map, its adventure menu, the wave (its item acts on the tap's release). The window
-		// shows the day's record and the wave's mana; yesterday's 12 waves earn the 10 waves' row (1,000 gold), taken once
-		// from the reward list; with 5 mana the start is refused with the code's own message.
+		// shows the day's record and the wave's mana; yesterday's 12 waves (the server's clock turned a day) earn the 10
+		// waves' row (1,000 gold), taken once from the reward list; with 5 mana the start is refused with the code's own
+		// message.
 		[Fact]
 		public void WaveWindowRewardAndManaFromTheTown()
 		{
@@ -52,7 +53,8 @@ namespace Game.Tests
 			string starter = Path.Combine(Harness.Data, "starter.json");
 			File.WriteAllText(starter, File.ReadAllText(Harness.Starter).Replace("\"mana\": 30", "\"mana\": 5"));
 			Account a = SignIn("Waver", starter);
-			Harness.Server.waves[a] = new GameServer.WaveRecord { day = DateTime.Today.AddDays(-1), best = 12 };
+			Harness.Server.waves[a] = new GameServer.WaveRecord { day = DateTime.Today, best = 12 };
+			Harness.Server.clockOffset = TimeSpan.FromDays(1);
 			int gold = a.gold;
 
 			Harness.Click("AdventureBtn");
