@@ -481,8 +481,8 @@ public class NHGUIItem_GuerillaDungeonList : MonoBehaviour
         while(true)
         {
             // The time left is turned into a DateTime from its ticks. dd is then the day of the
-            // month, one more than the whole days left, and a negative remainder throws.
-            DateTime datetime = new DateTime(endtick - ServerTime.Now.Ticks);
+            // month, one more than the whole days left; a window passed counts as none left.
+            DateTime datetime = new DateTime(Math.Max(0L, endtick - ServerTime.Now.Ticks));
             uiLabOpenTime.text = datetime.ToString("dd:hh:mm");
             yield return new WaitForSeconds(1.0f);
         }

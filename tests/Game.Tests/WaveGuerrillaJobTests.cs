@@ -149,6 +149,8 @@ namespace Game.Tests
 			Harness.Click("uiBtnGueriilaDungeon");
 			EventList.GuerillaDungeon info = ArdorServer.MyUser.evnetList.guerillaDg;
 			Harness.RunUntil(() => info.NeedTicket == 2 && ServerTime.Now.Ticks > info.EndGdTimeTick);
+			Player.Find("NHGUIItem_GuerillaDungeonList(Clone)/uiLabOpenTime", false).GetComponent<UILabel>().text = "";
+			Label("NHGUIItem_GuerillaDungeonList(Clone)/uiLabOpenTime");	// its stage's timer runs on past the end: none left
 			Harness.Click("Popup_DungeonViewGuerilla/uiBtnPlay");
 			Harness.RunUntil(() => Label("uiLabDescription") == "The guerrilla dungeon has ended.");	// the message popup, told anew
 		}
