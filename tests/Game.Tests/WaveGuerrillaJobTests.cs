@@ -43,8 +43,9 @@ namespace Game.Tests
 		}
 
 		// From the old menu: the world map, its adventure menu, the wave (its item acts on the tap's release). The window
-		// shows the day's record and the wave's mana; yesterday's 12 waves earn the 10 waves' row (1,000 gold), taken once
-		// from the reward list; with 5 mana the start is refused with the code's own message.
+		// shows the day's record and the wave's mana; yesterday's 12 waves (the server's clock turned a day) earn the 10
+		// waves' row (1,000 gold), taken once from the reward list; with 5 mana the start is refused with the code's own
+		// message.
 		[Fact]
 		public void WaveWindowRewardAndManaFromTheTown()
 		{
@@ -52,7 +53,8 @@ namespace Game.Tests
 			string starter = Path.Combine(Harness.Data, "starter.json");
 			File.WriteAllText(starter, File.ReadAllText(Harness.Starter).Replace("\"mana\": 30", "\"mana\": 5"));
 			Account a = SignIn("Waver", starter);
-			Harness.Server.waves[a] = new GameServer.WaveRecord { day = DateTime.Today.AddDays(-1), best = 12 };
+			Harness.Server.waves[a] = new GameServer.WaveRecord { day = DateTime.Today, best = 12 };
+			Harness.Server.clockOffset = TimeSpan.FromDays(1);
 			int gold = a.gold;
 
 			Harness.Click("AdventureBtn");
@@ -147,13 +149,15 @@ namespace Game.Tests
 			Harness.Click("uiBtnGueriilaDungeon");
 			EventList.GuerillaDungeon info = ArdorServer.MyUser.evnetList.guerillaDg;
 			Harness.RunUntil(() => info.NeedTicket == 2 && ServerTime.Now.Ticks > info.EndGdTimeTick);
+			Player.Find("NHGUIItem_GuerillaDungeonList(Clone)/uiLabOpenTime", false).GetComponent<UILabel>().text = "";
+			Label("NHGUIItem_GuerillaDungeonList(Clone)/uiLabOpenTime");	// its stage's timer runs on past the end: none left
 			Harness.Click("Popup_DungeonViewGuerilla/uiBtnPlay");
 			Harness.RunUntil(() => Label("uiLabDescription") == "The guerrilla dungeon has ended.");	// the message popup, told anew
 		}
 
 		// The open guerrilla's easy stage from the world map, played in auto mode with the account's two other characters
 		// as AI bots (the guerrilla boss: bots to make four, as the multi raid): the monsters lose their HP (the room's), the
-		// boss dies, the result popup; the stage's rewards.
+		// boss dies, the result popup with the gold given; the stage's rewards.
 		[Theory]
 		[InlineData(eGameOpenType.GuerillaMulti, 1, "Popup_ResultGoldDungeonGame")]
 		[InlineData(eGameOpenType.GuerillaBoss, 3, "Popup_ResultBossGame")]
@@ -180,6 +184,7 @@ namespace Game.Tests
 			}
 			Harness.RunUntil(() => Player.Find(result, false) != null, 60);
 			Assert.Equal(gold + 500, a.gold);
+			Assert.Equal("500", Label(result + "/uiAcquiredGold"));
 		}
 
 		// A stage opens only in the guerrilla's window (the server's clock), for its tickets; the clear (the stage's boss,
