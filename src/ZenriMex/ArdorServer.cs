@@ -728,10 +728,14 @@ namespace ZenriMex
 
 		public override void S2C_RecvQueset(QuestInfo Info, MissionInfo[] MissionInfos)
 		{
-			// 자정에 스스로 되살린 오늘의 퀘스트는 서버의 것 (id, 미션의 수) 으로 바뀐다
-			if (Info.m_QuestType == (byte)eQuestType.Day && MyUser.questMgr.GetDayQuest(Info.m_QuestID) != null)
+			// 자정에 스스로 되살린 오늘의 (일요일엔 이번 주의) 퀘스트는 서버의 것 (id, 미션의 수) 으로 바뀐다
+			if (Info.m_QuestType == (byte)eQuestType.Day && MyUser.questMgr.GetDayQuest(Info.m_QuestID) != null
+				|| Info.m_QuestType == (byte)eQuestType.Week && MyUser.questMgr.GetWeekQuest(Info.m_QuestID) != null)
 			{
-				MyUser.questMgr.SetDayQuestDBLoaded(Info, MissionInfos);
+				if (Info.m_QuestType == (byte)eQuestType.Day)
+					MyUser.questMgr.SetDayQuestDBLoaded(Info, MissionInfos);
+				else
+					MyUser.questMgr.SetWeekQuestDBLoaded(Info, MissionInfos);
 				NHGlobalEvent.SetDirty(true);
 				return;
 			}

@@ -3,7 +3,7 @@
 // (GameData: MainQuest, SubQuest, DailyQuest, WeeklyQuest, AchievementQuest, Mission, RWDList,
 // Balance). At login the day's daily quests (by weekday) and the week's weekly quests (by the tables'
 // week of the month) are made anew once the day or the week has turned on the server's clock, with the
-// head of each challenge chain not yet done; in town the day's go to the client past its midnight. A mission whose kind the account's state tells (gold, crowns,
+// head of each challenge chain not yet done; in town the day's and the week's go to the client past its midnight. A mission whose kind the account's state tells (gold, crowns,
 // summons, items, gems, friends, level) counts from that state; others keep the count they have.
 // A reward is given once, when its missions are done: else RewardReceiveFail.
 using System;
@@ -16,19 +16,7 @@ public partial class GameServer
 	// done flags and all-clear rewards as ArdorServer takes them.
 	void SendQuestState(Session s, Account a)
 	{
-		DateTime today = Now.Date;
-		DateTime sunday = today.AddDays(-(int)today.DayOfWeek);
-		MakeDayQuests(a);
-		if (a.questWeek != sunday && Has(DataWeeklyQuest.DATA_PATH))
-		{
-			DropQuests(a, eQuestType.Week);
-			List<int> ids = TableData<TableWeeklyQuest, DataWeeklyQuest>.Instance.GetQuestList();
-			if (ids != null)
-				foreach (int id in ids)
-					AddQuest(a, id, eQuestType.Week, TableData<TableWeeklyQuest, DataWeeklyQuest>.Instance.Find(id).m_MissionList);
-			a.questWeek = sunday;
-			a.weekAllClear = false;
-		}
+		MakeQuests(a);
 		TableAchievementQuest aq = Has(DataAchievementQuest.DATA_PATH) ? TableData<TableAchievementQuest, DataAchievementQuest>.Instance : null;
 		foreach (DataAchievementQuest d in aq != null ? aq.AllAqList : new List<DataAchievementQuest>())
 			if (aq.GetMomQuestID(d.ID) == 0 && FindQuest(a, d.ID, eQuestType.Achievements) < 0)
@@ -42,10 +30,21 @@ public partial class GameServer
 		s.Send(S2CMethodPacketID._S2C_UpdateDayQuestRewrad, a.dayAllClear, a.weekAllClear);
 	}
 
-	// The day's daily quests (by the server's clock, as the client's table takes the weekday) made anew once its
-	// day has turned; false if they are the day's already.
-	bool MakeDayQuests(Account a)
+	// The day's daily quests and the week's weekly quests (by the server's clock, as the client's tables take the weekday
+	// and the week) made anew once the day or the week has turned; false if the day has not (a week turns with a day).
+	bool MakeQuests(Account a)
 	{
+		DateTime sunday = Now.Date.AddDays(-(int)Now.Date.DayOfWeek);
+		if (a.questWeek != sunday && Has(DataWeeklyQuest.DATA_PATH))
+		{
+			DropQuests(a, eQuestType.Week);
+			List<int> weekIDs = TableData<TableWeeklyQuest, DataWeeklyQuest>.Instance.GetQuestList();
+			if (weekIDs != null)
+				foreach (int id in weekIDs)
+					AddQuest(a, id, eQuestType.Week, TableData<TableWeeklyQuest, DataWeeklyQuest>.Instance.Find(id).m_MissionList);
+			a.questWeek = sunday;
+			a.weekAllClear = false;
+		}
 		if (a.questDay == Now.Date || !Has(DataDailyQuest.DATA_PATH))
 			return false;
 		DropQuests(a, eQuestType.Day);
@@ -59,13 +58,14 @@ public partial class GameServer
 		return true;
 	}
 
-	// In town past midnight: the client has restored the new day's quests itself (at its midnight + 3 s, counts of
-	// none, ids of its own); the day's quests made anew go to it, each taking the place of its own.
+	// In town past midnight: the client has restored the new day's quests itself (at its midnight + 3 s, and the
+	// week's at Sunday's midnight; counts of none, ids of its own); the day's and the week's quests go to it, each
+	// taking the place of its own (one already the server's stays as it is).
 	void SendNewDayQuests(Session s, Account a)
 	{
-		if (Now.TimeOfDay < TimeSpan.FromSeconds(5) || !MakeDayQuests(a))
+		if (Now.TimeOfDay < TimeSpan.FromSeconds(5) || !MakeQuests(a))
 			return;
-		foreach (QuestInfo q in a.quests.FindAll(x => x.m_QuestType == (byte)eQuestType.Day))
+		foreach (QuestInfo q in a.quests.FindAll(x => x.m_QuestType == (byte)eQuestType.Day || x.m_QuestType == (byte)eQuestType.Week))
 			s.Send(S2CMethodPacketID._S2C_RecvQueset, q, a.missions.FindAll(m => m.m_QuestOID == q.m_OID).ToArray());
 		s.Send(S2CMethodPacketID._S2C_UpdateDayQuestRewrad, a.dayAllClear, a.weekAllClear);
 	}

@@ -95,22 +95,25 @@ namespace Game.Tests
 			Assert.True(a.quests.Exists(q => q.m_QuestID == 1 && q.m_QuestType == (byte)eQuestType.Scenario && q.m_bRecvReward));
 		}
 
-		// In town at the server's midnight: the day's quests the client restores itself (none done) take the server's, its
-		// summons counted for the "own summons" mission.
+		// In town at the server's midnight, Sunday's: the day's and the week's quests the client restores itself (none done)
+		// take the server's, its summons counted for the "own summons" mission, its gold for the week's.
 		[Fact]
 		public void NewDaysMissionsCountFromTheAccountAfterTheReset()
 		{
 			Harness.StartServer(false, 1);
-			DateTime midnight = DateTime.Today.AddDays(1);
+			DateTime midnight = DateTime.Today.AddDays(7 - (int)DateTime.Today.DayOfWeek);
 			Harness.Server.clockOffset = midnight.AddSeconds(-20) - DateTime.Now;
 			Harness.ToTown("Tester");
 			Harness.RunUntil(() => Actor.ControlActor != null);
 			Account a = Harness.Server.accounts.FindByName("Tester");
 			QuestMgr quests = ArdorServer.MyUser.questMgr;
-			Harness.RunUntil(() => ServerTime.Now > midnight.AddSeconds(4) && Array.TrueForAll(quests.DayQuestIDs, id => quests.GetDayQuest(id).isDBLoaded), 40);
+			Harness.RunUntil(() => ServerTime.Now > midnight.AddSeconds(4) && Array.TrueForAll(quests.DayQuestIDs, id => quests.GetDayQuest(id).isDBLoaded)
+				&& Array.TrueForAll(quests.WeekQuestIDs, id => quests.GetWeekQuest(id).isDBLoaded), 40);
 			Mission own = Array.Find(Array.ConvertAll(quests.DayQuestIDs, id => quests.GetDayQuest(id).missions[0]),
 				m => TableData<TableMission, DataMission>.Instance.Find(m.ID).m_Type == (int)eMissionType.CardCollector);
 			Assert.Equal(Math.Min(a.summons.Count, own.completeDoneCnt), own.doneCount);
+			Mission gold = quests.GetWeekQuest(quests.WeekQuestIDs[0]).missions[0];
+			Assert.Equal(Math.Min(a.gold, gold.completeDoneCnt), gold.doneCount);
 		}
 
 		// The common events' flags (CommonEventSave): event n is bit n-1 of the 64 the server keeps; a new day clears a daily
