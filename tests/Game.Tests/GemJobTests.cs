@@ -9,20 +9,6 @@ namespace Game.Tests
 	[Collection("Engine")]
 	public class GemJobTests : GameTest
 	{
-		static void Taps(params string[] names)
-		{
-			foreach (string name in names)
-			{
-				Harness.Click(name);
-				Harness.Wait(0.5f);	// the screen's animations
-			}
-		}
-
-		static string Text(string path)
-		{
-			return Player.Find(path, false).GetComponent<UILabel>().text;
-		}
-
 		// From the start to the character screen (the old menu's character button), its summon tab up.
 		static User ToCharacterScreen()
 		{

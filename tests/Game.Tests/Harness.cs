@@ -46,6 +46,22 @@ namespace Game.Tests
 		{
 			Harness.Reset();
 		}
+
+		/// <summary>Taps in order, each followed by half a second for the screen's animations.</summary>
+		protected static void Taps(params string[] names)
+		{
+			foreach (string name in names)
+			{
+				Harness.Click(name);
+				Harness.Wait(0.5f);
+			}
+		}
+
+		/// <summary>The text of the active label at that path.</summary>
+		protected static string Text(string path)
+		{
+			return Player.Find(path, false).GetComponent<UILabel>().text;
+		}
 	}
 
 	public static class Harness

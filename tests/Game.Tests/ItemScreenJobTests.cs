@@ -16,11 +16,6 @@ namespace Game.Tests
 			return Array.Find(UnityEngine.Object.FindObjectsOfType<TownInvenItemIcon>(), i => i.name == "TownInvenItemIcon(Clone)" && i.item != null && i.item.KindID == kind);
 		}
 
-		static string Text(string path)
-		{
-			return Player.Find(path, false).GetComponent<UILabel>().text;
-		}
-
 		[Fact]
 		public void SellOneAndWearOneOnTheCharacterScreen()
 		{
@@ -71,7 +66,7 @@ namespace Game.Tests
 			return ArdorServer.MyUser;
 		}
 
-		static void Taps(params string[] names)
+		static new void Taps(params string[] names)
 		{
 			foreach (string name in names)
 			{

@@ -120,20 +120,6 @@ namespace Game.Tests
 	[Collection("Engine")]
 	public class SummonWindowJobTests : GameTest
 	{
-		static void Taps(params string[] names)
-		{
-			foreach (string name in names)
-			{
-				Harness.Click(name);
-				Harness.Wait(0.5f);	// the window's animations
-			}
-		}
-
-		static string Text(string path)
-		{
-			return Player.Find(path, false).GetComponent<UILabel>().text;
-		}
-
 		// From the start to the town, then the sub-menu's window of that name.
 		static User ToWindow(string window)
 		{

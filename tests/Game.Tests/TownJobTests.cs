@@ -172,7 +172,7 @@ namespace Game.Tests
 	[Collection("Engine")]
 	public class TownStartTests : GameTest
 	{
-		static string Text(string name)
+		static new string Text(string name)
 		{
 			GameObject go = GameObject.Find(name);
 			return go != null ? go.GetComponent<UILabel>().text : null;
