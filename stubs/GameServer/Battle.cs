@@ -35,6 +35,7 @@ public partial class GameServer
 		a.mana -= (short)stage.NEED_MP;
 		m_Playing[a] = stage;
 		s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, RegenRemain(a, DateTime.Now));
+		PlayerID(s, 0);	// 혼자 하는 게임의 자리 (방처럼)
 		NHAsyncServerCaller.Params_S2C_ScenarioJoinComplete p = new NHAsyncServerCaller.Params_S2C_ScenarioJoinComplete();
 		p.stageID = stage.ID;
 		s.Send(p);

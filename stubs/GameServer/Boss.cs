@@ -58,6 +58,7 @@ public partial class GameServer
 		m_WeekPlays[a] = new KeyValuePair<DateTime, int>(plays.Key, plays.Value + 1);
 		m_Rooms[a] = new Room { id16 = ++m_LastRoomID, type = eGameOpenType.Week, id = DGID, diff = row.Difficulty, members = new Account[] { a } };
 		Log("{0}: gold dungeon {1} opened ({2} today)", a.name, DGID, plays.Value + 1);
+		PlayerID(s, 0);	// 혼자 하는 게임의 자리 (방처럼)
 		NHAsyncServerCaller.Params_S2C_WeekSingleJoinComplete p = new NHAsyncServerCaller.Params_S2C_WeekSingleJoinComplete();
 		p.stateID = DGID;
 		s.Send(p);

@@ -223,10 +223,10 @@ public class Session
 	public readonly Socket socket;
 	public Account account;
 	public ulong vid;			// the sign-in id of a login waiting for its nickname
-	public byte playerID;		// the player's id in the town or room (the client's own is 0 until a room says)
+	public byte playerID;		// the player's id in the town (its townNo) or room (as S2C_RoomMyPcInfo told the client)
 	public DateTime stepStart;	// when the stay-online step under way began (Events.cs)
 	public NHAsyncServerCaller.Params_S2C_CreateTownPlayerActor townActor;	// its actor in the town, while it stands there, where it last moved (Town.cs)
-	public byte townNo;			// the number others see it under in the town
+	public byte townNo;			// its number in the town, its player id there (Town.cs)
 
 	public Session(Socket socket)
 	{

@@ -81,6 +81,7 @@ public partial class GameServer
 		SendGuerrillaOpen(s);	// 지금 열린 게릴라 던전 (Guerrilla.cs)
 		s.Send(S2CMethodPacketID._S2C_TutorialSave, a.tutorialSave);
 		SendNotices(s);
+		TownID(s);
 		s.Send(S2CMethodPacketID._S2C_SetClientMode, ClientMode.InTown);
 	}
 

@@ -66,9 +66,8 @@ public partial class GameServer
 			m_Rooms[m] = room;
 			if (m.session == null)
 				continue;
-			m.session.playerID = i;
 			m.session.Send(S2CMethodPacketID._S2C_RoomInfo, room.id16, level, (byte)0, new byte[] { mod }, new byte[0], (short)id, type, diff);
-			m.session.Send(S2CMethodPacketID._S2C_RoomMyPcInfo, i, m.name, (byte)0);
+			PlayerID(m.session, i);
 		}
 		Log("{0}: {1} {2} opened ({3})", s.account.name, type, id, level);
 		return room;

@@ -206,6 +206,7 @@ public partial class GameServer
 		m_Rooms[a] = new Room { type = eGameOpenType.PVP, id16 = ++m_LastRoomID, members = new Account[] { a } };
 		s.Send(S2CMethodPacketID._S2C_UpdateMana, a.mana, a.ticket, RegenRemain(a, DateTime.Now));
 		C2S_PVPTargetUserInfo(s, targetUserOID);
+		PlayerID(s, 0);	// 혼자 하는 게임의 자리 (방처럼)
 		NHAsyncServerCaller.Params_S2C_PvPJoinComplete p = new NHAsyncServerCaller.Params_S2C_PvPJoinComplete();
 		p.TargetUserOID = targetUserOID;
 		s.Send(p);

@@ -1,9 +1,9 @@
 // Stands in for the game's servers (not rebuilt): the town's own requests. The player's actor is made
 // at the place the client asks for, with the account's name, level, main character and deck (a new
 // main character's actor replaces it where it last went); the
-// other players in the same town see it (each under a number of its own, from 100: a client's own is
-// its room number), and it sees theirs, until it makes another, opens a room or drops; the load end
-// has the player ready. Mana and tickets come
+// other players in the same town see it (each under a number of its own, from 100: its client is told
+// it as its id on entering the town, as a room tells it), and it sees theirs, until it makes another,
+// opens a room or drops; the load end has the player ready. Mana and tickets come
 // back one each regen period (the Balance table's MANA_RE_TIME) up to the level's most (the level
 // table's MP), counted at the login and at each keep-alive; the operator's notices (notices.json
 // beside the server) go out at the login; a user's name gives that user's characters, decks and
@@ -20,6 +20,22 @@ public partial class GameServer
 		NHAsyncServerCaller.Params_S2C_EnterTown p = new NHAsyncServerCaller.Params_S2C_EnterTown();
 		p.TownType = TownType;
 		s.Send(p);
+		TownID(s);
+	}
+
+	// 마을에서의 제 번호 (로그인, 방에서 돌아올 때): 그 마을 번호. 남들도 그 번호로 본다.
+	void TownID(Session s)
+	{
+		if (s.townNo == 0)
+			s.townNo = (byte)(100 + m_TownNo++ % 150);
+		PlayerID(s, s.townNo);
+	}
+
+	// 제 번호 (마을, 방, 혼자 하는 게임의 것): 클라이언트에게 S2C_RoomMyPcInfo 로 알린다.
+	void PlayerID(Session s, byte id)
+	{
+		s.playerID = id;
+		s.Send(S2CMethodPacketID._S2C_RoomMyPcInfo, id, s.account.name, (byte)0);
 	}
 
 	void C2S_CreateTownPlayerActor(Session s, Vector3 Pos)
@@ -32,23 +48,15 @@ public partial class GameServer
 		s.Send(p);
 		LeaveTown(s);
 		s.townActor = p;
-		if (s.townNo == 0)
-			s.townNo = (byte)(100 + m_TownNo++ % 150);
 		foreach (Session other in LoggedIn())
 			if (other != s && other.townActor != null && other.account.town == s.account.town && !m_Rooms.ContainsKey(other.account))
 			{
-				other.Send(Seen(p, s.townNo));
-				s.Send(Seen(other.townActor, other.townNo));
+				other.Send(p);
+				s.Send(other.townActor);
 			}
 	}
 
 	int m_TownNo;
-
-	// 남이 보는 액터: 그 플레이어의 마을 번호로.
-	static NHAsyncServerCaller.Params_S2C_CreateTownPlayerActor Seen(NHAsyncServerCaller.Params_S2C_CreateTownPlayerActor p, byte townNo)
-	{
-		return new NHAsyncServerCaller.Params_S2C_CreateTownPlayerActor { OwnerPlayerID = townNo, AnObjectID = p.AnObjectID, Pos = p.Pos, PlayerInfo = p.PlayerInfo };
-	}
 
 	// 마을의 액터가 사라진다 (새 액터, 방, 끊김): 다른 플레이어들에게서도.
 	void LeaveTown(Session s)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 using ZenriMex;
 using Xunit;
 
@@ -195,13 +196,15 @@ namespace Game.Tests
 		}
 
 		// A summon's detail, its big view, its skill preview: in the preview's scene (its GameMgr's projectile
-		// pools filled) the fighter casts that summon's skill on the dummy; closed, the scene goes.
+		// pools filled) the fighter casts that summon's skill on the dummy; closed, the scene goes and a tap on
+		// the ground moves the town's fighter again.
 		[Fact]
 		public void SkillPreviewCastsTheSummonsSkillOnTheDummy()
 		{
 			Harness.StartServer(true, 1);
 			Harness.ToTown("Previewer");
-			Harness.RunUntil(() => Player.Find("uiBtnSubMenu", false) != null);
+			Harness.RunUntil(() => Player.Find("uiBtnSubMenu", false) != null && Actor.ControlActor != null);
+			CharacterControl fighter = Actor.ControlActor;
 			Harness.Wait(3f);
 			foreach (string tap in new[] { "uiButtonOK", "uiBtnSubMenu", "uiBtnSummon", "SkillReinforceTab", "Summon326_1/uiBtn", "uiButtonBigView", "uiButtonSkillPreview" })
 			{
@@ -215,6 +218,8 @@ namespace Game.Tests
 			Assert.NotNull(GameMgr.Instance.projectileSkillPool);
 			Harness.Click("uiBtnClose");
 			Harness.RunUntil(() => SkillPreviewMgr.Instance == null && GameMgr.Instance == null);
+			Engine.Tap(new Vector3(5f, 0f, 5f) - Camera.main.transform.forward * 10f);
+			Harness.RunUntil(() => Mathf.Abs(fighter.transform.position.x - 5f) + Mathf.Abs(fighter.transform.position.z - 5f) < 1f);
 		}
 	}
 }
