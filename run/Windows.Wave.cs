@@ -40,10 +40,10 @@ public static partial class Windows
 		{
 			// 결과: 보석과 보상 넷의 자리 (eWaveRwdPos), 효과 (EnumEffectType) 마다 하나; 확인, 마을로.
 			Container_WaveResult result = go.GetComponent<Container_WaveResult>();
-			GrowAsPrefab(result, "m_WaveRewardAnis", 5);
-			GrowAsPrefab(result, "m_RewardEmpty", 5);
-			GrowAsPrefab(result, "m_RewardItem", 4);
-			GrowAsPrefab(result, "m_Effects", 7);
+			Grow(result, "m_WaveRewardAnis", 5);
+			Grow(result, "m_RewardEmpty", 5);
+			Grow(result, "m_RewardItem", 4);
+			Grow(result, "m_Effects", 7);
 			foreach (WaveRewardAni ani in result.m_WaveRewardAnis)
 				ani.anim.clip.length = 0.1f;	// 보상 하나가 날아가는 빈 클립
 			foreach (TownInvenItemIcon icon in go.GetComponentsInChildren<TownInvenItemIcon>(true))
@@ -57,17 +57,5 @@ public static partial class Windows
 			InAdventureWaveRewardItem item = go.GetComponent<InAdventureWaveRewardItem>();
 			OnClick(SceneObjects.Add<UIButton>(item.m_BtnGetReward), item, "OnClickBtn");	// 보상 받기
 		}
-	}
-
-	// 프리팹이 가진 만큼의 원소 (코드가 변수 첨자로 읽는 배열), 프리팹 안의 것처럼 채운 것 (구조체도).
-	static void GrowAsPrefab(Component owner, string field, int count)
-	{
-		System.Reflection.FieldInfo f = owner.GetType().GetField(field);
-		Array old = (Array)f.GetValue(owner);
-		Array arr = Array.CreateInstance(f.FieldType.GetElementType(), count);
-		Array.Copy(old, arr, Math.Min(old.Length, count));
-		for (int i = old.Length; i < count; i++)
-			arr.SetValue(SceneObjects.Element(arr.GetType().GetElementType(), field + "[" + i + "]", owner.transform), i);
-		f.SetValue(owner, arr);
 	}
 }

@@ -93,7 +93,7 @@ public static partial class Windows
 			Grow(info, "SummonSprite", 5);
 	}
 
-	// 코드가 변수 첨자로 읽는 컴포넌트 배열: count 개가 되도록 제 이름의 자식으로 채운다.
+	// 코드가 변수 첨자로 읽는 배열: count 개가 되도록, 프리팹 안의 것처럼 제 이름의 자식으로 채운다 (구조체도).
 	static void Grow(Component owner, string field, int count)
 	{
 		FieldInfo f = owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
@@ -103,7 +103,7 @@ public static partial class Windows
 		Type et = f.FieldType.GetElementType();
 		Array arr = Array.CreateInstance(et, count);
 		for (int i = 0; i < count; i++)
-			arr.SetValue(old != null && i < old.Length ? old.GetValue(i) : SceneObjects.Make(field + "[" + i + "]", owner.transform).AddComponent(et), i);
+			arr.SetValue(old != null && i < old.Length ? old.GetValue(i) : SceneObjects.Element(et, field + "[" + i + "]", owner.transform), i);
 		f.SetValue(owner, arr);
 	}
 
