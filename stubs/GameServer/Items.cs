@@ -110,7 +110,7 @@ public partial class GameServer
 		if (s.townActor != null)
 		{
 			s.Send(S2CMethodPacketID._S2C_DestroyANObject, s.townActor.AnObjectID);
-			C2S_CreateTownPlayerActor(s, s.townActor.Pos);
+			TownActor(s, s.townActor.Pos, false);	// the others' actors it has already
 		}
 	}
 

@@ -40,6 +40,12 @@ public partial class GameServer
 
 	void C2S_CreateTownPlayerActor(Session s, Vector3 Pos)
 	{
+		TownActor(s, Pos, true);
+	}
+
+	// 제 액터 (옛 것을 갈음한다): 같은 마을의 남들에게 보인다. 마을에 들 때 (seeOthers) 남들의 액터를 받는다.
+	void TownActor(Session s, Vector3 Pos, bool seeOthers)
+	{
 		NHAsyncServerCaller.Params_S2C_CreateTownPlayerActor p = new NHAsyncServerCaller.Params_S2C_CreateTownPlayerActor();
 		p.OwnerPlayerID = s.playerID;
 		p.AnObjectID = (uint)accounts.NewOID();
@@ -52,7 +58,8 @@ public partial class GameServer
 			if (other != s && other.townActor != null && other.account.town == s.account.town && !m_Rooms.ContainsKey(other.account))
 			{
 				other.Send(p);
-				s.Send(other.townActor);
+				if (seeOthers)
+					s.Send(other.townActor);
 			}
 	}
 

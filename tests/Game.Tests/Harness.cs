@@ -130,7 +130,7 @@ namespace Game.Tests
 			C2SModule.Social.SetCommonResultDelegate(null);
 			// The program's state of one run: these classes' singletons, flags and caches as a new start has them.
 			foreach (Type t in new[] { typeof(cPersistData), typeof(GlobalData), typeof(cStoreManager), typeof(cInviteManager), typeof(cMassageManager), typeof(NHCharacterManager),
-				typeof(NoticeListMgr), typeof(NHEventManager), typeof(HiveModuleDelegate), typeof(CurrentBundleVersion), typeof(NewmarkMgr), typeof(LoginSceneMgr), typeof(BundleDownLoader), typeof(NHUIHelper), typeof(LocalizeArdor) })
+				typeof(NoticeListMgr), typeof(NHEventManager), typeof(HiveModuleDelegate), typeof(CurrentBundleVersion), typeof(NewmarkMgr), typeof(LoginSceneMgr), typeof(BundleDownLoader), typeof(NHUIHelper), typeof(LocalizeArdor), typeof(NHPCDesertIsland) })
 				foreach (FieldInfo f in t.GetFields(STATIC))
 				{
 					object v = f.GetValue(null);
@@ -141,6 +141,7 @@ namespace Game.Tests
 					else if (!f.IsInitOnly && !f.IsLiteral && (v is string || v is User || f.FieldType.IsValueType || f.FieldType == t))
 						f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
 				}
+			Set(typeof(NHSingleton<NHPCDesertIsland>), "inst", null);	// the town's players kept while a window covered the town
 			TableDataManager.DestroyAllTables();
 			TextLoader.Clear();
 			Set(typeof(GameConfig), "ConfigValues", null);

@@ -156,7 +156,8 @@ namespace Game.Tests
 			Message(eCommon.CHARACTER_ITEM_NOTAUTOTARGET);
 		}
 
-		// The wizard chosen in the character window: on its close the town's actor and the old bar's face are the wizard's.
+		// The wizard chosen in the character window: on its close the town's actor and the old bar's face are the wizard's,
+		// and the wizard walks where the ground is tapped.
 		[Fact]
 		public void NewMainCharacterShowsInTheTownAtOnce()
 		{
@@ -166,6 +167,9 @@ namespace Game.Tests
 			Assert.Equal(eCharacterKind.Wizard, user.MainCharacter.KindID);
 			Assert.Single(UnityEngine.Object.FindObjectsOfType<CharacterControl>());
 			Assert.Equal("face_01", Player.Find("UserInfo/CharSprite", false).GetComponent<UISprite>().spriteName);
+			CharacterControl wizard = Actor.ControlActor;
+			Engine.Tap(new Vector3(5f, 0f, 5f) - Camera.main.transform.forward * 10f);
+			Harness.RunUntil(() => Mathf.Abs(wizard.transform.position.x - 5f) + Mathf.Abs(wizard.transform.position.z - 5f) < 1f);
 		}
 	}
 }
