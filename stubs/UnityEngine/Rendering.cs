@@ -165,7 +165,12 @@ namespace UnityEngine
 				return new Vector3(0.5f, 0.5f, p.z);
 			return new Vector3(0.5f + p.x / (h * pixelWidth / pixelHeight), 0.5f + p.y / h, p.z);
 		}
-		public Vector3 ViewportToWorldPoint(Vector3 position) { return new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z); }
+		// 그 거꾸로: 뷰포트의 점 (z 는 카메라 앞의 거리) 이 있는 세계의 점.
+		public Vector3 ViewportToWorldPoint(Vector3 position)
+		{
+			float h = 2f * (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * position.z;
+			return transform.TransformPoint(new Vector3((position.x - 0.5f) * h * pixelWidth / pixelHeight, (position.y - 0.5f) * h, position.z));
+		}
 		// 화면의 점은 WorldToScreenPoint 처럼 그대로 세계의 점: 거기서 카메라가 보는 쪽으로.
 		public Ray ScreenPointToRay(Vector3 position) { return new Ray(position, transform.forward); }
 	}

@@ -64,8 +64,8 @@ namespace Game.Tests
 
 			Harness.Click("uiBtnChat");
 			Harness.Click("Emoticon1");
+			Harness.Wait(1f);	// the camera moved aside for the chat (CameraActorTownChatShow): Ann still in its view
 			Assert.Equal("Emoticon1", Emoticon("Ann"));
-			Harness.Wait(1f);
 			Assert.DoesNotContain(ChattingMgr.Instance.TownChatTxt, c => c.msg.Contains(ChattingMgr.EMOTICON_CHAT_PREFIX));
 			Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<UILabel>(), l => l.text != null && l.text.Contains(ChattingMgr.EMOTICON_CHAT_PREFIX));
 		}
