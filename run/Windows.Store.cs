@@ -28,6 +28,10 @@ public static partial class Windows
 					SceneObjects.Make<UILabel>("Label", SceneObjects.Make<UISprite>("Icon" + i.ToString("00"), icons).transform);
 			}
 		}
+		// 새 상점의 탭 (크라운, 우정): 한 무리, 하나를 켜면 다른 것이 꺼진다.
+		if (component == typeof(NHWindow_Store))
+			foreach (UIToggle tab in go.GetComponent<NHWindow_Store>().uiTabs)
+				tab.group = go.GetInstanceID();
 		// 옛 상점의 작은 상품 칸: 누르면 제 상품을 산다 (OnDrawFunc).
 		if (component == typeof(InStoreSmallItem))
 			OnClick(go.AddComponent<UIButton>(), go.GetComponent<InStoreSmallItem>(), "OnDrawFunc");

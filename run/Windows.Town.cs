@@ -53,6 +53,9 @@ public static partial class Windows
 				part.transform.parent = option.uiGridGameSet.transform;
 			option.uiToggleVibration.transform.parent = option.uiGoVibration.transform;
 			option.uiToggleEffect.gameObject.AddComponent<UIPlaySound>();
+			foreach (UIToggle[] set in new[] { option.uiTogglesQuailty, option.uiTogglesVSyncCount })	// 화질, 프레임: 무리마다 하나만 켜진다
+				foreach (UIToggle toggle in set)
+					toggle.group = set[0].GetInstanceID();
 		}
 		if (component != typeof(TownUI))
 			return;

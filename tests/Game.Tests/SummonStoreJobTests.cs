@@ -767,13 +767,18 @@ namespace Game.Tests
 			Assert.Equal(left, a.cash);
 		}
 
-		// A ten draw's popup (the NH store's: its close is the popup's Cancel) closes, the store's draw buttons work again
+		// Back on the crown tab from the friend one, a ten draw's popup (the NH store's: its close is the popup's Cancel) closes, the store's draw buttons work again
 		// and the next draw is made; the top bar shows the crowns each draw spent.
 		[Fact]
 		public void TenDrawPopupClosesAndTheNextDrawIsMade()
 		{
 			Account a = ToTown("Drawer");
 			Harness.Click("uiBtnStore");
+			Harness.Wait(1);
+			Harness.Click("uiTabs[1]");
+			Harness.Wait(0.5f);
+			Harness.Click("uiTabs[0]");
+			Assert.True(Player.Find("uiTabs[0]", false).GetComponent<UIToggle>().value);
 			Harness.Click("uiButtonCrownPackages[1]");
 			Harness.RunUntil(() => Player.Find("Popup_Gacha10Effect/CloseBtn", false) != null);
 			Assert.Equal(a.cash.ToString("N0"), Label("Global/CreditInfo_NowCrown"));

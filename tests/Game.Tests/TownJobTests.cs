@@ -232,7 +232,7 @@ namespace Game.Tests
 		}
 
 		// The sound options kept from a start before (off): the Options popup from the town shows them off on its settings
-		// tab, and keeps them off.
+		// tab, and keeps them off; the graphics quality chosen again goes back.
 		[Fact]
 		public void OptionsShowTheSoundTogglesKept()
 		{
@@ -246,6 +246,10 @@ namespace Game.Tests
 			Harness.Wait(0.5f);
 			Assert.Equal(new[] { false, false }, new[] { Player.Find("uiToggleBGM", false).GetComponent<UIToggle>().value, Player.Find("uiToggleEffect", false).GetComponent<UIToggle>().value });
 			Assert.Equal(new[] { false, false }, new[] { OptionMgr.OptionBGM, OptionMgr.OptionEffect });
+			Harness.Click("uiTogglesQuailty[1]");
+			Harness.Wait(0.5f);
+			Harness.Click("uiTogglesQuailty[0]");
+			Assert.Equal(0, OptionMgr.OptionGraphicSet);
 		}
 
 		// A name in the town chat: its menu's user view asks the server for that account's deck (C2S_RankingUserInfo)
