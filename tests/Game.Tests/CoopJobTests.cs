@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using ZenriMex;
 using Xunit;
@@ -11,55 +9,8 @@ namespace Game.Tests
 	// The co-op dungeon and its party from the start: Ann (this program, as a user taps it) and Bob (a second
 	// connection speaking the same packets) on the server stand-in, its clock at a co-op row's opening (12:00).
 	[Collection("Engine")]
-	public class CoopJobTests : GameTest
+	public class CoopJobTests : SecondAccountTest
 	{
-		Socket m_Bob;
-		MemoryStream m_BobIn = new MemoryStream();
-
-		public override void Dispose()
-		{
-			if (m_Bob != null)
-				m_Bob.Close();
-			base.Dispose();
-		}
-
-		void Bob(C2SMethodPacketID id, params object[] args)
-		{
-			MemoryStream stream = new MemoryStream();
-			BinaryWriter bw = new BinaryWriter(stream);
-			bw.Write(0);
-			bw.Write((ushort)id);
-			Packet.Write(bw, args);
-			byte[] frame = stream.ToArray();
-			BitConverter.GetBytes(frame.Length - 4).CopyTo(frame, 0);
-			m_Bob.Send(frame);
-		}
-
-		// Frames until Bob's connection has that message: a reader at its arguments.
-		BinaryReader BobGets(S2CMethodPacketID id)
-		{
-			BinaryReader found = null;
-			Harness.RunUntil(() =>
-			{
-				byte[] buf = new byte[65536];
-				while (found == null && m_Bob.Available > 0)
-					m_BobIn.Write(buf, 0, m_Bob.Receive(buf));
-				byte[] all = m_BobIn.ToArray();
-				int at = 0;
-				while (found == null && at + 6 <= all.Length && at + 4 + BitConverter.ToInt32(all, at) <= all.Length)
-				{
-					int len = BitConverter.ToInt32(all, at);
-					if (BitConverter.ToUInt16(all, at + 4) == (ushort)id)
-						found = new BinaryReader(new MemoryStream(all, at + 6, len - 2));
-					at += 4 + len;
-				}
-				m_BobIn = new MemoryStream();
-				m_BobIn.Write(all, at, all.Length - at);
-				return found != null;
-			});
-			return found;
-		}
-
 		static bool Shows(string text)
 		{
 			return Array.Exists(UnityEngine.Object.FindObjectsOfType<UILabel>(), l => l.gameObject.activeInHierarchy && l.text == text);
@@ -77,10 +28,7 @@ namespace Game.Tests
 			Harness.Server.clockOffset = DateTime.Today.AddHours(12).AddMinutes(1) - DateTime.Now;
 			Harness.ToTown("Ann");
 			Harness.RunUntil(() => NHUIHelper.curMainChar != null);
-			m_Bob = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-			m_Bob.Connect(IPAddress.Loopback, Harness.Port);
-			Bob(C2SMethodPacketID._C2S_vidLoginReq, 92UL, 1UL, 1UL, "pc", "key", eMarketType.GO, true, "os");
-			Bob(C2SMethodPacketID._C2S_CreateUser, "Bob");
+			BobSignsIn(92);
 			BobGets(S2CMethodPacketID._S2C_LoginAck);
 			Harness.Click("uiBtnMulti");
 			Harness.Click("uiBtns[2]");

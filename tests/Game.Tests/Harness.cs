@@ -64,6 +64,68 @@ namespace Game.Tests
 		}
 	}
 
+	/// <summary>A test with a second account, Bob: a second connection speaking the same packets as ClientCore frames them.</summary>
+	public abstract class SecondAccountTest : GameTest
+	{
+		Socket m_Bob;
+		MemoryStream m_BobIn = new MemoryStream();
+
+		public override void Dispose()
+		{
+			if (m_Bob != null)
+				m_Bob.Close();
+			base.Dispose();
+		}
+
+		/// <summary>Bob connects and logs in (that login id) and takes his nickname.</summary>
+		protected void BobSignsIn(ulong loginId)
+		{
+			m_Bob = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+			m_Bob.Connect(IPAddress.Loopback, Harness.Port);
+			Bob(C2SMethodPacketID._C2S_vidLoginReq, loginId, 1UL, 1UL, "pc", "key", eMarketType.GO, true, "os");
+			Bob(C2SMethodPacketID._C2S_CreateUser, "Bob");
+		}
+
+		/// <summary>A request of Bob's.</summary>
+		protected void Bob(C2SMethodPacketID id, params object[] args)
+		{
+			MemoryStream stream = new MemoryStream();
+			BinaryWriter bw = new BinaryWriter(stream);
+			bw.Write(0);
+			bw.Write((ushort)id);
+			Packet.Write(bw, args);
+			bw.Flush();
+			byte[] frame = stream.ToArray();
+			BitConverter.GetBytes(frame.Length - 4).CopyTo(frame, 0);
+			m_Bob.Send(frame);
+		}
+
+		/// <summary>Frames until Bob's connection has that message: a reader at its arguments.</summary>
+		protected BinaryReader BobGets(S2CMethodPacketID id)
+		{
+			BinaryReader found = null;
+			Harness.RunUntil(() =>
+			{
+				byte[] buf = new byte[65536];
+				while (found == null && m_Bob.Available > 0)
+					m_BobIn.Write(buf, 0, m_Bob.Receive(buf));
+				byte[] all = m_BobIn.ToArray();
+				int at = 0;
+				while (found == null && at + 6 <= all.Length && at + 4 + BitConverter.ToInt32(all, at) <= all.Length)
+				{
+					int len = BitConverter.ToInt32(all, at);
+					if (BitConverter.ToUInt16(all, at + 4) == (ushort)id)
+						found = new BinaryReader(new MemoryStream(all, at + 6, len - 2));
+					at += 4 + len;
+				}
+				m_BobIn = new MemoryStream();
+				m_BobIn.Write(all, at, all.Length - at);
+				return found != null;
+			});
+			return found;
+		}
+	}
+
 	public static class Harness
 	{
 		public static readonly string Root = FindRoot(), Assets = Path.Combine(Root, "Assets"), Starter = Path.Combine(Root, "stubs/GameServer/starter.json");

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using ZenriMex;
 using Xunit;
@@ -11,31 +9,8 @@ namespace Game.Tests
 	// Friends, chat and mail between two accounts of the server stand-in: this program is Ann; Bob is a second
 	// connection speaking the same packets.
 	[Collection("Engine")]
-	public class SocialJobTests : GameTest
+	public class SocialJobTests : SecondAccountTest
 	{
-		Socket m_Bob;
-
-		public override void Dispose()
-		{
-			if (m_Bob != null)
-				m_Bob.Close();
-			base.Dispose();
-		}
-
-		// A request of Bob's, framed as ClientCore frames it.
-		void Bob(C2SMethodPacketID id, params object[] args)
-		{
-			MemoryStream stream = new MemoryStream();
-			BinaryWriter bw = new BinaryWriter(stream);
-			bw.Write(0);
-			bw.Write((ushort)id);
-			Packet.Write(bw, args);
-			bw.Flush();
-			byte[] frame = stream.ToArray();
-			BitConverter.GetBytes(frame.Length - 4).CopyTo(frame, 0);
-			m_Bob.Send(frame);
-		}
-
 		// The emoticon over an actor's head in this program's town (its town HUD), while it shows.
 		static string Emoticon(string name)
 		{
@@ -52,10 +27,7 @@ namespace Game.Tests
 			Harness.StartServer(false, 1);
 			Harness.ToTown("Ann");
 			Harness.RunUntil(() => Actor.ControlActor != null);
-			m_Bob = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-			m_Bob.Connect(IPAddress.Loopback, Harness.Port);
-			Bob(C2SMethodPacketID._C2S_vidLoginReq, 78UL, 1UL, 1UL, "pc", "key", eMarketType.GO, true, "os");
-			Bob(C2SMethodPacketID._C2S_CreateUser, "Bob");
+			BobSignsIn(78);
 			Bob(C2SMethodPacketID._C2S_CreateTownPlayerActor, new Vector3(2f, 0f, 2f));
 			Harness.RunUntil(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<Actor>(), a => a.actorName == "Bob"));
 			Bob(C2SMethodPacketID._C2S_Chat, ChattingMgr.EMOTICON_CHAT_PREFIX + "2");
@@ -82,10 +54,7 @@ namespace Game.Tests
 			foreach (string file in Directory.GetFiles(Path.Combine(Harness.Assets, "CDN/Language/US")))
 				Harness.Sheet(Path.GetFileNameWithoutExtension(file));	// the language files, as the login's download leaves them
 			Harness.SignIn(77, "Ann");
-			m_Bob = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-			m_Bob.Connect(IPAddress.Loopback, Harness.Port);
-			Bob(C2SMethodPacketID._C2S_vidLoginReq, 78UL, 1UL, 1UL, "pc", "key", eMarketType.GO, true, "os");
-			Bob(C2SMethodPacketID._C2S_CreateUser, "Bob");
+			BobSignsIn(78);
 
 			// Bob asks by nickname; Ann's request list has him, and her yes makes them friends.
 			FriendList friends = ArdorServer.MyUser.friendlist;
@@ -141,10 +110,7 @@ namespace Game.Tests
 			ArdorServerCaller.Instance.C2S_InviteFriend("Nobody");
 			Assert.Equal(ProtoData.ErrPopupMsgProto.GetPopupMsg((int)ErrorCode.CannotFindPlayer), Label("ErrPopUp/m_ErrTextLable"));
 
-			m_Bob = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-			m_Bob.Connect(IPAddress.Loopback, Harness.Port);
-			Bob(C2SMethodPacketID._C2S_vidLoginReq, 78UL, 1UL, 1UL, "pc", "key", eMarketType.GO, true, "os");
-			Bob(C2SMethodPacketID._C2S_CreateUser, "Bob");
+			BobSignsIn(78);
 			Harness.Click("TabRequest");
 			Bob(C2SMethodPacketID._C2S_InviteFriend, "Ann");
 			Assert.Equal("Bob", Label("Request/uiGridFriend/NHGUIItem_FriendRequest(Clone)/uiLabName"));
