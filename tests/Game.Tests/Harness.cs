@@ -230,7 +230,7 @@ namespace Game.Tests
 		public static void StartServer(bool process = false, long tutorialsDone = 0, string starter = null, string content = null)
 		{
 			Port = FreePort();
-			HttpPort = FreePort();
+			do HttpPort = FreePort(); while (HttpPort == Port);
 			if (process)
 			{
 				ProcessStartInfo start = new ProcessStartInfo("dotnet", string.Join(" ", Path.Combine(AppContext.BaseDirectory, "GameServer.dll"),
