@@ -13,6 +13,11 @@ public static partial class Windows
 			NHWindow_Friend w = go.GetComponent<NHWindow_Friend>();
 			w.uitoggle = Tabs(go, new[] { "TabList", "TabInvite", "TabRequest", "TabAdd" },
 				new[] { typeof(NHWindow_Friend_List), typeof(NHWindow_Friend_Invite), typeof(NHWindow_Friend_Request), typeof(NHWindow_Friend_Add) });
+			// 초대 탭: 초대 보상 (TableInviteRWD, No 1 부터) 의 단계마다 보상 줄 하나.
+			int steps = 0;
+			while (TableData<TableInviteRWD, DataInviteRWD>.Instance.Find(steps + 1) != null)
+				steps++;
+			Grow(go.GetComponentsInChildren<NHWindow_Friend_Invite>(true)[0], "rewardSets", steps);
 		}
 		else if (component == typeof(NHWindow_Post))
 		{

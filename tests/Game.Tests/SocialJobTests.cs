@@ -95,7 +95,7 @@ namespace Game.Tests
 		}
 
 		// Ann's friend window, open from the town, is redrawn as Bob's request comes and goes and as he says yes to hers; its
-		// invite tab shows the first invite reward, and an unknown name the refusal's text.
+		// invite tab shows each invite reward step (friends and reward), and an unknown name the refusal's text.
 		[Fact]
 		public void OpenFriendWindowRedrawsOnTheOthersAnswers()
 		{
@@ -105,8 +105,12 @@ namespace Game.Tests
 			Harness.Click("uiBtnFriend");
 			Harness.RunUntil(() => Player.Find("List/uiBtnSendAll", false) != null);	// up, on its first tab
 			Harness.Click("TabInvite");
-			DataRWDList reward = TableData<TableRWDList, DataRWDList>.Instance.Find(TableData<TableInviteRWD, DataInviteRWD>.Instance.Find(1).Invite_RWD);
-			Assert.Equal(reward.RWD_VL.ToString(), Label("Invite/rewardSets[0]/uiLabCount"));
+			for (int i = 0; TableData<TableInviteRWD, DataInviteRWD>.Instance.Find(i + 1) != null; i++)
+			{
+				DataInviteRWD step = TableData<TableInviteRWD, DataInviteRWD>.Instance.Find(i + 1);
+				Assert.Equal(TableData<TableRWDList, DataRWDList>.Instance.Find(step.Invite_RWD).RWD_VL.ToString(), Label("Invite/rewardSets[" + i + "]/uiLabCount"));
+				Assert.Contains(step.Invite_FR_CNT.ToString(), Label("Invite/rewardSets[" + i + "]/uiLabReward"));
+			}
 			ArdorServerCaller.Instance.C2S_InviteFriend("Nobody");
 			Assert.Equal(ProtoData.ErrPopupMsgProto.GetPopupMsg((int)ErrorCode.CannotFindPlayer), Label("ErrPopUp/m_ErrTextLable"));
 
