@@ -51,6 +51,12 @@ public partial class GameServer
 			Fail(s, ErrorCode.SvrErr, C2SMethodPacketID._C2S_ExitRewardMode);
 			return;
 		}
+		C2S_LeaveRoom(s);
+	}
+
+	// 싸움 중에 방을 떠나 (일시정지의 마을 단추): 방을 떠나 그 마을에 든다.
+	void C2S_LeaveRoom(Session s)
+	{
 		m_Rooms.Remove(s.account);
 		s.Send(S2CMethodPacketID._S2C_SetClientMode, ClientMode.InTown);
 		C2S_EnterTown(s, s.account.town);

@@ -86,13 +86,7 @@ namespace Game.Tests
 		{
 			Account a = SignIn("Waver");
 			int gold = a.gold, cash = a.cash, gems = a.gemstones.Count;
-			Harness.Click("AdventureBtn");
-			Harness.Click("Container_WorldMap(Clone)/AdventureBtn");
-			Label("m_Item[0]/m_Title");
-			Player.Find("m_Item[0]", false).SendMessage("OnPress", true);
-			Player.Find("m_Item[0]", false).SendMessage("OnPress", false);
-			Label("m_LabelNeedMana");
-			Harness.Click("BtnStart");
+			StartWave();
 			Assert.Equal("1 / 25 Wave", Label("GameUI/ActInfoName"));
 			Assert.Equal(20, a.mana);
 			Harness.Click("AutoOff");
@@ -108,6 +102,34 @@ namespace Game.Tests
 			Harness.Click("BtnGoTown");
 			Harness.RunUntil(() => Application.loadedLevelName == "Town_SW1");
 			Assert.Equal(a.gold.ToString("N0"), Label("Global/CreditInfo_NowGold"));
+		}
+
+		// The wave from the old menu (the world map, its adventure menu, the wave's item), started for its mana.
+		static void StartWave()
+		{
+			Harness.Click("AdventureBtn");
+			Harness.Click("Container_WorldMap(Clone)/AdventureBtn");
+			Label("m_Item[0]/m_Title");
+			Player.Find("m_Item[0]", false).SendMessage("OnPress", true);
+			Player.Find("m_Item[0]", false).SendMessage("OnPress", false);
+			Label("m_LabelNeedMana");
+			Harness.Click("BtnStart");
+		}
+
+		// The wave's pause popup with its texts; its town button leaves the room (the player's town actor, which the
+		// server keeps only outside a room, is back) for the town.
+		[Fact]
+		public void WavePausedAndLeftForTheTown()
+		{
+			Account a = SignIn("Waver");
+			StartWave();
+			Label("GameUI/ActInfoName");
+			Harness.Click("GameBtnMgr/PauseBtn");
+			Assert.Equal("Pause", Label("Popup/TitleText"));
+			Assert.Equal("Town", Label("LeftBtn/leftBtnText"));
+			Assert.Equal("The battle is paused.\nGo back to the town, or continue?", Label("NormalSet/Info"));
+			Harness.Click("LeftBtn");
+			Harness.RunUntil(() => Application.loadedLevelName == "Town_SW1" && a.session.townActor != null);
 		}
 
 		// A result short of the end (the wave reached: 11 is 10 cleared) gives its whole rounds' rewards (two).
