@@ -11,7 +11,7 @@ namespace Game.Tests
 	// result, one given up (a loss), the next refused for tickets with the code's own message, and the week's ranking
 	// of the accounts whose scores moved.
 	[Collection("Engine")]
-	public class PvpJobTests : GameTest
+	public class PvpJobTests : SecondAccountTest
 	{
 		// The n-th opponent of the list fought: the popups asked (no summons on a character, the fight), the arena.
 		static void Fight(int n)
@@ -88,6 +88,43 @@ namespace Game.Tests
 			Assert.Equal(pvp.score, pvp.RankInfos.Single(x => x.Name == "Hero").Score);
 		}
 	
+		// A refresh of the opponents' list within its hour, with a score (Bob gave up against Hero): it asks the table's
+		// crowns, takes them and gives a new list; with no more crowns than its price it is refused with the code's text.
+		[Fact]
+		public void ListRefreshPaidThenRefusedForCrowns()
+		{
+			string starter = Path.Combine(Harness.Data, "starter.json");
+			Directory.CreateDirectory(Harness.Data);
+			File.WriteAllText(starter, File.ReadAllText(Harness.Starter).Replace("\"cash\": 100", "\"cash\": 20"));
+			Harness.StartServer(false, 1, starter);
+			Harness.ToTown("Hero");
+			Harness.RunUntil(() => Harness.Server.accounts.FindByName("Hero") != null);
+			Account a = Harness.Server.accounts.FindByName("Hero");
+			BobSignsIn(77);
+			Bob(C2SMethodPacketID._C2S_GetPVPUserList, false);
+			Bob(C2SMethodPacketID._C2S_PVPBattleStart, a.OID);
+			Bob(C2SMethodPacketID._C2S_PVPResult, false);
+			BobGets(S2CMethodPacketID._S2C_PVPResult);
+			Harness.Wait(2);
+			Harness.Click("uiBtnWorldMap");
+			Harness.Click("uiBtnPVPDungeon");
+			Harness.RunUntil(() => Player.Find("m_BtnSelect", false) != null);
+			PVPInfo pvp = ArdorServer.MyUser.pvpInfo;
+			System.DateTime listed = pvp.updateTIme;
+			int price = ProtoData.InGamePriceProto.pvpRefresh;
+
+			Harness.Click("uiBtnRefreshUserList");
+			Assert.Equal(price.ToString(), Label("Popup_CrownConfirm/uiLblCrown"));
+			Harness.Click("Popup_CrownConfirm/uiBtnYes");
+			Harness.RunUntil(() => pvp.updateTIme > listed);
+			Assert.Equal(20 - price, a.cash);
+			Assert.Equal(a.cash, ArdorServer.MyUser.Cash);
+
+			Harness.Click("uiBtnRefreshUserList");
+			Assert.Equal("Not enough crowns.", Label("Popup_Confirm/uiLabDescription"));
+			Assert.Equal(20 - price, a.cash);
+		}
+
 		// Last week's reward: a battle given up moves Hero's score and its opponent's (last week's ranking, Hero second),
 		// the server's clock turns a week, and the PVP window opened again asks for it as its info says it is due: the
 		// table's rows arrive with the code's reward popup. Opened once more it asks no more; asked again, the server
