@@ -108,8 +108,8 @@ namespace Game.Tests
 			Assert.Equal(2000, Harness.Server.accounts.FindByName("Forger").gold);
 		}
 
-		// The plus slot at the end of the item and the summon inventory buys one step of room for crowns (its
-		// count and price shown, the next step's price after); the item one's next step is refused for crowns.
+		// The plus slot at the end of the item and the summon inventory buys one step of room for crowns (the 5 slots and
+		// the price it shows, the next step's price after); the item one's next step is refused for crowns.
 		[Fact]
 		public void InventoryRoomIsBoughtForCrownsFromThePlusSlot()
 		{
@@ -122,17 +122,17 @@ namespace Game.Tests
 			Assert.Equal("70", Text("equipItemInv/uiScvIdentified/InvenPlus/uiLabPrice"));
 			Harness.Click("equipItemInv/uiScvIdentified/InvenPlus/uiButtonBuy");
 			Message(eCommon.CHARACTER_INVENTORY_BUYSUCCESS);
-			Assert.Equal(items + 4, user.ItemInven.invenCount);
+			Assert.Equal(items + 5, user.ItemInven.invenCount);
 			Assert.Equal("80", Text("equipItemInv/uiScvIdentified/InvenPlus/uiLabPrice"));
 			Taps("uitoggles[0]");
 			Harness.Click("summonInven/uiScvIdentified/InvenPlus/uiButtonBuy");
 			Message(eCommon.CHARACTER_INVENTORY_BUYSUCCESS);
-			Assert.Equal(summons + 4, user.SummonInven.InvenCnt);
+			Assert.Equal(summons + 5, user.SummonInven.InvenCnt);
 			Assert.Equal(0, user.Cash);
 			Taps("uitoggles[1]");
 			Harness.Click("equipItemInv/uiScvIdentified/InvenPlus/uiButtonBuy");
 			Message(eCommon.GLOBAL_CASHSHORTAGE);
-			Assert.Equal(items + 4, Harness.Server.accounts.FindByName("Hoarder").invenCount);
+			Assert.Equal(items + 5, Harness.Server.accounts.FindByName("Hoarder").invenCount);
 		}
 
 		// The item tabs' refusals show the code's texts: a staff for the warrior, a sale of nothing, a worn sword, nothing

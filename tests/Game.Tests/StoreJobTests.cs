@@ -124,18 +124,18 @@ namespace Game.Tests
 			Assert.Equal(ErrorCode.Unavailable, Refused());
 		}
 
-		// Room for four more summons (the inventory's plus button's request, 22): the row's price times the
+		// Room for five more summons (the inventory's plus button's request, 22): the row's price times the
 		// expansion's number (GetInvenBuyCount), as the button shows it; the next one costs more than is left.
 		[Fact]
 		public void SummonRoomCostsThePriceTimesTheExpansionsNumber()
 		{
 			int rooms = m_Me.SummonInven.InvenCnt, price = Price(eCDGroup.BuySummonInven) * m_Me.SummonInven.GetInvenBuyCount(m_Me.clearedAct.ClearActNo);
 			Assert.Equal(S2CMethodPacketID._S2C_BuyStackItem, Harness.Request("C2S_BuyStackItem", (byte)22));
-			Assert.Equal(rooms + 4, m_Me.SummonInven.InvenCnt);
+			Assert.Equal(rooms + 5, m_Me.SummonInven.InvenCnt);
 			Assert.Equal(CROWNS - price, m_Me.Cash);
 			Assert.True(m_Me.Cash < Price(eCDGroup.BuySummonInven) * m_Me.SummonInven.GetInvenBuyCount(m_Me.clearedAct.ClearActNo));
 			Assert.Equal(S2CMethodPacketID._S2C_ErrCode, Harness.Request("C2S_BuyStackItem", (byte)22));
-			Assert.Equal(rooms + 4, m_Me.SummonInven.InvenCnt);
+			Assert.Equal(rooms + 5, m_Me.SummonInven.InvenCnt);
 		}
 
 		// A purchase the store says is paid (only a test sets that) sends its receipt to the server,
