@@ -1,8 +1,9 @@
-// What the store's popups' code finds in their own prefabs: the old store's widget, its black market's bonus icons and its
-// goods' buy taps, a package row's seven item places, the gacha result popups' reveal (the old UI's effect on
-// the same object, InGachaEffect for one, InGacha10Effect for ten and one), its rank clips (blank: no art), the eleven
-// icons with the animation each opens with, the rank sprites, and the buttons' calls as the prefab stores them (the NH
-// popup's OK and Cancel are the ten-draw's draw-again and close buttons).
+// What the store's popups' code finds in their own prefabs: the NH store's four columns of draw buttons and prices, the old
+// store's widget, its black market's bonus icons, its draw tab's item draws and its goods' buy taps, a package row's seven
+// item places, the gacha result popups' reveal (the old UI's effect on the same object, InGachaEffect for one,
+// InGacha10Effect for ten and one), its rank clips (blank: no art), the eleven icons with the animation each opens with,
+// the rank sprites, and the buttons' calls as the prefab stores them (the NH popup's OK and Cancel are the ten-draw's
+// draw-again and close buttons).
 using System;
 using UnityEngine;
 
@@ -17,21 +18,40 @@ public static partial class Windows
 		if (component == typeof(NHGUIItem_StorePackage))
 			for (int i = 0; i < 7; i++)
 				SceneObjects.Make<UILabel>("label", SceneObjects.Make("item[" + i + "]", go.GetComponent<NHGUIItem_StorePackage>().uiGoItem.transform).transform);
-		// 옛 상점: 제 위젯 (창이 뿌리에 붙여 나타나게 한다), 블랙 마켓 보너스 목록의 아이콘 열다섯 (Icon/Icon01.., 각각 제 글).
+		// 옛 상점: 제 위젯 (창이 뿌리에 붙여 나타나게 한다), 분류 탭 (한 무리), 탭마다 제 뿌리 안의 목록 (작은 상품, 뽑기, 크라운:
+		// 뿌리와 함께 켜지고 꺼진다), 블랙 마켓 보너스 목록의 아이콘 열다섯 (Icon/Icon01.., 각각 제 글).
 		if (component == typeof(Container_Store))
 		{
+			Container_Store store = go.GetComponent<Container_Store>();
 			go.AddComponent<UIWidget>();
+			foreach (UIToggle tab in store.CategoryToggles)
+				tab.group = go.GetInstanceID();
+			store.SmallItemGrid.transform.parent = store.SmallParent.transform;
+			store.CashGrid.transform.parent = store.CashParent.transform;
+			store.CrownGrid.transform.parent = store.CrownParent.transform;
 			foreach (LimitStoreBonusList list in go.GetComponentsInChildren<LimitStoreBonusList>(true))
 			{
 				Transform icons = SceneObjects.Make("Icon", list.transform).transform;
 				for (int i = 1; i <= LimitStoreBonusList.MAX_ICON_CNT; i++)
 					SceneObjects.Make<UILabel>("Label", SceneObjects.Make<UISprite>("Icon" + i.ToString("00"), icons).transform);
 			}
+			// 뽑기 탭의 큰 상품 칸 (CashGrid 아래, 제 상품 번호): 크라운 아이템 뽑기 (5), 우정 포인트 아이템 뽑기 (19); 누르면 제 상품을 산다.
+			foreach (int code in new[] { 5, 19 })
+			{
+				InStoreBigItem card = (InStoreBigItem)SceneObjects.Add(SceneObjects.Make("InStoreBigItem" + code, store.CashGrid.transform), typeof(InStoreBigItem), true);
+				card.m_Code = code;
+				OnClick(card.gameObject.AddComponent<UIButton>(), card, "OnDrawFunc");
+			}
 		}
-		// 새 상점의 탭 (크라운, 우정): 한 무리, 하나를 켜면 다른 것이 꺼진다.
+		// 새 상점의 탭 (크라운, 우정): 한 무리, 하나를 켜면 다른 것이 꺼진다. 뽑기 버튼과 가격 글은 창의 표 (gachaTypePackages)
+		// 의 네 칸: 소환, 10 소환, 아이템, 10 아이템.
 		if (component == typeof(NHWindow_Store))
+		{
 			foreach (UIToggle tab in go.GetComponent<NHWindow_Store>().uiTabs)
 				tab.group = go.GetInstanceID();
+			foreach (string field in new[] { "uiButtonCrownPackages", "uiButtonFriendPackages", "uiLabelCrownPrices", "uiLabelFriendPrices" })
+				Grow(go.GetComponent<NHWindow_Store>(), field, 4);
+		}
 		// 옛 상점의 작은 상품 칸: 누르면 제 상품을 산다 (OnDrawFunc).
 		if (component == typeof(InStoreSmallItem))
 			OnClick(go.AddComponent<UIButton>(), go.GetComponent<InStoreSmallItem>(), "OnDrawFunc");

@@ -182,6 +182,7 @@ namespace ZenriMex
 					break;
 				case S2CMethodPacketID._S2C_GachaItemTenResult:
 					MyUser.AddItem(((NHAsyncServerCaller.Params_S2C_GachaItemTenResult)parameters).Infos);
+					NHGlobalEvent.SetDirty(true);	// 윗줄이 아이템 뽑기에 쓴 크라운, 포인트를 다시 그린다
 					break;
 				case S2CMethodPacketID._S2C_RankingUserInfo:
 					{
@@ -580,6 +581,8 @@ namespace ZenriMex
 		public override void S2C_ItemGachaResult(ItemInfo Info)
 		{
 			MyUser.ItemInven.AddItem(new Item(Info));
+			TownUIUpdate();	// 옛 상점의 아이템 뽑기: 옛 윗줄을 다시 그리고 로딩을 내린다
+			NHGlobalEvent.SetDirty(true);
 		}
 
 		public override void S2C_ItemEquip(UInt64 ItemOID, UInt64 ChaOID, Byte SlotNo, eDeckType DeckType)

@@ -1,6 +1,7 @@
 // Stands in for the game's servers (not rebuilt): the store's answers. The goods, prices and draw lists
 // are the game's own GameData tables (INAPTable, GachaDisplaySummon, Event_LStore, Event_Package and
-// Event_PackageList, GMS_RWD), read here from the content folder. A purchase spends the price its row
+// Event_PackageList, GMS_RWD), read here from the content folder; the tables hold no item-draw list, so an
+// item draw is of the item rows (Item.xml). A purchase spends the price its row
 // gives from the balance its row names, or is refused as the server refuses (S2C_ErrCode) when that
 // balance is short; the account's balance and goods follow, and the client is told each change.
 // An in-app purchase is never credited: there is no billing service here to verify a receipt with.
@@ -130,6 +131,51 @@ public partial class GameServer
 			group == eCDGroup.Gacha10SummonsFpoint ? eGachaDisplaySummonType.Friend : eGachaDisplaySummonType.Crown, 11);
 		if (drawn != null)
 			s.Send(S2CMethodPacketID._S2C_GachaTenResult, drawn);
+	}
+
+	// ---------------------------------------------------------------- item gacha
+	// count items drawn from the item rows of the game data (Item.xml: the tables hold no item-draw list), paid by
+	// the group's row; refused without room for them all.
+	ItemInfo[] DrawItems(Session s, C2SMethodPacketID request, eCDGroup group, int count)
+	{
+		Account a = s.account;
+		Kind(0);	// the item rows, read once
+		List<int> kinds = new List<int>(m_ItemKinds.Keys);
+		if (a.items.Count + count > a.invenCount || kinds.Count == 0 || !Pay(a, InApp(group)))
+		{
+			Refuse(s, request, ErrorCode.ItemGachaFail);
+			return null;
+		}
+		SendCoins(s);
+		ItemInfo[] drawn = new ItemInfo[count];
+		for (int i = 0; i < count; i++)
+		{
+			drawn[i].m_OID = accounts.NewOID();
+			drawn[i].m_KindID = kinds[s_Random.Next(kinds.Count)];
+			a.items.Add(drawn[i]);
+		}
+		Log("{0} draws items {1} with {2}", a.name, string.Join(",", Array.ConvertAll(drawn, d => d.m_KindID)), group);
+		return drawn;
+	}
+
+	void C2S_ItemGacha(Session s, GachaType type)
+	{
+		eCDGroup group = type == GachaType.FriendPoint ? eCDGroup.GachaItemFPoint : type == GachaType.ConDisCash ? eCDGroup.GachaItemConDis : eCDGroup.GachaItem;
+		ItemInfo[] drawn = DrawItems(s, C2SMethodPacketID._C2S_ItemGacha, group, 1);
+		if (drawn != null)
+			s.Send(S2CMethodPacketID._S2C_ItemGachaResult, drawn[0]);
+	}
+
+	// The draw's INAPTable row by its code: a crown ten (Gacha10Item, Gacha10ItemCon) or the friend-point ten.
+	void C2S_ItemTenGacha(Session s, byte CDCode)
+	{
+		DataINAPTable row = GameTable<TableINAPTable, DataINAPTable>("INAPTable.txt").GetInfo(CDCode);
+		eCDGroup group = row != null && (row.CD_GROUP == eCDGroup.Gacha10Item || row.CD_GROUP == eCDGroup.Gacha10ItemCon
+			|| row.CD_GROUP == eCDGroup.Gacha10ItemFPoint) ? row.CD_GROUP : eCDGroup.None;
+		// Ten and one more, as for the summons: the client keeps 11 free places for it and reveals 11.
+		ItemInfo[] drawn = DrawItems(s, C2SMethodPacketID._C2S_ItemTenGacha, group, 11);
+		if (drawn != null)
+			s.Send(S2CMethodPacketID._S2C_GachaItemTenResult, drawn);
 	}
 
 	// ---------------------------------------------------------------- stack items, tokens, gold, inventory slots

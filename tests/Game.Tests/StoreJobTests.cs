@@ -10,7 +10,7 @@ namespace Game.Tests
 	/// <summary>
 	/// The store's jobs through the client's network code and handlers against the game server's
 	/// stand-in (in this process, over TCP) with the tree's Assets: the summon gacha (crowns and friend
-	/// points), the black market and its stack items, an in-app purchase that the store says is paid, and
+	/// points), the item draw's room, the black market and its stack items, an in-app purchase that the store says is paid, and
 	/// a stage entry's regen countdown. A new account of 100 crowns each time.
 	/// </summary>
 	[Collection("Engine")]
@@ -136,6 +136,17 @@ namespace Game.Tests
 			Assert.True(m_Me.Cash < Price(eCDGroup.BuySummonInven) * m_Me.SummonInven.GetInvenBuyCount(m_Me.clearedAct.ClearActNo));
 			Assert.Equal(S2CMethodPacketID._S2C_ErrCode, Harness.Request("C2S_BuyStackItem", (byte)22));
 			Assert.Equal(rooms + 5, m_Me.SummonInven.InvenCnt);
+		}
+
+		// An item draw needs room in the item inventory (this account has none): refused with the code's error, nothing paid.
+		[Fact]
+		public void ItemDrawWithoutRoomIsRefused()
+		{
+			int points = m_Me.FPoint, items = m_Me.ItemInven.ItemCnt;
+			ArdorServerCaller.Instance.C2S_ItemTenGacha(Code(eCDGroup.Gacha10ItemFPoint));
+			Assert.Equal(ErrorCode.ItemGachaFail, Refused());
+			Assert.Equal(points, Harness.Server.accounts.FindByName("Shopper").fpoint);
+			Assert.Equal(items, m_Me.ItemInven.ItemCnt);
 		}
 
 		// A purchase the store says is paid (only a test sets that) sends its receipt to the server,

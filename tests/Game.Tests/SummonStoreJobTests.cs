@@ -17,7 +17,7 @@ namespace Game.Tests
 	/// (crown packs, crown-priced items), summon reviews and the ranking pages, driven through the
 	/// classes the UI and the server handlers call. Text tables and the small XML files are written
 	/// in a temp folder that stands for Assets/. From the start through run/ (the tree's Assets): the
-	/// old town bar's refills and the ten draw's popup.
+	/// old town bar's refills and the old store's item draw, the ten draw's popup and the NH store's item draws.
 	/// </summary>
 	[Collection("Engine")]
 	public class SummonStoreJobTests : GameTest
@@ -738,7 +738,8 @@ namespace Game.Tests
 		}
 
 		// The old town bar's mana, ticket and gold buttons open the old store on their goods; each bought once for its
-		// row's crowns, both town bars show the new values at once; with too few crowns the store refuses it itself.
+		// row's crowns, both town bars show the new values at once; its draw tab's crown item draw (code 5) too, the item
+		// the account's and the client's; with too few crowns the store refuses it itself.
 		[Fact]
 		public void TownBarRefillsManaTicketsAndGoldForCrowns()
 		{
@@ -760,11 +761,60 @@ namespace Game.Tests
 				Assert.Equal(a.cash.ToString("N0"), Label("Global/CreditInfo_NowCrown"));
 			}
 
-			int left = a.cash;
-			Harness.Click("InStoreSmallItem(Clone)#1");
+			int items = a.items.Count, left = a.cash;
+			Harness.Click("CategoryToggles[0]");
+			Harness.Click("InStoreBigItem5");
+			Harness.Click("RightBtn");
+			Harness.RunUntil(() => a.cash < left);
+			Harness.Wait(0.5f);
+			Assert.Equal(left - TableData<TableINAPTable, DataINAPTable>.Instance.GetInfo(5).CD_Pay, a.cash);
+			Assert.Equal(items + 1, a.items.Count);
+			Assert.Equal(a.items.Count, ArdorServer.MyUser.ItemInven.ItemCnt);
+			Assert.Equal(a.cash.ToString("N0"), Label("CommonCredit/CashValue"));
+			Assert.Equal(a.cash.ToString("N0"), Label("Global/CreditInfo_NowCrown"));
+
+			left = a.cash;
+			Harness.Click("InStoreBigItem5");
 			Harness.Wait(1);
 			Assert.Equal(LocalizeArdor.GetUIString("BUY_WANT_CASH_TITLE", "UI_ST"), Label("Popup/TitleText"));
 			Assert.Equal(left, a.cash);
+		}
+
+		// The NH store's item draws (its third and fourth columns), one and ten, on the crown tab and then the friend one:
+		// each shows its result popup, its items are the account's and the client's, paid by its row (the crowns on the top
+		// bar at once); with the crowns spent, a crown item draw gets the code's message and is not sent.
+		[Fact]
+		public void ItemDrawsShowTheirResultsUntilTheCrownsRunShort()
+		{
+			Account a = ToTown("ItemDrawer");
+			Harness.Click("uiBtnStore");
+			Harness.Wait(1);
+			string[] tabs = { "uiTabs[0]", "uiButtonCrownPackages", "Popup_Gacha10Effect", "uiTabs[1]", "uiButtonFriendPackages", "Popup_GachaFriend10Effect" };
+			eCDGroup[] groups = { eCDGroup.GachaItem, eCDGroup.Gacha10Item, eCDGroup.GachaItemFPoint, eCDGroup.Gacha10ItemFPoint };
+			for (int i = 0; i < groups.Length; i++)
+			{
+				int tab = i / 2 * 3, items = a.items.Count, balance = a.cash + a.fpoint;
+				string close = i % 2 == 0 ? "Popup_GachaEffect/uiButtonCancel" : tabs[tab + 2] + "/CloseBtn";
+				Harness.Click(tabs[tab]);
+				Harness.Click(tabs[tab + 1] + "[" + (2 + i % 2) + "]");
+				Harness.RunUntil(() => Player.Find(close, false) != null);
+				Harness.Wait(0.5f);
+				Assert.Equal(items + (i % 2 == 0 ? 1 : 11), a.items.Count);
+				Assert.Equal(a.items.Count, ArdorServer.MyUser.ItemInven.ItemCnt);
+				Assert.Equal(balance - TableData<TableINAPTable, DataINAPTable>.Instance.GetInAppGroup(groups[i])[0].CD_Pay, a.cash + a.fpoint);
+				Assert.Equal(a.fpoint, ArdorServer.MyUser.FPoint);
+				Assert.Equal(a.cash.ToString("N0"), Label("Global/CreditInfo_NowCrown"));
+				Harness.Click(close);
+				Harness.RunUntil(() => Player.Find(close, false) == null);
+			}
+
+			int held = a.items.Count;
+			Assert.True(a.cash < TableData<TableINAPTable, DataINAPTable>.Instance.GetInAppGroup(eCDGroup.GachaItem)[0].CD_Pay);
+			Harness.Click("uiTabs[0]");
+			Harness.Click("uiButtonCrownPackages[2]");
+			Harness.RunUntil(() => NHPopup_SimpleMessage.self != null && NHPopup_SimpleMessage.self.isAfterShow);
+			Assert.Equal(TextLoader.Get(eCommon.GLOBAL_CASHSHORTAGE), Label("Popup_SimpleMessage/uiLabDescription"));
+			Assert.Equal(held, a.items.Count);
 		}
 
 		// Back on the crown tab from the friend one, a ten draw's popup (the NH store's: its close is the popup's Cancel) closes, the store's draw buttons work again
