@@ -94,6 +94,18 @@ public static partial class Windows
 		for (int i = 0; i < RANKS; i++)
 			effect.m_RankSprite[i] = SceneObjects.Make<UISprite>("m_RankSprite[" + i + "]", effect.transform);
 		effect.m_Gacha.clip.length = 3f;	// 빈 도입 클립도 3 초는 돈다: 그동안 모두 열기를 누를 수 있다
+		// 아이콘 무리의 클립 (도입과 함께): 처음에 칸마다 오라 (TotalIconPaticle), 이어 칸을 하나씩 연다 (_ChoiceIcon_1..11);
+		// 그 이벤트를 받는 것은 InGacha10AnimKey.
+		effect.m_IconTotal.gameObject.AddComponent<InGacha10AnimKey>().m_Gacha10Effect = effect;
+		effect.m_Rank = SceneObjects.Make("m_Rank", effect.transform).AddComponent<Animation>();	// 마지막 칸의 등급 애니메이션 (제 것)
+		effect.m_Rank.clip = new AnimationClip { name = "Rank" };
+		effect.IconAuraFxName = "FX_UI_GachaIconAura";	// 칸의 효과 (FX_UI 번들의 빈 효과 프리팹: BattleScenes 의 FX/)
+		effect.IconOpenFxName = "FX_UI_GachaIconOpen";
+		effect.IconSpecialFxName = "FX_UI_GachaIconSpecial";
+		effect.m_IconTotal.clip.length = effect.m_Gacha.clip.length;
+		effect.m_IconTotal.clip.AddEvent(new AnimationEvent { functionName = "TotalIconPaticle" });
+		for (int i = 1; i <= effect.m_GachaIcon.Length; i++)
+			effect.m_IconTotal.clip.AddEvent(new AnimationEvent { functionName = "_ChoiceIcon_" + i, time = 0.2f * i });
 		OnClick(effect.AllOpenBtn, effect, "AllOpenFunc");
 		OnClick(effect.PriceBtn, effect, "ReDrawFunc");
 		OnClick(effect.CloseBtn, effect, "CloseFunc");

@@ -817,8 +817,9 @@ namespace Game.Tests
 			Assert.Equal(held, a.items.Count);
 		}
 
-		// Back on the crown tab from the friend one, a ten draw's popup (the NH store's: its close is the popup's Cancel) closes, the store's draw buttons work again
-		// and the next draw is made; the top bar shows the crowns each draw spent.
+		// Back on the crown tab from the friend one, a ten draw's popup (the NH store's: its close is the popup's Cancel) opens
+		// all its slots at a tap (each its summon's icon) and closes, the store's draw buttons work again and the next draw
+		// is made; the top bar shows the crowns each draw spent.
 		[Fact]
 		public void TenDrawPopupClosesAndTheNextDrawIsMade()
 		{
@@ -830,7 +831,12 @@ namespace Game.Tests
 			Harness.Click("uiTabs[0]");
 			Assert.True(Player.Find("uiTabs[0]", false).GetComponent<UIToggle>().value);
 			Harness.Click("uiButtonCrownPackages[1]");
-			Harness.RunUntil(() => Player.Find("Popup_Gacha10Effect/CloseBtn", false) != null);
+			Harness.RunUntil(() => Player.Find("Popup_Gacha10Effect/AllOpenBtn", false) != null);
+			Harness.Wait(0.5f);
+			Harness.Click("Popup_Gacha10Effect/AllOpenBtn");
+			Assert.NotNull(Player.Find("Popup_Gacha10Effect/CloseBtn", false));
+			foreach (InGachaSummonIcon icon in Player.Find("Popup_Gacha10Effect/CloseBtn", false).GetComponentInParent<InGacha10Effect>().m_GachaIcon)
+				Assert.True(icon.summon != null && icon.Icon.spriteName.Length > 0);
 			Assert.Equal(a.cash.ToString("N0"), Label("Global/CreditInfo_NowCrown"));
 			int summons = a.summons.Count;
 			Harness.Click("Popup_Gacha10Effect/CloseBtn");
