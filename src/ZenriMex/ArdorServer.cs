@@ -1257,6 +1257,7 @@ namespace ZenriMex
 			MyUser.gemstoneInven.AddGemstones(Infos);
 			MyUser.Gold = UpdatedGold;
 			TownUIUpdate();
+			NHGlobalEvent.SetDirty(true);
 			Container_JewelManagement jewel = JewelScreen();
 			if (jewel != null)
 				jewel.ReceivedDataJewelCreateProcess(Infos, UsedItemOID, UpdatedGold);
@@ -1285,6 +1286,7 @@ namespace ZenriMex
 				target.SetReinforce(ReinforcePoint);
 			MyUser.Gold = UpdatedGold;
 			TownUIUpdate();
+			NHGlobalEvent.SetDirty(true);
 			Container_JewelManagement jewel = JewelScreen();
 			if (jewel != null)
 				jewel.ReceivedDataJewelReinforceProcess(TargetOID, SrcGemstoneOIDs, ReinforcePoint, UpdatedGold);
@@ -1300,6 +1302,7 @@ namespace ZenriMex
 			MyUser.GemstoneFusionRet(TargetOID, SrcOID, UpdateGrade);
 			MyUser.Gold = UpdateGold;
 			TownUIUpdate();
+			NHGlobalEvent.SetDirty(true);
 			Container_JewelManagement jewel = JewelScreen();
 			if (jewel != null)
 				jewel.ReceivedDataJewelEvolutionProcess(TargetOID, SrcOID, UpdateGrade, UpdateGold);
@@ -1325,6 +1328,7 @@ namespace ZenriMex
 			MyUser.UnEquipGemstone(GemstoneOID);
 			MyUser.Gold = UpdateGold;
 			TownUIUpdate();
+			NHGlobalEvent.SetDirty(true);
 			GemEquipScreen();
 		}
 
@@ -1342,6 +1346,7 @@ namespace ZenriMex
 				s.SetGemSlotBit(GemSlotBit);
 			MyUser.Cash = UpdateCash;
 			TownUIUpdate();
+			NHGlobalEvent.SetDirty(true);
 			GemEquipScreen();
 		}
 		#endregion
