@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine.dll): only what the scripts call.
 // The object model: Object, GameObject, Component, Behaviour. MonoBehaviour (with coroutines and Invoke) is in
 // MonoBehaviour.cs, Transform in Transform.cs, the frame loop and the scene list in Engine.cs.
-// As in Unity: a destroyed Object compares equal to null; Destroy takes effect at the end of the frame;
-// Awake/OnEnable run when a component's GameObject is (or becomes) active in the hierarchy.
+// As in Unity: a destroyed Object compares equal to null, as does a component made with new (on no GameObject);
+// Destroy takes effect at the end of the frame; Awake/OnEnable run when a component's GameObject is (or becomes)
+// active in the hierarchy.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,7 +49,7 @@ namespace UnityEngine
 
 		public override int GetHashCode() { return m_InstanceID; }
 
-		static bool IsNull(Object o) { return (object)o == null || o.m_Destroyed; }
+		static bool IsNull(Object o) { return (object)o == null || o.m_Destroyed || o is Component && (object)((Component)o).m_GameObject == null; }
 
 		public static bool operator ==(Object x, Object y)
 		{
