@@ -207,6 +207,7 @@ public class Container_JewelManagement : UIStateActor {
 			m_InJewelInvenCtrl.m_SortCountInfo.SortTitleItem();
 			break;
 		case eJewelManagementType.EVOLUTION:
+			m_JewelContainer_Evol.InsertIntoInven(0uL);	// the fused gem back in the list, as the reinforced one above
 			JewelEvolInit();
 			m_InJewelInvenCtrl.m_SortCountInfo.SortTitle();
 			break;

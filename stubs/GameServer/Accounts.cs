@@ -196,6 +196,7 @@ public class Accounts
 			info.m_OID = NewOID();
 			info.m_GemType = Int(g, "type");
 			info.m_Grade = (byte)Int(g, "grade");
+			info.m_Reinforce = (short)Int(g, "reinforce");
 			a.gemstones.Add(info);
 		}
 

@@ -71,8 +71,7 @@ public partial class GameServer
 		RemoveGems(s.account, new ulong[] { SrcGemOID });
 		int i = GemAt(s.account, TargetGemOID);
 		GemstoneInfo info = s.account.gemstones[i];
-		info.m_Grade = grade;
-		info.m_Reinforce = 0;
+		info.m_Grade = grade;	// its points kept, as the client's User.GemstoneFusionRet keeps them
 		s.account.gemstones[i] = info;
 		s.account.gold -= gold;
 		s.Send(S2CMethodPacketID._S2C_GemstoneFusionResult, TargetGemOID, SrcGemOID, grade, s.account.gold);
