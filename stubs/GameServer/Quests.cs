@@ -217,6 +217,8 @@ public partial class GameServer
 				item.m_KindID = id;
 				a.items.Add(item);
 				s.Send(gacha ? S2CMethodPacketID._S2C_ItemGachaResult : S2CMethodPacketID._S2C_AddItem, item);
+				if (count > 1)
+					GiveReward(s, a, type, id, count - 1, gacha);	// one item for each of the count (the wave's rounds add theirs up)
 				break;
 			default:
 				Log("reward {0} {1} x{2} not given here", type, id, count);
