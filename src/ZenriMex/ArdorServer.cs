@@ -1260,6 +1260,7 @@ namespace ZenriMex
 			MyUser.gemstoneInven.AddGemstones(Infos);
 			MyUser.Gold = UpdatedGold;
 			TownUIUpdate();
+			NHGlobalEvent.SetDirty(true);
 			Container_JewelManagement jewel = JewelScreen();
 			if (jewel != null)
 				jewel.ReceivedDataJewelCreateProcess(Infos, UsedItemOID, UpdatedGold);
@@ -1288,6 +1289,7 @@ namespace ZenriMex
 				target.SetReinforce(ReinforcePoint);
 			MyUser.Gold = UpdatedGold;
 			TownUIUpdate();
+			NHGlobalEvent.SetDirty(true);
 			Container_JewelManagement jewel = JewelScreen();
 			if (jewel != null)
 				jewel.ReceivedDataJewelReinforceProcess(TargetOID, SrcGemstoneOIDs, ReinforcePoint, UpdatedGold);
@@ -1303,6 +1305,7 @@ namespace ZenriMex
 			MyUser.GemstoneFusionRet(TargetOID, SrcOID, UpdateGrade);
 			MyUser.Gold = UpdateGold;
 			TownUIUpdate();
+			NHGlobalEvent.SetDirty(true);
 			Container_JewelManagement jewel = JewelScreen();
 			if (jewel != null)
 				jewel.ReceivedDataJewelEvolutionProcess(TargetOID, SrcOID, UpdateGrade, UpdateGold);
@@ -1328,6 +1331,7 @@ namespace ZenriMex
 			MyUser.UnEquipGemstone(GemstoneOID);
 			MyUser.Gold = UpdateGold;
 			TownUIUpdate();
+			NHGlobalEvent.SetDirty(true);
 			GemEquipScreen();
 		}
 
@@ -1345,6 +1349,7 @@ namespace ZenriMex
 				s.SetGemSlotBit(GemSlotBit);
 			MyUser.Cash = UpdateCash;
 			TownUIUpdate();
+			NHGlobalEvent.SetDirty(true);
 			GemEquipScreen();
 		}
 		#endregion
