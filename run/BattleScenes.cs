@@ -394,6 +394,7 @@ public static partial class BattleScenes
 	{
 		GameObject ground = Make("Ground");
 		ground.tag = "Ground";
+		ground.layer = 8;	// 땅의 층 (캐릭터의 광선은 기본 층을 지나친다, PathArrow 는 이 층을 찾는다)
 		BoxCollider groundBox = ground.AddComponent<BoxCollider>();
 		groundBox.size = new Vector3(200f, 1f, 200f);
 		groundBox.center = new Vector3(0f, -0.5f, 0f);
