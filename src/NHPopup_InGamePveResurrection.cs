@@ -49,7 +49,8 @@ public class NHPopup_InGamePveResurrection : NHGUIPopup<NHPopup_InGamePveResurre
 
         NHGUIPopup<NHPopup_YesNo>.Show((PopupReply param) =>
             {
-                if (PopupReply.YES == param && null != NHMessageObjectManager.Instance)
+                // No (its label is the town's) is the town choice, as the battle HUD's pause popup has it.
+                if (PopupReply.No == param && null != NHMessageObjectManager.Instance)
                 {
                     NHMessageObjectManager.Instance.SendGameMessageToAll(null, eGameMessage.PauseGoToTown, null, null);
                 }
