@@ -8,7 +8,7 @@ namespace Game.Tests
 	// The battles' jobs from the start, as a user taps them (Player.Find: the names the run's input names), against the
 	// game server's stand-in on the game's own data (Assets, starter.json): a new account's tutorial played once and
 	// saved; a story stage from the town's world map cleared (its rewards and the next act in the town), failed, and
-	// refused for mana with the code's own message.
+	// refused for mana with the code's own message; a death in PVE revived in the battle, then left for the town.
 	[Collection("Engine")]
 	public class BattleRunJobTests : GameTest
 	{
@@ -137,6 +137,58 @@ namespace Game.Tests
 			Harness.Click("uiBtnInGame");
 			Assert.Equal("Not enough mana to enter this stage.", Label("ErrPopUp/m_ErrTextLable"));
 			Assert.True(a.mana < TableData<TableScenarioGame, DataScenarioGame>.Instance.Find(1002).NEED_MP);
+		}
+
+		// Walks the hero (auto off) beside the chief with a tap on the ground every 0.3 s, each before he strikes back,
+		// until he is beaten and the resurrection popup counts down.
+		static void BeatenBy(Actor chief)
+		{
+			Vector3 beside = chief.myTransform.position - Vector3.forward * 1.5f;
+			float next = 0f;
+			Harness.RunUntil(() =>
+			{
+				if (Time.time >= next && Camera.main != null)
+				{
+					Engine.Tap(beside - Camera.main.transform.forward * 10f);
+					next = Time.time + 0.3f;
+				}
+				return Player.Find("Popup_InGamePveResurrection/uiLblTime", false) != null;
+			}, FIGHT);
+		}
+
+		// PVE floor 1 from the world map in manual play: the hero beaten by the chief gets the popup's countdown (the
+		// balance's seconds) and is revived in the battle with the balance's HP rate; beaten again, the popup's town
+		// button and the confirmation's "go to town" (its No) take him to the town.
+		[Fact]
+		public void PveDeathRevivesInTheBattleOrGoesToTown()
+		{
+			Harness.FrameSleep = 16;
+			SignIn("Diver", 1);
+			Harness.Click("NHGUIItem_NewUserEvent_0/uiWidgetOnOff[0]");
+			Harness.Click("Popup_SimpleReward/uiButtonOK");
+			Harness.Wait(2);
+			Harness.Click("uiBtnWorldMap");
+			ClickUntil("uiBtnPVEDungeon", "uiBtnPlayPVE");
+			ClickUntil("uiBtnPlayPVE", "Popup_YesNo/uiBtnYes");
+			Harness.Click("Popup_YesNo/uiBtnYes");
+			Harness.RunUntil(() => NHGameController.Instance is NHPVEGame && NHGameController.Instance.isGameProgress, FIGHT);
+			Assert.Equal(eAutoMode.AUTOMODE_MANUAL, GlobalData.Instance.m_Auto);
+			CharacterControl hero = Actor.ControlActor;
+			Actor chief = Array.Find(UnityEngine.Object.FindObjectsOfType<Npc>(), n => n.actorType == eActorType.Boss);
+
+			BeatenBy(chief);
+			Harness.RunUntil(() => Label("Popup_InGamePveResurrection/uiLblTime") != "");
+			Assert.Equal((TableBalance.PveResurrectionTime(0) / 1000).ToString(), Label("Popup_InGamePveResurrection/uiLblTime"));
+			Assert.Equal(eActorStateID.Die, hero.CurStateID);
+			Harness.RunUntil(() => hero.CurStateID != eActorStateID.Die, 10);
+			Assert.True(hero.NowHP > 0);
+			Assert.Equal(hero.HP * (ProtoData.BalanceProto.PveResurrectionHpRate(0) / 100) / 100, hero.NowHP);
+			Assert.True(NHGameController.Instance.isGameProgress);
+
+			BeatenBy(chief);
+			Harness.Click("uiBtnGoTown");
+			Harness.Click("Popup_YesNo/uiBtnNo");
+			Harness.RunUntil(() => Application.loadedLevelName == "Town_SW1");
 		}
 	}
 }
