@@ -182,6 +182,7 @@ namespace ZenriMex
 					break;
 				case S2CMethodPacketID._S2C_GachaItemTenResult:
 					MyUser.AddItem(((NHAsyncServerCaller.Params_S2C_GachaItemTenResult)parameters).Infos);
+					TownUIUpdate();	// 옛 윗줄 (TownCredit) 도
 					NHGlobalEvent.SetDirty(true);	// 윗줄이 아이템 뽑기에 쓴 크라운, 포인트를 다시 그린다
 					break;
 				case S2CMethodPacketID._S2C_RankingUserInfo:

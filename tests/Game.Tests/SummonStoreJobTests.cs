@@ -781,8 +781,8 @@ namespace Game.Tests
 		}
 
 		// The NH store's item draws (its third and fourth columns), one and ten, on the crown tab and then the friend one:
-		// each shows its result popup, its items are the account's and the client's, paid by its row (the crowns on the top
-		// bar at once); with the crowns spent, a crown item draw gets the code's message and is not sent.
+		// each shows its result popup, its items are the account's and the client's, paid by its row (the crowns on both top
+		// bars at once); with the crowns spent, a crown item draw gets the code's message and is not sent.
 		[Fact]
 		public void ItemDrawsShowTheirResultsUntilTheCrownsRunShort()
 		{
@@ -796,6 +796,7 @@ namespace Game.Tests
 				int tab = i / 2 * 3, items = a.items.Count, balance = a.cash + a.fpoint;
 				string close = i % 2 == 0 ? "Popup_GachaEffect/uiButtonCancel" : tabs[tab + 2] + "/CloseBtn";
 				Harness.Click(tabs[tab]);
+				GlobalData.Instance.bTownUIUpdate = false;	// as the old store leaves it (Container_Store.UpdateState)
 				Harness.Click(tabs[tab + 1] + "[" + (2 + i % 2) + "]");
 				Harness.RunUntil(() => Player.Find(close, false) != null);
 				Harness.Wait(0.5f);
@@ -804,6 +805,7 @@ namespace Game.Tests
 				Assert.Equal(balance - TableData<TableINAPTable, DataINAPTable>.Instance.GetInAppGroup(groups[i])[0].CD_Pay, a.cash + a.fpoint);
 				Assert.Equal(a.fpoint, ArdorServer.MyUser.FPoint);
 				Assert.Equal(a.cash.ToString("N0"), Label("Global/CreditInfo_NowCrown"));
+				Assert.Equal(a.cash.ToString("N0"), Label("CommonCredit/CashValue"));
 				Harness.Click(close);
 				Harness.RunUntil(() => Player.Find(close, false) == null);
 			}
