@@ -489,6 +489,7 @@ namespace ZenriMex
 		{
 			MyUser.AddSummons(Info);
 			MyUser.SetSummonMileage(SummonMileage);
+			TownUIUpdate();
 			NHGlobalEvent.SetDirty(true);	// 윗줄 (NHUIHelper) 이 뽑기에 쓴 크라운을 다시 그린다
 
 			if (gachaCallback != null)
@@ -498,6 +499,7 @@ namespace ZenriMex
 		public override void S2C_GachaTenResult(SummonsInfo[] Infos)
 		{
 			MyUser.AddSummons(Infos);
+			TownUIUpdate();
 			NHGlobalEvent.SetDirty(true);
 		}
 

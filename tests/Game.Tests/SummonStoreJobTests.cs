@@ -821,7 +821,7 @@ namespace Game.Tests
 
 		// Back on the crown tab from the friend one, a ten draw's popup (the NH store's: its close is the popup's Cancel) opens
 		// all its slots at a tap (each its summon's icon) and closes, the store's draw buttons work again and the next draw
-		// is made; the top bar shows the crowns each draw spent.
+		// is made; both top bars show the crowns each draw spent.
 		[Fact]
 		public void TenDrawPopupClosesAndTheNextDrawIsMade()
 		{
@@ -832,6 +832,7 @@ namespace Game.Tests
 			Harness.Wait(0.5f);
 			Harness.Click("uiTabs[0]");
 			Assert.True(Player.Find("uiTabs[0]", false).GetComponent<UIToggle>().value);
+			GlobalData.Instance.bTownUIUpdate = false;	// as the old store leaves it: the draws' replies redraw the old bar
 			Harness.Click("uiButtonCrownPackages[1]");
 			Harness.RunUntil(() => Player.Find("Popup_Gacha10Effect/AllOpenBtn", false) != null);
 			Harness.Wait(0.5f);
@@ -840,14 +841,17 @@ namespace Game.Tests
 			foreach (InGachaSummonIcon icon in Player.Find("Popup_Gacha10Effect/CloseBtn", false).GetComponentInParent<InGacha10Effect>().m_GachaIcon)
 				Assert.True(icon.summon != null && icon.Icon.spriteName.Length > 0);
 			Assert.Equal(a.cash.ToString("N0"), Label("Global/CreditInfo_NowCrown"));
+			Assert.Equal(a.cash.ToString("N0"), Label("CommonCredit/CashValue"));
 			int summons = a.summons.Count;
 			Harness.Click("Popup_Gacha10Effect/CloseBtn");
 			Harness.RunUntil(() => Player.Find("Popup_Gacha10Effect", false) == null);
 			Assert.True(Player.Find("uiButtonCrownPackages[0]", false).GetComponent<UIButton>().isEnabled);
+			GlobalData.Instance.bTownUIUpdate = false;
 			Harness.Click("uiButtonCrownPackages[0]");
 			Harness.RunUntil(() => a.summons.Count == summons + 1);
 			Harness.Wait(0.5f);
 			Assert.Equal(a.cash.ToString("N0"), Label("Global/CreditInfo_NowCrown"));
+			Assert.Equal(a.cash.ToString("N0"), Label("CommonCredit/CashValue"));
 		}
 	}
 }
