@@ -781,8 +781,9 @@ namespace Game.Tests
 		}
 
 		// The NH store's item draws (its third and fourth columns), one and ten, on the crown tab and then the friend one:
-		// each shows its result popup, its items are the account's and the client's, paid by its row (the crowns on the top
-		// bar at once); with the crowns spent, a crown item draw gets the code's message and is not sent.
+		// each shows its result popup (a ten draw's slots, after its clip, its items' icons), its items are the account's and the
+		// client's, paid by its row (the crowns on the top bar at once); with the crowns spent, a crown item draw gets the code's
+		// message and is not sent.
 		[Fact]
 		public void ItemDrawsShowTheirResultsUntilTheCrownsRunShort()
 		{
@@ -804,6 +805,13 @@ namespace Game.Tests
 				Assert.Equal(balance - TableData<TableINAPTable, DataINAPTable>.Instance.GetInAppGroup(groups[i])[0].CD_Pay, a.cash + a.fpoint);
 				Assert.Equal(a.fpoint, ArdorServer.MyUser.FPoint);
 				Assert.Equal(a.cash.ToString("N0"), Label("Global/CreditInfo_NowCrown"));
+				Harness.RunUntil(() => Player.Find(close, false) != null);	// a ten draw's: its reveal's clip has run
+				for (int s = 0; i % 2 == 1 && s < 11; s++)
+				{
+					string icon = Player.Find(close, false).GetComponentInParent<InGacha10Effect>().m_GachaIcon[s].Icon.spriteName;
+					Assert.NotEmpty(icon);
+					Assert.Equal(((ProtoData.ItemProtoInfo)typeof(Item).Assembly.GetType("ProtoData.ItemProto").GetMethod("GetItemInfo").Invoke(null, new object[] { a.items[items + s].m_KindID })).m_IconName, icon);
+				}
 				Harness.Click(close);
 				Harness.RunUntil(() => Player.Find(close, false) == null);
 			}
