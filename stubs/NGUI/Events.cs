@@ -294,11 +294,12 @@ public class UIToggle : MonoBehaviour
 			return;
 		}
 		if (mIsActive == state) return;
-		mIsActive = state;
+		// As NGUI: the group's others are turned off first, so their onChange sees none on yet.
 		if (state && group != 0)
 			foreach (UIToggle other in s_Grouped.ToArray())
 				if (other != this && other.group == group)
 					other.Set(false, notify);
+		mIsActive = state;
 		if (!notify) return;
 
 		UIToggle previous = current;
