@@ -42,6 +42,17 @@ public static partial class Windows
 				card.m_Code = code;
 				OnClick(card.gameObject.AddComponent<UIButton>(), card, "OnDrawFunc");
 			}
+			// 패키지 탭: 제 스크롤 뷰, 그 첫 자식의 줄 (UIGrid), 두 패키지 프리팹 (PackageStorePack, 상품 자리 일곱; 누르면 산다).
+			PackStoreScrollView packs = store.m_PackStore.m_ScrollView;
+			packs.gameObject.AddComponent<UIScrollView>();
+			SceneObjects.Make<UIGrid>("Grid", packs.transform);
+			foreach (GameObject pref in new[] { packs.goMonthPackPref, packs.goSpecialPackPref })
+			{
+				PackageStorePack pack = (PackageStorePack)SceneObjects.Add(pref, typeof(PackageStorePack), true);
+				Grow(pack, "ulIcon", 7);
+				Grow(pack, "usIcon", 7);
+				OnClick(pref.AddComponent<UIButton>(), pack, "OnClickPurchase");
+			}
 		}
 		// 새 상점의 탭 (크라운, 우정): 한 무리, 하나를 켜면 다른 것이 꺼진다. 뽑기 버튼과 가격 글은 창의 표 (gachaTypePackages)
 		// 의 네 칸: 소환, 10 소환, 아이템, 10 아이템.

@@ -1233,6 +1233,13 @@ namespace ZenriMex
 			for (int i = 0; i < info.Length; i++)
 				cStoreManager.Instance.SetDicPackShopGood(info[i]);
 			cStoreManager.Instance.RcvPackStoreDataFromSvr = true;
+			// The old store's package tab asked for them on opening (OnPackageStoreSet): its list shows now.
+			Container_Store store = UIStateMachine.StaticUIMachine == null ? null : UIStateMachine.Find("Container_Store") as Container_Store;
+			if (store != null && store.gameObject.activeInHierarchy && UIStateMachine.StaticUIMachine.TownUI.StoreState == Container_Store.eStoreState.Package)
+			{
+				NGUITools.SetActive(store.m_PackStore.gameObject, true);
+				store.m_PackStore.SetData();
+			}
 		}
 
 		public override void S2C_DailyPayList(byte IsLogin, DailyPayInfo[] infos)
