@@ -739,7 +739,8 @@ namespace Game.Tests
 
 		// The old town bar's mana, ticket and gold buttons open the old store on their goods; each bought once for its
 		// row's crowns, both town bars show the new values at once; its draw tab's crown item draw (code 5) too, the item
-		// the account's and the client's; with too few crowns the store refuses it itself.
+		// the account's and the client's; with too few crowns the store refuses it itself. Its package tab lists the server's
+		// packages, their goods by the reward table's names, a tap on one ends unpaid; its crown tab opens (its offers: the market's).
 		[Fact]
 		public void TownBarRefillsManaTicketsAndGoldForCrowns()
 		{
@@ -778,6 +779,24 @@ namespace Game.Tests
 			Harness.Wait(1);
 			Assert.Equal(LocalizeArdor.GetUIString("BUY_WANT_CASH_TITLE", "UI_ST"), Label("Popup/TitleText"));
 			Assert.Equal(left, a.cash);
+
+			Harness.Click("LeftBtn");
+			Harness.Click("CategoryToggles[1]");
+			Harness.RunUntil(() => Player.Find("goMonthPackPref(Clone)/ulTitle", false) != null);
+			PackageStorePack[] packs = Player.Find("m_PackStore", false).GetComponentsInChildren<PackageStorePack>();
+			Assert.Equal(cStoreManager.Instance.DicPackShopGood.Count, packs.Length);
+			foreach (PackageStorePack pack in packs)
+			{
+				Assert.Equal(pack.m_MyPackageShopGood.Pack_NM, pack.ulTitle.text);
+				Assert.Equal(TableData<TableGMS_RWD, DataGMS_RWD>.Instance.Find(pack.m_MyPackageShopGood.GoodProtoID[0]).GMS_Item_Name, pack.ulIcon[0].text);
+			}
+			Harness.Click("goMonthPackPref(Clone)");
+			Harness.Wait(0.5f);
+			Assert.Equal(LocalizeArdor.GetUIString("INAPP_PURCHASE_CANCEL_INFO", "UI_ST"), Label("Popup/NormalSet/Info"));
+			Assert.Equal(left, a.cash);
+			Harness.Click("SingleBtn");
+			Harness.Click("CategoryToggles[3]");
+			Assert.NotNull(Player.Find("CrownParent", false));
 		}
 
 		// The NH store's item draws (its third and fourth columns), one and ten, on the crown tab and then the friend one:
