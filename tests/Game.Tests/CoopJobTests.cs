@@ -16,11 +16,11 @@ namespace Game.Tests
 			return Array.Exists(UnityEngine.Object.FindObjectsOfType<UILabel>(), l => l.gameObject.activeInHierarchy && l.text == text);
 		}
 
-		// Ann makes a room for the open dungeon and invites Bob by nickname; his no frees the slot, his yes (to a second
-		// invite) puts him in her party window.
+		// Ann makes a room for the second open dungeon (2002) and invites Bob by nickname; his no frees the slot, his yes
+		// (to a second invite) puts him in her party window.
 		// Her start is refused while the dungeon's act is not cleared (the code's own message), then opens one room
-		// for both; Bob's actor is made and he has loaded; Ann plays the floor in auto mode to its boss: the result
-		// popup, the dungeon's gold in her account.
+		// for both; Bob's actor is made and he has loaded; the battle HUD names the dungeon; Ann plays the floor in auto
+		// mode to its boss: the result popup, the dungeon's gold in her account.
 		[Fact]
 		public void TwoAccountsInOnePartyPlayTheOpenCoopDungeon()
 		{
@@ -31,7 +31,7 @@ namespace Game.Tests
 			BobSignsIn(92);
 			BobGets(S2CMethodPacketID._S2C_LoginAck);
 			Harness.Click("uiBtnMulti");
-			Harness.Click("uiBtns[2]");
+			Harness.Click("uiBtns[2]#2");
 			Harness.RunUntil(() => Shows("Party 1/3") && Shows("Ann"));
 			UIInput input = Player.Find("m_Parties[0]/m_SearchInput", false).GetComponent<UIInput>();
 			GameObject waiting = input.GetComponentInParent<NHUI_PartyInviteSlot>().m_Loading;
@@ -53,8 +53,9 @@ namespace Game.Tests
 
 			Harness.Click("uiBtnPlay");
 			Harness.RunUntil(() => Shows("This stage is not open yet."));
+			DataGoldDungeon dg = TableData<TableGoldDungeon, DataGoldDungeon>.Instance.Find(2002);
 			foreach (string name in new[] { "Ann", "Bob" })
-				Harness.Server.accounts.FindByName(name).clearedActs.Add(new ClearedActInfo { ActNo = 1, DifficultyType = 1, GameType = (byte)eGameOpenType.ScenarioGame });
+				Harness.Server.accounts.FindByName(name).clearedActs.Add(new ClearedActInfo { ActNo = (short)dg.Limit_SigleAct, DifficultyType = 1, GameType = (byte)eGameOpenType.ScenarioGame });
 			Harness.Click("uiBtnPlay");
 			BobGets(S2CMethodPacketID._S2C_RoomInfo);
 			Harness.RunUntil(() => Application.loadedLevelName == "Scenario_Forest_01");
@@ -66,6 +67,7 @@ namespace Game.Tests
 			Account ann = Harness.Server.accounts.FindByName("Ann");
 			int gold = ann.gold;
 			Harness.RunUntil(() => NHGameController.Instance is NHBaseScenarioGame && NHGameController.Instance.isGameProgress);
+			Assert.Equal(TextLoader.Get(Files.MultiDG_ST, dg.ACT_NM), Player.Find("GameUI/ActInfoName", false).GetComponent<UILabel>().text);
 			for (int i = 0; i < 3 && GlobalData.Instance.m_Auto != eAutoMode.AUTOMODE_FULL_AUTO; i++)
 			{
 				Harness.Click("uiAutoPlayButton");
