@@ -79,6 +79,7 @@ public partial class GameServer
 		s.Send(S2CMethodPacketID._S2C_FriendList, (byte)a.friends.Count, a.friends.ToArray());
 		s.Send(S2CMethodPacketID._S2C_EventList, a.events.ToArray());
 		SendGuerrillaOpen(s);	// 지금 열린 게릴라 던전 (Guerrilla.cs)
+		SendLShopOpen(s);	// 지금 열린 블랙 마켓 (Store.cs)
 		s.Send(S2CMethodPacketID._S2C_TutorialSave, a.tutorialSave);
 		SendNotices(s);
 		TownID(s);

@@ -277,6 +277,19 @@ public partial class GameServer
 		return Rows<DataEvent_LStore>("Event_LStore.txt").FindAll(row => IsOpen(row.LStore_Start_Time, row.LStore_End_Time));
 	}
 
+	// 블랙 마켓이 열렸으면 그 끝 (먼저 닫는 상품의 끝): 로그인 때, 상품의 답과 함께. 그 표가 없는 내용 폴더에는 블랙 마켓이 없다.
+	void SendLShopOpen(Session s)
+	{
+		if (!File.Exists(Path.Combine(m_Content, "BundleResources/GameData/Event_LStore.txt")))
+			return;
+		DateTime end = DateTime.MaxValue;
+		foreach (DataEvent_LStore row in OpenGoods())
+			if (DateTime.Parse(row.LStore_End_Time) < end)
+				end = DateTime.Parse(row.LStore_End_Time);
+		if (end != DateTime.MaxValue)
+			s.Send(S2CMethodPacketID._S2C_LShopOpen, end.Ticks);
+	}
+
 	void C2S_LShopGoods(Session s)
 	{
 		List<DataEvent_LStore> open = OpenGoods();
@@ -286,7 +299,6 @@ public partial class GameServer
 			return;
 		}
 		LimitedShopGood[] goods = new LimitedShopGood[open.Count];
-		DateTime end = DateTime.MaxValue;
 		for (int i = 0; i < open.Count; i++)
 		{
 			DataEvent_LStore row = open[i];
@@ -298,11 +310,8 @@ public partial class GameServer
 			goods[i].Name = row.LStor_Name;
 			goods[i].SellLimit = (byte)row.LStor_Sell_Limit;
 			goods[i].BuyCount = (byte)Remaining(s.account, "LStore" + row.LStore_No, row.LStor_Sell_Limit);
-			DateTime to = DateTime.Parse(row.LStore_End_Time);
-			if (to < end)
-				end = to;
 		}
-		s.Send(S2CMethodPacketID._S2C_LShopOpen, end.Ticks);
+		SendLShopOpen(s);
 		s.Send(S2CMethodPacketID._S2C_LShopGoods, goods, (byte)goods.Length);
 	}
 
