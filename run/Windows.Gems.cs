@@ -35,8 +35,9 @@ public static partial class Windows
 				f.SetValue(ui, SceneObjects.Make<UIPanel>(root, go.transform));
 				SceneObjects.Make<UIPanel>("Panel", ((UIPanel)f.GetValue(ui)).transform);
 			}
-			// 이름으로 띄우는 팝업의 프리팹 (UIStateMachine.ShowPopup): 소환수의 자세히 보기 (장비, 보석 장착으로 간다).
-			ui.PrefabPopups = new GameObject[] { Prefabs.Get(typeof(InDetailSummon), "InDetailSummon"), Prefabs.Get(typeof(InCharMgrSumEquip), "InCharSummonEquipView") };
+			// 이름으로 띄우는 팝업의 프리팹 (UIStateMachine.ShowPopup): 소환수의 자세히 보기 (장비, 보석 장착으로 간다), 블랙 마켓의 구매 결과.
+			ui.PrefabPopups = new GameObject[] { Prefabs.Get(typeof(InDetailSummon), "InDetailSummon"), Prefabs.Get(typeof(InCharMgrSumEquip), "InCharSummonEquipView"),
+				Prefabs.Get(typeof(Container_LimitStoreGacha), "Container_LimitStoreGacha") };
 			ui.UI3DGroupObj = UI3DGroup();
 		}
 		else if (component == typeof(TownInven))

@@ -1,5 +1,6 @@
 // What the store's popups' code finds in their own prefabs: the NH store's four columns of draw buttons and prices, the old
-// store's widget, its black market's bonus icons, its draw tab's item draws and its goods' buy taps, a package row's seven
+// store's widget, its black market's bonus icons, its Limit tab's list (its grid and pack row) and its purchase result's OK,
+// its draw tab's item draws and its goods' buy taps, a package row's seven
 // item places, the gacha result popups' reveal (the old UI's effect on the same object, InGachaEffect for one,
 // InGacha10Effect for ten and one), its rank clips (blank: no art), the eleven icons with the animation each opens with,
 // the rank sprites, and the buttons' calls as the prefab stores them (the NH popup's OK and Cancel are the ten-draw's
@@ -53,6 +54,19 @@ public static partial class Windows
 				Grow(pack, "usIcon", 7);
 				OnClick(pref.AddComponent<UIButton>(), pack, "OnClickPurchase");
 			}
+			// 블랙 마켓 탭: 제 스크롤 뷰 (그 패널), 그 첫 자식의 줄 (UIGrid) 과 상품 줄의 틀 (LimitStoreLuckPack, 보너스 자리 여섯;
+			// 누르면 산다); 보너스 판은 스크롤 밖 (탭의 뿌리), 목록의 있고 없음은 탭의 뿌리가 듣는다.
+			LimitStoreScrollView limits = store.m_LimitStore.m_ScrollView;
+			limits.gameObject.AddComponent<UIScrollView>();
+			limits.gameObject.AddComponent<UIPanel>();
+			UnityEngine.Object.DestroyImmediate(limits.goContainer_LimitStore);
+			limits.goContainer_LimitStore = store.m_LimitStore.gameObject;
+			limits.goBonusStorePanel.transform.parent = store.m_LimitStore.transform;
+			limits.bonusList.transform.parent = limits.goBonusStorePanel.transform;
+			LimitStoreLuckPack luck = (LimitStoreLuckPack)SceneObjects.Add(SceneObjects.Make("LimitStoreLuckPack", SceneObjects.Make<UIGrid>("Grid", limits.transform).transform), typeof(LimitStoreLuckPack), true);
+			Grow(luck, "ulBonusIconLabel", LimitStoreLuckPack.MaxBonusItemCount);
+			Grow(luck, "usBonusIcon", LimitStoreLuckPack.MaxBonusItemCount);
+			OnClick(luck.gameObject.AddComponent<UIButton>(), luck, "OnClickPurchase");
 		}
 		// 새 상점의 탭 (크라운, 우정): 한 무리, 하나를 켜면 다른 것이 꺼진다. 뽑기 버튼과 가격 글은 창의 표 (gachaTypePackages)
 		// 의 네 칸: 소환, 10 소환, 아이템, 10 아이템.
@@ -63,6 +77,9 @@ public static partial class Windows
 			foreach (string field in new[] { "uiButtonCrownPackages", "uiButtonFriendPackages", "uiLabelCrownPrices", "uiLabelFriendPrices" })
 				Grow(go.GetComponent<NHWindow_Store>(), field, 4);
 		}
+		// 블랙 마켓 구매 결과 팝업의 확인 버튼.
+		if (component == typeof(Container_LimitStoreGacha))
+			OnClick(SceneObjects.Make<UIButton>("OkBtn", go.transform), go.GetComponent<Container_LimitStoreGacha>(), "OkBtnFunc");
 		// 옛 상점의 작은 상품 칸: 누르면 제 상품을 산다 (OnDrawFunc).
 		if (component == typeof(InStoreSmallItem))
 			OnClick(go.AddComponent<UIButton>(), go.GetComponent<InStoreSmallItem>(), "OnDrawFunc");

@@ -1224,11 +1224,33 @@ namespace ZenriMex
 			for (int i = 0; i < info.Length; i++)
 				cStoreManager.Instance.SetDicLimitShopGood(info[i]);
 			cStoreManager.Instance.RcvLimitStoreDataFromSvr = true;
+			// The old store's Limit tab asked for them on opening (OnLimitStoreSet): its list shows now.
+			Container_Store store = OldStore(Container_Store.eStoreState.Limit);
+			if (store != null)
+			{
+				NGUITools.SetActive(store.m_LimitStore.gameObject, true);
+				store.m_LimitStore.SetData();
+			}
 		}
 
 		public override void S2C_LShopBuyResult(Int32 goodID, Byte remainCount, Int32 DItemProtoID)
 		{
+			TownUIUpdate();	// 옛 윗줄 (TownCredit) 도
 			NHGlobalEvent.SetDirty(true);	// 블랙 마켓에 쓴 크라운
+			// 옛 상점의 블랙 마켓 탭: 결과 팝업 (산 상품의 줄에서), 그 줄의 남은 수를 하나 줄인다.
+			Container_Store store = OldStore(Container_Store.eStoreState.Limit);
+			if (store != null)
+			{
+				store.m_LimitStore.m_ScrollView.ShowPopupResult(DItemProtoID);
+				store.m_LimitStore.m_ScrollView.ChangeStoreLuckPackBuyCount();
+			}
+		}
+
+		/// <summary>The old store (Container_Store) when it is up on that tab.</summary>
+		static Container_Store OldStore(Container_Store.eStoreState tab)
+		{
+			Container_Store store = UIStateMachine.StaticUIMachine == null ? null : UIStateMachine.Find("Container_Store") as Container_Store;
+			return store != null && store.gameObject.activeInHierarchy && UIStateMachine.StaticUIMachine.TownUI.StoreState == tab ? store : null;
 		}
 
 		public override void S2C_PShopGoods(Byte TotalCnt, PackageShopGood[] info)
@@ -1237,8 +1259,8 @@ namespace ZenriMex
 				cStoreManager.Instance.SetDicPackShopGood(info[i]);
 			cStoreManager.Instance.RcvPackStoreDataFromSvr = true;
 			// The old store's package tab asked for them on opening (OnPackageStoreSet): its list shows now.
-			Container_Store store = UIStateMachine.StaticUIMachine == null ? null : UIStateMachine.Find("Container_Store") as Container_Store;
-			if (store != null && store.gameObject.activeInHierarchy && UIStateMachine.StaticUIMachine.TownUI.StoreState == Container_Store.eStoreState.Package)
+			Container_Store store = OldStore(Container_Store.eStoreState.Package);
+			if (store != null)
 			{
 				NGUITools.SetActive(store.m_PackStore.gameObject, true);
 				store.m_PackStore.SetData();

@@ -17,7 +17,7 @@ namespace Game.Tests
 	/// (crown packs, crown-priced items), summon reviews and the ranking pages, driven through the
 	/// classes the UI and the server handlers call. Text tables and the small XML files are written
 	/// in a temp folder that stands for Assets/. From the start through run/ (the tree's Assets): the
-	/// old town bar's refills and the old store's item draw, the ten draw's popup and the NH store's item draws.
+	/// old town bar's refills and the old store's item draw and black-market tab, the ten draw's popup and the NH store's item draws.
 	/// </summary>
 	[Collection("Engine")]
 	public class SummonStoreJobTests : GameTest
@@ -797,6 +797,58 @@ namespace Game.Tests
 			Harness.Click("SingleBtn");
 			Harness.Click("CategoryToggles[3]");
 			Assert.NotNull(Player.Find("CrownParent", false));
+		}
+
+		// While a black market is open (Event_LStore) the town's store mark and the old store's Limit tab mark show; the tab lists
+		// the open goods (cStoreManager's) by their rows' names, prices and limits, with its end date. A purchase takes its crowns on
+		// both top bars, shows its result popup and lowers the count; with the rest bought elsewhere (the NH store's black market's
+		// request), one more from the tab (its count as it was) is refused with the code's message, nothing paid.
+		[Fact]
+		public void OldStoreLimitTabListsAndSellsTheBlackMarketsGoods()
+		{
+			Account a = ToTown("Limiter");
+			Assert.NotNull(Player.Find("TopDownMenus/m_StoreEvent", false));
+			Harness.Click("CommonCredit/ManaShopBtn");
+			Harness.Wait(1);
+			Assert.NotNull(Player.Find("Container_Store(Clone)/m_EventMark[2]", false));
+			Harness.Click("CategoryToggles[2]");
+			Harness.RunUntil(() => Player.Find("LimitStoreLuckPack/ulName", false) != null);
+			LimitStoreLuckPack[] packs = Player.Find("m_LimitStore", false).GetComponentsInChildren<LimitStoreLuckPack>();
+			Assert.Equal(cStoreManager.Instance.DicLimitShopGood.Count, packs.Length);
+			DateTime end = DateTime.MaxValue;	// 먼저 닫는 상품의 끝
+			foreach (LimitStoreLuckPack pack in packs)
+			{
+				DataEvent_LStore row = TableData<TableEvent_LStore, DataEvent_LStore>.Instance.Find(pack.MyLimitedShopGood.StoreID);
+				Assert.Equal(new[] { row.LStor_Name, row.D_Cost.ToString(), row.LStor_Sell_Limit.ToString() }, new[] { pack.ulName.text, pack.ulPrice.text, pack.ulCount.text });
+				end = DateTime.Parse(row.LStore_End_Time) < end ? DateTime.Parse(row.LStore_End_Time) : end;
+			}
+			Assert.Equal(string.Format(LocalizeArdor.GetUIString("UI_PACKSTORE_LIMIT_TIME", "UI_ST"), string.Format("{0:MM/dd}", end)), Label("m_uiLimitStoreEndTime"));
+
+			LimitStoreLuckPack first = packs[0];
+			int cash = a.cash, count = first.MyLimitedShopGood.BuyCount;
+			Harness.Click("LimitStoreLuckPack");
+			Harness.Click("RightBtn");
+			Harness.RunUntil(() => Player.Find("Container_LimitStoreGacha/OkBtn", false) != null);
+			Harness.Wait(0.5f);
+			Assert.Equal(cash - first.MyLimitedShopGood.Price, a.cash);
+			Assert.Equal(a.cash.ToString("N0"), Label("CommonCredit/CashValue"));
+			Assert.Equal(a.cash.ToString("N0"), Label("Global/CreditInfo_NowCrown"));
+			Assert.Equal(first.ulName.text, Label("Container_LimitStoreGacha/m_ulTitle"));
+			Assert.Equal((count - 1).ToString(), first.ulCount.text);
+			Harness.Click("Container_LimitStoreGacha/OkBtn");
+
+			Harness.Click("CommonCredit/BtnExit");
+			for (int i = 1; i < count; i++)
+				ArdorServerCaller.Instance.C2S_LShopBuy(first.MyLimitedShopGood.StoreID);
+			Harness.RunUntil(() => a.cash == cash - count * first.MyLimitedShopGood.Price);
+			Harness.Click("CommonCredit/ManaShopBtn");
+			Harness.Click("CategoryToggles[2]");
+			Harness.Click("LimitStoreLuckPack");
+			Harness.Click("RightBtn");
+			Harness.RunUntil(() => Player.Find("ErrPopUp/m_ErrTextLable", false) != null);
+			Assert.Equal(ProtoData.ErrPopupMsgProto.GetPopupMsg((int)ErrorCode.PurchaseFail), Label("ErrPopUp/m_ErrTextLable"));
+			Assert.Equal(cash - count * first.MyLimitedShopGood.Price, a.cash);
+			Assert.Equal(a.cash.ToString("N0"), Label("CommonCredit/CashValue"));
 		}
 
 		// The NH store's item draws (its third and fourth columns), one and ten, on the crown tab and then the friend one:
