@@ -17,7 +17,7 @@ namespace Game.Tests
 	/// (crown packs, crown-priced items), summon reviews and the ranking pages, driven through the
 	/// classes the UI and the server handlers call. Text tables and the small XML files are written
 	/// in a temp folder that stands for Assets/. From the start through run/ (the tree's Assets): the
-	/// old town bar's refills and the old store's item draw, the ten draw's popup and the NH store's item draws.
+	/// old town bar's refills and the old store's item draw and item tab, the ten draw's popup and the NH store's item draws.
 	/// </summary>
 	[Collection("Engine")]
 	public class SummonStoreJobTests : GameTest
@@ -879,6 +879,35 @@ namespace Game.Tests
 			Harness.Wait(0.5f);
 			Assert.Equal(a.cash.ToString("N0"), Label("Global/CreditInfo_NowCrown"));
 			Assert.Equal(a.cash.ToString("N0"), Label("CommonCredit/CashValue"));
+		}
+
+		// The old store's item tab lists the table's potion, scrolls and rooms; the potion (its first row) bought for its crowns
+		// (both top bars) is in the stack counts the old item inventory shows.
+		[Fact]
+		public void ItemTabSellsAPotionToTheOldInventory()
+		{
+			Account a = ToTown("PotionBuyer");
+			Harness.Click("CommonCredit/ManaShopBtn");
+			Harness.Wait(1);
+			Harness.Click("CategoryToggles[6]");
+			InStoreSmallItem[] goods = UnityEngine.Object.FindObjectsOfType<InStoreSmallItem>();
+			foreach (eCDGroup group in new[] { eCDGroup.ResScroll, eCDGroup.PartyResSCroll, eCDGroup.Potion, eCDGroup.BuySummonInven, eCDGroup.BuyItemInven })
+				Assert.Contains(goods, g => g.m_InAppInfo.m_CDGroup == group);
+			DataINAPTable potion = TableData<TableINAPTable, DataINAPTable>.Instance.GetInAppGroup(eCDGroup.Potion)[0];
+			int cash = a.cash;
+			Array.Find(goods, g => g.m_Code == potion.CD_CODE).SendMessage("OnClick");
+			Harness.Click("RightBtn");
+			Harness.RunUntil(() => a.cash < cash);
+			Harness.Wait(0.5f);
+			Assert.Equal(cash - potion.CD_Pay, a.cash);
+			Assert.Equal(a.cash.ToString("N0"), Label("CommonCredit/CashValue"));
+			Assert.Equal(a.cash.ToString("N0"), Label("Global/CreditInfo_NowCrown"));
+			foreach (string tap in new[] { "CommonCredit/BtnExit", "m_OpenBtn", "CharMgrBtn", "m_Tap[2]" })
+			{
+				Harness.Click(tap);
+				Harness.Wait(0.5f);
+			}
+			Assert.Equal("X" + potion.CD_VL, Player.Find("InvenItem/StackInfo", false).GetComponent<TownInvenBottom_OneItem>().m_Slot_1.m_Value.text);
 		}
 	}
 }
