@@ -38,6 +38,7 @@ public class InFriendView : GUIPopupWindow {
 	private eCharacterKind			m_eNowCharacter = eCharacterKind.None;
 
 	private int						m_CostumeID = -1;
+	private string					m_NickName = string.Empty;
 
 	StringBuilder m_txt = new StringBuilder();
 	Transform cachedTransform;
@@ -92,6 +93,7 @@ public class InFriendView : GUIPopupWindow {
 		SummonsDeck summons = pCharacter.summonsDeck;
 
 		int chaKind = 0;
+		m_CostumeID = chaKind;
 
 		m_PowerFulTxt.text = string.Format("{0:n0}", pUserStatInfo.m_DPSPoint);
 		m_ToughTxt.text = string.Format("{0:n0}", pUserStatInfo.m_DEFPoint);
@@ -103,7 +105,8 @@ public class InFriendView : GUIPopupWindow {
 		
 		// Clears the reused builder so the previous friend's text is not kept, e.g. "Lv.35 Name".
 		m_txt.Remove(0, m_txt.Length);		
-		m_txt.AppendFormat("Lv.{0} {1}", pUserStatInfo.m_Level, pUserStatInfo.m_NickName.Trim());
+		m_NickName = pUserStatInfo.m_NickName.Trim();
+		m_txt.AppendFormat("Lv.{0} {1}", pUserStatInfo.m_Level, m_NickName);
 		m_LvNameTxt.text = m_txt.ToString();
 
 		m_eNowCharacter = (eCharacterKind)pUserStatInfo.m_KindID;
@@ -209,7 +212,7 @@ public class InFriendView : GUIPopupWindow {
 
 	/// <summary>
 	/// The toggle index maps to character kind i + 1. A request goes only when the checked tab
-	/// differs from the shown character, and the label text is sent as the name for the lookup.
+	/// differs from the shown character, and the stored nickname is sent as the name for the lookup.
 	/// </summary>
 	public void CharacterTapFunc() {
 
@@ -217,7 +220,7 @@ public class InFriendView : GUIPopupWindow {
 			if (m_SelectTap[i].value) {
 				eCharacterKind eChar = (eCharacterKind)(i + 1);
 				if (eChar != m_eNowCharacter) {
-					ArdorServerCaller.Instance.C2S_GetUserInfo(m_LvNameTxt.text, eChar);
+					ArdorServerCaller.Instance.C2S_GetUserInfo(m_NickName, eChar);
 					break;
 				}
 			}

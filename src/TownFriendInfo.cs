@@ -81,6 +81,7 @@ public class TownFriendInfo : GUIPopupWindow {
 		SummonsDeck summons = pCharacter.summonsDeck;
 
 		int chaKind = 0;
+		m_CostumeID = chaKind;
 
 		m_PowerFulTxt.text = string.Format("{0:n0}", pUserStatInfo.m_DPSPoint);
 		m_ToughTxt.text = string.Format("{0:n0}", pUserStatInfo.m_DEFPoint);
