@@ -1595,7 +1595,7 @@ public abstract class Actor : ADBehaviour
     [ZenriMex.SRFC((ushort)ZenriMex.eActorSRFC.AttackAuraDamage)]
     public void AttackAuraDamaged(uint AttakerUID, int BuffUID, int SkillID, int Damage, byte BuffEle, int ChangeDmg)
     {
-        Damaged(ref Damage, uid, (int)ZenriMex.eHitType.BuffAttack, (ZenriMex.eElement)BuffEle, ref ChangeDmg, ZenriMex.eDamageType.BuffDamage);
+        Damaged(ref Damage, AttakerUID, (int)ZenriMex.eHitType.BuffAttack, (ZenriMex.eElement)BuffEle, ref ChangeDmg, ZenriMex.eDamageType.BuffDamage);
 
     }
     [ZenriMex.SRFC((ushort)ZenriMex.eActorSRFC.Death)]
