@@ -128,9 +128,9 @@ public class Archer : CharacterControl2D
                     // in one place.
                     if (ZenriMexMgr.IsHost)
                     {
-                        // This return leaves the whole method, not just this target, so later
-                        // targets in the array get no effect.
-                        if (xTarget.m_bEnbalMez == false) return;
+                        // This skips only this target, so later targets in the array still get
+                        // their effect.
+                        if (xTarget.m_bEnbalMez == false) continue;
 
                         if (MotionID == 2 && xTarget.IsPossibleHit())
                         {

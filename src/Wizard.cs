@@ -111,8 +111,8 @@ public class Wizard : CharacterControl2D
                 {
                     if (ZenriMexMgr.IsHost)
                     {
-                        // Returns from the whole method, so any remaining targets get no effect.
-                        if (xTarget.m_bEnbalMez == false) return;
+                        // Skips only this target, so any remaining targets still get their effect.
+                        if (xTarget.m_bEnbalMez == false) continue;
 
                         if (MotionID == 2 && xTarget.IsPossibleHit())
                         {
