@@ -244,10 +244,10 @@ public class Archer3D : CharacterControl3D
                 {
                     if (ZenriMexMgr.IsHost)
                     {
-                        // This break leaves the whole target loop, so the targets after one that
-                        // is immune to crowd control get no hit effect or knockback.
+                        // A target that is immune to crowd control is skipped here, so it gets
+                        // no knockback.
                         if (tmp.m_bEnbalMez == false)
-                            break;
+                            continue;
 
                         // Knockback happens only on motion 3 from range (speed 8, 1 s) or on
                         // motion 4 (speed 10, 5 s). A kTime of 0 means no knockback.
@@ -285,7 +285,7 @@ public class Archer3D : CharacterControl3D
                 else
                 {
                     if (tmp.m_bEnbalMez == false)
-                        break;
+                        continue;
                     // Only the final combo hit knocks back player characters, and this runs on
                     // every client rather than only on the host.
                     if (MotionID == 4 && tmp.actorType == eActorType.PC)
