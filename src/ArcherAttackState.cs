@@ -127,7 +127,9 @@ public class ArcherAttackState : CharWizardAttackState
 	
 	public override void Fire()
 	{
-		// Assumes m_ActionTarget is set; Fire dereferences it without a check.
+		// Nothing is fired when m_ActionTarget has been cleared before the animation event.
+		if(m_Control.m_ActionTarget == null)
+			return;
 		Vector3 forward = m_Control.m_ActionTarget.myTransform.position - m_Control.myTransform.position;
 		m_Control.myTransform.rotation = Quaternion.LookRotation(forward);
 		

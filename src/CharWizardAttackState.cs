@@ -83,8 +83,8 @@ public class CharWizardAttackState : CharAttackState
     }
     
     /// <summary>
-    /// Called from the animation. It expects m_ActionTarget to be non-null because the fire
-    /// direction is read from it.
+    /// Called from the animation. The fire direction is read from m_ActionTarget, so nothing is
+    /// fired when it has been cleared before the animation event.
     /// </summary>
     virtual public void Fire()
     {
@@ -108,6 +108,8 @@ public class CharWizardAttackState : CharAttackState
             }
         }
 
+        if (m_Control.m_ActionTarget == null)
+            return;
         Vector3 newFireDir = m_Control.m_ActionTarget.myTransform.position - m_Control.myTransform.position;
         m_Control.myTransform.rotation = Quaternion.LookRotation(newFireDir);
 
