@@ -341,7 +341,7 @@ public class ArdorRVOController : MonoBehaviour
 			// Stepping back one here cancels out the increment at the top of the do-loop, so each
 			// sample rechecks the current waypoint.
 			currentWaypoint--;
-			InterPolationPos = Start + (End - Start) * UseStep;
+			InterPolationPos = Start + (End - Start).normalized * UseStep;
 
 			do 
 			{
