@@ -132,7 +132,7 @@ public class BGMPlayer : MonoBehaviour {
 		if( OptionMgr.OptionBGM == true ) {
 			m_fVolume = volume;
 		} else {
-			m_fVolume = 0.0f;
+			m_fVolume = volume;
 			m_oldVolume = volume;
 		}
 		
