@@ -290,6 +290,9 @@ public abstract class Buff
 				m_BuffEffect.transform.parent = m_MomActor.myTransform;
 		}
 		
+		if (m_BuffEffect == null)
+			return;
+		
 		FX_DestroyTime destroyTime = m_BuffEffect.GetComponent<FX_DestroyTime>();
 		if (destroyTime != null)
 		{
@@ -472,6 +475,7 @@ public class DotBuf : Buff , IBuffFun
 public abstract class LengthBuf : Buff
 {	
 	private IEnumerator m_BuffCheckCorutine = null;
+	private bool m_bEndless = false;
 
 	public LengthBuf(SummonsBFSKillInfo BuffInfo, Actor MomActor) : base (BuffInfo, MomActor)
 	{
@@ -480,11 +484,15 @@ public abstract class LengthBuf : Buff
 	public override void OnInit(bool bCri)
 	{
 		// A length of 0 or less starts no timer and shows no effect, so the buff lasts until it is
-		// removed, and OnDestroy then skips OnBufEnd.
+		// removed, and OnDestroy then runs OnBufEnd.
 		if ( m_BuffLenth > 0 )
 		{
 			m_BuffCheckCorutine = BufLenthCheck();
 			m_MomActor.StartCoroutine(m_BuffCheckCorutine);
+		}
+		else
+		{
+			m_bEndless = true;
 		}
 	}
 
@@ -513,14 +521,19 @@ public abstract class LengthBuf : Buff
 	
 	public override void OnDestroy ()
 	{
-		// OnBufEnd runs only while the timer is still pending, so the effect is never undone
-		// twice.
+		// OnBufEnd runs only while the timer is still pending or the buff is endless, so the
+		// effect is never undone twice.
 		if (m_BuffCheckCorutine != null)
 		{
 			m_MomActor.StopCoroutine(m_BuffCheckCorutine);
 			m_BuffCheckCorutine = null;
 			OnBufEnd();
 			RestoreEffect();
+		}
+		else if (m_bEndless)
+		{
+			m_bEndless = false;
+			OnBufEnd();
 		}
 	}
 	protected abstract void OnBufEnd();
