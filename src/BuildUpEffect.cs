@@ -110,15 +110,15 @@ public class BuildUpEffect : MonoBehaviour
 			}
 
 			//이펙트 회전
-			if( Build_Effects[0] != null)Build_Effects[0].transform.rotation = Quaternion.Euler(0,0,42);
-			if( Build_Effects[1] != null)Build_Effects[1].transform.rotation = Quaternion.Euler(0,0,0);
-			if( Build_Effects[2] != null)Build_Effects[2].transform.rotation = Quaternion.Euler(0,0,-40);
-			if( Build_Effects[3] != null)Build_Effects[3].transform.rotation = Quaternion.Euler(0,0,-80);
-			if( Build_Effects[4] != null)Build_Effects[4].transform.rotation = Quaternion.Euler(0,0,-116);
-			if( Build_Effects[5] != null)Build_Effects[5].transform.rotation = Quaternion.Euler(0,0,-152);
-			if( Build_Effects[6] != null)Build_Effects[6].transform.rotation = Quaternion.Euler(0,0,-170);
-			if( Build_Effects[7] != null)Build_Effects[7].transform.rotation = Quaternion.Euler(0,0,128);
-			if( Build_Effects[8] != null)Build_Effects[8].transform.rotation = Quaternion.Euler(0,0,86);
+			if( Build_Effects.Length > 0 && Build_Effects[0] != null)Build_Effects[0].transform.rotation = Quaternion.Euler(0,0,42);
+			if( Build_Effects.Length > 1 && Build_Effects[1] != null)Build_Effects[1].transform.rotation = Quaternion.Euler(0,0,0);
+			if( Build_Effects.Length > 2 && Build_Effects[2] != null)Build_Effects[2].transform.rotation = Quaternion.Euler(0,0,-40);
+			if( Build_Effects.Length > 3 && Build_Effects[3] != null)Build_Effects[3].transform.rotation = Quaternion.Euler(0,0,-80);
+			if( Build_Effects.Length > 4 && Build_Effects[4] != null)Build_Effects[4].transform.rotation = Quaternion.Euler(0,0,-116);
+			if( Build_Effects.Length > 5 && Build_Effects[5] != null)Build_Effects[5].transform.rotation = Quaternion.Euler(0,0,-152);
+			if( Build_Effects.Length > 6 && Build_Effects[6] != null)Build_Effects[6].transform.rotation = Quaternion.Euler(0,0,-170);
+			if( Build_Effects.Length > 7 && Build_Effects[7] != null)Build_Effects[7].transform.rotation = Quaternion.Euler(0,0,128);
+			if( Build_Effects.Length > 8 && Build_Effects[8] != null)Build_Effects[8].transform.rotation = Quaternion.Euler(0,0,86);
 
 		}
 			
