@@ -350,6 +350,7 @@ public class BundleDownLoader : MonoBehaviour
 	void	OnDownloadError()
 	{
 		// Stopping by name first keeps two download runs from going at once.
+		gameObject.SetActive( true );
 		StopCoroutine( "StartDownload" );
 		StartCoroutine( "StartDownload" );
 	}
