@@ -247,7 +247,7 @@ public class CDS : MonoBehaviour
             {
                 if (m_bRetry == false)
                 {
-                    Connect();
+                    ConnectCDS();
                     m_bRetry = true;
                 }
                 else
