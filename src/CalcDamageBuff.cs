@@ -109,8 +109,15 @@ public class CoolTimeDecBuff : LengthBuf {
     /// constructor has already applied the uncritical value.
     /// </summary>
     public override void OnInit(bool bCri) {
-        if (bCri)
+        if (bCri) {
             m_MinusTime = (int)(Mathf.Ceil(m_MinusTime * 1.5f));
+            CharacterControl cha = m_MomActor as CharacterControl;
+            if (m_CheckPlayerCorutine == null && cha != null && cha.MySkillMgr != null) {
+                cha.MySkillMgr.InitMaxCoolTIme(m_ChangeValue);
+                System.Array.Clear(m_ChangeValue, 0, m_ChangeValue.Length);
+                cha.MySkillMgr.SetMinusMaxCoolTIme(m_MinusTime, GetElementByOptID(), ref m_ChangeValue);
+            }
+        }
         base.OnInit(bCri);
     }
 
@@ -122,7 +129,7 @@ public class CoolTimeDecBuff : LengthBuf {
         }
         {
             CharacterControl cha = m_MomActor as CharacterControl;
-            if (cha != null) {
+            if (cha != null && cha.MySkillMgr != null) {
                 // Restores the amounts recorded in m_ChangeValue. If the cut was never applied,
                 // the array is still all zeros.
                 cha.MySkillMgr.InitMaxCoolTIme(m_ChangeValue);
@@ -172,8 +179,15 @@ public class CoolTimeDecPerBuff : LengthBuf {
         }
     }
     public override void OnInit(bool bCri) {
-        if (bCri)
+        if (bCri) {
             m_MinusTimePer = (int)(Mathf.Ceil(m_MinusTimePer * 1.5f));
+            CharacterControl cha = m_MomActor as CharacterControl;
+            if (m_CheckPlayerCorutine == null && cha != null && cha.MySkillMgr != null) {
+                cha.MySkillMgr.InitMaxCoolTIme(m_ChangeValue);
+                System.Array.Clear(m_ChangeValue, 0, m_ChangeValue.Length);
+                cha.MySkillMgr.SetMinusPerMaxCoolTIme(m_MinusTimePer, GetElementByOptID(), ref m_ChangeValue);
+            }
+        }
         base.OnInit(bCri);
     }
     protected override void OnBufEnd() {
@@ -183,7 +197,7 @@ public class CoolTimeDecPerBuff : LengthBuf {
         }
         {
             CharacterControl cha = m_MomActor as CharacterControl;
-            if (cha != null) {
+            if (cha != null && cha.MySkillMgr != null) {
                 cha.MySkillMgr.InitMaxCoolTIme(m_ChangeValue);
             }
         }
