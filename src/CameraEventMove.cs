@@ -99,7 +99,7 @@ public class CameraEventMove : CameraEventActor
             // Snapping to endPos removes any overshoot from Lerp clamping or frame steps.
             m_camContol.targetOffsetVec = endPos;
             m_camMgr.EndEvent(CameraMgr.eCameraEvent.Move);
-			if (m_camMgr.m_eCamActor == CameraMgr.eCameraActor.Skill_2 || m_camMgr.m_eCamActor == CameraMgr.eCameraActor.Skill_2)
+			if (m_camMgr.m_eCamActor == CameraMgr.eCameraActor.Skill_2 || m_camMgr.m_eCamActor == CameraMgr.eCameraActor.Skill_3)
 			{
 				m_camMgr.CameraActorChange(CameraMgr.eCameraActor.None);
 			}
