@@ -53,9 +53,8 @@ public class CharConfusionState : CharMoveState
     //-------------------------------------------------
     override public void OnTargetReached()
     {
-        // Only the host picks follow-up wander points, while InitState picks the first one on the
-        // owner's side.
-        if (ZenriMexMgr.IsHost == false)
+        // Only the owner picks follow-up wander points, as InitState does for the first one.
+        if (m_Control.ADO.isMine == false)
             return;
 
         SetRandomMoveTarget();
