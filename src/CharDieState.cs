@@ -104,7 +104,12 @@ public class CharDieState : CharacterState
                 }
                 else if (ZenriMexMgr.isMultiGame && m_Control.ai == null && m_Control.isMine) //멀티 GAMEOVER로 이동
                 {
-                    GameMgr.Instance.SendGameResult(GameMgr.Instance.killedBossID, Actor.deathMonsgerIDs.ToArray(), 0d);
+                    bool firstReport = m_bSendReqResult == false;
+                    if (firstReport)
+                    {
+                        GameMgr.Instance.SendGameResult(GameMgr.Instance.killedBossID, Actor.deathMonsgerIDs.ToArray(), 0d);
+                        m_bSendReqResult = true;
+                    }
 
                     // Stays true only if every other PC is a bot, in which case the match is
                     // treated as failed for this player.
@@ -125,7 +130,7 @@ public class CharDieState : CharacterState
                     {
                         GameMgr.Instance.InGameUI.CheageMenuState(eUIState.IG_Failed);
                     }
-                    else if (GameMgr.Instance.IsMultiReward == false)
+                    else if (firstReport && GameMgr.Instance.IsMultiReward == false)
                     {
                         GameMgr.Instance.InGameUI.CheageMenuState(eUIState.IG_DieWait);
                     }
