@@ -146,7 +146,7 @@ public class CharIdleState : CharacterState
                         nn.area = (int)m_Control.rvoController.CurAreaID;
                         Pathfinding.NNInfo info = AstarPath.active.GetNearest(hit.point, nn);
 
-                        if (info.node.Walkable && Vector3.Distance(m_Control.myTransform.position, info.clampedPosition) > 1.5f)
+                        if (info.node != null && info.node.Walkable && Vector3.Distance(m_Control.myTransform.position, info.clampedPosition) > 1.5f)
                         {
                             m_Control.m_MoveTargetPos = info.clampedPosition;
                             m_CarrotPicker.m_Trans.position = info.clampedPosition;

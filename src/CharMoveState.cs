@@ -181,7 +181,7 @@ public class CharMoveState : CharacterState
 						Pathfinding.NNInfo nearInfo = AstarPath.active.GetNearest(hitInfo.point, nn);
 						// Off-ground taps closer than 1.5 units are dropped to avoid jitter from
 						// tiny moves.
-						if(nearInfo.node.Walkable && Vector3.Distance(m_Control.myTransform.position, nearInfo.clampedPosition) > 1.5f)
+						if(nearInfo.node != null && nearInfo.node.Walkable && Vector3.Distance(m_Control.myTransform.position, nearInfo.clampedPosition) > 1.5f)
 						{
 							m_Control.m_MoveTargetPos = nearInfo.clampedPosition;
 							m_CarrotPicker.m_Trans.position = nearInfo.clampedPosition;

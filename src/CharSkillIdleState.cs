@@ -80,7 +80,7 @@ public class CharSkillIdleState : CharIdleState
 				        nn.area = (int)m_Control.rvoController.CurAreaID;
                         Pathfinding.NNInfo nearest = AstarPath.active.GetNearest(hit.point, nn);
 
-						if(nearest.node.Walkable && Vector3.Distance(m_Control.myTransform.position, nearest.clampedPosition) > 1.5f)
+						if(nearest.node != null && nearest.node.Walkable && Vector3.Distance(m_Control.myTransform.position, nearest.clampedPosition) > 1.5f)
 						{
 							m_Control.m_MoveTargetPos = nearest.clampedPosition;
 							

@@ -102,7 +102,7 @@ public class CharSkillOnTargetState : CharOnTargetState
 						Pathfinding.NNConstraint nn = Pathfinding.NNConstraint.Default;
 						nn.area = (int)m_Control.rvoController.CurAreaID;
 						Pathfinding.NNInfo nearInfo = AstarPath.active.GetNearest(hitInfo.point, nn);
-						if(nearInfo.node.Walkable)
+						if(nearInfo.node != null && nearInfo.node.Walkable)
 						{
 							m_Control.m_MoveTargetPos = nearInfo.clampedPosition;
 							m_CarrotPicker.m_Trans.position = nearInfo.clampedPosition;

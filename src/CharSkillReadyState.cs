@@ -575,7 +575,7 @@ public class CharSkillReadyState : CharacterState
                         nnConstraint.area = (int)m_Control.rvoController.CurAreaID;
                         Pathfinding.NNInfo located = AstarPath.active.GetNearest(rayCastInfo.point, nnConstraint);
                         
-                        if (located.node.Walkable && Vector3.Distance(m_Control.myTransform.position, located.clampedPosition) > 1.5f)
+                        if (located.node != null && located.node.Walkable && Vector3.Distance(m_Control.myTransform.position, located.clampedPosition) > 1.5f)
                         {
                             m_Control.m_MoveTargetPos = located.clampedPosition;
                             m_CarrotPicker.m_Trans.position = located.clampedPosition;
@@ -618,7 +618,7 @@ public class CharSkillReadyState : CharacterState
 						nnConstraint.area = (int)m_Control.rvoController.CurAreaID;
                         Pathfinding.NNInfo located = AstarPath.active.GetNearest(rayCastInfo.point, nnConstraint);
 						
-						if (located.node.Walkable) {
+						if (located.node != null && located.node.Walkable) {
 							m_Control.m_MoveTargetPos = located.clampedPosition;
 							m_CarrotPicker.m_Trans.position = located.clampedPosition;
 							m_CarrotPicker.VisibleCarrot();
