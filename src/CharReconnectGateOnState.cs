@@ -29,7 +29,7 @@ public class CharReconnectGateOnState : CharGateOnState
 			UIStateMachine.StaticUIMachine.BlackScreen(true);
 		}
 		
-		if(m_Control.ADO.isMine)
+		if(m_Control.ADO.isMine && !m_Control.isMine)
 			SendStateSync();
 		
 		if(m_Control.isMine)
@@ -37,6 +37,9 @@ public class CharReconnectGateOnState : CharGateOnState
 			// Dungeon must exist before the start position is queried and monsters are spawned.
 			DungeonMgr.GenerateDungeon(m_Control.m_FloorPos);
 			m_Control.TeleportPosOnGateState = DungeonMgr.GetCurFloorStarPos(m_Control.m_FloorPos);
+			
+			if(m_Control.ADO.isMine)
+				SendStateSync();
 			
 			// Interpolation is turned off so the teleport snaps instead of gliding across the old
 			// map.
