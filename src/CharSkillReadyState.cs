@@ -436,7 +436,7 @@ public class CharSkillReadyState : CharacterState
 
 	/// <summary>
 	/// shortDesc is cut just before the first 'n', dropping that character and the one before it.
-	/// An 'n' at index 0 would make Substring throw, with a length of -1.
+	/// An 'n' at index 0 gives an empty string.
 	/// </summary>
 	protected void PutBattleText(string skillName, string shortDesc)
 	{
@@ -448,7 +448,7 @@ public class CharSkillReadyState : CharacterState
 		string str = string.Empty;
 		
 		if(index > -1)
-			str = shortDesc.Substring(0, index - 1 );
+			str = shortDesc.Substring(0, Math.Max(0, index - 1) );
 		else
 			str = shortDesc;
 			
@@ -509,9 +509,9 @@ public class CharSkillReadyState : CharacterState
 			m_PassTime += Time.fixedDeltaTime;
 		}
 
-		// Tracking rotation runs on every client, not only the owner, and needs a non-null
-		// m_ActionTarget.
-		if(m_bTracking) {
+		// Tracking rotation runs on every client, not only the owner, and is skipped while
+		// m_ActionTarget is null.
+		if(m_bTracking && m_Control.m_ActionTarget != null) {
 			m_Control.myTransform.rotation = Quaternion.LookRotation( m_Control.m_ActionTarget.myTransform.position - m_Control.myTransform.position );
 		}
 	}
