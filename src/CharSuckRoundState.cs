@@ -38,7 +38,7 @@ public class CharSuckRoundState : CharSuckState
 		m_Control.rvoController.AddSpeed(m_addSpeed * -1.0f);
 		
 		// Decay at 3 per elapsed second, floored at 8.
-		m_Speed -= (Time.time - m_StartTIme) * 3.0f;
+		m_Speed -= Time.deltaTime * 3.0f;
 		if (m_Speed < 8.0f)
 		{
 			m_Speed = 8.0f;

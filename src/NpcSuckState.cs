@@ -214,9 +214,8 @@ public class NpcSuckRoundState : NpcSuckState
     {
         // The old bonus is removed before the new one is added, so bonuses never pile up.
         npc.rvoController.AddSpeed(m_addSpeed * -1);
-        // The drop grows with the time since the pull started, and it is taken off again on every
-        // call, so the speed falls faster and faster.
-        m_Speed -= (Time.time - m_StartTIme) * 3;		
+        // Decay at 3 per elapsed second, floored at 8.
+        m_Speed -= Time.deltaTime * 3;		
         if (m_Speed < 8 )
 			m_Speed = 8;		
         m_addSpeed = (m_Speed - npc.rvoController.baseSpeed);	
