@@ -2244,6 +2244,12 @@ public class CharacterControl : Actor
                 return;
             }
         }
+
+        if (asd.Count > 0)
+        {
+            m_SkillMgr.m_PlayerSkill.summonID = asd[asd.Count - 1].m_SkillID;
+            m_SkillMgr.m_PlayerSkill.coolTimeMax = (float)(asd[asd.Count - 1].m_CoolTime / 1000f);
+        }
     }
     #endregion
 
