@@ -15,7 +15,7 @@ public class CharacterFade : FsmStateAction
     private CharacterControl2D actor;
     /// <summary>
     /// Set to false after the first update of a non-bFadeIn run, so the alpha reset to 0 happens
-    /// only once per instance.
+    /// only once per entry.
     /// </summary>
     private bool bFirst = true;
 
@@ -24,6 +24,7 @@ public class CharacterFade : FsmStateAction
         // This looks up the component on every entry, so the target can change between runs.
         // OnUpdate assumes the object carries a CharacterControl2D.
         actor = gameObject.Value.GetComponent<CharacterControl2D>();
+        bFirst = true;
     }
 
     public override void OnUpdate()
