@@ -46,9 +46,10 @@ public class CheckPrologue : MonoBehaviour
 					state = UIStateMachine.StaticUIMachine.GameUI;
 				}
 								
-				// Stops as soon as the machine exists, even if neither menu is set yet; state then
-				// stays null.
-				break;
+				// Stops once the machine exists and one of its menus is set.
+				if( state != null ) {
+					break;
+				}
 			}
 				
 			yield return null;
