@@ -60,6 +60,7 @@ public class CommonAlramMsg : MonoBehaviour
 
 	void PveBossAlarmOff()
 	{
+		m_bPlaying = false;
 		this.gameObject.SetActive(false);
 	}
 	public void SetCompleteAchieve(Achievements _achieve = null)
