@@ -287,7 +287,7 @@ public class CommonChat : GUIPopupWindow
       
 
         // 채팅 입력창 초기화
-        m_CInput.value = string.Empty;
+        m_WInput.value = string.Empty;
         m_nMinID = 0;
         m_nMaxID = SingletonUtil<ChatMgr>.Instance.ChannelChatTxt.Count;
         m_Chat = SingletonUtil<ChatMgr>.Instance.ChannelChatTxt;
@@ -550,16 +550,16 @@ public class CommonChat : GUIPopupWindow
             NGUITools.SetActive(m_NewWhisper.gameObject, SingletonUtil<ChatMgr>.Instance.m_bWhisper);
             return;
         }
-        // 귓속말
-        SingletonUtil<ChatMgr>.Instance.m_bWhisper = false;
-        NGUITools.SetActive(m_NewWhisper.gameObject, SingletonUtil<ChatMgr>.Instance.m_bWhisper);
-       
         // 채팅창이 닫혀있으면 리턴
         if (UIStateMachine.StaticUIMachine == null)
             return;
 
         if (!gameObject.activeSelf)
             return;
+
+        // 귓속말
+        SingletonUtil<ChatMgr>.Instance.m_bWhisper = false;
+        NGUITools.SetActive(m_NewWhisper.gameObject, SingletonUtil<ChatMgr>.Instance.m_bWhisper);
 
         InputTxt(info, count, true);
     }
