@@ -40,14 +40,14 @@ public class CommonChatItem : MonoBehaviour
         m_chat = _info;
 
         // The local user is cached on first fill; a name counts as our own when the user's name
-        // contains the message's id.
+        // equals the message's id.
         if(m_user == null)
            m_user = ZenriMex.ZenriMexMgr.MyUser;
         
         if(String.IsNullOrEmpty(_info.id) == false)
         {
             // 자신
-            if(m_user.Name.Contains(_info.id))
+            if(m_user.Name == _info.id)
             {
                 Sky.SetText(_info.id);
                 NGUITools.SetActive(Sky.gameObject, true);

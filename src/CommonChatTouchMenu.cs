@@ -39,9 +39,7 @@ public class CommonChatTouchMenu : MonoBehaviour {
 		for(byte i = 0 ; i < friendOIDs.Length ; ++i)
 		{
 			string friendName = friendList.GetFriend(friendOIDs[i]).m_Name;
-			// Contains is a substring test, so a friend whose name includes info.id also disables
-			// the invite button.
-			if(friendName.Contains(info.id))
+			if(friendName == info.id)
 			{
 				InviteBtn.isEnabled = false;
 				break;
