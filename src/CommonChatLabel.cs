@@ -49,7 +49,7 @@ public class CommonChatLabel : MonoBehaviour {
 		WrapText(ref text);
 		lbl.text = text;
 		lbl.UpdateNGUIText();
-		if(linkS > 0 || linkE > 0)
+		if(linkS > 0 && linkE > 0)
 		{
 			// linkS and linkE are recorded in the unstripped text; pulling them back by the marker
 			// lengths of 3 and 4 maps them onto the stripped text. For "ab[l]cd[/l]", linkS 5
