@@ -35,7 +35,8 @@ public class CommonLoadScenePvpSummonItem : MonoBehaviour {
 		float startposi = rank%2 !=0 ? rank/2*-16 : (rank/2*-16)+8 ;
 		for(byte i=0; i<stars.Length; i++)
 		{
-			NGUITools.SetActive( stars[i].gameObject, false);
+			NGUITools.SetActive( stars[i].gameObject, i < rank);
+			stars[i].transform.localPosition = new Vector3(startposi + i*16, stars[i].transform.localPosition.y, stars[i].transform.localPosition.z);
 		}
 			
 		// Element is 1-based, so element 1 shows AttriIconSet[0].
