@@ -900,6 +900,7 @@ public class CommonPopUp : MonoBehaviour
         // Tweens are rewound so the next TweenPlay starts from the closed pose.
         TweenEnable();
         gameObject.SetActive(false);
+        closeFunc = null;
 
         // Queued pop-ups are shown in order, oldest first.
         if (m_PopupSetList.Count > 0)
@@ -910,8 +911,8 @@ public class CommonPopUp : MonoBehaviour
     }
 
     /// <summary>
-    /// Right button. It runs the right callback and then closes like ClosePopupWindow, without
-    /// calling closeFunc.
+    /// Right button. It runs the right callback and then closes like ClosePopupWindow, clearing
+    /// closeFunc without calling it.
     /// </summary>
     private void DoubleBtnAction()
     {
@@ -922,6 +923,7 @@ public class CommonPopUp : MonoBehaviour
 
         TweenEnable();
         gameObject.SetActive(false);
+        closeFunc = null;
 
         if (m_PopupSetList.Count > 0)
         {
