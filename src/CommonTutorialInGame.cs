@@ -107,18 +107,19 @@ public class CommonTutorialInGame : MonoBehaviour
 		case eTutorialInGame.SummonSkill_3:
 		case eTutorialInGame.SummonSkill_4:
 		case eTutorialInGame.SummonSkill_5:
-			// Maps SummonSkill_1..5 to array indices 0..4, e.g. SummonSkill_3 gives 2;
-			// SummonSkill_6 has no case and falls through with a zero position.
+		case eTutorialInGame.SummonSkill_6:
+			// Maps SummonSkill_1..6 to array indices 0..5, e.g. SummonSkill_3 gives 2.
 			int idx = (int)eTarget - (int)eTutorialInGame.SummonSkill_1;
 			TargetPos = InGameMainCam.camera.transform.InverseTransformPoint(SummonSkill[idx].transform.position);
 			break;
 		case eTutorialInGame.SummonSkill_Multi:
 			// Points at the first four summon slots only, so SummonSkill must hold at least four
-			// entries. m_eInGameMode is not updated, so the previous step's mode stays in effect.
+			// entries. m_eInGameMode is set so EndReturnFunc unlocks these slots.
 			Vector3[] PosList = new Vector3[4];
 			for( byte i = 0; i < PosList.Length; ++i )
 				PosList[i] = InGameMainCam.camera.transform.InverseTransformPoint(SummonSkill[i].transform.position);
 			m_Tutorial.SetDialougeMultiArow(word, PosList, false, false);
+			m_eInGameMode = eTarget;
 			return;
 		case eTutorialInGame.Option:
 			TargetPos = InGameMainCam.camera.transform.InverseTransformPoint(OptionBtn.transform.position);			
@@ -164,8 +165,7 @@ public class CommonTutorialInGame : MonoBehaviour
     }
 
 	/// <summary>
-	/// Option enables its button but leaves m_TargetCollider as before, so Update may wait on the
-	/// previous step's collider.
+	/// Option enables its button and Update waits on it like the other controls.
 	/// </summary>
 	void EndReturnFunc( )
 	{
@@ -202,6 +202,7 @@ public class CommonTutorialInGame : MonoBehaviour
 			case eTutorialInGame.SummonSkill_3:
 			case eTutorialInGame.SummonSkill_4:
 			case eTutorialInGame.SummonSkill_5:
+			case eTutorialInGame.SummonSkill_6:
 				int idx = (int)m_eInGameMode - (int)eTutorialInGame.SummonSkill_1;
 				// Summon slots also have their use block lifted immediately, otherwise the press
 				// would not register as a skill use.
@@ -211,7 +212,17 @@ public class CommonTutorialInGame : MonoBehaviour
 				break;
 			case eTutorialInGame.Option:
 				OptionBtn.enabled = true;
+				m_TargetCollider = OptionBtn;
 				break;
+			case eTutorialInGame.SummonSkill_Multi:
+				for( byte i = 0; i < 4; ++i ) {
+					SummonSkill[i].GetComponent<BoxCollider>().enabled = true;
+					SummonSkill[i].GetComponent<SummonSkillInfo>().SetUseBlock(false, true);
+				}
+				m_Tutorial.EndEventFunc();
+				m_TargetCollider = null;
+				m_ClickMode = false;
+				return;
 			case eTutorialInGame.Field:
 				// Field and NoneHighlight need no press; the step ends as soon as the dialogue
 				// closes.
