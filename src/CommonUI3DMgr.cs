@@ -18,6 +18,7 @@ public class CommonUI3DMgr : SingletonUtil<CommonUI3DMgr> {
 
 	GameObject m_3DObject;
 	List<CommonUI3DGroup> m_Group = new List<CommonUI3DGroup>();
+	int m_GroupSerial = 0;
 	Dictionary<int, CommonUI3DGroup> m_GroupDic = new Dictionary<int, CommonUI3DGroup>();
 
 	void Initialize()
@@ -43,9 +44,10 @@ public class CommonUI3DMgr : SingletonUtil<CommonUI3DMgr> {
 		if ((group == null) || (_retGroup == null))
 		{
 			_retGroup = (UnityEngine.Object.Instantiate(m_3DObject, Vector3.zero, Quaternion.identity) as GameObject).GetComponent<CommonUI3DGroup>();
-			// Each new group is offset two units along x by its index, so their cameras do not see
+			// Each new group is offset two units along x by its creation order, so their cameras do not see
 			// each other's models.
-			_retGroup.transform.localPosition = new Vector3(m_Group.Count*2, 0, 0);
+			_retGroup.transform.localPosition = new Vector3(m_GroupSerial*2, 0, 0);
+			m_GroupSerial++;
 			m_Group.Add(_retGroup);
 		}
 		
@@ -140,10 +142,10 @@ public class CommonUI3DMgr : SingletonUtil<CommonUI3DMgr> {
 			return null;
 
 		GameObject Anim = (UnityEngine.Object.Instantiate(pObj, transform.position, Quaternion.identity) as GameObject);
-		// The boss model is instantiated but not passed to SetViewPort, so the returned group does
-		// not show it.
+		// The boss model is instantiated and passed to SetViewPort, so the returned group shows it.
 		BundleDownLoader._refresh_shader(Anim);
 		CommonUI3DGroup _retGroup = CreateGroup(group);
+		_retGroup.SetViewPort(Anim, topLeft, bottomRight, _camera, dulration);
 
 		return _retGroup;
 	}
@@ -219,6 +221,6 @@ public class CommonUI3DMgr : SingletonUtil<CommonUI3DMgr> {
 
 		m_Group.Remove(_retGroup);
 		// The group is dropped from the list first, so later calls treat it as unknown.
-		UnityEngine.Object.Destroy(_retGroup);
+		UnityEngine.Object.Destroy(_retGroup.gameObject);
 	}
 }
