@@ -205,7 +205,7 @@ public class Container_CharMgr :  UIStateActor
 		// refresh.
 		Transform[] targets = DetailPanel.GetComponentsInChildren<Transform>(true);
 
-		for( byte i = 0; i < targets.Length; i++ ) {
+		for( int i = 0; i < targets.Length; i++ ) {
 			targets[i].gameObject.layer = 19;
 		}
 		
