@@ -448,7 +448,7 @@ public class Container_Clear : UIStateActor
 
         if (Golds[4] > 0)
         {
-            float bpGold = (Golds[0] + Golds[1]) / Golds[6] * 100;
+            float bpGold = Golds[6] != 0 ? (float)(Golds[0] + Golds[1]) / Golds[6] * 100 : 0f;
             m_txt.Remove(0, m_txt.Length);
             m_txt.AppendFormat("{0} - {1}%", Golds[4], bpGold);
             GoldPersent.text = m_txt.ToString();
