@@ -33,8 +33,7 @@ public class Container_DieWait : UIStateActor
         ReviveCnt.text = "X " + user.stackItem.ResScroll; // 부활 주문서 갯수
 
         // 부활 주문서가 없으면 부활 주문서 사용 버튼 비활성화.
-        if (user.stackItem.ResScroll <= 0)
-            ReviveBtn.gameObject.SetActive(false);
+        ReviveBtn.gameObject.SetActive(user.stackItem.ResScroll > 0);
     }
 
     public override void ExitState()
