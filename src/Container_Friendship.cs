@@ -17,6 +17,10 @@ public class Container_Friendship : GUIPopupWindow
     public SummmonInfo[] SummonInfos;
     public UILabel m_LabelGetCrown;
 
+    private bool m_SlotPosCached = false;
+    private float m_OrgStartPosX;
+    private float m_OrgAfterPosX;
+
     protected void Awake()
     {
         if (UIStateMachine.StaticUIMachine == null)
@@ -56,11 +60,16 @@ public class Container_Friendship : GUIPopupWindow
         float AfterPosX;
 
         // 가로로 세팅.
-        tVec = SummonInfos[0].Parent.transform.localPosition;
-        StartPosX = tVec.x;
-        // The gap between slots comes from the spacing of the first two slot positions in the
-        // layout.
-        AfterPosX = SummonInfos[1].Parent.transform.localPosition.x - StartPosX;
+        if (!m_SlotPosCached)
+        {
+            m_OrgStartPosX = SummonInfos[0].Parent.transform.localPosition.x;
+            // The gap between slots comes from the spacing of the first two slot positions in the
+            // layout.
+            m_OrgAfterPosX = SummonInfos[1].Parent.transform.localPosition.x - m_OrgStartPosX;
+            m_SlotPosCached = true;
+        }
+        StartPosX = m_OrgStartPosX;
+        AfterPosX = m_OrgAfterPosX;
         
         // 갯수에 따라 빈 공간 처리를 한다.
         StartPosX += (SummonInfos.Length - upSummons.Length) * (AfterPosX * 0.5f);
