@@ -30,6 +30,7 @@ public class Container_JewelEquip : UIStateActor {
 	public int m_inveIdx = -1;
 	
 	private CommonPopUp.PopupSet m_popupSet 					= new CommonPopUp.PopupSet();
+	private ZenriMex.Summons m_prevTarget = null;
 	
 	protected void Awake()
 	{
@@ -55,6 +56,8 @@ public class Container_JewelEquip : UIStateActor {
 
 		if( arg1 != null )
 			m_target = (ZenriMex.Summons)arg1;
+		else if( m_target == null )
+			m_target = m_prevTarget;
 		
 		m_viewMgr.SetParticle(m_Particles);
 		m_equipMgr.SetParticle(m_Particles);
@@ -85,6 +88,7 @@ public class Container_JewelEquip : UIStateActor {
 	public override void ExitState()
 	{
 		// 런타임 셋팅 변수들 초기화
+		m_prevTarget = m_target;
 		m_target = null;
 		// 젬관련 Callback Warp 초기화
 		cPersistData.Instance.m_GemCallFunc = null;
@@ -122,7 +126,7 @@ public class Container_JewelEquip : UIStateActor {
 		List<InJewelIcon>	pListIcon	= m_jewelInvCtrl.m_InJewelInven.IconList;
 
 		// If the index is not found, m_seletGem keeps its earlier value, and the
-		// pListIcon[findIdx] read below uses -1.
+		// container is not set.
 		int findIdx = pListIcon.FindIndex( x => x.m_idx == idx );
 		if( findIdx > -1 )
 		{
@@ -130,7 +134,7 @@ public class Container_JewelEquip : UIStateActor {
 			m_inveIdx = idx;
 		}
 		// 쥬얼 시세팅
-		if (m_seletGem == null)
+		if (m_seletGem == null || findIdx < 0)
 			return;
 		
 		// 인벤 선택시 컨테이너 셋팅
