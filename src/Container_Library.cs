@@ -187,9 +187,9 @@ public class Container_Library : UIStateActor
         else
         {
             int index = Array.FindIndex(m_EvolveKeys, x => ProtoData.SummonsProto.GetSummonsInfo(x).Rank == (int)m_eSelect);
-            // Each evolution row is one key, so the index is already a row number. The step still
-            // uses m_SumCellH and not m_EvolveCellH.
-            SpringPanel.Begin(m_Scroll.gameObject, new Vector3(m_Scroll.transform.localPosition.x, m_SumCellH * index + (m_SumCellH - 10), 0), 5f);
+            // Each evolution row is one key, so the index is already a row number. The step uses
+            // m_EvolveCellH.
+            SpringPanel.Begin(m_Scroll.gameObject, new Vector3(m_Scroll.transform.localPosition.x, m_EvolveCellH * index + (m_EvolveCellH - 10), 0), 5f);
         }        
     }
 
@@ -227,7 +227,7 @@ public class Container_Library : UIStateActor
         else
         {
             int index = Array.FindIndex(m_EvolveKeys, x => ProtoData.SummonsProto.GetSummonsInfo(x).Rank == (int)m_eSelect);
-            SpringPanel.Begin(m_Scroll.gameObject, new Vector3(m_Scroll.transform.localPosition.x, m_SumCellH * index + (m_SumCellH - 10), 0), 5f);
+            SpringPanel.Begin(m_Scroll.gameObject, new Vector3(m_Scroll.transform.localPosition.x, m_EvolveCellH * index + (m_EvolveCellH - 10), 0), 5f);
         }
     }
 
@@ -381,6 +381,10 @@ public class Container_Library : UIStateActor
         // 인벤토리 셋팅        
         for (byte i = 0; i < m_SummonItem.Count; ++i)
         {
+            // The pool is laid out row by row, with y growing negative downward. For example,
+            // with 4 per row, i = 5 is column 1, row 1. Hidden icons are placed too, so recycling
+            // reads their column from x.
+            m_SummonItem[i].transform.localPosition = new Vector3( (m_SumCellW * (i % m_SumWidthItemCnt)), -m_SumCellH *(i / m_SumWidthItemCnt), 0);
             // This indexes m_SummonList by pool position, which assumes the list holds at least as
             // many entries as the pool has icons.
             if (m_SummonList[i].ID == -1)
@@ -390,9 +394,6 @@ public class Container_Library : UIStateActor
             else
             {
                 m_SummonItem[i].SummonIconProtoSet(m_SummonList[i], i);
-                // The pool is laid out row by row, with y growing negative downward. For example,
-                // with 4 per row, i = 5 is column 1, row 1.
-                m_SummonItem[i].transform.localPosition = new Vector3( (m_SumCellW * (i % m_SumWidthItemCnt)), -m_SumCellH *(i / m_SumWidthItemCnt), 0);
                 NGUITools.SetActive(m_SummonItem[i].gameObject, true);
             }
         }
