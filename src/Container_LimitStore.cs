@@ -6,6 +6,7 @@ using UnityEngine;
 public class Container_LimitStore : MonoBehaviour {
 	public LimitStoreScrollView m_ScrollView;
 	public GameObject m_goContainer_NoData;
+	private Coroutine m_FillRoutine;
 
 	public eLocalLanguage m_LocalLanguage {get;set;}
 
@@ -23,8 +24,9 @@ public class Container_LimitStore : MonoBehaviour {
 
 		// Any pending fill is stopped before a new one starts. The language in use is recorded so
 		// that a change can be noticed later.
-		StopCoroutine(m_ScrollView.SetData());
-		StartCoroutine(m_ScrollView.SetData());
+		if(m_FillRoutine != null)
+			StopCoroutine(m_FillRoutine);
+		m_FillRoutine = StartCoroutine(m_ScrollView.SetData());
 		m_LocalLanguage = LocalizeArdor.m_eNowLanguage;
 	}
 
