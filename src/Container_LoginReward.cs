@@ -30,6 +30,10 @@ public class Container_LoginReward : GUIPopupWindow
 
     private int m_nItemID;
 
+    private bool m_bSlotXCached;
+    private float m_fSlot0X;
+    private float m_fSlot1X;
+
     protected void Awake()
     {
         UIStateMachine.StaticUIMachine.MoveToContentsRoot( UIStateMachine.StaticUIMachine.rootPopupCommon_Child.transform, transform );
@@ -80,8 +84,14 @@ public class Container_LoginReward : GUIPopupWindow
 
         // Slot spacing comes from the scene positions of the first two slots, so at least two
         // slots must exist.
-        float unitDistance = m_Reward[ 1 ].m_Parent.transform.position.x - m_Reward[ 0 ].m_Parent.transform.position.x;
-        float baseX = m_Reward[ 0 ].m_Parent.transform.position.x;
+        if( !m_bSlotXCached )
+        {
+            m_fSlot0X = m_Reward[ 0 ].m_Parent.transform.position.x;
+            m_fSlot1X = m_Reward[ 1 ].m_Parent.transform.position.x;
+            m_bSlotXCached = true;
+        }
+        float unitDistance = m_fSlot1X - m_fSlot0X;
+        float baseX = m_fSlot0X;
         // With fewer than three rewards the row is shifted right to sit nearer the centre; e.g.
         // spacing 300 and two rewards moves the start by 150.
         if( nEventRewardValue.Length < 3 )
