@@ -566,9 +566,8 @@ public class Container_PVEResult : UIStateActor
 				break;
 			}
 			LevelProgressFunc(_progess);			
-			// This step is rounded to an integer, so a small gain at a high frame rate can round
-			// to 0 and stop the bar from moving.
-			_exp = System.Convert.ToInt32((_total * Time.deltaTime));
+			// This step is rounded to an integer and kept at least 1, so the bar always moves.
+			_exp = Mathf.Max(1, System.Convert.ToInt32((_total * Time.deltaTime)));
 			_progess += _exp;			
 			yield return null;
 		}
