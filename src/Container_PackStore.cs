@@ -11,14 +11,16 @@ public class Container_PackStore : MonoBehaviour {
     }
 
     public PackStoreScrollView m_ScrollView;
+    private Coroutine m_SetDataRoutine;
 
     public void SetData()
     {
         if( m_ScrollView == null )
            return;
-        // StopCoroutine is given a new enumerator instance, not the one that is running.
-        StopCoroutine( m_ScrollView.SetData() );
-        StartCoroutine( m_ScrollView.SetData() );
+        // Stops the loader started by the previous call, if any, before starting a new one.
+        if( m_SetDataRoutine != null )
+            StopCoroutine( m_SetDataRoutine );
+        m_SetDataRoutine = StartCoroutine( m_ScrollView.SetData() );
         // Records the language the list was loaded in.
         m_LocalLanguage = LocalizeArdor.m_eNowLanguage;
     }
