@@ -294,13 +294,16 @@ public class Container_Party : UIStateActor
 
 		Summons mount = null;
 		Summons swap = null;
-		swap = new Summons( new SummonsInfo()
+		if( mount != null )
 		{
-			m_Exp = mount.Exp, 
-			m_Reinforce = mount.ReinforcePoint,
-			m_OID = mount.OID,
-			m_KindID = mount.KindID
-		});		
+			swap = new Summons( new SummonsInfo()
+			{
+				m_Exp = mount.Exp, 
+				m_Reinforce = mount.ReinforcePoint,
+				m_OID = mount.OID,
+				m_KindID = mount.KindID
+			});
+		}
 
 		// Copies every slot except the selected one unchanged, so only that slot differs from the
 		// current deck.
@@ -328,7 +331,7 @@ public class Container_Party : UIStateActor
 						chkDeck.EquipSummons( s, dSummons );
 					}
 				}
-				else
+				else if( swap != null )
 				{
 					chkDeck.EquipSummons( s, swap );
 				}
