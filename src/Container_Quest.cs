@@ -288,10 +288,9 @@ public class Container_Quest : UIStateActor
 			// screen with fewer actors hides the surplus instead of destroying it.
 			this.CreateItem(nCount);
 
-			// Walks m_Items, not the actor list, so it assumes the pool never holds more items
-			// than there are quest actors; a shrinking actor count would index past
-			// QuestActorList.
-			for (byte i = 0; i < m_Items.Count; i++)
+			// Walks only as many items as there are quest actors, so surplus pooled items stay
+			// hidden.
+			for (byte i = 0; i < nCount; i++)
 			{
 				NGUITools.SetActive(m_Items[i].gameObject, true);
 				m_Items[i].SetInitNPC(QuestActorList[i].m_Actor);
@@ -387,12 +386,11 @@ public class Container_Quest : UIStateActor
 
 	private void LeftMove()
 	{
-		if (m_nNPCMoveID == 2)
+		if (m_nNPCMoveID == 2 || m_nNPCMoveID <= 0)
 		{
 			return;
 		}
-		// Decrements before indexing; if the cursor starts below 2 (five or fewer actors) it can
-		// go negative, since only the value 2 is guarded.
+		// Decrements before indexing; the cursor stops at 2 or at 0 so it never goes negative.
 		m_nNPCMoveID--;
 		m_Items[m_nNPCMoveID].moveFunc();
 	}
