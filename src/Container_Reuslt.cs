@@ -285,7 +285,7 @@ public class Container_Reuslt : UIStateActor
 			
 			// Adds a per-frame share of the total gain, so the fill takes about one second
 			// regardless of gain size; e.g. a gain of 600 at 60 fps adds 10 per frame.
-			Int32 _exp = Convert.ToInt32( (float)_total * Time.deltaTime );
+			Int32 _exp = Mathf.Max( 1, Convert.ToInt32( (float)_total * Time.deltaTime ) );
 			_progess += _exp;
 			yield return null;
 		}
