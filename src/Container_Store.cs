@@ -1086,13 +1086,12 @@ public class Container_Store : UIStateActor
     }
 
     /// <summary>
-    /// Pooled tiles are built only on the first call. After that the existing pool is only hidden,
-    /// so a later, larger DicCrownTicket count gets no new tiles, and the fill loops that index
-    /// m_CrownTicketItems by position would run past the end.
+    /// Pooled tiles are added only when count exceeds the existing pool; otherwise the existing
+    /// pool is only hidden, so the fill loops that index m_CrownTicketItems by position stay in range.
     /// </summary>
     void CreateCrownTicketItem(int count)
     {
-        if (m_CrownTicketItems.Count > 0)
+        if (m_CrownTicketItems.Count >= count)
         {
             for (int i = 0; i < m_CrownTicketItems.Count; ++i)
             {
@@ -1304,8 +1303,7 @@ public class Container_Store : UIStateActor
     #endregion
 
     /// <summary>
-    /// Returns to the screen the store was opened from. The adventure branch checks m_bPVESet but
-    /// clears m_bPVPSet, so m_bPVESet stays set.
+    /// Returns to the screen the store was opened from. Each branch clears the flag it checked.
     /// </summary>
     void CloseBtn()
     {
@@ -1325,7 +1323,7 @@ public class Container_Store : UIStateActor
         else if (m_Machine.TownUI.m_bPVESet == true)
         {
             UIStateMachine.ShowPopup("InAdventurePveUI", UIStateMachine.StaticUIMachine.rootPopupCommon.transform, 68);
-            UIStateMachine.StaticUIMachine.TownUI.m_bPVPSet = false;
+            UIStateMachine.StaticUIMachine.TownUI.m_bPVESet = false;
             UIStateMachine.StaticUIMachine.RemovePath(this.gameObject);
         }
         else if (m_Machine.TownUI.m_bWAVESet == true)
