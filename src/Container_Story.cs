@@ -120,7 +120,7 @@ public class Container_Story : UIStateActor
 		UIStateMachine.StaticUIMachine.RemovePath(gameObject);
 		
 		base.ExitState();
-		if(UIStateMachine.StaticUIMachine.TownUI != null)
+		if(UIStateMachine.StaticUIMachine.TownUI != null && MyQuestMgr.Instance != null)
 		{
 			MyQuestMgr.Instance.NowIntroPlaying = false;
 		}
