@@ -273,9 +273,8 @@ public class Container_SumBook : UIStateActor
             }
             NGUITools.SetActive(m_EvolveItem[i].gameObject, false);
         }
-        // This runs only when the pool holds no more than Count items, and then the loop range is
-        // empty.
-        if (m_EvolveItem.Count <= Count)
+        // This runs only when the pool holds more than Count items, and hides the surplus ones.
+        if (m_EvolveItem.Count > Count)
         {
             for (int i = Count; i < m_EvolveItem.Count; ++i)
             {
@@ -303,7 +302,7 @@ public class Container_SumBook : UIStateActor
             }
             NGUITools.SetActive(m_SummonItem[i].gameObject, false);
         }
-        if (m_SummonItem.Count <= Count)
+        if (m_SummonItem.Count > Count)
         {
             for (int i = Count; i < m_SummonItem.Count; ++i)
             {
@@ -329,7 +328,7 @@ public class Container_SumBook : UIStateActor
             int idx = GetTaskItem.FindIndex(x => x.idx == i);
             if (idx > -1) 
             {
-                if (GetTaskItem.Count > i)
+                if (m_AQList.Count > i)
                 {
                     UpdateItem(idx, i);
                 }
