@@ -97,10 +97,11 @@ public class DataEvent
         for (int i = 0, iMax = triggers.Length; iMax > i; ++i)
             Triggers[i] = (eTrigger)int.Parse(triggers[i]);
 
-        // Each line is one check, parsed into a type name and its operands.
+        // Each non-empty line is one check, parsed into a type name and its operands.
         string[] parseCommands = Checks.Replace("\"", string.Empty).Split(new char[] { '\n' });
         for (int i = 0, iMax = parseCommands.Length; iMax > i; ++i)
-            CheckList.Add(new Check(ParseCommand(parseCommands[i])));
+            if (!string.IsNullOrEmpty(parseCommands[i].Trim()))
+                CheckList.Add(new Check(ParseCommand(parseCommands[i])));
     }
 
     /// <summary>
