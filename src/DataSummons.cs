@@ -262,19 +262,19 @@ public class DataSummons
                     Damage += active.m_Damage;
                 }
                 buffactive = TableSummonsBFSkill.Instance.Find(Skilluptable.m_BuffID1);
-                if (active != null)
+                if (buffactive != null)
                 {
-                    Damage += active.m_Damage;
+                    Damage += buffactive.Damage;
                 }
                 buffactive = TableSummonsBFSkill.Instance.Find(Skilluptable.m_BuffID2);
-                if (active != null)
+                if (buffactive != null)
                 {
-                    Damage += active.m_Damage;
+                    Damage += buffactive.Damage;
                 }
                 buffactive = TableSummonsBFSkill.Instance.Find(Skilluptable.m_BuffID3);
-                if (active != null)
+                if (buffactive != null)
                 {
-                    Damage += active.m_Damage;
+                    Damage += buffactive.Damage;
                 }
                 return Damage.ToString();
         }
