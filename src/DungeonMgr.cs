@@ -518,8 +518,9 @@ public static class DungeonMgr
                 GameObject.Destroy(actor.gameObject);
         }
 
-        // Throws if no gate has been set with SetOpenGate.
-        m_Gate.SetActive(false);
+        // Skipped when no gate has been set with SetOpenGate.
+        if (m_Gate != null)
+            m_Gate.SetActive(false);
 
 		MapGenerator Generator = null;
 		if( m_MapGenratorAllMap.TryGetValue(DungeonID, out Generator ) ) {
