@@ -194,7 +194,7 @@ public class DungeonUI : MonoBehaviour
         joinUI.SetActive(false);
     }
     /// <summary>
-    /// Server act numbers start at 1; a made game goes as Scenario with the friend's OID, anything
+    /// Server act numbers start at 1; a made game goes as the chosen open type with the friend's OID, anything
     /// else as Week on Normal.
     /// </summary>
     public void OnClickAct(int actNo)
@@ -203,7 +203,7 @@ public class DungeonUI : MonoBehaviour
         if (type == GameType.GT_Make)
         {
             ArdorServerCaller.Instance.C2S_CreateGame(
-            (short)(actNo+1), eGameOpenType.ScenarioGame, eGameDifficultyType.Easy, ZenriMexMgr.MyUser.friendlist.playWithFriendOID, 0);
+            (short)(actNo+1), makeType, eGameDifficultyType.Easy, ZenriMexMgr.MyUser.friendlist.playWithFriendOID, 0);
         }
         else
         {
