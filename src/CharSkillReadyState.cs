@@ -149,7 +149,7 @@ public class CharSkillReadyState : CharacterState
 
             // A non-tracking skill locks its direction now; a tracking one re-aims every frame in
             // Update and once more just before changing to Skill.
-            if( !m_bTracking || m_DelayTime == 0 ) {
+            if( m_Control.m_ActionTarget != null && (!m_bTracking || m_DelayTime == 0) ) {
 				m_Control.skillDir = (m_Control.m_ActionTarget.myTransform.position - m_Control.myTransform.position ).normalized;
 				m_Control.myTransform.rotation = Quaternion.LookRotation( m_Control.skillDir );
 			}

@@ -159,9 +159,9 @@ public class FSMCharSkillState : CharSkillReadyState
 				(m_Control.m_ActionTarget as Npc).SkillAttackedByPlayer(m_Control.uid);
 			}
 			// 추적 스킬이 아니면 딱 한번 방향을 서먼 방향으로 돌린다.
-			if(!m_bTracking || m_DelayTime == 0.0f)
+			if(m_Control.m_ActionTarget != null && (!m_bTracking || m_DelayTime == 0.0f))
 			{
-				// Assumes a target exists when one is needed; GetBestTarget only fills it when
+				// Skipped when no target is set; GetBestTarget only fills it when
 				// TargetPriority.instance is null.
 				m_Control.skillDir = (m_Control.m_ActionTarget.myTransform.position - m_Control.myTransform.position).normalized;
 				m_Control.myTransform.rotation = Quaternion.LookRotation(m_Control.skillDir);
