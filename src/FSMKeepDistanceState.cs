@@ -86,6 +86,7 @@ public class FSMKeepDistanceState : NpcState
 			}			
 		}
 		
+		m_Distance = Dis;
 		if(ZenriMex.ZenriMexMgr.IsHost)
 		{
 			SendStateSync();
@@ -94,7 +95,6 @@ public class FSMKeepDistanceState : NpcState
 		// Action recomputes the goal only once this flag is set, so the NPC holds still until a
 		// distance is given.
 		m_bSetDistance = true;
-		m_Distance = Dis;
 	}
 	
 	public override float	Action()
