@@ -98,4 +98,9 @@ public class FX_LaserBeam : MonoBehaviour {
 		m_fOffsetX += Time.deltaTime * m_ScrollSpeedX;
 		m_Renderer.material.mainTextureOffset = new Vector2(m_fOffsetX, 0);
 	}
+	
+	void OnDestroy () {
+		if (m_Prefab != null)
+			Destroy(m_Prefab);
+	}
 }
