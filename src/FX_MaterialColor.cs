@@ -167,6 +167,7 @@ public class FX_MaterialColor : MonoBehaviour {
 				
 				if(m_ChildColorNames[i] != null)
 				{
+					AddRuntimeMaterial(child.material); // 종료시 삭제 할 instance material 에 추가
 					if(!m_bSavedOriginalValue)
 						m_Info.m_ChildOriginalColorValues[i] = child.material.GetColor(m_ChildColorNames[i]);
 					else
