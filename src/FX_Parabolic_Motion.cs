@@ -12,13 +12,21 @@ public class FX_Parabolic_Motion : MonoBehaviour {
 
 	private float m_Startime=0;
 	private Vector3 m_StarPos = Vector3.zero;
+	private float m_rndRotRange=0;
+	private float m_SpeedRndRange=0;
+
+	void Awake()
+	{
+		m_rndRotRange = m_rndRotVal;
+		m_SpeedRndRange = m_SpeedRndVal;
+	}
 
 	void OnEnable()
 	{
 		m_Startime=0;
 		m_StarPos = Vector3.zero;
-		m_rndRotVal = Random.Range(-m_rndRotVal,m_rndRotVal);
-		m_SpeedRndVal = Random.Range(-m_SpeedRndVal,m_SpeedRndVal);
+		m_rndRotVal = Random.Range(-m_rndRotRange,m_rndRotRange);
+		m_SpeedRndVal = Random.Range(-m_SpeedRndRange,m_SpeedRndRange);
 	}
 	
 	// Update is called once per frame
@@ -28,12 +36,13 @@ public class FX_Parabolic_Motion : MonoBehaviour {
 			return;
 				
 		float Calc_Bullet_Angle = (m_ShootAngle+m_ShootAngleRndVal) * Mathf.Deg2Rad;		
+		Vector3 prevPos = m_StarPos;
 		// Angle 120, speed 10, t 1, gravity 9.8: y = 8.66 - 4.9 = 3.76.
 		m_StarPos.y = (m_Speed+m_SpeedRndVal) *m_Startime* Mathf.Sin(Calc_Bullet_Angle)- (0.5f * m_Gravity * m_Startime*m_Startime);
 	    m_StarPos.z = -(m_Speed+m_SpeedRndVal) *m_Startime* Mathf.Cos(Calc_Bullet_Angle);
 		m_StarPos.x =m_rndRotVal *m_Startime;
         
-		transform.Translate(m_StarPos.x,m_StarPos.y,m_StarPos.z);
+		transform.Translate(m_StarPos.x-prevPos.x,m_StarPos.y-prevPos.y,m_StarPos.z-prevPos.z);
 	
 		m_Startime += Time.deltaTime * m_RunTime;
 	}
