@@ -40,9 +40,9 @@ public class FX_RandCreate : MonoBehaviour {
 				
 				Vector3 newRot = Vector3.zero;
 				// Random spread is half of rndRotVal each way: 90 gives plus or minus 45 degrees.
-				newRot.x = transform.rotation.x + (Random.Range(-rndRotVal.x, rndRotVal.x) * 0.5f);
-				newRot.y = transform.rotation.y + (Random.Range(-rndRotVal.y, rndRotVal.y) * 0.5f);
-				newRot.z = transform.rotation.z + (Random.Range(-rndRotVal.z, rndRotVal.z) * 0.5f);
+				newRot.x = transform.eulerAngles.x + (Random.Range(-rndRotVal.x, rndRotVal.x) * 0.5f);
+				newRot.y = transform.eulerAngles.y + (Random.Range(-rndRotVal.y, rndRotVal.y) * 0.5f);
+				newRot.z = transform.eulerAngles.z + (Random.Range(-rndRotVal.z, rndRotVal.z) * 0.5f);
 				
 				EffectPool.Create(Fx_toCreate, newPos, Quaternion.Euler(newRot));            	
 			}
