@@ -9,14 +9,17 @@ class FX_Rotate : MonoBehaviour {
 	public Vector3 rotationVector;
 	
 	private Quaternion m_OldRot;
+	private bool m_HasOldRot;
 	
 	void Start () {
 		m_OldRot = transform.localRotation;
+		m_HasOldRot = true;
 	}
 	
 	void OnEnable() {
 		// Later enables reset to the rotation captured in Start.
-		transform.localRotation = m_OldRot;
+		if (m_HasOldRot)
+			transform.localRotation = m_OldRot;
 	}
 	
 	void Update () {
