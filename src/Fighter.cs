@@ -95,8 +95,8 @@ public class Fighter : CharacterControl2D
                 {
                     if (ZenriMexMgr.IsHost)
                     {
-                        // Returns from the whole method, skipping any targets that remain.
-                        if (xTarget.m_bEnbalMez == false) return;
+                        // Skips only this target; any targets that remain are still handled.
+                        if (xTarget.m_bEnbalMez == false) continue;
 
                         if (MotionID == 2 && xTarget.IsPossibleHit())
                         {
