@@ -182,8 +182,10 @@ public class GUIPopupWindow : MonoBehaviour
         return gameObject.activeSelf;
     }
 
-    void OnDestory()
+    void OnDestroy()
     {
-        UIStateMachine.RemovePopup(myName);
+        // A popup that never ran Start, or found no state machine, has no entry to remove.
+        if (myName != null && UIStateMachine.StaticUIMachine != null)
+            UIStateMachine.RemovePopup(myName);
     }
 }
