@@ -266,7 +266,7 @@ public class GreenZoneGrid : MonoBehaviour {
                         // The spray cone is widened by 50 degrees. The rectangle below has a fixed
                         // length and half width, because the projectile data isn't read here. It
                         // is 8 units wide and 14 long, covering the line straight ahead even when
-                        // the cone is narrow. The cone has no distance limit.
+                        // the cone is narrow. The cone reaches out to f_Range.
                         float AngleMax = protoInfo.m_optionValue[0] + 50;
                         Radius = Radius + 1;
                         if (AngleMax > 360)
@@ -298,7 +298,7 @@ public class GreenZoneGrid : MonoBehaviour {
                             // This already includes the rectangle test, so the separate rectangle
                             // check below adds a second red mark to those points. The clear pass
                             // repeats both calls, so the two marks still cancel.
-                            if ((1 >= (int)dotProduct && dotProduct >= Mathf.Cos(toRadian)) || PointInConvex(ConvexPos, Info.position))
+                            if ((distance <= f_Range && 1 >= (int)dotProduct && dotProduct >= Mathf.Cos(toRadian)) || PointInConvex(ConvexPos, Info.position))
                             {
                                 Info.SetGreenPoint(IsGreenZone);
                             }
@@ -442,7 +442,7 @@ public class GreenZoneGrid : MonoBehaviour {
         // 선풍기
         float dotProduct = Vector3.Dot(SkillDir.normalized, (actor.myTransform.position - SkillPos).normalized);
         float toRadian = angle * 0.5f * Mathf.Deg2Rad;
-        if ((1 >= (int)dotProduct && dotProduct >= Mathf.Cos(toRadian)) || PointInConvex(convexPos, actor.myTransform.position))
+        if ((Vector3.Distance(SkillPos, actor.myTransform.position) <= distance && 1 >= (int)dotProduct && dotProduct >= Mathf.Cos(toRadian)) || PointInConvex(convexPos, actor.myTransform.position))
         {
             actor.OnRedZonePosition();
         }
