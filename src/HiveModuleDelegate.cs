@@ -202,7 +202,8 @@ public static class HiveModuleDelegate
                         return;
                     }
 
-                    LgoinInput loginMenuUI = GameObject.Find("LoginInput").GetComponent<LgoinInput>();
+                    GameObject loginInputObj = GameObject.Find("LoginInput");
+                    LgoinInput loginMenuUI = (loginInputObj != null) ? loginInputObj.GetComponent<LgoinInput>() : null;
 					// MiniJSON boxes integers as long, so the value must be unboxed as long before
 					// narrowing. A direct (int) cast would throw InvalidCastException.
 					offerwallState = (int)(long)arg["offerwallState"];
