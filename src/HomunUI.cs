@@ -132,8 +132,8 @@ public class HomunUI : MonoBehaviour
 	{
 		summonCnt = ZenriMexMgr.MyUser.SummonInven.summonsCount;
 		summonCntNow = ZenriMexMgr.MyUser.SummonInven.InvenCnt;
-		// Loops to InvenCnt, so it indexes past the 50-slot pool if the inventory grows beyond it.
-		for(int i = 0; i < ZenriMexMgr.MyUser.SummonInven.InvenCnt; ++i)
+		// Loops to InvenCnt, stopping at the end of the prebuilt slot pool.
+		for(int i = 0; i < ZenriMexMgr.MyUser.SummonInven.InvenCnt && i < summonBannerList.Count && i < summonIconList.Count; ++i)
 		{
 			if(summonCnt <= i)
 			{
