@@ -41,9 +41,9 @@ namespace HutongGames.PlayMaker.Actions
 			// Reset so that every path which changes nothing reports false.
 			m_bTargetChanged.Value = false;
 
-            // Rebuilt on every entry. It starts at -1 (all bits set), and each XOR toggles that
-            // actor type's bits out of the mask.
-            m_ActorTypeBit = -1;
+            // Rebuilt on every entry. It starts at 0 (no bits set), and each XOR toggles that
+            // actor type's bits into the mask.
+            m_ActorTypeBit = 0;
             m_ActorTypeBit = m_ActorTypeBit ^ (int)eActorType.PC;
             m_ActorTypeBit = m_ActorTypeBit ^ (int)eActorType.Boss;
             m_ActorTypeBit = m_ActorTypeBit ^ (int)eActorType.Monster;
@@ -350,6 +350,7 @@ namespace HutongGames.PlayMaker.Actions
             Actor Temp         = null;
             Actor resultTemp   = null;
 			float fHP    = 0f; 
+			bool m_bEnemy = (TargetType != eTargetType.Friend);
 			
 			fHP = 0.0f;
 			
@@ -367,12 +368,12 @@ namespace HutongGames.PlayMaker.Actions
 				   m_Me.m_FloorPos == actor.m_FloorPos&&
                    ((int)actor.actorType & m_ActorTypeBit) > 0)
 				{
-					if(m_Me.IsEnemy(actor) ||
+					if(m_Me.IsEnemy(actor) == m_bEnemy ||
 					   TargetType == eTargetType.None )
 					{
 						float distance =  Vector3.Distance(m_Me.myTransform.position, actor.myTransform.position);
 						
-						if(distance <= actor.sightDistance)
+						if(distance <= m_Me.sightDistance)
 						{
 							if((fHP < actor.NowHP) == bTop )
 							{
