@@ -148,9 +148,9 @@ namespace HutongGames.PlayMaker.Actions
 			// Looping sounds never finish from here; the state must be left by another transition.
 			if( loop.Value == false )
 			{
-				// Finishes when there is no source or clip, or when playback reaches the clip
-				// length.
-				if( m_AudioSource == null || m_AudioClip == null || m_AudioSource.time >= m_AudioClip.length )
+				// Finishes when there is no source or clip, or when playback stops or reaches the
+				// clip length.
+				if( m_AudioSource == null || m_AudioClip == null || !m_AudioSource.isPlaying || m_AudioSource.time >= m_AudioClip.length )
 				{
 					Finish();
 				}
