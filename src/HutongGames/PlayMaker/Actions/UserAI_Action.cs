@@ -215,10 +215,14 @@ namespace HutongGames.PlayMaker.Actions
 				// Range on integers leaves out the upper bound, so the roll is 1 to 100 and
 				// m_Percent 30 gives a 30 percent chance.
 				int nRand = UnityEngine.Random.Range(1,101);
-				// A failed roll leaves the flag unchanged rather than setting it to false.
+				// A failed roll sets the flag to false.
 				if(nRand <= m_Percent)
 				{
 					m_bRedZone.Value = true;
+				}
+				else
+				{
+					m_bRedZone.Value = false;
 				}
 			}
 			else
