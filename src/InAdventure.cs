@@ -199,7 +199,7 @@ public class InAdventure : GUIPopupWindow
 		{
 			UIStateMachine.StackPeek().SendMessage("AdventureNewMark");
 		}
-		else
+		else if(UIStateMachine.StaticUIMachine.TownUI != null)
 		{
 			UIStateMachine.StaticUIMachine.TownUI.CheageMenuState(eUIState.TW_World, true);
 		}
