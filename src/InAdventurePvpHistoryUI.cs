@@ -122,9 +122,8 @@ public class InAdventurePvpHistoryUI : MonoBehaviour
                 if (m_nMinID == m_nMaxID || (m_nMinID <= -row && row <= m_nMaxID - 1))
                 {
                     t.localPosition = pos;
-                    // The pooled row is refilled from the list entry at its own pool index, not
-                    // the row it moved to.
-                    StartCoroutine(UpdateItem(itemid, itemid));
+                    // The pooled row is refilled from the list entry of the row it moved to.
+                    StartCoroutine(UpdateItem(itemid, -row));
                 }
                     
             }
@@ -140,7 +139,7 @@ public class InAdventurePvpHistoryUI : MonoBehaviour
                 if (m_nMinID == m_nMaxID || (m_nMinID <= frow && frow <= m_nMaxID - 1))
                 {
                     t.localPosition = pos;
-                    StartCoroutine(UpdateItem(itemid, itemid));
+                    StartCoroutine(UpdateItem(itemid, frow));
                 }
                 
             }
