@@ -257,6 +257,7 @@ public class Container_PvpSet : UIStateActor
 			return;
 
 		ulong characterOID = 0;
+		Character found = null;
 		User user = ZenriMexMgr.MyUser;
 
 		Character[] pCharacters = new Character[ user.CharacterMaps.Count ];
@@ -277,16 +278,16 @@ public class Container_PvpSet : UIStateActor
 					case eCharacterKind.Fighter :
 						{
 							// Array.Find gives null when the player has no character of that kind,
-							// and reading OID then throws.
-							characterOID = Array.Find(pCharacters, x => x.KindID == eCharacterKind.Fighter ).OID;
+							// and then no character is selected.
+							found = Array.Find(pCharacters, x => x.KindID == eCharacterKind.Fighter );
 						}break;
 					case eCharacterKind.Wizard :
 						{
-							characterOID = Array.Find(pCharacters, x => x.KindID == eCharacterKind.Wizard ).OID;
+							found = Array.Find(pCharacters, x => x.KindID == eCharacterKind.Wizard );
 						}break;
 					case eCharacterKind.Archer :
 						{
-							characterOID = Array.Find(pCharacters, x => x.KindID == eCharacterKind.Archer ).OID;
+							found = Array.Find(pCharacters, x => x.KindID == eCharacterKind.Archer );
 						}break;
 					}
 				}
@@ -316,6 +317,8 @@ public class Container_PvpSet : UIStateActor
 
 		if (!m_pvpUserView)
 		{
+			if (found != null)
+				characterOID = found.OID;
 			// Only a change of main character goes to the server; the loading overlay stays up
 			// until UpdatePvp hides it.
 			if (characterOID != user.MainCharacter.OID && characterOID != 0)

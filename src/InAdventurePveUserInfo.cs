@@ -90,7 +90,8 @@ public class InAdventurePveUserInfo : MonoBehaviour
         User user = ZenriMexMgr.MyUser;
 
         // Characters are copied to an array so Array.Find can search them; Find returns null for a
-        // missing class and reading OID from that would throw.
+        // missing class, which then selects nothing.
+        Character found = null;
         Character[] chars = new Character[user.CharacterMaps.Count];
         user.CharacterMaps.Values.CopyTo(chars, 0);
 
@@ -103,18 +104,20 @@ public class InAdventurePveUserInfo : MonoBehaviour
             {
                 case eCharacterKind.Fighter:
                     {
-                        selectOID = Array.Find(chars, x => x.KindID == eCharacterKind.Fighter).OID;
+                        found = Array.Find(chars, x => x.KindID == eCharacterKind.Fighter);
                     } break;
                 case eCharacterKind.Wizard:
                     {
-                        selectOID = Array.Find(chars, x => x.KindID == eCharacterKind.Wizard).OID;
+                        found = Array.Find(chars, x => x.KindID == eCharacterKind.Wizard);
                     } break;
                 case eCharacterKind.Archer:
                     {
-                        selectOID = Array.Find(chars, x => x.KindID == eCharacterKind.Archer).OID;
+                        found = Array.Find(chars, x => x.KindID == eCharacterKind.Archer);
                     } break;
             }
         }
+        if (found != null)
+            selectOID = found.OID;
 
         // Zero means no tab is on; the current main character needs no request. The loading
         // overlay stays up until Update sees the town refresh flag.

@@ -119,17 +119,17 @@ public class InAdventurePvpSetUI : UIStateActor
             {
                 case eCharacterKind.Fighter:
                     {
-                        selectOID = Array.Find(chars, x => x.KindID == eCharacterKind.Fighter).OID;
+                        selectOID = FindOID(chars, eCharacterKind.Fighter);
                         continue;
                     } 
                 case eCharacterKind.Wizard:
                     {
-                        selectOID = Array.Find(chars, x => x.KindID == eCharacterKind.Wizard).OID;
+                        selectOID = FindOID(chars, eCharacterKind.Wizard);
                         continue;
                     } 
                 case eCharacterKind.Archer:
                     {
-                        selectOID = Array.Find(chars, x => x.KindID == eCharacterKind.Archer).OID;
+                        selectOID = FindOID(chars, eCharacterKind.Archer);
                         continue;
                     } 
             }
@@ -140,6 +140,12 @@ public class InAdventurePvpSetUI : UIStateActor
             NGUITools.SetActive(UIStateMachine.StaticUIMachine.Loading.gameObject, true);
             ArdorServerCaller.Instance.C2S_SelectCharacter(selectOID);
         }
+    }
+
+    private static UInt64 FindOID(Character[] chars, eCharacterKind kind)
+    {
+        Character found = Array.Find(chars, x => x.KindID == kind);
+        return found != null ? found.OID : 0;
     }
 
     void DeckSet()

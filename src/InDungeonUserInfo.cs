@@ -149,6 +149,7 @@ public class InDungeonUserInfo : MonoBehaviour {
 		if(ZenriMexMgr.ModeID == ClientMode.None)
 			return;
 		ulong OID = 0;
+		Character found = null;
 		User user = ZenriMexMgr.MyUser;
 		Character[] chars = new Character[user.CharacterMaps.Count];
 		user.CharacterMaps.Values.CopyTo(chars,0);
@@ -157,17 +158,19 @@ public class InDungeonUserInfo : MonoBehaviour {
 				// Tab index i maps to kind i+1, so m_Tap order must be Fighter, Wizard, Archer.
 				switch((eCharacterKind)(byte)(i+1)){
 				case eCharacterKind.Fighter:
-					OID = Array.Find(chars,x=>x.KindID == eCharacterKind.Fighter).OID;
+					found = Array.Find(chars,x=>x.KindID == eCharacterKind.Fighter);
 					break;
 				case eCharacterKind.Wizard:
-					OID = Array.Find(chars,x=>x.KindID == eCharacterKind.Wizard).OID;
+					found = Array.Find(chars,x=>x.KindID == eCharacterKind.Wizard);
 					break;
 				case eCharacterKind.Archer:
-					OID = Array.Find(chars,x=>x.KindID == eCharacterKind.Archer).OID;
+					found = Array.Find(chars,x=>x.KindID == eCharacterKind.Archer);
 					break;
 				}
 			}
 		}
+		if(found != null)
+			OID = found.OID;
 		// Only asks the server when a different existing hero is picked; the loading overlay stays
 		// up until Update sees bTownUIUpdate.
 		if(OID != user.MainCharacter.OID && OID != 0){
