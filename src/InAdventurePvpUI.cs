@@ -206,6 +206,8 @@ public class InAdventurePvpUI : GUIPopupWindow
 	
 	private void Update()
 	{
+		if(ClientMode.None == ZenriMexMgr.ModeID)
+			return;
 		LeagueTimeUpdate();
 		ReFindTimeUpdate();
 	}
