@@ -133,6 +133,7 @@ public class InAdventureRankPVE : UnityEngine.MonoBehaviour {
             // A missing page clears the pending flag so a later scroll can ask again.
             if(pveRank.GetPVEInfo(pageNo, m_bCurRank) == null) {
                 m_bServerCallUpdate = false;
+                m_nPageNo--;
                 return;
             }
 
@@ -429,6 +430,11 @@ public class InAdventureRankPVE : UnityEngine.MonoBehaviour {
         if(m_Info == null || m_Info.Count <= 0) return;
         if(m_Info.Count <= listID) return;
 
+        m_Item[itemID].transform.localPosition = pos;
+        m_Item[itemID].SetRankItem(listID, m_Info[listID]);
+        NGUITools.SetActive(m_Item[itemID].gameObject, true);
+        NGUITools.SetActive(m_Item[itemID].m_Select.gameObject, false);
+
         // Fetching the next page happens only when the row being filled is the last loaded one and
         // its page equals the last requested page; with 10 rows per page, listID 9 and m_nPageNo 0
         // gives (9/10)+1 == 1, so one request is sent. m_nPageNo is bumped right away so scrolling
@@ -440,15 +446,10 @@ public class InAdventureRankPVE : UnityEngine.MonoBehaviour {
             ZenriMex.ArdorServerCaller.Instance.C2S_PVERanking(pveRank.WeekNo, (short)(m_nPageNo + 1), true, m_bCurRank);
             m_nPageNo++;
             m_bServerCallUpdate = true;
-            // The last row is not drawn here; it is drawn when PVERankUpdate refreshes the visible
-            // rows after the page arrives.
+            // The last row is drawn above; PVERankUpdate refreshes the visible rows again after
+            // the page arrives.
             return;
         }
-
-        m_Item[itemID].transform.localPosition = pos;
-        m_Item[itemID].SetRankItem(listID, m_Info[listID]);
-        NGUITools.SetActive(m_Item[itemID].gameObject, true);
-        NGUITools.SetActive(m_Item[itemID].m_Select.gameObject, false);
     }
 
     private System.Collections.Generic.List<T> CreateItem<T>(int Count, UnityEngine.GameObject createItem, UnityEngine.GameObject parent) where T : UnityEngine.Component {

@@ -201,6 +201,7 @@ public class InAdventureRankPVP : MonoBehaviour
                         if( pPVPInfo.GetPVPInfo(m_eLeague, pageNo, m_bCurRank) == null )
                         {
                             m_bServerCallUpdate = false;
+                            m_nPageNo--;
                             return;
                         }
 
@@ -257,6 +258,7 @@ public class InAdventureRankPVP : MonoBehaviour
                         if (pPVPInfo.GetPVPInfo(m_eLeague, pageNo, m_bCurRank) == null)
                         {
                             m_bServerCallUpdate = false;
+                            m_nPageNo--;
                             return;
                         }
 
@@ -311,6 +313,7 @@ public class InAdventureRankPVP : MonoBehaviour
                         if (pPVPInfo.GetPVPInfo(m_eLeague, pageNo, m_bCurRank) == null)
                         {
                             m_bServerCallUpdate = false;
+                            m_nPageNo--;
                             return;
                         }
 
@@ -1021,7 +1024,6 @@ public class InAdventureRankPVP : MonoBehaviour
                         ArdorServerCaller.Instance.C2S_PVPRanking(m_eLeague, pPVPInfo.WeekNo, (short)(m_nPageNo + 1), true, m_bCurRank);
                         m_nPageNo++;
                         m_bServerCallUpdate = true;
-                        return;
                     }
 
                     this.m_Item[itemID].SetRankItemPvp(listID, this.m_InfoBeginner[listID], false);
@@ -1046,7 +1048,6 @@ public class InAdventureRankPVP : MonoBehaviour
                         ArdorServerCaller.Instance.C2S_PVPRanking(m_eLeague, pPVPInfo.WeekNo, (short)(m_nPageNo + 1), true, m_bCurRank);
                         m_nPageNo++;
                         m_bServerCallUpdate = true;
-                        return;
                     }
 
                     this.m_Item[itemID].SetRankItemPvp(listID, this.m_InfoAma[listID], false);
@@ -1071,7 +1072,6 @@ public class InAdventureRankPVP : MonoBehaviour
                         ArdorServerCaller.Instance.C2S_PVPRanking(m_eLeague, pPVPInfo.WeekNo, (short)(m_nPageNo + 1), true, m_bCurRank);
                         m_nPageNo++;
                         m_bServerCallUpdate = true;
-                        return;
                     }
 
                     // Only the Pro league passes true here.
