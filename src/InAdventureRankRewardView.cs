@@ -112,6 +112,8 @@ public class InAdventureRankRewardView : GUIPopupWindow
 				m_Item[i].transform.localPosition	= new Vector3(0f, -m_CellH * i, 0f);
 				UpdateItem(i, i);
 			}
+			else
+				NGUITools.SetActive(m_Item[i].gameObject, false);
 		}
 
 		m_Title.text = LocalizeArdor.GetUIString("RANK_REWARD_PVE", "UI_ST");
@@ -157,6 +159,8 @@ public class InAdventureRankRewardView : GUIPopupWindow
 				m_Item[i].transform.localPosition	= new Vector3(0f, -m_CellH * i, 0f);
 				UpdateItem(i, i);
 			}
+			else
+				NGUITools.SetActive(m_Item[i].gameObject, false);
 		}
 
 		m_Title.text = LocalizeArdor.GetUIString("RANK_REWARD_PVP", "UI_ST");
