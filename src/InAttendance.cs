@@ -22,7 +22,7 @@ public class InAttendance : MonoBehaviour
     /// count includes today, and rewardList holds ';'-separated reward IDs. Every slot reads
     /// awardItem[i], so there must be at least one entry per slot. Example: count 3 marks slots 0
     /// and 1 complete, makes slot 2 today, and leaves the rest empty. With count 0 no slot is today
-    /// and m_nSelectID keeps its previous value.
+    /// and there is no reward to claim.
     /// </summary>
     public void SetAttendance(int count, string rewardList)
     {
@@ -32,6 +32,8 @@ public class InAttendance : MonoBehaviour
         }
 
         string[] awardItem = rewardList.Split(';');
+        m_nSelectID = -1;
+        m_nRewardID = -1;
 
         for (byte i = 0; i < m_Item.Length; ++i)
         {
@@ -58,7 +60,7 @@ public class InAttendance : MonoBehaviour
         }
 
         // Both flags are reset so that a reopened board can be claimed again.
-        m_bRewardEnable = false;
+        m_bRewardEnable = m_nSelectID < 0;
         m_bTodayAnim = false;
         if (UIStateMachine.StaticUIMachine != null)
             NGUITools.SetActive(UIStateMachine.StaticUIMachine.FadeEvent.gameObject, true);

@@ -28,6 +28,8 @@ public class InEventAttendance : MonoBehaviour
 	public void SetAttendance(int count, string rewardList, bool isLogin)
 	{
 		this.m_bLogin = isLogin;
+		this.m_nSelectID = -1;
+		this.m_nRewardID = -1;
 		if (this.m_Item == null)
 		{
 			this.m_Item = new InEventAttendanceItem[28];
