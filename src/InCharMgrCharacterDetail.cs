@@ -179,7 +179,7 @@ public class InCharMgrCharacterDetail : GUIPopupWindow
             {
                 float skillCoolTime = 0;
                 //현재 레벨을 가져와서 계산한다.
-                List<PCASKillProtoInfo> AccSkillList = PCASkillProto.GetInfoList( (byte)ZenriMexMgr.MyUser.MainCharacter.KindID );
+                List<PCASKillProtoInfo> AccSkillList = PCASkillProto.GetInfoList( (byte)Character.KindID );
 
                 // Picks the entry matching the user's level, or else the last one below it.
                 // Example: unlock levels 1, 5, 10 at level 7 give the cooldown of entry 5.
@@ -188,13 +188,17 @@ public class InCharMgrCharacterDetail : GUIPopupWindow
                 {
                     if( AccSkillList[i].m_OepnLevel > ZenriMexMgr.MyUser.Level )
                     {
-                        skillCoolTime = (float)(AccSkillList[i - 1].m_CoolTime / 1000.0f);
+                        skillCoolTime = (float)(AccSkillList[Math.Max(i - 1, 0)].m_CoolTime / 1000.0f);
                         break;
                     }
                     else if( AccSkillList[i].m_OepnLevel == ZenriMexMgr.MyUser.Level )
                     {
                         skillCoolTime = (float)(AccSkillList[i].m_CoolTime / 1000.0f);
                         break;
+                    }
+                    else if( i == AccSkillList.Count - 1 )
+                    {
+                        skillCoolTime = (float)(AccSkillList[i].m_CoolTime / 1000.0f);
                     }
                 }
 
