@@ -55,14 +55,17 @@ public class InCharMgrSelect : MonoBehaviour
             {
                 // Tab index i maps to kind i+1, so tabs must stay ordered Fighter, Wizard, Archer
                 // to match the enum values.
+                ZenriMex.Character found = null;
                 switch ((ZenriMex.eCharacterKind)(byte)(i+1))
                 {
                     // Array.Find returns null when the user owns no character of this kind, and
-                    // reading OID would then throw.
-                    case ZenriMex.eCharacterKind.Fighter: SelectOID = System.Array.Find(charLst, x => x.KindID == ZenriMex.eCharacterKind.Fighter).OID; break;
-                    case ZenriMex.eCharacterKind.Wizard: SelectOID = System.Array.Find(charLst, x => x.KindID == ZenriMex.eCharacterKind.Wizard).OID; break;
-                    case ZenriMex.eCharacterKind.Archer: SelectOID = System.Array.Find(charLst, x => x.KindID == ZenriMex.eCharacterKind.Archer).OID; break;
+                    // the tab then resolves to no character.
+                    case ZenriMex.eCharacterKind.Fighter: found = System.Array.Find(charLst, x => x.KindID == ZenriMex.eCharacterKind.Fighter); break;
+                    case ZenriMex.eCharacterKind.Wizard: found = System.Array.Find(charLst, x => x.KindID == ZenriMex.eCharacterKind.Wizard); break;
+                    case ZenriMex.eCharacterKind.Archer: found = System.Array.Find(charLst, x => x.KindID == ZenriMex.eCharacterKind.Archer); break;
                 }
+                if (found != null)
+                    SelectOID = found.OID;
             }
         }
 
