@@ -291,8 +291,8 @@ public class InDetailSummonCycle : MonoBehaviour
 		if ( m_MaxReinlbl != null )
 			m_MaxReinlbl.text = fullReinforce.ToString();
 
-		// Levels below 10 use decoration 0, and from 10 up they use decoration 1.
-		int idx = ( reinforce < 10 ) ? 0 : 1;
+		// Levels below 10 use decoration 0, and from 10 up they use decoration 1 when it exists.
+		int idx = ( reinforce < 10 || m_Deco.Length == 1 ) ? 0 : 1;
 
 		NGUITools.SetActive( m_Deco[ idx ].gameObject, true );
 
@@ -307,8 +307,8 @@ public class InDetailSummonCycle : MonoBehaviour
 		}
 		else
 		{
-			// With a single decoration, the static background falls back to index 0. The play path
-			// and the m_Deco activation above it still use idx 1 at level 10 and above.
+			// With a single decoration, the static background falls back to index 0, the same index
+			// the play path and the m_Deco activation above it use.
 			if (m_Deco.Length == 1)
 				idx = 0;
 
@@ -381,12 +381,11 @@ public class InDetailSummonEvolve : MonoBehaviour
             parentTrans[ ctr ].transform.localPosition = new Vector3( adjust + ctr*166.0f, 60f, 0f );
 			
 			NGUITools.SetActive( parentTrans[ ctr ].gameObject, true );
-			// For the entry matching the shown summon, the click handler runs before m_nSelectID
-			// is set. It therefore sees the previous selection and, unless that matches, opens a
-			// detail popup and closes this picker.
+			// The entry matching the shown summon is highlighted and recorded as the current
+			// selection without opening a detail popup.
 			if ( ID == Sinfo.ID )
 			{
-				summonIcon[ ctr ].clickFunc( ctr );
+				NGUITools.SetActive( summonIcon[ ctr ].select.gameObject, true );
 				m_nSelectID = ctr;
 				m_nSetID = ctr;
 			}
