@@ -98,10 +98,13 @@ public class InDungeonDailyInfo : MonoBehaviour {
 		}
 		else
 		{
-			// A single entry is centred at x = 0. It reads reward[0] even when elementID is
-			// positive and count is 1.
+			// A single entry is centred at x = 0. It shows the element when elementID is
+			// positive, otherwise reward[0] if there is one.
 			m_TodayReward[0].m_Parent.transform.localPosition = new Vector3(0f, -56f, 0);
-			SetRewardInfo(m_TodayReward[0], reward[0]);
+			if( elementID > 0 )
+				SetElementInfo(m_TodayReward[0], elementID, weekNo, multiSW, ActNo);
+			else if( reward.Length > 0 )
+				SetRewardInfo(m_TodayReward[0], reward[0]);
 		}
 	}
 
