@@ -89,6 +89,7 @@ public class InDungeonPartyInvite : MonoBehaviour {
 		
 		// Rows past the friend count are left untouched; CreateItem already hid every pooled row.
 		for ( byte i=0; i<m_Item.Count; i++ ){
+			m_Item[i].transform.localPosition = new Vector3( 0, -m_ItemCellH * i, 0 );
 			if( i >= m_FriendKeys.Length ){
 				continue;
 			}
@@ -278,8 +279,8 @@ public class InDungeonPartyInvite : MonoBehaviour {
 				int realIndex = Mathf.RoundToInt( pos.y / h );
 				absDelta = Mathf.Abs( realIndex );
 				
-				// When min and max are equal, meaning no friends, the range check is skipped.
-				if ( ( m_nMinID == m_nMaxID ) || ( m_nMinID <= -realIndex && realIndex <= m_nMaxID - 1 ) ) {
+				// When min and max are equal, meaning no friends, no row is updated.
+				if ( ( m_nMinID != m_nMaxID ) && ( m_nMinID <= -realIndex && realIndex <= m_nMaxID - 1 ) ) {
 					if ( m_nTopID != absDelta ) {
 						m_nTopID = absDelta;
 
@@ -300,7 +301,7 @@ public class InDungeonPartyInvite : MonoBehaviour {
 				int realIndex = Mathf.RoundToInt( pos.y / h );
 				absDelta = Mathf.Abs( realIndex );
 
-				if ( ( m_nMinID == m_nMaxID ) || ( m_nMinID <= absDelta && absDelta <= m_nMaxID - 1 ) ) {
+				if ( ( m_nMinID != m_nMaxID ) && ( m_nMinID <= absDelta && absDelta <= m_nMaxID - 1 ) ) {
 					if ( m_nBottomID != absDelta ) {
 						m_nBottomID = absDelta;
 
@@ -315,8 +316,7 @@ public class InDungeonPartyInvite : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// listID must be below m_FriendKeys.Length; WarpContent only checks this when the list is not
-	/// empty.
+	/// listID must be below m_FriendKeys.Length; WarpContent checks this before calling.
 	/// </summary>
 	void UpdateItem( int itemID, int listID, Vector3 pos ){
 		m_Item[itemID].m_nID = listID;
