@@ -72,8 +72,8 @@ public class InDungeonRightItemFriend : MonoBehaviour
 
         if (m_Friend != null)
         {
-            // Elapsed time since the friend was last played with, measured once when the row is
-            // filled.
+            // Elapsed time since the friend was last played with, measured when the row is
+            // filled and refreshed by the countdown.
             m_TimeTick = (ZenriMex.ServerTime.Now - m_Friend.PlayWithTime).Ticks;
         }
 
@@ -324,9 +324,9 @@ public class InDungeonRightItemFriend : MonoBehaviour
                 yield break;
             }
 
-            // Remaining time is one day minus the elapsed time captured in SetFriendInfo. For
-            // example, 5h30m elapsed shows 18 hours 30 minutes. m_TimeTick is only set there, so
-            // the value changes only when the row is filled again.
+            // Remaining time is one day minus the elapsed time, refreshed on every tick. For
+            // example, 5h30m elapsed shows 18 hours 30 minutes.
+            m_TimeTick = (ZenriMex.ServerTime.Now - m_Friend.PlayWithTime).Ticks;
             long ticket = TimeSpan.TicksPerDay - m_TimeTick;
             TimeSpan span = new TimeSpan(ticket);
 
