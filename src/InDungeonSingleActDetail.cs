@@ -51,7 +51,7 @@ public class InDungeonSingleActDetail : MonoBehaviour
 
     /// <summary>
     /// Inclusive lower and exclusive upper bound of list indices a recycled row may show; equal
-    /// values disable the bound check.
+    /// values (an empty list) let no row move.
     /// </summary>
     private int                     m_nMinID;  
     private int                     m_nMaxID;
@@ -155,14 +155,13 @@ public class InDungeonSingleActDetail : MonoBehaviour
     }
 
     /// <summary>
-    /// Fills every pooled row from index 0, so the monster list must hold at least as many entries
-    /// as the pool, or UpdateItem goes out of range.
+    /// Fills pooled rows from index 0, up to the number of entries in the monster list.
     /// </summary>
     void MonsterList()
     {
         CreateItem();
 
-        for (byte i = 0; i < m_Item.Count; ++i)
+        for (byte i = 0; i < m_Item.Count && i < m_Monster.Count; ++i)
         {
             UpdateItem(i, i);
         }
@@ -187,7 +186,7 @@ public class InDungeonSingleActDetail : MonoBehaviour
     {
         CreateItem();
 
-        for (byte i = 0; i < m_Item.Count; ++i)
+        for (byte i = 0; i < m_Item.Count && i < m_Reward.Count; ++i)
         {
             UpdateItem(i, i);
         }
@@ -489,7 +488,7 @@ public class InDungeonSingleActDetail : MonoBehaviour
 
                     // A row is moved only when the new index lies inside the list, so scrolling
                     // stops at its ends.
-                    if (m_nMinID == m_nMaxID || (m_nMinID <= -pos && pos <= m_nMaxID - 1))
+                    if (m_nMinID < m_nMaxID && (m_nMinID <= -pos && pos <= m_nMaxID - 1))
                     {
                         t.localPosition = v;
 
@@ -513,7 +512,7 @@ public class InDungeonSingleActDetail : MonoBehaviour
                     int pos = Mathf.RoundToInt(v.y / itemH);
                     int nID = Mathf.Abs(pos);
 
-                    if (m_nMinID == m_nMaxID || (m_nMinID <= nID && nID <= m_nMaxID - 1))
+                    if (m_nMinID < m_nMaxID && (m_nMinID <= nID && nID <= m_nMaxID - 1))
                     {
                         t.localPosition = v;
 
