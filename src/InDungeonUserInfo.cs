@@ -102,6 +102,12 @@ public class InDungeonUserInfo : MonoBehaviour {
 	}
 
 	public void SetUserInfo(Boolean bSingle = true){
+		// Saved choices are copied first, since each restoring Set fires BuyStackItem, which
+		// rewrites them.
+		bool[] savedBoost = new bool[m_StackInfo.Length];
+		for (byte i = 0; bSingle && i < savedBoost.Length; i++) {
+			savedBoost[i] = cPersistData.Instance.m_BoostStackItem[i];
+		}
 		Init ();
 
 		User user = ZenriMexMgr.MyUser;
@@ -116,7 +122,7 @@ public class InDungeonUserInfo : MonoBehaviour {
 				m_StackInfo[i].m_TapSprite.color = new Color(1f,1f,1f,1f);
 				// Set fires onChange, so restoring the saved choice also recomputes the total
 				// through BuyStackItem.
-				m_StackInfo[i].m_Tap.Set(cPersistData.Instance.m_BoostStackItem[i]);
+				m_StackInfo[i].m_Tap.Set(savedBoost[i]);
 			}
 			else{
 				m_StackInfo[i].m_TapSprite.color = new Color(1f,1f,1f,0.5f);
