@@ -202,6 +202,7 @@ public class InEventLogin : MonoBehaviour
 				else {
 					m_RewardButtom.enabled = false;
 					m_RewardGetAnim.PlayQueued (m_RewardGetClip [0].name, QueueMode.CompleteOthers);
+					m_bComplete = true;
 				}
 			}
 			else {
