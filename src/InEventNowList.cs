@@ -47,7 +47,7 @@ public class InEventNowList : MonoBehaviour {
 		}
 
 		// The upper bound used by WarpContent; if it equals m_nMinID, as it does for an empty
-		// list, the bounds check in WarpContent always passes.
+		// list, the bounds check in WarpContent never passes.
 		m_nMaxID = m_Info.Count;
 
 		// The grid is turned off so it does not re-layout items that WarpContent moves by hand.
@@ -114,7 +114,7 @@ public class InEventNowList : MonoBehaviour {
 				
 				// The wrap is done only if the target index lies inside the list, so the pool
 				// never scrolls past either end.
-				if (m_nMinID == m_nMaxID || m_nMinID <= (-iRoundPosY) && iRoundPosY <= (m_nMaxID - 1)) {
+				if (m_nMinID < m_nMaxID && m_nMinID <= (-iRoundPosY) && iRoundPosY <= (m_nMaxID - 1)) {
 					t.localPosition = v;
 				
 					if (m_nTopID != iIndex) {
@@ -133,7 +133,7 @@ public class InEventNowList : MonoBehaviour {
 				offset = v.y - center.y;
 				int iRoundPosY = Mathf.RoundToInt(v.y / nCellHeight);
 				int iIndex = Mathf.Abs (iRoundPosY);
-				if (m_nMinID == m_nMaxID || m_nMinID <= iIndex && iIndex <= (m_nMaxID - 1)) {
+				if (m_nMinID < m_nMaxID && m_nMinID <= iIndex && iIndex <= (m_nMaxID - 1)) {
 					t.localPosition = v;
 				
 					if (m_nBottomID != iIndex) {
