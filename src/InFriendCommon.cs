@@ -34,7 +34,7 @@ public class InFriendCommon : MonoBehaviour {
     public float m_ItemCellW;
     public float m_ItemCellH;
     private int m_nMinID; // 최소 아이템 아이디. 0
-    private int m_nMaxID; // 최대 아이템 아이디. m_FriendKeys.Length
+    private int m_nMaxID; // 최대 아이템 아이디. 유효한 친구 수
     /// <summary>
     /// Top and bottom list indexes currently shown, kept in step as items wrap while scrolling.
     /// </summary>
@@ -111,7 +111,7 @@ public class InFriendCommon : MonoBehaviour {
         }
 
         m_nMinID = 0;
-        m_nMaxID = m_FriendKeys.Length;
+        m_nMaxID = retKeys.Length;
         m_nTopID = 0;
         m_nBottomID = 0;
         m_nSelectID = -1;
@@ -196,7 +196,9 @@ public class InFriendCommon : MonoBehaviour {
     private void UpdateItem(int itemID, int listID, Vector3 pos)
     {
         m_Item[itemID].transform.localPosition = pos;
+        m_Item[itemID].m_nID = listID;
         m_Item[itemID].SetFriend(m_FriendKeys[listID]);
+        NGUITools.SetActive(m_Item[itemID].Select.gameObject, listID == m_nSelectID);
     }
 
     private void OnClickFunc( int idx)
@@ -278,7 +280,7 @@ public class InFriendCommon : MonoBehaviour {
                 
                 // Only rows from 0 to m_nMaxID-1 are filled; an item that would go past either end
                 // keeps its old place.
-                if (m_nMinID == m_nMaxID || (m_nMinID <= -tmpPos && tmpPos <= (m_nMaxID - 1)))
+                if (m_nMinID < m_nMaxID && (m_nMinID <= -tmpPos && tmpPos <= (m_nMaxID - 1)))
                 {
                     if (m_nTopID != listID)
                     {
@@ -301,7 +303,7 @@ public class InFriendCommon : MonoBehaviour {
                 int tmpPos = Mathf.RoundToInt(pos.y/itemHalfSize);
                 int listID  = Mathf.Abs(tmpPos);
 
-                if (m_nMinID == m_nMaxID || (m_nMinID <= listID && listID <= (m_nMaxID - 1)))
+                if (m_nMinID < m_nMaxID && (m_nMinID <= listID && listID <= (m_nMaxID - 1)))
                 {
                     if (m_nBottomID != listID)
                     {
