@@ -78,9 +78,8 @@ public class InFriendInvite : MonoBehaviour {
 			break;
 		case eInvite.Hive:
 			CreateItem( friendlist.HiveInvitedFriend.Count );
-			// A byte index caps the loop at 255 rows; a longer invited list would wrap the counter
-			// and never end.
-			for ( byte i = 0 ; i < friendlist.HiveInvitedFriend.Count ; ++i ) {
+			// An int index covers every row of the invited list.
+			for ( int i = 0 ; i < friendlist.HiveInvitedFriend.Count ; ++i ) {
 			 
 				// Turning the row off and on again restarts its OnEnable logic so reused rows
 				// refresh.
