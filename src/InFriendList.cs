@@ -45,8 +45,8 @@ public class InFriendList : MonoBehaviour {
 		list.NowFriends.Keys.CopyTo( FriendKeys , 0 );
 
 		CreateItem( FriendKeys.Length );
-		// Byte index: more than 255 friends would wrap the counter and loop forever.
-		for ( byte i = 0 ; i < FriendKeys.Length ; ++i ) {
+		// Int index, so the loop ends for any number of friends.
+		for ( int i = 0 ; i < FriendKeys.Length ; ++i ) {
 
 			Friend info = list.GetFriend( FriendKeys[ i ] );
 
@@ -80,7 +80,7 @@ public class InFriendList : MonoBehaviour {
 		
 		CreateItem( FriendKeys.Length );
 
-		for ( byte i = 0 ; i < FriendKeys.Length ; ++i ) {
+		for ( int i = 0 ; i < FriendKeys.Length ; ++i ) {
 			
 			Friend info					= list.GetFriend( FriendKeys[ i ] );
 			if ( !m_bDelete ) { 
