@@ -246,8 +246,8 @@ public class InGacha10Effect : GUIPopupWindow {
 	/// </summary>
 	public void SetIconAnim(int idx)
 	{
-		// Assumes IconTotalAuraFx has already created m_FxAura.
-		if (m_FxAura.Count > idx && m_FxAura[idx] != null)
+		// m_FxAura exists only once IconTotalAuraFx has run.
+		if (m_FxAura != null && m_FxAura.Count > idx && m_FxAura[idx] != null)
 		{
 			Destroy(m_FxAura[idx]);
 		}
