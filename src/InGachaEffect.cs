@@ -191,6 +191,13 @@ public class InGachaEffect : GUIPopupWindow {
 				RankSGroup[i].alpha = 0;
 			}
 		}
+		else
+		{
+			for (byte i=0; i<RankSGroup.Length; i++)
+			{
+				RankSGroup[i].alpha = 1;
+			}
+		}
         ParticleFunc();
         GachaAnimFunc( param.Rank );
 
@@ -223,6 +230,13 @@ public class InGachaEffect : GUIPopupWindow {
             for (byte i=0; i<RankSGroup.Length; i++)
 			{
 				RankSGroup[i].alpha = 0;
+			}
+        }
+        else
+        {
+            for (byte i=0; i<RankSGroup.Length; i++)
+			{
+				RankSGroup[i].alpha = 1;
 			}
         }
         ParticleFunc();
