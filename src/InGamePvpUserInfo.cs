@@ -101,8 +101,8 @@ public class InGamePvpUserInfo : MonoBehaviour {
 	{
 		int index = 0;
 		// Only non-passive buffs are shown, filling slots in order. The loop stops after six, so
-		// m_BuffIcon needs at least six entries. Slots left over from earlier calls are not
-		// cleared here.
+		// m_BuffIcon needs at least six entries. Slots left over from earlier calls are
+		// cleared after the loop.
 		foreach(Buff buff in _characterControl.AllBuffList)
 		{
 			if(buff.IsPassiveBuf)
@@ -116,6 +116,11 @@ public class InGamePvpUserInfo : MonoBehaviour {
 			++index;
 			if(index == 6)
 				break;
+		}
+		
+		for(int i = index; i < m_BuffIcon.Length; ++i)
+		{
+			NGUITools.SetActive(m_BuffIcon[i].gameObject, false);
 		}
 	}
 	
