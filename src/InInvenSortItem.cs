@@ -11,7 +11,7 @@ public class InInvenSortItem : GUIPopupWindow
 	/// Read when the instance is created; OnSortFunc derives the ticked group from it, then reloads
 	/// it from InvenSortFunc.ItemSortKey for the next opening.
 	/// </summary>
-	private InvenSortFunc.eSortItem m_SortState = InvenSortFunc.CostumeSortKey;
+	private InvenSortFunc.eSortItem m_SortState = InvenSortFunc.ItemSortKey;
 	public UIToggle[] m_Toggle;
 	private InvenSortFunc.eGroupItem m_eCurGroup;
 	private Action m_OkFunc;
