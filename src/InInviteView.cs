@@ -112,9 +112,8 @@ public class InInviteView : GUIPopupWindow
 		// 1인이 요청 들어온 목록들을 얻어 온다 
 		List<cInviteManager.cInviteData> infoCache = cInviteManager.Instance.GetInviteReq();
 
-		// Name matching uses Contains, so one inviter name that is a substring of another also
-		// matches that other name.
-		List<cInviteManager.cInviteData> temp = infoCache.FindAll( x => x.InvitorName.Contains( inviterName ) == false );
+		// Name matching uses exact equality, so only the accepted inviter's entry is kept out.
+		List<cInviteManager.cInviteData> temp = infoCache.FindAll( x => x.InvitorName != inviterName );
 		
 		// 취소 받은 인원의 요청은 모두 취소 시키도록 한다 
 		List<string> inInvitors = new List<string>();
@@ -129,7 +128,7 @@ public class InInviteView : GUIPopupWindow
 
 
 		// 받은 요청 응답..
-		cInviteManager.cInviteData invite = infoCache.Find( x => x.InvitorName.Contains( inviterName ) == true );
+		cInviteManager.cInviteData invite = infoCache.Find( x => x.InvitorName == inviterName );
 
 		cInviteManager.Instance.m_Invite = invite;
 		ZenriMex.ArdorServerCaller.Instance.C2S_InviteTeamReqResult( 1, invite.ActID , invite.OpenType , invite.LevelType , invite.GameSvrID , invite.TeamID );
@@ -140,7 +139,7 @@ public class InInviteView : GUIPopupWindow
 	{
 		List<cInviteManager.cInviteData> infoCache = cInviteManager.Instance.GetInviteReq();
 
-		cInviteManager.cInviteData invite = infoCache.Find( x => x.InvitorName.Contains( inviterName ) == true );
+		cInviteManager.cInviteData invite = infoCache.Find( x => x.InvitorName == inviterName );
 		ZenriMex.ArdorServerCaller.Instance.C2S_InviteTeamReqResult( 0, invite.ActID , invite.OpenType , invite.LevelType , invite.GameSvrID , invite.TeamID );
 
 		// The decline is sent before the entry is removed locally, because the send reads the
