@@ -124,12 +124,19 @@ public class InJewelInvenItem : MonoBehaviour
 
     public void Init()
     {
-        // Only the references are dropped; the icon objects stay under the grid.
+        // The icon objects are destroyed before their references are dropped.
         if (m_Icons != null)
+        {
+            for (int i = 0; i < m_Icons.Count; i++)
+            {
+                if (m_Icons[i] != null)
+                    GameObject.Destroy(m_Icons[i].gameObject);
+            }
             m_Icons.Clear();
+        }
 
         if (m_totalItem != null)
-            m_totalItem.Clear();
+            m_totalItem = null;
 
         if (m_Items != null)
             m_Items.Clear();
