@@ -33,7 +33,7 @@ public class InMissionDayMgr : MonoBehaviour {
 		QuestList.Sort(
 			delegate(ZenriMex.DayQuest x, ZenriMex.DayQuest y){
 				// Finished quests sort first (true maps to 1, negated), ties by ascending quest
-				// ID; if a null entry throws, it falls back to quest ID order alone.
+				// ID; if a null entry throws, null entries sort last, others by quest ID alone.
 				try
 				{
 					byte A = Convert.ToByte(x.isComplete);
@@ -42,6 +42,7 @@ public class InMissionDayMgr : MonoBehaviour {
 					else return -(A.CompareTo(B));
 				}
 				catch{
+					if(x == null || y == null) return (x == null ? 1 : 0) - (y == null ? 1 : 0);
 					return x.questID.CompareTo(y.questID);
 				}
 			}

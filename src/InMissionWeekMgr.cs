@@ -53,7 +53,7 @@ public class InMissionWeekMgr : MonoBehaviour
                 }
                 return -byte0x.CompareTo(byte0y);
             }
-            catch { return x.questID.CompareTo(y.questID); }
+            catch { return (x == null || y == null) ? (x == null ? 1 : 0) - (y == null ? 1 : 0) : x.questID.CompareTo(y.questID); }
         });
         // The sorted list replaces the week content; UpdateFunc rebuilds it from scratch.
         m_MissionMgr.SetWarpContent_Week(WeekMissionList);
