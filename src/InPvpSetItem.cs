@@ -66,6 +66,7 @@ using System;
             if(pvpUserView)
             {
                 Item[] userItem = ZenriMexMgr.MyUser.pvpInfo.GetTargetItemSlot(pvpUesrOID, pvpCharacter);
+                CostumeSlot.clickFunc = null;
 
                 if(userItem[0] == null)
                     CostumeSlot.CostumeIconSet(null, -1);
@@ -114,8 +115,8 @@ using System;
                 for(byte i = 0; i < ItemSlots.Length; ++i)
                     ItemSlots[i].ItemIconSet(null, i, string.Empty);
             }
-            // Assigned in the opponent view as well as the own view; UnEquipCostume returns early
-            // when the costume slot is empty.
+            // Only the own view gets here; UnEquipCostume returns early when the costume slot is
+            // empty.
             CostumeSlot.clickFunc = UnEquipCostume;
 
             if(!pvpUserView)
