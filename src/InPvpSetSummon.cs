@@ -276,6 +276,8 @@ using System;
 
 		void NoticeUnEquip()
 		{
+			if(m_nSelectIdx < 0)
+				return;
 			User user = ZenriMexMgr.MyUser;
 			Summons summon = SummonSlots[m_nSelectIdx].summon;
 			Character character = ZenriMexMgr.MyUser.MainCharacter;
