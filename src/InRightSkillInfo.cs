@@ -135,10 +135,13 @@ public class InRightSkillInfo : MonoBehaviour
         // to 30, so the text reads (2 / 20) and the slider shows 0.1.
         float nextTotalPoint = SkillLvPoint(nowPoint);
         float startPoint = SkillLvPointMinus(nowPoint);
+        // At or past the last threshold, the range ends at the points themselves and the slider
+        // shows full.
+        if (nextTotalPoint <= startPoint) nextTotalPoint = nowPoint;
         float fullPoint = summon.maxSkillLVPoint;
         float skillPiont = nextTotalPoint - startPoint;
         float nextPiont = nowPoint - startPoint;
-        float filled = nextPiont / skillPiont;
+        float filled = skillPiont > 0f ? nextPiont / skillPiont : 1f;
 
         m_Slider.value = filled;
         int fullLv = 0;
