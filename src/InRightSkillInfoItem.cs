@@ -148,7 +148,7 @@ public class InRightSkillInfoItem : MonoBehaviour
             {
                 m_txt.AppendFormat("{0} / {1}", 0, m_SkillupReqPoint[lv - 1]);
             }
-            else if (nowPoint > nextTotalPoint)
+            else if (nowPoint >= nextTotalPoint)
             {
                 m_txt.AppendFormat("{0} / {0}", m_SkillupReqPoint[lv - 1]);
             }
