@@ -82,6 +82,9 @@ public class InStoreGachaEffect : MonoBehaviour{
 			if(s.Rank < 6){
 				for(byte j = 0 ; j < RankSGroup.Length ; j++)	RankSGroup[j].alpha = 0f;
 			}
+			else{
+				for(byte j = 0 ; j < RankSGroup.Length ; j++)	RankSGroup[j].alpha = 1f;
+			}
 			saveSummon = s;
 			GachaAnimationFunc(s.Rank);
 		}
