@@ -58,7 +58,7 @@ public class InStoreResultSummon : MonoBehaviour
 	{
 		var trs = UIStateMachine.StaticUIMachine.rootEvnet_Child.gameObject.GetComponentsInChildren<Transform>(true);
 
-		for (byte i = 0; i < trs.Length; i++ )
+		for (int i = 0; i < trs.Length; i++ )
 		{
 			TownInvenAttributeInfo obj = trs[i].GetComponent<TownInvenAttributeInfo>();
 
@@ -348,9 +348,9 @@ public class InStoreResultSummon : MonoBehaviour
 			{
 				count++;
 
-				// Stops once `count` reaches the rank, so the number of stars shown equals the
-				// rank.
-				if (count >= summon.Rank)
+				// Stops once `count` reaches the capped rank, so the number of stars shown equals
+				// the rank, at most 6.
+				if (count >= RankP)
 				{
 					yield break;
 				}
