@@ -41,6 +41,7 @@ public class InSumBookChapter : MonoBehaviour
     {
         Init();
 
+        m_TestCount.Clear();
         for (byte i = 0; i < 50; i++)
         {
             m_TestCount.Add(i);
