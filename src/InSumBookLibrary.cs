@@ -157,7 +157,7 @@ public class InSumBookLibrary : MonoBehaviour
 		{
 			// Evolution rows are one chain each, so the key index is the row number itself.
 			int idx = System.Array.FindIndex(m_EvolveKeys, x => ProtoData.SummonsProto.GetSummonsInfo(x).Rank == (int)m_eSelect);
-			SpringPanel.Begin(Scroll.gameObject, new Vector3(Scroll.transform.localPosition.x, (SumCellH * idx) + (SumCellH+20f), 0f), 5f);
+			SpringPanel.Begin(Scroll.gameObject, new Vector3(Scroll.transform.localPosition.x, (EvolveCellH * idx) + (EvolveCellH+20f), 0f), 5f);
 		}
 		
 	}
@@ -201,7 +201,7 @@ public class InSumBookLibrary : MonoBehaviour
 		else
 		{
 			int idx = System.Array.FindIndex(m_EvolveKeys, x => ProtoData.SummonsProto.GetSummonsInfo(x).Rank == (int)m_eSelect);
-			SpringPanel.Begin(Scroll.gameObject, new Vector3(Scroll.transform.localPosition.x, (SumCellH * idx) + (SumCellH + 20f), 0f), 5f);
+			SpringPanel.Begin(Scroll.gameObject, new Vector3(Scroll.transform.localPosition.x, (EvolveCellH * idx) + (EvolveCellH + 20f), 0f), 5f);
 		}
 	}
 
