@@ -267,12 +267,15 @@ public class InSumMgrCompose : MonoBehaviour
 		if(TargetIcon.summon == null)	
 			return;
 		Summons removeSum = TargetIcon.summon;
+		Summons materialSum = SummonIcon.summon;
 		
-		// Init clears all three slots and the price, so only the target summon is returned to the
-		// inventory here. A summon left in the material slot is not returned.
+		// Init clears all three slots and the price, so the target summon and any summon left in
+		// the material slot are returned to the inventory here.
 		Init();
 
 		m_Inven.InvenSummon.AddSummon(removeSum.OID);
+		if(materialSum != null)
+			m_Inven.InvenSummon.AddSummon(materialSum.OID);
 		SlotSelectAnim();
 	}
 	private void SummonRemove(int idx)
@@ -302,9 +305,8 @@ public class InSumMgrCompose : MonoBehaviour
 		m_nSelectID = -1;
 		if(m_Inven.InvenSummon.NowSummons.Count <=0) return;
 		List<Summons> nowSummons = m_Inven.InvenSummon.NowSummons;
-		// The index is a byte, so it wraps at 256 and the loop never ends on a list longer than
-		// 255.
-		for(byte index=0;index < nowSummons.Count ;++index)
+		// The index covers the whole list, whatever its length.
+		for(int index=0;index < nowSummons.Count ;++index)
 		{
 			if(TargetIcon.summon == null)
 			{

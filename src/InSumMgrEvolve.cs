@@ -495,8 +495,11 @@ public class InSumMgrEvolve : MonoBehaviour
         if (this.TargetIcon.summon != null)
         {
             Summons summon = this.TargetIcon.summon;
+            Summons material = this.SummonIcon.summon;
             this.Init();
             this.m_Inven.InvenSummon.AddSummon(summon.OID);
+            if (material != null)
+                this.m_Inven.InvenSummon.AddSummon(material.OID);
             this.SlotSelectAnim();
         }
     }

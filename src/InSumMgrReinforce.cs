@@ -440,9 +440,11 @@ public class InSumMgrReinforce : MonoBehaviour
 
         this.m_TargetIcon.SummonIconSet(null, 0);
         this.m_SummonTitle.text= string.Empty;
-        // Taking the target out returns it to the inventory and clears all materials. The material
-        // summons themselves are not returned by this method.
+        // Taking the target out returns it and all materials to the inventory and clears the
+        // materials.
         this.m_Inven.InvenSummon.AddSummon(summon.OID);
+        for (int i = 0; i < this.m_Summon.Count; i++)
+            this.m_Inven.InvenSummon.AddSummon(this.m_Summon[i].OID);
 
         this.m_Summon.Clear();
         SummonPosition();
