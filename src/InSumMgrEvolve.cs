@@ -516,8 +516,8 @@ public class InSumMgrEvolve : MonoBehaviour
             if (this.m_Inven.InvenSummon.NowSummons.Count > 0)
             {
                 List<Summons> nowSummons = this.m_Inven.InvenSummon.NowSummons;
-                // The byte counter limits how many entries this loop can reach.
-                for (byte i = 0; i < nowSummons.Count; i = (byte)(i + 1))
+                // The int counter reaches every entry in the list.
+                for (int i = 0; i < nowSummons.Count; i++)
                 {
                     if (this.TargetIcon.summon == null)
                     {

@@ -533,7 +533,7 @@ public class InSumMgrReinforce : MonoBehaviour
 
         List<ZenriMex.Summons> invenList = this.m_Inven.InvenSummon.NowSummons;
 
-        for (byte j = 0; j < invenList.Count; j++)
+        for (int j = 0; j < invenList.Count; j++)
         {
             if(this.m_TargetIcon.summon == null)
             {
