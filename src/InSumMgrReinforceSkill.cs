@@ -523,7 +523,7 @@ public class InSumMgrReinforceSkill : MonoBehaviour
 				return;
 
 			List<Summons> list = m_Inven.InvenSummon.NowSummons;
-			for(byte i = 0 ; i < list.Count ; ++i)
+			for(int i = 0 ; i < list.Count ; ++i)
 			{
 				Summons summon = list[i];
 				if(ErrorCheck(summon, null, true))
@@ -537,7 +537,7 @@ public class InSumMgrReinforceSkill : MonoBehaviour
 		else
 		{
 			List<Item> list = m_Inven.InvenItem.NowItems;
-			for(byte i = 0 ; i < list.Count ; ++i)
+			for(int i = 0 ; i < list.Count ; ++i)
 			{
 				Item item = list[i];
 				if(ErrorCheck(null, item, true))

@@ -158,7 +158,7 @@ public class InCharMgrItemSlot : UnityEngine.MonoBehaviour {
         ZenriMex.User user = ZenriMex.ZenriMexMgr.MyUser;
         ZenriMex.Character character = user.MainCharacter;
         System.Collections.Generic.List<ZenriMex.Item> costumes;
-        byte costumeIndex;
+        int costumeIndex;
         ZenriMex.Item costume;
         if (m_Inven.eInven == TownInven.eInvenMode.Costume) {
             costumes = m_Inven.InvencCostume.NowCostumes;
@@ -175,7 +175,7 @@ public class InCharMgrItemSlot : UnityEngine.MonoBehaviour {
             return;
         }
         System.Collections.Generic.List<ZenriMex.Item> items = m_Inven.InvenItem.NowItems;
-        for (byte i = 0; i < items.Count; i++) {
+        for (int i = 0; i < items.Count; i++) {
             ZenriMex.Item item = items[i];
             // Item slots in the equip table start at 1 because slot 0 holds the costume, so loop
             // index k maps to slot k + 1.
