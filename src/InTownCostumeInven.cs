@@ -136,7 +136,17 @@ public class InTownCostumeInven : MonoBehaviour
 		// User Information
 		User user = ZenriMexMgr.MyUser;
 		Character character = user.MainCharacter;
+		Item selItem = (m_nSelectID > -1 && m_nSelectID < m_Items.Count) ? m_Items[m_nSelectID] : null;
 		InvenSortFunc.CostumeSortFunc(ref m_Items);
+		if(m_nSelectID > -1)
+		{
+			TownInvenItemCostumeIcon before = m_Icons.Find(x => x.idx == m_nSelectID);
+			if(before != null)
+				NGUITools.SetActive(before.Select.gameObject,false);
+			m_nSelectID = selItem != null ? m_Items.IndexOf(selItem) : -1;
+			if(m_nSelectID == -1)
+				m_nSelectKindID = -1;
+		}
 		
 
 		int StartID = m_nTopID * IconWidthCnt;	// 스크롤뷰의 TopID 기준으로 값의 변동을 준다
