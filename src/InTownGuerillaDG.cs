@@ -142,7 +142,7 @@ public class InTownGuerillaDG : MonoBehaviour
     Init();
 
     //=====================================================
-    if (team.isOwner == true)
+    if (team != null && team.isOwner == true)
     {
       m_PartyRoom.OnwerSet();
     }
