@@ -150,6 +150,7 @@ public class InTownItemInven : MonoBehaviour
 						eUIState nowUIStateKey = UIStateMachine.StaticUIMachine.NowUIStateKey;
 						if (nowUIStateKey == eUIState.TW_Character || nowUIStateKey == eUIState.TW_PVPSet)
 						{
+							NGUITools.SetActive(this.m_Icons[num2].mask.gameObject, false);
 							Item item = this.m_Items[i];
 							// Slots are tried in order 0 to 6; the first slot that gives a
 							// nonempty reason sets the mask, and the loop stops there.
@@ -171,8 +172,8 @@ public class InTownItemInven : MonoBehaviour
 						}
 						else
 						{
-							// On other UI states the mask is cleared. When an item does fit, the
-							// mask keeps whatever state the icon already had.
+							// On other UI states the mask is cleared. On the character screens the
+							// mask is cleared first and set again only when an item does not fit.
 							NGUITools.SetActive(this.m_Icons[num2].mask.gameObject, false);
 						}
 					}
@@ -345,6 +346,7 @@ public class InTownItemInven : MonoBehaviour
 					{
 						User myUser = ZenriMexMgr.MyUser;
 						Character mainCharacter = ZenriMexMgr.MyUser.MainCharacter;
+						NGUITools.SetActive(this.m_Icons[listID].mask.gameObject, false);
 						Item item = this.m_Items[itemID];
 						for (byte b = 0; b < 7; b += 1)
 						{
