@@ -185,7 +185,10 @@ public class InTownSummonInven : MonoBehaviour
 		Character mainChar = user.MainCharacter;
 		SummonsInven summonInven = user.SummonInven;
 
+		Summons selSummon = (m_nSelectID > -1 && m_nSelectID < m_Summons.Count) ? m_Summons[m_nSelectID] : null;
 		InvenSortFunc.SummonSortFunc(ref m_Summons);
+		if(selSummon != null)
+			m_nSelectID = m_Summons.IndexOf(selSummon);
 
 		int nStart = m_nTopID * IconWidthCnt;
 		int nCnt = nStart;
@@ -530,6 +533,13 @@ public class InTownSummonInven : MonoBehaviour
 		_removeIDX = m_Summons[idx].OID;
 
 		m_Summons.RemoveAt(idx);
+		if(idx == m_nSelectID)
+		{
+			m_nSelectID = -1;
+			m_nSelectKindID = -1;
+		}
+		else if(idx < m_nSelectID)
+			m_nSelectID--;
 		
 		IconSort();
 	}
