@@ -128,6 +128,7 @@ public class InWorldActGroup : MonoBehaviour
         // Max - Min + 1 icons.
         for( var k = Min; k <= Max; ++k )
         {
+            NGUITools.SetActive( m_ActIcon[j].gameObject, true );
             m_ActIcon[j].SetActInfo( k, m_InWorld.SingleActLv, null );
             m_ActIcon[j].ClickFunc = OnClickActIcon;
             m_ActIcon[j].id = j;
@@ -147,6 +148,11 @@ public class InWorldActGroup : MonoBehaviour
             BGTexture.mainTexture = SingletonDontD<UIDataMgr>.Instance.GetMapDitherTexture( UIDataMgr.eBundleListType.WorldMapDitherTexture, builder.ToString() , idx );
 
             j++;
+        }
+
+        for ( ; j < m_ActIcon.Length; ++j )
+        {
+            NGUITools.SetActive( m_ActIcon[j].gameObject, false );
         }
     }
 
