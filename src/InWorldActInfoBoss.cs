@@ -38,9 +38,9 @@ public class InWorldActInfoBoss : MonoBehaviour
     //マルチ
     void BossMulti()
     {
-        if ( m_ClickSIngle != null )
+        if ( m_ClickMulti != null )
         {
-            m_ClickSIngle( m_BossGroupID );
+            m_ClickMulti( m_BossGroupID );
         }
     }
 }
