@@ -129,7 +129,7 @@ public class InWorldSingleAct : MonoBehaviour
 		flist.NowFriends.Keys.CopyTo(players, 0);
 		CreateItem(players.Length);		
 		// A byte counter caps the list at 255 friends.
-		for (byte num = 0; num < players.Length; num++)
+		for (byte num = 0; num < players.Length && num < byte.MaxValue; num++)
 		{
 			Friend _friend = flist.GetFriend(players[num]);
 			m_FItem[num].SetFriendItem(num, _friend);
@@ -194,7 +194,7 @@ public class InWorldSingleAct : MonoBehaviour
 	public void OkFunc() 
 	{
 		// 액트의 인원 선택 후 소환
-		if (ActLockupProto.GetUseMana((short)m_nActID, ZenriMexMgr.gameDiffType)
+		if (ActLockupProto.GetUseMana((short)m_nActID, InWorld.SingleActLv)
 		    > ZenriMexMgr.MyUser.mana.CurMana) {
 			
 				CommonPopUp.PopupSet set;
