@@ -127,6 +127,8 @@ public class InWorldStageLevel : MonoBehaviour
 
 		m_setMultiGroupID		= groupID;
 
+		LevelSelect();
+
 		MultiRewardSet(m_setMultiGroupID);
 
 		gameObject.SetActive(true);
@@ -151,6 +153,7 @@ public class InWorldStageLevel : MonoBehaviour
 		m_setMultiGroupID			= -1;
 
 		EventDelegate.Set(OkBtn		.onClick,		GoActAction);
+		OkBtn.isEnabled			= true;
 		
 		for (byte i = 0; i < SelectLevel.Length; i++)
 		{
