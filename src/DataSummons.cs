@@ -213,11 +213,11 @@ public class DataSummons
             }
         }
 
-        if (correction == 1)
+        if (correction == 1 || correction == 0)
             return num.ToString();
 
         // num*100 is integer-divided first, keeping two decimals: num 25, correction 10 gives
-        // 250/100 = 2.5; a correction of 0 throws DivideByZeroException.
+        // 250/100 = 2.5.
         return ((double)(num * 100 / correction) / 100).ToString();
     }
 

@@ -244,7 +244,7 @@ public class DataItem
 			}
 		}
 		
-		if( mathIndex1 == 1 ) //나눌필요가 없었다면 걍 반환
+		if( mathIndex1 == 1 || mathIndex1 == 0 ) //나눌필요가 없었다면 걍 반환
 			return mathIndex0.ToString();
 
 		// Truncates to two decimals: a sum of 7 over 2 gives 700/2=350, then 3.5. A sum of 1 over
