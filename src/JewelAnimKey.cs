@@ -14,8 +14,7 @@ public class JewelAnimKey : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		// Sized by Targets, while Particle_Destroy walks FX_Particle, so the two arrays are
-		// expected to be the same length.
+		// Sized by Targets, one slot per spawn point; Particle_Destroy walks these slots.
 		m_Particles = new GameObject[Targets.Length];
 	}
 	
@@ -44,9 +43,11 @@ public class JewelAnimKey : MonoBehaviour
 		}
 		
 		
-		if (FX_Particle[1] != null)
+		// With a single prefab the second key reuses the first prefab.
+		GameObject fx = FX_Particle.Length < 2 ? FX_Particle[0] : FX_Particle[1];
+		if (fx != null)
 		{			
-			m_Particles[1] = (GameObject)Instantiate(FX_Particle[1], Targets[1].position, Quaternion.identity);
+			m_Particles[1] = (GameObject)Instantiate(fx, Targets[1].position, Quaternion.identity);
 		}
 	}
 	#endregion
@@ -70,7 +71,7 @@ public class JewelAnimKey : MonoBehaviour
 	public void Particle_Destroy()
 	{
 		// Destroys and clears each spawned effect so a second call does nothing.
-		for (int i = 0; i < FX_Particle.Length; i++)
+		for (int i = 0; i < m_Particles.Length; i++)
 		{
 			if (m_Particles[i] != null)
 			{
