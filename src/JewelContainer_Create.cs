@@ -283,6 +283,7 @@ public class JewelContainer_Create : MonoBehaviour {
 	private void EquipItem()
 	{
 		// m_iSelectIdx is set by CheckItem before this runs, either directly or through the popup.
+		if (m_InJewelInvenItem == null) return;
 		ZenriMex.Item item = m_InJewelInvenItem.Items[m_iSelectIdx];
 		if (item == null) return;
 
