@@ -257,6 +257,9 @@ public class JewelContainer_Evol : MonoBehaviour
 			m_GoalSlot.ItemIconSet(m_JewelSlot[0]);
 			
 			m_JewelSlot[1].Init(true);
+
+			m_JewelManagement.ChangeBtnCost(-m_iCost);
+			m_iCost = 0;
 		}
 	}
 
