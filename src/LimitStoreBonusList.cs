@@ -42,16 +42,16 @@ public class LimitStoreBonusList : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A zero ID leaves its slot untouched. Slot i always shows bonusID[i].
+	/// A zero ID hides its slot. Slot i always shows bonusID[i].
 	/// </summary>
 	public void SetData(int[] bonusID)
 	{
 		int index = 0;
-		int roopcount = 0;
 		for (; index < bonusID.Length; index++)
 		{
 			if (bonusID[index] == 0)
 			{
+				NGUITools.SetActive(this.usIcon[index].gameObject, false);
 				continue;
 			}
 
@@ -67,11 +67,12 @@ public class LimitStoreBonusList : MonoBehaviour
 			string exp = string.Empty;
 
 			ProtoData.Event_LStore_Sell.EventLStoreSell storeInfo = ProtoData.Event_LStore_Sell.GetEventLStoreSell(bonusID[index]);
-			// Only atlas and iconName are used from this lookup. An entry with no atlas is skipped
-			// and not counted.
+			// Only atlas and iconName are used from this lookup. An entry with no atlas hides its
+			// slot.
 			CommFunc.SummonItemEtcNGUIDataInfo(storeInfo.m_LStore_RWD_Type, storeInfo.m_ID_VL, out iconName, out extraInfo, out ItemCategory, out atlas, out exp);
 			if (atlas == null)
 			{
+				NGUITools.SetActive(this.usIcon[index].gameObject, false);
 				continue;
 			}
 			
@@ -100,11 +101,10 @@ public class LimitStoreBonusList : MonoBehaviour
 						break;
 					}
 			    };
-			roopcount++;
 		}
 
-		// Hides slots from the number of shown entries up to the end.
-		for (int i = roopcount; i < MAX_ICON_CNT; i++)
+		// Hides slots from the end of the ID list up to the end.
+		for (int i = index; i < MAX_ICON_CNT; i++)
 		{
 			if (this.usIcon[i].gameObject.activeSelf)
 			{
