@@ -219,6 +219,8 @@ public static class LocalizeArdor
         if (!xmlFileName.Contains("UI_ST_LOGIN"))
         {
             xmlDoc = LocalizeArdor.GetXmlDoc("UI_ST");
+            if (xmlDoc == null)
+                return false;
             flag = true;
         }
         else
@@ -370,14 +372,14 @@ public static class LocalizeArdor
     private static IEnumerator ImplXmlDocWWW(eLocalLanguage eLanguage, string xmlFileName)
     {
         LocalizeArdor.m_txt.Remove(0, LocalizeArdor.m_txt.Length);
-        // m_txt is captured here before the first yield. Other callers that reuse m_txt during the
-        // download do not change this URL, because the string is rebuilt from m_txt on each
-        // attempt.
+        // m_txt is copied into url here before the first yield. Other callers that reuse m_txt
+        // during the download do not change this URL, because every attempt uses the copy.
         LocalizeArdor.m_txt.AppendFormat("{0}/Language/{1}/{2}.xml", (object)DownloadManager.CDNUrlStr, (object)eLanguage.ToString(), (object)xmlFileName);
+        string url = LocalizeArdor.m_txt.ToString();
         int retryTime = 0;
         while (true)
         {
-            WWW www = new WWW(LocalizeArdor.m_txt.ToString());
+            WWW www = new WWW(url);
             yield return (object)www;
             XmlDocument xmlDoc = new XmlDocument();
             // A null resolver stops the parser from fetching external DTDs or entities named in
@@ -385,17 +387,23 @@ public static class LocalizeArdor
             xmlDoc.XmlResolver = null;
             if (www.error == null)
             {
-                // If parsing or saving throws, the possibly empty document is still stored. The
-                // version key is then not updated, so the next session downloads the file again.
+                // If parsing throws, the slot stays null and the file is recorded as failed. If only
+                // saving throws, the parsed document is still stored. The version key is then not
+                // updated, so the next session downloads the file again.
+                bool parsed = false;
                 try
                 {
                     xmlDoc.LoadXml(www.text.Trim());
+                    parsed = true;
                     LocalizeArdor.SaveXml(www.bytes, eLanguage.ToString(), xmlFileName);
                 }
                 catch
                 {
                 }
-                LocalizeArdor.m_Document[eLanguage][xmlFileName] = xmlDoc;
+                if (parsed)
+                    LocalizeArdor.m_Document[eLanguage][xmlFileName] = xmlDoc;
+                else
+                    LocalizeArdor.m_ErrXmlList.Add(xmlFileName);
                 www.Dispose();
                 break;
             }
