@@ -308,14 +308,14 @@ public class MapGenerator : MonoBehaviour
         else
         {
             GenPoint.SetActive(true);
-            // GetComponentsInChildren includes the object itself, so it is skipped to avoid
-            // endless recursion; the recursion also reaches grandchildren more than once through
-            // nested calls.
+            // GetComponentsInChildren includes the object itself and all descendants, so only
+            // direct children are recursed into; deeper levels are reached through the nested
+            // calls.
             Transform[] children = GenPoint.GetComponentsInChildren<Transform>();
             foreach (Transform item in children)
             {
                 // 자신은 들어가지 않게 한다
-                if (item != GenPoint.transform)
+                if (item.parent == GenPoint.transform)
                 {
                     ActiveGenPoint(item.gameObject, GroupID, wall);
                 }
@@ -417,7 +417,7 @@ public class MapGenerator : MonoBehaviour
             foreach (Transform item in children)
             {
                 // 자신은 들어가지 않게 한다
-                if (item != GenPoint.transform)
+                if (item.parent == GenPoint.transform)
                 {
                     AddGenPointList(item.gameObject, GroupID, ref list);
                 }
@@ -456,7 +456,7 @@ public class MapGenerator : MonoBehaviour
             foreach (Transform item in children)
             {
                 // 자신은 들어가지 않게 한다
-                if (item != GenPoint.transform)
+                if (item.parent == GenPoint.transform)
                 {
                     ActiveGenPointForExpCalc(item.gameObject, GroupID);
                 }
