@@ -28,7 +28,22 @@ public class MaterialColorChanger : MonoBehaviour {
     void OnBecameInvisible()
     {
         m_InvisiObj.Remove(this);
-        // Ends the darkening loop of a running coroutine so it fades back to white.
+        if (m_bColorChanger && m_SetedColor != Color.white)
+        {
+            m_bColorChanger = false;
+            for (int i = 0, max = m_InvisiObj.Count; i < max; ++i)
+            {
+                MaterialColorChanger other = m_InvisiObj[i];
+                if (other != null && other.gameObject.activeSelf && other.renderer.materials[0].color.a == 1.0f)
+                {
+                    other.StopCoroutine("ChangeMapMaterialColor");
+                    other.StartCoroutine("ChangeMapMaterialColor", m_SetedColor);
+                    other.m_bColorChanger = true;
+                    break;
+                }
+            }
+        }
+        // Ends the darkening loop of a running coroutine; it then follows the shared colour back to white.
         m_bRestore = true;
     }
 
@@ -40,22 +55,26 @@ public class MaterialColorChanger : MonoBehaviour {
 	public static void SetMaterialColor(Color ColorValue)
     {
         m_SetedColor = ColorValue;
+        bool bChangerSet = false;
         for(int i =0,max =m_InvisiObj.Count;i<max;++i)
 		{
 			try
 			{
 				if(m_InvisiObj[i] != null && m_InvisiObj[i].gameObject.activeSelf)
 				{
+					m_InvisiObj[i].m_bColorChanger = false;
 					// Only fully opaque materials are tinted, so objects mid-fade keep their alpha
 					// colour.
 					if(m_InvisiObj[i].gameObject.renderer.materials[0].color.a == 1.0f)
 					{
+						m_InvisiObj[i].StopCoroutine("ChangeMapMaterialColor");
 						m_InvisiObj[i].StartCoroutine("ChangeMapMaterialColor",ColorValue);
 					}
 
-					if(i == 0)
+					if(!bChangerSet && m_InvisiObj[i].gameObject.renderer.materials[0].color.a == 1.0f)
 					{
 						m_InvisiObj[i].m_bColorChanger = true;
+						bChangerSet = true;
 					}
 				}
 			}
