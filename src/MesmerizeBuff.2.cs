@@ -10,8 +10,8 @@ using ZenriMex;
 public class AttractBuf : MesmerizeBuff
 {
     /// <summary>
-    /// Saved in OnInit only for a PC that has a CharacterControl; ResetTeamID restores it for PCs
-    /// and live summons alike.
+    /// Saved in OnInit for every actor, and from the CharacterControl for a PC that has one;
+    /// ResetTeamID restores it for PCs and live summons alike.
     /// </summary>
     eTeamID m_OldTeamID;
     ControlMode m_OldControlMode;
@@ -25,6 +25,7 @@ public class AttractBuf : MesmerizeBuff
 	public override void OnInit(bool bCri) 
     {
         base.OnInit( bCri );
+        m_OldTeamID = m_MomActor.teamID;
         if (m_MomActor.actorType == eActorType.PC)
         {
             CharacterControl CC = m_MomActor.GetComponent<CharacterControl>();
