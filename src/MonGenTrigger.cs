@@ -66,7 +66,7 @@ public class MonGenTrigger : MonoBehaviour
             foreach (Transform item in children)
             {
                 // 자신은 들어가지 않게 한다
-                if (item != GenPoint.transform)
+                if (item.parent == GenPoint.transform)
                 {
                     ActiveGenPoint(item.gameObject, GroupID);
                 }
@@ -101,7 +101,7 @@ public class MonGenTrigger : MonoBehaviour
                 foreach (Transform item in children)
                 {
                     // 자신은 들어가지 않게 한다
-                    if (item != GenPoint.transform)
+                    if (item.parent == GenPoint.transform)
                     {
                         PreCreateMonster(item.gameObject, GroupID);
                     }
