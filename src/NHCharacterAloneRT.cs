@@ -11,18 +11,21 @@ public class NHCharacterAloneRT : MonoBehaviour
 	public Camera uiCamera;
 
 	GameObject character;
+	RenderTexture renderTex;
 
 	void Awake()
 	{
 		// A 512x512 target with a 16-bit depth buffer, owned by this object and bound to uiCamera.
 		RenderTexture tex = new RenderTexture(512, 512, 16, RenderTextureFormat.ARGB32);
 		tex.Create();
+		renderTex = tex;
 		uiCamera.targetTexture = tex;
 	}
 	void OnDestroy()
 	{
 		if (character) Destroy(character);
 		uiCamera.targetTexture = null;
+		if (renderTex) { renderTex.Release(); Destroy(renderTex); }
 	}
 
 	public void CreateCharacter(eCharacterKind CharKindID, int CostumeID, UITexture texture)

@@ -31,6 +31,7 @@ namespace UnityEngine
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { }
 
 		public bool Create() { return true; }
+		public void Release() { }
 	}
 
 	public class Font : Object
