@@ -81,7 +81,7 @@ public class NHCharacterRT : NHMonoSingleton<NHCharacterRT>
             string costume =  characterArr[loop].costumeName != string.Empty ? characterArr[loop].costumeName : id.ToString();
             // The costume string is not used; caching goes by the kind's current costume ID in
             // CheckCache.
-            GetFromCache(kind_id, trCharacters[loop]);
+            GetFromCache(id, trCharacters[loop]);
             
             id = (ZenriMex.eCharacterKind)((int)id + 1);
             
@@ -110,7 +110,7 @@ public class NHCharacterRT : NHMonoSingleton<NHCharacterRT>
         {
             string costume =  characterArr[loop].costumeName != string.Empty ? characterArr[loop].costumeName : id.ToString();
             
-            yield return StartCoroutine( GetFromCacheAsync(kind_id, trCharacters[loop], null) );
+            yield return StartCoroutine( GetFromCacheAsync(id, trCharacters[loop], null) );
             
             id = (ZenriMex.eCharacterKind)((int)id + 1);
             
