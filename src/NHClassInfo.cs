@@ -99,9 +99,9 @@ public class NHClassInfo : IDisposable
     public MethodInfo FindMethodEx(string methodName, bool staticMethod, params Type[] argTypes)
     {
         MethodInfo methodInfo = null;
-        // The cache is keyed by name only. After the first hit, later calls return that method
-        // whatever the static flag or argTypes.
-        if (methodList.ContainsKey(methodName))
+        // The cache is keyed by name only. A cached method is reused only when it matches the
+        // static flag and any argTypes given; otherwise it is looked up again and replaced.
+        if (methodList.ContainsKey(methodName) && IsCachedMatch(methodList[methodName], staticMethod, argTypes))
         {
             methodInfo = methodList[methodName];
         }
@@ -129,10 +129,23 @@ public class NHClassInfo : IDisposable
             // Misses are not cached, so a failed name is looked up again on every call.
             if(methodInfo == null) { return null; }
 
-            methodList.Add(methodName, methodInfo);
+            methodList[methodName] = methodInfo;
         }
 
         return methodInfo;
+    }
+
+    private static bool IsCachedMatch(MethodInfo methodInfo, bool staticMethod, Type[] argTypes)
+    {
+        if (methodInfo.IsStatic != staticMethod) return false;
+        if (argTypes == null || argTypes.Length == 0) return true;
+        ParameterInfo[] parameters = methodInfo.GetParameters();
+        if (parameters.Length != argTypes.Length) return false;
+        for (int i = 0; i < parameters.Length; i++)
+        {
+            if (parameters[i].ParameterType != argTypes[i]) return false;
+        }
+        return true;
     }
 
     /// <summary>
