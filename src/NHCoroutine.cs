@@ -113,8 +113,8 @@ public class NHCoroutine : IDisposable
 		int hostId = mono.GetHashCode();
 		if (!coroutineMap.ContainsKey(hostId))
 		{
-			// Empty is null, so the static FinishCoroutine helpers throw when nothing is
-			// registered under that host and name.
+			// Empty is null, so callers check the result; FinishCoroutine does nothing when nothing
+			// is registered under that host and name.
 			return Empty;
 		}
 
@@ -176,32 +176,36 @@ public class NHCoroutine : IDisposable
 
 	public static void FinishCoroutine( MonoBehaviour mono, string name )
 	{
-		Find( mono, name ).Finish();
+		NHCoroutine found = Find( mono, name );
+		if ( found != null )
+		{
+			found.Finish();
+		}
 	}
 
 	public static void FinishCoroutine(Func<IEnumerator> coroutineMethod)
 	{
-		Find( coroutineMethod ).Finish();
+		FinishCoroutine( coroutineMethod.Target as MonoBehaviour, coroutineMethod.Method.Name );
 	}
 
 	public static void FinishCoroutine<TArg1>(Func<TArg1, IEnumerator> coroutineMethod)
 	{
-		Find<TArg1>( coroutineMethod ).Finish();
+		FinishCoroutine( coroutineMethod.Target as MonoBehaviour, coroutineMethod.Method.Name );
 	}
 
 	public static void FinishCoroutine<TArg1, TArg2>(Func<TArg1, TArg2, IEnumerator> coroutineMethod)
 	{
-		Find<TArg1, TArg2>( coroutineMethod ).Finish();
+		FinishCoroutine( coroutineMethod.Target as MonoBehaviour, coroutineMethod.Method.Name );
 	}
 
 	public static void FinishCoroutine<TArg1, TArg2, TArg3>(Func<TArg1, TArg2, TArg3, IEnumerator> coroutineMethod)
 	{
-		Find<TArg1, TArg2, TArg3>( coroutineMethod ).Finish();
+		FinishCoroutine( coroutineMethod.Target as MonoBehaviour, coroutineMethod.Method.Name );
 	}
 
 	public static void FinishCoroutine<TArg1, TArg2, TArg3, TArg4>(Func<TArg1, TArg2, TArg3, TArg4, IEnumerator> coroutineMethod)
 	{
-		Find<TArg1, TArg2, TArg3, TArg4>( coroutineMethod ).Finish();
+		FinishCoroutine( coroutineMethod.Target as MonoBehaviour, coroutineMethod.Method.Name );
 	}
 
 	// --------------------------------- Properties
@@ -355,7 +359,7 @@ public class NHCoroutine : IDisposable
 		{
 			// The wrapper is prepended only when the caller did not already pass an NHCoroutine
 			// first. With args (5, "a") the call becomes (this, 5, "a").
-			if ( this.parameters == null || this.parameters.Length == 0 || this.parameters[ 0 ].GetType() != typeof( NHCoroutine ) )
+			if ( this.parameters == null || this.parameters.Length == 0 || this.parameters[ 0 ] == null || this.parameters[ 0 ].GetType() != typeof( NHCoroutine ) )
 			{
 				int paramCount = ( ( this.parameters != null ) ? ( this.parameters.Length ) : 0 );
 				object[] newparam = new object[ paramCount + 1 ];
@@ -490,7 +494,11 @@ public class NHCoroutine : IDisposable
 	{
 		Stop();
 
-		// This removes every coroutine registered for the host, not just this one.
-		coroutineMap.Remove( mono.GetHashCode() );
+		// This removes only this coroutine's registration for the host.
+		Dictionary<string, NHCoroutine> dicCoroutine;
+		if ( coroutineMap.TryGetValue( mono.GetHashCode(), out dicCoroutine ) && dicCoroutine.ContainsKey( name ) && dicCoroutine[ name ] == this )
+		{
+			dicCoroutine.Remove( name );
+		}
 	}
 }
