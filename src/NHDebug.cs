@@ -108,9 +108,12 @@ public static class NHDebug
 
             if (ncsMsgQ.Count == 0 && __ncsThreadBegan == false) break;
 
-            // Dequeue runs outside the lock that PushMsg takes, so producers and this consumer are
-            // not mutually excluded.
-            message = ncsMsgQ.Dequeue();
+            // Dequeue takes the same lock as PushMsg, so producers and this consumer are
+            // mutually excluded.
+            lock (ncsMsgQ)
+            {
+                message = ncsMsgQ.Dequeue();
+            }
             LogActions[(int)message.type].Invoke(message.message);
 
             System.Threading.Thread.Sleep(1);
