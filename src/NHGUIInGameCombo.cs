@@ -69,6 +69,9 @@ public class NHGUIInGameCombo : MonoBehaviour
 		// the intro is played again.
 		if (updatingComboCountCoroutine == null)
 		{
+			// Any fade-out still running is stopped so it cannot hide the combo shown below.
+			StopAllCoroutines();
+
 			if (comboAnim != null)
 			{
 				comboAnim.gameObject.SetActive(true);
