@@ -32,7 +32,7 @@ public class NHGUIItem_Boost : MonoBehaviour {
     // The boost value is an end time in ticks; zero or less means no active boost.
     m_endTick = boostType == eBoostType.Gold ? _boost.GoldBoost : _boost.ExpBoost;
 
-    System.DateTime temp = new System.DateTime (m_endTick);
+    System.DateTime temp = new System.DateTime (System.Math.Max (0L, m_endTick));
 
     if (0 < m_endTick) {
       gameObject.SetActive (true);
