@@ -275,7 +275,7 @@ public class NHGUIItem_EquipIcon : Item_RewardBase
 
                 // info.GetStrOptionType requires info, which is null for an instance whose
                 // TableData is null.
-                uiLabState.text = string.Format("{0} +{1}", info.GetStrOptionType(), iOptionValue);
+                uiLabState.text = info != null ? string.Format("{0} +{1}", info.GetStrOptionType(), iOptionValue) : string.Empty;
             }
         }
 
@@ -306,7 +306,7 @@ public class NHGUIItem_EquipIcon : Item_RewardBase
 
         if (uiLabLevel != null)
             uiLabLevel.text = NHCommonUtils.Fmt(TextLoader.Get((object)eCommon.GLOBAL_LEVEL), instInfo.EquipLevel);
-        if (uiLabReinforce != null && info.SlotType != eSLOT_TYPE.DOMINION)
+        if (uiLabReinforce != null && info != null && info.SlotType != eSLOT_TYPE.DOMINION)
             uiLabReinforce.text = NHCommonUtils.Fmt("+{0}", instInfo.Reinforce);
     }
     
