@@ -31,7 +31,7 @@ public class NHGUIItem_Library_Evolve : MonoBehaviour
 
     void OnEnable() 
     {
-        if (m_uiSummonIcon == null)
+        if (m_uiSummonIcon == null || (m_uiSummonIcon.Length > 0 && m_uiSummonIcon[0] == null))
         {
             // Icons are created once, on the first enable, one per anchor. They start transparent
             // with the button component off, and clicks go through the listener.
