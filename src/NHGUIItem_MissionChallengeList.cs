@@ -193,6 +193,8 @@ public class NHGUIItem_MissionChallengeList : MonoBehaviour
 		for (int i = 0, count = info.m_MissionList.Length; i < count; ++i)
 		{
 			missionNo = info.m_MissionList[i];
+			if (missionNo <= 0)
+				continue;
 			ui = uiMissionInfo[i];
 
 			ui.uiLabMissionInfo.text = TextLoader.Get(Files.MissionTitle, missionNo);
@@ -208,8 +210,8 @@ public class NHGUIItem_MissionChallengeList : MonoBehaviour
 		}
 
 		#region position
-		// Only positive mission numbers count for layout, while the loop above draws every entry
-		// of m_MissionList.
+		// Only positive mission numbers count for layout, matching the entries the loop above
+		// draws.
 		int missionCount = Array.FindAll(info.m_MissionList, delegate (int x) { return x > 0; }).Length;
 
 		// fix position
