@@ -297,10 +297,9 @@ public class NHGUIItem_MultiDungeonList : MonoBehaviour
 		// reward Init
 		int[] rewards = info.clearRewards;
 
-		// The reward array is sized on first use only; a later dungeon with more rewards than the
-		// first would index past its end.
-		if (rwdPackages == null)
-			rwdPackages = new RewardItemPackage[rewards.Length];
+		// The reward array grows when a later dungeon has more rewards than it can hold.
+		if (rwdPackages == null || rwdPackages.Length < rewards.Length)
+			Array.Resize(ref rwdPackages, rewards.Length);
 
 		for (int r = 0, rMax = rewards.Length; r < rMax; ++r)
 		{
@@ -529,8 +528,8 @@ public class NHGUIItem_MultiDungeonList : MonoBehaviour
 		// reward Init
 		int[] rewards = infoDgTab.Rewards;
 
-		if (rwdPackages == null)
-			rwdPackages = new RewardItemPackage[rewards.Length];
+		if (rwdPackages == null || rwdPackages.Length < rewards.Length)
+			Array.Resize(ref rwdPackages, rewards.Length);
 
 		for (int r = 0, rMax = rewards.Length; r < rMax; ++r)
 		{
@@ -597,8 +596,8 @@ public class NHGUIItem_MultiDungeonList : MonoBehaviour
 		// reward Init
 		int[] rewards = infoDgTab.Rewards;
 
-		if (rwdPackages == null)
-			rwdPackages = new RewardItemPackage[rewards.Length];
+		if (rwdPackages == null || rwdPackages.Length < rewards.Length)
+			Array.Resize(ref rwdPackages, rewards.Length);
 
 		for (int r = 0, rMax = rewards.Length; r < rMax; ++r)
 		{

@@ -132,11 +132,11 @@ public class NHGUIItem_GoldBossMultiList : MonoBehaviour
 
         int[] Rewards = dataMDungeon.Rewards;
 
-        // The array is sized from the first reward list only, so later calls reuse the same
+        // The array grows when a later reward list is longer; later calls reuse the same
         // packages by index.
-        if (rwdPackages == null)
+        if (rwdPackages == null || rwdPackages.Length < Rewards.Length)
         {
-            rwdPackages = new RewardItemPackage[Rewards.Length];
+            Array.Resize(ref rwdPackages, Rewards.Length);
         }
 
         for (int i = 0; i < Rewards.Length; ++i)
@@ -185,9 +185,9 @@ public class NHGUIItem_GoldBossMultiList : MonoBehaviour
 
         int[] Rewards = dataMDungeon.Rewards;
 
-        if (rwdPackages == null)
+        if (rwdPackages == null || rwdPackages.Length < Rewards.Length)
         {
-            rwdPackages = new RewardItemPackage[Rewards.Length];
+            Array.Resize(ref rwdPackages, Rewards.Length);
         }
 
         for (int i = 0; i < Rewards.Length; ++i)
