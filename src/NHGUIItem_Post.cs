@@ -38,6 +38,7 @@ public class NHGUIItem_Post : MonoBehaviour
 		this.m_MailInfo = _info;
 		this.m_nIndex = index;
 		this.m_nPageNo = pageNo;
+		this.bGachaShow = true;
 		switch ((eAssetType)_info.AssetType)
 		{
 		case eAssetType.FPoint:
@@ -121,7 +122,7 @@ public class NHGUIItem_Post : MonoBehaviour
 		}
 		case eAssetType.AssignSummons:
 		case eAssetType.PointSummons:
-			// bGachaShow is only ever cleared, so a reused row keeps false from an earlier mail.
+			// Assigned and point summons never show the gacha effect popup.
 			this.bGachaShow = false;
 			type = eRewardType.Summons;
 			break;
