@@ -112,9 +112,8 @@ public class NHGUIItem_PveDungeonList : MonoBehaviour
 		{
 			NGUITools.SetActive(this.m_RewardNodes[0].gameObject, true);
 			index_ = TableData<TablePVE_RP_RWD, DataPVE_RP_RWD>.Instance.Find(this.m_PveID).RP_RWD;
-			// Challenge shows node 0 yet builds the reward into node 1, the same target as the
-			// reset state.
-			CommFunc.MakeRWDListItem(this.m_RewardNodes[1], ref this.rwdPackage, index_);
+			// Challenge shows node 0 and builds the reward into node 0.
+			CommFunc.MakeRWDListItem(this.m_RewardNodes[0], ref this.rwdPackage, index_);
 			break;
 		}
 		case NHGUIItem_PveDungeonList.EnumPveState.E_PVE_STATE_RESET:
