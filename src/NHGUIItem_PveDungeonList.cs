@@ -126,11 +126,10 @@ public class NHGUIItem_PveDungeonList : MonoBehaviour
 		case NHGUIItem_PveDungeonList.EnumPveState.E_PVE_STATE_EXPLORE:
 		{
 			NGUITools.SetActive(this.m_rwdExploreRoot, true);
-			if (this.rwdExplore == null)
+			if (this.rwdExplore == null || this.rwdExplore.Length < pveInfo.Rewards.Length)
 			{
-				// Sized from the first stage seen; a later stage with more rewards would overrun
-				// the array.
-				this.rwdExplore = new RewardItemPackage[pveInfo.Rewards.Length];
+				// Sized from the first stage seen and grown when a later stage has more rewards.
+				Array.Resize(ref this.rwdExplore, pveInfo.Rewards.Length);
 			}
 			for (int i = 0; i < pveInfo.Rewards.Length; i++)
 			{

@@ -59,10 +59,10 @@ public class NHGUIItem_PveRankRewardList : MonoBehaviour
 				this.uiSprGrade = NGUITools.AddChild(this.uiAnchorGrade, original).GetComponent<UISprite>();
 			}
 		}
-		if (this.rwdPackages == null)
+		if (this.rwdPackages == null || this.rwdPackages.Length < info.Rewards.Length)
 		{
-			// Sized on first use only, so a later row with more rewards would overrun the array.
-			this.rwdPackages = new RewardItemPackage[info.Rewards.Length];
+			// Sized on first use and grown when a later row has more rewards; existing packages are kept.
+			Array.Resize(ref this.rwdPackages, info.Rewards.Length);
 		}
 		int i = 0;
 		int num3 = info.Rewards.Length;

@@ -49,11 +49,10 @@ public class NHGUIItem_PvpRankRewardList : MonoBehaviour
 			}
 		}
 
-		if (rwdPackages == null)
+		if (rwdPackages == null || rwdPackages.Length < info.Rewards.Length)
 		{
-			// Sized by the first call's reward count; a later entry with more rewards indexes past
-			// the array.
-			rwdPackages = new RewardItemPackage[info.Rewards.Length];
+			// Sized on first use and grown when a later entry has more rewards.
+			Array.Resize(ref rwdPackages, info.Rewards.Length);
 		}
 		for (int i = 0, max = info.Rewards.Length; i < max; i++)
 		{

@@ -65,11 +65,10 @@ public class NHGUIItem_RaidDungeonList : MonoBehaviour
 		this.uiLblTitle.text = TextLoader.Get(Files.BossBTL, info.No);
 		m_ReqBattlePoint = info.ReqBattlePoint;
 		int[] BossItems = info.Rewards;
-		// The reward array is sized on the first call only, so reused rows must have the same
-		// reward count or fewer.
-		if (rwdPackages == null)
+		// The reward array grows when a reused row has more rewards.
+		if (rwdPackages == null || rwdPackages.Length < BossItems.Length)
 		{
-			rwdPackages = new RewardItemPackage[BossItems.Length];
+			System.Array.Resize(ref rwdPackages, BossItems.Length);
 		}
 
 		// A byte counter would wrap after 255 rewards and never end.

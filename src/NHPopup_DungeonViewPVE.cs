@@ -280,11 +280,11 @@ public class NHPopup_DungeonViewPVE : NHGUIPopup<NHPopup_DungeonViewPVE>
                 }
                 int[] lstPveReward = TableData<TablePVE_RWD, DataPVE_RWD>.Instance.GetPveReward( nRanking );
 
-                // The package array is sized from the first reward list only; later lists are
-                // written into the same slots, one anchor per entry.
-                if( rwdPackages == null )
+                // The package array is sized from the first reward list and grown for a longer one;
+                // later lists are written into the same slots, one anchor per entry.
+                if( rwdPackages == null || rwdPackages.Length < lstPveReward.Length )
                 {
-                    rwdPackages = new RewardItemPackage[lstPveReward.Length];
+                    Array.Resize( ref rwdPackages, lstPveReward.Length );
                 }
 
                 for( byte i = 0; i < lstPveReward.Length; i++ )

@@ -338,9 +338,10 @@ public class NHPopup_DungeonViewPVP : NHGUIPopup<NHPopup_DungeonViewPVP>
 			}
 			// 승급 보상 목록 채크
 			int[] pvpRwdIDs = TablePVP_RWD.Instance.GetPvpReward(nRewardRank);
-			// The array is sized once, from the first reward list, and reused on later refreshes.
-			if (rwdPackages == null) {
-				rwdPackages = new RewardItemPackage[pvpRwdIDs.Length];
+			// The array is sized from the first reward list, grown for a longer one, and reused on
+			// later refreshes.
+			if (rwdPackages == null || rwdPackages.Length < pvpRwdIDs.Length) {
+				System.Array.Resize(ref rwdPackages, pvpRwdIDs.Length);
 			}
 			// 승급 보상 목록 표시
 			for(byte ii=0; ii<pvpRwdIDs.Length; ++ii) {

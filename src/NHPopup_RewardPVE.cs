@@ -65,11 +65,11 @@ public class NHPopup_RewardPVE : NHGUIPopup<NHPopup_RewardPVE>
 		m_txt.Remove(0, m_txt.Length);
 		m_txt.AppendFormat(TextLoader.Get(eCommon.UI_PVE_ROOM_TITLE) + " {1} {2}{3} {4}{5}", myPrevPVERank.StageNo, TextLoader.Get(eCommon.CLEAR_TIME), num2, TextLoader.Get(eCommon.TIME_MINUTE_UNIT), num3, TextLoader.Get(eCommon.TIME_SECOND_UNIT));
 		uiLblRankInfo.text = m_txt.ToString();
-		// Allocated only on the first call, so its length comes from the first RwdNos array. Later
+		// Allocated on the first call and grown when a later RwdNos array is longer. Later
 		// calls reuse it.
-		if (rwdPackages == null)
+		if (rwdPackages == null || rwdPackages.Length < rwdNos.Length)
 		{
-			rwdPackages = new RewardItemPackage[rwdNos.Length];
+			Array.Resize(ref rwdPackages, rwdNos.Length);
 		}
 		int i = 0;
 		int num4 = rwdNos.Length;

@@ -59,10 +59,10 @@ public class NHPopup_RewardPVP : NHGUIPopup<NHPopup_RewardPVP>
 		m_txt.Remove(0, m_txt.Length);
 		m_txt.AppendFormat("{0} {1}", TextLoader.Get(eCommon.LADDER_SCORE_TITLE), pVPPrevRankInfo.Score.ToString());
 		uiLblRankInfo.text = m_txt.ToString();
-		// Sized by the first call's RwdNos and reused afterwards.
-		if (rwdPackages == null)
+		// Sized by the first call's RwdNos, grown for a longer one, and reused afterwards.
+		if (rwdPackages == null || rwdPackages.Length < rwdNos.Length)
 		{
-			rwdPackages = new RewardItemPackage[rwdNos.Length];
+			System.Array.Resize(ref rwdPackages, rwdNos.Length);
 		}
 		int i = 0;
 		int num = rwdNos.Length;
