@@ -95,7 +95,8 @@ public class NHGUIItem_QuestNpcList : MonoBehaviour
 
 		// Characters with no indicator are dimmed to grey (78/255 per channel); this needs a
 		// UITexture portrait to have loaded.
-		this.iconTexture.color = (indicate != NHIndicator.eIndicatorType.None) ? new UnityEngine.Color(1, 1, 1, 1) : new UnityEngine.Color(78/255.0f, 78/255.0f, 78/255.0f, 1);
+		if (this.iconTexture != null)
+			this.iconTexture.color = (indicate != NHIndicator.eIndicatorType.None) ? new UnityEngine.Color(1, 1, 1, 1) : new UnityEngine.Color(78/255.0f, 78/255.0f, 78/255.0f, 1);
 	}
 	#endregion
 }
