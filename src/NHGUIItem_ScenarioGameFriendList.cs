@@ -138,6 +138,7 @@ public class NHGUIItem_ScenarioGameFriendList : MonoBehaviour
 			if (friend.isPlayWith)
 			{
 				uiLabCoolTime.text = string.Empty;
+				uiGoDoNotSelect.SetActive(false);
 				yield break;
 			}
 
