@@ -74,10 +74,10 @@ public class NHGUIItem_StoreMonthPackage : NHGUIItem_StorePackage
 				refGMSRWD = TableData<TableGMS_RWD, DataGMS_RWD>.Instance.Find( good.iteminfos[i + 3].no );
 				if (refGMSRWD != null)
 				{
-					if (refListItem.Length > i)
+					if (refListItem.Length > i + 3)
 					{
 						// The count comes from the package list row when one exists, otherwise 1.
-						CommFunc.MakeGmsRWDListPackageItem(childOfGoEtc.gameObject, ref icon, refGMSRWD.GMS_ID, refListItem[i].Count);
+						CommFunc.MakeGmsRWDListPackageItem(childOfGoEtc.gameObject, ref icon, refGMSRWD.GMS_ID, refListItem[i + 3].Count);
 					}
 					else
 					{
