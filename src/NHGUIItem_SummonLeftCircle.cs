@@ -174,7 +174,7 @@ public class NHGUIItem_SummonLeftCircle : MonoBehaviour
 	public void SetDecoAnim(int reinforce, int fullReinforce, bool isPlay)
 	{
 		if (m_MaxReinlbl != null) m_MaxReinlbl.text = fullReinforce.ToString();
-		int thisReinforce = reinforce < 10 ? 0 : 1;
+		int thisReinforce = (reinforce < 10 || this.m_Deco.Length == 1) ? 0 : 1;
 
 		NGUITools.SetActive(this.m_Deco[thisReinforce].gameObject, true);
 
@@ -191,8 +191,8 @@ public class NHGUIItem_SummonLeftCircle : MonoBehaviour
 		}
 		else
 		{
-			// With only one deco, the back object falls back to slot 0; m_Deco above still uses
-			// the unadjusted index.
+			// With only one deco, the back object falls back to slot 0; m_Deco above uses
+			// the same index.
 			if (this.m_Deco.Length == 1) thisReinforce = 0;
 
 			if (m_DecoBack != null)
