@@ -660,6 +660,7 @@ public class NHGUIPopup<Inheritor> : NHGUIWindow, IGUIPopup where Inheritor : NH
         // Every hide clears a name chosen with SelectPopup, so the next show uses the declared
         // name again.
         base.HideWindow(onFinished, immediately);
+        CancelInvoke("OnOK");
 
         // Popup선택 리셋.
         NHGUIPopup<Inheritor>.ResetPopupSelection();
