@@ -69,11 +69,13 @@ namespace NHGUITools
 
 	public class GUI_DisabledGroup : System.IDisposable
 	{
-		public GUI_DisabledGroup( bool disabled ) { GUI.enabled = !disabled; }
+		bool previousEnabled;
+
+		public GUI_DisabledGroup( bool disabled ) { previousEnabled = GUI.enabled; GUI.enabled = !disabled; }
 		/// <summary>
-		/// Dispose always sets enabled to true, so a disabled outer state is not restored after a
-		/// nested group.
+		/// Dispose restores the enabled state that was in effect when the group began, so a
+		/// disabled outer state is kept after a nested group.
 		/// </summary>
-		public virtual void Dispose() { GUI.enabled = true; }
+		public virtual void Dispose() { GUI.enabled = previousEnabled; }
 	}
 }
