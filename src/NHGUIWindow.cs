@@ -177,6 +177,7 @@ public class NHGUIWindow : MonoBehaviour
             // Instantiate는 안되어있는데 스텍 카운팅이 되거나, ShowWindow()가 overriding되면 문제 생김
             if (false == InitWindow())
             {
+                uiRect.alpha = ALPHA_SHOW;
                 yield break;
             }
 
