@@ -618,7 +618,7 @@ public class NHGameControllerEx : NHGameController
 	{
 		if (temp.attackerUID == character.uid)
 		{
-			if (!ZenriMexMgr.isMultiGame)
+			if (!temp.hasAI && !ZenriMexMgr.isMultiGame)
 			{
 				SingletonUtil<CameraMgr>.Instance.SummonSkillChange(CameraMgr.eCameraActor.Skill_1, temp.summonID, temp.summonSkillLevel);
 				gameHUD.ShowSummonSM( temp.summonID );
