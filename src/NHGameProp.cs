@@ -301,8 +301,11 @@ public class NHGameProp : NHGameActor
 
         public override IEnumerator Coroutine()
         {
-            var loopTime = propState.LoopTime;
-            yield return StartCoroutine(Owner.CustomWaitForSeconds(loopTime));
+            if (propState != null)
+            {
+                var loopTime = propState.LoopTime;
+                yield return StartCoroutine(Owner.CustomWaitForSeconds(loopTime));
+            }
 
             // The mesh and animation stop before the whole object is switched off, which also
             // drops it from messages through OnDisable.
