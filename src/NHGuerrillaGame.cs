@@ -14,6 +14,8 @@ internal class NHGuerrillaGame : NHMultiGame
 
 	protected List<DataGuerrillaStageSet> stageSets = new List<DataGuerrillaStageSet>();
 
+	private List<int> stageSetIndexes = new List<int>();
+
 	public NHGuerrillaGame()
 	{
 	}
@@ -54,14 +56,16 @@ internal class NHGuerrillaGame : NHMultiGame
 	protected override void InitStageSetIDs()
 	{
 		// IDs with no table row are dropped, which moves later rows to lower indexes. The index
-		// pairing with m_AnObjectIDs in LoadStageSet then no longer lines up.
+		// pairing with m_AnObjectIDs in LoadStageSet uses the original index kept for each row.
 		this.stageSets.Clear();
+		this.stageSetIndexes.Clear();
 		for (int i = 0; i < this.m_StageSetIDs.Count; i++)
 		{
 			DataGuerrillaStageSet dataGuerrillaStageSet = TableData<TableGuerrillaStageSet, DataGuerrillaStageSet>.Instance.Find(this.m_StageSetIDs[i]);
 			if (dataGuerrillaStageSet != null)
 			{
 				this.stageSets.Add(dataGuerrillaStageSet);
+				this.stageSetIndexes.Add(i);
 			}
 		}
 	}
@@ -80,7 +84,7 @@ internal class NHGuerrillaGame : NHMultiGame
 			DataGuerrillaStageSet dataGuerrillaStageSet = this.stageSets[i];
 			// Object IDs are assigned by index, not generated, so both lists must stay in the same
 			// order.
-			uint item = this.m_AnObjectIDs[i];
+			uint item = this.m_AnObjectIDs[this.stageSetIndexes[i]];
 			if (dataGuerrillaStageSet.Floor == this.floor)
 			{
 				if (dataGuerrillaStageSet.SpawnerType == eScenarioSpawner.Monster || dataGuerrillaStageSet.SpawnerType == eScenarioSpawner.TreasureBox)

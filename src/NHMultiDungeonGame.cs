@@ -9,6 +9,7 @@ internal class NHMultiDungeonGame : NHMultiGame
 {
     DataGoldDungeon             dataStage;
     protected List<DataGoldDungeonStageSet> stageSets = new List<DataGoldDungeonStageSet>();
+    private List<int> stageSetIndexes = new List<int>();
 
     public NHMultiDungeonGame()
         : base()
@@ -42,14 +43,16 @@ internal class NHMultiDungeonGame : NHMultiGame
     protected override void InitStageSetIDs()
     {
         // Cleared first so a repeated call does not append duplicates. IDs with no table entry are
-        // skipped, which shifts later entries relative to m_StageSetIDs.
+        // skipped; each kept entry remembers its index in m_StageSetIDs.
         stageSets.Clear();
+        stageSetIndexes.Clear();
         for (int i = 0; i < m_StageSetIDs.Count; i++)
         {
             DataGoldDungeonStageSet data = TableData<TableGoldDungeonStageSet, DataGoldDungeonStageSet>.Instance.FindStageSet(m_StageSetIDs[i]);
             if (data != null)
             {
                 stageSets.Add(data);
+                stageSetIndexes.Add(i);
             }
         }
     }
@@ -76,10 +79,9 @@ internal class NHMultiDungeonGame : NHMultiGame
         {
             DataGoldDungeonStageSet data = stageSets[i];
 
-            // m_AnObjectIDs is indexed by stage-set position, so it must stay parallel to
-            // stageSets and hold at least as many entries; the id is read before the floor filter,
-            // so sets from other floors still need a slot.
-            uint AnObjectID = m_AnObjectIDs[i];
+            // m_AnObjectIDs is parallel to m_StageSetIDs, so it is read at the set's index there;
+            // the id is read before the floor filter, so sets from other floors still need a slot.
+            uint AnObjectID = m_AnObjectIDs[stageSetIndexes[i]];
 
             if (data.Floor != floor)
             {
