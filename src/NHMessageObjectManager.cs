@@ -79,14 +79,15 @@ public class NHMessageObjectManager : MonoBehaviour
 				else
 				{
 					List<NHMessageObject> list = subscribeMessageObjects[X2.EnumValue(mb.messageType)];
-					// The count is cached, so a handler that subscribes or unsubscribes during
-					// delivery can skip an entry or run past the end.
-					for (int j = 0, listCnt = list.Count; j < listCnt; ++j)
+					// A snapshot is iterated, so a handler that subscribes during delivery is not
+					// reached this time, and one removed during delivery is skipped.
+					NHMessageObject[] snapshot = list.ToArray();
+					for (int j = 0, listCnt = snapshot.Length; j < listCnt; ++j)
 					{
-						if (list[j] == mb.sender)
+						if (snapshot[j] == mb.sender || !list.Contains(snapshot[j]))
 							continue;
 
-						list[j].GameMessageProc(mb.messageType, mb.arg1, mb.arg2);
+						snapshot[j].GameMessageProc(mb.messageType, mb.arg1, mb.arg2);
 					}
 				}
 			}
@@ -116,6 +117,7 @@ public class NHMessageObjectManager : MonoBehaviour
 				// Queued messages that still point at this object are not removed.
 				subscribeMessageObjects[X2.EnumValue(subScribeMessageTypes[i])].Remove(messageObject);
 			}
+			subscribeMessages.Remove(messageObject);
 		}
 	}
 
@@ -140,12 +142,13 @@ public class NHMessageObjectManager : MonoBehaviour
 			return;
 
 		List<NHMessageObject> list = subscribeMessageObjects[X2.EnumValue(messageType)];
-		for (int i = 0, listCnt = list.Count; i < listCnt; ++i)
+		NHMessageObject[] snapshot = list.ToArray();
+		for (int i = 0, listCnt = snapshot.Length; i < listCnt; ++i)
 		{
-			if (list[i] == sender)
+			if (snapshot[i] == sender || !list.Contains(snapshot[i]))
 				continue;
 
-			list[i].GameMessageProc(messageType, arg1, arg2);
+			snapshot[i].GameMessageProc(messageType, arg1, arg2);
 		}
 	}
 
