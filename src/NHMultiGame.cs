@@ -8,6 +8,7 @@ using ZenriMex;
 abstract class NHMultiGame : NHBaseScenarioGame
 {
 	int m_RecvFloor;
+	bool m_LevelInitDone;
 	protected NHScenarioHUD multigameHUD;
 	bool isAllReadyEnd;
 
@@ -337,9 +338,10 @@ abstract class NHMultiGame : NHBaseScenarioGame
 			cha.rvoController.Rvo.SetIterPolation(true);
 		}
 
-		// This is set last on purpose. ReconnectProcess waits for this value to equal the reloaded
-		// floor, which signals that InitLevel has fully finished.
+		// These are set last on purpose. ReconnectProcess waits for m_LevelInitDone and this value
+		// to equal the reloaded floor, which signals that InitLevel has fully finished.
 		m_RecvFloor = floor;
+		m_LevelInitDone = true;
 	}
 
 	protected IEnumerator LoadLevelEnd()
@@ -817,6 +819,7 @@ abstract class NHMultiGame : NHBaseScenarioGame
 		{
 			// LoadFloorLevel starts a scene load. After the load, InitLevel runs and sets
 			// m_RecvFloor at its end.
+			m_LevelInitDone = false;
 			LoadFloorLevel(recvFloor);
 
 			while (true)
@@ -825,7 +828,7 @@ abstract class NHMultiGame : NHBaseScenarioGame
 
 				// This waits until the reloaded floor has finished initialising, then allows one
 				// more second before the actors are reconciled.
-				if (recvFloor == m_RecvFloor)
+				if (m_LevelInitDone && recvFloor == m_RecvFloor)
 				{
 					yield return new WaitForSeconds(1f);
 					break;
