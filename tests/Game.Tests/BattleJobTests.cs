@@ -249,6 +249,44 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void EndlessStatBuffIsTakenBackWhenRemoved()
+		{
+			Engine.Reset();
+			string savedData = Engine.PersistentDataPath;
+			Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "BattleJobTests_" + Guid.NewGuid().ToString("N"));
+			try
+			{
+				// The HUD texts of the buffs (UI_ST, none needed here).
+				LoadLanguageXml("UI_ST", "<Form></Form>");
+			}
+			finally
+			{
+				Directory.Delete(Engine.PersistentDataPath, true);
+				Engine.PersistentDataPath = savedData;
+			}
+			GameObject cam = new GameObject("Main Camera");
+			cam.AddComponent<Camera>();
+			cam.tag = "MainCamera";
+			GameObject go = new GameObject("Fighter");
+			go.transform.position = new Vector3(-10f, 0f, 0f);
+			HeadHud hud = go.AddComponent<HeadHud>();
+			hud.TargetPos = go.transform;
+			CharacterControl actor = go.AddComponent<CharacterControl>();
+			ActorStat stat = new ActorStat();
+			stat.m_HP = 1000;
+			stat.m_ATK = 100;
+			actor.InitActor(stat, 0, 1, 0, ZenriMexObjectType.Player, eTeamID.Blue, 0);
+
+			// An ATK buff of +50 with no length lasts until it is taken off, and then the ATK is
+			// the plain one again.
+			actor.AddGemsotneBuff(BuffRow(eBuffType.StatPlus, eBuffOptionID.ATK, 50, 0));
+			Assert.Equal(150, actor.ATK);
+			foreach (Buff buff in new List<Buff>(actor.AllBuffList))
+				actor.RemoveBuff(buff);
+			Assert.Equal(100, actor.ATK);
+		}
+
+		[Fact]
 		public void ScenarioStageCostsTheManaOfItsFirstFloor()
 		{
 			Engine.Reset();
