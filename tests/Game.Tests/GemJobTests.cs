@@ -95,6 +95,9 @@ namespace Game.Tests
 			Taps("m_Tap[1]", "BtnJewel", "Container_JewelManagement(Clone)/m_Toggle[1]", "m_InJewelInven/m_Grid/InJewelIcon(Clone)#1", "m_InJewelInven/m_Grid/InJewelIcon(Clone)#1");
 			Gemstone goal = ((JewelContainer_Evol)UnityEngine.Object.FindObjectOfType(typeof(JewelContainer_Evol))).m_GoalSlot.m_myGemstone;
 			int cost = int.Parse(Text("m_ulBtnCost"));
+			// The material taken out and put back: the fuse is priced once, not twice.
+			Taps("m_JewelContainer_Evol/Sprite_Slot02", "m_InJewelInven/m_Grid/InJewelIcon(Clone)#1");
+			Assert.Equal(cost, int.Parse(Text("m_ulBtnCost")));
 			Taps("m_goBtnComplete", "RightBtn");
 			Harness.RunUntil(() => Player.Find("m_goBtnOK", false) != null);
 			Assert.Equal("Fuse Success", Text("m_JewelContainer_Evol/m_ulRes"));
