@@ -149,7 +149,7 @@ public class CharSkillReadyState : CharacterState
 
             // A non-tracking skill locks its direction now; a tracking one re-aims every frame in
             // Update and once more just before changing to Skill.
-            if( !m_bTracking || m_DelayTime == 0 ) {
+            if( m_Control.m_ActionTarget != null && (!m_bTracking || m_DelayTime == 0) ) {
 				m_Control.skillDir = (m_Control.m_ActionTarget.myTransform.position - m_Control.myTransform.position ).normalized;
 				m_Control.myTransform.rotation = Quaternion.LookRotation( m_Control.skillDir );
 			}
@@ -436,7 +436,7 @@ public class CharSkillReadyState : CharacterState
 
 	/// <summary>
 	/// shortDesc is cut just before the first 'n', dropping that character and the one before it.
-	/// An 'n' at index 0 would make Substring throw, with a length of -1.
+	/// An 'n' at index 0 gives an empty string.
 	/// </summary>
 	protected void PutBattleText(string skillName, string shortDesc)
 	{
@@ -448,7 +448,7 @@ public class CharSkillReadyState : CharacterState
 		string str = string.Empty;
 		
 		if(index > -1)
-			str = shortDesc.Substring(0, index - 1 );
+			str = shortDesc.Substring(0, Math.Max(0, index - 1) );
 		else
 			str = shortDesc;
 			
@@ -509,9 +509,9 @@ public class CharSkillReadyState : CharacterState
 			m_PassTime += Time.fixedDeltaTime;
 		}
 
-		// Tracking rotation runs on every client, not only the owner, and needs a non-null
-		// m_ActionTarget.
-		if(m_bTracking) {
+		// Tracking rotation runs on every client, not only the owner, and is skipped while
+		// m_ActionTarget is null.
+		if(m_bTracking && m_Control.m_ActionTarget != null) {
 			m_Control.myTransform.rotation = Quaternion.LookRotation( m_Control.m_ActionTarget.myTransform.position - m_Control.myTransform.position );
 		}
 	}
@@ -575,7 +575,7 @@ public class CharSkillReadyState : CharacterState
                         nnConstraint.area = (int)m_Control.rvoController.CurAreaID;
                         Pathfinding.NNInfo located = AstarPath.active.GetNearest(rayCastInfo.point, nnConstraint);
                         
-                        if (located.node.Walkable && Vector3.Distance(m_Control.myTransform.position, located.clampedPosition) > 1.5f)
+                        if (located.node != null && located.node.Walkable && Vector3.Distance(m_Control.myTransform.position, located.clampedPosition) > 1.5f)
                         {
                             m_Control.m_MoveTargetPos = located.clampedPosition;
                             m_CarrotPicker.m_Trans.position = located.clampedPosition;
@@ -618,7 +618,7 @@ public class CharSkillReadyState : CharacterState
 						nnConstraint.area = (int)m_Control.rvoController.CurAreaID;
                         Pathfinding.NNInfo located = AstarPath.active.GetNearest(rayCastInfo.point, nnConstraint);
 						
-						if (located.node.Walkable) {
+						if (located.node != null && located.node.Walkable) {
 							m_Control.m_MoveTargetPos = located.clampedPosition;
 							m_CarrotPicker.m_Trans.position = located.clampedPosition;
 							m_CarrotPicker.VisibleCarrot();

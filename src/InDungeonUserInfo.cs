@@ -102,6 +102,12 @@ public class InDungeonUserInfo : MonoBehaviour {
 	}
 
 	public void SetUserInfo(Boolean bSingle = true){
+		// Saved choices are copied first, since each restoring Set fires BuyStackItem, which
+		// rewrites them.
+		bool[] savedBoost = new bool[m_StackInfo.Length];
+		for (byte i = 0; bSingle && i < savedBoost.Length; i++) {
+			savedBoost[i] = cPersistData.Instance.m_BoostStackItem[i];
+		}
 		Init ();
 
 		User user = ZenriMexMgr.MyUser;
@@ -116,7 +122,7 @@ public class InDungeonUserInfo : MonoBehaviour {
 				m_StackInfo[i].m_TapSprite.color = new Color(1f,1f,1f,1f);
 				// Set fires onChange, so restoring the saved choice also recomputes the total
 				// through BuyStackItem.
-				m_StackInfo[i].m_Tap.Set(cPersistData.Instance.m_BoostStackItem[i]);
+				m_StackInfo[i].m_Tap.Set(savedBoost[i]);
 			}
 			else{
 				m_StackInfo[i].m_TapSprite.color = new Color(1f,1f,1f,0.5f);
@@ -149,6 +155,7 @@ public class InDungeonUserInfo : MonoBehaviour {
 		if(ZenriMexMgr.ModeID == ClientMode.None)
 			return;
 		ulong OID = 0;
+		Character found = null;
 		User user = ZenriMexMgr.MyUser;
 		Character[] chars = new Character[user.CharacterMaps.Count];
 		user.CharacterMaps.Values.CopyTo(chars,0);
@@ -157,17 +164,19 @@ public class InDungeonUserInfo : MonoBehaviour {
 				// Tab index i maps to kind i+1, so m_Tap order must be Fighter, Wizard, Archer.
 				switch((eCharacterKind)(byte)(i+1)){
 				case eCharacterKind.Fighter:
-					OID = Array.Find(chars,x=>x.KindID == eCharacterKind.Fighter).OID;
+					found = Array.Find(chars,x=>x.KindID == eCharacterKind.Fighter);
 					break;
 				case eCharacterKind.Wizard:
-					OID = Array.Find(chars,x=>x.KindID == eCharacterKind.Wizard).OID;
+					found = Array.Find(chars,x=>x.KindID == eCharacterKind.Wizard);
 					break;
 				case eCharacterKind.Archer:
-					OID = Array.Find(chars,x=>x.KindID == eCharacterKind.Archer).OID;
+					found = Array.Find(chars,x=>x.KindID == eCharacterKind.Archer);
 					break;
 				}
 			}
 		}
+		if(found != null)
+			OID = found.OID;
 		// Only asks the server when a different existing hero is picked; the loading overlay stays
 		// up until Update sees bTownUIUpdate.
 		if(OID != user.MainCharacter.OID && OID != 0){

@@ -495,8 +495,11 @@ public class InSumMgrEvolve : MonoBehaviour
         if (this.TargetIcon.summon != null)
         {
             Summons summon = this.TargetIcon.summon;
+            Summons material = this.SummonIcon.summon;
             this.Init();
             this.m_Inven.InvenSummon.AddSummon(summon.OID);
+            if (material != null)
+                this.m_Inven.InvenSummon.AddSummon(material.OID);
             this.SlotSelectAnim();
         }
     }
@@ -513,8 +516,8 @@ public class InSumMgrEvolve : MonoBehaviour
             if (this.m_Inven.InvenSummon.NowSummons.Count > 0)
             {
                 List<Summons> nowSummons = this.m_Inven.InvenSummon.NowSummons;
-                // The byte counter limits how many entries this loop can reach.
-                for (byte i = 0; i < nowSummons.Count; i = (byte)(i + 1))
+                // The int counter reaches every entry in the list.
+                for (int i = 0; i < nowSummons.Count; i++)
                 {
                     if (this.TargetIcon.summon == null)
                     {

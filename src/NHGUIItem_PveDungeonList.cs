@@ -112,9 +112,8 @@ public class NHGUIItem_PveDungeonList : MonoBehaviour
 		{
 			NGUITools.SetActive(this.m_RewardNodes[0].gameObject, true);
 			index_ = TableData<TablePVE_RP_RWD, DataPVE_RP_RWD>.Instance.Find(this.m_PveID).RP_RWD;
-			// Challenge shows node 0 yet builds the reward into node 1, the same target as the
-			// reset state.
-			CommFunc.MakeRWDListItem(this.m_RewardNodes[1], ref this.rwdPackage, index_);
+			// Challenge shows node 0 and builds the reward into node 0.
+			CommFunc.MakeRWDListItem(this.m_RewardNodes[0], ref this.rwdPackage, index_);
 			break;
 		}
 		case NHGUIItem_PveDungeonList.EnumPveState.E_PVE_STATE_RESET:
@@ -127,11 +126,10 @@ public class NHGUIItem_PveDungeonList : MonoBehaviour
 		case NHGUIItem_PveDungeonList.EnumPveState.E_PVE_STATE_EXPLORE:
 		{
 			NGUITools.SetActive(this.m_rwdExploreRoot, true);
-			if (this.rwdExplore == null)
+			if (this.rwdExplore == null || this.rwdExplore.Length < pveInfo.Rewards.Length)
 			{
-				// Sized from the first stage seen; a later stage with more rewards would overrun
-				// the array.
-				this.rwdExplore = new RewardItemPackage[pveInfo.Rewards.Length];
+				// Sized from the first stage seen and grown when a later stage has more rewards.
+				Array.Resize(ref this.rwdExplore, pveInfo.Rewards.Length);
 			}
 			for (int i = 0; i < pveInfo.Rewards.Length; i++)
 			{
