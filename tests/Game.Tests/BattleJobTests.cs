@@ -52,6 +52,36 @@ namespace Game.Tests
 			return actor;
 		}
 
+		// A player character of the battle scene: its head HUD (the buffs' texts from UI_ST, none
+		// needed here) under a main camera, put left of the camera's view so the texts are not drawn.
+		static T NewHudFighter<T>() where T : CharacterControl
+		{
+			string savedData = Engine.PersistentDataPath;
+			Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "BattleJobTests_" + Guid.NewGuid().ToString("N"));
+			try
+			{
+				LoadLanguageXml("UI_ST", "<Form></Form>");
+			}
+			finally
+			{
+				Directory.Delete(Engine.PersistentDataPath, true);
+				Engine.PersistentDataPath = savedData;
+			}
+			GameObject cam = new GameObject("Main Camera");
+			cam.AddComponent<Camera>();
+			cam.tag = "MainCamera";
+			GameObject go = new GameObject("Fighter");
+			go.transform.position = new Vector3(-10f, 0f, 0f);
+			HeadHud hud = go.AddComponent<HeadHud>();
+			hud.TargetPos = go.transform;
+			T actor = go.AddComponent<T>();
+			ActorStat stat = new ActorStat();
+			stat.m_HP = 1000;
+			stat.m_ATK = 100;
+			actor.InitActor(stat, 0, 1, 0, ZenriMexObjectType.Player, eTeamID.Blue, 0);
+			return actor;
+		}
+
 		// A buff row as SummonsBFSkill.xml gives it; "0" is the row's mark for no effect prefab.
 		static SummonsBFSKillInfo BuffRow(eBuffType type, eBuffOptionID option, int value1, int value2)
 		{
@@ -200,34 +230,9 @@ namespace Game.Tests
 		public void StunHoldsTheFighterUntilItEnds()
 		{
 			Engine.Reset();
-			string savedData = Engine.PersistentDataPath;
-			Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "BattleJobTests_" + Guid.NewGuid().ToString("N"));
-			try
-			{
-				// The HUD texts of the buffs (UI_ST, none needed here).
-				LoadLanguageXml("UI_ST", "<Form></Form>");
-			}
-			finally
-			{
-				Directory.Delete(Engine.PersistentDataPath, true);
-				Engine.PersistentDataPath = savedData;
-			}
-			GameObject cam = new GameObject("Main Camera");
-			cam.AddComponent<Camera>();
-			cam.tag = "MainCamera";
 			new GameObject("A*").AddComponent<AstarPath>();
-
-			// A player character of the battle scene: head HUD and the 3D control with its states
-			// (put left of the camera's view, so the HUD texts are not drawn).
-			GameObject go = new GameObject("Fighter");
-			go.transform.position = new Vector3(-10f, 0f, 0f);
-			HeadHud hud = go.AddComponent<HeadHud>();
-			hud.TargetPos = go.transform;
-			CharacterControl3D actor = go.AddComponent<CharacterControl3D>();
-			ActorStat stat = new ActorStat();
-			stat.m_HP = 1000;
-			stat.m_ATK = 100;
-			actor.InitActor(stat, 0, 1, 0, ZenriMexObjectType.Player, eTeamID.Blue, 0);
+			// The 3D control with its states.
+			CharacterControl3D actor = NewHudFighter<CharacterControl3D>();
 			actor.ChangeState(eActorStateID.Idle);
 			Assert.Equal(eActorStateID.Idle, actor.CurStateID);
 
@@ -252,30 +257,7 @@ namespace Game.Tests
 		public void EndlessStatBuffIsTakenBackWhenRemoved()
 		{
 			Engine.Reset();
-			string savedData = Engine.PersistentDataPath;
-			Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "BattleJobTests_" + Guid.NewGuid().ToString("N"));
-			try
-			{
-				// The HUD texts of the buffs (UI_ST, none needed here).
-				LoadLanguageXml("UI_ST", "<Form></Form>");
-			}
-			finally
-			{
-				Directory.Delete(Engine.PersistentDataPath, true);
-				Engine.PersistentDataPath = savedData;
-			}
-			GameObject cam = new GameObject("Main Camera");
-			cam.AddComponent<Camera>();
-			cam.tag = "MainCamera";
-			GameObject go = new GameObject("Fighter");
-			go.transform.position = new Vector3(-10f, 0f, 0f);
-			HeadHud hud = go.AddComponent<HeadHud>();
-			hud.TargetPos = go.transform;
-			CharacterControl actor = go.AddComponent<CharacterControl>();
-			ActorStat stat = new ActorStat();
-			stat.m_HP = 1000;
-			stat.m_ATK = 100;
-			actor.InitActor(stat, 0, 1, 0, ZenriMexObjectType.Player, eTeamID.Blue, 0);
+			CharacterControl actor = NewHudFighter<CharacterControl>();
 
 			// An ATK buff of +50 with no length lasts until it is taken off, and then the ATK is
 			// the plain one again.
