@@ -446,9 +446,8 @@ namespace ZenriMex
             while (true)
             {
                 WaitForDate waitDate = new WaitForDate(DayOfWeek.Sunday, 0);
-                // WaitTick is divided as an integer by 1000, so any fractional second is dropped.
-                // For example, 2500 becomes 2 seconds.
-                yield return new WaitForSeconds((float)(waitDate.WaitTick / 1000));
+                // As the daily reset, the 3 extra seconds land the wake just past Sunday midnight.
+                yield return new WaitForSeconds((float)waitDate.WaitTick / 1000 + 3.0f);
 
                 if (ZenriMexMgr.MyUser != null)
                 {
