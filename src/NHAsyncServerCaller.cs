@@ -73,7 +73,7 @@ public class NHAsyncServerCaller
 
 	/// <summary>
 	/// onResult takes (ResultType, Params_S2C_X): the wait ends on the reply X (Success) or on an
-	/// S2C_ErrCode (Failed). Exceptions from onResult are dropped by NHNet.
+	/// S2C_ErrCode (Failed). Exceptions from onResult are logged by NHNet.
 	/// </summary>
 	public Coroutine OnResult(Delegate onResult)
 	{

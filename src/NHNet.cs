@@ -201,17 +201,22 @@ public class NHNet : NHMonoSingleton<NHNet> {
                 yield return NHGUIPopup<NHPopup_SimpleMessage>.ShowModal("Server is not response!\r\nTry again!");
             }
 
+            if (receiver != null && receiveResult == eWait.Continue && onResultParameter != null && onResultParameter.Length > 1 && onResultParameter[1] is ErrorCode) {
+                onResultParameter[1] = ErrorCode.Undefined;
+            }
+
             receiver = null;
             receiveResult = eWait.Stop;
             crRequest = null;
 
-            // Exceptions from the result callback are swallowed, so a failing handler cannot stop
+            // Exceptions from the result callback are caught and logged, so a failing handler cannot stop
             // the coroutine after the state has been reset.
             if (delegateOnResult != null) {
                 try {
                     delegateOnResult.DynamicInvoke(onResultParameter);
                 }
-                catch (Exception) {
+                catch (Exception e) {
+                    Debug.LogException(e);
                 }
             }
         }
