@@ -75,7 +75,7 @@ public class NHNoticeActionBar : MonoBehaviour
 		// A new notice cancels the one showing; its tweens are left at whatever point they
 		// reached.
 		StopCoroutine("MessageTick");
-		StopCoroutine("OnNoticePrint");
+		StopCoroutine("NoticeTick");
 
 		uiLabNotice.text = notice.noticeDesc;
 		if ( notice.NoticeType == eNoticeType.chat )
@@ -115,7 +115,7 @@ public class NHNoticeActionBar : MonoBehaviour
 		{
 			uiLabNotice.cachedTransform.Translate( Vector3.left * Time.deltaTime * 0.8f, Space.Self); // alignment UISprite Back`s left coner!
             yield return null;
-		}while(Vector3.Distance(uiSprNoticeBack.worldCorners[0], uiLabNotice.worldCorners[3]) > 0.1f);
+		}while(uiLabNotice.worldCorners[3].x - uiSprNoticeBack.worldCorners[0].x > 0.1f);
 
 		for( int i = 0, max = uiTweener.Length; i < max; ++i)
 			uiTweener[i].PlayReverse();
