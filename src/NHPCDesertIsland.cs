@@ -29,17 +29,19 @@ public class NHPCDesertIsland : NHSingleton<NHPCDesertIsland>
 
 	/// <summary>
 	/// Overwrites any existing entry for the same object id so a repeat capture keeps only the
-	/// latest data. The map key comes from info.AnObjectID, while the entry's ID is the id
-	/// argument.
+	/// latest data. The map key comes from info.AnObjectID (or the id argument when info is null),
+	/// while the entry's ID is the id argument.
 	/// </summary>
 	public bool Capture(uint id, NHAsyncServerCaller.Params_S2C_CreateTownPlayerActor info = null, bool isMyPC = false)
 	{
 		if ( ! isActive ) return false;
 
+		uint _key = ( info != null ) ? info.AnObjectID : id;
+
 		// capture, but none released
-		if ( this.capturedPCMap.ContainsKey(info.AnObjectID) )
-			this.capturedPCMap.Remove(info.AnObjectID);
-		this.capturedPCMap.Add( info.AnObjectID, new PCInfo(id, info, isMyPC) );
+		if ( this.capturedPCMap.ContainsKey(_key) )
+			this.capturedPCMap.Remove(_key);
+		this.capturedPCMap.Add( _key, new PCInfo(id, info, isMyPC) );
 		return true;
 	}
 
@@ -185,7 +187,10 @@ public class NHPCDesertIsland : NHSingleton<NHPCDesertIsland>
 		this.stopRelease	= true;
 
 		if ( this.eReleaseAll != null )
+		{
+			NHMonoSingleton<NHGUIManager>.Instance.StopCoroutine( this.eReleaseAll );
 			this.eReleaseAll = null;
+		}
 	}
 
 	/// <summary>
