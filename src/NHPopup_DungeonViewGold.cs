@@ -348,7 +348,7 @@ public class NHPopup_DungeonViewGold : NHGUIPopup<NHPopup_DungeonViewGold>
 	void ForceClickDGList(int select)
 	{
 		// Guards against a stale or negative static selection; -1 selects nothing.
-		if( loadedDungeonItems.Count > select )
+		if( 0 <= select && loadedDungeonItems.Count > select )
 		{
 			loadedDungeonItems[select].OnItemSelect();
 		}
@@ -679,7 +679,7 @@ public class NHPopup_DungeonViewGold : NHGUIPopup<NHPopup_DungeonViewGold>
 	
 	void ForceClickMultiList(int select)
 	{
-		if( loadedMultiItems.Count > select )
+		if( 0 <= select && loadedMultiItems.Count > select )
 		{
 			loadedMultiItems[select].OnItemSelect();
 		}
