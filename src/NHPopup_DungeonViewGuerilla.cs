@@ -78,7 +78,7 @@ public class NHPopup_DungeonViewGuerilla : NHGUIPopup<NHPopup_DungeonViewGuerill
 
 		NHGUIItem_GuerillaDungeonList item = null;
 
-		for( int i = 0, count = dgInfo.Length; i < count; i++ )
+		for( int i = 0, count = Math.Max( dgInfo.Length, loadedGueriilaIcons.Count ); i < count; i++ )
 		{
 			// 타입리스트 최초 생성
 			if ( loadedGueriilaIcons.Count <= i )
@@ -91,8 +91,7 @@ public class NHPopup_DungeonViewGuerilla : NHGUIPopup<NHPopup_DungeonViewGuerill
 				item = loadedGueriilaIcons[i];
 			}
 
-			// Always true inside this loop, so icons beyond the current dungeon count are never
-			// hidden and keep their old data.
+			// Icons beyond the current dungeon count are hidden.
 			if ( dgInfo.Length > i )
 			{
 				item.gameObject.SetActive( true );			
@@ -128,7 +127,8 @@ public class NHPopup_DungeonViewGuerilla : NHGUIPopup<NHPopup_DungeonViewGuerill
 		// 위치 설정
 		rc.SetFocus((int)NHUIHelper.curMainChar.KindID - 1);
 		// 선택 던전 맞추기
-		OnDgIconClick( loadedGueriilaIcons[0]);
+		if ( dgInfo.Length > 0 )
+			OnDgIconClick( loadedGueriilaIcons[0]);
 		// 오픈 시간 갱신
 		StopCoroutine( "OnDungeonOpenTimeTickUpdate" );
 		StartCoroutine( "OnDungeonOpenTimeTickUpdate" );
@@ -217,10 +217,10 @@ public class NHPopup_DungeonViewGuerilla : NHGUIPopup<NHPopup_DungeonViewGuerill
 		{
 			// The remaining time is clamped at zero, so an expired event shows zeros instead of
 			// failing on a negative tick count.
-			DateTime datetime = new DateTime(Math.Max(0L, endtick - ServerTime.Now.Ticks));
-			// The span is formatted as a DateTime, so "dd" is the day of month: 2 days 5 hours
-			// left shows 03:05:00.
-			uiLabOpenTimer.text = datetime.ToString("dd:hh:mm");
+			TimeSpan datetime = new TimeSpan(Math.Max(0L, endtick - ServerTime.Now.Ticks));
+			// The span is shown as days, hours and minutes remaining: 2 days 5 hours left shows
+			// 02:05:00.
+			uiLabOpenTimer.text = string.Format("{0:00}:{1:00}:{2:00}", datetime.Days, datetime.Hours, datetime.Minutes);
 
 			yield return new WaitForSeconds(1f);
 		}

@@ -480,10 +480,10 @@ public class NHGUIItem_GuerillaDungeonList : MonoBehaviour
 
         while(true)
         {
-            // The time left is turned into a DateTime from its ticks. dd is then the day of the
-            // month, one more than the whole days left; a window passed counts as none left.
-            DateTime datetime = new DateTime(Math.Max(0L, endtick - ServerTime.Now.Ticks));
-            uiLabOpenTime.text = datetime.ToString("dd:hh:mm");
+            // The time left is shown as whole days, hours and minutes; a window passed counts as
+            // none left.
+            TimeSpan datetime = new TimeSpan(Math.Max(0L, endtick - ServerTime.Now.Ticks));
+            uiLabOpenTime.text = string.Format("{0:00}:{1:00}:{2:00}", datetime.Days, datetime.Hours, datetime.Minutes);
             yield return new WaitForSeconds(1.0f);
         }
     }
