@@ -53,6 +53,7 @@ public class NHPopup_DungeonViewMulti : NHGUIPopup<NHPopup_DungeonViewMulti>
 		isGuerrilla = guerrilla;
 		guerrillaEndTick = endTick;
 
+		guerrillaCount = 0;
 		if ( isGuerrilla )
 		{
 			// Stays zero unless the server answers, so no guerrilla rows show when the request
@@ -142,15 +143,17 @@ public class NHPopup_DungeonViewMulti : NHGUIPopup<NHPopup_DungeonViewMulti>
 			coopDungeonRealCount += guerrillaCount;
 
 			// 무한 정렬을 위해 첫 던전시간이 3시간 이후인 놈들은 0번째로 붙는다.
-			int backIndex = guerrillaCount;
+			int backIndex = 0;
 			DateTime day3 = ServerTime.Now.AddHours(3);
-			// Starts at guerrillaCount while scanning multiDgInfo, which holds no guerrilla rows,
-			// so with a guerrilla event the first two co-op rows are never checked.
+			// Scans multiDgInfo, which holds no guerrilla rows, from its first co-op row;
+			// the guerrilla rows are added to the wrap point afterwards.
 			for(int count = multiDgInfo.Count; backIndex < count; ++backIndex)
 			{
 				if(myUser.CoopDGReservation.CoopDGList[multiDgInfo[backIndex].IDX].openDate >= day3)
 					break;
 			}
+
+			backIndex += guerrillaCount;
 
 			// At least four rows always come before the wrap point.
 			backIndex = Math.Max(backIndex, 4);
