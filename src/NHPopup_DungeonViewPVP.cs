@@ -212,6 +212,7 @@ public class NHPopup_DungeonViewPVP : NHGUIPopup<NHPopup_DungeonViewPVP>
 		NHGlobalEvent.Remove(this.ReflashState);
 
 		StopAllCoroutines();
+		ReqRankFunc = null;
 	}
 
 	void ReflashState(bool _onlyBody)
@@ -378,9 +379,9 @@ public class NHPopup_DungeonViewPVP : NHGUIPopup<NHPopup_DungeonViewPVP>
 		}
 
 		for(int ii=0, nMaxValue=MAX_SUMMON_COUNT; ii<nMaxValue; ++ii) {
-			// SummonSlot is indexed up to MAX_SUMMON_COUNT, with null marking an empty slot. The
-			// count is not checked here.
-			bool bContent = (null != summons[ii]);
+			// SummonSlot is indexed up to MAX_SUMMON_COUNT, with null marking an empty slot. Slots
+			// past the list count are treated as empty.
+			bool bContent = (ii < summons.Count && null != summons[ii]);
 			
 			loadedSummonIcons[ii].gameObject.SetActive(bContent);
 			if (bContent == false) {
@@ -456,7 +457,7 @@ public class NHPopup_DungeonViewPVP : NHGUIPopup<NHPopup_DungeonViewPVP>
 		// Checked after the ranking reply has updated PvpInfo, so the reward flag reflects the
 		// latest server state.
 		if (PvpInfo.CanRecvReward) {
-			yield return NHNet.Request("C2S_PVPReward", ePVPLeagueType.Beginner).OnReceived((S2CMethodPacketID SRFCID, object parameters) => {
+			yield return NHNet.Request("C2S_PVPReward", ePVPLeagueType.Pro).OnReceived((S2CMethodPacketID SRFCID, object parameters) => {
 				if (SRFCID == S2CMethodPacketID._S2C_PVPReward) {
 					PvpInfo.PVPMyRankRewardComplete();
 
@@ -807,7 +808,7 @@ public class NHPopup_DungeonViewPVP : NHGUIPopup<NHPopup_DungeonViewPVP>
 		yield return null;
 
 		UIGrid grid = uiTabs[(int)EnumPvpTabType.E_TAB_REWARD].uiGrid;
-		int pveListCount = TablePVE_RWD.Instance.DataCount();
+		int pveListCount = TablePVP_RWD.Instance.DataCount();
 		CommFunc.MakeScrollList<NHGUIItem_PvpRankRewardList>(grid, itemReward, loadedRewardItems, pveListCount, SetRankRewardItem);
 	}
 
