@@ -85,6 +85,7 @@ public class NHPopup_DungeonViewBossRaid : NHGUIPopup<NHPopup_DungeonViewBossRai
 	public UIGrid				uigriSummons;
 	public GameObject[] 		uiGoSummonsAnchor;			// 5개가 있습니다.
 	private RotateGameObject	rc = null;
+	private bool				bSyncFailed = false;
 	public NHGUIItem_SummonIconLong pfSummonInvIcon;
 	//-------------------------------------------------
 	public GameObject[]			uiGoChars;
@@ -418,6 +419,8 @@ public class NHPopup_DungeonViewBossRaid : NHGUIPopup<NHPopup_DungeonViewBossRai
 		SyncMainCharacter(() => { bSync = true; });
 		while(!bSync)
 			yield return null;
+		if(bSyncFailed)
+			yield break;
 
 
 		// 2_) adventure_dungeon_scene NHGUIPopup_RaidPrepare.cs 참조하여 팝업(Modal) 
@@ -672,6 +675,8 @@ public class NHPopup_DungeonViewBossRaid : NHGUIPopup<NHPopup_DungeonViewBossRai
 		SyncMainCharacter(()=>{bSync = true;});
 		while(!bSync)
 			yield return null;
+		if(bSyncFailed)
+			yield break;
 
 		NHGUIPopup<NHPopup_MultiReserve>.Show(NHConvert.ToMultiGameOpenType(DataCoopDGOpenTime.EnumMultiDGType.E_MULTI_TYPE_RAID),
 			tableID, listSubIDX,
@@ -685,6 +690,7 @@ public class NHPopup_DungeonViewBossRaid : NHGUIPopup<NHPopup_DungeonViewBossRai
 	//--------------------------------------------
 	private void SyncMainCharacter(Action _callback)
 	{
+		bSyncFailed = false;
 		User user = ArdorServer.MyUser;
 
 		// 주인장과 같다면 바뀔 필요가 없으네
@@ -705,6 +711,11 @@ public class NHPopup_DungeonViewBossRaid : NHGUIPopup<NHPopup_DungeonViewBossRai
 				switch(SRFCID)
 				{
 				case S2CMethodPacketID._S2C_SelectCharacter:
+					if(null != _callback)
+						_callback();
+					return NHNet.eWait.Stop;
+				case S2CMethodPacketID._S2C_ErrCode:
+					bSyncFailed = true;
 					if(null != _callback)
 						_callback();
 					return NHNet.eWait.Stop;

@@ -72,6 +72,7 @@ public class NHPopup_DungeonViewGold : NHGUIPopup<NHPopup_DungeonViewGold>
 	public GameObject[]			uiGoSummonsAnchor;
 	
 	RotateGameObject			rc;
+	bool						bSyncFailed = false;
 	
 	public NHGUIItem_SummonIconLong	pfSummonInvIcon;
 	List<NHGUIItem_SummonIconLong>	loadedSummonIcons		= new List<NHGUIItem_SummonIconLong>();
@@ -393,6 +394,8 @@ public class NHPopup_DungeonViewGold : NHGUIPopup<NHPopup_DungeonViewGold>
 		SyncMainCharacter(() => bSync=true);
 		while( !bSync )
 			yield return null;
+		if( bSyncFailed )
+			yield break;
 		
 		SummonsDeck	summonDeck	= ZenriMex.ArdorServer.MyUser.MainCharacter.summonsDeck;
 		
@@ -666,6 +669,8 @@ public class NHPopup_DungeonViewGold : NHGUIPopup<NHPopup_DungeonViewGold>
 		SyncMainCharacter(() => bSync=true);
 		while( !bSync )
 			yield return null;
+		if( bSyncFailed )
+			yield break;
 		
 		// Do Acitve
 		NHGUIPopup<NHPopup_MultiReserve>.Show(
@@ -687,6 +692,7 @@ public class NHPopup_DungeonViewGold : NHGUIPopup<NHPopup_DungeonViewGold>
 	
 	void SyncMainCharacter(System.Action _callback)
 	{
+		bSyncFailed = false;
 		User curUserInfo = ZenriMex.ArdorServer.MyUser;
 		Character	curCharater	= curUserInfo.MainCharacter;
 		// When the hero is unchanged the callback runs at once with no request; with a null
@@ -704,6 +710,11 @@ public class NHPopup_DungeonViewGold : NHGUIPopup<NHPopup_DungeonViewGold>
 			switch( SRFCID )
 			{
 				case ZenriMex.S2CMethodPacketID._S2C_SelectCharacter:
+					if ( null != _callback )
+						_callback();
+					return NHNet.eWait.Stop;
+				case ZenriMex.S2CMethodPacketID._S2C_ErrCode:
+					bSyncFailed = true;
 					if ( null != _callback )
 						_callback();
 					return NHNet.eWait.Stop;

@@ -30,6 +30,7 @@ public class NHPopup_DungeonViewGuerilla : NHGUIPopup<NHPopup_DungeonViewGuerill
 	List<UITweener>						loadedUITweenSummons = new List<UITweener>();
 
 	RotateGameObject						rc;
+	bool									bSyncFailed = false;
 
 	public UIScrollView						uiScvIdentified;
 	public UIGrid							uiGridIdentified;
@@ -253,6 +254,8 @@ public class NHPopup_DungeonViewGuerilla : NHGUIPopup<NHPopup_DungeonViewGuerill
 
 		while( bSync == false )
 			yield return null;
+		if ( bSyncFailed )
+			yield break;
 
 		SummonsDeck currentDeck = ArdorServer.MyUser.MainCharacter.summonsDeck;
 		if( currentDeck.IsFullEmptySummonSlot() )
@@ -376,6 +379,7 @@ public class NHPopup_DungeonViewGuerilla : NHGUIPopup<NHPopup_DungeonViewGuerill
 
 	void SyncMainCharacter( System.Action _callback )
 	{
+		bSyncFailed = false;
 		// 서버와 클라이언트 sync check
 		User user = ArdorServer.MyUser;
 		Character mainChar = user.MainCharacter;
@@ -397,7 +401,12 @@ public class NHPopup_DungeonViewGuerilla : NHGUIPopup<NHPopup_DungeonViewGuerill
 					case S2CMethodPacketID._S2C_SelectCharacter:
 						if ( _callback != null )
 							_callback();
-						// Any other packet keeps the wait open until the select reply arrives.
+						// Any other packet keeps the wait open until the select or error reply arrives.
+						return NHNet.eWait.Stop;
+					case S2CMethodPacketID._S2C_ErrCode:
+						bSyncFailed = true;
+						if ( _callback != null )
+							_callback();
 						return NHNet.eWait.Stop;
 					}
 

@@ -50,6 +50,7 @@ public class NHPopup_DungeonViewPVE : NHGUIPopup<NHPopup_DungeonViewPVE>
     public GameObject[] uiGoSummonsAnchor;
 
     private RotateGameObject    rc;
+    private bool                bSyncFailed = false;
 
     public enum EnumPveTabType
     {
@@ -472,6 +473,7 @@ public class NHPopup_DungeonViewPVE : NHGUIPopup<NHPopup_DungeonViewPVE>
 
     void SyncMainCharacter( System.Action _callback )
     {
+        bSyncFailed = false;
         User    _user = ArdorServer.MyUser;
         Character _old = _user.MainCharacter;
 
@@ -490,6 +492,11 @@ public class NHPopup_DungeonViewPVE : NHGUIPopup<NHPopup_DungeonViewPVE>
                 switch( SRFCID )
                 {
                     case S2CMethodPacketID._S2C_SelectCharacter:
+                        if( _callback != null )
+                            _callback();
+                        return NHNet.eWait.Stop;
+                    case S2CMethodPacketID._S2C_ErrCode:
+                        bSyncFailed = true;
                         if( _callback != null )
                             _callback();
                         return NHNet.eWait.Stop;
@@ -688,6 +695,8 @@ public class NHPopup_DungeonViewPVE : NHGUIPopup<NHPopup_DungeonViewPVE>
 
         while( _waiting == false )
             yield return null;
+        if( bSyncFailed )
+            yield break;
 
         // 비어있는 슬롯이 있으면 경고창 띄우기.
         SummonsDeck deck = ArdorServer.MyUser.MainCharacter.summonsDeck;

@@ -74,6 +74,7 @@ public class NHPopup_DungeonViewPVP : NHGUIPopup<NHPopup_DungeonViewPVP>
 	public UIGrid					uigriSummons;
 	public GameObject[]				uiGoSummonsAnchor;			// 소환수 슬롯
 	private RotateGameObject		rc;
+	private bool					bSyncFailed = false;
 	public NHGUIItem_SummonIconLong	pfSummonInvIcon;
 	public GameObject[]				uiGoChars;
 	public UIGrid					uiGriCharRoot;
@@ -541,6 +542,7 @@ public class NHPopup_DungeonViewPVP : NHGUIPopup<NHPopup_DungeonViewPVP>
 	// 선택한 캐릭터를 서버의 메인 캐릭터로 맞춘다
 	void SyncMainCharacter(System.Action _callback)
 	{
+		bSyncFailed = false;
 		User user = ArdorServer.MyUser;
 		Character mainChar = user.MainCharacter;
 		// When the selected character is already the server's main character, the callback runs at
@@ -551,7 +553,8 @@ public class NHPopup_DungeonViewPVP : NHGUIPopup<NHPopup_DungeonViewPVP>
 		}
 
 		NHNet.Request("C2S_SelectCharacter", NHUIHelper.curMainChar.OID).OnReceived((S2CMethodPacketID SRFCID, object parameters) => {
-			if (SRFCID == S2CMethodPacketID._S2C_SelectCharacter) {
+			if (SRFCID == S2CMethodPacketID._S2C_SelectCharacter || SRFCID == S2CMethodPacketID._S2C_ErrCode) {
+				bSyncFailed = (SRFCID == S2CMethodPacketID._S2C_ErrCode);
 				if (_callback != null) {
 					_callback();
 				}
@@ -708,6 +711,9 @@ public class NHPopup_DungeonViewPVP : NHGUIPopup<NHPopup_DungeonViewPVP>
 		SyncMainCharacter(() => { bSync = true; });
 		while (!bSync) {
 			yield return null;
+		}
+		if (bSyncFailed) {
+			yield break;
 		}
 
 		User user = ArdorServer.MyUser;

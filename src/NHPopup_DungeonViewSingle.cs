@@ -69,6 +69,7 @@ public class NHPopup_DungeonViewSingle : NHGUIPopup<NHPopup_DungeonViewSingle>
     List< UITweener > loadedUITweenSummons = new List<UITweener>();
 
     private RotateGameObject rc = null;
+    private bool bSyncFailed = false;
 
     protected void Awake()
     {
@@ -329,6 +330,7 @@ public class NHPopup_DungeonViewSingle : NHGUIPopup<NHPopup_DungeonViewSingle>
                 bSync = true;
             });
         while (bSync == false ) yield return null;
+        if (bSyncFailed) yield break;
 
         // An all-empty summon deck only warns; entry goes on unless the player cancels.
         SummonsDeck deck = ArdorServer.MyUser.MainCharacter.summonsDeck;
@@ -396,6 +398,7 @@ public class NHPopup_DungeonViewSingle : NHGUIPopup<NHPopup_DungeonViewSingle>
 
     void SyncMainCharacter(System.Action _callback)
     {
+        bSyncFailed = false;
         var user = ArdorServer.MyUser;
         var curMainChar = user.MainCharacter;
 
@@ -414,6 +417,11 @@ public class NHPopup_DungeonViewSingle : NHGUIPopup<NHPopup_DungeonViewSingle>
                 switch( SRFCID )
                 {
                 case S2CMethodPacketID._S2C_SelectCharacter:
+                    if (null != _callback)
+                        _callback();
+                    return NHNet.eWait.Stop;
+                case S2CMethodPacketID._S2C_ErrCode:
+                    bSyncFailed = true;
                     if (null != _callback)
                         _callback();
                     return NHNet.eWait.Stop;
