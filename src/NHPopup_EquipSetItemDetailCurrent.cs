@@ -190,7 +190,7 @@ public class NHPopup_EquipSetItemDetailCurrent : NHGUIPopup<NHPopup_EquipSetItem
 		var setData = TableData<TableSet_Item, DataSet_Item>.Instance.Find( item.SetItemID );
 		NHGUIItem_EquipSetItemList iconEquipSetItem = null;
 		
-		for (int i = 0, max = setData.setItems.Length ; i < max ; i++) {
+		for (int i = 0, max = Math.Max( setData.setItems.Length, loadedIcons.Count ) ; i < max ; i++) {
 			
 			// Icons are pooled across calls: new ones are created only when the set is larger than
 			// the pool, so a set of 4 after a set of 6 reuses icons 0 to 3.
