@@ -340,9 +340,9 @@ public class NHPopup_EquipSetItemDetailSelect : NHGUIPopup<NHPopup_EquipSetItemD
 		
 		NHGUIItem_EquipSetItemList child = null;
 		// Rows are reused across calls and new ones are added only when the set has more members
-		// than have ever been loaded; the loop never reaches past setItems.Length, so rows left
-		// from a larger set keep their old state.
-		for(int i=0, max=dataSetItem.setItems.Length; i<max; i++)
+		// than have ever been loaded; the loop also covers every loaded row, so rows left
+		// from a larger set are hidden.
+		for(int i=0, max=Mathf.Max(dataSetItem.setItems.Length, loadedIcons.Count); i<max; i++)
 		{
 			if(loadedIcons.Count <= i)
 			{
