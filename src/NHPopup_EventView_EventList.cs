@@ -35,8 +35,8 @@ public class NHPopup_EventView_EventList : MonoBehaviour
         for (int row = 0, max = info.Count; row < max; ++row)
         {
 
-            // Pooled items past the current event count are not hidden, so they keep showing
-            // earlier data when the list shrinks.
+            // Pooled items past the current event count are hidden after the loop, so they do
+            // not keep showing earlier data when the list shrinks.
             if (loadedEventIcons.Count <= row)
             {
                 icon = NGUITools.AddChild(uiGridIdentified.gameObject, uiGoPrefab).GetComponent<NHGUIItem_EventList>();
@@ -47,11 +47,16 @@ public class NHPopup_EventView_EventList : MonoBehaviour
             else
             {
                 icon = loadedEventIcons[row];
+                icon.gameObject.SetActive(true);
             }
             if (info.Count > row)
             {
                 icon.SetEventList(info[row]);
             }
+        }
+        for (int i = info.Count; i < loadedEventIcons.Count; ++i)
+        {
+            loadedEventIcons[i].gameObject.SetActive(false);
         }
         uiGridIdentified.Reposition();
         // Reposition must come first so the scroll view resets against the new grid bounds.
