@@ -115,14 +115,14 @@ public class NHPopup_FocusObject : NHGUIPopup<NHPopup_FocusObject>
 
     IEnumerator _FinishAction()
     {
-        // Runs the button delegates and also broadcasts NGUI click and press messages, so targets
-        // with either kind of handler respond.
+        // Broadcasts NGUI click and press messages, so targets with either kind of handler respond;
+        // only disabled buttons, which ignore the click message, have their delegates run directly.
         UIButton[] _buttons = uiGoIndocate.GetComponentsInChildren<UIButton>();
         if (_buttons != null)
         {
             for (int loop = 0, max = _buttons.Length; loop < max; loop++)
             {
-                EventDelegate.Execute(_buttons[loop].onClick);
+                if (!_buttons[loop].isEnabled) EventDelegate.Execute(_buttons[loop].onClick);
             }  
         }
 
