@@ -34,14 +34,15 @@ public class NHPopup_Friendship : NHGUIPopup<NHPopup_Friendship>
         {
             Summons sm = summonsDeck.GetSummons(idx);
             bool specified = false;
+            foreach (NHGUIItem_SummonIcon oldIcon in summonAnchors[idx].GetComponentsInChildren<NHGUIItem_SummonIcon>(true))
+                Destroy(oldIcon.gameObject);
             if (null != sm)
             {
                 for (int i = 0; i < SummonsOID.Length; i++)
                 {
                     if (sm.OID == SummonsOID[i])
                     {
-                        // A new icon is added on each call without clearing old ones, so repeated
-                        // shows stack icons in the same anchor.
+                        // A new icon is added on each call after the anchor's old icons are removed.
                         GameObject uiGoSummonIcon = NGUITools.AddChild(summonAnchors[idx], summonIcon.gameObject);
                         NHGUIItem_SummonIcon uiSummonIcon = uiGoSummonIcon.GetComponent<NHGUIItem_SummonIcon>();
 
