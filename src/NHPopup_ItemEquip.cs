@@ -414,7 +414,7 @@ public class NHPopup_ItemEquip : NHGUIPopup<NHPopup_ItemEquip>
 
         byte targetSlot = (byte)compairItem.TableData.GetEquipSlot();
         
-        if ( compairItem.isEquiped == false )
+        if ( compairItem.isEquiped == true )
         {
             return "이미 장착되었습니다.";
         }
