@@ -34,6 +34,7 @@ public class NHPopup_LanguageSelect : NHGUIPopup<NHPopup_LanguageSelect>
 
     void SetLanguage(int idx)
     {
+        currentLanguageIdx = idx;
         NHCommonUtils.SetLanguage(ISOLanguageNames[idx]);
     }
 
