@@ -86,9 +86,8 @@ public class NHPopup_MultiAddAiTimer : NHGUIPopup<NHPopup_MultiAddAiTimer>
         {
             m_txt.Remove(0, m_txt.Length);
 
-            // TimeSpan.Seconds is only the seconds part, so after 59 it restarts at 0 (75 s shows
-            // 15); Math.Min caps it at endTime.
-            time = Math.Min((ServerTime.Now - startDate).Seconds, endTime);
+            // Whole elapsed seconds since the start; Math.Min caps it at endTime.
+            time = Math.Min((int)(ServerTime.Now - startDate).TotalSeconds, endTime);
             m_txt.AppendFormat("{0}{1}{2}", strDesc, time.ToString(), TextLoader.Get(eCommon.SECOND));
             uiLabDescription.text = m_txt.ToString();
             yield return null;
