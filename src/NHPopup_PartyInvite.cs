@@ -67,6 +67,7 @@ public class NHPopup_PartyInvite : NHGUIPopup<NHPopup_PartyInvite>
 		quickStart	= isQuickStart;
 		this.tableID= tableID;
 		this.subIndex = subIndex;
+		this.stageID = 0;
 
 		// me
 		Character mainCharacter = NHUIHelper.curMainChar;
@@ -206,6 +207,7 @@ public class NHPopup_PartyInvite : NHGUIPopup<NHPopup_PartyInvite>
 		}
 		else
 		{
+			uiBtnPlay.isEnabled = true;
 			for (int i = 0, max = m_Parties.Length; i < max; ++i)
 			{
 				if (i < inviteMaxUser)
@@ -251,6 +253,9 @@ public class NHPopup_PartyInvite : NHGUIPopup<NHPopup_PartyInvite>
 
 	private int GetStageID()
 	{
+		if (stageID != 0)
+			return stageID;
+
 		int stageId = 0;
 		switch(gameOpenType)
 		{
