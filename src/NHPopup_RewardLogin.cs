@@ -38,6 +38,10 @@ public class NHPopup_RewardLogin : NHGUIPopup<NHPopup_RewardLogin>
 		ZenriMex.EventList evnetList = ZenriMex.ArdorServer.MyUser.evnetList;
 		List<ZenriMex.EventInfo> eventList = evnetList.GetEventList(ZenriMex.eEventType.Login);
 		m_eventInfo = eventList;
+		if (rwdPackage != null)
+		{
+			NHCommonUtils.RemoveAllChildren(uiGrid.transform, 0);
+		}
 		// One package per event, kept in the same order as m_eventInfo.
 		rwdPackage = new RewardItemPackage[m_eventInfo.Count];
 		int i = 0;
