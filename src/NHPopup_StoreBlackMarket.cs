@@ -67,6 +67,7 @@ public class NHPopup_StoreBlackMarket : NHGUIPopup<NHPopup_StoreBlackMarket>
 					{
 						errorOccur = true;
 						errorCode = NHNet.lastErrorCodeType;
+						Data.goodsList = null;
 						return NHNet.eWait.Stop;
 					}
 					return NHNet.eWait.Continue;
