@@ -19,13 +19,17 @@ public class NHPopup_StoreItemPreview : NHGUIPopup<NHPopup_StoreItemPreview>
 		Transform dup3 = null;
 		DataGMS_RWD rwd = null;
 
+		for (int i = 0, iMax = dup1.childCount; i < iMax; ++i)
+			NHCommonUtils.RemoveAllChildren(dup1.GetChild(i), 0);
+		for (int i = 0, iMax = dup2.childCount; i < iMax; ++i)
+			NHCommonUtils.RemoveAllChildren(dup2.GetChild(i), 0);
+
 		if (goodsProtoIDs != null && goodsProtoIDs.Length > 0)
 		{
 			for (int i = 0, iMax = goodsProtoIDs.Length; i < iMax; ++i)
 			{
 				rwd = TableData<TableGMS_RWD, DataGMS_RWD>.Instance.Find(goodsProtoIDs[i].no);
-				// IDs missing from the reward table are skipped, and their slot keeps whatever it
-				// showed last time.
+				// IDs missing from the reward table are skipped, and their slot is left empty.
 				if (rwd == null) continue;
 
 				// Items beyond the container's child count are not shown; slots are never created.
