@@ -82,11 +82,11 @@ public class NHPopup_StorePackage : NHGUIPopup<NHPopup_StorePackage>
 		// リスト表示
 	 	foreach(var Item in packageShopGoodDict) {
 			// 作成
-			var newItem = NGUITools.AddChild( uiTable.gameObject, goItem );
+			var newItem = NGUITools.AddChild( trGrid.gameObject, goItem );
 			newItem.GetComponent<NHGUIItem_StoreMonthPackage>().SetData( Item.Value );
 		}
 		
-		uiTable.Reposition();
+		if(uiTable != null) uiTable.Reposition(); else uiGrid.Reposition();
 		yield break;
 	}
 }
