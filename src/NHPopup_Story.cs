@@ -330,7 +330,7 @@ public class NHPopup_Story : NHGUIPopup<NHPopup_Story>
 		DataDialogSpeaker ddSpeaker = dialogSpeaker.Find(currentdialogEvent.Speaker);
 
 		// Looks up the instantiated scene actor by Unity's "(Clone)" name suffix.
-		GameObject goNewNPC = GameObject.Find(ddSpeaker.GameObjectName + "(Clone)");
+		GameObject goNewNPC = (null != ddSpeaker) ? GameObject.Find(ddSpeaker.GameObjectName + "(Clone)") : null;
 
 		if(null != goNewNPC)
 		{
