@@ -363,7 +363,7 @@ abstract class NHMultiGame : NHBaseScenarioGame
 		{
 			actor = spawners[i].Spawn();
 
-			if (actor.actorType == eActorType.Boss && callbackOnBossSpawned != null)
+			if (actor != null && actor.actorType == eActorType.Boss && callbackOnBossSpawned != null)
 				callbackOnBossSpawned();
 		}
 

@@ -95,6 +95,10 @@ public class NHScenarioSpawner : MonoBehaviour
 		}
 		
 		// For a spawner type not handled above, actor is still null here.
+		if(actor == null)
+		{
+			return null;
+		}
 		actor.transform.parent = transform;
 		lastSpawnedActor = actor;
 		

@@ -393,15 +393,14 @@ public class NHTutorialGame : NHBaseScenarioGame {
     }
 
     /// <summary>
-    /// The boss callback runs once for each Boss actor spawned. A null return from Spawn is not
-    /// checked.
+    /// The boss callback runs once for each Boss actor spawned; a null return from Spawn is skipped.
     /// </summary>
     private void SpawnActors(Action callbackOnBossSpawned = null) {
         int count = spawners.Count;
         Actor actor = null;
         for (int i=0; i<count; i++) {
             actor = spawners[i].Spawn();
-            if (actor.actorType == eActorType.Boss) {
+            if (actor != null && actor.actorType == eActorType.Boss) {
                 if (callbackOnBossSpawned != null) {
                     callbackOnBossSpawned();
                 }
