@@ -97,7 +97,7 @@ public class NHWindow_Character : NHGUIWindow {
 				});
 
 		if(uiButtonSetItemInfo != null)
-			UIEventListener.Get(uiButtonSetItemInfo.gameObject).onPress = (obj, param) => { NGUITools.SetActive(obj, param); };
+			UIEventListener.Get(uiButtonSetItemInfo.gameObject).onPress = (obj, param) => { NGUITools.SetActive(uiGoSetItemInfo, param); };
 		
 		// Gathered once, including inactive children, so slots that are hidden at Awake still get
 		// character mode.
@@ -347,6 +347,7 @@ public class NHWindow_Character : NHGUIWindow {
 	{
 		// Stops the exit from running twice while a server request is still pending.
 		if(bIsExitProc == true) return;
+		bIsExitProc = true;
 		
 		StartCoroutine( "OnExitChangeCharacterCR" );
 	}
@@ -380,7 +381,7 @@ public class NHWindow_Character : NHGUIWindow {
 		// 종료 체크
 		if(character.KindID != NHUIHelper.curMainChar.KindID)
 		{
-			NHNet.Request("C2S_SelectCharacter", NHUIHelper.curMainChar.OID)
+			yield return NHNet.Request("C2S_SelectCharacter", NHUIHelper.curMainChar.OID)
 			.OnReceived((SRFCID, parameters) => {
 				switch (SRFCID) {
 				case global::ZenriMex.S2CMethodPacketID._S2C_SelectCharacter:
@@ -397,6 +398,8 @@ public class NHWindow_Character : NHGUIWindow {
 				}
 				return NHNet.eWait.Continue;
 			});
+			// An error reply or no reply leaves the window open, so the exit may be tried again.
+			bIsExitProc = false;
 			yield break;
 		}
 
