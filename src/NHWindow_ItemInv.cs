@@ -210,7 +210,7 @@ public class NHWindow_ItemInv : MonoBehaviour
 
             // The set callback runs only outside sell mode; in sell mode equipped items are greyed
             // instead.
-            if (OnInvIconSortFunc != null && NHGUIPopup<NHPopup_ItemSell>.isVisible == false)
+            if (OnInvIconSetFunc != null && NHGUIPopup<NHPopup_ItemSell>.isVisible == false)
             {
                 OnInvIconSetFunc(x);
             }
