@@ -214,7 +214,8 @@ public class NHWindow_Post : NHGUIWindow
 
                     // Incremented only on a successful list; an error reply ends the wait without
                     // advancing the page.
-                    ++m_nPostPageNo;
+                    if ((m_eTabType == EnumPostTabType.E_TAB_GIFT) == bGift) ++m_nPostPageNo;
+                    else ++m_nOldPageNo;
 
                     SetScroll(grid, list, Mparams.category);
 
@@ -424,8 +425,9 @@ public class NHWindow_Post : NHGUIWindow
     //< Window Define
     private IEnumerator ShowWindow()
     {
+        m_eTabType = EnumPostTabType.E_TAB_MAX;
+        uiTabs[(int)EnumPostTabType.E_TAB_GIFT].uiToggle.value = true;
         m_eTabType = EnumPostTabType.E_TAB_GIFT;
-        uiTabs[(int)m_eTabType].uiToggle.value = true;
         OnTabEvent(m_eTabType);
 
         NHEventManager.Instance.CheckEvent(DataEvent.eTrigger.EnterPost, null);
