@@ -177,6 +177,7 @@ public class NHWindow_Summon_Evoluation : MonoBehaviour {
 			// Only an explicit Cancel aborts. Any other reply places the material.
 			if( NHGUIPopup<NHPopup_YesNo>.lastReply == PopupReply.Cancel )
 			{
+				NHUIHelper.TargetSummon	=	m_uiTargetIcon.GetSummons;
 				yield break;
 			}
 		}
