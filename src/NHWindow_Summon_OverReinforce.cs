@@ -135,7 +135,7 @@ public class NHWindow_Summon_OverReinforce : MonoBehaviour {
 				if( reply == PopupReply.Ok )
 				{
 					// TargetSummon briefly holds the material so OnAddMaterial can read it;
-					// OnAddMaterial always sets it back to the target icon's summon.
+					// it is always set back to the target icon's summon afterwards.
 					NHUIHelper.TargetSummon = summon ;
 					StartCoroutine( OnAddMaterialCheck( summon ) ) ;
 				}
@@ -156,7 +156,7 @@ public class NHWindow_Summon_OverReinforce : MonoBehaviour {
 			
 			// Only Cancel aborts; any other reply continues and adds the equipped summon as
 			// material.
-			if( NHGUIPopup<NHPopup_YesNo>.lastReply == PopupReply.Cancel ) { yield break; }
+			if( NHGUIPopup<NHPopup_YesNo>.lastReply == PopupReply.Cancel ) { NHUIHelper.TargetSummon = m_uiTargetIcon.GetSummons ; yield break; }
 		}
 		OnAddMaterial() ;
 	}
