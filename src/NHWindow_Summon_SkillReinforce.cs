@@ -649,7 +649,7 @@ public class NHWindow_Summon_SkillReinforce : MonoBehaviour
 
 			// Compares the preview start point against the target's cap: once the preview is full,
 			// no more material is accepted.
-			if(currentPoint >= targetMaxSkillPoint)
+			if(icon != null && currentPoint >= targetMaxSkillPoint)
 			{
 				error = ERROR_FULL_VALUE;
 				return false;
