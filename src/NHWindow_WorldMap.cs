@@ -282,7 +282,7 @@ public class NHWindow_WorldMap : NHGUIWindow
 
 			// If no region is opened and no region has ID 1, targetRegion stays null and the
 			// scroll call returns at once.
-			yield return StartCoroutine( ScrollToRegionWithCoroutine(targetRegion.gameObject));
+			yield return StartCoroutine( ScrollToRegionWithCoroutine(null == targetRegion ? null : targetRegion.gameObject));
 		}
 	}
 
@@ -381,6 +381,12 @@ public class NHWindow_WorldMap : NHGUIWindow
 		}
 
 		// Char_2_Type ------------------------------------------------------------------
+		case eStartLocation.DungeonViewMultiDungeon:
+		{
+			NHPopup_DungeonViewMulti.ShowPopup();
+			NHLevelTransaction.FadeIn();
+			break;
+		}
 		case eStartLocation.DungeonViewBossRaid:
 		{
 			// 보스레이드 던전 팝업.
@@ -528,12 +534,11 @@ public class NHWindow_WorldMap : NHGUIWindow
 				}
 
 
-				// The remaining time is held as a DateTime, so "dd" shows the day of month, which
-				// is one more than the full days left. For example, 3 hours remaining shows
-				// "01:03:00".
-				DateTime curTime = new DateTime(endtick -  ServerTime.Now.Ticks);
+				// The remaining time is held as a TimeSpan and shown as full days, hours and
+				// minutes. For example, 3 hours remaining shows "00:03:00".
+				TimeSpan curTime = new TimeSpan(endtick -  ServerTime.Now.Ticks);
 				
-				uiLabGueriilaDungeonCounter.text = curTime.ToString("dd:hh:mm"); //-날짜를 포멧으로 바로 변경가능하기 때문에 이렇게 처리해서 넘긴다.
+				uiLabGueriilaDungeonCounter.text = string.Format("{0:00}:{1:00}:{2:00}", curTime.Days, curTime.Hours, curTime.Minutes); //-날짜를 포멧으로 바로 변경가능하기 때문에 이렇게 처리해서 넘긴다.
 			}
 			else if(uiBtnGueriilaDungeon.gameObject.activeSelf == true)
 			{
