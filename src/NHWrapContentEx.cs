@@ -185,7 +185,7 @@ public class NHWrapContentEx : UIWrapContent
 			// The data index comes from the item's position along the scroll axis, not from its
 			// place in the child list.
 			int realIndex =
-				mScroll.movement == UIScrollView.Movement.Vertical ? Mathf.RoundToInt (item.localPosition.y / itemSize)
+				mScroll.movement == UIScrollView.Movement.Vertical ? Mathf.RoundToInt (-item.localPosition.y / itemSize)
 				: Mathf.RoundToInt (item.localPosition.x / itemSize);
 
 			if(inAdvenceMakeLock && (realIndex >= inAdvenceMakeCount))
