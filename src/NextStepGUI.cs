@@ -132,6 +132,7 @@ public class NextStepGUI : MonoBehaviour {
 			if(summonList[i] != null)
 			{
 				SummonsProtoInfo info = SummonsProto.GetSummonsInfo(summonList[i].KindID);
+				m_DeckSpr[i].atlas = TownMgr.Instance.summonIconAtlas[info.FileAtlasIdx1 - 1];
 				m_DeckSpr[i].spriteName = info.File1;
 			}
 			else
