@@ -21,6 +21,7 @@ public class NoticeListMgr
 
 	public bool bprintUI;
 	private List<Action<NoticeMessage, bool>> printMessageFunc = new List<Action<NoticeMessage, bool>>();
+	private Coroutine waitRoutine;
 
 	public class NoticeMessage
 	{
@@ -286,6 +287,21 @@ public class NoticeListMgr
 				GetNotice();
 			}
 		}
+		else
+		{
+			var waitSpan = new TimeSpan(info.BeginTimeTick - ServerTime.Now.Ticks);
+			StartWaitNotice((int)Math.Ceiling(waitSpan.TotalMinutes));
+		}
+	}
+
+	private void StartWaitNotice(int wait)
+	{
+		var notice = NHLevelTransaction.Instance.m_Notice;
+		if (waitRoutine != null)
+		{
+			notice.StopCoroutine(waitRoutine);
+		}
+		waitRoutine = notice.StartCoroutine(WaitGetNotice(wait));
 	}
 
 	private void NoticeListUpdate()
@@ -366,15 +382,15 @@ public class NoticeListMgr
 			{
 				msgFunc.Invoke(msgInfo, msgInfo.bMessage);	//떠야할 메세지가 있으면 출력한다.
 			}
-			
-			if (!msgInfo.RepeatTickUpdate())	//갱신실패면 없앤다.
-			{
-				NoticeRemove(msgInfo);
-			}
-			else
-			{
-				NHLevelTransaction.Instance.m_Notice.StartCoroutine(WaitGetNotice(msgInfo.RepeatTerm));	//갱신
-			}			
+		}
+
+		if (!msgInfo.RepeatTickUpdate())	//갱신실패면 없앤다.
+		{
+			NoticeRemove(msgInfo);
+		}
+		else
+		{
+			StartWaitNotice(msgInfo.RepeatTerm);	//갱신
 		}
 		
 		// The list may have changed, so the next due notice is checked again.
