@@ -633,14 +633,16 @@ public abstract class Npc : Actor
 	public IEnumerator Shake(float delayTime)
 	{
 		float passTime = 0;
+		Vector3 originPos = myTransform.position;
 
 		while (passTime < delayTime)
 		{
 			passTime += Time.deltaTime;
 			Vector2 RndPos = UnityEngine.Random.insideUnitCircle * 0.2f;
-			transform.position = new Vector3(myTransform.position.x + RndPos.x, myTransform.position.y + RndPos.y, myTransform.position.z);
+			transform.position = new Vector3(originPos.x + RndPos.x, originPos.y + RndPos.y, originPos.z);
 			yield return null;
 		}
+		transform.position = originPos;
 	}
 	
 	public override void Damaged(ref int damage, uint attackerID, byte iAType, eElement DmgEle, ref int ChangedDmg, eDamageType DmgType, bool bSkipAnim = false)
