@@ -267,7 +267,7 @@ public class NpcControl : Npc
             {
                 NpcAttackState xAttackState = CurState as NpcAttackState;
 
-                if (xAttackState != null)
+                if (xAttackState != null && m_ActionTarget != null)
                 {
                     bool bCritical = false;
                     bool bMissed = false;
