@@ -102,7 +102,7 @@ public class NpcIdleState : NpcState
                 
                 // Alerts the group even when this NPC did not take the target; the 0.1 s return
                 // makes the next check come sooner.
-                NpcGroup.SetOnTargetState(npc.GroupID, npc, npc.m_ActionTarget);
+                NpcGroup.SetOnTargetState(npc.GroupID, npc, pActionTarget);
                 return 0.1f;
 			}
 		}
