@@ -57,7 +57,7 @@ public abstract class NpcState : ActorState
     				while(iter.MoveNext())
     				{
     					float fDist = Vector3.Distance(iter.Current.myTransform.position,this.npc.myTransform.position);
-    					if(fDist <= npc.sightDistance)
+    					if(npc.sightDistance == 0f || fDist <= npc.sightDistance)
     					{
                             ++iCount;
     					}
@@ -90,7 +90,7 @@ public abstract class NpcState : ActorState
 		if (npc.m_ActionTarget == null)
 		{
 			npc.ChangeState(eActorStateID.Idle);
-			return false;
+			return true;
 		}
 		
 		// While a summon is targeted, a visible player takes over as the target.
