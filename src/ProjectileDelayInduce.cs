@@ -113,11 +113,12 @@ public class ProjectileDelayInduce : MonoBehaviour
             return;
         }
 
-        // Lifetime is measured after the delay, so total flight is delay plus m_EndTime. No return
-        // follows, so the rest of this tick still runs on the pooled object.
+        // Lifetime is measured after the delay, so total flight is delay plus m_EndTime. The tick
+        // ends here once the object is back in the pool.
         if (m_PassTime >= m_EndTime + m_DelayTime)
         {
             DeleteObject();
+            return;
         }
 
         m_TargetPos = m_Target.CenterPosition;
