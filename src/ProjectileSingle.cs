@@ -42,7 +42,7 @@ public class ProjectileSingle : MonoBehaviour
             return;
         }
 
-        if (m_Target == null || m_Target.CurStateID == eActorStateID.Die)
+        if (m_bTracking == true && (m_Target == null || m_Target.CurStateID == eActorStateID.Die))
         {
             // Dead or missing target: the bolt lingers for 3 seconds before removal so its visual
             // does not vanish abruptly.
