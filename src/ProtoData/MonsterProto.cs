@@ -382,26 +382,26 @@ namespace ProtoData
                             switch (ObjType)
                             {
                                 case ZenriMex.ZenriMexObjectType.Monster_Normal1:
-                                    // Random.Next(0) returns 0, so an empty list throws
-                                    // ArgumentOutOfRangeException on the index.
+                                    // Random.Next(0) returns 0, so an empty list is not
+                                    // indexed and gives -1.
                                     Index = RoomRandom.Next(List.m_MonList1.Count);
-                                    MonsterID = List.m_MonList1[Index];
+                                    MonsterID = List.m_MonList1.Count > 0 ? List.m_MonList1[Index] : -1;
                                     break;
                                 case ZenriMex.ZenriMexObjectType.Monster_Normal2:
                                     Index = RoomRandom.Next(List.m_MonList2.Count);
-                                    MonsterID = List.m_MonList2[Index];
+                                    MonsterID = List.m_MonList2.Count > 0 ? List.m_MonList2[Index] : -1;
                                     break;
                                 case ZenriMex.ZenriMexObjectType.Monster_Normal3:
                                     Index = RoomRandom.Next(List.m_MonList3.Count);
-                                    MonsterID = List.m_MonList3[Index];
+                                    MonsterID = List.m_MonList3.Count > 0 ? List.m_MonList3[Index] : -1;
                                     break;
                                 case ZenriMex.ZenriMexObjectType.Monster_Keep:
                                     Index = RoomRandom.Next(List.m_KeepList.Count);
-                                    MonsterID = List.m_KeepList[Index];
+                                    MonsterID = List.m_KeepList.Count > 0 ? List.m_KeepList[Index] : -1;
                                     break;
                                 case ZenriMex.ZenriMexObjectType.Monster_Boss:
                                     Index = RoomRandom.Next(List.m_BossList.Count);
-                                    MonsterID = List.m_BossList[Index];
+                                    MonsterID = List.m_BossList.Count > 0 ? List.m_BossList[Index] : -1;
                                     break;
                             }
                         }
