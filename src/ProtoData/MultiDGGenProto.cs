@@ -300,14 +300,11 @@ namespace ProtoData
                 ConverToList(node.ChildNodes[Count].InnerText, Info.m_MonList3_2); Count++;
                 ConverToList(node.ChildNodes[Count].InnerText, Info.m_MonList3_3); Count++;
   
-                // The keep column may be absent in older rows; an index error is swallowed and
-                // Count is not advanced, so the boss list is then read from the same position.
-                try
+                // The keep column may be absent in older rows; it is read only when a column
+                // remains after it for the boss list.
+                if (node.ChildNodes.Count > Count + 1)
                 {
                     ConverToList(node.ChildNodes[Count].InnerText, Info.m_KeepList); Count++;
-                }
-                catch
-                {
                 }
 
                 ConverToList(node.ChildNodes[Count].InnerText, Info.m_BossList); Count++;
