@@ -90,10 +90,10 @@ namespace ProtoData
             m_CurrentBossID = RandomMonsterID(Info.m_BossList);
 
             // Fills at most three keeper slots. When the stage lists fewer, the slots past its
-            // count keep what the previous stage set, or -1 if none did.
-            for (int i = 0, MaxCount = Math.Min(m_MonKeeper.Length, Info.m_KeepList.Count); i < MaxCount; i++)
+            // count are set to -1.
+            for (int i = 0, MaxCount = Math.Min(m_MonKeeper.Length, Info.m_KeepList.Count); i < m_MonKeeper.Length; i++)
             {
-                m_MonKeeper[i] = RandomMonsterID(Info.m_KeepList);
+                m_MonKeeper[i] = (i < MaxCount) ? RandomMonsterID(Info.m_KeepList) : -1;
             }
 
             for (int i = 0; i < m_Mon60.Length; i++)
