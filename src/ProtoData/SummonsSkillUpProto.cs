@@ -203,7 +203,7 @@ namespace ProtoData
 					return (byte)((i+1));
 			}
 			
-			return 1;
+			return (byte)m_SkillupReqAddPoint.Length;
 		}
 		
 		public static void ReadXml()
