@@ -427,6 +427,7 @@ public class PvpMgr : MonoBehaviour
             {
                 if (BundleDownLoader.isUseBundle)
                 {
+                    bundle = BundleDownLoader.GetBundleFromFile("FX.assetBundle");
                     Prefab = bundle.Load("ProjectileArc", typeof(GameObject)) as GameObject;
                 }
                 else
