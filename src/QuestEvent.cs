@@ -177,8 +177,15 @@ public class QuestEvent : MonoBehaviour
         Container_Story storyUI = (UIStateMachine.StackPeek()) as Container_Story;
         if (storyUI == null)
         {
-            // Unlike the prologue, only the town UI is tried here.
-            UIStateMachine.StaticUIMachine.TownUI.CheageMenuState(eUIState.Common_Story, null, null);
+            // As in the prologue, the town UI is tried first, then the game UI.
+            if (UIStateMachine.StaticUIMachine.TownUI != null)
+            {
+                UIStateMachine.StaticUIMachine.TownUI.CheageMenuState(eUIState.Common_Story, null, null);
+            }
+            else if (UIStateMachine.StaticUIMachine.GameUI != null)
+            {
+                UIStateMachine.StaticUIMachine.GameUI.CheageMenuState(eUIState.Common_Story, null, null);
+            }
 
             while (true)
             {
