@@ -46,7 +46,7 @@ class ResultGUI : MonoBehaviour
 		// Shows 140% of the experience using integer math, truncated. For example, 250 gives 350
 		// and 7 gives 9.
 		int defaultExpRate = (m_AddExp * 140) / 100;
-		m_ExpLable[5].text = defaultExpRate.ToString ( formatString );
+		m_ExpLable[1].text = defaultExpRate.ToString ( formatString );
 		
 		List<Summons> summonsList = ZenriMexMgr.MyUser.MainDeck.SummonSlot;
 		for(int i = 0; i < summonsList.Count; i++)
@@ -111,7 +111,7 @@ class ResultGUI : MonoBehaviour
 		m_GoldLable[0].text = m_AddGold.ToString ( formatString );
 		// Same 140% rule as experience, applied after the gold rewards are added.
 		int defaultGoldRate = (m_AddGold * 140) / 100;
-		m_GoldLable[5].text = defaultGoldRate.ToString ( formatString );
+		m_GoldLable[1].text = defaultGoldRate.ToString ( formatString );
 	}
 	#endregion
 	
