@@ -61,8 +61,8 @@ public class RewardGamer : MonoBehaviour {
 		m_TotalRTypes.AddRange(typeArray);
 		m_TotalValuses.AddRange(ValueArray);
 		
-		m_RewardTypeList.AddRange(typeArray);
-		m_RewardValueList.AddRange(ValueArray);
+		m_RewardTypeList.Clear();
+		m_RewardValueList.Clear();
 		
 		// Other in-game widgets are turned off while the reward screen is up.
 		UIStateMachine.StaticUIMachine.GameUI.WidgetEnableCheck(false);
@@ -211,24 +211,23 @@ public class RewardGamer : MonoBehaviour {
 		OnEffectOff();
 		
 		// Remaining prizes are handed out in fixed order: first chest, second chest, then the main
-		// box, skipping whichever was opened. With three prizes and one removed, index i reaches
-		// at most 1.
+		// box, skipping whichever was opened or hidden. Index i never passes the prizes left.
 		i=0;
-		if(m_CloseBox1 != m_OpenBoxSprite)
+		if(m_CloseBox1 != m_OpenBoxSprite && m_CloseBox1.active == true)
 		{
 			UISprite close1 = m_CloseBox1.transform.GetChild(1).gameObject.GetComponent<UISprite>();
 			RewardSprChange((eRewardType)m_TotalRTypes[i],m_TotalValuses[i],close1);
 			i++;
 		}
 
-		if(m_CloseBox2 != m_OpenBoxSprite)
+		if(m_CloseBox2 != m_OpenBoxSprite && m_CloseBox2.active == true)
 		{
 			UISprite close2 = m_CloseBox2.transform.GetChild(1).gameObject.GetComponent<UISprite>();
 			RewardSprChange((eRewardType)m_TotalRTypes[i],m_TotalValuses[i],close2);
 			i++;
 		}
 
-		if(m_BoxSprite != m_OpenBoxSprite)
+		if(m_BoxSprite != m_OpenBoxSprite && m_BoxSprite.active == true)
 		{
 			UISprite box = m_BoxSprite.transform.GetChild(1).gameObject.GetComponent<UISprite>();
 			RewardSprChange((eRewardType)m_TotalRTypes[i],m_TotalValuses[i],box);
