@@ -43,9 +43,10 @@ public class Scenario_CreateMonster : FsmStateAction
         {
             GameObject newMonsterGo = npc.gameObject;
             storeObject.Value = newMonsterGo;
-            // The new monster is parented under the FSM owner, so it moves and is destroyed with
-            // that object.
-            newMonsterGo.transform.parent = Owner.transform;
+            // When attach-owner is set, the new monster is parented under the FSM owner, so it moves
+            // and is destroyed with that object.
+            if (m_bAttachOwner.IsNone || m_bAttachOwner.Value)
+                newMonsterGo.transform.parent = Owner.transform;
 
         }
         
