@@ -43,7 +43,7 @@ public class SetSmoothmovesParent : FsmStateAction
 
 		m_Story = UIStateMachine.StackPeek().GetComponent<Container_Story>();
 
-		// If the top container is not a Container_Story, Finish is never called.
+		// If the top container is not a Container_Story, the action finishes without touching the back button.
 		if(m_Story != null)
 		{
 			NGUITools.SetActive(m_Story.m_Back, true);
@@ -52,6 +52,7 @@ public class SetSmoothmovesParent : FsmStateAction
 			yield break;
 		}
 		
+		Finish();
 		yield return null;
 	}
 }
