@@ -13,7 +13,7 @@ public class SingletonDontD<T> : MonoBehaviour where T : MonoBehaviour
     {
         get
         {
-            // After any instance is destroyed this always returns null, so callers must handle
+            // Once the application is quitting this always returns null, so callers must handle
             // null.
             if (applicationIsQuitting)
             {
@@ -43,10 +43,17 @@ public class SingletonDontD<T> : MonoBehaviour where T : MonoBehaviour
         }
     }
     /// <summary>
-    /// Every destroy sets the quitting flag, including ones before the application quits.
+    /// The quitting flag is set only when the application quits.
     /// </summary>
-    public void OnDestroy()
+    public void OnApplicationQuit()
     {
         applicationIsQuitting = true;
+    }
+    public void OnDestroy()
+    {
+        if (_instance == this)
+        {
+            _instance = null;
+        }
     }
 }
