@@ -39,12 +39,12 @@ public class SkillFanShapeScan : Skill {
 
 	public override bool UpdateFrame(float deltaTime)
     {
-		if (nowShootCount > 0)
+		if (nowShootCount > 0 || nowOneLineShootCount > 0)
         {
 			passTime += deltaTime;
 		}
 
-		if (passTime >= interval || nowShootCount == 0)
+		if (passTime >= interval || (nowShootCount == 0 && nowOneLineShootCount == 0))
         {
 			if (nowOneLineShootCount < oneLineShootCount)
             {
