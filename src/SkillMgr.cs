@@ -550,7 +550,7 @@ public class SkillMgr
 	}
 	
 	/// <summary>
-	/// This path does not check IsUseSkill, so it can return a skill that is still on cooldown.
+	/// This path checks IsUseSkill, so it returns only a skill that is ready.
 	/// </summary>
 	private eUseSkillType CheckSkillElement(byte maxCount)
 	{
@@ -563,7 +563,7 @@ public class SkillMgr
 			if(m_Infos[m_OtherskillIIdx[i]].summonID == 0)
 				continue;
 				
-			if (m_TargetElementCount[(byte)m_Infos[m_OtherskillIIdx[i]].element] == maxCount)
+			if (m_TargetElementCount[(byte)m_Infos[m_OtherskillIIdx[i]].element] == maxCount && m_Infos[m_OtherskillIIdx[i]].IsUseSkill())
 			{
 				m_Owner.bookedSummonIdx = m_OtherskillIIdx[i];
 
