@@ -55,9 +55,9 @@ public class SkillPreviewMgr : MonoBehaviour
     {
         //공격자, 방어자 세팅
         Pathfinding.NavGraph[] active = AstarPath.active.graphs;
-        // Saves graph 0's size so End can restore it. Note that the values changed just below
-        // belong to graph 1, not graph 0.
-        Pathfinding.GridGraph gridGraph = active[0] as Pathfinding.GridGraph;
+        // Saves graph 1's size so End can restore it. The values changed just below also
+        // belong to graph 1.
+        Pathfinding.GridGraph gridGraph = active[1] as Pathfinding.GridGraph;
         m_OldAstarCenter = gridGraph.center;
         m_OldAstarWidth = gridGraph.width;
         m_OldAstarDepth = gridGraph.depth;
@@ -353,13 +353,13 @@ public class SkillPreviewMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// Restores the graph, camera tag and picker before destroying this scene object. It assumes
-    /// SetSummon created the matching summon.
+    /// Restores the graph, camera tag and picker before destroying this scene object. It destroys
+    /// the matching summon if SetSummon created one.
     /// </summary>
     public void End()
     {
         Pathfinding.NavGraph[] active = AstarPath.active.graphs;
-        Pathfinding.GridGraph gridGraph = active[0] as Pathfinding.GridGraph;
+        Pathfinding.GridGraph gridGraph = active[1] as Pathfinding.GridGraph;
         gridGraph.center = m_OldAstarCenter;
         gridGraph.width = m_OldAstarWidth;
         gridGraph.depth = m_OldAstarDepth;
@@ -369,11 +369,13 @@ public class SkillPreviewMgr : MonoBehaviour
 
         if (m_SkillType != eSkillType.ST_Summon)
         {
-            Destroy(m_Attacker.m_Summons[0].gameObject);
+            if (m_Attacker.m_Summons[0] != null)
+                Destroy(m_Attacker.m_Summons[0].gameObject);
         }
         else
         {
-            Destroy(m_Attacker.m_LiveSummon.gameObject);
+            if (m_Attacker.m_LiveSummon != null)
+                Destroy(m_Attacker.m_LiveSummon.gameObject);
         }
 
         BuffClear();
