@@ -146,7 +146,10 @@ public class SkillPull : Skill {
                 // The last argument marks the final hit. On a side that does not report, actorList
                 // is never cleared, so later sends there would reuse it.
                 attacker.SendSkillAttack(info.m_ID, m_SlotNo, m_CriMultifly, (m_NowAttackCnt == m_AttackCnt), actorList);                
-                actorList.Clear();
+                if (m_NowAttackCnt >= m_AttackCnt)
+                {
+                    actorList.Clear();
+                }
             }
 			
 			if (m_NowAttackCnt >= m_AttackCnt)
