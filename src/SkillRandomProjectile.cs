@@ -45,6 +45,20 @@ public class SkillRandomProjectile : Skill
     public override bool UpdateFrame(float deltaTime)
     {
         float delayTime = 0f;
+        const float fAngle = 120f;
+        const float rad = (Mathf.PI / 180.0f) * fAngle;
+        float cosLimit = Mathf.Cos(rad);
+
+        // When the target lies at the centre or too steeply above it, no upper-half direction can
+        // meet the angle test, so the attacker's horizontal forward is used as the reference instead.
+        Vector3 toTarget = (m_TargetPos - attacker.CenterPosition).normalized;
+        if (toTarget == Vector3.zero || (toTarget.y > 0f && toTarget.y * toTarget.y >= 1f - cosLimit * cosLimit))
+        {
+            toTarget = attacker.myTransform.forward;
+            toTarget.y = 0f;
+            toTarget.Normalize();
+        }
+
         for (; ; )
         {
         	// A random point on a sphere of radius 5, folded into the upper half.
@@ -54,14 +68,11 @@ public class SkillRandomProjectile : Skill
                 targetPos.y *= -1.0f;
         
             float dot = 0f;
-            dot = Vector3.Dot((m_TargetPos - attacker.CenterPosition).normalized, ((attacker.CenterPosition + targetPos) - attacker.CenterPosition).normalized);
-
-            const float fAngle = 120f;
-            const float rad = (Mathf.PI / 180.0f) * fAngle;
+            dot = Vector3.Dot(toTarget, ((attacker.CenterPosition + targetPos) - attacker.CenterPosition).normalized);
 
             // Keeps only directions more than 120 degrees from the target direction (cos < -0.5),
             // so shots rise up behind the attacker. Rejected samples are drawn again.
-            if (dot < 0f && dot < Mathf.Cos(rad))		//내적은 두 벡터 사이의 각도가 둔각일 때, 즉 90도 이상일 때 음수가 된다.
+            if (dot < 0f && dot < cosLimit)		//내적은 두 벡터 사이의 각도가 둔각일 때, 즉 90도 이상일 때 음수가 된다.
             {
             	m_NowCount++;
             
