@@ -17,6 +17,7 @@ public class TableBossSkill : TableData<TableBossSkill, DataBossSkill>
     /// </summary>
     protected override void Init()
     {
+        Dic.Clear();
         for(int i=0, j=Data.Length; i < j; i++)
         {
             if(!Dic.ContainsKey(Data[i].BossID))
