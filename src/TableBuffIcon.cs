@@ -22,6 +22,7 @@ public class TableBuffIcon : TableData<TableBuffIcon, DataBuffIcon>
     protected override void Init()
     {
         dataDictionary.Clear();
+        dataDictionaryByCustomKey.Clear();
         int dataCount = Data.Length;
         for (int i = 0; i < dataCount; i++)
         {
