@@ -155,6 +155,7 @@ public class TableCoopDGOpenTime : TableData<TableCoopDGOpenTime, DataCoopDGOpen
 	protected override void Init()
 	{
 		DataCoopDGOpenTime element = null;
+		Dic.Clear();
 
 		for (int nIndex = 0, nCount = Data.Length; nIndex < nCount; nIndex++)
 		{
