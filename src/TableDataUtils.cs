@@ -198,10 +198,11 @@ public static class TableDataUtils
 			System.Type elementType = fieldType.GetElementType();
 			System.Array data = value as System.Array;
 			// The rank, not the length, goes before the elements; the element count is not stored.
-			bw.Write((int)data.Rank);
+			// A null array is written as its rank with no elements.
+			bw.Write((int)fieldType.GetArrayRank());
 			// Length counts every element across all dimensions, but GetValue(i) takes a single
 			// index and works only for one-dimensional arrays.
-			for (int i = 0, cnt = data.Length; i < cnt; ++i)
+			for (int i = 0, cnt = (null == data) ? 0 : data.Length; i < cnt; ++i)
 			{
 				WriteField(bw, elementType, data.GetValue(i));
 			}
