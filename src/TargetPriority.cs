@@ -105,7 +105,7 @@ internal class TargetPriority : MonoBehaviour {
            var vec = GreenZoneGrid.Instance.FindNearSafePosition(actor.myTransform.position);
             // Distance is taken to the nearest safe grid position, less the finder's radius, with
             // 0.1 of slack.
-            if (Actor.Distance(actor, vec) - FinderActor.rvoController.Radius <= CheckDis + 0.1) {
+            if (Actor.Distance(FinderActor, vec) - FinderActor.rvoController.Radius <= CheckDis + 0.1) {
                 return actor;
             }
         }
