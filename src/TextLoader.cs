@@ -203,6 +203,8 @@ public static class TextLoader
             for (int i = 0;  i < rowCount; ++i)
             {
                 string[] args = SplitCsvLine(rows[i + 1]);
+                if (args.Length == 0)
+                    continue;
                 string[] strs = new string[collumCount];
                 int j;
                 for (j = 0; j < collumCount; j++)
@@ -244,6 +246,7 @@ public static class TextLoader
         using (TextReader dataReader = new StreamReader(mem, Encoding.UTF8))
         {
             string data = dataReader.ReadToEnd();
+            data = data.Replace("\r", string.Empty);
             string[] rows = Split(data, new char[] { '\r', '\n' });
 
             int rowCount = rows.Length - 1;          
@@ -284,7 +287,8 @@ public static class TextLoader
 
     public static string Get(Files file, int key, params object[] args)
 	{
-        return string.Format(_Get(file, key), args);
+        string format = _Get(file, key);
+        return format == null ? null : string.Format(format, args);
     }
 
     public static string Get(object key)
@@ -323,6 +327,7 @@ public static class TextLoader
 
     public static string Get(object key, params object[] args)
     {
-        return string.Format(Get(key), args);
+        string format = Get(key);
+        return format == null ? null : string.Format(format, args);
     }
 }
