@@ -201,6 +201,7 @@ public class TownFriendInfo : GUIPopupWindow {
 		m_HPTxt.text = string.Empty;
 		m_LUCTxt.text = string.Empty;
 		m_LvNameTxt.text = string.Empty;
+		m_CostumeID = 0;
 
 		m_CostumeItemIcon.CostumeIconSet(null, -1);
 		
