@@ -96,6 +96,7 @@ public class TownInvenItem : MonoBehaviour
 		NGUITools.SetActive(EquipItem.gameObject, false);
 		NGUITools.SetActive(m_InvenMgr.Scroll_Long.Parent, false);
 		NGUITools.SetActive(m_InvenMgr.Scroll_Short.Parent, false);
+		NGUITools.SetActive(m_InvenMgr.Scroll_Costume.Parent, false);
 		NGUITools.SetActive(OneItemInfo.gameObject, false);
 
 		switch (m_eInvenMode)
@@ -325,12 +326,11 @@ public class TownInvenItem : MonoBehaviour
 		// shows 0.
 		Item[] itemList = new Item[val];
 
-		if (m_costumeIcons.Count <= 0)
+		if (m_costumeIcons.Count < invenMaxSize)
 		{
-			// The icons are built only once, sized to InvenFullCnt at that moment. Later calls
-			// reuse them and index up to the current InvenFullCnt, so a larger value would run
-			// past the list.
-			for (int i = 0; i < invenMaxSize; ++i)
+			// Icons are added until the list reaches the current InvenFullCnt. Later calls
+			// reuse the existing ones.
+			for (int i = m_costumeIcons.Count; i < invenMaxSize; ++i)
 			{
 				TownInvenItemCostumeIcon itemIcon = NGUITools.AddChild(grid.gameObject, CostumeIcon).GetComponent<TownInvenItemCostumeIcon>();
 				m_costumeIcons.Add(itemIcon);
@@ -393,10 +393,10 @@ public class TownInvenItem : MonoBehaviour
 		// ItemCnt.
 		user_backup.ItemInven.itemList.CopyTo(itemList, 0);
 
-		if (m_itmeIcons.Count <= 0)
+		if (m_itmeIcons.Count < invenMaxSize)
 		{
 			// byte counters wrap at 256, so an InvenFullCnt above 255 would loop forever.
-			for (byte i = 0; i < invenMaxSize; ++i)
+			for (byte i = (byte)m_itmeIcons.Count; i < invenMaxSize; ++i)
 			{
 				TownInvenItemIcon itemIcon = NGUITools.AddChild(grid.gameObject, ItemIcon).GetComponent<TownInvenItemIcon>();
 				m_itmeIcons.Add(itemIcon);
