@@ -532,6 +532,7 @@ public class TownInvenItemEquip : MonoBehaviour
             ArdorServerCaller.Instance.C2S_ItemEquip(OID, Cha, slot, eDeckType.PVP);
         }
 
+        UIStateMachine.StaticUIMachine.RemovePath(gameObject);
         NGUITools.SetActive(this.gameObject, false);
     }
 
