@@ -55,6 +55,7 @@ public class TownInvenSort : GUIPopupWindow
 
         // This maps the last stored sortState to its tab; a state outside these cases leaves
         // m_eCur as it was.
+        this.sortState = TownInvenSortFunc.SummonSortKey;
         switch( sortState )
         {
         // 최근
@@ -107,8 +108,7 @@ public class TownInvenSort : GUIPopupWindow
         // toggle array order.
         m_Toggle[System.Convert.ToByte( m_eCur )].value = true; m_Toggle[System.Convert.ToByte( m_eCur )].Set(true);
 
-        // This runs after the tab is chosen, so the next time the popup opens it uses the key read
-        // here.
+        // The key is read again after the tab is chosen.
         this.sortState = TownInvenSortFunc.SummonSortKey;
     }
 
