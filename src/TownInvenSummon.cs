@@ -93,10 +93,10 @@ public	class	TownInvenSummon : MonoBehaviour
 		Summons[] summonsList = new Summons[val];
 		user_backup.SummonInven.summonsList.CopyTo(summonsList, 0);
 
-		if (m_summonIcons.Count <= 0)
+		if (m_summonIcons.Count < val)
 		{
 			// 아이템 갯수만큼 아이템 아이콘 생성
-			for (byte i = 0; i < val; ++i)
+			for (int i = m_summonIcons.Count; i < val; ++i)
 			{
 				// 오브젝트 생성
 				TownInvenSummonIcon itemIcon = NGUITools.AddChild(grid.gameObject, this.SummonIcon).GetComponent<TownInvenSummonIcon>();
