@@ -121,10 +121,11 @@ public class TownInvenSummonDetail : MonoBehaviour
 		public void SingleFuncSet( VoidFunc singleFunc = null, string text = "", VoidFunc closeFunc = null )
 		{
 			// Clears the other button fields so a reused set cannot carry stale double-button
-			// values. The closeFunc parameter is not stored.
+			// values. The closeFunc parameter is stored as well.
 			NullSet();
 			this.singleFunc = singleFunc;
 			singleText = text;
+			this.closeFunc = closeFunc;
 		}
 
 		public void DoubleFuncSet( VoidFunc leftFunc = null, VoidFunc rightFunc = null, string leftText = "", string rightText = "", VoidFunc closeFunc = null )
@@ -172,7 +173,7 @@ public class TownInvenSummonDetail : MonoBehaviour
 
 		// Searches every child Transform, inactive ones included, for an existing attribute panel
 		// so that only one is created under the root.
-		for( byte i = 0 ; i < parents.Length ; i++ )
+		for( int i = 0 ; i < parents.Length ; i++ )
 		{
 			TownInvenAttributeInfo attrInfoResult;
 			attrInfoResult = parents[i].GetComponent<TownInvenAttributeInfo>();
