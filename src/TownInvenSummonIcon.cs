@@ -41,6 +41,7 @@ public class TownInvenSummonIcon : MonoBehaviour
 	private UIScrollView scrollView;
 	private bool bDown = false;
 	private bool bScroll = false;
+	private bool bSkipClick = false;
     public TownInven.VoidClickFunc clickFunc;
 
     StringBuilder    m_txt      = new StringBuilder();
@@ -76,12 +77,14 @@ public class TownInvenSummonIcon : MonoBehaviour
 		if(isDown == true)
 		{
 			bDown = true;
+			bSkipClick = false;
 		}
 		else if(isDown == false)
 		{
 			bDown = false;
 			if(bScroll == true)
 			{
+				bSkipClick = true;
 				bScroll = false;
 				return;
 			}
@@ -89,6 +92,11 @@ public class TownInvenSummonIcon : MonoBehaviour
 	}
 	void OnClick()
 	{
+        if (bSkipClick)
+        {
+            bSkipClick = false;
+            return;
+        }
         if (clickFunc != null)
         {
             clickFunc(idx);
