@@ -153,6 +153,7 @@ public class TownMgr: MonoBehaviour
         strBuilder.Append(user.mana.CurMana);
         strBuilder.Append("/");
         strBuilder.Append(UserLevelProto.GetMP(user.Level));
+        manaLabel.text = strBuilder.ToString();
     }
 
     public void OnShopClick()
