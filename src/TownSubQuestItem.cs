@@ -71,7 +71,8 @@ public class TownSubQuestItem : MonoBehaviour
 			m_QuestOID							= tempSubQuest.OID;
 
 			StringBuilder		pCongestion		= new StringBuilder();
-			// The row label is set to an empty builder, so held quests show no text.
+			pCongestion.Append(info.m_Name);
+			// The row label is set from the builder holding the quest name.
 			QuestInfoT.text				= pCongestion.ToString();
 
 			if (!tempSubQuest.isComplete)
