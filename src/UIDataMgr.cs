@@ -284,8 +284,8 @@ public class UIDataMgr : SingletonDontD<UIDataMgr>
 					comp = obj.GetComponent<UIAtlas>();
 				}
 				
-				// A sheet that loaded but does not hold the sprite is not cached. The method then
-				// returns -1 without trying the remaining sheets.
+				// A sheet that loaded but does not hold the sprite is not cached. The loop then
+				// moves on to the next sheet.
 				if(comp == null)
 				{
 					return -1;
@@ -293,7 +293,7 @@ public class UIDataMgr : SingletonDontD<UIDataMgr>
 				
 				if(comp.GetSprite(name) == null)
 				{
-					return -1;
+					continue;
 				}
 				
 				m_SummonIcon.Add(localIdx, comp);
@@ -310,6 +310,7 @@ public class UIDataMgr : SingletonDontD<UIDataMgr>
 		// collection, so later lookups still find empty maps instead of null.
 		if(m_SummonIcon.Count > 0 && cPersistData.Instance.IsLowMemory())
 		{
+			m_SummonIconAtlasID.Clear();
 			m_SummonIcon.Clear();
 			m_SummonIcon = null;
 		}
@@ -345,9 +346,10 @@ public class UIDataMgr : SingletonDontD<UIDataMgr>
 		AssetBundle ab = GetBundleList(type);
 		if(ab != null)
 		{
-			// Unload(true) also destroys every asset loaded from the bundle. For that reason each
-			// caller drops its cached references before calling here.
-			ab.Unload(true);
+			// Unload(false) keeps assets that other caches still hold. Assets with no remaining
+			// references are released below, so each caller drops its cached references first.
+			ab.Unload(false);
+			Resources.UnloadUnusedAssets();
 			DelBundleList(type);
 		}
 		
