@@ -93,10 +93,10 @@ public abstract class UIStateActor : MonoBehaviour
             switch (ZenriMex.ZenriMexMgr.gameOpenType)
             {
                 case ZenriMex.eGameOpenType.None:
-                    UIStateKey = eUIState.TW_Main;
+                    UIStateMachine.StaticUIMachine.NowUIStateKey = eUIState.TW_Main;
                     break;
                 default:
-                    UIStateKey = eUIState.IG_Main;
+                    UIStateMachine.StaticUIMachine.NowUIStateKey = eUIState.IG_Main;
                     break;
             }
         }
