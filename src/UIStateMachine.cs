@@ -1367,7 +1367,7 @@ public class UIStateMachine : MonoBehaviour
 
         DestroyPref(windowName);
 
-		if (StaticUIMachine.windowsInstant.ContainsKey(windowName))
+		if (StaticUIMachine.windowsResource.ContainsKey(windowName))
         {
 			GameObject obj = StaticUIMachine.windowsResource[windowName];
             if (obj != null)
