@@ -297,6 +297,7 @@ public class WaveMgr : MonoBehaviour {
                             m_MonList[i].Clear();
 
                         m_WaveInfo = null;
+                        m_bClear = false;
                         m_TotalPassTime = 0f;
                         m_NowListIdx = 0;
                         ++m_NowRound;
