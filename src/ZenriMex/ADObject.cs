@@ -61,7 +61,9 @@ namespace ZenriMex
 
 		public void UnRegister()
 		{
-			m_ADObjcetMap.Remove(m_ANObjcetID);
+			ADObject registered;
+			if( m_ADObjcetMap.TryGetValue(m_ANObjcetID, out registered) && ReferenceEquals(registered, this) )
+				m_ADObjcetMap.Remove(m_ANObjcetID);
 		}
 
 		public static ADObject FindADObjcet(uint ObjID)
