@@ -303,9 +303,13 @@ namespace ZenriMex
 		public void UnEquipItem(ulong ItemOID, byte SlotNo, eDeckType deckType)
 		{
 			// Passing End as the slot means "find it by item OID". If the item is not found, End
-			// comes back and the array index below throws.
+			// comes back and nothing is done.
 			if (SlotNo == (byte)eCharacterrEquipSlot.End)
+			{
 				SlotNo = (byte)FindEquipSlot(ItemOID, deckType);
+				if (SlotNo == (byte)eCharacterrEquipSlot.End)
+					return;
+			}
 
 			Item item = null;
 			switch (deckType)
