@@ -56,9 +56,9 @@ namespace ZenriMex
             public void SetData(int id)
             {
                 int keyDay = ServerTime.Now.Day;                              // 현재 날짜
-                // Each call replaces the whole day's data, so only the last dungeon cleared that
+                // Each call adds to the day's data, so every dungeon cleared that
                 // day stays marked. The ID must be below 120.
-                BitArray todayData = new BitArray( 120 );   // 던전ID
+                BitArray todayData = daysData.ContainsKey(keyDay) ? daysData[keyDay] : new BitArray( 120 );   // 던전ID
 
                 todayData.Set(id, true);        // id의 값을 true 처리 한다.
 
