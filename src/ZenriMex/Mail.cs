@@ -112,7 +112,7 @@ namespace ZenriMex
 			{
 				// Only entries at or after the removed index change page. For example, removing
 				// index 4 moves the old index 5 to index 4, and 4 / 5 + 1 gives page 1.
-				for (byte i=0; i < m_MailMap[category].m_CategoryMails.Count; i++)
+				for (int i=0; i < m_MailMap[category].m_CategoryMails.Count; i++)
 				{
 					if (remove <= i)
 					{
@@ -138,14 +138,13 @@ namespace ZenriMex
 			List<Info> myMailList = m_MailMap[category].m_CategoryMails;
 			List<MailInfo> newMailList = mails.ToList();
 
-			for (byte myInfo = 0; myInfo < myMailList.Count; myInfo++)
+			for (int myInfo = 0; myInfo < myMailList.Count; myInfo++)
 			{
-				// The loops use byte counters, so with 256 or more mails the counter wraps and the
-				// loop never ends.
+				// Drop any received mail whose OID is already held.
 				newMailList.RemoveAll(x => x.OID == myMailList[myInfo].m_Info.OID);
 			}
 
-			for (byte newInfo = 0; newInfo < newMailList.Count; newInfo++)
+			for (int newInfo = 0; newInfo < newMailList.Count; newInfo++)
 			{
 				Info info = new Info();
 				info.m_nPageNo = pageNo;
