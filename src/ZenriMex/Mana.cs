@@ -22,6 +22,7 @@ namespace ZenriMex
             m_UserLevel = UserLevel;
             m_CurTicket = CurTicket;
             m_CurMana = CurMana;
+            SetRemainGenTick(AddTimeTick);
         }
 
         public short CurMana
