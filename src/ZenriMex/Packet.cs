@@ -140,7 +140,7 @@ namespace ZenriMex
 			
 			IntPtr bufferIntPtr = Marshal.AllocHGlobal(size); //메모리에 버퍼 공간 할당
 			// 구조체를 IntPtr로 복사
-			Marshal.StructureToPtr(Str, bufferIntPtr, true); 
+			Marshal.StructureToPtr(Str, bufferIntPtr, false); 
 			// IntPtr을 System.Byte[]로 복사
 			Marshal.Copy(bufferIntPtr, Buffer, 0, size);
 			// 힙에 할당된 메모리 돌려줌
