@@ -92,10 +92,13 @@ namespace ZenriMex
                     int size = br.ReadUInt16();
 
                     // The prefix is an unsigned 16-bit count, from 0 to 65535. A payload over 1500
-                    // bytes gives an empty array, and only the prefix is consumed. For example,
+                    // bytes gives an empty array, and its bytes are skipped. For example,
                     // 1500 is kept, but 1501 becomes 0.
                     if (size * sizeof(byte) > 1500)
+                    {
+                        br.ReadBytes(size);
                         size = 0;
+                    }
 
                     // When size is 0 this empty array is returned, so callers get an array, never
                     // null.
@@ -223,7 +226,7 @@ namespace ZenriMex
 
                     // This accepts 1 to 1499 bytes. The array readers accept a payload of exactly
                     // 1500 bytes, so the two bounds differ by one. When the length is out of
-                    // range, only the two-byte prefix is read, and the result is string.Empty,
+                    // range, its bytes are skipped, and the result is string.Empty,
                     // never null.
                     if (size != 0 && size < 1500)
                     {
@@ -234,6 +237,7 @@ namespace ZenriMex
                     }
                     else
                     {
+                        br.ReadBytes(size);
                         return string.Empty;
                     }
                 }
@@ -683,7 +687,7 @@ namespace ZenriMex
                     o = reader.ReadSingle();
                     break;
                 // This case follows the same rule as Readustring. Only lengths from 1 to 1499
-                // bytes are decoded. For other lengths, only the two length bytes are consumed.
+                // bytes are decoded. For other lengths, the bytes are skipped.
                 case 7: // string (ProtoString)
                 {
                     int len = reader.ReadUInt16();
@@ -694,6 +698,7 @@ namespace ZenriMex
                     }
                     else
                     {
+                        reader.ReadBytes(len);
                         o = string.Empty;
                     }
                 }
