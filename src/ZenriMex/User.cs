@@ -1022,7 +1022,7 @@ namespace ZenriMex
 				userGold = usedGold;
 			}
 			
-			if(m_Gold < usedGold)
+			if(m_Gold < userGold)
 			{
 				return (byte)eReturnResult.NotEnoughBalance;
 			}
