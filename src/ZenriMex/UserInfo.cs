@@ -598,8 +598,8 @@ namespace ZenriMex {
 		/// </summary>
 		public void ClearEquip() {
 			for(int i=0; i< m_SummonSlot.Count; i++) {
-				// Always clears the PVP set, whatever the deck type.
-				if (m_SummonSlot[i] != null) m_SummonSlot[i].UnEquiped(m_MomChaOID, true);
+				// The deck's runtime type picks the normal or PVP equip set.
+				if (m_SummonSlot[i] != null) m_SummonSlot[i].UnEquiped(m_MomChaOID, this is ZenriMex.PVPSummonsDeck);
 				m_SummonSlot[i] = null;
 			}
 		}
