@@ -243,6 +243,9 @@ namespace ZenriMex
                 System.Net.IPAddress.TryParse(IP, out sIP);
             }
 
+            if (sIP == null)
+                return false;
+
             m_Instance.m_ServerIPEnd = new System.Net.IPEndPoint(sIP, Port);
 
             return Connect(m_Instance.m_ServerIPEnd);
