@@ -57,11 +57,11 @@ namespace ZenriMex
 
         void Awake()
         {
-            // Awake always overwrites m_Instance, so for a moment the newest copy is the
-            // singleton. A duplicate that Start later destroys is still m_Instance until something
-            // else sets it, and OnDestroy only disconnects when m_Instance is the object being
-            // destroyed.
-            m_Instance = this;
+            // Awake sets m_Instance unless a singleton already exists while connected, so a
+            // duplicate that Start later destroys does not become m_Instance, and OnDestroy only
+            // disconnects when m_Instance is the object being destroyed.
+            if (m_Instance == null || !ZenriMexMgr.isConnected)
+                m_Instance = this;
             HerculesUnityPlugin.InitializeHercules(new HerculesUnityPlugin.Callback(callback), 0);
         }
 
