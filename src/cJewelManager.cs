@@ -97,7 +97,7 @@ public class cJewelManager
 			
 			for (int idx = 0; idx < JewelSlot.Length; ++idx)
 			{
-				if (JewelSlot[idx] != null)
+				if (JewelSlot[idx] != null && JewelSlot[idx] != GoalSlot)
 				{
 					JewelSlot[idx].OpenSlot(false);
 				}
@@ -114,7 +114,7 @@ public class cJewelManager
 					
 					for (int i = idx + 1; i < JewelSlot.Length; ++i)
 					{
-						if (JewelSlot[i].IsEmpty())
+						if (JewelSlot[i] != null && JewelSlot[i].IsEmpty())
 						{
 							JewelSlot[i].OpenSlot(false);
 						}
