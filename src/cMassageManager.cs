@@ -164,7 +164,10 @@ public class cMassageManager
             cMassage testmessage = m_Notices.Find(x => x.m_ID == m_noticeID);
 
             if (index == -1)
+            {
+                m_noticeID = 0;
                 return;
+            }
 
             // A repeat term of 0 means the notice is shown once and then removed.
             if (m_Notices[index].m_RepeatT == 0)
