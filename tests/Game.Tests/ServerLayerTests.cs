@@ -129,6 +129,34 @@ namespace Game.Tests
 			Assert.Equal((ushort)C2SMethodPacketID._C2S_PVERanking, NHNet.lastErrorC2SPacketID);
 		}
 
+		// A connection lost while requests wait ends them as failures: a one-to-one request gets an
+		// error code other than None, and a request with OnResult gets Failed.
+		[Fact]
+		public void RequestEndsAsFailedWhenTheConnectionDrops()
+		{
+			SendToClient(S2CMethodPacketID._S2C_ConnectInfo, new byte[0], new byte[0], (ushort)0);
+			ReceiveRequest(C2SMethodPacketID._C2S_SendPing);
+
+			ErrorCode logoutError = ErrorCode.None;
+			bool logoutDone = false;
+			NHNet.RequestOneToOne<NHAsyncServerCaller.Params_S2C_HiveLogout>("C2S_HiveLogout").Invoke((param, errCode) => {
+				logoutError = errCode;
+				logoutDone = true;
+			});
+			ResultType ranked = ResultType.Success;
+			bool rankDone = false;
+			NHAsyncServerCaller.Request("C2S_PVERanking", 1, (short)0, true, true)
+				.OnResult((ResultType result, NHAsyncServerCaller.Params_S2C_PVERanking param) => {
+					ranked = result;
+					rankDone = true;
+				});
+			Engine.Frame();
+			m_Server.Close();
+			RunUntil(() => logoutDone && rankDone);
+			Assert.NotEqual(ErrorCode.None, logoutError);
+			Assert.Equal(ResultType.Failed, ranked);
+		}
+
 		// A party invite from the server waits in cInviteManager, where the invite popup takes it,
 		// until 60 seconds after it came (cInviteManager drops it then).
 		[Fact]
