@@ -104,6 +104,21 @@ namespace Game.Tests
 			Assert.Equal(a.gold.ToString("N0"), Label("Global/CreditInfo_NowGold"));
 		}
 
+		// The wave lost in its last round (four rounds cleared, the player dead at wave 21): the result counts the waves
+		// cleared before the one reached, not a full clear.
+		[Fact]
+		public void WaveLostInItsLastRoundCountsOnlyItsClearedWaves()
+		{
+			Account a = SignIn("Waver");
+			StartWave();
+			Label("GameUI/ActInfoName");
+			Harness.Click("AutoOff");
+			Harness.RunUntil(() => Label("GameUI/ActInfoName") == "21 / 25 Wave", 60);
+			GameMgr.Instance.player.ChangeState(eActorStateID.Die);
+			Harness.RunUntil(() => Player.Find("m_LabelTitle", false) != null);
+			Assert.Equal(Label("GameUI/ActInfoName"), (Harness.Server.waves[a].best + 1) + " / 25 Wave");
+		}
+
 		// The wave from the old menu (the world map, its adventure menu, the wave's item), started for its mana.
 		static void StartWave()
 		{
