@@ -16,6 +16,26 @@ namespace Game.Tests
 			return Array.Exists(UnityEngine.Object.FindObjectsOfType<UILabel>(), l => l.gameObject.activeInHierarchy && l.text == text);
 		}
 
+		// Ann's quick start is refused (the dungeon's act not cleared), which leaves its Play off; she closes the party
+		// window and opens it again to make a room: alone, not in a team, her Play is on again.
+		[Fact]
+		public void PartyWindowAfterARefusedQuickStartCanStartAgain()
+		{
+			Harness.StartServer(false, 1);
+			Harness.Server.clockOffset = DateTime.Today.AddHours(12).AddMinutes(1) - DateTime.Now;
+			Harness.ToTown("Ann");
+			Harness.RunUntil(() => NHUIHelper.curMainChar != null);
+			Harness.Click("uiBtnMulti");
+			Harness.Click("uiBtns[3]#2");
+			Harness.RunUntil(() => Shows("This stage is not open yet."));
+			Assert.False(Player.Find("Popup_PartyInvite/uiBtnPlay", false).GetComponent<UIButton>().isEnabled);
+			Harness.Click("ErrPopUp/OkBtn");
+			Harness.Click("Popup_PartyInvite/uiBtnClose");
+			Harness.Click("uiBtns[2]#2");
+			Harness.Wait(0.5f);
+			Assert.True(Player.Find("Popup_PartyInvite/uiBtnPlay", false).GetComponent<UIButton>().isEnabled);
+		}
+
 		// Ann makes a room for the second open dungeon (2002) and invites Bob by nickname; his no frees the slot, his yes
 		// (to a second invite) puts him in her party window.
 		// Her start is refused while the dungeon's act is not cleared (the code's own message), then opens one room
