@@ -74,6 +74,7 @@ public class NHPopup_DungeonViewPVP : NHGUIPopup<NHPopup_DungeonViewPVP>
 	public UIGrid					uigriSummons;
 	public GameObject[]				uiGoSummonsAnchor;			// 소환수 슬롯
 	private RotateGameObject		rc;
+	private bool					bSyncFailed = false;
 	public NHGUIItem_SummonIconLong	pfSummonInvIcon;
 	public GameObject[]				uiGoChars;
 	public UIGrid					uiGriCharRoot;
@@ -212,6 +213,7 @@ public class NHPopup_DungeonViewPVP : NHGUIPopup<NHPopup_DungeonViewPVP>
 		NHGlobalEvent.Remove(this.ReflashState);
 
 		StopAllCoroutines();
+		ReqRankFunc = null;
 	}
 
 	void ReflashState(bool _onlyBody)
@@ -378,9 +380,9 @@ public class NHPopup_DungeonViewPVP : NHGUIPopup<NHPopup_DungeonViewPVP>
 		}
 
 		for(int ii=0, nMaxValue=MAX_SUMMON_COUNT; ii<nMaxValue; ++ii) {
-			// SummonSlot is indexed up to MAX_SUMMON_COUNT, with null marking an empty slot. The
-			// count is not checked here.
-			bool bContent = (null != summons[ii]);
+			// SummonSlot is indexed up to MAX_SUMMON_COUNT, with null marking an empty slot. Slots
+			// past the list count are treated as empty.
+			bool bContent = (ii < summons.Count && null != summons[ii]);
 			
 			loadedSummonIcons[ii].gameObject.SetActive(bContent);
 			if (bContent == false) {
@@ -456,7 +458,7 @@ public class NHPopup_DungeonViewPVP : NHGUIPopup<NHPopup_DungeonViewPVP>
 		// Checked after the ranking reply has updated PvpInfo, so the reward flag reflects the
 		// latest server state.
 		if (PvpInfo.CanRecvReward) {
-			yield return NHNet.Request("C2S_PVPReward", ePVPLeagueType.Beginner).OnReceived((S2CMethodPacketID SRFCID, object parameters) => {
+			yield return NHNet.Request("C2S_PVPReward", ePVPLeagueType.Pro).OnReceived((S2CMethodPacketID SRFCID, object parameters) => {
 				if (SRFCID == S2CMethodPacketID._S2C_PVPReward) {
 					PvpInfo.PVPMyRankRewardComplete();
 
@@ -540,6 +542,7 @@ public class NHPopup_DungeonViewPVP : NHGUIPopup<NHPopup_DungeonViewPVP>
 	// 선택한 캐릭터를 서버의 메인 캐릭터로 맞춘다
 	void SyncMainCharacter(System.Action _callback)
 	{
+		bSyncFailed = false;
 		User user = ArdorServer.MyUser;
 		Character mainChar = user.MainCharacter;
 		// When the selected character is already the server's main character, the callback runs at
@@ -550,7 +553,8 @@ public class NHPopup_DungeonViewPVP : NHGUIPopup<NHPopup_DungeonViewPVP>
 		}
 
 		NHNet.Request("C2S_SelectCharacter", NHUIHelper.curMainChar.OID).OnReceived((S2CMethodPacketID SRFCID, object parameters) => {
-			if (SRFCID == S2CMethodPacketID._S2C_SelectCharacter) {
+			if (SRFCID == S2CMethodPacketID._S2C_SelectCharacter || SRFCID == S2CMethodPacketID._S2C_ErrCode) {
+				bSyncFailed = (SRFCID == S2CMethodPacketID._S2C_ErrCode);
 				if (_callback != null) {
 					_callback();
 				}
@@ -708,6 +712,9 @@ public class NHPopup_DungeonViewPVP : NHGUIPopup<NHPopup_DungeonViewPVP>
 		while (!bSync) {
 			yield return null;
 		}
+		if (bSyncFailed) {
+			yield break;
+		}
 
 		User user = ArdorServer.MyUser;
 
@@ -807,7 +814,7 @@ public class NHPopup_DungeonViewPVP : NHGUIPopup<NHPopup_DungeonViewPVP>
 		yield return null;
 
 		UIGrid grid = uiTabs[(int)EnumPvpTabType.E_TAB_REWARD].uiGrid;
-		int pveListCount = TablePVE_RWD.Instance.DataCount();
+		int pveListCount = TablePVP_RWD.Instance.DataCount();
 		CommFunc.MakeScrollList<NHGUIItem_PvpRankRewardList>(grid, itemReward, loadedRewardItems, pveListCount, SetRankRewardItem);
 	}
 
