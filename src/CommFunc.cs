@@ -176,7 +176,7 @@ public static class CommFunc
 		if (totalUser <= 0 || rank <= 0)
 			return RANK_PERCENTS.Length - 1;
 
-		float percent = (float)rank * 100f / (float)totalUser;
+		float percent = rank * 100f / totalUser;
 		for (int i = 0; i < RANK_PERCENTS.Length; ++i)
 		{
 			if (percent <= RANK_PERCENTS[i])
@@ -193,7 +193,7 @@ public static class CommFunc
 	/// </summary>
 	public static void RankNGUIData(int rank, int totalUser, bool bFormat, out float ratio, out string iconPath, out string rankName, out string rankNameNo, out string rankTitle)
 	{
-		ratio = (totalUser > 0) ? (float)rank / (float)totalUser : 1f;
+		ratio = (totalUser > 0) ? (float)rank / totalUser : 1f;
 
 		int grade = RankGrade(rank, totalUser);
 		iconPath = NHCommonUtils.Fmt(RANK_ICON_PATH_FORMAT, grade + 1);

@@ -301,7 +301,7 @@ namespace ZenriMex
 		{
 			m_SendBuffer = Buffer.Create();
 			BinaryWriter bw = m_SendBuffer.BeginWriting(false);
-			bw.Write((int)0);
+			bw.Write(0);
 			bw.Write(id);
 			return bw;
 		}
