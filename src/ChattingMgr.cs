@@ -80,8 +80,8 @@ public class ChattingMgr : SingletonUtil<ChattingMgr>
 	/// </summary>
 	public bool IsCheatStr(string str)
 	{
-		string[] temp = str.Split(' ');
-		return temp.Length > 0 && temp[0] == "@#";
+		string[] words = str.Split(' ');
+		return words.Length > 0 && words[0] == "@#";
 	}
 
 	#region Receive
