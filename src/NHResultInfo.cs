@@ -19,6 +19,6 @@ public class NHResultInfo
 	/// <summary>Difficulty opened by this clear; None when nothing new opened.</summary>
 	public eGameDifficultyType	nextDifficultyType = eGameDifficultyType.None;
 
-	public NHResultSummonInfo[]	summonInfos = new NHResultSummonInfo[5];
+	public NHResultSummonInfo[]	summonInfos = new NHResultSummonInfo[CSDefine.MAX_SUMMONSINDECK_CNT];
 	public NHResultRewardInfo[]	rewardInfos = new NHResultRewardInfo[4];
 }
