@@ -124,7 +124,7 @@ namespace Game.Tests
 		static void MultiFromItsTab<TGame>(int hour, string dungeon, string popup, string result, System.Func<int[]> rows) where TGame : NHGameController
 		{
 			Account a = ToWorldMap("Party" + hour, hour);
-			a.clearedActs.Add(new ClearedActInfo { ActNo = 1, DifficultyType = 1, GameType = (byte)eGameOpenType.ScenarioGame });
+			a.clearedActs.Add(new ClearedActInfo { ActNo = 1, DifficultyType = (byte)eGameDifficultyType.Easy, GameType = (byte)eGameOpenType.ScenarioGame });
 			a.session.Send(S2CMethodPacketID._S2C_UpdateClearedAct, eGameOpenType.ScenarioGame, (short)1, eGameDifficultyType.Easy);
 			int gold = a.gold;
 			int[] rewards = rows();

@@ -75,7 +75,7 @@ namespace Game.Tests
 			Harness.RunUntil(() => Shows("This stage is not open yet."));
 			DataGoldDungeon dg = TableData<TableGoldDungeon, DataGoldDungeon>.Instance.Find(2002);
 			foreach (string name in new[] { "Ann", "Bob" })
-				Harness.Server.accounts.FindByName(name).clearedActs.Add(new ClearedActInfo { ActNo = (short)dg.Limit_SigleAct, DifficultyType = 1, GameType = (byte)eGameOpenType.ScenarioGame });
+				Harness.Server.accounts.FindByName(name).clearedActs.Add(new ClearedActInfo { ActNo = (short)dg.Limit_SigleAct, DifficultyType = (byte)eGameDifficultyType.Easy, GameType = (byte)eGameOpenType.ScenarioGame });
 			Harness.Click("uiBtnPlay");
 			BobGets(S2CMethodPacketID._S2C_RoomInfo);
 			Harness.RunUntil(() => Application.loadedLevelName == "Scenario_Forest_01");

@@ -77,7 +77,7 @@ namespace Game.Tests
 			info.m_MainChaOID = 7;
 			CharacterInfo cha = new CharacterInfo();
 			cha.m_OID = 7;
-			cha.m_KindID = 1;
+			cha.m_KindID = (byte)eCharacterKind.Fighter;
 
 			SendToClient(S2CMethodPacketID._S2C_LoginAck, LoginResult.Login_Success, 5UL, 0UL);
 			SendToClient(S2CMethodPacketID._S2C_SetuserInfo, info, "");

@@ -94,7 +94,7 @@ namespace Game.Tests
 
 		static string Achievement(int id, int next, int mission, int reward)
 		{
-			return "<AQList><AQ_No>" + id + "</AQ_No><Next_No>" + next + "</Next_No><AQ_Type>" + (id == 1 ? 1 : 3) + "</AQ_Type>"
+			return "<AQList><AQ_No>" + id + "</AQ_No><Next_No>" + next + "</Next_No><AQ_Type>" + (int)(id == 1 ? ProtoData.eAQType.Costume : ProtoData.eAQType.GoldCash) + "</AQ_Type>"
 				+ "<Mission_No_1>" + mission + "</Mission_No_1><Mission_No_2>0</Mission_No_2><Mission_No_3>0</Mission_No_3>"
 				+ "<RWD_No>" + reward + "</RWD_No><AQ_to_PGS>0</AQ_to_PGS></AQList>";
 		}

@@ -115,7 +115,7 @@ namespace Game.Tests
 				// BossBTL row: ID, type, group, name, scene, act limit, four monsters, tickets,
 				// rewards, description, difficulty limit.
 				WriteXml(Path.Combine(dir, "BundleResources/xml/BossBTL.xml"), "BossBTL",
-					new[] { "71", "1", "7", "", "BossScene", BOSS_ACT.ToString(), "0", "0", "0", "0", "1", "1", "", ((int)eGameDifficultyType.Easy).ToString() });
+					new[] { "71", ((int)eGameDifficultyType.Easy).ToString(), "7", "", "BossScene", BOSS_ACT.ToString(), "0", "0", "0", "0", "1", "1", "", ((int)eGameDifficultyType.Easy).ToString() });
 				WriteXml(Path.Combine(dir, "BundleResources/xml/Balance.xml"), "Balance",
 					new[] { "1", ((int)ProtoData.eBalanceType.PVE_OPEN_CONDITION).ToString(), PVE_ACT.ToString(), "" });
 				ProtoData.BossBTLProto.Clear();
