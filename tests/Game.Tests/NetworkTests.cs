@@ -125,13 +125,13 @@ namespace Game.Tests
             byte[] ping = ReadFrame(server);
             Assert.Equal(new byte[] { 8, 0, 1, 0, 0, 0 }, ping);
 
-            server.Send(Frame(6, BitConverter.GetBytes(1)));
+            server.Send(Frame((ushort)S2CMethodPacketID._S2C_SendPing, BitConverter.GetBytes(1)));
             Thread.Sleep(50);
             Assert.Null(received);      // nothing reaches the game outside Update
             Pump(core, () => received != null);
 
             BinaryReader br = received.BeginReading();
-            Assert.Equal((ushort)6, br.ReadUInt16());
+            Assert.Equal((ushort)S2CMethodPacketID._S2C_SendPing, br.ReadUInt16());
             Assert.Equal(1, br.ReadInt32());
             Assert.Equal(br.BaseStream.Length, br.BaseStream.Position);
 
@@ -153,7 +153,7 @@ namespace Game.Tests
             core.onDisconnect = delegate () { disconnected = true; };
 
             // A frame arriving in pieces is handed over whole, once.
-            byte[] frame = Frame(6, BitConverter.GetBytes(42));
+            byte[] frame = Frame((ushort)S2CMethodPacketID._S2C_SendPing, BitConverter.GetBytes(42));
             server.Send(frame, 0, 5, SocketFlags.None);
             Thread.Sleep(50);
             core.Update();
