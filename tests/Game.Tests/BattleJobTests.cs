@@ -189,8 +189,7 @@ namespace Game.Tests
 			Assert.InRange(changed, (dmg - changed) / 10, (dmg - changed) / 10 + 1);
 
 			// Once the buffs are gone the hit is the plain one again.
-			List<Buff> buffs = new List<Buff>(actor.AllBuffList);
-			foreach (Buff buff in buffs)
+			foreach (Buff buff in new List<Buff>(actor.AllBuffList))
 				actor.RemoveBuff(buff);
 			dmg = actor.CalcDamage(0, out cri, true, eElement.None, out changed, out ignore);
 			Assert.Equal(0, changed);

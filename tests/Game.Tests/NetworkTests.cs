@@ -122,8 +122,7 @@ namespace Game.Tests
 
             Packet.Write(core.BeginSend(8), 1);
             core.EndSend();
-            byte[] ping = ReadFrame(server);
-            Assert.Equal(new byte[] { 8, 0, 1, 0, 0, 0 }, ping);
+            Assert.Equal(new byte[] { 8, 0, 1, 0, 0, 0 }, ReadFrame(server));
 
             server.Send(Frame((ushort)S2CMethodPacketID._S2C_SendPing, BitConverter.GetBytes(1)));
             Thread.Sleep(50);

@@ -604,8 +604,7 @@ namespace Game.Tests
 		{
 			Engine.Reset();
 			MakeYesNoPopup();
-			User user = new User();
-			ArdorServer.MyUser = user;
+			ArdorServer.MyUser = new User();
 
 			GameObject popupGo = new GameObject("Popup_EvaluationView");
 			popupGo.SetActive(false);
