@@ -247,9 +247,8 @@ public static class Scenes
 	{
 		NHTownUI_Global global = Make<NHTownUI_Global>("Global", parent);
 		EventDelegate.Set(Make<UIButton>("uiBtnSubMenu", global.transform).onClick, () => global.uiGoSubMenuTray.SetActive(true));
-		foreach (string wnd in windows)
+		foreach (string name in windows)
 		{
-			string name = wnd;
 			EventDelegate.Set(Make<UIButton>("uiBtn" + name, global.uiGoSubMenuTray.transform).onClick,
 				() => NHLevelTransaction.FadeOut(() => NHMonoSingleton<NHGUIManager>.Instance.ShowWindow(name)));
 		}

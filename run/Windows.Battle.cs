@@ -19,11 +19,10 @@ public static partial class Windows
 				SceneObjects.Add(entrance, typeof(NHWindow_WorldMap_Region), true);
 				NHWindow_WorldMap_Region region = entrance.GetComponent<NHWindow_WorldMap_Region>();
 				region.ptcBlossoom.duration = 1f;	// 꽃잎이 날린다
-				Animation cloud = region.aniOpenCloud;
 				AnimationClip clip = new AnimationClip();	// 구름이 걷힌다
 				clip.name = "OpenCloud";
 				clip.length = 0.5f;
-				cloud.clip = clip;
+				region.aniOpenCloud.clip = clip;
 			}
 		}
 		else if (component == typeof(NHGUIInGameCombo))
