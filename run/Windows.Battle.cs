@@ -50,7 +50,7 @@ public static partial class Windows
 		else if (component == typeof(NHPopup_DungeonViewSingle))
 		{
 			NHPopup_DungeonViewSingle w = go.GetComponent<NHPopup_DungeonViewSingle>();
-			w.uiGoSummonsAnchor = Objects(w.uigriSummons.transform, "Summon", 5);
+			w.uiGoSummonsAnchor = Objects(w.uigriSummons.transform, "Summon", NHPopup_DungeonViewSingle.MAX_SUMMON_COUNT);
 			w.uiTogTabs = Tabs(w.transform, "uiTogTabs", w.uiGoFriendsRoot, w.uiGoRewardsRoot);
 			w.uiGoChars = Objects(w.uiGriCharRoot.transform, "Char", 3);
 			w.uiGoDiff = Objects(w.transform, "Diff", 3);

@@ -144,7 +144,7 @@ public static partial class Windows
 	{
 		info.m_ClassIcon = Slots<UISprite>(equip, name + "ClassIcon", 6);
 		info.m_StyleIcon = Slots<UISprite>(equip, name + "StyleIcon", 6);
-		info.m_JewelIcon = Slots<InJeewlShortIcon>(equip, name + "JewelIcon", 3);
+		info.m_JewelIcon = Slots<InJeewlShortIcon>(equip, name + "JewelIcon", ZenriMex.CSDefine.MAX_GEMSTONE_EQUIP);
 		return info;
 	}
 

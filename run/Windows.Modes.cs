@@ -54,7 +54,7 @@ public static partial class Windows
 		{
 			// PVP 팀 편성: 탭 둘 (소환수, 장비; 한 무리), 캐릭터마다 포커스와 버튼, 소환수 다섯 칸과 장비 칸 (eCharacterrEquipSlot 순).
 			NHPopup_DungeonViewPVPTeamEdit w = go.GetComponent<NHPopup_DungeonViewPVPTeamEdit>();
-			Objects(w, "uitoggles", 2);
+			Objects(w, "uitoggles", (int)NHPopup_DungeonViewPVPTeamEdit.eTapType.MAX);
 			foreach (UIToggle toggle in w.uitoggles)
 				toggle.group = go.GetInstanceID();
 			Objects(w, "uiSprFocusItemMode", 3);

@@ -17,7 +17,7 @@ public static partial class Windows
 	{
 		// 패키지 한 줄: 상품 자리 일곱 (PackageShopGood 의 상품 수), 각각 이름 글.
 		if (component == typeof(NHGUIItem_StorePackage))
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < ZenriMex.CSDefine.MAX_PACKAGESHOP_GOODS_CNT; i++)
 				SceneObjects.Make<UILabel>("label", SceneObjects.Make("item[" + i + "]", go.GetComponent<NHGUIItem_StorePackage>().uiGoItem.transform).transform);
 		// 옛 상점: 제 위젯 (창이 뿌리에 붙여 나타나게 한다), 분류 탭 (한 무리), 탭마다 제 뿌리 안의 목록 (작은 상품, 뽑기, 크라운:
 		// 뿌리와 함께 켜지고 꺼진다), 블랙 마켓 보너스 목록의 아이콘 열다섯 (Icon/Icon01.., 각각 제 글).
@@ -50,8 +50,8 @@ public static partial class Windows
 			foreach (GameObject pref in new[] { packs.goMonthPackPref, packs.goSpecialPackPref })
 			{
 				PackageStorePack pack = (PackageStorePack)SceneObjects.Add(pref, typeof(PackageStorePack), true);
-				Grow(pack, "ulIcon", 7);
-				Grow(pack, "usIcon", 7);
+				Grow(pack, "ulIcon", ZenriMex.CSDefine.MAX_PACKAGESHOP_GOODS_CNT);
+				Grow(pack, "usIcon", ZenriMex.CSDefine.MAX_PACKAGESHOP_GOODS_CNT);
 				OnClick(pref.AddComponent<UIButton>(), pack, "OnClickPurchase");
 			}
 			// 블랙 마켓 탭: 제 스크롤 뷰 (그 패널), 그 첫 자식의 줄 (UIGrid) 과 상품 줄의 틀 (LimitStoreLuckPack, 보너스 자리 여섯;

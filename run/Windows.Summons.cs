@@ -22,7 +22,7 @@ public static partial class Windows
 			UIToggle[] tabs = Tabs(go, typeof(NHWindow_Library_Rank), typeof(NHWindow_Library_Evolution));
 			go.GetComponent<NHWindow_Library>().uitoggle = tabs;
 			GameObject rank = tabs[0].GetComponent<UIToggledObjects>().activate[0];
-			rank.GetComponent<NHWindow_Library_Rank>().uitoggleGrade = Group(rank, "uitoggleGrade", 7);
+			rank.GetComponent<NHWindow_Library_Rank>().uitoggleGrade = Group(rank, "uitoggleGrade", (int)NHWindow_Library_Rank.eTapType.MAX);
 			GameObject evolve = tabs[1].GetComponent<UIToggledObjects>().activate[0];
 			evolve.GetComponent<NHWindow_Library_Evolution>().uitoggle = Group(evolve, "uitoggle", 7);
 			evolve.GetComponent<NHWindow_Library_Evolution>().uiGoPrefab = Prefabs.Get(typeof(NHGUIItem_Library_Evolve), "NHGUIItem_Library_Evolve");
