@@ -148,7 +148,7 @@ public class Accounts
 		a.invenCount = (short)Int(starter, "invenCount");
 		a.summonsInvenCount = (short)Int(starter, "summonsInvenCount");
 		a.gemstoneInvenCount = (short)Int(starter, "gemstoneInvenCount");
-		a.tutorialSave = (long)(uint)Int(starter, "tutorialSave") | tutorialsDone;
+		a.tutorialSave = (uint)Int(starter, "tutorialSave") | tutorialsDone;
 
 		foreach (Dictionary<string, object> c in List(starter, "characters"))
 		{

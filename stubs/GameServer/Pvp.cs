@@ -267,7 +267,7 @@ public partial class GameServer
 
 	void C2S_PVPDefenseHistory(Session s)
 	{
-		s.Send(S2CMethodPacketID._S2C_PVPDefenseHistroy, (object)Pvp(s.account).defense.ToArray());
+		s.Send(S2CMethodPacketID._S2C_PVPDefenseHistroy, Pvp(s.account).defense.ToArray());
 	}
 
 	// PVE 의 덱 (캐릭터마다 소환수와 장비) 을 PVP 의 것으로.
