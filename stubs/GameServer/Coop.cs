@@ -143,7 +143,7 @@ public partial class GameServer
 		Account owner = room.members[0];
 		SummonsInfo[] deck = PveDeck(owner, owner.mainCharOID);
 		List<NHAsyncServerCaller.Params_S2C_CreateAiPlayerActor> bots = new List<NHAsyncServerCaller.Params_S2C_CreateAiPlayerActor>();
-		for (int i = room.members.Length; i < (room.type == eGameOpenType.BossGame || room.type == eGameOpenType.GuerillaBoss ? 4 : 3); i++)
+		for (int i = room.members.Length; i < (room.type == eGameOpenType.BossGame || room.type == eGameOpenType.GuerillaBoss ? CSDefine.BOSSRAID_PLAYER_CNT : CSDefine.MULTI_PLAYER_CNT); i++)
 		{
 			NHAsyncServerCaller.Params_S2C_CreateAiPlayerActor bot = new NHAsyncServerCaller.Params_S2C_CreateAiPlayerActor();
 			bot.OwnerPlayerID = 0;

@@ -15,7 +15,7 @@ public partial class GameServer
 		public short act;
 		public eGameOpenType type;
 		public eGameDifficultyType diff;
-		public Account[] slots = new Account[4];
+		public Account[] slots = new Account[CSDefine.TEAM_PLAYER_CNT];
 		public Dictionary<Account, byte> invited = new Dictionary<Account, byte>();
 	}
 
@@ -54,7 +54,7 @@ public partial class GameServer
 			Fail(s, ErrorCode.CannotFindPlayer, C2SMethodPacketID._C2S_InviteTeam);
 			return;
 		}
-		if (SlotNo == 0 || SlotNo >= 4 || (p != null && (Owner(p) != a || p.slots[SlotNo] != null)))
+		if (SlotNo == 0 || SlotNo >= CSDefine.TEAM_PLAYER_CNT || (p != null && (Owner(p) != a || p.slots[SlotNo] != null)))
 		{
 			Log("{0}: party invite to slot {1} refused", a.name, SlotNo);
 			Fail(s, ErrorCode.SvrErr_Invite, C2SMethodPacketID._C2S_InviteTeam);

@@ -10,7 +10,7 @@ using ZenriMex;
 
 public partial class GameServer
 {
-	const int RankPageSize = 10;
+	const int RankPageSize = CSDefine.RANKING_PAGE_CNT;
 
 	class PveRecord
 	{

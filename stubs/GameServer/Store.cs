@@ -303,8 +303,8 @@ public partial class GameServer
 		{
 			DataEvent_LStore row = open[i];
 			goods[i].StoreID = row.LStore_No;
-			goods[i].GoodProtoID = Ids(row.Sell_Item_ID, 2);
-			goods[i].BonusProtoID = Ids(row.D60_Item_ID + "," + row.D30_Item_ID + "," + row.D10_Item_ID, 15);
+			goods[i].GoodProtoID = Ids(row.Sell_Item_ID, CSDefine.MAX_LSHOP_BASIC_CNT);
+			goods[i].BonusProtoID = Ids(row.D60_Item_ID + "," + row.D30_Item_ID + "," + row.D10_Item_ID, CSDefine.MAX_LSHOP_BONUS_CNT);
 			goods[i].IconNo = row.D_Item_Icon;
 			goods[i].Price = row.D_Cost;
 			goods[i].Name = row.LStor_Name;
@@ -336,7 +336,7 @@ public partial class GameServer
 		a.bought.TryGetValue(key, out bought);
 		a.bought[key] = bought + 1;
 		SendCoins(s);
-		foreach (int id in Ids(row.Sell_Item_ID, 2))
+		foreach (int id in Ids(row.Sell_Item_ID, CSDefine.MAX_LSHOP_BASIC_CNT))
 			Reward(s, id, 1);
 		int roll = s_Random.Next(100);
 		int lucky = Ids(roll < 60 ? row.D60_Item_ID : roll < 90 ? row.D30_Item_ID : row.D10_Item_ID, 1)[0];
@@ -383,9 +383,9 @@ public partial class GameServer
 			good.PID = row.Pack_PID;
 			good.PackType = (byte)row.Pack_Type;
 			good.Pack_NM = row.Pack_NM;
-			good.GoodProtoID = new int[7];
+			good.GoodProtoID = new int[CSDefine.MAX_PACKAGESHOP_GOODS_CNT];
 			DataEvent_PackageList[] items = lists.FindByListID(row.ListID);
-			for (int i = 0; i < items.Length && i < 7; i++)
+			for (int i = 0; i < items.Length && i < CSDefine.MAX_PACKAGESHOP_GOODS_CNT; i++)
 				good.GoodProtoID[i] = items[i].GMSRewardID;
 			good.SellLimit = (short)row.Pack_Sell_Limit;
 			good.BuyCount = (byte)Remaining(s.account, "Pack" + row.Pack_No, row.Pack_Sell_Limit);
