@@ -233,7 +233,7 @@ public partial class GameServer
 	void C2S_ForwardPacket_Coop(Session s, uint ADObjID, ushort rfcID, byte Target, object[] objs)
 	{
 		foreach (Account m in m_Rooms[s.account].members)
-			if (m.session != null && (Target == 0 || m.session.playerID == Target))
+			if (m.session != null && (Target == (byte)ZenriMex.Target.All || m.session.playerID == Target))
 				m.session.Send(S2CMethodPacketID._S2C_ForwardPacket, ADObjID, rfcID, objs);
 		// 플레이어의 공격과 스킬의 피해를 방의 몬스터의 HP (줄의 HP) 에서 덜어, 다한 몬스터는 모두에게 죽는다.
 		CoopRoom c = Coop(s);

@@ -195,10 +195,10 @@ public partial class GameServer
 		Account a = s.account;
 		PvpRecord r = Pvp(a);
 		int at = r.list.FindIndex(x => x.m_UserOID == targetUserOID);
-		if (at < 0 || r.list[at].m_VsRet != 0 || a.ticket < PvpTickets)
+		if (at < 0 || r.list[at].m_VsRet != (byte)ePVPResult.NotBattle || a.ticket < PvpTickets)
 		{
 			Log("{0}: PVP with {1} refused ({2})", a.name, targetUserOID, at < 0 ? "not in the list" : a.ticket < PvpTickets ? "tickets" : "fought");
-			Fail(s, at < 0 || r.list[at].m_VsRet != 0 ? ErrorCode.LoadPVPFail : ErrorCode.NotEnoughTickets, C2SMethodPacketID._C2S_PVPBattleStart);
+			Fail(s, at < 0 || r.list[at].m_VsRet != (byte)ePVPResult.NotBattle ? ErrorCode.LoadPVPFail : ErrorCode.NotEnoughTickets, C2SMethodPacketID._C2S_PVPBattleStart);
 			return;
 		}
 		a.ticket -= PvpTickets;
