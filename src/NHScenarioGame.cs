@@ -538,7 +538,7 @@ public class NHScenarioGame : NHBaseScenarioGame
 					return;
 				}
 
-				if (ArdorServer.MyUser.clearedAct.IsOpenSceanarioAct((short)actNo, difficultyType, ArdorServer.MyUser.questMgr.CurScenarioQuest) == 0)
+				if (ArdorServer.MyUser.clearedAct.IsOpenSceanarioAct((short)actNo, difficultyType, ArdorServer.MyUser.questMgr.CurScenarioQuest) == (byte)CLEAR_STATUS.LOCK)
 				{
 					string message = TextLoader.Get(eCommon.SINARIOGAME_NOTOPEN_MAINQUEST);
 					NHGUIPopup<NHPopup_SimpleMessage>.Show(message);
