@@ -838,8 +838,8 @@ namespace Game.Tests
 
 			Harness.Click("CommonCredit/BtnExit");
 			for (int i = 1; i < count; i++)
-				ArdorServerCaller.Instance.C2S_LShopBuy(first.MyLimitedShopGood.StoreID);
-			Harness.RunUntil(() => a.cash == cash - count * first.MyLimitedShopGood.Price);
+				Assert.Equal(S2CMethodPacketID._S2C_LShopBuyResult, Harness.Request(S2CMethodPacketID._S2C_LShopBuyResult, "C2S_LShopBuy", first.MyLimitedShopGood.StoreID));
+			Assert.Equal(cash - count * first.MyLimitedShopGood.Price, a.cash);
 			Harness.Click("CommonCredit/ManaShopBtn");
 			Harness.Click("CategoryToggles[2]");
 			Harness.Click("LimitStoreLuckPack");
