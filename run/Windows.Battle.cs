@@ -19,11 +19,10 @@ public static partial class Windows
 				SceneObjects.Add(entrance, typeof(NHWindow_WorldMap_Region), true);
 				NHWindow_WorldMap_Region region = entrance.GetComponent<NHWindow_WorldMap_Region>();
 				region.ptcBlossoom.duration = 1f;	// 꽃잎이 날린다
-				Animation cloud = region.aniOpenCloud;
 				AnimationClip clip = new AnimationClip();	// 구름이 걷힌다
 				clip.name = "OpenCloud";
 				clip.length = 0.5f;
-				cloud.clip = clip;
+				region.aniOpenCloud.clip = clip;
 			}
 		}
 		else if (component == typeof(NHGUIInGameCombo))
@@ -51,7 +50,7 @@ public static partial class Windows
 		else if (component == typeof(NHPopup_DungeonViewSingle))
 		{
 			NHPopup_DungeonViewSingle w = go.GetComponent<NHPopup_DungeonViewSingle>();
-			w.uiGoSummonsAnchor = Objects(w.uigriSummons.transform, "Summon", 5);
+			w.uiGoSummonsAnchor = Objects(w.uigriSummons.transform, "Summon", NHPopup_DungeonViewSingle.MAX_SUMMON_COUNT);
 			w.uiTogTabs = Tabs(w.transform, "uiTogTabs", w.uiGoFriendsRoot, w.uiGoRewardsRoot);
 			w.uiGoChars = Objects(w.uiGriCharRoot.transform, "Char", 3);
 			w.uiGoDiff = Objects(w.transform, "Diff", 3);
