@@ -331,12 +331,15 @@ namespace Game.Tests
 			}
 			NHNet.showIndicator = false;
 			ZenriMexMgr.Disconnect();
-			Set(typeof(ZenriMexMgr), "m_Instance", new ZenriMexMgr());
+			ZenriMexMgr mgr = new ZenriMexMgr();
+			Set(typeof(ZenriMexMgr), "m_Instance", mgr);
 			ArdorServer.MyUser = null;
 			ArdorServer.m_CanReconnectTry = false;
 			NHNet.lastReceivedID = (S2CMethodPacketID)0xFFFF;
 			Assert.True(ZenriMexMgr.Connect("127.0.0.1", (ushort)Port));
-			RunUntil(() => NHNet.lastReceivedID == S2CMethodPacketID._S2C_ConnectInfo);
+			// S2C_ConnectInfo lets the client send; its ping's answer may be read in the same frame, after it.
+			FieldInfo ready = typeof(ZenriMexMgr).GetField("m_bReadySend", BindingFlags.Instance | BindingFlags.NonPublic);
+			RunUntil(() => (bool)ready.GetValue(mgr));
 			Sheet("ErrPopupMsg_ST");	// a refusal's message, as the start's download leaves it
 			ArdorServerCaller.Instance.C2S_vidLoginReq(vid, 1, 1, "pc", "key", eMarketType.GO, true, "os");
 		}
