@@ -148,6 +148,11 @@ namespace Game.Tests
 
 		static Harness()
 		{
+			// The frames run on this test's pool thread (run/ has a thread of its own for them): the client's socket
+			// callbacks (ClientCore's BeginReceive) and downloads get other pool threads at once, not after the pool grows.
+			int workers, io;
+			ThreadPool.GetMinThreads(out workers, out io);
+			ThreadPool.SetMinThreads(workers + 4, io);
 			AppDomain.CurrentDomain.ProcessExit += delegate { StopServer(); try { Directory.Delete(s_Temp, true); } catch (IOException) { } };
 		}
 
