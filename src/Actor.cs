@@ -791,7 +791,7 @@ public abstract class Actor : ADBehaviour
                 m_ActorType = ZenriMex.eActorType.SkillObject;
                 break;
             case ZenriMex.ZenriMexObjectType.SummonSkill_Monster:
-                CharacterControl ems = CreatorActor.GetComponent<CharacterControl>();
+                CharacterControl ems = CreatorActor != null ? CreatorActor.GetComponent<CharacterControl>() : null;
                 if (ems)
                 {
                     ems.m_LiveSummon = base.gameObject.GetComponent<LiveSummon>();

@@ -727,5 +727,49 @@ namespace Game.Tests
 			team.InviteCancle("guest");
 			Assert.Null(team.teamUserList[2]);
 		}
+
+		// The text sheets (empty) that the tables read beside their rows, as the language download leaves them.
+		static void LoadTexts(params string[] names)
+		{
+			string savedData = Engine.PersistentDataPath;
+			Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "BattleJobTests_" + Guid.NewGuid().ToString("N"));
+			try
+			{
+				foreach (string name in names)
+					LoadLanguageXml(name);
+			}
+			finally
+			{
+				Directory.Delete(Engine.PersistentDataPath, true);
+				Engine.PersistentDataPath = savedData;
+			}
+		}
+
+		// A battle's floor as the run builds its prefabs (Scenes: actors, the prefab pool, effects), with the
+		// monsters' and skills' texts, A*, the game manager and its ready effects.
+		static void BattleFloor()
+		{
+			Engine.Reset();
+			Scenes.Register(new StartSettings());
+			LoadTexts("Monster_ST", "Skill_ST", "SummonsMSkill_ST", "SummonsMSkillDESC_ST");
+			new GameObject("A*").AddComponent<AstarPath>();
+			GameObject mgr = new GameObject("GameMgr");
+			mgr.tag = "GameMgr";
+			mgr.AddComponent<GameMgr>().readyEffectMgr = new GameObject("ReadyEffectMgr").AddComponent<ReadyEffectMgr>();
+		}
+
+		// A monster summoned by a skill (SkillSummon: ZenriMexMgr.CreateMonster) whose summoner is no longer among the
+		// actors (its uid not found) still joins the battle, with its row's stat.
+		[Fact]
+		public void SummonOfACreatorNotFoundStillJoins()
+		{
+			BattleFloor();
+			ZenriMexMgr.CreateMonster(101, 4242u, Vector3.zero, 0, false);
+			Npc goblin = (Npc)UnityEngine.Object.FindObjectOfType(typeof(Npc));
+			Assert.Equal(ZenriMexObjectType.SummonSkill_Monster, goblin.netObjType);
+			Assert.Equal(120, goblin.NowHP);
+			Assert.Same(goblin, Actor.FIndActor(goblin.uid));
+			Assert.Equal(101, goblin.monsterID);
+		}
 	}
 }
