@@ -379,12 +379,12 @@ public class NpcSkillReadyState : NpcState
             PutBattleText(desc);
         }
 
-        // The order of these two checks matters. Types at or above ST_BuffActive leave for Idle before
-        // the ST_Heal check is reached.
+        // The order of these two checks matters. No main skill, and types at or above ST_BuffActive,
+        // leave for Idle before the ST_Heal check is reached.
         if (ZenriMex.ZenriMexMgr.IsHost)
         {
             // 카메라 이벤트 사용 스킬은 건너 뛰다.
-            if (pInfo.m_Type >= (int)eSkillType.ST_BuffActive)
+            if (pInfo == null || pInfo.m_Type >= (int)eSkillType.ST_BuffActive)
             {
                 npc.ChangeState(eActorStateID.Idle);
                 if (npc.ai != null)
@@ -437,7 +437,7 @@ public class NpcSkillReadyState : NpcState
         }
 
         // 이동/자동 추적이 없으면 그린 그리드를 표시 한다.
-        if (GreenZoneGrid.Instance != null && m_bTracking == false)
+        if (GreenZoneGrid.Instance != null && pInfo != null && m_bTracking == false)
         {
             GreenZoneGrid.Instance.UpdateGrid(pInfo.m_ID, npc.myTransform.position, npc.skillDir, npc.rvoController.Radius, false);
         }
@@ -529,7 +529,7 @@ public class NpcSkillReadyState : NpcState
         }
 
         SkillProtoInfo pInfo = npc.GetMainSkillInfo();
-        if (GreenZoneGrid.Instance != null && pInfo.m_bTracking == false && changingState != eActorStateID.Skill)
+        if (GreenZoneGrid.Instance != null && pInfo != null && pInfo.m_bTracking == false && changingState != eActorStateID.Skill)
         {
             // 이동/자동 추적이 없으면 그린 그리드를 삭제 한다.
             if (!npc.m_bSubMainSkill)
@@ -606,7 +606,7 @@ public class NpcSkillState : NpcState
         }
 
         SkillProtoInfo pInfo = npc.GetMainSkillInfo();
-        if (GreenZoneGrid.Instance != null && pInfo.m_bTracking == true)
+        if (GreenZoneGrid.Instance != null && pInfo != null && pInfo.m_bTracking == true)
         {
             GreenZoneGrid.Instance.UpdateGrid(pInfo.m_ID, npc.myTransform.position, npc.skillDir, npc.rvoController.Radius, false);
         }

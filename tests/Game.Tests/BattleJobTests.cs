@@ -758,6 +758,28 @@ namespace Game.Tests
 			mgr.AddComponent<GameMgr>().readyEffectMgr = new GameObject("ReadyEffectMgr").AddComponent<ReadyEffectMgr>();
 		}
 
+		// A goblin (monster 101: no skill, so no main skill row in SummonsSkill), spawned as ZenriMexMgr spawns a
+		// floor's monster: the host's skill ready finds nothing to cast and goes back to Idle, and the skill state (as a
+		// client is told it) starts, with the floor's green zone grid there.
+		[Fact]
+		public void NpcWithNoMainSkillLeavesSkillReadyAndEntersSkill()
+		{
+			BattleFloor();
+			new GameObject("GreenZoneGrid").AddComponent<GreenZoneGrid>();
+			GameObject prefab = (GameObject)Resources.LoadAssetAtPath("Assets/BundleResources/Prefab/Actor/Monster/Goblin.prefab", typeof(GameObject));
+			Npc goblin = ((GameObject)UnityEngine.Object.Instantiate(prefab)).GetComponent<Npc>();
+			ActorStat stat = new ActorStat();
+			stat.m_HP = 120;
+			goblin.InitActor(stat, 0, 1, 101, ZenriMexObjectType.Monster_Normal1, eTeamID.White, 0);
+			Assert.Null(goblin.GetMainSkillInfo());
+
+			goblin.ChangeState(eActorStateID.SkillReady);
+			Assert.Equal(eActorStateID.Idle, goblin.CurStateID);
+			goblin.ChangeState(eActorStateID.Skill);
+			Assert.Equal(eActorStateID.Skill, goblin.CurStateID);
+			goblin.ChangeState(eActorStateID.Idle);
+		}
+
 		// A monster summoned by a skill (SkillSummon: ZenriMexMgr.CreateMonster) whose summoner is no longer among the
 		// actors (its uid not found) still joins the battle, with its row's stat.
 		[Fact]
