@@ -15,7 +15,7 @@ public class NpcAbnormalityState : NpcState
 
     public override void SendStateSync()
     {
-        npc.ADO.Send((ushort)eActorSRFC.SyncState, Target.All, new object[] { (int)eActorStateID.Return, new object[] { npc.myTransform.position } });
+        npc.ADO.Send((ushort)eActorSRFC.SyncState, Target.All, new object[] { (int)GetStateID(), new object[] { npc.myTransform.position } });
     }
 
     public override void InitState(eActorStateID oldState)
