@@ -195,10 +195,11 @@ public class NHGUIItem_InGameSummonSkill : NHMessageObject
 
 	private void OnClick()
 	{
-		OnPress(true);
+		OnSkillPress(true);
 	}
 	
-	private void OnPress(bool pressed)
+	// Not NGUI's OnPress: a tap sends OnPress(true) before its OnClick, and the skill is asked for once.
+	private void OnSkillPress(bool pressed)
 	{
 		if (skillIndex == -1)
 		{

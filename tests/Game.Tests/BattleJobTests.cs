@@ -793,5 +793,48 @@ namespace Game.Tests
 			Assert.Same(goblin, Actor.FIndActor(goblin.uid));
 			Assert.Equal(101, goblin.monsterID);
 		}
+
+		// The summon skill requests (SRFC 119, PlayerUseSKill's) that the fighter's ADObject delivers: on the fighter
+		// before its ADObject, this is the receiver it finds first.
+		class SkillRequests : MonoBehaviour
+		{
+			public List<byte> slots = new List<byte>();
+			[SRFC((ushort)119)]
+			void Asked(byte slot, bool canUse) { slots.Add(slot); }
+		}
+
+		// One tap on a ready summon skill button, as NGUI sends it (OnPress(true), OnPress(false), OnClick), asks the
+		// owner for that summon's skill once; a click alone (a forwarded one) asks once too.
+		[Fact]
+		public void SummonSkillButtonAsksOncePerTap()
+		{
+			Engine.Reset();
+			GameObject go = new GameObject("Fighter");
+			SkillRequests asked = go.AddComponent<SkillRequests>();
+			go.AddComponent<ADObject>();
+			CharacterControl fighter = go.AddComponent<CharacterControl>();
+			SkillMgr skills = new SkillMgr();
+			skills.Init(fighter);
+			skills.m_Infos[0].summonID = 326;
+			DataSummons row = new DataSummons();
+			Set(row, "ID", 326);
+			TableData<TableSummons, DataSummons>.Create(new[] { row });
+			try
+			{
+				NHGUIItem_InGameSummonSkill button = new GameObject("SummonSkill01").AddComponent<NHGUIItem_InGameSummonSkill>();
+				button.Init(fighter, skills, 0);
+
+				button.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+				button.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+				button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				Assert.Equal(new byte[] { 0 }, asked.slots.ToArray());
+				button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				Assert.Equal(new byte[] { 0, 0 }, asked.slots.ToArray());
+			}
+			finally
+			{
+				TableDataManager.DestroyAllTables();
+			}
+		}
 	}
 }
