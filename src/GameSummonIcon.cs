@@ -131,6 +131,7 @@ public class GameSummonIcon : MonoBehaviour {
 
             int rank = info.Rank;
             int attr = info.Element;
+            m_nType = attr - 1;
 
             // Ranks of 7 and above draw six stars with the alternate sprite. The loop still
             // compares against the raw Rank, though, so the number of visible stars is bounded
@@ -213,8 +214,7 @@ public class GameSummonIcon : MonoBehaviour {
         {
             NGUITools.SetActive(m_AttriParent, false);
 
-            // m_nType is reset to -1 in Init and never set in this file, so the method returns
-            // here after hiding the effect.
+            // m_nType is the creature's element less one (SummonIconSet), -1 when none is set.
             if (m_nType == -1) return;
             if (m_nType + 1 != element) return;
             if (m_nSkillActiveID == -1) return;

@@ -836,5 +836,37 @@ namespace Game.Tests
 				TableDataManager.DestroyAllTables();
 			}
 		}
+
+		// A summon's icon lights its element effect (the UI particle AttriSFXName names) when its element is the one the
+		// battle's guide asks for (the good element against the targets), and not for another.
+		[Fact]
+		public void SummonIconLightsItsElementEffect()
+		{
+			Engine.Reset();
+			GameObject glow = new GameObject("Glow");
+			new GameObject("Particle").AddComponent<ParticleSystem>().transform.parent = glow.transform;
+			Engine.AssetSource = (path, type) => path.EndsWith("FX_UI/Glow.prefab") ? glow : null;
+			GameSummonIcon icon = new GameObject("Icon").AddComponent<GameSummonIcon>();
+			icon.Icon = new GameObject("Icon").AddComponent<UISprite>();
+			icon.level = new GameObject("level").AddComponent<UILabel>();
+			icon.stars = icon.LeaderSet = icon.ClassSet = new UISprite[0];
+			icon.EquipSet = new UILabel[0];
+			icon.AttriIconSet = new UISprite[6];
+			for (int i = 0; i < 6; i++)
+				icon.AttriIconSet[i] = new GameObject("Attri").AddComponent<UISprite>();
+			icon.AttriSFXName = "Glow";
+			icon.AttriSFXColor = new[] { "FFFFFF", "FFFFFF", "FF0000", "FFFFFF", "FFFFFF", "FFFFFF" };
+			typeof(User).Assembly.GetType("ProtoData.SummonsProto").GetMethod("Clear").Invoke(null, null);	// the tree's rows (internal), whatever an earlier test read
+			SummonsSkillUpProto.Clear();
+			LoadTexts("Summon_ST", "Skill_ST", "SummonsMSkill_ST", "SummonsMSkillDESC_ST");
+			icon.SummonIconSet(0, 326);	// a fire summon
+
+			icon.AttributeSFXOnOff((byte)eElement.Fire);
+			ParticleSystem effect = icon.GetComponentsInChildren<ParticleSystem>(true)[0];
+			Assert.True(effect.gameObject.activeInHierarchy);
+			Assert.Equal(new Color(1f, 1f / 256, 1f / 256), effect.startColor);
+			icon.AttributeSFXOnOff((byte)eElement.Water);
+			Assert.False(effect.gameObject.activeInHierarchy);
+		}
 	}
 }
