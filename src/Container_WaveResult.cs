@@ -511,11 +511,10 @@ public class Container_WaveResult : UIStateActor
         tempList.Clear();
         tempList = null;
 
-        if(rwAniList.Count > 0)
-            StartCoroutine("DoAddReward");
+        StartCoroutine("DoAddReward");
 
-        // Starts the rolling effect even when there are no rewards. RollingEffectOff then runs
-        // only if DoAddReward runs.
+        // Starts the rolling effect even when there are no rewards; DoAddReward turns it off and
+        // shows the confirm button either way.
         MakeEffect(EnumEffectType.E_EFFECT_ROLLING);
     }//end of OnWaveClearPopup
 
