@@ -92,8 +92,8 @@ namespace ProtoData
 
 		/// <summary>
 		/// Parses "a;b;c;" lists. Empty pieces from a trailing ';' and zero values are dropped, so
-		/// "3;0;5;" gives 3 and 5, and the monster and target lists can end up with different
-		/// lengths.
+		/// "3;0;5;" gives 3 and 5. The target type list (below) keeps its zeros, as 0 there means
+		/// no set target for that monster.
 		/// </summary>
 		private static void ConverToList(string str, List<int> list)
 		{
@@ -121,10 +121,7 @@ namespace ProtoData
 				if (str_Ary[i] != string.Empty)
 				{
 					byte byteValue = Convert.ToByte(str_Ary[i]);
-					if (byteValue != 0)
-					{
-						list.Add(byteValue);
-					}
+					list.Add(byteValue);
 				}
 			}
 		}
