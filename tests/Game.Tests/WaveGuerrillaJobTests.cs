@@ -248,5 +248,43 @@ namespace Game.Tests
 			Assert.Equal(gold + 500, a.gold);
 			Assert.Equal(cash + 20, a.cash);
 		}
+
+		// A cleared wave whose result counts no reward and no gem (grade 0): the rolling stops and the popup's confirm
+		// shows all the same, and closes it.
+		[Fact]
+		public void WaveClearedWithNothingWonClosesItsPopup()
+		{
+			SignIn("Waver");
+			StartWave();
+			Label("GameUI/ActInfoName");
+			new ArdorServer().S2C_WaveGameResult(new GemstoneInfo(), new byte[4], new int[4], new short[4], 1, 5, 5, 0);
+			Harness.Click("m_BtnPopupConfirm");
+			Assert.Null(Player.Find("m_RollAniNode", false));
+			Harness.RunUntil(() => Player.Find("m_EffectPopup", false) == null);
+		}
+
+		// A wave's row (Wave_List) that sets no target (0) for its first monster: each monster keeps its own target type.
+		[Fact]
+		public void WaveRowKeepsEachMonstersTargetType()
+		{
+			string dir = Path.Combine(Harness.Data, "content");
+			Directory.CreateDirectory(Path.Combine(dir, "BundleResources/xml"));
+			File.WriteAllText(Path.Combine(dir, "BundleResources/xml/Wave_List.xml"),
+				"<root><Wave_List><c0>1</c0><c1>0</c1><c2>1</c2><c3>103;104;</c3><c4>0;2;</c4><c5>0</c5></Wave_List></root>");
+			System.Collections.IDictionary rows = (System.Collections.IDictionary)typeof(ProtoData.WaveProto)
+				.GetField("m_InfoMap", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+			Engine.ContentPath = dir;
+			rows.Clear();
+			try
+			{
+				ProtoData.WaveInfo wave = ProtoData.WaveProto.GetWaveInfo(1);
+				Assert.Equal(new[] { 103, 104 }, wave.m_MonList);
+				Assert.Equal(new byte[] { 0, 2 }, wave.m_TargetTypeList);
+			}
+			finally
+			{
+				rows.Clear();	// the next reader reads the tree's table
+			}
+		}
 	}
 }
