@@ -65,10 +65,9 @@ public class InPvePvpRewardView : GUIPopupWindow
 	public void SetPveRewardView(object param1 = null, object param2 = null, object param3 = null)
 	{
 		Init();
-		// A missing ranking counts as 0; a missing reward array stays null, and Array.FindAll
-		// throws on null.
+		// A missing ranking counts as 0; a missing reward array counts as no rewards.
 		int ranking				= param1 == null ? 0 : (int)param1;
-		int[] rewardIndex		= param2 == null ? null : (int[])param2;
+		int[] rewardIndex		= param2 == null ? new int[0] : (int[])param2;
 
 		string		icon, title, msg;
 		// Ranks 1..10 use a 100 scale and show the title; higher ranks use 10000 and show the
@@ -127,7 +126,7 @@ public class InPvePvpRewardView : GUIPopupWindow
 	{
 		Init();
 		int ranking				= param1 == null ? 0 : (int)param1;
-		int[] rewardIndex		= param2 == null ? null : (int[])param2;
+		int[] rewardIndex		= param2 == null ? new int[0] : (int[])param2;
 
 		string		icon, title, msg;
 		int			rankMax		= ranking <= 10 ? 100 : 10000;
