@@ -187,11 +187,12 @@ public class Container_Failed : UIStateActor
         m_txt.Append(Exps[3]);
         if (Exps[3] > 0)
         {
-            ZenriMex.EventInfo expEvent = new ZenriMex.EventInfo();
-            if (ZenriMexMgr.MyUser.evnetList.GetEventInfo(eEventType.GameReward, ref expEvent))
+            // The experience event: PlusReward of reward type 1, as the dungeon view reads it (+50% shows x1.5).
+            int expRate;
+            if (ZenriMexMgr.MyUser.evnetList.IsPlusRewardEventCheck(1, 100, out expRate))
             {
                 m_txt.Remove(0, m_txt.Length);
-                m_txt.AppendFormat("{0} - x{1}", Exps[3], expEvent.RewardValue * 0.01f);
+                m_txt.AppendFormat("{0} - x{1}", Exps[3], expRate * 0.01f);
             }
         }
         ExpEvent.text = m_txt.ToString();
