@@ -181,18 +181,18 @@ public class Container_Failed : UIStateActor
         ExpHunter.text = string.Format("{0:n0}", Exps[0]);
         ExpPresist.text = string.Format("{0:n0}", Exps[1]);
 
-        // Exps needs at least 5 entries; index 2 is not shown on its own but still counts in the
-        // total.
+        // Exps needs at least 5 entries (eExpRewardType); index 3 (Multi) is not shown on its own
+        // but still counts in the total.
         m_txt.Remove(0, m_txt.Length);
-        m_txt.Append(Exps[3]);
-        if (Exps[3] > 0)
+        m_txt.Append(Exps[2]);
+        if (Exps[2] > 0)
         {
             // The experience event: PlusReward of reward type 1, as the dungeon view reads it (+50% shows x1.5).
             int expRate;
             if (ZenriMexMgr.MyUser.evnetList.IsPlusRewardEventCheck(1, 100, out expRate))
             {
                 m_txt.Remove(0, m_txt.Length);
-                m_txt.AppendFormat("{0} - x{1}", Exps[3], expRate * 0.01f);
+                m_txt.AppendFormat("{0} - x{1}", Exps[2], expRate * 0.01f);
             }
         }
         ExpEvent.text = m_txt.ToString();
