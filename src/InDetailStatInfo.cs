@@ -305,67 +305,65 @@ public class InDetailStatInfo : GUIPopupWindow
 
         Value = 0;
         m_BuffInfo.TryGetValue(eBuffType.CooltimmeDecPer, out Value);
-        // CooltimmeDecPer writes to the same label as CooltimeDec just above, so only the later
-        // value of the two stays on screen.
-        InfoTxts[18].text = string.Format("{0:n0}", Value);
-
-        Value = 0;
-        m_BuffInfo.TryGetValue(eBuffType.BuffDuration, out Value);
         InfoTxts[19].text = string.Format("{0:n0}", Value);
 
         Value = 0;
-        m_BuffInfo.TryGetValue(eBuffType.DebuffDuration, out Value);
+        m_BuffInfo.TryGetValue(eBuffType.BuffDuration, out Value);
         InfoTxts[20].text = string.Format("{0:n0}", Value);
 
         Value = 0;
-        m_BuffInfo.TryGetValue(eBuffType.DebuffDurationDec, out Value);
+        m_BuffInfo.TryGetValue(eBuffType.DebuffDuration, out Value);
         InfoTxts[21].text = string.Format("{0:n0}", Value);
+
+        Value = 0;
+        m_BuffInfo.TryGetValue(eBuffType.DebuffDurationDec, out Value);
+        InfoTxts[22].text = string.Format("{0:n0}", Value);
 
         //버프디버프
         Value = 0;
         m_BuffInfo.TryGetValue(eBuffType.HealPlus, out Value);
-        InfoTxts[22].text = string.Format("{0:n0}", Value);
-
-        Value = 0;
-        m_BuffInfo.TryGetValue(eBuffType.HealPlusPer, out Value);
         InfoTxts[23].text = string.Format("{0:n0}", Value);
 
         Value = 0;
-        m_BuffInfo.TryGetValue(eBuffType.BuffPlus, out Value);
+        m_BuffInfo.TryGetValue(eBuffType.HealPlusPer, out Value);
         InfoTxts[24].text = string.Format("{0:n0}", Value);
 
         Value = 0;
-        m_BuffInfo.TryGetValue(eBuffType.BuffPlusPer, out Value);
+        m_BuffInfo.TryGetValue(eBuffType.BuffPlus, out Value);
         InfoTxts[25].text = string.Format("{0:n0}", Value);
 
         Value = 0;
-        m_BuffInfo.TryGetValue(eBuffType.IgnoreDEF, out Value);
+        m_BuffInfo.TryGetValue(eBuffType.BuffPlusPer, out Value);
         InfoTxts[26].text = string.Format("{0:n0}", Value);
 
         Value = 0;
-        m_BuffInfo.TryGetValue(eBuffType.Resurrection, out Value);
+        m_BuffInfo.TryGetValue(eBuffType.IgnoreDEF, out Value);
         InfoTxts[27].text = string.Format("{0:n0}", Value);
 
         Value = 0;
-        m_BuffInfo.TryGetValue(eBuffType.DebuffPlus, out Value);
+        m_BuffInfo.TryGetValue(eBuffType.Resurrection, out Value);
         InfoTxts[28].text = string.Format("{0:n0}", Value);
 
         Value = 0;
-        m_BuffInfo.TryGetValue(eBuffType.DebuffPlusPer, out Value);
+        m_BuffInfo.TryGetValue(eBuffType.DebuffPlus, out Value);
         InfoTxts[29].text = string.Format("{0:n0}", Value);
+
+        Value = 0;
+        m_BuffInfo.TryGetValue(eBuffType.DebuffPlusPer, out Value);
+        InfoTxts[30].text = string.Format("{0:n0}", Value);
 
         //보상
         Value = 0;
         m_BuffInfo.TryGetValue(eBuffType.Exp, out Value);
-        InfoTxts[30].text = string.Format("{0:n0}", Value);
-
-        Value = 0;
-        m_BuffInfo.TryGetValue(eBuffType.ExpPer, out Value);
         InfoTxts[31].text = string.Format("{0:n0}", Value);
 
         Value = 0;
-        m_BuffInfo.TryGetValue(eBuffType.GoldPer, out Value);
+        m_BuffInfo.TryGetValue(eBuffType.ExpPer, out Value);
         InfoTxts[32].text = string.Format("{0:n0}", Value);
+
+        Value = 0;
+        m_BuffInfo.TryGetValue(eBuffType.GoldPer, out Value);
+        InfoTxts[33].text = string.Format("{0:n0}", Value);
 
         Value = 0;
     }

@@ -171,5 +171,60 @@ namespace Game.Tests
 			Engine.Tap(new Vector3(5f, 0f, 5f) - Camera.main.transform.forward * 10f);
 			Harness.RunUntil(() => Mathf.Abs(wizard.transform.position.x - 5f) + Mathf.Abs(wizard.transform.position.z - 5f) < 1f);
 		}
+
+		// The stat totals by buff type: the warrior's innate cooldown-percent buff (1500: 15) shows in its own row
+		// (Label_Info_20), the flat cooldown's row (Label_Info_19) keeps 0, and the buff time after it its row
+		// (Label_Info_21), in the character screen's panel and in the stat popup alike.
+		[Fact]
+		public void CooldownPercentTotalShowsInItsOwnStatRow()
+		{
+			Harness.StartServer(false, 1);
+			Harness.ToTown("Cooler");
+			Harness.RunUntil(() => Player.Find("uiBtnSubMenu", false) != null);
+			Harness.Wait(3f);
+			Taps("uiButtonBack", "m_OpenBtn", "CharMgrBtn");
+			System.Collections.IDictionary innate = ProtoMap("ProtoData.PCPSkillProto"), buffs = ProtoMap("ProtoData.SummonsBFSkillProto");
+			try
+			{
+				innate[(byte)eCharacterKind.Fighter] = new System.Collections.Generic.List<ProtoData.PCPSKillProtoInfo> { new ProtoData.PCPSKillProtoInfo { m_OepnLevel = 1, m_BufID1 = 9001 } };
+				buffs[9001] = new ProtoData.SummonsBFSKillInfo { ID = 9001, Type = (short)eBuffType.CooltimmeDecPer, OptionVlu1 = 1500 };
+				TownInven inven = (TownInven)UnityEngine.Object.FindObjectOfType(typeof(TownInven));
+				UILabel[] panel = InfoRows(inven.SelectInfo.Parent.transform);
+				inven.InventorySet(TownInven.eInvenMode.Character, null, false);
+				Assert.Equal(new[] { "0", "15", "0" }, new[] { panel[18].text, panel[19].text, panel[20].text });
+
+				InfoRows(Prefabs.Get(typeof(InDetailStatInfo), "InDetailStatInfo").GetComponent<InDetailStatInfo>().Parent.transform);
+				((Container_CharMgr)UnityEngine.Object.FindObjectOfType(typeof(Container_CharMgr))).StatsPopup();
+				string rows = "InDetailStatInfo(Clone)/Parent/Label_Info_";
+				Harness.RunUntil(() => Player.Find(rows + "20/Value", false) != null && Text(rows + "20/Value") != "");	// shown two frames after it loads
+				Assert.Equal(new[] { "0", "15", "0" }, new[] { Text(rows + "19/Value"), Text(rows + "20/Value"), Text(rows + "21/Value") });
+			}
+			finally
+			{
+				innate.Clear();
+				buffs.Clear();
+			}
+		}
+
+		static System.Collections.IDictionary ProtoMap(string proto)
+		{
+			return (System.Collections.IDictionary)typeof(Item).Assembly.GetType(proto).GetField("m_InfoMap", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+		}
+
+		// The stat rows as the prefab holds them under its parent: Label_Info_1 to 34 (the seven groups' 2, 4, 4, 6, 7,
+		// 8 and 3 buff types), each its caption and its value; the values.
+		static UILabel[] InfoRows(Transform parent)
+		{
+			UILabel[] values = new UILabel[34];
+			for (int i = 0; i < values.Length; i++)
+			{
+				GameObject row = new GameObject("Label_Info_" + (i + 1));
+				row.transform.parent = parent;
+				new GameObject("Caption").AddComponent<UILabel>().transform.parent = row.transform;
+				values[i] = new GameObject("Value").AddComponent<UILabel>();
+				values[i].transform.parent = row.transform;
+			}
+			return values;
+		}
 	}
 }
