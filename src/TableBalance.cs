@@ -92,7 +92,7 @@ public class TableBalance : TableData<TableBalance, DataBalance>
     }
     public static int V_Roulet_Evt
     {
-        get { return Instance.GetVlu(DataBalance.eBalanceType.V_ROULET_SP); }
+        get { return Instance.GetVlu(DataBalance.eBalanceType.V_ROULET_EVT); }
     }
     public static int V_Roulet_Sp
     {

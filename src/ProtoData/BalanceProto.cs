@@ -120,9 +120,7 @@ namespace ProtoData
         {
             get
             {
-                // Reads V_ROULET_SP, the same key as V_Roulet_Sp, so both properties always return
-                // the same value.
-                return GetVlu(eBalanceType.V_ROULET_SP);//이벤트
+                return GetVlu(eBalanceType.V_ROULET_EVT);//이벤트
             }
         }
         public static int V_Roulet_Sp
