@@ -80,8 +80,6 @@ namespace ZenriMex
                 case eGameOpenType.ScenarioGame:
                     return IsEnableJoinMana(OpenType, ID, diffType);
                 case eGameOpenType.BossGame:
-				// GuerillaMulti and GuerillaBoss go to the ticket check, but that check only
-				// accepts BossGame, PVE and PVP, so these two always return false.
 				case eGameOpenType.GuerillaMulti:
 				case eGameOpenType.GuerillaBoss:
 				case eGameOpenType.PVE:
@@ -119,6 +117,8 @@ namespace ZenriMex
 			switch(OpenType)
 			{
 			case eGameOpenType.BossGame:
+			case eGameOpenType.GuerillaMulti:
+			case eGameOpenType.GuerillaBoss:
 			case eGameOpenType.PVE:
 			case eGameOpenType.PVP:
 				break;
@@ -184,6 +184,11 @@ namespace ZenriMex
                 case eGameOpenType.PVP:
 					// 전략대전 한 판에 티켓 2장 (InAdventurePvpItem 과 같다)
 					NeedTicket = 2;
+                    break;
+                case eGameOpenType.GuerillaMulti:
+                case eGameOpenType.GuerillaBoss:
+					// 열린 게릴라 던전의 티켓 (NHPopup_DungeonViewGuerilla 와 같다)
+					NeedTicket = (short)ArdorServer.MyUser.evnetList.guerillaDg.NeedTicket;
                     break;
                 default:
                     NeedTicket = 0;

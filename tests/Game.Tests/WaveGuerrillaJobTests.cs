@@ -248,5 +248,24 @@ namespace Game.Tests
 			Assert.Equal(gold + 500, a.gold);
 			Assert.Equal(cash + 20, a.cash);
 		}
+
+		// The entry check the windows ask (Mana.IsEnableJoinResource) for a guerrilla, multi or boss: the open guerrilla's
+		// tickets, as its popup shows them; 2 of the 5 held joinable, not with 1 left.
+		[Theory]
+		[InlineData(eGameOpenType.GuerillaMulti)]
+		[InlineData(eGameOpenType.GuerillaBoss)]
+		public void GuerrillaJoinableForItsTickets(eGameOpenType type)
+		{
+			SignIn("Checker");
+			Harness.Server.guerrillas[0].type = type;
+			Harness.Server.guerrillas[0].ticket = 2;
+			Harness.Click("uiBtnWorldMap");
+			Harness.Click("uiBtnGueriilaDungeon");
+			Assert.Equal("2", Label("Popup_DungeonViewGuerilla/uiLblCurrPlayCount"));
+			Mana mana = ArdorServer.MyUser.mana;
+			Assert.True(mana.IsEnableJoinResource(type, (short)Harness.Server.guerrillas[0].easy));
+			mana.CurTicket = 1;
+			Assert.False(mana.IsEnableJoinResource(type, (short)Harness.Server.guerrillas[0].easy));
+		}
 	}
 }
