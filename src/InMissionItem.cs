@@ -100,12 +100,10 @@ public class InMissionItem : MonoBehaviour
         RewardSet();
         
         int i = 0;
+        // The builder is cleared once, dropping RewardSet's text; each mission then adds its line.
+        m_txt.Remove(0, m_txt.Length);
         foreach (var v in _dayQuest.MissionOIDs)
         {
-            // The builder is cleared every loop pass, so only the last mission's line survives
-            // into the label.
-            m_txt.Remove(0, m_txt.Length);
-
             //Key로 mission을 가져온다.
             ZenriMex.Mission mission = m_MissionMgr.SearchMission(v);
             ProtoData.MissionProtoInfo misInfo = ProtoData.MissionProto.GetInfo(mission.ID);
@@ -172,10 +170,9 @@ public class InMissionItem : MonoBehaviour
         // hidden.
         if (_weekQuest.MissionOIDs == null)
             return;
+        m_txt.Remove(0, m_txt.Length);
         foreach (var v in _weekQuest.MissionOIDs)
         {
-            m_txt.Remove(0, m_txt.Length);
-
             //Key로 mission을 가져온다.
             ZenriMex.Mission mission = m_MissionMgr.SearchMission(v);
             ProtoData.MissionProtoInfo misInfo = ProtoData.MissionProto.GetInfo(mission.ID);
