@@ -125,8 +125,13 @@ public class NHGUIItem_MissionList : MonoBehaviour
 		uiBtnSend.gameObject.SetActive(uiBtnShortCut.gameObject.activeSelf == false);
 		uiBtnSend.isEnabled = _quest.isComplete && !_quest.isRewarded;
 
-		// A weekly quest with no missions stops here and leaves m_OID and the quest fields as set
-		// by the previous call, so the claim and shortcut use that earlier quest.
+		m_OID = _quest.OID;
+		m_dayQuest = null;
+		m_weekQuest = _quest;
+		instInfo = null;
+		this.info = null;
+
+		// A weekly quest with no missions stops here, its claim and shortcut already on this quest.
 		if (_quest.missions.Count == 0)
 		{
 			return;
@@ -139,12 +144,6 @@ public class NHGUIItem_MissionList : MonoBehaviour
 		uiSliderMissionComplete.value = 1f;
 		uiSliderMission.gameObject.SetActive(mission.doneCount < mission.completeDoneCnt);
 		uiSliderMissionComplete.gameObject.SetActive(mission.doneCount >= mission.completeDoneCnt);
-
-		m_OID = _quest.OID;
-		m_dayQuest = null;
-		m_weekQuest = _quest;
-		instInfo = null;
-		this.info = null;
 	}
 
 	/// <summary>
