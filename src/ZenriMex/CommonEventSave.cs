@@ -56,10 +56,10 @@ namespace ZenriMex
 
         public void SyncDateInfo()
         {
-            // Runs at most once per server day; an unchanged day returns early.
-            DateTime Nowtime = ServerTime.Today;
+            // Runs at most once per server hour; an unchanged day and hour returns early.
+            DateTime Nowtime = ServerTime.Now;
             if (Nowtime.DayOfYear == m_SaveTime.DayOfYear &&
-                Nowtime.Year == m_SaveTime.Year)
+                Nowtime.Year == m_SaveTime.Year && Nowtime.Hour == m_SaveTime.Hour)
                 return;
 
             var EventList = TableData<TableEvent, DataEvent>.Instance.GetEvents(DataEvent.eType.Common);
@@ -114,8 +114,8 @@ namespace ZenriMex
 
             });
 
-            // The save time moves to today, so the same reset will not run again until the next
-            // day.
+            // The save time moves to now, so the same reset will not run again until the next
+            // hour.
             m_SaveTime = Nowtime;
         }
 

@@ -138,6 +138,23 @@ namespace Game.Tests
 			Assert.False(kept.IsActive(64));
 		}
 
+		// An hourly event's flag stays for the rest of its hour and clears in the next hour of the same server day.
+		[Fact]
+		public void CommonEventHourlyFlagClearsInTheNextHour()
+		{
+			DateTime ten = new DateTime(2026, 12, 8, 10, 0, 0);
+			ServerTime.Init(ten.Ticks);
+			TableData<TableEvent, DataEvent>.Create(new[] { Common(1, DataEvent.eRepeatType.Repeat_Hour) });
+			CommonEventSave save = new CommonEventSave(0, ten.Ticks);
+			save.SetEvent(1, true);
+			ServerTime.Init(ten.AddMinutes(30).Ticks);
+			save.SyncDateInfo();
+			Assert.True(save.IsActive(1));
+			ServerTime.Init(ten.AddHours(1).Ticks);
+			save.SyncDateInfo();
+			Assert.False(save.IsActive(1));
+		}
+
 		static DataEvent Common(int saveIndex, DataEvent.eRepeatType repeat)
 		{
 			DataEvent evt = new DataEvent();
