@@ -67,8 +67,8 @@ public class NHBadge : MonoBehaviour
 		if (initialized && this.transform.childCount > 0)
 		{
 			NHCommonUtils.DisableAllChildren(transform);
-			initialized = false;
 		}
+		initialized = false;
 	}
 
 	public eContentType[] types = null;

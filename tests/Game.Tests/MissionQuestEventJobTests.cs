@@ -155,6 +155,25 @@ namespace Game.Tests
 			Assert.False(save.IsActive(1));
 		}
 
+		// A tray badge with nothing to show when the tray first opened shows what changed while it was closed: the day's
+		// mission reward (a summons) marks the summons button when the tray opens again.
+		[Fact]
+		public void TrayBadgeShowsWhatChangedWhileTheTrayWasClosed()
+		{
+			Harness.StartServer(false, 1);
+			Harness.ToTown("Tester");
+			Harness.Click("Popup_NewUserEvent/uiButtonCancel");
+			Harness.Click("uiBtnSubMenu");
+			Assert.Null(Player.Find("uiBtnSummon/Badges/Badge_New", false));
+			Harness.Click("uiBtnMission");
+			Harness.Click("uiBtnSend#1");
+			Harness.Click("Popup_RewardQuest/uiButtonOK");
+			Harness.Click("Mission/uiBtnClose");
+			Harness.Click("Popup_RewardLogin/uiButtonOK");
+			Harness.Click("uiBtnSubMenu");
+			Assert.NotNull(Player.Find("uiBtnSummon/Badges/Badge_New", false));
+		}
+
 		static DataEvent Common(int saveIndex, DataEvent.eRepeatType repeat)
 		{
 			DataEvent evt = new DataEvent();
