@@ -138,6 +138,42 @@ namespace Game.Tests
 			Assert.False(kept.IsActive(64));
 		}
 
+		// An hourly event's flag stays for the rest of its hour and clears in the next hour of the same server day.
+		[Fact]
+		public void CommonEventHourlyFlagClearsInTheNextHour()
+		{
+			DateTime ten = new DateTime(2026, 12, 8, 10, 0, 0);
+			ServerTime.Init(ten.Ticks);
+			TableData<TableEvent, DataEvent>.Create(new[] { Common(1, DataEvent.eRepeatType.Repeat_Hour) });
+			CommonEventSave save = new CommonEventSave(0, ten.Ticks);
+			save.SetEvent(1, true);
+			ServerTime.Init(ten.AddMinutes(30).Ticks);
+			save.SyncDateInfo();
+			Assert.True(save.IsActive(1));
+			ServerTime.Init(ten.AddHours(1).Ticks);
+			save.SyncDateInfo();
+			Assert.False(save.IsActive(1));
+		}
+
+		// A tray badge with nothing to show when the tray first opened shows what changed while it was closed: the day's
+		// mission reward (a summons) marks the summons button when the tray opens again.
+		[Fact]
+		public void TrayBadgeShowsWhatChangedWhileTheTrayWasClosed()
+		{
+			Harness.StartServer(false, 1);
+			Harness.ToTown("Tester");
+			Harness.Click("Popup_NewUserEvent/uiButtonCancel");
+			Harness.Click("uiBtnSubMenu");
+			Assert.Null(Player.Find("uiBtnSummon/Badges/Badge_New", false));
+			Harness.Click("uiBtnMission");
+			Harness.Click("uiBtnSend#1");
+			Harness.Click("Popup_RewardQuest/uiButtonOK");
+			Harness.Click("Mission/uiBtnClose");
+			Harness.Click("Popup_RewardLogin/uiButtonOK");
+			Harness.Click("uiBtnSubMenu");
+			Assert.NotNull(Player.Find("uiBtnSummon/Badges/Badge_New", false));
+		}
+
 		static DataEvent Common(int saveIndex, DataEvent.eRepeatType repeat)
 		{
 			DataEvent evt = new DataEvent();
