@@ -106,9 +106,10 @@ public class NHGUICostumeEquipIcon : MonoBehaviour {
 			}
 		}
 
-		// Reload the face icon only when the item changes, avoiding a rebuild on every refresh.
+		// Init hid the anchor: it shows again on every refresh; only the icon is reloaded when the item
+		// changes, avoiding a rebuild on every refresh.
+		NGUITools.SetActive(uiFaceIconAnchor.cachedGameObject, true);
 		if(nLoadFaceID != dataItem.m_ID) {
-			NGUITools.SetActive(uiFaceIconAnchor.cachedGameObject, true);
 			IconPackage iconPackage = uiFaceIconAnchor.GetComponentInChildren<IconPackage>();
 			
 			if(null == iconPackage) {
