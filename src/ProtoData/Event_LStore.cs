@@ -95,9 +95,8 @@ namespace ProtoData
             {
                 var xmlBundle = BundleDownLoader.GetBundleFromFile("Xml.assetBundle");
 
-                // This bundle asset name differs from the file name used in the local path branch,
-                // so each branch must be kept consistent with its own source.
-                textAsset = xmlBundle.Load("Event_LStorel", typeof(TextAsset)) as TextAsset;
+                // The bundle's asset is named as the local path branch's file, without its extension.
+                textAsset = xmlBundle.Load("Event_LStore", typeof(TextAsset)) as TextAsset;
             }
             System.IO.StringReader sr = new System.IO.StringReader(textAsset.ToString());
             string strXml = sr.ReadToEnd();
