@@ -46,6 +46,12 @@ public class NHPopup_StorePackageMonthly : NHGUIPopup<NHPopup_StorePackageMonthl
 						"C2S_PShopGoods")
 			.Invoke((parameters, errCode)=>
 				{
+					// パッケージ一覧格納
+					if (errCode == ErrorCode.None) {
+						for(int i = 0; i < parameters.info.Length; i++) {
+							m_packageGoodsDict.Add( parameters.info[i].PackNo, parameters.info[i] );
+						}
+					}
 					// Marking the global event dirty calls ReflashState, which rebuilds the rows.
 					NHGlobalEvent.SetDirty( true );
 				}

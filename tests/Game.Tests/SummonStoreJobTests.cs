@@ -960,5 +960,21 @@ namespace Game.Tests
 			}
 			Assert.Equal("X" + potion.CD_VL, Player.Find("InvenItem/StackInfo", false).GetComponent<TownInvenBottom_OneItem>().m_Slot_1.m_Value.text);
 		}
+
+		// The NH store's package button lists the server's packages, a row each (cStoreManager has them from the same
+		// reply); opened again, the same rows from what it kept.
+		[Fact]
+		public void StorePackageButtonListsTheServersPackages()
+		{
+			ToTown("Packer");
+			for (int i = 0; i < 2; i++)
+			{
+				Taps("uiBtnStore", "uiButtonPackage");
+				Harness.Wait(1f);
+				Assert.NotEmpty(cStoreManager.Instance.DicPackShopGood);
+				Assert.Equal(cStoreManager.Instance.DicPackShopGood.Count, Player.Find("Popup_StorePackageMonthly/uiTable", false).GetComponentsInChildren<NHGUIItem_StorePackage>().Length);
+				Taps("Popup_StorePackageMonthly/uiButtonCancel", "Store/uiButtonBack");
+			}
+		}
 	}
 }
