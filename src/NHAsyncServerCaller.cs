@@ -162,6 +162,12 @@ public class NHAsyncServerCaller
 		public UInt16 C2SPacketID;
 	}
 
+	public class Params_S2C_Evaluate
+	{
+		public int kindID;
+		public byte Average;
+	}
+
 	public class Params_S2C_EvaluateList
 	{
 		public int dbTotalCount;

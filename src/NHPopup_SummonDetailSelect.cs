@@ -234,15 +234,15 @@ public class NHPopup_SummonDetailSelect : NHGUIPopup<NHPopup_SummonDetailSelect>
 		}
 		
 		ZenriMex.User user = ZenriMex.ArdorServer.MyUser;
+		int kindID = NHUIHelper.choiceSummon.KindID;
 		
-		NHMonoSingleton<NHNet>.Instance.SendRequest("C2S_GetAverage", NHUIHelper.choiceSummon.KindID);
-		yield return null;
-		
-		yield return null;
-		
-		//평가평균
-		if(null != uiLabEvaluate)
-		    uiLabEvaluate.text = NHCommonUtils.Fmt(TextLoader.Get(eCommon.CHARACTER_SUMMON_APPRAISALSCORE), user.Evaluation.GetEvaluateAverage(NHUIHelper.choiceSummon.KindID));		    
+		// The label waits for the server's average of this summon (the one opened, even if the popup
+		// has closed since); with none (6, or no reply) it shows the reviews read before.
+		yield return NHNet.RequestOneToOne<NHAsyncServerCaller.Params_S2C_Evaluate>("C2S_GetAverage", kindID).Invoke((parameters, errCode) => {
+			//평가평균
+			if(null != uiLabEvaluate)
+			    uiLabEvaluate.text = NHCommonUtils.Fmt(TextLoader.Get(eCommon.CHARACTER_SUMMON_APPRAISALSCORE), (null != parameters && 6 != parameters.Average) ? parameters.Average : user.Evaluation.GetEvaluateAverage(kindID));
+		});
 		
 	}
 

@@ -127,5 +127,21 @@ namespace Game.Tests
 			Bob(C2SMethodPacketID._C2S_InviteAck, ArdorServer.MyUser.UserOID, (byte)1);
 			Assert.Equal("Bob", Label("List/uiGridFriend/NHGUIItem_FriendList(Clone)/uiLabName"));
 		}
+
+		// A summon's detail (the summon window's skill tab) shows the server's rating of its kind as it opens: Bob's
+		// review of the kind, which Ann's client has not read before.
+		[Fact]
+		public void SummonDetailShowsTheServersRating()
+		{
+			Harness.StartServer(false, 1);
+			Harness.ToTown("Ann");
+			BobSignsIn(78);
+			Bob(C2SMethodPacketID._C2S_EvaluateSummons, 326, "strong", (byte)4);
+			BobGets(S2CMethodPacketID._S2C_EvaluateList);
+			Harness.RunUntil(() => Player.Find("Popup_NewUserEvent/uiButtonOK", false) != null);
+			Taps("uiButtonOK", "uiBtnSubMenu", "uiBtnSummon", "SkillReinforceTab", "Summon326_1/uiBtn");
+			Harness.Wait(1f);
+			Assert.Equal("Rating 4.0", Label("Popup_SummonDetailSelect/uiLabEvaluate"));
+		}
 	}
 }
