@@ -94,6 +94,7 @@ public class NHPopup_EvaluationView :NHGUIPopup<NHPopup_EvaluationView>
 			OnMineEvaluation(evals[0]);
 		
 		loadedEvaluateList.Clear();
+		m_scrollPage = 1;
 		// The list is rebuilt from page 1 only; later pages are appended as OnEvaluationItem
 		// scrolls them into view.
 		if (evals != null)
@@ -244,7 +245,8 @@ public class NHPopup_EvaluationView :NHGUIPopup<NHPopup_EvaluationView>
 		// requested as the tenth row is shown.
 		int page = (listID+1)/10 + 1;
 		
-		// m_scrollPage only grows, so each page is requested once per popup life while scrolling.
+		// m_scrollPage only grows while the list is shown, so each page is requested once while
+		// scrolling; ReflashState starts the list again from page 1.
 		if(m_scrollPage < page)
 		{
 			m_scrollPage = page;

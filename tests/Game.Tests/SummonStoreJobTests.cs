@@ -976,5 +976,52 @@ namespace Game.Tests
 				Taps("Popup_StorePackageMonthly/uiButtonCancel", "Store/uiButtonBack");
 			}
 		}
+
+		// Summon reviews: the review popup, kept hidden between openings, asks for the second page as its tenth row
+		// shows each time it opens (its list starts again from the first page).
+		[Fact]
+		public void ReviewPopupAsksForTheNextPageEachTimeItOpens()
+		{
+			Connect();
+			MakeYesNoPopup();
+			ArdorServer.MyUser = new User();
+			EvaluateInfo[] first = new EvaluateInfo[10];
+			for (int i = 0; i < first.Length; i++)
+				first[i] = new EvaluateInfo { Name = "u" + i, Score = 3, Msg = "ok" };
+			ArdorServer.MyUser.Evaluation.SetEvaluate(31, 1, 2, first);
+
+			GameObject popupGo = new GameObject("Popup_EvaluationView");
+			popupGo.SetActive(false);
+			NHPopup_EvaluationView popup = popupGo.AddComponent<NHPopup_EvaluationView>();
+			popup.uitoggleScore = new UIToggle[5];
+			for (int i = 0; i < 5; i++)
+				popup.uitoggleScore[i] = Child<UIToggle>(popupGo, "Score" + i);
+			popup.uiinputMsg = Child<UIInput>(popupGo, "Message");
+			popup.uiBtnDelete = Child<UIButton>(popupGo, "Delete");
+			popup.uiBtnEvaluate = Child<UIButton>(popupGo, "Evaluate");
+			popup.uiScvIdentified = Child<UIScrollView>(popupGo, "List");
+			popup.uiScvIdentified.gameObject.AddComponent<UIPanel>();
+			popup.uiWrapContent = Child<NHWarpContent>(popup.uiScvIdentified.gameObject, "Wrap");
+			popup.uiWrapContent.m_uiCellH = Screen.height / 12f;	// rows for more than ten in the view
+			popup.uiWrapContent.m_uiCellMultiWidth = 1;
+			popup.uiGoPrefab = new GameObject("Review");
+			popup.uiGoPrefab.AddComponent<NHGUIItem_EvaluationView>();
+			popup.uiTweener = new UITweener[0];
+			popupGo.SetActive(true);
+			popupGo.SetActive(false);
+
+			DataSummons kind = new DataSummons();
+			Set(kind, "ID", 31);
+			for (int open = 0; open < 2; open++)
+			{
+				NHGUIPopup<NHPopup_EvaluationView>.Show(kind);
+				BinaryReader request = ReceiveRequest(C2SMethodPacketID._C2S_GetEvaluate);
+				Assert.Equal(31, (int)Packet.Read(request, typeof(int)));
+				Assert.Equal((byte)2, (byte)Packet.Read(request, typeof(byte)));
+				SendToClient(S2CMethodPacketID._S2C_EvaluateList, 11, (byte)2, 31, (byte)1, new EvaluateInfo[] { new EvaluateInfo { Name = "u10", Score = 5, Msg = "good" } });
+				RunUntil(() => ArdorServer.MyUser.Evaluation.GetEavluate(31, 2) != null);
+				popup.HideWindow(null, true);
+			}
+		}
 	}
 }
