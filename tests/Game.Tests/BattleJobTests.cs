@@ -727,5 +727,146 @@ namespace Game.Tests
 			team.InviteCancle("guest");
 			Assert.Null(team.teamUserList[2]);
 		}
+
+		// The text sheets (empty) that the tables read beside their rows, as the language download leaves them.
+		static void LoadTexts(params string[] names)
+		{
+			string savedData = Engine.PersistentDataPath;
+			Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "BattleJobTests_" + Guid.NewGuid().ToString("N"));
+			try
+			{
+				foreach (string name in names)
+					LoadLanguageXml(name);
+			}
+			finally
+			{
+				Directory.Delete(Engine.PersistentDataPath, true);
+				Engine.PersistentDataPath = savedData;
+			}
+		}
+
+		// A battle's floor as the run builds its prefabs (Scenes: actors, the prefab pool, effects), with the
+		// monsters' and skills' texts, A*, the game manager and its ready effects.
+		static void BattleFloor()
+		{
+			Engine.Reset();
+			Scenes.Register(new StartSettings());
+			LoadTexts("Monster_ST", "Skill_ST", "SummonsMSkill_ST", "SummonsMSkillDESC_ST");
+			new GameObject("A*").AddComponent<AstarPath>();
+			GameObject mgr = new GameObject("GameMgr");
+			mgr.tag = "GameMgr";
+			mgr.AddComponent<GameMgr>().readyEffectMgr = new GameObject("ReadyEffectMgr").AddComponent<ReadyEffectMgr>();
+		}
+
+		// A goblin (monster 101: no skill, so no main skill row in SummonsSkill), spawned as ZenriMexMgr spawns a
+		// floor's monster: the host's skill ready finds nothing to cast and goes back to Idle, and the skill state (as a
+		// client is told it) starts, with the floor's green zone grid there.
+		[Fact]
+		public void NpcWithNoMainSkillLeavesSkillReadyAndEntersSkill()
+		{
+			BattleFloor();
+			new GameObject("GreenZoneGrid").AddComponent<GreenZoneGrid>();
+			GameObject prefab = (GameObject)Resources.LoadAssetAtPath("Assets/BundleResources/Prefab/Actor/Monster/Goblin.prefab", typeof(GameObject));
+			Npc goblin = ((GameObject)UnityEngine.Object.Instantiate(prefab)).GetComponent<Npc>();
+			ActorStat stat = new ActorStat();
+			stat.m_HP = 120;
+			goblin.InitActor(stat, 0, 1, 101, ZenriMexObjectType.Monster_Normal1, eTeamID.White, 0);
+			Assert.Null(goblin.GetMainSkillInfo());
+
+			goblin.ChangeState(eActorStateID.SkillReady);
+			Assert.Equal(eActorStateID.Idle, goblin.CurStateID);
+			goblin.ChangeState(eActorStateID.Skill);
+			Assert.Equal(eActorStateID.Skill, goblin.CurStateID);
+			goblin.ChangeState(eActorStateID.Idle);
+		}
+
+		// A monster summoned by a skill (SkillSummon: ZenriMexMgr.CreateMonster) whose summoner is no longer among the
+		// actors (its uid not found) still joins the battle, with its row's stat.
+		[Fact]
+		public void SummonOfACreatorNotFoundStillJoins()
+		{
+			BattleFloor();
+			ZenriMexMgr.CreateMonster(101, 4242u, Vector3.zero, 0, false);
+			Npc goblin = (Npc)UnityEngine.Object.FindObjectOfType(typeof(Npc));
+			Assert.Equal(ZenriMexObjectType.SummonSkill_Monster, goblin.netObjType);
+			Assert.Equal(120, goblin.NowHP);
+			Assert.Same(goblin, Actor.FIndActor(goblin.uid));
+			Assert.Equal(101, goblin.monsterID);
+		}
+
+		// The summon skill requests (SRFC 119, PlayerUseSKill's) that the fighter's ADObject delivers: on the fighter
+		// before its ADObject, this is the receiver it finds first.
+		class SkillRequests : MonoBehaviour
+		{
+			public List<byte> slots = new List<byte>();
+			[SRFC((ushort)119)]
+			void Asked(byte slot, bool canUse) { slots.Add(slot); }
+		}
+
+		// One tap on a ready summon skill button, as NGUI sends it (OnPress(true), OnPress(false), OnClick), asks the
+		// owner for that summon's skill once; a click alone (a forwarded one) asks once too.
+		[Fact]
+		public void SummonSkillButtonAsksOncePerTap()
+		{
+			Engine.Reset();
+			GameObject go = new GameObject("Fighter");
+			SkillRequests asked = go.AddComponent<SkillRequests>();
+			go.AddComponent<ADObject>();
+			CharacterControl fighter = go.AddComponent<CharacterControl>();
+			SkillMgr skills = new SkillMgr();
+			skills.Init(fighter);
+			skills.m_Infos[0].summonID = 326;
+			DataSummons row = new DataSummons();
+			Set(row, "ID", 326);
+			TableData<TableSummons, DataSummons>.Create(new[] { row });
+			try
+			{
+				NHGUIItem_InGameSummonSkill button = new GameObject("SummonSkill01").AddComponent<NHGUIItem_InGameSummonSkill>();
+				button.Init(fighter, skills, 0);
+
+				button.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+				button.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+				button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				Assert.Equal(new byte[] { 0 }, asked.slots.ToArray());
+				button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				Assert.Equal(new byte[] { 0, 0 }, asked.slots.ToArray());
+			}
+			finally
+			{
+				TableDataManager.DestroyAllTables();
+			}
+		}
+
+		// A summon's icon lights its element effect (the UI particle AttriSFXName names) when its element is the one the
+		// battle's guide asks for (the good element against the targets), and not for another.
+		[Fact]
+		public void SummonIconLightsItsElementEffect()
+		{
+			Engine.Reset();
+			GameObject glow = new GameObject("Glow");
+			new GameObject("Particle").AddComponent<ParticleSystem>().transform.parent = glow.transform;
+			Engine.AssetSource = (path, type) => path.EndsWith("FX_UI/Glow.prefab") ? glow : null;
+			GameSummonIcon icon = new GameObject("Icon").AddComponent<GameSummonIcon>();
+			icon.Icon = new GameObject("Icon").AddComponent<UISprite>();
+			icon.level = new GameObject("level").AddComponent<UILabel>();
+			icon.stars = icon.LeaderSet = icon.ClassSet = new UISprite[0];
+			icon.EquipSet = new UILabel[0];
+			icon.AttriIconSet = new UISprite[6];
+			for (int i = 0; i < 6; i++)
+				icon.AttriIconSet[i] = new GameObject("Attri").AddComponent<UISprite>();
+			icon.AttriSFXName = "Glow";
+			icon.AttriSFXColor = new[] { "FFFFFF", "FFFFFF", "FF0000", "FFFFFF", "FFFFFF", "FFFFFF" };
+			typeof(User).Assembly.GetType("ProtoData.SummonsProto").GetMethod("Clear").Invoke(null, null);	// the tree's rows (internal), whatever an earlier test read
+			SummonsSkillUpProto.Clear();
+			LoadTexts("Summon_ST", "Skill_ST", "SummonsMSkill_ST", "SummonsMSkillDESC_ST");
+			icon.SummonIconSet(0, 326);	// a fire summon
+
+			icon.AttributeSFXOnOff((byte)eElement.Fire);
+			ParticleSystem effect = icon.GetComponentsInChildren<ParticleSystem>(true)[0];
+			Assert.True(effect.gameObject.activeInHierarchy);
+			Assert.Equal(new Color(1f, 1f / 256, 1f / 256), effect.startColor);
+			icon.AttributeSFXOnOff((byte)eElement.Water);
+			Assert.False(effect.gameObject.activeInHierarchy);
+		}
 	}
 }
