@@ -81,6 +81,24 @@ namespace Game.Tests
 			target.GetType().GetField(field).SetValue(target, value);
 		}
 
+		// The review popup, inactive, with the editor and the list its prefab gives it.
+		static NHPopup_EvaluationView NewReviewPopup()
+		{
+			GameObject popupGo = new GameObject("Popup_EvaluationView");
+			popupGo.SetActive(false);
+			NHPopup_EvaluationView popup = popupGo.AddComponent<NHPopup_EvaluationView>();
+			popup.uitoggleScore = new UIToggle[5];
+			for (int i = 0; i < 5; i++)
+				popup.uitoggleScore[i] = Child<UIToggle>(popupGo, "Score" + i);
+			popup.uiinputMsg = Child<UIInput>(popupGo, "Message");
+			popup.uiBtnDelete = Child<UIButton>(popupGo, "Delete");
+			popup.uiBtnEvaluate = Child<UIButton>(popupGo, "Evaluate");
+			popup.uiScvIdentified = Child<UIScrollView>(popupGo, "List");
+			popup.uiScvIdentified.gameObject.AddComponent<UIPanel>();
+			popup.uiWrapContent = Child<NHWarpContent>(popup.uiScvIdentified.gameObject, "Wrap");
+			return popup;
+		}
+
 		static T Child<T>(GameObject parent, string name) where T : Component
 		{
 			GameObject go = new GameObject(name);
@@ -606,18 +624,8 @@ namespace Game.Tests
 			MakeYesNoPopup();
 			ArdorServer.MyUser = new User();
 
-			GameObject popupGo = new GameObject("Popup_EvaluationView");
-			popupGo.SetActive(false);
-			NHPopup_EvaluationView popup = popupGo.AddComponent<NHPopup_EvaluationView>();
-			popup.uitoggleScore = new UIToggle[5];
-			for (int i = 0; i < 5; i++)
-				popup.uitoggleScore[i] = Child<UIToggle>(popupGo, "Score" + i);
-			popup.uiinputMsg = Child<UIInput>(popupGo, "Message");
-			popup.uiBtnDelete = Child<UIButton>(popupGo, "Delete");
-			popup.uiBtnEvaluate = Child<UIButton>(popupGo, "Evaluate");
-			popup.uiScvIdentified = Child<UIScrollView>(popupGo, "List");
-			popup.uiScvIdentified.gameObject.AddComponent<UIPanel>();
-			popup.uiWrapContent = Child<NHWarpContent>(popup.uiScvIdentified.gameObject, "Wrap");
+			NHPopup_EvaluationView popup = NewReviewPopup();
+			GameObject popupGo = popup.gameObject;
 			popup.uiTweener = new UITweener[0];
 			popupGo.SetActive(true);
 			popupGo.SetActive(false);
@@ -990,18 +998,8 @@ namespace Game.Tests
 				first[i] = new EvaluateInfo { Name = "u" + i, Score = 3, Msg = "ok" };
 			ArdorServer.MyUser.Evaluation.SetEvaluate(31, 1, 2, first);
 
-			GameObject popupGo = new GameObject("Popup_EvaluationView");
-			popupGo.SetActive(false);
-			NHPopup_EvaluationView popup = popupGo.AddComponent<NHPopup_EvaluationView>();
-			popup.uitoggleScore = new UIToggle[5];
-			for (int i = 0; i < 5; i++)
-				popup.uitoggleScore[i] = Child<UIToggle>(popupGo, "Score" + i);
-			popup.uiinputMsg = Child<UIInput>(popupGo, "Message");
-			popup.uiBtnDelete = Child<UIButton>(popupGo, "Delete");
-			popup.uiBtnEvaluate = Child<UIButton>(popupGo, "Evaluate");
-			popup.uiScvIdentified = Child<UIScrollView>(popupGo, "List");
-			popup.uiScvIdentified.gameObject.AddComponent<UIPanel>();
-			popup.uiWrapContent = Child<NHWarpContent>(popup.uiScvIdentified.gameObject, "Wrap");
+			NHPopup_EvaluationView popup = NewReviewPopup();
+			GameObject popupGo = popup.gameObject;
 			popup.uiWrapContent.m_uiCellH = Screen.height / 12f;	// rows for more than ten in the view
 			popup.uiWrapContent.m_uiCellMultiWidth = 1;
 			popup.uiGoPrefab = new GameObject("Review");
