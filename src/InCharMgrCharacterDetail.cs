@@ -294,10 +294,8 @@ public class InCharMgrCharacterDetail : GUIPopupWindow
             if (MyItem != null)
             {
                 ItemProtoInfo Info = ItemProto.GetItemInfo(MyItem.KindID);
-                // Both lookups read m_OptionVl2, so each equipped item can add the same buff line
-                // twice.
                 SummonsBFSKillInfo TagetBufInfo = SummonsBFSkillProto.GetBFSkillInfo(Info.m_OptionVl2);
-                SummonsBFSKillInfo TagetBufInfo2 = SummonsBFSkillProto.GetBFSkillInfo(Info.m_OptionVl2);
+                SummonsBFSKillInfo TagetBufInfo2 = SummonsBFSkillProto.GetBFSkillInfo(Info.m_OptionVl3);
 
                 if (TagetBufInfo != null)
                     TotalOption.Add("[00FF00]" + SkillBuffSTProto.GetBuffDesc(TagetBufInfo.ID) + "[-]");
