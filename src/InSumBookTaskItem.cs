@@ -181,12 +181,14 @@ public void SetTaskItemInfo(ProtoData.AQListProtoInfo _aqInfo, int _idx)
                 m_MissionIDs.Add(_missionInfo.ID);
                 m_MisstionItem[i].title.text = _mInfo.m_Desc;
 
-                // A finished achievement shows every bar as complete; the bar value is left
-                // unchanged here.
+                // A finished achievement shows every bar as complete.
                 if (m_Achiemnet.isComplete)
                 {
                     NGUITools.SetActive(m_MisstionItem[i].parent, true);
                     NGUITools.SetActive(m_MisstionItem[i].bar_complete.gameObject, true);
+                    m_MisstionItem[i].bar.foregroundWidget = m_MisstionItem[i].bar_complete;
+                    m_MisstionItem[i].bar.value = 1;
+                    m_MisstionItem[i].isComplete = true;
                     m_MisstionItem[i].bar_Txt.text = LocalizeArdor.GetUIString("QUEST_COMPLETE", "UI_ST");
                     m_MisstionItem[i].parent.transform.localPosition = new Vector3(0f, _gapPos - (i * 58f), 0f);
                 }
