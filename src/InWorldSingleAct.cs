@@ -124,6 +124,9 @@ public class InWorldSingleAct : MonoBehaviour
 		if (ZenriMexMgr.ModeID == ClientMode.None) return;	// 시나리오 모드
 		User user = ZenriMexMgr.MyUser;
 		FriendList flist = user.friendlist;			
+		// The rebuilt items show no pick, so a friend picked on an earlier opening is dropped.
+		m_nSelectFID = -1;
+		flist.SetPlayWithFriend(0);
 		// Friend keys are copied to an array so the list order matches item slots 0..n-1.
 		ulong[] players = new ulong[flist.NowFriends.Count];
 		flist.NowFriends.Keys.CopyTo(players, 0);
@@ -156,6 +159,7 @@ public class InWorldSingleAct : MonoBehaviour
 		{
 			NGUITools.SetActive(m_FItem[m_nSelectFID].Select.gameObject, false);
 			m_nSelectFID = -1;
+			user.friendlist.SetPlayWithFriend(0);
 			return;
 		}
 			

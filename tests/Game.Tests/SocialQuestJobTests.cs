@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using ZenriMex;
 using Xunit;
@@ -367,6 +368,34 @@ namespace Game.Tests
 			Assert.Equal(ready, friends.SetPlayWithFriend(31));
 			Assert.Equal(ready ? 31UL : 0UL, friends.playWithFriendOID);
 			Assert.Equal(ready, friends.playWithSummons != null);
+		}
+
+		// The act panel's friend list: a friend tapped again, or picked on an earlier opening of the panel, is not
+		// the helper that its OK sends (playWithFriendOID).
+		[Fact]
+		public void ActPanelSendsOnlyTheFriendShownPicked()
+		{
+			Receive(S2CMethodPacketID._S2C_ServerTime, WEDNESDAY_10.Ticks);
+			BaseFriendInfo info = FriendInfo(1, "helper", eFriendState.Friended);
+			info.m_SummonsID = 301;
+			Receive(S2CMethodPacketID._S2C_FriendList, (byte)1, new BaseFriendInfo[] { info });
+			object mgr = typeof(ZenriMexMgr).GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			mgr.GetType().GetField("m_AdorServer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(mgr, m_Server);
+			ZenriMexMgr.ModeID = ClientMode.InTown;
+			InWorldSingleAct panel = SceneObjects.Make<InWorldSingleAct>("SingleAct");
+			FriendList friends = ArdorServer.MyUser.friendlist;
+
+			panel.FirstFItem.SendMessage("OnPress", false);
+			Assert.Equal(1UL, friends.playWithFriendOID);
+			Assert.True(panel.FirstFItem.Select.gameObject.activeSelf);
+			panel.FirstFItem.SendMessage("OnPress", false);
+			Assert.Equal(0UL, friends.playWithFriendOID);
+
+			// The panel opened again (SetSingleAct builds the list again): no friend is shown picked.
+			panel.FirstFItem.SendMessage("OnPress", false);
+			panel.FriendListSet();
+			Assert.False(panel.FirstFItem.Select.gameObject.activeSelf);
+			Assert.Equal(0UL, friends.playWithFriendOID);
 		}
 
 		static MailInfo MailOf(ulong oid, string sender)
