@@ -27,11 +27,11 @@ public class TownFriendInvite : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Tweens are started before the object is activated.
+	/// Tweens are started once the object is active, so the lookup finds them.
 	/// </summary>
 	public void SetInviteInfo() {
-		TweenPlay();
 		gameObject.SetActive(true);
+		TweenPlay();
 	}
 
 	/// <summary>

@@ -398,6 +398,22 @@ namespace Game.Tests
 			Assert.Equal(0UL, friends.playWithFriendOID);
 		}
 
+		// The friend window's invite popup, hidden until its button opens it, plays its tweens as it opens.
+		[Fact]
+		public void FriendInvitePopupPlaysItsTweensAsItOpens()
+		{
+			TownFriendInvite invite = SceneObjects.Make<TownFriendInvite>("Invite", null, false);
+			TweenPosition tween = SceneObjects.Make<TweenPosition>("Back", invite.transform);
+			tween.from = new Vector3(0f, -100f, 0f);
+			tween.duration = 0.1f;
+			tween.enabled = false;
+			tween.transform.localPosition = tween.from;
+
+			invite.SetInviteInfo();
+			Harness.Wait(0.3f);
+			Assert.Equal(Vector3.zero, tween.transform.localPosition);
+		}
+
 		static MailInfo MailOf(ulong oid, string sender)
 		{
 			MailInfo mail = new MailInfo();
