@@ -30,6 +30,14 @@ public class NHPopup_StoreBlackMarket : NHGUIPopup<NHPopup_StoreBlackMarket>
 		NHCommonUtils.SetEventHandler(NHCommonUtils.Safe(uiButtonCancellation).onClick, delegate() { NHHiveAPI.ShowPolicy(); });
 	}
 
+	/// <summary>
+	/// 닫혀서 멈춘 목록 요청이 꺼 둔 공통 오류 팝업을 다시 켠다.
+	/// </summary>
+	void OnDisable()
+	{
+		ZenriMex.ArdorServer.showServerErrorPopup = true;
+	}
+
 	#endregion
 
 	#region Public Methods
@@ -43,7 +51,8 @@ public class NHPopup_StoreBlackMarket : NHGUIPopup<NHPopup_StoreBlackMarket>
 		if (Data.goodsList == null)
 		{
 			// The global server error popup is turned off during the fetch so errors appear in
-			// this shop's own dialogs. It is turned back on right after.
+			// this shop's own dialogs. It is turned back on right after, or by OnDisable of the
+			// screen running this if hiding it stops the fetch.
 			ZenriMex.ArdorServer.showServerErrorPopup = false;
 			yield return NHNet.Request("C2S_LShopGoods").OnReceived(
 				delegate(ZenriMex.S2CMethodPacketID SRFCID, object parameters)

@@ -132,10 +132,12 @@ public class NHWindow_Store : NHGUIWindow
 
 	/// <summary>
 	/// Destroys the preview model when the window is hidden so it does not linger;
-	/// UpdateSummonPreview creates it again.
+	/// UpdateSummonPreview creates it again. A black market request stopped by the hiding
+	/// leaves the server error popup off, so it is turned back on.
 	/// </summary>
 	void OnDisable()
 	{
+		ArdorServer.showServerErrorPopup = true;
 		if (boneAnim != null)
 		{
 			Object.Destroy(boneAnim.gameObject);

@@ -858,6 +858,22 @@ namespace Game.Tests
 			Assert.Equal(a.cash.ToString("N0"), Label("CommonCredit/CashValue"));
 		}
 
+		// The NH store, closed while its black market's goods are still asked for: a refusal after it (a good that is not
+		// sold) gets the common error popup.
+		[Fact]
+		public void StoreClosedBeforeTheBlackMarketsAnswerLeavesTheErrorPopupOn()
+		{
+			ToTown("Leaver");
+			typeof(NHPopup_StoreBlackMarket).GetNestedType("Data", BindingFlags.NonPublic).GetField("goodsList").SetValue(null, null);	// not asked yet, as at a start
+			Harness.Click("uiBtnStore");
+			Harness.RunUntil(() => !ArdorServer.showServerErrorPopup);	// the goods asked, the answer not yet in
+			Harness.Click("Store/uiButtonBack");
+			Harness.RunUntil(() => Player.Find("Store/uiButtonBack", false) == null);
+			Assert.Equal(S2CMethodPacketID._S2C_ErrCode, Harness.Request(S2CMethodPacketID._S2C_LShopBuyResult, "C2S_LShopBuy", 0));
+			Harness.RunUntil(() => Player.Find("ErrPopUp/m_ErrTextLable", false) != null);
+			Assert.Equal(ErrorCode.ShopisClosed.ToString(), Label("ErrPopUp/m_ErrTextLable"));	// no message row: its name
+		}
+
 		// The NH store's item draws (its third and fourth columns), one and ten, on the crown tab and then the friend one:
 		// each shows its result popup (a ten draw's slots, after its clip, its items' icons), its items are the account's and the
 		// client's, paid by its row (the crowns on both top bars at once); with the crowns spent, a crown item draw gets the
