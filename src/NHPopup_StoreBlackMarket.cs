@@ -31,7 +31,7 @@ public class NHPopup_StoreBlackMarket : NHGUIPopup<NHPopup_StoreBlackMarket>
 	}
 
 	/// <summary>
-	/// 닫혀서 멈춘 목록 요청이 꺼 둔 공통 오류 팝업을 다시 켠다.
+	/// A goods request stopped by the closing leaves the server error popup off; it is turned back on.
 	/// </summary>
 	void OnDisable()
 	{
