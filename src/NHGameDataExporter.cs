@@ -180,7 +180,7 @@ public static class NHGameDataExporter
 			
 			int[] rankSizes = null;
 			string columnName = NHGameDataImporter.GetFieldInfoDetail(fi, out rankSizes);
-			object value = fi.GetValue(instance);
+			object value = instance == null ? null : fi.GetValue(instance);
 			
 			WriteField(sb, ft, value, rankSizes, 0);
 		}
@@ -220,7 +220,7 @@ public static class NHGameDataExporter
 			// than declared throws from GetValue.
 			for(int i=0, size=rankSizes[rankSizesIndex]; i<size; ++i)
 			{
-				object subValue = arrayValues.GetValue(i);
+				object subValue = arrayValues == null ? null : arrayValues.GetValue(i);
 				
 				WriteField(sb, arrayElemType, subValue, rankSizes, rankSizesIndex+1);
 			}

@@ -70,6 +70,31 @@ namespace Game.Tests
 			target.GetType().GetField(field).SetValue(target, value);
 		}
 
+		// Rows whose nested rows are not all there (an array field left null, a null element in an array) are written
+		// with empty cells under their headers, and the rows after them still.
+		[Fact]
+		public void ExporterWritesNullNestedRowsAsEmptyCells()
+		{
+			string path = Path.Combine(Path.GetTempPath(), "GameClassTests_" + Guid.NewGuid().ToString("N") + ".txt");
+			try
+			{
+				DataItemReinforceRate_Grade[] grades = new DataItemReinforceRate_Grade[7];
+				grades[0] = new DataItemReinforceRate_Grade();
+				Set(grades[0], "Rate", 50);
+				DataItemReinforceRate partly = new DataItemReinforceRate();
+				Set(partly, "Grade", grades);
+				NHGameDataExporter.Export(path, new[] { new DataItemReinforceRate(), partly });
+
+				string[] lines = File.ReadAllLines(path);
+				Assert.Equal(new[] { string.Empty, "50\t0" }, new[] { lines[1], lines[2] });
+				Assert.Equal(14, lines[0].Split('\t').Length);
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+		}
+
 		[Fact]
 		public void TextKeyEnumsFindTheirTable()
 		{
