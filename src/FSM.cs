@@ -454,7 +454,7 @@ public class NpcSkillReadyState : NpcState
             string rStr = string.Empty;
             if( nIndex > -1)
             {
-                rStr = skillName.Substring(0, nIndex-1);
+                rStr = skillName.Substring(0, Mathf.Max(0, nIndex-1));
             }
             else
             {
