@@ -42,11 +42,13 @@ namespace ZenriMex
 		void OnDestroy()
 		{
 			UnRegister();
+			ZenriMexMgr.uidList.Remove(m_ANObjcetID);
 		}
 
 		public void InitADObject(byte OwnerPlayerID, uint UniqueID, bool persistent = true)
 		{
 			m_OwnerPlayerID = OwnerPlayerID;
+			ZenriMexMgr.uidList.Remove(m_ANObjcetID);
 			m_ANObjcetID = UniqueID;
 			m_Persistent = persistent;
 		}

@@ -713,7 +713,7 @@ namespace ZenriMex
             return statInfo;
         }
 
-        static List<uint> uidList = new List<uint>();
+        internal static List<uint> uidList = new List<uint>();
 
         public static Actor CreateWaveMonster(int PrefabID, int TargetType, int MobStrongPoint, Vector3 Pos, Quaternion Rot)
         {

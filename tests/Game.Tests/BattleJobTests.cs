@@ -794,6 +794,23 @@ namespace Game.Tests
 			Assert.Equal(101, goblin.monsterID);
 		}
 
+		// A long session's monsters (40000 here, each made as ZenriMexMgr makes a skill's summon, then gone) give their
+		// object ids back: the next one still gets an id, and the game does not freeze drawing one.
+		[Fact]
+		public void ObjectIdsComeBackWhenMonstersGo()
+		{
+			BattleFloor();
+			System.Threading.Tasks.Task made = System.Threading.Tasks.Task.Run(() =>
+			{
+				for (int i = 0; i < 40000; i++)
+				{
+					ZenriMexMgr.CreateMonster(101, 4242u, Vector3.zero, 0, false);
+					UnityEngine.Object.DestroyImmediate(((Npc)UnityEngine.Object.FindObjectOfType(typeof(Npc))).gameObject);
+				}
+			});
+			Assert.True(made.Wait(TimeSpan.FromSeconds(60)));
+		}
+
 		// The summon skill requests (SRFC 119, PlayerUseSKill's) that the fighter's ADObject delivers: on the fighter
 		// before its ADObject, this is the receiver it finds first.
 		class SkillRequests : MonoBehaviour
